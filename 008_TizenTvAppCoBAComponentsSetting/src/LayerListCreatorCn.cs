@@ -1,0 +1,25 @@
+using Tizen.TV.Service.CoBA.Common;
+
+namespace Tizen.Tv.App.CoBA.Components.Setting
+{
+    public sealed class LayerListCreatorCn : LayerListCreator
+    {
+        /// <summary>
+        /// TV common tiles, then sleep timer, network, device manager, more and store demo. There
+        /// are no subtitle, caption or audio language tiles.
+        /// </summary>
+        public override System.Collections.Generic.List<string> ComponentList()
+        {
+            FSLogger.Debug("LayerListCreatorCn start");
+            System.Collections.Generic.List<string> componentList = new System.Collections.Generic.List<string>();
+
+            AddTvCommonComponent(componentList);
+            componentList.Add(CompSettingSleepTimer.CLASS_ID);
+            componentList.Add(CompSettingNetwork.CLASS_ID);
+            componentList.Add(DEVICE_MANAGER_CLASS_ID);
+            componentList.Add(CompSettingMore.CLASS_ID);
+            componentList.Add(CompSettingStoreDemo.CLASS_ID);
+            return componentList;
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using Tizen.TV.Service.CoBA.BPI;
+using System;
+
+namespace Tizen.Tv.App.CoBA.Components.LiveTV
+{
+    class PreviewChElement : Element
+    {
+        private UIDataPreviewCh PreviewChData = null;
+
+        public PreviewChElement(Entity parent, UIDataPreviewCh data) : base(parent)
+        {
+            this.PreviewChData = data;
+        }
+
+        public override void Update()
+        {
+            // Only live TV preview tiles have a progress bar; other parents just regenerate JSON
+            // from the data.
+            if (this.Parent is CompPreviewChLiveTV)
+            {
+                CompPreviewChLiveTV comp = this.Parent as CompPreviewChLiveTV;
+
+                if (comp.HasProgressBar())
+                {
+                    // The current position is clamped to display_until, so after the end the bar
+                    // stays full. A null display_until throws here.
+                    this.PreviewChData.extension.display_current = Math.Min(LiveTVUtil.GetCurrentTimeStamp(), int.Parse(this.PreviewChData.extension.display_until)).ToString();
+                }
+            }
+            this.UIJson = ResourcePreviewCh.GeneratePreviewCh(this.PreviewChData);
+        }
+    }
+}

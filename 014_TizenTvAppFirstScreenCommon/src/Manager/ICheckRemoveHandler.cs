@@ -1,0 +1,13 @@
+namespace Tizen.Tv.App.FirstScreen.Common.Manager
+{
+    /// <summary>
+    /// Begin and End bracket a series of CheckRemove calls, one per URL.
+    /// </summary>
+    public interface ICheckRemoveHandler
+    {
+        void Begin();
+        void End();
+        bool CheckRemove(string url);
+
+    }
+}

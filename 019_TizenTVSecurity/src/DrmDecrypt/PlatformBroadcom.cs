@@ -1,0 +1,6 @@
+namespace Tizen.TV.Security.DrmDecrypt
+{
+    namespace Broadcom
+    {
+    }
+}

@@ -1,0 +1,16 @@
+namespace Com.Quavilor.TV.NotificationApp
+{
+    /// <summary>
+    /// Where a banner is placed on screen.
+    /// </summary>
+    public enum BannerDisplayLocation
+    {
+        Center,
+        TopRight
+    }
+    public enum InstanceState
+    {
+        Destroyed,
+        Created
+    }
+}

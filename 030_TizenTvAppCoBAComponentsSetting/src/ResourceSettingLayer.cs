@@ -1,0 +1,106 @@
+using Newtonsoft.Json;
+using Tizen.TV.Service.CoBA.Common;
+
+namespace Tizen.Tv.App.CoBA.Components.Setting
+{
+    public sealed class ResourceSettingLayer
+    {
+        public enum VoiceId
+        {
+            Dynamic,
+            Standard,
+            Movie,
+            Natural,
+            SoundBarStandard,
+            Music,
+            ClearVoice,
+            Amplify,
+            Optimize,
+            TvSpeaker,
+            DevicesList,
+            AudioOutOptical,
+            Off,
+            On,
+            QuickSetting,
+            ToastMessage,
+        }
+
+        /// <summary>
+        /// Returns string keys only; callers translate them. An undefined value logs at error level
+        /// and returns an empty string.
+        /// </summary>
+        public static string GetVoiceId(VoiceId voiceId)
+        {
+            switch (voiceId)
+            {
+                case VoiceId.Dynamic:
+                    return "COM_SID_DYNAMIC";
+
+                case VoiceId.Standard:
+                    // Picture and sound "Standard" use different key variants, so the two entries
+                    // are not interchangeable.
+                    return "COM_SID_STANDARD_KR_PICTURE_MALEID";
+
+                case VoiceId.Movie:
+                    return "COM_SID_MOVIE";
+
+                case VoiceId.Natural:
+                    return "COM_SID_NATURAL";
+
+                case VoiceId.SoundBarStandard:
+                    return "COM_SID_STANDARD_KR_SOUND_MALEID";
+
+                case VoiceId.Music:
+                    return "COM_TV_SID_MUSIC";
+
+                case VoiceId.ClearVoice:
+                    return "COM_SID_CLEAR_VOICE";
+
+                case VoiceId.Amplify:
+                    return "COM_SID_AMPLIFY";
+
+                case VoiceId.Optimize:
+                    return "TV_SID_SPEAKER_OPTIMIZED_MALEID";
+
+                case VoiceId.TvSpeaker:
+                    return "SID_TV_SPEAKER";
+
+                case VoiceId.DevicesList:
+                    return "COM_TV_SID_BLUETOOTH_AUDIO_DEVICES_KR_LIST";
+
+                case VoiceId.AudioOutOptical:
+                    return "TV_SID_AUDIO_OUT_OPTICAL";
+
+                case VoiceId.Off:
+                    return "SID_OFF_KR_VOICE";
+
+                case VoiceId.On:
+                    return "SID_ON_KR_VOICE";
+
+                case VoiceId.QuickSetting:
+                    return "TV_SID_EDEN_QUICK_SETTINGS";
+
+                case VoiceId.ToastMessage:
+                    return "TV_SID_FIRST_SCREEN_SET_MENU_NAME_CHANGE_SETTING_PICTURE_MODE";
+
+                default:
+                    FSLogger.Error("Wrong type !!! : " + voiceId.ToString());
+                    return "";
+            }
+        }
+
+        /// <summary>
+        /// A layer header with item separators disabled; it sets no icons.
+        /// </summary>
+        public static string Data()
+        {
+            var data = new ResourceCommon();
+
+            data.type = "Layer";
+            data.item_separator = false;
+            data.title = ResourceSettingHelper.Text("TV_SID_EDEN_QUICK_SETTINGS");
+
+            return JsonConvert.SerializeObject(data);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Tizen.Tv.App.CoBA.Components.Source
+{
+    public static partial class ResourceSource
+    {
+    }
+}

@@ -1,0 +1,26 @@
+using System.ComponentModel;
+using Tizen.NUI.BaseComponents;
+using Tizen.TV.FLUX;
+
+
+namespace Tizen.TV.FLUX.Component {
+/// <summary>
+/// The align uses for LayoutItemParam
+/// </summary>
+public enum Aligns : int
+{
+    /// <summary>
+    /// Zero means no alignment; 1 to 9 run row by row from top left.
+    /// </summary>
+    none = 0,
+    TopLeft = 1,
+    TopCenter = 2,
+    TopRight = 3,
+    CenterLeft = 4,
+    Center = 5,
+    CenterRight = 6,
+    BottomLeft = 7,
+    BottomCenter = 8,
+    BottomRight = 9
+}
+}

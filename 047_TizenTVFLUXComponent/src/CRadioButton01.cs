@@ -1,0 +1,23 @@
+using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
+using Tizen.TV.UIGadget.Auto;
+using Tizen.Applications;
+
+namespace Tizen.TV.FLUX.Component
+{
+    /// @ingroup TV_UIGADGET
+    /// @brief class of CRadioButton01
+    /// @since_tizen 7.0
+    /// @}
+    public class CRadioButton01 : SelectionPresetBase
+    {
+        /// @ingroup TV_UIGADGET
+        /// @{
+        /// @brief Constructor of CRadioButton01
+        /// @since_tizen 7.0
+        /// @}
+        public CRadioButton01() : base()
+        {
+        }
+    }
+}

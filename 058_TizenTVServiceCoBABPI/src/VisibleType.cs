@@ -1,0 +1,18 @@
+namespace Tizen.TV.Service.CoBA.BPI
+{
+    /**
+	@brief Visible type
+	@note Window, View
+	*/
+    public enum VisibleType
+    {
+        /*!< The window type */
+        Window,
+
+        /*!< The view type */
+        View,
+
+        /*!< The All type */
+        All,
+    }
+}

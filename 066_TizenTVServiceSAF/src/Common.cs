@@ -1,0 +1,3 @@
+namespace Tizen.TV.Service.SAF
+{
+}

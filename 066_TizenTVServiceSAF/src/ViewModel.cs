@@ -1,0 +1,6 @@
+using Tizen.Applications;
+using static Tizen.Applications.Application;
+
+namespace Tizen.TV.Service.SAF
+{
+}
