@@ -29,10 +29,10 @@ namespace Tizen.TV.Security.Privilege
     /// @endcond
 
     /// <include file="../Tizen.TV.Security.Privilege/API.xml" path="Tizen.TV.Security/API/Cynara" />
-    public static class Cynara
+    public static partial class Cynara
     {
         /// <include file="../Tizen.TV.Security.Privilege/API.xml" path="Tizen.TV.Security/API/CynaraAPIAccessAllowed" />
-        private const int CYNARA_API_ACCESS_ALLOWED = 2;
+        public const int CYNARA_API_ACCESS_ALLOWED = 2;
         /// <summary>
         /// Only allowed results are cached, keyed by label, uid and privilege; the client session
         /// is not part of the key. A denied result is asked again on every call, and entries are

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Tizen.TV.Application.Utility;
+using Tizen.TV.Application;
 
 namespace Tizen.TV.Logger
 {

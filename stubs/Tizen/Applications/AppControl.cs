@@ -1,0 +1,185 @@
+// Stand-in for Tizen.Applications.AppControl, ReceivedAppControl and Bundle: requests and their extra data.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Tizen.Applications
+{
+    public static class AppControlOperations
+    {
+        public const string Default = "http://tizen.org/appcontrol/operation/default";
+        public const string Main = "http://tizen.org/appcontrol/operation/main";
+        public const string View = "http://tizen.org/appcontrol/operation/view";
+    }
+
+    public enum AppControlReplyResult
+    {
+        AppStarted = 1,
+        Succeeded = 0,
+        Failed = -1,
+        Canceled = -2,
+    }
+
+    public delegate void AppControlReplyCallback(AppControl launchRequest, AppControl replyRequest, AppControlReplyResult result);
+
+    public sealed class SafeAppControlHandle : System.Runtime.InteropServices.SafeHandle
+    {
+        public SafeAppControlHandle() : base(IntPtr.Zero, true)
+        {
+        }
+
+        public override bool IsInvalid => handle == IntPtr.Zero;
+
+        protected override bool ReleaseHandle() => true;
+    }
+
+    public class AppControl
+    {
+        public AppControl()
+        {
+        }
+
+        public AppControl(bool enableAppStartedResultEvent)
+        {
+        }
+
+        /// <summary>Wraps a native app control handle; this platform's requests carry no native state.</summary>
+        public AppControl(SafeAppControlHandle handle)
+        {
+        }
+
+        public string Operation { get; set; }
+        public string ApplicationId { get; set; }
+        public string Uri { get; set; }
+        public string Mime { get; set; }
+        public string Category { get; set; }
+        public ExtraDataCollection ExtraData { get; } = new ExtraDataCollection();
+
+        public class ExtraDataCollection
+        {
+            private readonly Dictionary<string, object> items = new Dictionary<string, object>();
+
+            public int Count => items.Count;
+
+            public void Add(string key, string value) => items[key] = value;
+
+            public void Add(string key, IEnumerable<string> value) => items[key] = value.ToList();
+
+            public T Get<T>(string key) => (T)Get(key);
+
+            public object Get(string key)
+            {
+                if (!items.TryGetValue(key, out var value))
+                    throw new KeyNotFoundException(key);
+                return value;
+            }
+
+            public bool TryGet(string key, out string value)
+            {
+                value = items.TryGetValue(key, out var v) ? v as string : null;
+                return value != null;
+            }
+
+            public bool TryGet(string key, out IEnumerable<string> value)
+            {
+                value = items.TryGetValue(key, out var v) ? v as IEnumerable<string> : null;
+                return value != null;
+            }
+
+            public IEnumerable<string> GetKeys() => items.Keys.ToList();
+
+            public bool IsCollection(string key) => items.TryGetValue(key, out var v) && !(v is string);
+
+            public bool Remove(string key) => items.Remove(key);
+        }
+    }
+
+    public class ReceivedAppControl : AppControl
+    {
+        internal ReceivedAppControl(AppControl request, string callerApplicationId)
+        {
+            Operation = request.Operation;
+            ApplicationId = request.ApplicationId;
+            Uri = request.Uri;
+            Mime = request.Mime;
+            Category = request.Category;
+            CallerApplicationId = callerApplicationId;
+            foreach (var key in request.ExtraData.GetKeys())
+            {
+                if (request.ExtraData.IsCollection(key))
+                    ExtraData.Add(key, request.ExtraData.Get<IEnumerable<string>>(key));
+                else
+                    ExtraData.Add(key, request.ExtraData.Get<string>(key));
+            }
+        }
+
+        public string CallerApplicationId { get; }
+
+        public bool IsReplyRequest => false;
+    }
+
+    public enum BundleType
+    {
+        None = -1,
+        String = 1,
+        StringArray = 3,
+        Byte = 2,
+    }
+
+    public class Bundle : IDisposable
+    {
+        private readonly Dictionary<string, object> items = new Dictionary<string, object>();
+
+        public int Count => items.Count;
+
+        public IEnumerable<string> Keys => items.Keys.ToList();
+
+        public bool Contains(string key) => items.ContainsKey(key);
+
+        public void AddItem(string key, string value) => items.Add(key, value);
+
+        public void AddItem(string key, byte[] value) => items.Add(key, value);
+
+        public void AddItem(string key, IEnumerable<string> value) => items.Add(key, value.ToArray());
+
+        public object GetItem(string key)
+        {
+            if (!items.TryGetValue(key, out var value))
+                throw new ArgumentException("no item with key " + key);
+            return value;
+        }
+
+        public T GetItem<T>(string key) => (T)GetItem(key);
+
+        public bool TryGetItem(string key, out string value)
+        {
+            value = items.TryGetValue(key, out var v) ? v as string : null;
+            return value != null;
+        }
+
+        public bool TryGetItem(string key, out byte[] value)
+        {
+            value = items.TryGetValue(key, out var v) ? v as byte[] : null;
+            return value != null;
+        }
+
+        public bool TryGetItem(string key, out IEnumerable<string> value)
+        {
+            value = items.TryGetValue(key, out var v) ? v as string[] : null;
+            return value != null;
+        }
+
+        public BundleType GetItemType(string key)
+        {
+            if (!items.TryGetValue(key, out var v))
+                return BundleType.None;
+            return v is string ? BundleType.String : v is byte[] ? BundleType.Byte : BundleType.StringArray;
+        }
+
+        public bool RemoveItem(string key) => items.Remove(key);
+
+        public void Dispose()
+        {
+        }
+    }
+}

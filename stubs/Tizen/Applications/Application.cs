@@ -1,0 +1,167 @@
+// Stand-in for Tizen.Applications' application classes: Run(args) goes through the app host (AppHost):
+// OnCreate, the launch AppControl to OnAppControlReceived, OnResume (UI apps), the main loop, OnTerminate.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace Tizen.Applications
+{
+    public class ApplicationInfo
+    {
+        internal ApplicationInfo(string applicationId, string packageId)
+        {
+            ApplicationId = applicationId;
+            PackageId = packageId;
+        }
+
+        public string ApplicationId { get; }
+        public string PackageId { get; }
+    }
+
+    /// <summary>The package's folders in the apps folder, each ending in '/', as the TV gives them.</summary>
+    public class DirectoryInfo
+    {
+        private readonly string root;
+
+        internal DirectoryInfo(string packageId)
+        {
+            root = AppHost.PackageRoot(packageId) + "/";
+        }
+
+        private string Sub(string name)
+        {
+            string path = root + name + "/";
+            Directory.CreateDirectory(path);
+            return path;
+        }
+
+        public string Root => root;
+        public string Data => Sub("data");
+        public string Cache => Sub("cache");
+        public string Resource => Sub("res");
+        public string SharedData => Sub("shared/data");
+        public string SharedResource => Sub("shared/res");
+        public string SharedTrusted => Sub("shared/trusted");
+    }
+
+    public abstract class Application : IDisposable
+    {
+        private DirectoryInfo directoryInfo;
+        private ApplicationInfo applicationInfo;
+
+        static Application()
+        {
+            _ = AppHost.Current;
+        }
+
+        public static Application Current { get; private set; }
+
+        public DirectoryInfo DirectoryInfo => directoryInfo ??= new DirectoryInfo(PackageId);
+
+        public ApplicationInfo ApplicationInfo => applicationInfo ??= new ApplicationInfo(AppHost.Current?.ApplicationIds.FirstOrDefault() ?? PackageId, PackageId);
+
+        private static string PackageId => AppHost.Current?.PackageId ?? AppDomain.CurrentDomain.FriendlyName;
+
+        public virtual void Run(string[] args)
+        {
+            Current = this;
+        }
+
+        public virtual void Exit()
+        {
+            AppHost.Quit();
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+        }
+    }
+
+    public class CoreApplication : Application
+    {
+        public event EventHandler Created;
+        public event EventHandler Terminated;
+        public event EventHandler<AppControlReceivedEventArgs> AppControlReceived;
+
+        public override void Run(string[] args)
+        {
+            base.Run(args);
+            AppHost.AddCommand("appcontrol", words =>
+            {
+                var request = new AppControl { Operation = words.Length > 0 ? words[0] : AppControlOperations.Default };
+                AppHost.AddExtraData(request, words.Skip(1));
+                OnAppControlReceived(new AppControlReceivedEventArgs(new ReceivedAppControl(request, "host")));
+            });
+            AppHost.RunLoop(() =>
+            {
+                OnCreate();
+                var launch = new AppControl { Operation = AppControlOperations.Default, ApplicationId = ApplicationInfo.ApplicationId };
+                AppHost.AddExtraData(launch, args ?? new string[0]);
+                OnAppControlReceived(new AppControlReceivedEventArgs(new ReceivedAppControl(launch, ApplicationInfo.ApplicationId)));
+                OnStarted();
+            });
+            OnTerminate();
+        }
+
+        internal virtual void OnStarted()
+        {
+        }
+
+        protected virtual void OnCreate()
+        {
+            Created?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected virtual void OnTerminate()
+        {
+            Terminated?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected virtual void OnAppControlReceived(AppControlReceivedEventArgs e)
+        {
+            AppControlReceived?.Invoke(this, e);
+        }
+    }
+
+    public class ServiceApplication : CoreApplication
+    {
+    }
+
+    public class CoreUIApplication : CoreApplication
+    {
+        public event EventHandler Resumed;
+        public event EventHandler Paused;
+
+        internal override void OnStarted()
+        {
+            OnResume();
+        }
+
+        protected virtual void OnResume()
+        {
+            Resumed?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected virtual void OnPause()
+        {
+            Paused?.Invoke(this, EventArgs.Empty);
+        }
+    }
+
+    public class AppControlReceivedEventArgs : EventArgs
+    {
+        public AppControlReceivedEventArgs(ReceivedAppControl appControl)
+        {
+            ReceivedAppControl = appControl;
+        }
+
+        public ReceivedAppControl ReceivedAppControl { get; }
+    }
+}

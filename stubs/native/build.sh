@@ -1,0 +1,19 @@
+#!/bin/bash
+# Compiles each stand-in C file here into the library its "// install:" line names, where the TV has
+# it, and lays the device's settings files (data/) into <TvRoot>/device. Run by TizenNative.csproj.
+set -euo pipefail
+here=$(cd "$(dirname "$0")" && pwd)
+root=${1:?usage: build.sh <TvRoot>}
+mkdir -p "$root/device"
+cp -r "$here/data/." "$root/device/" 2>/dev/null || true
+for c in "$here"/*.c; do
+  dest=$(sed -n 's|^// install: *||p' "$c" | head -1)
+  [ -n "$dest" ] || continue
+  if [ -e "$dest" ] && ! grep -q TVSTUB-STANDIN "$dest"; then
+    echo "build.sh: $dest is the machine's own library; not replaced" >&2
+    continue
+  fi
+  mkdir -p "$(dirname "$dest")"
+  gcc -shared -fPIC -O1 -Wall -I"$here" -DTV_ROOT="\"$root\"" -o "$dest.tmp.$$" "$c" -lpthread
+  mv -f "$dest.tmp.$$" "$dest"
+done
