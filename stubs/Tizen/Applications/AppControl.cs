@@ -55,6 +55,27 @@ namespace Tizen.Applications
         public string Category { get; set; }
         public ExtraDataCollection ExtraData { get; } = new ExtraDataCollection();
 
+        /// <summary>The launch request, printed as one line; the app host hands it to a handler if one is set.</summary>
+        public static void SendLaunchRequest(AppControl launchRequest)
+        {
+            SendLaunchRequest(launchRequest, null);
+        }
+
+        public static void SendLaunchRequest(AppControl launchRequest, AppControlReplyCallback replyAfterLaunching)
+        {
+            if (launchRequest == null)
+                throw new ArgumentNullException(nameof(launchRequest));
+            string extra = string.Concat(launchRequest.ExtraData.GetKeys().Select(k =>
+                " " + k + "=" + (launchRequest.ExtraData.IsCollection(k) ? string.Join(",", launchRequest.ExtraData.Get<IEnumerable<string>>(k)) : launchRequest.ExtraData.Get<string>(k))));
+            Console.WriteLine("launch request: operation=" + launchRequest.Operation + " app=" + launchRequest.ApplicationId +
+                (launchRequest.Uri != null ? " uri=" + launchRequest.Uri : "") + (launchRequest.Mime != null ? " mime=" + launchRequest.Mime : "") + extra);
+            LaunchRequested?.Invoke(launchRequest);
+            replyAfterLaunching?.Invoke(launchRequest, launchRequest, AppControlReplyResult.AppStarted);
+        }
+
+        /// <summary>Stand-in only: who is told of each launch request (the tests).</summary>
+        public static event Action<AppControl> LaunchRequested;
+
         public class ExtraDataCollection
         {
             private readonly Dictionary<string, object> items = new Dictionary<string, object>();

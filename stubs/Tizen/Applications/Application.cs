@@ -13,10 +13,16 @@ namespace Tizen.Applications
         {
             ApplicationId = applicationId;
             PackageId = packageId;
+            var manifest = PackageManifest.Load(System.IO.Path.Combine(AppHost.PackageRoot(packageId), "tizen-manifest.xml"));
+            if (manifest != null)
+                Metadata = manifest.Metadata;
         }
 
         public string ApplicationId { get; }
         public string PackageId { get; }
+        public IDictionary<string, string> Metadata { get; } = new Dictionary<string, string>();
+        public string ExecutablePath => AppHost.PackageRoot(PackageId) + "/bin/";
+        public string SharedResourcePath => AppHost.PackageRoot(PackageId) + "/shared/res/";
     }
 
     /// <summary>The package's folders in the apps folder, each ending in '/', as the TV gives them.</summary>
