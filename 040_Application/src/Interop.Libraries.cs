@@ -9,5 +9,6 @@ internal static partial class Interop
         public const string AppOperation = "libcapi-appfw-app-operation-tv.so.0";
         public const string Aul = "libaul.so.0";
         public const string AppControl = "libcapi-appfw-app-control.so.0";
+        public const string Screensaver = "libscreensaver.so.0";
     }
 }

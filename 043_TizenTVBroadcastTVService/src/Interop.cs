@@ -1,13 +1,13 @@
 using System.Runtime.InteropServices;
 
-internal static class Interop
+internal static partial class Interop
 {
-    internal static class Libraries
+    internal static partial class Libraries
     {
         public const string dloglib = "/usr/lib/libdlog.so.0.0.0";
     }
 
-    internal static class Logger
+    internal static class Dlog
     {
         private const string tag = "ITVS";
 

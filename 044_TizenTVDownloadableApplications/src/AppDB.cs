@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Interop;
+using static Interop;
 using System.Runtime.InteropServices;
 using Tizen.Applications;
 using Tizen.TV.Application.Utility;
@@ -260,10 +260,9 @@ namespace Tizen.TV.DownloadableApplications
                     AppInfoData structData = Marshal.PtrToStructure<AppInfoData>(app_list);
                     AppList.Add(new DownloadableApp(structData));
                     // Advances by one native struct size per element, so the native list must be a
-                    // contiguous array of AppInfoData. ToInt32 truncates the address to 32 bits,
-                    // so this stepping only holds where pointers fit in 32 bits. For example, with
-                    // a 400-byte struct the third element is read at base + 800.
-                    app_list = (IntPtr)(app_list.ToInt32() + structSize);
+                    // contiguous array of AppInfoData. For example, with a 400-byte struct the
+                    // third element is read at base + 800.
+                    app_list = (IntPtr)(app_list.ToInt64() + structSize);
                 }
                 else
                 {

@@ -1,4 +1,4 @@
-using global::Interop;
+using static global::Interop;
 using Tizen.Applications;
 using Tizen.TV.Application.Utility;
 using System;

@@ -1,4 +1,4 @@
-using Interop;
+using static Interop;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

@@ -5,7 +5,7 @@ using static Interop;
 using static Interop.WASManagerAPI;
 using static Tizen.TV.DownloadableApplications.AppManager;
 
-using Tizen.TV.Applications.Utility;
+using Tizen.TV.Application.Utility;
 using Tizen.Applications;
 
 namespace Tizen.TV.DownloadableApplications
@@ -449,10 +449,9 @@ namespace Tizen.TV.DownloadableApplications
                     AppSyncListData objWithStructNat = Marshal.PtrToStructure<AppSyncListData>(app_list);
                     appList.Add(new MgrAppInfo(objWithStructNat));
                     // The cursor moves one struct size at a time through a contiguous native
-                    // array. ToInt32 keeps only the low 32 bits of the address. For example, with
-                    // a 100-byte struct and a base of 1000, the entries are read at 1000, 1100 and
-                    // 1200.
-                    app_list = new IntPtr(app_list.ToInt32() + structSize);
+                    // array. For example, with a 100-byte struct and a base of 1000, the entries
+                    // are read at 1000, 1100 and 1200.
+                    app_list = new IntPtr(app_list.ToInt64() + structSize);
                     Log.Error(Tag, "app_list" + app_list.ToString() + "list count " + listCount.ToString());
                 }
                 else
@@ -622,10 +621,8 @@ namespace Tizen.TV.DownloadableApplications
                 {
                     switch ((AppManager.CallBackEventType)type)
                     {
-                        case AppManager.CallBackEventType.WAS_EVENT_MULTI_INSTALL_SUCCESS:
-                        case AppManager.CallBackEventType.WAS_EVENT_MULTI_INSTALL_FAILED:
-                        case AppManager.CallBackEventType.WAS_EVENT_MULTI_UNINSTALL_SUCCESS:
-                        case AppManager.CallBackEventType.WAS_EVENT_MULTI_UNINSTALL_FAILED:
+                        case AppManager.CallBackEventType.WAS_EVENT_MULTI_UNINSTALL_COMPLETE:
+                        case AppManager.CallBackEventType.WAS_EVENT_CANCEL_MULTI_UNINSTALL_COMPLETE:
                             registerCallbacks.Remove(index);
                             break;
                     }

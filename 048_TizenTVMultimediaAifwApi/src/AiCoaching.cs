@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Interop;
+using static Interop;
 
 using Tizen;
 using Tizen.Multimedia;

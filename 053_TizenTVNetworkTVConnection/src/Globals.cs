@@ -25,12 +25,12 @@ namespace Tizen.TV.Network.TVConnection
 
     /// <summary>
     /// Built only for its side effect: the constructor throws MethodAccessException when a check
-    /// fails, so creating it first stops the API call before any network change. type false checks
+    /// fails, so creating it first stops the API call before any network change. isModify false checks
     /// the read privilege, true checks the write privilege.
     /// </summary>
     class PriviledgeChecker
     {
-        public PriviledgeChecker(bool type)
+        public PriviledgeChecker(bool isModify)
         {
             // A failed initialize is only logged, not thrown, so the checks below still run
             // against whatever state Cynara is in.
@@ -56,7 +56,7 @@ namespace Tizen.TV.Network.TVConnection
                 }
 
                 /* check privilege for API entrance */
-                if (type == false)
+                if (isModify == false)
                 {
                     cy_privilege = "http://tizen.org/privilege/network.get";
                 }

@@ -1,6 +1,6 @@
 using System;
 using static System.Reflection.MethodBase;
-using Interop;
+using static Interop;
 using Tizen.Network.WiFi;
 using Tizen.Network.Connection;
 

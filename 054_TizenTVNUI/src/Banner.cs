@@ -82,7 +82,7 @@ namespace Tizen.TV.NUI
             /// Please use NormalMaskImageAttrs instead!
             /// </summary>
             [Obsolete("Please do not use! This will be deprecated! Please use NormalMaskImageAttrs instead!")]
-            [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+            [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
             public string NormalMaskImageURL;
 
             /// <summary>
@@ -91,7 +91,7 @@ namespace Tizen.TV.NUI
             /// Please use NormalMaskImageAttrs instead!
             /// </summary>
             [Obsolete("Please do not use! This will be deprecated! Please use NormalMaskImageAttrs instead!")]
-            [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+            [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
             public Rectangle NormalMaskImageBorder;
 
             /// <summary>
@@ -115,7 +115,7 @@ namespace Tizen.TV.NUI
             /// Please use FocusMaskImageAttrs instead!
             /// </summary>
             [Obsolete("Please do not use! This will be deprecated! Please use FocusMaskImageAttrs instead!")]
-            [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+            [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
             public string FocusMaskImageURL;
 
             /// <summary>
@@ -124,7 +124,7 @@ namespace Tizen.TV.NUI
             /// Please use FocusMaskImageAttrs instead!
             /// </summary>
             [Obsolete("Please do not use! This will be deprecated! Please use FocusMaskImageAttrs instead!")]
-            [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+            [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
             public Rectangle FocusMaskImageBorder;
 
             /// <summary>
@@ -1139,7 +1139,7 @@ namespace Tizen.TV.NUI
         /// <summary>
         /// Kept as an empty method; selection animations go through PlayAnimation.
         /// </summary>
-        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
         [Obsolete("Please do not use! This will be deprecated! Please use PlayMotion() instead!")]
         public void Select()
         {

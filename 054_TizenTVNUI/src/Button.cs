@@ -559,7 +559,7 @@ namespace Tizen.TV.NUI
                     // A null size is rejected instead of ignored. UpdateState later copies the
                     // icon size into every state's attributes whenever both dimensions are
                     // non-zero.
-                    throw new System.InvalidOperationException("Wrong size value of icon. It should be a not-null value!");
+                    throw new global::System.InvalidOperationException("Wrong size value of icon. It should be a not-null value!");
                 }
 
                 if (this.btnIcon != null)
@@ -783,7 +783,7 @@ namespace Tizen.TV.NUI
         /// <summary>
         /// Called when button is added to window
         /// </summary>
-        public void OnWindowConnection(System.Object sender, EventArgs e)
+        public void OnWindowConnection(global::System.Object sender, EventArgs e)
         {
             TNLog.I($"[{Name}] " + "enter into button OnStageConnection");;
             // The tooltip is a sibling of the button under the same parent, not a child, so that

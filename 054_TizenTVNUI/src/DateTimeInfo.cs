@@ -74,7 +74,7 @@ namespace Tizen.TV.NUI
         private Attributes attributes = null;
         private Tizen.NUI.BaseComponents.TextLabel text = null;
 
-        private System.DateTime customedDateTime = default(System.DateTime);
+        private global::System.DateTime customedDateTime = default(global::System.DateTime);
         private DataStyle dataStyle = DataStyle.Current;
         private FormatType dataType = FormatType.YearMonthDay;
         private TextAttributes textAttrs = null;
@@ -138,7 +138,7 @@ namespace Tizen.TV.NUI
             }
         }
 
-        public System.DateTime DateTime
+        public global::System.DateTime DateTime
         {
             get
             {
@@ -392,7 +392,7 @@ namespace Tizen.TV.NUI
             TNLog.Info("Update DateTime");
             // If TimeUtil throws in any of the three live styles, the error is only logged and
             // default(DateTime) is formatted and shown in place of a real time.
-            System.DateTime showCurrentDateTime = default(System.DateTime);
+            global::System.DateTime showCurrentDateTime = default(global::System.DateTime);
 
             if (dataStyle == DataStyle.Current)
             {
@@ -400,7 +400,7 @@ namespace Tizen.TV.NUI
                 {
                     showCurrentDateTime = TimeUtil.CurrentTime;
                 }
-                catch (System.Exception e)
+                catch (global::System.Exception e)
                 {
                     TNLog.Error("Exception message: " + e.Message);
                 }
@@ -412,7 +412,7 @@ namespace Tizen.TV.NUI
                     showCurrentDateTime = TimeUtil.CurrentTime;
                     showCurrentDateTime = TimeUtil.ConvertToUtcTime(showCurrentDateTime);
                 }
-                catch (System.Exception e)
+                catch (global::System.Exception e)
                 {
                     TNLog.Error("Exception message: " + e.Message);
                 }
@@ -424,7 +424,7 @@ namespace Tizen.TV.NUI
                     showCurrentDateTime = TimeUtil.CurrentTime;
                     showCurrentDateTime = TimeUtil.ConvertToLocalTime(showCurrentDateTime);
                 }
-                catch (System.Exception e)
+                catch (global::System.Exception e)
                 {
                     TNLog.Error("Exception message: " + e.Message);
                 }

@@ -1,7 +1,6 @@
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using System;
-using Tizen.TV.NUI.GUIBuilder;
 using System.ComponentModel;
 
 namespace Tizen.TV.NUI

@@ -232,7 +232,7 @@ namespace Tizen.TV.NUI
             // returns null.
             if (!IsItemIndexValid(groupIndex, itemIndex))
             {
-                throw new System.ArgumentException("Group index or item index is invalid");
+                throw new global::System.ArgumentException("Group index or item index is invalid");
             }
 
             Item item = GetItem(groupIndex, itemIndex);
@@ -246,7 +246,7 @@ namespace Tizen.TV.NUI
         {
             if (!IsGroupIndexValid(groupIndex))
             {
-                throw new System.ArgumentException("Group index is invalid");
+                throw new global::System.ArgumentException("Group index is invalid");
             }
 
             LinearView.Group group = GetGroup(groupIndex);

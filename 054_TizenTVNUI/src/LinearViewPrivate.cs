@@ -3,7 +3,6 @@
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;
-using Tizen.TV.NUI.GenericComponents;
 using Tizen.NUI;
 using Tizen.NUI.Constants;
 using Tizen.NUI.Binding;

@@ -32,7 +32,7 @@ namespace Tizen.TV.NUI
 
         string GetFormattedLogString(string logLevel, string s, string memberName, string filePath, int lineNumber, int threadId, long time)
         {
-            return string.Format("[{0}][{1}][{2}][{3}({4})][{5}] {6}", logLevel, time, threadId, memberName, lineNumber, System.IO.Path.GetFileName(filePath), s);
+            return string.Format("[{0}][{1}][{2}][{3}({4})][{5}] {6}", logLevel, time, threadId, memberName, lineNumber, global::System.IO.Path.GetFileName(filePath), s);
         }
     }
 #endif // TIZEN_LOG
@@ -42,35 +42,35 @@ namespace Tizen.TV.NUI
 
         public static void V(string s, [CallerMemberName] string memberName = "", [CallerFilePath] string filePath = "", [CallerLineNumber] int lineNumber = 0)
         {
-            logger?.Print(LogLevel.Verbose, "V", s, memberName, filePath, lineNumber, System.Environment.CurrentManagedThreadId, System.DateTimeOffset.Now.ToUnixTimeSeconds());
+            logger?.Print(LogLevel.Verbose, "V", s, memberName, filePath, lineNumber, global::System.Environment.CurrentManagedThreadId, global::System.DateTimeOffset.Now.ToUnixTimeSeconds());
         }
 
         public static void D(string s, [CallerMemberName] string memberName = "", [CallerFilePath] string filePath = "", [CallerLineNumber] int lineNumber = 0)
         {
-            logger?.Print(LogLevel.Debug, "D", s, memberName, filePath, lineNumber, System.Environment.CurrentManagedThreadId, System.DateTimeOffset.Now.ToUnixTimeSeconds());
+            logger?.Print(LogLevel.Debug, "D", s, memberName, filePath, lineNumber, global::System.Environment.CurrentManagedThreadId, global::System.DateTimeOffset.Now.ToUnixTimeSeconds());
         }
 
         public static void I(string s, [CallerMemberName] string memberName = "", [CallerFilePath] string filePath = "", [CallerLineNumber] int lineNumber = 0)
         {
-            logger?.Print(LogLevel.Information, "I", s, memberName, filePath, lineNumber, System.Environment.CurrentManagedThreadId, System.DateTimeOffset.Now.ToUnixTimeSeconds());
+            logger?.Print(LogLevel.Information, "I", s, memberName, filePath, lineNumber, global::System.Environment.CurrentManagedThreadId, global::System.DateTimeOffset.Now.ToUnixTimeSeconds());
         }
 
         public static void W(string s, [CallerMemberName] string memberName = "", [CallerFilePath] string filePath = "", [CallerLineNumber] int lineNumber = 0)
         {
-            logger?.Print(LogLevel.Warning, "W", s, memberName, filePath, lineNumber, System.Environment.CurrentManagedThreadId, System.DateTimeOffset.Now.ToUnixTimeSeconds());
+            logger?.Print(LogLevel.Warning, "W", s, memberName, filePath, lineNumber, global::System.Environment.CurrentManagedThreadId, global::System.DateTimeOffset.Now.ToUnixTimeSeconds());
         }
 
 #if TV_NUI_ERROR
         public static void E(string s, [CallerMemberName] string memberName = "", [CallerFilePath] string filePath = "", [CallerLineNumber] int lineNumber = 0)
         {
-            logger?.Print(LogLevel.Error, "E", s, memberName, filePath, lineNumber, System.Environment.CurrentManagedThreadId, System.DateTimeOffset.Now.ToUnixTimeSeconds());
+            logger?.Print(LogLevel.Error, "E", s, memberName, filePath, lineNumber, global::System.Environment.CurrentManagedThreadId, global::System.DateTimeOffset.Now.ToUnixTimeSeconds());
         }
 #endif
 
 #if TV_NUI_PERFORMANCE
         public static void P(string s, [CallerMemberName] string memberName = "", [CallerFilePath] string filePath = "", [CallerLineNumber] int lineNumber = 0)
         {
-            logger?.Print(LogLevel.Performance, "P", s, memberName, filePath, lineNumber, System.Environment.CurrentManagedThreadId, System.DateTimeOffset.Now.ToUnixTimeSeconds());
+            logger?.Print(LogLevel.Performance, "P", s, memberName, filePath, lineNumber, global::System.Environment.CurrentManagedThreadId, global::System.DateTimeOffset.Now.ToUnixTimeSeconds());
         }
 #endif
     }

@@ -44,7 +44,7 @@ namespace Tizen.TV.Service.CoBA.Common
 				return _PATH_SHARED_TRUSTED;
 			}
 		}
-		public static void Initialize(String packageName, Tizen.Applications.DirectoryInfo info)
+		public static void Initialize(String packageName, Tizen.Applications.DirectoryInfo info = null)
 		{
 			// Only the first call takes effect; a later call with another package name is ignored.
 			if (initialized)

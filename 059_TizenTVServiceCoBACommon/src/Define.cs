@@ -46,6 +46,14 @@ namespace Tizen.TV.Service.CoBA.Common
     public delegate void DelegateJob(object obj);
     public delegate object WorkerTask(object obj);
 
+    /// <summary>
+    /// A job whose Update runs with the object it was queued with (FSLogger's lazy init job).
+    /// </summary>
+    public abstract class UpdatableJob
+    {
+        public abstract void Update(object obj);
+    }
+
     public interface IFSGlobalHandler
     {
         void OnDownloadComponet(FSDownloadManager.FSUrl url, FSDLResult success);

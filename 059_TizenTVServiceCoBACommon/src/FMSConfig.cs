@@ -150,6 +150,7 @@ namespace Tizen.TV.Service.CoBA.Common
             fmsBoolKey.Add(FSConfigAdapter.BoolKey.CxCoreIrOneRemote, "com.quavilor/featureconf/cx_core_ir_one_remote");
             fmsBoolKey.Add(FSConfigAdapter.BoolKey.AnimationSupport, "com.quavilor/featureconf/uifw.support_animation");
             fmsBoolKey.Add(FSConfigAdapter.BoolKey.B2bOptionSupport, "com.quavilor/featureconf/product.b2b_option_support");
+            fmsBoolKey.Add(FSConfigAdapter.BoolKey.IR_REMOTE_CONTROL, "com.quavilor/featureconf/ir_remote_control");
         }
 
         /// <summary>
@@ -183,6 +184,7 @@ namespace Tizen.TV.Service.CoBA.Common
             fmsIntKey.Add(FSConfigAdapter.IntKey.PerfMode, "com.quavilor/featureconf/bootservice.perf_mode");
             fmsIntKey.Add(FSConfigAdapter.IntKey.FlashSize, "com.quavilor/featureconf/flash_size");
             fmsIntKey.Add(FSConfigAdapter.IntKey.TheWallVersion, "com.quavilor/featureconf/the_wall_version");
+            fmsIntKey.Add(FSConfigAdapter.IntKey.BroadcastStandard, "com.quavilor/featureconf/broadcast_standard");
         }
 
         /// <summary>
@@ -238,6 +240,9 @@ namespace Tizen.TV.Service.CoBA.Common
             RatingLock = 12,                      /** Indication for Rating Lock : visible -1, input block -2 and no block 0 */
             AutoInitializeDone = 1001,            /** Apply CP default settings done */
             HotelFactoryMode = 1002,              /** If factory mode key is blocking or not. 0:not blocked, 1:blocked */
+            KEY_AVAILABLE_PINCODE_RESTRICT = 13,        /** Vconf db/menu/system/available_pincode_restrict */
+            PVR_DESTROYED = 14,                         /** Vconf memory/pvr/destroyed */
+            SET_TLITE_SYS_INITIALTUNING_COMPLETED = 15, /** Vconf db/tlite/sys/initial_tuning_completed */
             CommonKeyEnd = 2000,                  /* Do NOT use - For key range block */
 
             /// <summary>
@@ -281,7 +286,34 @@ namespace Tizen.TV.Service.CoBA.Common
             FMSKeyStart = 5001,                     /* Do NOT use - For key range block */
             VoiceRecognitionSupported = 5002,       /** Support of Voice Recognition */
             PvrSupported = 5003,                    /** Support of recording a program */
+            IR_REMOTE_CONTROL = 5004,                   /** Feature com.quavilor/featureconf/ir_remote_control */
             FMSKeyEnd = 8000,                       /* Do NOT use - For key range block */
+
+            /// <summary>
+            /// The names the callers use for the keys above: each is the same key, stored once.
+            /// </summary>
+            ATT_EUR_HEADER = PartnerRelease,
+            IS_RUNNING_FOR_CP = PartnerRelease,
+            BlockChannelLockStatus = ChannelLock,
+            BlockProgramStatus = RatingLock,
+            CONFIG_BOOL_SUPPORT_OPTICAL = SpdifSupport,
+            CobaTTSOn = Tts,
+            CobaTTsOn = Tts,
+            TTS = Tts,
+            TTS_ON = Tts,
+            TtsOn = Tts,
+            FS_KEY_SYSTEM_MBR_SUPPORT_MODE_BOOL = MbrSupport,
+            IS_AMBIENT_TV_SUPPORT = AmbientScreenSupport,
+            IS_FRAMETV = FrameTv,
+            KEY_AUTO_MOTION_MODE_SUPPORT = AutoMotionPlusSupport,
+            KEY_VALSALIN_ISRUNNING = ValsalinVodRunning,
+            MPS_IR_BLASTERING_SUPPORT_SETTING = CxCoreIrBlasting,
+            SUPPORT_IRBLASTING_CORE = CxCoreIrBlasting,
+            MPS_IR_ONE_REMOTE_SUPPORT_SETTING = CxCoreIrOneRemote,
+            SUPPORT_ONE_REMOTE_CONTROL = CxCoreIrOneRemote,
+            SETTING_COLOR_SPACE_SUPPORT = ColorSpaceSupport,
+            SUPPORT_HDMI_AUTO_DETECT = HotPlugAutoDetectSupport,
+            TW_BLE_REMOTE_CONTROL = BtProfileBtSmartRc,
         }
 
         /// <summary>
@@ -366,6 +398,54 @@ namespace Tizen.TV.Service.CoBA.Common
             AlarmMode = 1003,                                          /** Indication for AlarmMode Indication */
             OntimerManual = 1004,                                      /** Indication for make manual ontimer display */
             OntimerId = 1005,                                          /** Indication for getting ontimer displayed setting value */
+            KEY_AGREED_DISCLAIMER = 72,                 /** Vconf db/homedatacontrol/disclaimer_agreed */
+            DISCLAIMER_IS_REVISED = 73,                 /** Vconf db/homedatacontrol/disclaimer_is_revised */
+            SETUP_STATE_DS = 74,                        /** Vconf db/setup/state_ds */
+            AUDIO_CENTER_SPK = 75,                      /** Vconf db/menu/sound/center_speaker */
+            AUDIO_OUT_MODE = 76,                        /** Vconf db/menu/sound/audio_out_mode */
+            AVOC_PICTURE_APC_SET = 77,                  /** Vconf db/avoc/picture/apc_set */
+            AmbProfile_Mode = 78,                       /** Vconf db/ambient/profile_mode */
+            BOOTING_SERVICE_STATE = 79,                 /** Vconf memory/bootservice/state */
+            BRIGHTNESS_CONTRAST = 80,                   /** Vconf db/menu/picture/brightness_contrast */
+            CONFIG_INT_ALL_PARENTAL_CONTROL = 81,       /** Vconf db/setappl/parental_control */
+            CONTAINER_SHOW = 82,                        /** Vconf memory/firstscreen/container_show */
+            CONTENT_INFO = 83,                          /** Vconf memory/avoc/content_info */
+            CURRENT_INPUT_SOURCE = 84,                  /** Vconf memory/tvs/current_input_source */
+            DEBUGPOPUP_COLOR = 85,                      /** Vconf db/coba/debugpopup/color */
+            EVENT_TV_SOUND_OUTPUT_MODE_CHANGED = 86,    /** Vconf memory/sound/output_mode_changed */
+            MSG_TCON_RESET = 87,                        /** Vconf memory/tcon/reset */
+            MultiRoomPushDirect = 88,                   /** Vconf memory/acm/multiroom-push-direct */
+            HCAST_DXA_ENABLE = 89,                      /** Vconf db/hybridcast/dxa_enable */
+            HDMI_CEC = 90,                              /** Vconf db/menu/system/hdmi_cec */
+            IDLE_BOOT = 91,                             /** Vconf memory/boot/idle_boot */
+            INPUT_SOURCELIST_SETUP_CURRENT_SOURCE_TYPE = 92, /** Vconf memory/sourcelist/setup_current_source_type */
+            IS_3D_COLLOBATION_SUPPORTED = 93,           /** Vconf memory/sound/3d_collaboration_supported */
+            IS_BT_SPEAKER_CONNECTING = 94,              /** Vconf memory/bluetooth/bt_speaker_connecting */
+            IS_SUPPORT_GO_REMOVE_APP = 95,              /** Vconf db/eden/apps/support_remove_app */
+            IS_TVTOMOBILE = 96,                         /** Vconf memory/multiscreen/tv_to_mobile */
+            KC_EDENVIEW_VSCMDKEY_NUM = 97,              /** Vconf memory/edenview/vscmdkey_num */
+            KEY_AUDIO_LANGUAGE_LIST_INT = 98,           /** Vconf memory/coreapp_service/audio_language_list */
+            KEY_DTV_SOUNDMODE = 99,                     /** Vconf db/menu/sound/dtv_soundmode */
+            KEY_SIGNAL_INFO_INT = 100,                  /** Vconf memory/tvs/signal_info */
+            MENU_FOCUSED_INDEX = 101,                   /** Vconf memory/eden/menu_focused_index */
+            MSO_NUM_OF_SERVICE = 102,                   /** Vconf db/mw/mso_number_of_services */
+            OOBE_START_FLAG = 103,                      /** Vconf db/wizard/oobe_start_flag */
+            OOBE_STATUS = 104,                          /** Vconf db/wizard/oobe_ending_status */
+            OSU_TYPE_MIGRATION = 105,                   /** Vconf memory/osu/type_migration */
+            ScreenMode = 106,                           /** Vconf db/menu/picture/pip/screen_mode */
+            PRIVACY_RESET_COUNTER = 107,                /** Vconf db/smarthub/reset/privacy_counter */
+            SETTING_CAPTION_STATUS = 108,               /** Vconf memory/caption/status */
+            SI_STANDBY_HOTPLUG_T4 = 109,                /** Vconf memory/sysman/standby_hotplug_t4 */
+            SMARTHUB_RESET_COUNT = 110,                 /** Vconf db/smarthub/reset/count */
+            SOURCE_SETTING_FIRST_EXECUTION = 111,       /** Vconf db/eden/source/setting_first_execution */
+            SYS_CURRENT_DTV_CAPABILITY = 112,           /** Vconf memory/tvs/current_dtv_capability */
+            SYS_STANDALONE_MODE = 113,                  /** Vconf db/system/standalone_mode */
+            SettingMenuLanguage = 114,                  /** Vconf db/menu/system/menu_language_index */
+            TOAST_MESSAGE = 115,                        /** Vconf memory/sound/toast_message */
+            USAGE_PICTURE_MODE_ECO_SETTING = 116,       /** Vconf db/menu/picture/eco_setting */
+            USAGE_SCREEN_OFF = 117,                     /** Vconf memory/picture/screen_off */
+            VCONF_KEY_TV_ON_OFF_FLAG = 118,             /** Vconf memory/sysman/tv_on_off_flag */
+            WiredStatus = 119,                          /** Vconf memory/network/wired_status */
             CommonKeyEnd = 2000,                                       /* Do NOT use. For key range block */
 
             /// <summary>
@@ -420,7 +500,104 @@ namespace Tizen.TV.Service.CoBA.Common
             /// </summary>
             FMSKeyStart = 5001,                                         /* Do NOT use. For key range block*/
             TheWallVersion = 5002,
+            BroadcastStandard = 5003,                   /** Feature com.quavilor/featureconf/broadcast_standard */
             FMSKeyEnd = 7000,                                           /* Do NOT use. For key range block*/
+
+            /// <summary>
+            /// The names the callers use for the keys above: each is the same key, stored once.
+            /// </summary>
+            AOD_ACCOUNT_LOGIN = SsoLoginStatus,
+            SSO_SIGN_IN = SsoLoginStatus,
+            ATT_AGREE = KEY_AGREED_DISCLAIMER,
+            EDENVIEW_AGREE = KEY_AGREED_DISCLAIMER,
+            DISCLAIMER_AGREE = KEY_AGREED_DISCLAIMER,
+            DISCLAIMER_ACCEPT_UI_DEFAULT = DefaultDisclaimerAgree,
+            DISCLAIMER_REVISED_TYPE = DisclaimerRevise,
+            CEC_EXT_SPEAKER_HANDSHAKING = ExtSpkHandShaking,
+            EXT_SPEAKER_HANDSHAKING = ExtSpkHandShaking,
+            CIS_BLOCK = CisBlock,
+            COBA_INT_DTV_COUNTRY_CODE = CountrySetting,
+            COUNTRY_SETTING = CountrySetting,
+            KEY_COUNTRY_SETTING = CountrySetting,
+            KEY_COUNTRY = Country,
+            SETUP_COUNTRY = Country,
+            MBR_COUNTRY_INT = Country,
+            COBA_INT_PVR_SUPPORTED = PvrSupported,
+            COBA_INT_SLIVE_CHANNEL_COUNT = NumOfVirtualService,
+            VC_NUM_OF_VIRTUAL_SERVICE = NumOfVirtualService,
+            VCONFKEY_SETAPPL_PARENTAL_CONTROL_INT = CONFIG_INT_ALL_PARENTAL_CONTROL,
+            CONFIG_INT_HP_LINE_OUT = MrtHpLine,
+            MrthpLine = MrtHpLine,
+            CONFIG_INT_RETAIL_MODE = UseMode,
+            STORE_MODE = UseMode,
+            IS_COMMERCIAL_USEMODE = UseMode,
+            USE_MODE = UseMode,
+            CONFIG_KEY_TIZEN_VERSION = TizenYear,
+            DALDATRA_GUI_SHOW = CONTAINER_SHOW,
+            CobaEnlargeOn = FocusZoom,
+            ENLARGE = FocusZoom,
+            CobaHighContrastOn = HighContrast,
+            HIGHCONTRAST = HighContrast,
+            ConfigIntCoreAppStatus = CoreAppStatus,
+            KEY_CORE_APP_STATUS_INT = CoreAppStatus,
+            ConfigIntCurrentSbtLanguage = CurrentSbtLanguage,
+            ConfigIntSettingSubtitleIndex = SubtitleLanguage,
+            ConfigIntSettingSubtitleMode = SubtitleMode,
+            ConfigIntSettingSubtitleOnOff = SubtitleStatus,
+            DESKTOP_RESOLUTION_HEIGHT = PanelResolutionHeight,
+            RESTORED_ICON_RESOLUTION = PanelResolutionHeight,
+            VIDEO_RESOLUTION = PanelResolutionHeight,
+            TM_RESOLUTION = PanelResolutionHeight,
+            TumUhdResolution = PanelResolutionHeight,
+            DEVICE_TYPE = TvModelType,
+            DRM_INSTALLER = AppDrmInstaller,
+            EPG_DTV_TYPE_CUR_INT = DtvType,
+            EPG_IN_EPG = GuideShow,
+            FAST_APP_BOOTING = AppBooting,
+            USER_AUTOSTART_APP = SmartHubAutoStart,
+            SmartHub_AutoStart = SmartHubAutoStart,
+            FIRST_SCREEN_MODE = FirstScreenState,
+            FIRST_SCREEN_STATE = FirstScreenState,
+            FIRST_SCREEN_STATUS = FirstScreenState,
+            FIRST_SCREEN_RESET = FirstScreenReset,
+            MSG_FIRST_SCREEN_RESET_READY = FirstScreenResetReady,
+            MSG_SMART_HUB_RESET_EVENT = SmartHubResetEvent,
+            FSCONFIG_KEY_SPEAKER = MultiRoomChange,
+            MultiRoomLinkSpeakerLoading = MultiRoomChange,
+            FSCONFIG_PLATFORM_HDMI_NUMS = NumberOfHdmi,
+            FS_KEY_SYSTEM_SENSEHDMI1_INT = Hdmi1,
+            FS_KEY_SYSTEM_SENSEHDMI2_INT = Hdmi2,
+            FS_KEY_SYSTEM_SENSEHDMI3_INT = Hdmi3,
+            FS_KEY_SYSTEM_SENSEHDMI4_INT = Hdmi4,
+            FS_KEY_SYSTEM_SENSEHDMI5_INT = Hdmi5,
+            FS_KEY_SYSTEM_SENSEHDMI6_INT = Hdmi6,
+            INT_TV_DDR_MEM_SIZE = DdrMemorySize,
+            SysInfoDdrGrade = DdrMemorySize,
+            IS_AUTO_DETECTION_WIZARD_SUPPORT = WizardAutoDetectStart,
+            IS_EMULATION = SdkEmulator,
+            IS_TV_TO_MOBILE = IS_TVTOMOBILE,
+            VOICEKEY = KC_EDENVIEW_VSCMDKEY_NUM,
+            KEY_AUDIO_LANGUAGE_INDEX_INT = CurrentAudioLanguage,
+            KEY_NUM_OF_ATV = NumberOfAtv,
+            KEY_NUM_OF_DTV = NumberOfDtv,
+            PROPERTY_CHANNEL_NUMOFDTV_INT = NumberOfDtv,
+            KEY_REGION_KIND = RegionKind,
+            REGION_KIND = RegionKind,
+            KEY_SLEEPTIMER_SAVETIME = SleepTimerSaveTime,
+            KEY_VALSALIN_ISRUNNING = ValsalinVodRunning,
+            NO_NEED_WIZARD = NeedSetupWizard,
+            NeedSetupWizardCheck = NeedSetupWizard,
+            PICTURE_SIZE = MMCurrentPictureSize,
+            PLAYER_PICTURE_SIZE = MMCurrentPictureSize,
+            PLAYER_PICTURE_SIZE_TYPE = MMCurrentPictureSize,
+            PIP_MAX_NUMBER = NumberOfDisplay,
+            PipMode = PipOnOff,
+            PRELOADING_COUNT = NumberOfPreloading,
+            QUICK_SETTING = EdenQuickSetting,
+            ROTATION_STATE = RotationState,
+            SA_SYSTEM_MIRROR_IOT_SERVER_STATE = IotThingStatus,
+            SETTING_CAPTION_ON_OFF = Caption,
+            System_App_Window_Id = FsWindowId,
         }
 
         /// <summary>
@@ -504,6 +681,65 @@ namespace Tizen.TV.Service.CoBA.Common
             Hdmi6DetectState = 73,                          /** Not Used. Instead, use Tizen ExternalInput service */
             ServiceProviderInfo = 74,                       /** Service provider information */
             CloneResult = 1001,
+            ACCELERATOR_APP = 75,                       /** Vconf db/eden/accelerator_app */
+            AOD_CALLBACK_STATUS = 76,                   /** Vconf memory/aod/callback_status */
+            BNR_SERVER_URL = 77,                        /** Vconf db/bnr/server_url */
+            CHANNELTEMPLATE_MODE_CURRENT_CHANNEL = 78,  /** Vconf memory/channeltemplate/current_channel */
+            LIVETV_MODE_CURRENT_CHANNEL = 79,           /** Vconf memory/livetv/current_channel */
+            RECENTLY_LIVETV_MODE = 80,                  /** Vconf memory/livetv/recently_mode */
+            CHANNEL_CH_UPDATE_INFO = 81,                /** Vconf memory/channel/ch_update_info */
+            CLOCK_OPTION = 82,                          /** Vconf db/clock/option */
+            MA_TM_MODELCODE = 83,                       /** Vconf db/comss/modelcode */
+            COMMON_SETTING_CONFIG_FILE_PATH = 84,       /** Vconf db/coba/common_setting_config_file_path */
+            CONFIG_KEY_EXT011_EXTERNALDIR = 85,         /** Vconf db/eden/ext011/external_dir */
+            CONNECTED_STB_DEVICE_NAME = 86,             /** Vconf memory/mbr/connected_stb_device_name */
+            CSCONFIG_NAME_AUTADAPTIVECAREINFO = 87,     /** Vconf db/mw/autoadaptive_care_info */
+            CURRENT_FOCUSED_COMP = 88,                  /** Vconf memory/eden/current_focused_comp */
+            DEBUGPOPUP_COLOR_KEY_NAME = 89,             /** Vconf db/coba/debugpopup/key_name */
+            DEFAULT_BROWSER_COMPONENT_ID = 90,          /** Vconf db/eden/default_browser_component_id */
+            DTV_PLAYING_CHANNEL = 91,                   /** Vconf memory/tv-viewer/playing_channel */
+            EDENVIEW_START_TRIGGER_EVENT = 92,          /** Vconf db/edenview/start_trigger_event */
+            EDEN_SWITCH_STATUS = 93,                    /** Vconf memory/eden/switch_status */
+            FACTORY_MODE = 94,                          /** Vconf memory/factory/mode */
+            FALLBACK_LANGUAGE = 95,                     /** Vconf db/menu_widget/fallback_language */
+            FS_KEY_BRAND_STB_COMMAND_STR = 96,          /** Vconf db/mbr/brand_stb_command */
+            FS_KEY_BRAND_STB2_COMMAND_STR = 97,         /** Vconf db/mbr/brand_stb2_command */
+            FS_QA_HIDE_BOTTOM_SHADOW_ANIMATION = 98,    /** Vconf db/eden/qa/hide_bottom_shadow_animation */
+            HCAST_DXA_SERVER_URL = 99,                  /** Vconf db/hybridcast/dxa_server_url */
+            HDMI_ENHANCED_FORMAT = 100,                 /** Vconf db/menu/external/hdmi_enhanced_format */
+            SETTING_ALL_MENU_SOURCE_HDMI = 101,         /** Vconf memory/menu/source_hdmi */
+            INPUT_SOURCELIST_SETUP_STB_NAME = 102,      /** Vconf memory/sourcelist/setup_stb_name */
+            LAST_ORIGINATOR_ID = 103,                   /** Vconf memory/tvs/last_originator_id */
+            LAUNCHED_APP = 104,                         /** Vconf memory/eden/launched_app */
+            LAUNCHER_UI = 105,                          /** Vconf db/eden/launcher_ui */
+            LOADING_UI_INSTALL_COMPLETE = 106,          /** Vconf memory/was/loading_ui_install_complete */
+            LastViewType = 107,                         /** Vconf memory/edenview/last_view_type */
+            ME_STATUS = 108,                            /** Vconf memory/me/status */
+            MULTIVIEW_INFO = 109,                       /** Vconf memory/multiview/info */
+            NSP_NOTI_ITEM_QUEUE = 110,                  /** Vconf memory/nsp/noti_item_queue */
+            OUID = 111,                                 /** Vconf db/comss/ouid */
+            PAN_USR_TVPLUS_INSTALLED_PKG_NAME = 112,    /** Vconf memory/tvplus/installed_pkg_name */
+            PAN_USR_TVPLUS_INSTALLED_TPK_NAME = 113,    /** Vconf memory/tvplus/installed_tpk_name */
+            WIZARD_COMPLETE_MODE = 114,                 /** Vconf memory/wizard/wizard_complete_mode */
+            PREINSTALLED_APPS_LIST = 115,               /** Vconf db/eden/preinstalled_apps_list */
+            REGIONAL_MVPD_ID = 116,                     /** Vconf db/mvpd_list/regional_mvpd_id */
+            REMOTE_TYPE = 117,                          /** Vconf memory/bluetooth/remote_type */
+            REMOTE_VERSION = 118,                       /** Vconf memory/bluetooth/remote_version */
+            SETTING_OUTPUT_AVAIL_VOLUME_OPERATION = 119, /** Vconf memory/sound/output_avail_volume_operation */
+            SOURCE_CHANGED_BY = 120,                    /** Vconf memory/tvs/source_changed_by */
+            SOURCE_SETTING_MODE = 121,                  /** Vconf memory/eden/source/setting_mode */
+            STARTUP_MSO_INFO = 122,                     /** Vconf db/mw/startup_mso_info */
+            STR_ADDED_WEBAPP_ID = 123,                  /** Vconf memory/was/added_webapp_id */
+            STR_APP_LIST_CHANGE = 124,                  /** Vconf memory/was/app_list_change */
+            SYS_VISIBLE_CUSTOMIZED_BRANDNAME_FOR_TV_SLASH_STB = 125, /** Vconf memory/sourcelist/customized_brandname */
+            TIMESHIFT_PATH = 126,                       /** Vconf db/pvr/timeshift_path */
+            TVPLUS_CHANNEL_CHANGER_SHOW = 127,          /** Vconf memory/tvplus/channel_changer_show */
+            TVPLUS_INSTALLED_KEYWORD = 128,             /** Vconf memory/tvplus/installed_keyword */
+            TVPLUS_UNINSTALLED_KEYWORD = 129,           /** Vconf memory/tvplus/uninstalled_keyword */
+            TVPLUS_LIVE_LAST_EXPOSED_EDEN_APP_TYPE = 130, /** Vconf db/tvplus/live_last_exposed_eden_app_type */
+            TVPLUS_READY = 131,                         /** Vconf memory/tvplus/ready */
+            VCONFKEY_AMBIENTD_CONFIG = 132,             /** Vconf db/ambientd/config */
+            XML_STATUS = 133,                           /** Vconf memory/firstscreen/xml_status */
             CommonKeyEnd = 2000,                            /* Do NOT use. For key range block*/
 
             /// <summary>
@@ -525,6 +761,99 @@ namespace Tizen.TV.Service.CoBA.Common
             FMSKeyStart = 4001,                                      /* Do NOT use. For key range block */
             ChipSet = 4002,                                          /** ChipSet model name e.g) 8897_HEVC, etc */
             FMSKeyEnd = 6000,                                        /* Do NOT use. For key range block */
+
+            /// <summary>
+            /// The names the callers use for the keys above: each is the same key, stored once.
+            /// </summary>
+            AodState = PortlandStatus,
+            AodCurrentStatus = PortlandStatus,
+            AODStatus = PortlandStatus,
+            VCONFKEY_AOD = PortlandStatus,
+            AodLatestStatus = PortlandStatus,
+            AOD_CONTENT_LAST_PREVIEW_FOCUS = PortlandStatus,
+            DICTIONARY = PortlandStatus,
+            APP_INSTALL_CHANGED = AppInstall,
+            INSTALLED_APP = AppInstall,
+            VALUE_WAS_APP_INSTALL = AppInstall,
+            UNINSTALLED_APP = AppUnInstall,
+            VALUE_WAS_APP_UNINSTALL = AppUnInstall,
+            APP_RECENT = AppRecentChanged,
+            VALUE_WAS_APP_RECENT = AppRecentChanged,
+            ATOKEN = Atoken,
+            ATT_COUNTRY = CountryCode,
+            COBA_STR_COUNTRY_CODE = CountryCode,
+            COUNTRYCODE = CountryCode,
+            COUNTRY_CODE = CountryCode,
+            CONFIG_KEY_SALES_COUNTRY_CODE = CountryCode,
+            MA_TM_COUNTRYCODE = CountryCode,
+            NETWORK_COUNTRY_CODE = CountryCode,
+            START_COUNTRY_CODE = CountryCode,
+            BtMsgType = BtMessage,
+            COBA_SEL_MVPD = SelectedMvpd,
+            SELECTED_MVPD_ID = SelectedMvpd,
+            TUNER_CONFIG_SELECTED_MVPD = SelectedMvpd,
+            TVPLUS_SELECTED_MVPD = SelectedMvpd,
+            COMBINED_MODEL_ID_STR = ModelId,
+            CONFIG_KEY_MODEL_ID = ModelId,
+            MODELID = ModelId,
+            MODEL_ID = ModelId,
+            ModelID = ModelId,
+            SYS_MODELNAME = ModelId,
+            MODEL_CODE = MA_TM_MODELCODE,
+            CONFIG_KEY_TVPLUS_LAUNCH_PATH = TvPlusCaller,
+            CSCONFIG_NAME_MSOCONFIGINFO = MsoConfig,
+            CURRENT_SOURCE = CurrentSource,
+            CURRENT_SOURCE_INFO = CurrentSource,
+            ConnectedBtDevice = BtDevice,
+            DISCLAIMER_AGREE = DisclaimerAgree,
+            EDEN_SHOW_STATE = EdenShowStatus,
+            EDEN_SHOW_STATUS = EdenShowStatus,
+            EXTERNAL_SPEAKER_NAME = ReceiverDevice,
+            ReceiverName = ReceiverDevice,
+            FS_CONFIG_MENU_LANGUAGE = MenuLanguage,
+            MENU_LANGUAGE = MenuLanguage,
+            KEY_SYSTEM_INFOMATION_CURRENT_LANGUAGE = MenuLanguage,
+            SYSTEM_LANGUAGE = MenuLanguage,
+            SYSTEM_LANGUAGE_LOCALE = MenuLanguage,
+            SYSTEM_TEXT_SUPPORT_LANGUAGE = MenuLanguage,
+            ThisDeviceLanguage = MenuLanguage,
+            FS_KEY_SYSTEM_SENSEHDMI1_STATE_STR = Hdmi1DetectState,
+            FS_KEY_SYSTEM_SENSEHDMI2_STATE_STR = Hdmi2DetectState,
+            FS_KEY_SYSTEM_SENSEHDMI3_STATE_STR = Hdmi3DetectState,
+            FS_KEY_SYSTEM_SENSEHDMI4_STATE_STR = Hdmi4DetectState,
+            FS_KEY_SYSTEM_SENSEHDMI5_STATE_STR = Hdmi5DetectState,
+            FS_KEY_SYSTEM_SENSEHDMI6_STATE_STR = Hdmi6DetectState,
+            IS_AUTO_SOURCE_DETECT = SupportAutoDetect,
+            KC_EDENVIEW_VSCMDKEY_ACTION = VoiceControlAction,
+            VOICEKEY = VoiceControlAction,
+            KEY_LAUNCHER_LIST = LauncherList,
+            KEY_MAKE_YOUR_SMARTHUB = MakeYourSmartHub,
+            MYSH = MakeYourSmartHub,
+            KEY_SCREENSHARING_INFO = MultiScreenInfo,
+            MULTISCREEN_STATUS = MultiScreenStateInfo,
+            KEY_SLEEPTIMER_REMAIN_TIME = SleepTimerTime,
+            LAST_SERVICE = LastService,
+            LAST_SERVICE_APP = LastServiceAppBooting,
+            LAST_SERVICE_APP_RESUME = LastServiceAppResume,
+            MANUFACTURER = Manufacturer,
+            MOST_RECENT_FG_APP_INFO = MostRecentFg,
+            PLAYER_PICTURE_SIZE_GET = MMPictureSizeControl,
+            PLAYER_SIZE_CONTROLL = MMPictureSizeControl,
+            PLAYER_SIZE_CONTROLL_LIST = MMPictureSizeList,
+            PNPMODE = WizardMode,
+            PNP_MODE = WizardMode,
+            WIZARD_MODE = WizardMode,
+            VALUE_WAS_WAMP_WIZARD_MODE = WizardMode,
+            PROPERTY_TVPLUS_MODEL_STR = KindOfTVPlus,
+            SA_COBA_MIRROR_IOT_SIGNIN_INFO = IotSigninInfo,
+            SERVICE_PROVIDER_INFO = ServiceProviderInfo,
+            SFGW_IP_MBR_CONTROL = IpControl,
+            STBG_AUTH = AtokenState,
+            TV_SERVICE_TVVIEWER_PLAY_STATUS = TvviewerStatus,
+            VOICE_ASSIST_DEFAULT_APPID = AssistantAppID,
+            WALL_SCREEN_STATE = WallScreenState,
+            Wall_State = WallScreenState,
+            YoutubePreviewPrefix = YoutubeUrl,
         }
         /// <summary>
         /// Invalid is the result for any key outside every range, and callers treat it as a failed
@@ -537,6 +866,39 @@ namespace Tizen.TV.Service.CoBA.Common
             SystemInfo = 2,
             SystemSetting = 3,
             FMS = 4
+        }
+
+        /// <summary>
+        /// Values of IntKey.FirstScreenState (FIRST_SCREEN_STATUS).
+        /// </summary>
+        public enum State
+        {
+            NOT_READY = 0,
+            NOT_FINISHED = 1,
+        }
+
+        /// <summary>
+        /// Values of IntKey.CisBlock (CIS_BLOCK).
+        /// </summary>
+        public enum CIS
+        {
+            BLOCK = 1,
+        }
+
+        /// <summary>
+        /// Values of IntKey.AppDrmInstaller (DRM_INSTALLER).
+        /// </summary>
+        public enum DRM
+        {
+            ENABLE = 1,
+        }
+
+        /// <summary>
+        /// Values of IntKey.CountrySetting (COBA_INT_DTV_COUNTRY_CODE): the model's country setting.
+        /// </summary>
+        public enum DigitalCountryCode
+        {
+            BRA = (int)SystemInfoCountryE.BRAZIL,
         }
 
         public static FSConfigAdapter GetInstance()

@@ -14,7 +14,7 @@ namespace Tizen.TV.Service.CoBA.Common
 		/// <summary>
 		/// Zero stands for no limit.
 		/// </summary>
-		public static readonly System.Int32 UNLIMITED = 0;
+		public static readonly global::System.Int32 UNLIMITED = 0;
 
 		/// <summary>
 		/// Describes one download request; key and srcUrl are set by every constructor, the rest
@@ -22,25 +22,25 @@ namespace Tizen.TV.Service.CoBA.Common
 		/// </summary>
 		public class FSUrl
 		{
-			public System.String packageName = null;
-			public System.String key = null;
-			public System.String magicKey = "";
-			public System.String filename = "";
-			public System.String fullfilename = "";
-			public System.String srcUrl = null;
-			public System.Int64 filesize = 0;
-			public System.Boolean checksize = true;
+			public global::System.String packageName = null;
+			public global::System.String key = null;
+			public global::System.String magicKey = "";
+			public global::System.String filename = "";
+			public global::System.String fullfilename = "";
+			public global::System.String srcUrl = null;
+			public global::System.Int64 filesize = 0;
+			public global::System.Boolean checksize = true;
 			public FSDownloadManager.FSProgressCallback callback = null;
-			public System.Int32 maxSize = 0;
+			public global::System.Int32 maxSize = 0;
 
-			public FSUrl(System.String packageName, System.String key, String url)
+			public FSUrl(global::System.String packageName, global::System.String key, String url)
 			{
 				this.packageName = packageName;
 				this.key = key;
 				this.srcUrl = url;
 			}
 
-			public FSUrl(System.String packageName, System.String key, String url, FSDownloadManager.FSProgressCallback callback)
+			public FSUrl(global::System.String packageName, global::System.String key, String url, FSDownloadManager.FSProgressCallback callback)
 			{
 				this.packageName = packageName;
 				this.key = key;
@@ -52,7 +52,7 @@ namespace Tizen.TV.Service.CoBA.Common
 			/// <summary>
 			/// maxSize stays 0 in the other constructors.
 			/// </summary>
-			public FSUrl(System.String packageName, System.String key, String url, System.Int32 maxSize, FSDownloadManager.FSProgressCallback callback = null)
+			public FSUrl(global::System.String packageName, global::System.String key, String url, global::System.Int32 maxSize, FSDownloadManager.FSProgressCallback callback = null)
 			{
 				this.packageName = packageName;
 				this.key = key;
@@ -163,7 +163,7 @@ namespace Tizen.TV.Service.CoBA.Common
 		/// <summary>
 		/// Passes a null magic key, unlike FSWebFile's empty-string default.
 		/// </summary>
-		public System.String GetPath(System.String file, Boolean requestNotify)
+		public global::System.String GetPath(global::System.String file, Boolean requestNotify)
 		{
 			// Throws NullReferenceException if no instance has created the singleton or it was
 			// already finished.

@@ -32,6 +32,20 @@ namespace Tizen.TV.Service.CoBA.Common
         {
             High = 0,
             Low,
+
+            // The names callers use for the same two queues: the direct post and the delayed queue.
+            HIGH = High,
+            Immediately = High,
+            FS_MQUEUE_URGENT = High,
+            UI = High,
+            Priority_1 = High,
+            LOW = Low,
+            NORMAL = Low,
+            Normal = Low,
+            NOR = Low,
+            MEDIUM = Low,
+            MIDDLE = Low,
+            Mid = Low,
         }
 
         /// <summary>
@@ -118,9 +132,17 @@ namespace Tizen.TV.Service.CoBA.Common
         /// <param name="callback">the callback function that which type matches the corresponding parameter object.</param>
         /// <param name="obj">Any parameters defined by the callback function, which will be posted in the next compliance opportunity</param>
         /// <param name="priority">Default is Priority.Low, which posts the event to a low priority queue with some delay. To get faster response, set the it to Priority.High, which posts the event directly.</param>
-        public static void Send<T>(FunctionCallback<T> callback, T obj, Priority priority = Priority.Low, [System.Runtime.CompilerServices.CallerMemberName] string memberName = "", [System.Runtime.CompilerServices.CallerFilePath] string sourceFilePath = "", [System.Runtime.CompilerServices.CallerLineNumber] int sourceLineNumber = 0)
+        public static void Send<T>(FunctionCallback<T> callback, T obj = default, Priority priority = Priority.Low, [global::System.Runtime.CompilerServices.CallerMemberName] string memberName = "", [global::System.Runtime.CompilerServices.CallerFilePath] string sourceFilePath = "", [global::System.Runtime.CompilerServices.CallerLineNumber] int sourceLineNumber = 0)
         {
             Send(callback, obj, true, priority, memberName, sourceFilePath, sourceLineNumber);
+        }
+
+        /// <summary>
+        /// Send an event whose callback takes an FSEventManager.Object (or nothing at all, obj stays null).
+        /// </summary>
+        public static void Send(FunctionCallback<Object> callback, Object obj = null, Priority priority = Priority.Low, [global::System.Runtime.CompilerServices.CallerMemberName] string memberName = "", [global::System.Runtime.CompilerServices.CallerFilePath] string sourceFilePath = "", [global::System.Runtime.CompilerServices.CallerLineNumber] int sourceLineNumber = 0)
+        {
+            Send<Object>(callback, obj, true, priority, memberName, sourceFilePath, sourceLineNumber);
         }
 
         /// <summary>
@@ -130,7 +152,7 @@ namespace Tizen.TV.Service.CoBA.Common
         /// <param name="obj">Any parameters defined by the callback function, which will be posted in the next compliance opportunity</param>
         /// <param name="checkdeadlock">If this value is false, there is no check about deadlock with FSCheckTime.</param>
         /// <param name="priority">Default is Priority.Low, which posts the event to a low priority queue with some delay. To get faster response, set the it to Priority.High, which posts the event directly.</param>
-        public static void Send<T>(FunctionCallback<T> callback, T obj, bool checkdeadlock, Priority priority = Priority.Low, [System.Runtime.CompilerServices.CallerMemberName] string memberName = "", [System.Runtime.CompilerServices.CallerFilePath] string sourceFilePath = "", [System.Runtime.CompilerServices.CallerLineNumber] int sourceLineNumber = 0)
+        public static void Send<T>(FunctionCallback<T> callback, T obj, bool checkdeadlock, Priority priority = Priority.Low, [global::System.Runtime.CompilerServices.CallerMemberName] string memberName = "", [global::System.Runtime.CompilerServices.CallerFilePath] string sourceFilePath = "", [global::System.Runtime.CompilerServices.CallerLineNumber] int sourceLineNumber = 0)
         {
             // High posts straight to the context, ahead of anything still waiting in the delayed
             // queue; Low joins that queue and runs in FIFO order.

@@ -371,7 +371,7 @@ namespace Tizen.TV.Service.CoBA.Common
             FSLazyThread.Initialize();
             TAG = tag;
 
-            FSLazyThread.RegisterJob(new DelegateJob(CbInit));
+            FSLazyThread.RegisterJob(new DelegateJob(CbInit).Update);
 
             Thread logger = new Thread(delegate(Object unused) { m_LoggerMain(); });
             logger.Start();
@@ -1191,14 +1191,14 @@ namespace Tizen.TV.Service.CoBA.Common
         }
         #region wrapping func for puts
 
-        public static void Debug(string message,
+        public static void Debug(string message = "",
             [CallerMemberName]string memberName = "",
             [CallerFilePath]string sourceFilePath = "",
             [CallerLineNumber]int sourceLineNumber = 0)
         {
             Puts(LogLevel.DBG, TAG, message, memberName, sourceFilePath, sourceLineNumber);
         }
-        static public void Error(string message,
+        static public void Error(string message = "",
             [CallerMemberName]string memberName = "",
             [CallerFilePath]string sourceFilePath = "",
             [CallerLineNumber]int sourceLineNumber = 0)

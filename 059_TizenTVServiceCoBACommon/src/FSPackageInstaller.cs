@@ -16,6 +16,15 @@ namespace Tizen.TV.Service.CoBA.Common
             InProgress,
             Failed,
             Downloading,
+
+            // The names listeners use for the same events.
+            Completed = Success,
+            INSTALL_COMPLETE = Success,
+            Progress = InProgress,
+            PROGRESS = InProgress,
+            INSTALL_PROGRESS = InProgress,
+            FAIL = Failed,
+            START = Downloading,
         }
 
         public interface IListener
@@ -116,7 +125,7 @@ namespace Tizen.TV.Service.CoBA.Common
             }
 
             private void InstallNotify(string storeId,
-                AppManager.CallBackEventType type, int progress, AppManager.ErrorCodeEnum errorcode, System.IntPtr userData)
+                AppManager.CallBackEventType type, int progress, AppManager.ErrorCodeEnum errorcode, global::System.IntPtr userData)
             {
                 FSLogger.Debug($"{storeId} / {type} / {progress} / {errorcode}");
                 EventType eventType = EventType.Failed;

@@ -196,6 +196,14 @@ namespace Tizen.TV.Service.CoBA.Common
             On = 0,
             Standby = 1,
             Off = 2,
+
+            // The names listeners use for the same states.
+            ON = On,
+            Active = On,
+            DEFAULT = On,
+            DISPLAY_OFF = Standby,
+            SUSPEND = Standby,
+            SHUTDOWN = Off,
         }
 
         public interface IListener

@@ -201,7 +201,8 @@ namespace Tizen.TV.Service.CoBA.Common
         public enum ImageResolution
         {
             Image2K = 0,
-            Image4K = 1
+            Image4K = 1,
+            IMAGE_RESOLUTION_4K = Image4K
         }
 
         private static ImageResolution? resolution = null;

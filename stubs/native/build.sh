@@ -1,6 +1,7 @@
 #!/bin/bash
 # Compiles each stand-in C file here into the library its "// install:" line names, where the TV has
-# it, and lays the device's settings files (data/) into <TvRoot>/device. Run by TizenNative.csproj.
+# it (linked with the libraries of its "// link:" line, if any), and lays the device's settings files
+# (data/) into <TvRoot>/device. Run by TizenNative.csproj.
 set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
 root=${1:?usage: build.sh <TvRoot>}
@@ -9,11 +10,12 @@ cp -r "$here/data/." "$root/device/" 2>/dev/null || true
 for c in "$here"/*.c; do
   dest=$(sed -n 's|^// install: *||p' "$c" | head -1)
   [ -n "$dest" ] || continue
+  libs=$(sed -n 's|^// link: *||p' "$c" | head -1)
   if [ -e "$dest" ] && ! grep -q TVSTUB-STANDIN "$dest"; then
     echo "build.sh: $dest is the machine's own library; not replaced" >&2
     continue
   fi
   mkdir -p "$(dirname "$dest")"
-  gcc -shared -fPIC -O1 -Wall -I"$here" -DTV_ROOT="\"$root\"" -o "$dest.tmp.$$" "$c" -lpthread
+  gcc -shared -fPIC -O1 -Wall -I"$here" -DTV_ROOT="\"$root\"" -o "$dest.tmp.$$" "$c" $libs -lpthread
   mv -f "$dest.tmp.$$" "$dest"
 done

@@ -57,7 +57,7 @@ namespace Tizen.TV.Broadcast.TVService.Core
             Log.Logger.Info(string.Format("object obj={0}", obj));
         }
 
-        public bool Run(TVServiceAPIConnection IPCConnection, string interfaceName, string methodName, short functionCode, bool asyncCall)
+        public bool Run(TVServiceAPIConnection IPCConnection, string interfaceName, string methodName, short functionCode, bool asyncCall = false)
         {
             Log.Logger.Debug("Run " + methodName);
             bool retVal = false;

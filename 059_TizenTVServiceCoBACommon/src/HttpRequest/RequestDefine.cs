@@ -47,6 +47,10 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
         GET = 0,
         POST = 1,
         DELETE = 2,
-        PUT = 3
+        PUT = 3,
+        // The names callers use for GET.
+        GET_METHOD = GET,
+        METHOD_GET = GET,
+        RequestGet = GET
     }
 }

@@ -224,6 +224,14 @@ namespace Tizen.TV.System.Manager
         /// Power off due to weekly restart.
         /// </summary>
         WeeklyRestart = 38,
+        /// <summary>
+        /// Power off due to low battery.
+        /// </summary>
+        LowBattery = 39,
+        /// <summary>
+        /// Other name of ToSuspend.
+        /// </summary>
+        Suspend = ToSuspend,
     }
 
     /// <summary>

@@ -28,7 +28,20 @@ namespace Tizen.TV.System.Manager
         /// <summary>
         /// Suspend To Ram State
         /// </summary>
-        SuspendStandby = 4
+        SuspendStandby = 4,
+        /// <summary> No state known yet </summary>
+        PMINFO_POWER_STATE_NONE = -1,
+        /// <summary> Other names of Normal </summary>
+        NORMAL = Normal,
+        Active = Normal,
+        PMINFO_POWER_STATE_NORMAL = Normal,
+        /// <summary> Other names of PictureOff </summary>
+        LOW = PictureOff,
+        Screenoff = PictureOff,
+        S1 = PictureOff,
+        /// <summary> Other names of Standby </summary>
+        Sleep = Standby,
+        PMINFO_POWER_STATE_STANDBY = Standby
     }
 
     /// <summary>
@@ -300,7 +313,13 @@ namespace Tizen.TV.System.Manager
         /// <summary> protocol:Ikusi wake up from power saving mode </summary>
         ProtocolIkusi,
         /// <summary> protocol:Server wake up from power saving mode </summary>
-        ProtocolServer
+        ProtocolServer,
+        /// <summary> LCD wake up </summary>
+        Lcd,
+        /// <summary> Other names of Voice, RemoteController and PanelPowerKey </summary>
+        VOICE = Voice,
+        RcuKey = RemoteController,
+        PowerKey = PanelPowerKey
     }
 
     /// <summary>

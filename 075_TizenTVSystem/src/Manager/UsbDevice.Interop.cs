@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using Tizen.TV.Security.AccessControl;
 using Tizen.TV.System.Manager;
 
 namespace Tizen.TV.System.Manager

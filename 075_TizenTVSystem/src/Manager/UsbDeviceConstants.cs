@@ -1,5 +1,4 @@
 using System.Runtime.InteropServices;
-using Tizen.TV.Security.AccessControl;
 using Tizen.TV.System.Manager;
 
 namespace Tizen.TV.System.Manager

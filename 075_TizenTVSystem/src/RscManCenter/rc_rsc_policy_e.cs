@@ -1,4 +1,3 @@
-using Tizen.TV.Security.AccessControl;
 
 namespace Tizen.TV.System.RscManCenter
 {

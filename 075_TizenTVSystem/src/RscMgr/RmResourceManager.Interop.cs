@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using Tizen.TV.Security.AccessControl;
 
 namespace Tizen.TV.System.RscMgr
 {

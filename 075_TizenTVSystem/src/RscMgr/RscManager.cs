@@ -79,7 +79,7 @@ namespace Tizen.TV.System.RscMgr
         /// <summary>
         /// Global callback definition
         /// </summary>
-        private static ConflictEventCb ConflictEventListener = null;
+        private static Interop.ResourceManager.ConflictEventCb ConflictEventListener = null;
         /// <summary>
         /// Must match the native callback signature. The state pointer is only meaningful inside
         /// the callback, where it is passed to the ResourceStateGet* methods.
@@ -142,7 +142,7 @@ namespace Tizen.TV.System.RscMgr
                 throw new MethodAccessException(PlatformPrivilege);
             }
             Logger.Info("arg rsc: " + rsc);
-            return Interop.RscManager.rm_conflict_get_category_id(rsc);
+            return global::Interop.RscManager.rm_conflict_get_category_id(rsc);
         }
 
         /// <summary>
@@ -157,7 +157,7 @@ namespace Tizen.TV.System.RscMgr
                 throw new MethodAccessException(PlatformPrivilege);
             }
             Logger.Info("arg rsc: " + rsc);
-            return Interop.RscManager.rm_conflict_get_device_id(rsc);
+            return global::Interop.RscManager.rm_conflict_get_device_id(rsc);
         }
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace Tizen.TV.System.RscMgr
                 throw new MethodAccessException(PlatformPrivilege);
             }
             Logger.Info("arg rsc: " + rsc);
-            return Interop.RscManager.rm_conflict_get_consumer_id(rsc);
+            return global::Interop.RscManager.rm_conflict_get_consumer_id(rsc);
         }
 
         /// <summary>
@@ -187,7 +187,7 @@ namespace Tizen.TV.System.RscMgr
                 throw new MethodAccessException(PlatformPrivilege);
             }
             Logger.Info("arg rsc: " + rsc);
-            return Interop.RscManager.rm_conflict_get_multiview_zone_id_consumer(rsc);
+            return global::Interop.RscManager.rm_conflict_get_multiview_zone_id_consumer(rsc);
         }
 
         /// <summary>
@@ -202,7 +202,7 @@ namespace Tizen.TV.System.RscMgr
                 throw new MethodAccessException(PlatformPrivilege);
             }
             Logger.Info("arg rsc: " + rsc);
-            return Interop.RscManager.rm_conflict_get_multiview_zone_id_requester(rsc);
+            return global::Interop.RscManager.rm_conflict_get_multiview_zone_id_requester(rsc);
         }
 
         /// <summary>
@@ -220,7 +220,7 @@ namespace Tizen.TV.System.RscMgr
             IntPtr buffer;
             Logger.Info("arg rsc: " + rsc);
             // The returned buffer is only read and converted; it is not freed here.
-            buffer = Interop.RscManager.rm_conflict_get_app_id(rsc);
+            buffer = global::Interop.RscManager.rm_conflict_get_app_id(rsc);
             return PtrToStringUtf8(buffer);
         }
 
@@ -239,7 +239,7 @@ namespace Tizen.TV.System.RscMgr
                 throw new MethodAccessException(PlatformPrivilege);
             }
             Logger.Info("arg rsc_id: " + rsc_id);
-            return Interop.RscManager.rm_get_resource_state((int)rsc_id, out state);
+            return global::Interop.RscManager.rm_get_resource_state((int)rsc_id, out state);
         }
 
         /// <summary>
@@ -287,7 +287,7 @@ namespace Tizen.TV.System.RscMgr
             }
             // The native call is made outside the lock. The dictionary entry has already been
             // added at this point, whatever this call returns.
-            return Interop.RscManager.rm_subscribe_resource_state_change(category, callback, userData);
+            return global::Interop.RscManager.rm_subscribe_resource_state_change(category, callback, userData);
         }
 
         /// <summary>
@@ -324,7 +324,7 @@ namespace Tizen.TV.System.RscMgr
                 }
                 // Passes the stored delegate instance that was registered, so native code is given
                 // the same function pointer it saw at subscribe time.
-                ret = Interop.RscManager.rm_unsubscribe_resource_state_change(category, StateChangeCallBack[category][callback]);
+                ret = global::Interop.RscManager.rm_unsubscribe_resource_state_change(category, StateChangeCallBack[category][callback]);
                 // Removed only after the native unsubscribe call, so the delegate stays reachable
                 // while native code may still use it. It is removed even if ret reports an error.
                 StateChangeCallBack[category].Remove(callback); // Delete the callback from the callbacklist
@@ -344,7 +344,7 @@ namespace Tizen.TV.System.RscMgr
                 throw new MethodAccessException(PlatformPrivilege);
             }
             Logger.Info("arg state: " + state);
-            return Interop.RscManager.rm_rsc_state_get_category(state);
+            return global::Interop.RscManager.rm_rsc_state_get_category(state);
         }
 
         /// <summary>
@@ -359,7 +359,7 @@ namespace Tizen.TV.System.RscMgr
                 throw new MethodAccessException(PlatformPrivilege);
             }
             Logger.Info("arg state: " + state);
-            return Interop.RscManager.rm_rsc_state_get_device_id(state);
+            return global::Interop.RscManager.rm_rsc_state_get_device_id(state);
         }
 
         /// <summary>
@@ -374,7 +374,7 @@ namespace Tizen.TV.System.RscMgr
                 throw new MethodAccessException(PlatformPrivilege);
             }
             Logger.Info("arg state: " + state);
-            return Interop.RscManager.rm_rsc_state_get_state(state);
+            return global::Interop.RscManager.rm_rsc_state_get_state(state);
         }
 
         /// <summary>
@@ -393,7 +393,7 @@ namespace Tizen.TV.System.RscMgr
             }
             // On success, list may still be null, as the remarks above say. A non-null list
             // belongs to the caller, who releases it with FreeResourceList.
-            int ret = Interop.RscManager.rm_get_resource_list(category, out list);
+            int ret = global::Interop.RscManager.rm_get_resource_list(category, out list);
             if (ret != 0)
             {
                 Logger.Info("rm_get_resource_list Fails");
@@ -416,7 +416,7 @@ namespace Tizen.TV.System.RscMgr
             Logger.Info("arg list: " + list);
             // Releases the whole list, so resource handles taken from it must not be used after
             // this call.
-            Interop.RscManager.rm_free_resource_list(list);
+            global::Interop.RscManager.rm_free_resource_list(list);
         }
 
         /// <summary>
@@ -434,7 +434,7 @@ namespace Tizen.TV.System.RscMgr
             // Iteration goes through the list with ResourceListGetFirst and then
             // ResourceListGetNext. Whether a null result marks the end is decided by the native
             // library.
-            return Interop.RscManager.rm_resource_list_get_next(list);
+            return global::Interop.RscManager.rm_resource_list_get_next(list);
         }
 
         /// <summary>
@@ -449,7 +449,7 @@ namespace Tizen.TV.System.RscMgr
                 throw new MethodAccessException(PlatformPrivilege);
             }
             Logger.Info("arg list: " + list);
-            return Interop.RscManager.rm_resource_list_get_first(list);
+            return global::Interop.RscManager.rm_resource_list_get_first(list);
         }
 
         /// <summary>
@@ -464,7 +464,7 @@ namespace Tizen.TV.System.RscMgr
                 throw new MethodAccessException(PlatformPrivilege);
             }
             Logger.Info("arg resource: " + resource);
-            return Interop.RscManager.rm_resource_get_id(resource);
+            return global::Interop.RscManager.rm_resource_get_id(resource);
         }
 
         /// <summary>
@@ -479,7 +479,7 @@ namespace Tizen.TV.System.RscMgr
                 throw new MethodAccessException(PlatformPrivilege);
             }
             Logger.Info("arg resource: " + resource);
-            return Interop.RscManager.rm_resource_get_max_resolution(resource);
+            return global::Interop.RscManager.rm_resource_get_max_resolution(resource);
         }
 
         /// <summary>
@@ -494,7 +494,7 @@ namespace Tizen.TV.System.RscMgr
                 throw new MethodAccessException(PlatformPrivilege);
             }
             Logger.Info("arg resource: " + resource);
-            return Interop.RscManager.rm_resource_support_overlay(resource);
+            return global::Interop.RscManager.rm_resource_support_overlay(resource);
         }
 
         /// <summary>
@@ -509,7 +509,7 @@ namespace Tizen.TV.System.RscMgr
                 throw new MethodAccessException(PlatformPrivilege);
             }
             Logger.Info("arg resource: " + resource);
-            return Interop.RscManager.rm_resource_get_max_sampling_format(resource);
+            return global::Interop.RscManager.rm_resource_get_max_sampling_format(resource);
         }
 
         /// <summary>
@@ -563,7 +563,7 @@ namespace Tizen.TV.System.RscMgr
             {
                 // No user data is passed to native code. For this subscription, UserData in the
                 // event args is whatever the native library supplies.
-                Interop.RscManager.rm_subscribe_resource_conflict_event(DelegateToPtr(ConflictEventListener), IntPtr.Zero);
+                global::Interop.RscManager.rm_subscribe_resource_conflict_event(DelegateToPtr(ConflictEventListener), IntPtr.Zero);
             }
             catch (Exception e)
             {
@@ -578,7 +578,7 @@ namespace Tizen.TV.System.RscMgr
             {
                 // Uses the same ConflictEventListener instance as the subscribe call, so native
                 // code is given the same function pointer.
-                Interop.RscManager.rm_unsubscribe_resource_conflict_event(DelegateToPtr(ConflictEventListener));
+                global::Interop.RscManager.rm_unsubscribe_resource_conflict_event(DelegateToPtr(ConflictEventListener));
             }
             catch (Exception e)
             {

@@ -22,7 +22,7 @@ namespace Tizen.Applications
 
     public delegate void AppControlReplyCallback(AppControl launchRequest, AppControl replyRequest, AppControlReplyResult result);
 
-    public sealed class SafeAppControlHandle : System.Runtime.InteropServices.SafeHandle
+    public sealed class SafeAppControlHandle : global::System.Runtime.InteropServices.SafeHandle
     {
         public SafeAppControlHandle() : base(IntPtr.Zero, true)
         {
@@ -55,6 +55,9 @@ namespace Tizen.Applications
         public string Category { get; set; }
         public ExtraDataCollection ExtraData { get; } = new ExtraDataCollection();
 
+        /// <summary>The request as a native app control, for the native services that take one (NativeAppControl).</summary>
+        public SafeAppControlHandle SafeAppControlHandle => NativeAppControl.Create(this);
+
         /// <summary>The launch request, printed as one line; the app host hands it to a handler if one is set.</summary>
         public static void SendLaunchRequest(AppControl launchRequest)
         {
@@ -76,9 +79,13 @@ namespace Tizen.Applications
         /// <summary>Stand-in only: who is told of each launch request (the tests).</summary>
         public static event Action<AppControl> LaunchRequested;
 
-        public class ExtraDataCollection
+        public class ExtraDataCollection : IEnumerable<KeyValuePair<string, object>>
         {
             private readonly Dictionary<string, object> items = new Dictionary<string, object>();
+
+            public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => items.ToList().GetEnumerator();
+
+            global::System.Collections.IEnumerator global::System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
 
             public int Count => items.Count;
 

@@ -45,11 +45,11 @@ namespace Tizen.Applications
     {
         public static readonly string TvRoot = Environment.GetEnvironmentVariable("TV_ROOT") ??
             typeof(AppHost).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "TvRoot").Value;
-        public static string AppsRoot => System.IO.Path.Combine(TvRoot, "apps");
-        public static string DeviceRoot => System.IO.Path.Combine(TvRoot, "device");
+        public static string AppsRoot => global::System.IO.Path.Combine(TvRoot, "apps");
+        public static string DeviceRoot => global::System.IO.Path.Combine(TvRoot, "device");
 
         /// <summary>The manifest of the program that runs (beside its binaries), or null.</summary>
-        public static readonly PackageManifest Current = PackageManifest.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "tizen-manifest.xml"));
+        public static readonly PackageManifest Current = PackageManifest.Load(global::System.IO.Path.Combine(AppContext.BaseDirectory, "tizen-manifest.xml"));
 
         static AppHost()
         {
@@ -57,7 +57,7 @@ namespace Tizen.Applications
                 SetProcessLabel(Current.PackageId);
         }
 
-        public static string PackageRoot(string packageId) => System.IO.Path.Combine(AppsRoot, packageId);
+        public static string PackageRoot(string packageId) => global::System.IO.Path.Combine(AppsRoot, packageId);
 
         public static IEnumerable<PackageManifest> InstalledPackages()
         {
@@ -65,7 +65,7 @@ namespace Tizen.Applications
                 yield break;
             foreach (var dir in Directory.GetDirectories(AppsRoot).OrderBy(d => d))
             {
-                var m = PackageManifest.Load(System.IO.Path.Combine(dir, "tizen-manifest.xml"));
+                var m = PackageManifest.Load(global::System.IO.Path.Combine(dir, "tizen-manifest.xml"));
                 if (m != null)
                     yield return m;
             }
@@ -90,9 +90,9 @@ namespace Tizen.Applications
                 if (labelFile == null)
                 {
                     int pid = Environment.ProcessId;
-                    string dir = System.IO.Path.Combine(DeviceRoot, "smack");
+                    string dir = global::System.IO.Path.Combine(DeviceRoot, "smack");
                     Directory.CreateDirectory(dir);
-                    labelFile = System.IO.Path.Combine(dir, pid.ToString());
+                    labelFile = global::System.IO.Path.Combine(dir, pid.ToString());
                     File.WriteAllText(labelFile, label);
                     if (mount(labelFile, "/proc/" + pid + "/attr/current", null, MS_BIND, IntPtr.Zero) != 0)
                         Log.Warn("APPHOST", "cannot give the process its label (errno " + Marshal.GetLastWin32Error() + ")");
@@ -100,7 +100,7 @@ namespace Tizen.Applications
                 }
                 using (var f = new FileStream(labelFile, FileMode.Truncate, FileAccess.Write))
                 {
-                    var bytes = System.Text.Encoding.UTF8.GetBytes(label);
+                    var bytes = global::System.Text.Encoding.UTF8.GetBytes(label);
                     f.Write(bytes, 0, bytes.Length);
                 }
             }

@@ -7,13 +7,19 @@ using System.Linq;
 
 namespace Tizen.Applications
 {
-    public class ApplicationInfo
+    public class ApplicationInfo : IDisposable
     {
+        /// <summary>The installed application with the id (its package found in the apps folder).</summary>
+        public ApplicationInfo(string applicationId)
+            : this(applicationId, AppHost.InstalledPackages().FirstOrDefault(m => m.ApplicationIds.Contains(applicationId))?.PackageId ?? applicationId)
+        {
+        }
+
         internal ApplicationInfo(string applicationId, string packageId)
         {
             ApplicationId = applicationId;
             PackageId = packageId;
-            var manifest = PackageManifest.Load(System.IO.Path.Combine(AppHost.PackageRoot(packageId), "tizen-manifest.xml"));
+            var manifest = PackageManifest.Load(global::System.IO.Path.Combine(AppHost.PackageRoot(packageId), "tizen-manifest.xml"));
             if (manifest != null)
                 Metadata = manifest.Metadata;
         }
@@ -23,6 +29,10 @@ namespace Tizen.Applications
         public IDictionary<string, string> Metadata { get; } = new Dictionary<string, string>();
         public string ExecutablePath => AppHost.PackageRoot(PackageId) + "/bin/";
         public string SharedResourcePath => AppHost.PackageRoot(PackageId) + "/shared/res/";
+
+        public void Dispose()
+        {
+        }
     }
 
     /// <summary>The package's folders in the apps folder, each ending in '/', as the TV gives them.</summary>
@@ -134,6 +144,20 @@ namespace Tizen.Applications
         {
             AppControlReceived?.Invoke(this, e);
         }
+
+        protected virtual void OnLowMemory(LowMemoryEventArgs e)
+        {
+        }
+
+        protected virtual void OnLocaleChanged(LocaleChangedEventArgs e)
+        {
+        }
+
+        /// <summary>A request that the platform (not standard input) hands to the running app.</summary>
+        internal void ReceiveAppControl(AppControl request, string callerApplicationId)
+        {
+            OnAppControlReceived(new AppControlReceivedEventArgs(new ReceivedAppControl(request, callerApplicationId)));
+        }
     }
 
     public class ServiceApplication : CoreApplication
@@ -147,6 +171,7 @@ namespace Tizen.Applications
 
         internal override void OnStarted()
         {
+            AppHost.AddCommand("pause", words => OnPause());
             OnResume();
         }
 
@@ -169,5 +194,19 @@ namespace Tizen.Applications
         }
 
         public ReceivedAppControl ReceivedAppControl { get; }
+    }
+
+    public class LowMemoryEventArgs : EventArgs
+    {
+    }
+
+    public class LocaleChangedEventArgs : EventArgs
+    {
+        public LocaleChangedEventArgs(string locale)
+        {
+            Locale = locale;
+        }
+
+        public string Locale { get; }
     }
 }

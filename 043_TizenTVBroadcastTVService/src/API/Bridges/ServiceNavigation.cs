@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Tizen.TV.Broadcast.TVService.Interop;
 using Tizen.TV.Broadcast.TVService.Core;
-using Tizen.TV.Broadcast.TVService.Exception;
 
 namespace Tizen.TV.Broadcast.TVService.API.Bridges
 {

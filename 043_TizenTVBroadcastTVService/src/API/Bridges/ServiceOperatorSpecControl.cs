@@ -1,6 +1,4 @@
-using Tizen.TV.Broadcast.TVService.Interop;
 using Tizen.TV.Broadcast.TVService.Core;
-using Tizen.TV.Broadcast.TVService.Exception;
 
 namespace Tizen.TV.Broadcast.TVService.API.Bridges
 {

@@ -1,8 +1,6 @@
 using System.Runtime.InteropServices;
 
-using Tizen.TV.Broadcast.TVService.Exception;
 using Tizen.TV.Broadcast.TVService.Core;
-using Tizen.TV.Broadcast.TVService.Interop;
 
 namespace Tizen.TV.Broadcast.TVService.API.Bridges
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Tizen.TV.Broadcast.TVService.API.Interface;
 using Tizen.TV.Broadcast.TVService.Core;
 using Tizen.TV.Broadcast.TVService.Types;
-using Tizen.TV.Security.CIE;
 using static Tizen.TV.Broadcast.TVService.Types.TVSLogger;
 using Source = Tizen.TV.Broadcast.TVService.Types.Source;
 

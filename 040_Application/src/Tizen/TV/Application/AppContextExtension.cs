@@ -17,7 +17,11 @@ namespace Tizen.TV.Application
         Partial,
         Popup,
         Control,
-        Notice
+        Notice,
+        Single,
+        Multi,
+        Menu,
+        Quasi
     }
 
     public class AppUITypeChangeEventArgs : EventArgs

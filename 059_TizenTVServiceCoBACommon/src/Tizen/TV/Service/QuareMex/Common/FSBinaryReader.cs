@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Tizen.Applications;
 
-namespace Tizen.TV.Service.QuareMex.Common
+namespace Tizen.TV.Service.CoBA.Common
 {
     /// <summary>
     /// Writes a versioned binary file as two slots, name.1 and name.2, each starting with an Int32

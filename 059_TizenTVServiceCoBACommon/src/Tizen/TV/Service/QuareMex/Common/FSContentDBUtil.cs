@@ -1,6 +1,6 @@
 using Tizen.TV.Service.ContentService;
 
-namespace Tizen.TV.Service.QuareMex.Common
+namespace Tizen.TV.Service.CoBA.Common
 {
     /// <summary>
     /// Serialises every content database call made through this singleton with one lock, so get and

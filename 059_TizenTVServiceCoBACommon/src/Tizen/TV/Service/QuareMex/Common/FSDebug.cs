@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using Tizen.Applications;
 using System.Diagnostics;
 
-namespace Tizen.TV.Service.QuareMex.Common
+namespace Tizen.TV.Service.CoBA.Common
 {
     public class FSDebug
     {

@@ -4,9 +4,9 @@ using System.ComponentModel;
 using System.Net;
 using System.Threading.Tasks;
 using System.Linq;
-using Tizen.TV.Service.QuareMex.Common.HttpRequest;
+using Tizen.TV.Service.CoBA.Common.HttpRequest;
 
-namespace Tizen.TV.Service.QuareMex.Common
+namespace Tizen.TV.Service.CoBA.Common
 {
     [Obsolete("FSHttpRequest is deprecated, please use HttpRequest (Tizen.TV.Service.QuareMex.Common.HttpRequest) instead.")]
     [EditorBrowsable(EditorBrowsableState.Never)]

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Threading;
 
-namespace Tizen.TV.Service.QuareMex.Common
+namespace Tizen.TV.Service.CoBA.Common
 {
 
     /// <summary>

@@ -1,0 +1,375 @@
+// Stand-in for Tizen.NUI.BaseComponents.View: a node of the view tree that keeps its properties and
+// children and draws nothing. Focus and key events come from FocusManager and Window (FeedKey); there
+// is no pointer device, so touch and gesture events never come.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Tizen.NUI.BaseComponents
+{
+    public class View : Container
+    {
+        private static uint lastId;
+
+        internal Container parent;
+        private float width, height, depth;
+        private float x, y, z;
+        private bool onWindow;
+        private bool focusable;
+        private bool visible = true;
+
+        public View()
+        {
+            ID = ++lastId;
+        }
+
+        public uint ID { get; }
+        public string Name { get; set; } = "";
+
+        // ---- the tree ----
+        public override Container GetParent() => parent;
+
+        public View Parent => parent as View;
+
+        internal override bool IsOnWindow => onWindow;
+
+        /// <summary>The layer that holds this view, if any.</summary>
+        public Layer Layer
+        {
+            get
+            {
+                Container c = parent;
+                while (c is View v)
+                    c = v.parent;
+                return c as Layer;
+            }
+        }
+
+        public void Unparent() => parent?.Remove(this);
+
+        public View FindChildByName(string childName)
+        {
+            foreach (var child in children)
+            {
+                if (child.Name == childName)
+                    return child;
+                var found = child.FindChildByName(childName);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        public void RaiseToTop() => parent?.MoveChild(this, int.MaxValue);
+        public void LowerToBottom() => parent?.MoveChild(this, 0);
+
+        public void Raise()
+        {
+            if (parent != null)
+                parent.MoveChild(this, parent.children.IndexOf(this) + 1);
+        }
+
+        public void Lower()
+        {
+            if (parent != null)
+                parent.MoveChild(this, parent.children.IndexOf(this) - 1);
+        }
+
+        public void RaiseAbove(View target)
+        {
+            if (parent != null && target?.parent == parent)
+            {
+                parent.children.Remove(this);
+                parent.children.Insert(parent.children.IndexOf(target) + 1, this);
+            }
+        }
+
+        public void LowerBelow(View target)
+        {
+            if (parent != null && target?.parent == parent)
+            {
+                parent.children.Remove(this);
+                parent.children.Insert(parent.children.IndexOf(target), this);
+            }
+        }
+
+        public event EventHandler AddedToWindow;
+        public event EventHandler RemovedFromWindow;
+
+        internal void Connect()
+        {
+            if (onWindow)
+                return;
+            onWindow = true;
+            AddedToWindow?.Invoke(this, EventArgs.Empty);
+            foreach (var child in children.ToArray())
+                child.Connect();
+        }
+
+        internal void Disconnect()
+        {
+            if (!onWindow)
+                return;
+            onWindow = false;
+            foreach (var child in children.ToArray())
+                child.Disconnect();
+            if (FocusManager.Instance.GetCurrentFocusView() == this)
+                FocusManager.Instance.ClearFocus();
+            RemovedFromWindow?.Invoke(this, EventArgs.Empty);
+        }
+
+        // ---- geometry ----
+        public Size Size
+        {
+            get => new Size(width, height, depth);
+            set
+            {
+                if (value == null)
+                    return;
+                width = value.Width;
+                height = value.Height;
+                depth = value.Depth;
+                OnSizeChanged();
+            }
+        }
+
+        public Size2D Size2D
+        {
+            get => new Size2D((int)width, (int)height);
+            set
+            {
+                if (value == null)
+                    return;
+                width = value.Width;
+                height = value.Height;
+                OnSizeChanged();
+            }
+        }
+
+        public float SizeWidth
+        {
+            get => width;
+            set { width = value; OnSizeChanged(); }
+        }
+
+        public float SizeHeight
+        {
+            get => height;
+            set { height = value; OnSizeChanged(); }
+        }
+
+        public Size2D NaturalSize2D => new Size2D((int)NaturalSize.Width, (int)NaturalSize.Height);
+
+        /// <summary>The size the view asks for when nothing is set: its own size.</summary>
+        public virtual Size NaturalSize => new Size(width, height, depth);
+
+        public Size MinimumSize { get; set; }
+        public Size MaximumSize { get; set; }
+
+        public ResizePolicyType WidthResizePolicy { get; set; } = ResizePolicyType.Fixed;
+        public ResizePolicyType HeightResizePolicy { get; set; } = ResizePolicyType.Fixed;
+
+        public event EventHandler Relayout;
+
+        private void OnSizeChanged() => Relayout?.Invoke(this, EventArgs.Empty);
+
+        public Position Position
+        {
+            get => new Position(x, y, z);
+            set
+            {
+                if (value == null)
+                    return;
+                x = value.X;
+                y = value.Y;
+                z = value.Z;
+            }
+        }
+
+        public Position2D Position2D
+        {
+            get => new Position2D((int)x, (int)y);
+            set
+            {
+                if (value == null)
+                    return;
+                x = value.X;
+                y = value.Y;
+            }
+        }
+
+        public float PositionX { get => x; set => x = value; }
+        public float PositionY { get => y; set => y = value; }
+        public float PositionZ { get => z; set => z = value; }
+
+        public Position CurrentPosition => Position;
+        public Size CurrentSize => Size;
+
+        public Position ParentOrigin { get; set; } = Tizen.NUI.ParentOrigin.TopLeft;
+        public Position PivotPoint { get; set; } = Tizen.NUI.PivotPoint.Center;
+        public Position AnchorPoint { get => PivotPoint; set => PivotPoint = value; }
+        public bool PositionUsesPivotPoint { get; set; } = true;
+        public bool PositionUsesAnchorPoint { get => PositionUsesPivotPoint; set => PositionUsesPivotPoint = value; }
+
+        /// <summary>The top-left corner on the window, from the parents' origins, pivots and positions.</summary>
+        public Vector2 ScreenPosition
+        {
+            get
+            {
+                float px = 0, py = 0, pw = 0, ph = 0;
+                if (Parent != null)
+                {
+                    var ps = Parent.ScreenPosition;
+                    px = ps.X;
+                    py = ps.Y;
+                    pw = Parent.SizeWidth;
+                    ph = Parent.SizeHeight;
+                }
+                else if (Layer != null)
+                {
+                    pw = Window.Instance.WindowSize.Width;
+                    ph = Window.Instance.WindowSize.Height;
+                }
+                float sx = px + ParentOrigin.X * pw + x;
+                float sy = py + ParentOrigin.Y * ph + y;
+                if (PositionUsesPivotPoint)
+                {
+                    sx -= PivotPoint.X * width;
+                    sy -= PivotPoint.Y * height;
+                }
+                return new Vector2(sx, sy);
+            }
+        }
+
+        public Extents Padding { get; set; } = new Extents();
+        public Extents Margin { get; set; } = new Extents();
+
+        public Vector3 Scale { get; set; } = new Vector3(1, 1, 1);
+
+        public float ScaleX
+        {
+            get => Scale.X;
+            set => Scale = new Vector3(value, Scale.Y, Scale.Z);
+        }
+
+        public float ScaleY
+        {
+            get => Scale.Y;
+            set => Scale = new Vector3(Scale.X, value, Scale.Z);
+        }
+
+        public float ScaleZ
+        {
+            get => Scale.Z;
+            set => Scale = new Vector3(Scale.X, Scale.Y, value);
+        }
+
+        public ClippingModeType ClippingMode { get; set; } = ClippingModeType.Disabled;
+
+        // ---- looks ----
+        public float Opacity { get; set; } = 1.0f;
+        public Color Color { get; set; } = new Color(1, 1, 1, 1);
+        public Color BackgroundColor { get; set; }
+        public string BackgroundImage { get; set; }
+
+        public bool Visibility => visible;
+
+        public void Show()
+        {
+            if (!visible)
+            {
+                visible = true;
+                VisibilityChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        public void Hide()
+        {
+            if (visible)
+            {
+                visible = false;
+                if (FocusManager.Instance.GetCurrentFocusView() == this)
+                    FocusManager.Instance.ClearFocus();
+                VisibilityChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        public event EventHandler VisibilityChanged;
+
+        public bool Sensitive { get; set; } = true;
+
+        // ---- focus and keys ----
+        public enum FocusDirection
+        {
+            Left,
+            Right,
+            Up,
+            Down,
+            PageUp,
+            PageDown,
+        }
+
+        public bool Focusable
+        {
+            get => focusable;
+            set
+            {
+                focusable = value;
+                if (!value && FocusManager.Instance.GetCurrentFocusView() == this)
+                    FocusManager.Instance.ClearFocus();
+            }
+        }
+
+        public View LeftFocusableView { get; set; }
+        public View RightFocusableView { get; set; }
+        public View UpFocusableView { get; set; }
+        public View DownFocusableView { get; set; }
+
+        public bool HasFocus() => FocusManager.Instance.GetCurrentFocusView() == this;
+
+        public event EventHandler FocusGained;
+        public event EventHandler FocusLost;
+
+        internal void EmitFocusGained() => FocusGained?.Invoke(this, EventArgs.Empty);
+        internal void EmitFocusLost() => FocusLost?.Invoke(this, EventArgs.Empty);
+
+        public class KeyEventArgs : EventArgs
+        {
+            public Key Key { get; set; }
+        }
+
+        public event EventHandlerWithReturnType<object, KeyEventArgs, bool> KeyEvent;
+
+        /// <summary>Hands a key to the view's KeyEvent handlers; true when one of them took it.</summary>
+        internal bool EmitKeyEvent(Key key)
+        {
+            var handlers = KeyEvent;
+            if (handlers == null)
+                return false;
+            var e = new KeyEventArgs { Key = key };
+            bool consumed = false;
+            foreach (EventHandlerWithReturnType<object, KeyEventArgs, bool> h in handlers.GetInvocationList())
+                consumed |= h(this, e);
+            return consumed;
+        }
+
+        // ---- pointer (there is no pointer device here: these never fire) ----
+        public class TouchEventArgs : EventArgs
+        {
+            public Touch Touch { get; set; }
+        }
+
+        public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
+
+        // ---- disposal ----
+        protected override void Dispose(DisposeTypes type)
+        {
+            if (disposed)
+                return;
+            Unparent();
+            base.Dispose(type);
+        }
+
+        public override string ToString() => GetType().Name + (string.IsNullOrEmpty(Name) ? "" : " '" + Name + "'");
+    }
+}

@@ -1,0 +1,60 @@
+// Stand-in for the enumerations of Tizen.NUI that the parts name.
+namespace Tizen.NUI
+{
+    public enum DisposeTypes
+    {
+        Explicit = 1,
+        Implicit = 2,
+    }
+
+    public enum HorizontalAlignment
+    {
+        Begin,
+        Center,
+        End,
+    }
+
+    public enum VerticalAlignment
+    {
+        Top,
+        Center,
+        Bottom,
+    }
+
+    public enum ResizePolicyType
+    {
+        Fixed,
+        UseNaturalSize,
+        FillToParent,
+        SizeRelativeToParent,
+        SizeFixedOffsetFromParent,
+        FitToChildren,
+        DimensionDependency,
+        UseAssignedSize,
+    }
+
+    public enum ClippingModeType
+    {
+        Disabled,
+        ClipChildren,
+        ClipToBoundingBox,
+    }
+
+    public enum AutoScrollStopMode
+    {
+        FinishLoop,
+        Immediate,
+    }
+
+    public enum PointStateType
+    {
+        Started,
+        Finished,
+        Down = Started,
+        Up = Finished,
+        Motion,
+        Leave,
+        Stationary,
+        Interrupted,
+    }
+}

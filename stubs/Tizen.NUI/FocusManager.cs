@@ -1,0 +1,154 @@
+// Stand-in for Tizen.NUI.FocusManager: one focused view at a time among the focusable, shown views on the
+// window. Arrow keys that no view takes move the focus: to the neighbour the view names
+// (Left/Right/Up/DownFocusableView), else to what PreFocusChange answers, else to the nearest focusable
+// view on that side.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Tizen.NUI.BaseComponents;
+
+namespace Tizen.NUI
+{
+    public class FocusManager : BaseHandle
+    {
+        private static FocusManager instance;
+        private View current;
+
+        public static FocusManager Instance => instance ??= new FocusManager();
+
+        public class FocusChangedEventArgs : EventArgs
+        {
+            public View CurrentView { get; set; }
+            public View NextView { get; set; }
+        }
+
+        public class PreFocusChangeEventArgs : EventArgs
+        {
+            public View CurrentView { get; set; }
+            public View ProposedView { get; set; }
+            public View.FocusDirection Direction { get; set; }
+        }
+
+        public event EventHandler<FocusChangedEventArgs> FocusChanged;
+        public event EventHandlerWithReturnType<object, PreFocusChangeEventArgs, View> PreFocusChange;
+
+        public bool FocusGroupLoop { get; set; }
+        public View FocusIndicator { get; set; }
+
+        public View GetCurrentFocusView()
+        {
+            if (current != null && current.Disposed)
+                current = null;
+            return current;
+        }
+
+        public bool SetCurrentFocusView(View view)
+        {
+            if (view == null || view.Disposed || !view.Focusable || !view.IsOnWindow || !IsShown(view))
+                return false;
+            if (view == current)
+                return true;
+            var old = current;
+            current = view;
+            old?.EmitFocusLost();
+            if (current == view)
+                view.EmitFocusGained();
+            FocusChanged?.Invoke(this, new FocusChangedEventArgs { CurrentView = old, NextView = view });
+            return true;
+        }
+
+        public void ClearFocus()
+        {
+            var old = current;
+            if (old == null)
+                return;
+            current = null;
+            old.EmitFocusLost();
+            FocusChanged?.Invoke(this, new FocusChangedEventArgs { CurrentView = old, NextView = null });
+        }
+
+        public bool MoveFocus(View.FocusDirection direction)
+        {
+            var from = GetCurrentFocusView();
+            View next = from == null ? null : direction switch
+            {
+                View.FocusDirection.Left => from.LeftFocusableView,
+                View.FocusDirection.Right => from.RightFocusableView,
+                View.FocusDirection.Up => from.UpFocusableView,
+                View.FocusDirection.Down => from.DownFocusableView,
+                _ => null,
+            };
+            if (next == null && PreFocusChange != null)
+                next = PreFocusChange(this, new PreFocusChangeEventArgs { CurrentView = from, ProposedView = null, Direction = direction });
+            if (next == null && from != null)
+                next = Nearest(from, direction);
+            return next != null && SetCurrentFocusView(next);
+        }
+
+        internal void MoveFocusByKey(string keyName)
+        {
+            switch (keyName)
+            {
+                case "Left": MoveFocus(View.FocusDirection.Left); break;
+                case "Right": MoveFocus(View.FocusDirection.Right); break;
+                case "Up": MoveFocus(View.FocusDirection.Up); break;
+                case "Down": MoveFocus(View.FocusDirection.Down); break;
+            }
+        }
+
+        private static bool IsShown(View view)
+        {
+            for (var v = view; v != null; v = v.Parent)
+                if (!v.Visibility)
+                    return false;
+            return true;
+        }
+
+        /// <summary>The closest focusable view whose centre lies on the given side of the view's centre.</summary>
+        private static View Nearest(View from, View.FocusDirection direction)
+        {
+            var origin = Centre(from);
+            View best = null;
+            float bestDistance = float.MaxValue;
+            foreach (var layer in Window.Instance.layers)
+                foreach (var view in All(layer.children))
+                {
+                    if (view == from || !view.Focusable || !IsShown(view))
+                        continue;
+                    var c = Centre(view);
+                    float dx = c.X - origin.X, dy = c.Y - origin.Y;
+                    bool onSide = direction switch
+                    {
+                        View.FocusDirection.Left => dx < 0 && Math.Abs(dx) >= Math.Abs(dy),
+                        View.FocusDirection.Right => dx > 0 && Math.Abs(dx) >= Math.Abs(dy),
+                        View.FocusDirection.Up => dy < 0 && Math.Abs(dy) >= Math.Abs(dx),
+                        View.FocusDirection.Down => dy > 0 && Math.Abs(dy) >= Math.Abs(dx),
+                        _ => false,
+                    };
+                    float distance = dx * dx + dy * dy;
+                    if (onSide && distance < bestDistance)
+                    {
+                        best = view;
+                        bestDistance = distance;
+                    }
+                }
+            return best;
+        }
+
+        private static Vector2 Centre(View view)
+        {
+            var p = view.ScreenPosition;
+            return new Vector2(p.X + view.SizeWidth / 2, p.Y + view.SizeHeight / 2);
+        }
+
+        private static IEnumerable<View> All(IEnumerable<View> views)
+        {
+            foreach (var v in views)
+            {
+                yield return v;
+                foreach (var c in All(v.Children))
+                    yield return c;
+            }
+        }
+    }
+}

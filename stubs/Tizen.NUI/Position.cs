@@ -1,0 +1,80 @@
+// Stand-in for Tizen.NUI.Position, Position2D, ParentOrigin and PivotPoint: plain values.
+using System;
+
+namespace Tizen.NUI
+{
+    public class Position
+    {
+        public Position() { }
+        public Position(float x, float y, float z = 0) { X = x; Y = y; Z = z; }
+        public Position(Position2D p) : this(p.X, p.Y) { }
+
+        public float X { get; set; }
+        public float Y { get; set; }
+        public float Z { get; set; }
+
+        public bool EqualTo(Position other) => other != null && X == other.X && Y == other.Y && Z == other.Z;
+        public bool NotEqualTo(Position other) => !EqualTo(other);
+
+        public static Position Zero => new Position(0, 0, 0);
+
+        public static implicit operator Vector3(Position p) => p == null ? null : new Vector3(p.X, p.Y, p.Z);
+        public static implicit operator Position(Vector3 v) => v == null ? null : new Position(v.X, v.Y, v.Z);
+        public static implicit operator Position(Position2D p) => p == null ? null : new Position(p.X, p.Y);
+
+        public override string ToString() => "(" + X + ", " + Y + ")";
+    }
+
+    public class Position2D
+    {
+        public Position2D() { }
+        public Position2D(int x, int y) { X = x; Y = y; }
+
+        public int X { get; set; }
+        public int Y { get; set; }
+
+        public static implicit operator Vector2(Position2D p) => p == null ? null : new Vector2(p.X, p.Y);
+        public static implicit operator Position2D(Vector2 v) => v == null ? null : new Position2D((int)v.X, (int)v.Y);
+        public static implicit operator Position2D(Position p) => p == null ? null : new Position2D((int)p.X, (int)p.Y);
+
+        public override string ToString() => "(" + X + ", " + Y + ")";
+    }
+
+    /// <summary>Where in its parent a view's position starts from (0..1 of the parent's size).</summary>
+    public static class ParentOrigin
+    {
+        public static float Top => 0.0f;
+        public static float Bottom => 1.0f;
+        public static float Left => 0.0f;
+        public static float Right => 1.0f;
+        public static float Middle => 0.5f;
+        public static Position TopLeft => new Position(0.0f, 0.0f, 0.5f);
+        public static Position TopCenter => new Position(0.5f, 0.0f, 0.5f);
+        public static Position TopRight => new Position(1.0f, 0.0f, 0.5f);
+        public static Position CenterLeft => new Position(0.0f, 0.5f, 0.5f);
+        public static Position Center => new Position(0.5f, 0.5f, 0.5f);
+        public static Position CenterRight => new Position(1.0f, 0.5f, 0.5f);
+        public static Position BottomLeft => new Position(0.0f, 1.0f, 0.5f);
+        public static Position BottomCenter => new Position(0.5f, 1.0f, 0.5f);
+        public static Position BottomRight => new Position(1.0f, 1.0f, 0.5f);
+    }
+
+    /// <summary>The point of a view (0..1 of its own size) that its position places.</summary>
+    public static class PivotPoint
+    {
+        public static float Top => 0.0f;
+        public static float Bottom => 1.0f;
+        public static float Left => 0.0f;
+        public static float Right => 1.0f;
+        public static float Middle => 0.5f;
+        public static Position TopLeft => new Position(0.0f, 0.0f, 0.5f);
+        public static Position TopCenter => new Position(0.5f, 0.0f, 0.5f);
+        public static Position TopRight => new Position(1.0f, 0.0f, 0.5f);
+        public static Position CenterLeft => new Position(0.0f, 0.5f, 0.5f);
+        public static Position Center => new Position(0.5f, 0.5f, 0.5f);
+        public static Position CenterRight => new Position(1.0f, 0.5f, 0.5f);
+        public static Position BottomLeft => new Position(0.0f, 1.0f, 0.5f);
+        public static Position BottomCenter => new Position(0.5f, 1.0f, 0.5f);
+        public static Position BottomRight => new Position(1.0f, 1.0f, 0.5f);
+    }
+}

@@ -1,0 +1,31 @@
+// Stand-in for the TV's key grab on a window (TVWindow, TVKeyGrabModes). There is one window and one
+// input here: a grab is kept on the window as a record that the program asked for the key.
+using System;
+
+namespace Tizen.NUI
+{
+    [Flags]
+    public enum TVKeyGrabModes
+    {
+        TopPosition = 1 << 0,
+        TopmostPosition = 1 << 1,
+    }
+
+    public static class TVWindow
+    {
+        public static bool GrabKey(Window window, string keyName, TVKeyGrabModes mode)
+        {
+            if (window == null || string.IsNullOrEmpty(keyName))
+                return false;
+            window.GrabKey(keyName);
+            return true;
+        }
+
+        public static bool UnGrabKey(Window window, string keyName, TVKeyGrabModes mode)
+        {
+            if (window == null || string.IsNullOrEmpty(keyName))
+                return false;
+            return window.UnGrabKey(keyName);
+        }
+    }
+}

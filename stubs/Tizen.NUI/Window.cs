@@ -1,0 +1,142 @@
+// Stand-in for Tizen.NUI.Window: the program's one window, with its layers (a default layer first). It
+// draws nothing. Keys come from FeedKey (the app host's "key" command): to the focused view and up its
+// parents, then to the window's KeyEvent, then arrow keys move the focus (FocusManager).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Tizen.NUI.BaseComponents;
+
+namespace Tizen.NUI
+{
+    public class Window : BaseHandle
+    {
+        private static Window instance;
+        internal readonly List<Layer> layers = new List<Layer>();
+        private readonly HashSet<string> grabbedKeys = new HashSet<string>();
+
+        internal Window(string name, Rectangle positionSize)
+        {
+            Name = name;
+            WindowPosition = new Position2D(positionSize.X, positionSize.Y);
+            WindowSize = new Size2D(positionSize.Width, positionSize.Height);
+            AddLayer(new Layer { Name = "DefaultLayer" });
+        }
+
+        /// <summary>The program's window (a 1920x1080 screen, as the TV's).</summary>
+        public static Window Instance => instance ??= new Window("", new Rectangle(0, 0, 1920, 1080));
+
+        public string Name { get; }
+        public Size2D WindowSize { get; set; }
+        public Position2D WindowPosition { get; set; }
+        public Size2D Size { get => WindowSize; set => WindowSize = value; }
+        public Color BackgroundColor { get; set; } = new Color(0, 0, 0, 1);
+        public bool Visible { get; private set; } = true;
+
+        public void Show() => Visible = true;
+        public void Hide() => Visible = false;
+        public bool IsVisible() => Visible;
+
+        public void Raise() { }
+        public void Lower() { }
+        public void Activate() { }
+
+        // ---- layers ----
+        public Layer GetDefaultLayer() => layers.FirstOrDefault(l => l.Name == "DefaultLayer") ?? layers.FirstOrDefault();
+
+        public uint LayerCount => (uint)layers.Count;
+
+        public uint GetLayerCount() => LayerCount;
+
+        public Layer GetLayer(uint depth) => depth < layers.Count ? layers[(int)depth] : null;
+
+        public void AddLayer(Layer layer)
+        {
+            if (layer == null || layers.Contains(layer))
+                return;
+            layer.window?.RemoveLayer(layer);
+            layers.Add(layer);
+            layer.window = this;
+            foreach (var child in layer.children.ToArray())
+                child.Connect();
+        }
+
+        public void RemoveLayer(Layer layer)
+        {
+            if (layer == null || !layers.Remove(layer))
+                return;
+            layer.window = null;
+            foreach (var child in layer.children.ToArray())
+                child.Disconnect();
+        }
+
+        internal void MoveLayer(Layer layer, int index)
+        {
+            if (layers.Remove(layer))
+                layers.Insert(Math.Clamp(index, 0, layers.Count), layer);
+        }
+
+        public void Add(View view) => GetDefaultLayer().Add(view);
+
+        public void Remove(View view) => view?.GetParent()?.Remove(view);
+
+        public View GetRootView() => null;
+
+        // ---- keys ----
+        public class KeyEventArgs : EventArgs
+        {
+            public Key Key { get; set; }
+        }
+
+        public event EventHandler<KeyEventArgs> KeyEvent;
+
+        /// <summary>
+        /// A key from the input: the focused view and then its parents get it until one takes it; if none
+        /// does, the window's KeyEvent handlers get it, and an arrow key press moves the focus.
+        /// </summary>
+        public void FeedKey(Key keyEvent)
+        {
+            if (keyEvent == null)
+                return;
+            bool consumed = false;
+            for (View view = FocusManager.Instance.GetCurrentFocusView(); view != null && !consumed; view = view.Parent)
+                consumed = view.EmitKeyEvent(keyEvent);
+            if (consumed)
+                return;
+            KeyEvent?.Invoke(this, new KeyEventArgs { Key = keyEvent });
+            if (keyEvent.State == Key.StateType.Down)
+                FocusManager.Instance.MoveFocusByKey(keyEvent.KeyPressedName);
+        }
+
+        internal void GrabKey(string keyName) => grabbedKeys.Add(keyName);
+        internal bool UnGrabKey(string keyName) => grabbedKeys.Remove(keyName);
+        internal bool IsKeyGrabbed(string keyName) => grabbedKeys.Contains(keyName);
+
+        // ---- the view tree as text (the app host's "dump" command) ----
+        /// <summary>One line a view, indented by depth: type, Name, position, size, visibility, and its text or image.</summary>
+        public IEnumerable<string> DumpTree()
+        {
+            foreach (var layer in layers)
+            {
+                yield return "Layer '" + layer.Name + "'";
+                foreach (var child in layer.children)
+                    foreach (var line in DumpView(child, 1))
+                        yield return line;
+            }
+        }
+
+        private static IEnumerable<string> DumpView(View view, int depth)
+        {
+            string line = new string(' ', depth * 2) + view.GetType().Name + " '" + view.Name + "'" +
+                " pos=" + view.PositionX + "," + view.PositionY + " size=" + view.SizeWidth + "x" + view.SizeHeight +
+                (view.Visibility ? " shown" : " hidden");
+            if (view is TextLabel label && !string.IsNullOrEmpty(label.Text))
+                line += " text=\"" + label.Text + "\"";
+            else if (view is ImageView image && !string.IsNullOrEmpty(image.ResourceUrl))
+                line += " url=" + image.ResourceUrl;
+            yield return line;
+            foreach (var child in view.Children)
+                foreach (var sub in DumpView(child, depth + 1))
+                    yield return sub;
+        }
+    }
+}
