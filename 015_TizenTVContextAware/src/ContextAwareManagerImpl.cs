@@ -1,7 +1,8 @@
+using System;
+using System.Collections.Generic;
+
 namespace Tizen.TV.ContextAware
 {
-    using System;
-    using System.Collections.Generic;
     internal class ContextAwareImpl
     {
         private const string LOG_TAG = "CS_CAF";
@@ -83,7 +84,7 @@ namespace Tizen.TV.ContextAware
             // becomes an exception.
             if (string.IsNullOrWhiteSpace(list))
             {
-                throw new System.InvalidOperationException("error! get most watched channel lists");
+                throw new global::System.InvalidOperationException("error! get most watched channel lists");
             }
 
             channelList = list;
@@ -98,7 +99,7 @@ namespace Tizen.TV.ContextAware
             string info = Interop.BridgeAPI.CS_GetCurrentChannelInfo();
             if (string.IsNullOrWhiteSpace(info))
             {
-                throw new System.InvalidOperationException("error! get the current channel info");
+                throw new global::System.InvalidOperationException("error! get the current channel info");
             }
 
             channelInfo = info;
@@ -149,7 +150,7 @@ namespace Tizen.TV.ContextAware
 
             if (string.IsNullOrWhiteSpace(recommendList))
             {
-                throw new System.InvalidOperationException("error! get voice recommand list");
+                throw new global::System.InvalidOperationException("error! get voice recommand list");
             }
 
             return recommendList;

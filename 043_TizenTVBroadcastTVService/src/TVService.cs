@@ -23,7 +23,7 @@ namespace Tizen.TV.Broadcast.TVService
     }
 
 
-    internal delegate void IPCCallbackFunction(int messageid, System.IntPtr data);
+    internal delegate void IPCCallbackFunction(int messageid, global::System.IntPtr data);
 
     public delegate int SignalCallbackObject(SignalType type,  Profile  profile,  ushort screenid, SignalData signaldata, object userdata);
 }

@@ -111,7 +111,7 @@ namespace Tizen.TV.Broadcast.TVService
         /// 
         /// </returns>
         /// <feature>http://tizen.org/feature/tv.service</feature>
-        public IServiceNavigation CreateServiceNavigation(Profile profileId, UInt16 subId)
+        public IServiceNavigation CreateServiceNavigation(Profile profileId = Profile.Main, UInt16 subId = 0)
         {
             Logger.Debug(String.Format("Create ServiceNavigation profileId={0}, subid={1}", profileId, subId));
 
@@ -153,9 +153,9 @@ namespace Tizen.TV.Broadcast.TVService
         /// 
         /// </returns>
         /// <feature>INTERNAL_FEATURE</feature>
-        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1822:MarkMembersAsStatic",
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1822:MarkMembersAsStatic",
             Justification = "It is out of v2.3 scope.")]
-        public ISourceControl CreateSourceControl(Profile profileId, UInt16 subId)
+        public ISourceControl CreateSourceControl(Profile profileId = Profile.Main, UInt16 subId = 0)
         {
             Logger.Debug(String.Format("Create SourceControl profileId={0}, subid={1}", profileId, subId));
 
@@ -214,7 +214,7 @@ namespace Tizen.TV.Broadcast.TVService
         /// 
         /// </returns>
         /// <feature>http://tizen.org/feature/tv.service</feature>
-        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1822:MarkMembersAsStatic",
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1822:MarkMembersAsStatic",
             Justification = "It is out of v2.3 scope.")]
         public ISignalSubscriber CreateSignalSubscriber(SignalCallbackObject callbackobj)
         {
@@ -240,9 +240,9 @@ namespace Tizen.TV.Broadcast.TVService
         /// 
         /// </returns>
         /// <feature>INTERNAL_FEATURE</feature>
-        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1822:MarkMembersAsStatic",
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1822:MarkMembersAsStatic",
             Justification = "It is out of v2.3 scope.")]
-        public IVideoControl CreateVideoControl(Profile profileId, UInt16 screenId)
+        public IVideoControl CreateVideoControl(Profile profileId = Profile.Main, UInt16 screenId = 0)
         {
             Logger.Debug(String.Format("Create VideoControl profileId={0}, screenId={1}", profileId, screenId));
 
@@ -263,9 +263,9 @@ namespace Tizen.TV.Broadcast.TVService
         /// 
         /// </returns>
         /// <feature>INTERNAL_FEATURE</feature>
-        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1822:MarkMembersAsStatic",
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1822:MarkMembersAsStatic",
             Justification = "It is out of v2.3 scope.")]
-        public IReferenceCount CreateReferenceCount(Profile profileId, UInt16 screenId)
+        public IReferenceCount CreateReferenceCount(Profile profileId = Profile.Main, UInt16 screenId = 0)
         {
             Logger.Debug(String.Format("Create ReferenceCount profileId={0}, screenId={1}", profileId, screenId));
 
@@ -286,7 +286,7 @@ namespace Tizen.TV.Broadcast.TVService
         /// 
         /// </returns>
         /// <feature>http://tizen.org/feature/tv.service</feature>
-        public IAVControl CreateAVControl(Profile profileId, UInt16 screenId)
+        public IAVControl CreateAVControl(Profile profileId = Profile.Main, UInt16 screenId = 0)
         {
             Logger.Debug(String.Format("Create AVControl profileId={0}, screenId={1}", profileId, screenId));
 
@@ -326,7 +326,7 @@ namespace Tizen.TV.Broadcast.TVService
         /// 
         /// </returns>
         /// <feature>http://tizen.org/feature/tv.service</feature>
-        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1822:MarkMembersAsStatic",
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1822:MarkMembersAsStatic",
             Justification = "It is out of v2.3 scope.")]
         public IServiceOperatorSpecControl CreateServiceOperatorSpecControl()
         {
@@ -350,9 +350,9 @@ namespace Tizen.TV.Broadcast.TVService
         /// </returns>
         /// <feature>INTERNAL_FEATURE</feature>
         /// <privilege>http://tizen.org/privilege/tv.tunerservice</privilege>
-        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1822:MarkMembersAsStatic",
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1822:MarkMembersAsStatic",
             Justification = "It is out of v2.3 scope.")]
-        public IServiceDataAux CreateServiceDataAux(Profile profileId, UInt16 screenId)
+        public IServiceDataAux CreateServiceDataAux(Profile profileId = Profile.Main, UInt16 screenId = 0)
         {
             Logger.Debug(String.Format("Create ServiceDataAux profileId={0}, screenId={1}", profileId, screenId));
 
@@ -373,9 +373,9 @@ namespace Tizen.TV.Broadcast.TVService
         /// 
         /// </returns>
         /// <feature>INTERNAL_FEATURE</feature>
-        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1822:MarkMembersAsStatic",
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1822:MarkMembersAsStatic",
             Justification = "It is out of v2.3 scope.")]
-        public IServiceDataUtility CreateServiceDataUtility(Profile profileId, UInt16 screenId)
+        public IServiceDataUtility CreateServiceDataUtility(Profile profileId = Profile.Main, UInt16 screenId = 0)
         {
             Logger.Debug(String.Format("Create ServiceDataUtility profileId={0}, screenId={1}", profileId, screenId));
 

@@ -89,17 +89,17 @@ internal static partial class Interop
         /// as a raw pointer, such as a marshalled SetDataParam block.
         /// </summary>
         [DllImport(Libraries.DRMManagerAPI, EntryPoint = "drm_manager_set_data")]
-        internal static extern int SetData(IntPtr id, string name, IntPtr value);
+        internal static extern Tizen.TV.Multimedia.DMGRRet SetData(IntPtr id, string name, IntPtr value);
 
         /// <summary>
         /// Same native entry as the pointer overload above, but the runtime marshals the string
         /// value itself.
         /// </summary>
         [DllImport(Libraries.DRMManagerAPI, EntryPoint = "drm_manager_set_data")]
-        internal static extern int SetData(IntPtr id, string name, string value);
+        internal static extern Tizen.TV.Multimedia.DMGRRet SetData(IntPtr id, string name, string value);
 
         [DllImport(Libraries.DRMManagerAPI, EntryPoint = "drm_manager_get_data")]
-        internal static extern int GetData(IntPtr id, string name, out IntPtr value);
+        internal static extern Tizen.TV.Multimedia.DMGRRet GetData(IntPtr id, string name, out IntPtr value);
 
         /// <summary>
         /// Ansi marshalling means the URI reaches native code as a single-byte, null-terminated

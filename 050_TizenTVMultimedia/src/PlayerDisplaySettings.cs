@@ -9,7 +9,7 @@ namespace Tizen.TV.Multimedia
     /// </summary>
     public class PlayerDisplaySettings : Tizen.Multimedia.PlayerDisplaySettings
     {
-        private const string LogTag = Player.LogTag;
+        private const string LogTag = Tizen.TV.Multimedia.Player.LogTag;
 
         internal class VideoWindowControl : IVideoWindowControl
         {

@@ -109,11 +109,19 @@ namespace Tizen.TV.NUI
             animation.AnimateTo(target, property, destinationValue, startTime, endTime, alpha);
         }
 
+        /// <summary>Animates the view's property to the value over the whole duration, with the curve.</summary>
+        public void AnimateTo(View target, string property, object destinationValue, AnimationCurve curve)
+        {
+            AnimateTo(target, property, destinationValue, 0, -1, curve);
+        }
+
         public void Play() => animation.Play();
 
         public void Stop() => animation.Stop();
 
         public void Stop(EndActions action) => animation.Stop((Animation.EndActions)action);
+
+        public void Stop(Animation.EndActions action) => animation.Stop(action);
 
         public void Clear() => animation.Clear();
 

@@ -1,6 +1,6 @@
 using System;
 using Tizen.NUI;
-using Tizen.NUI.Accessibility;
+
 using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.NUI
@@ -71,7 +71,9 @@ namespace Tizen.TV.NUI
         /// <summary>The attributes the control applied last (set by the control in OnUpdate).</summary>
         protected Attributes attrs;
 
-        private readonly string styleName;
+        /// <summary>The name of the style the control was made from, or null.</summary>
+        protected string style;
+
         private readonly Attributes givenAttrs;
         private Control focusedControl;
 
@@ -87,7 +89,7 @@ namespace Tizen.TV.NUI
 
         public Control(string style, string name = null)
         {
-            styleName = style;
+            this.style = style;
             Setup(name);
         }
 
@@ -105,18 +107,15 @@ namespace Tizen.TV.NUI
             AccessibilityManager.Instance.EnlargeChanged += OnEnlargeChanged;
         }
 
-        /// <summary>The style the control was made from, or null.</summary>
-        public string StyleName => styleName;
-
         /// <summary>The attributes for the control's current size and settings: its style's, or those it was given.</summary>
         private Attributes GetLayoutAttributes()
         {
-            if (styleName == null)
+            if (style == null)
             {
                 return givenAttrs;
             }
             bool enlargeState = EnlargeEnable && AccessibilityManager.Instance.Enlarge;
-            return StyleSet.GetAttribute(styleName, Size, enlargeState, EnlargeType, SystemProperty.Instance.HighContrast);
+            return StyleSet.GetAttribute(style, Size, enlargeState, EnlargeType, SystemProperty.Instance.HighContrast);
         }
 
         /// <summary>Applies the attributes to the control.</summary>
@@ -249,6 +248,7 @@ namespace Tizen.TV.NUI
         public virtual void ShowWithAnimation(string opacityMotionCurve = "Basic", int opacityStartTime = 0, int opacityDuration = 1000, float opacityStart = 0, float opacityEnd = 1, string scaleMotionCurve = "Elastic", int scaleStartTime = 0, int scaleDuration = 1000, float scaleStart = 0.96f, float scaleEnd = 1)
         {
             StopShowHide();
+            showing = true;
             Opacity = opacityStart;
             Scale = new Vector3(scaleStart, scaleStart, 1);
             Show();
@@ -265,6 +265,7 @@ namespace Tizen.TV.NUI
         public virtual void HideWithAnimation(string opacityMotionCurve = "Basic", int opacityStartTime = 0, int opacityDuration = 1000, float opacityStart = 1, float opacityEnd = 0, string scaleMotionCurve = "Out", int scaleStartTime = 0, int scaleDuration = 1000, float scaleStart = 1, float scaleEnd = 0.96f, bool autoDestroy = false)
         {
             StopShowHide();
+            showing = false;
             Opacity = opacityStart;
             Scale = new Vector3(scaleStart, scaleStart, 1);
             showHideAni = new AnimationPlayer(AnimatorType.NUIAnimator);
@@ -283,6 +284,13 @@ namespace Tizen.TV.NUI
         }
 
         private AnimationPlayer showHideAni;
+        private bool showing;
+
+        /// <summary>Whether a ShowWithAnimation is playing.</summary>
+        protected bool IsShowAnimationPlaying() => showing && showHideAni != null && showHideAni.State == AnimationPlayer.States.Playing;
+
+        /// <summary>Whether a HideWithAnimation is playing.</summary>
+        protected bool IsHideAnimationPlaying() => !showing && showHideAni != null && showHideAni.State == AnimationPlayer.States.Playing;
 
         private void StopShowHide()
         {

@@ -998,19 +998,19 @@ namespace Tizen.TV.NUI
             // asterisk goes to 1.0 when shown and 0.0 when hidden.
             this.attributes.AnimationAttrs = new AnimationAttributes()
             {
-                NormalAniDuration = Constants.DURATION_20FRAME,
+                NormalAniDuration = (uint)Constants.DURATION_20FRAME,
                 NormalAniScaleRatio = 1.0f,
 
-                FocusedAniDuration = Constants.DURATION_20FRAME,
+                FocusedAniDuration = (uint)Constants.DURATION_20FRAME,
                 FocusedAniScaleRatio = 1.15f,
 
-                SelectedAniDuration = Constants.DURATION_20FRAME,
+                SelectedAniDuration = (uint)Constants.DURATION_20FRAME,
                 SelectedAniScaleRatio = 1.1f,
 
-                ShowAsteriskAniDuration = Constants.DURATION_20FRAME,
+                ShowAsteriskAniDuration = (uint)Constants.DURATION_20FRAME,
                 ShowAsteriskAniScaleRatio = 1.0f,
 
-                HideAsteriskAniDuration = Constants.DURATION_20FRAME,
+                HideAsteriskAniDuration = (uint)Constants.DURATION_20FRAME,
                 HideAsteriskAniScaleRatio = 0.0f
             };
         }

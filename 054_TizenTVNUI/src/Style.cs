@@ -10,6 +10,12 @@ namespace Tizen.TV.NUI
     public abstract class Style
     {
         internal abstract Control.Attributes GetAttr(string style, Size newSize, bool enlargeState, EnlargeType enlargeType, bool highContrastState);
+
+        /// <summary>The running application's own resource folder (ending in '/').</summary>
+        protected static string GetLocalReosurcePath()
+        {
+            return Tizen.Applications.Application.Current?.DirectoryInfo.Resource ?? "";
+        }
     }
 
     /// <summary>
@@ -21,7 +27,6 @@ namespace Tizen.TV.NUI
         private static readonly Dictionary<string, Style> styles = new Dictionary<string, Style>
         {
             { "ButtonBasic", ButtonStyle.Instance },
-            { "ButtonDropdown", DropdownButtonStyle.Instance },
             { "PopupBasic", PopupStyle.Instance },
             { "PopupToast", ToastPopupStyle.Instance },
             { "Tooltip", TooltipStyle.Instance },

@@ -1,5 +1,5 @@
 using System.Globalization;
-using Tizen.NUI.Accessibility;
+
 
 namespace Tizen.TV.NUI
 {

@@ -15,16 +15,16 @@ namespace Tizen.TV.NUI
                 case LogLevel.Debug:
                 case LogLevel.Information:
                 case LogLevel.Warning:
-                    tlog.Error(GetFormattedLogString(logLevelString, s, memberName, filePath, lineNumber, threadId, time));
+                    tlog.Error("TV.NUI", GetFormattedLogString(logLevelString, s, memberName, filePath, lineNumber, threadId, time));
                     break;
 #if TV_NUI_ERROR
                 case LogLevel.Error:
-                    tlog.Error(GetFormattedLogString(logLevelString, s, memberName, filePath, lineNumber, threadId, time));
+                    tlog.Error("TV.NUI", GetFormattedLogString(logLevelString, s, memberName, filePath, lineNumber, threadId, time));
                     break;
 #endif
 #if TV_NUI_PERFORMANCE
                 case LogLevel.Performance:
-                    tlog.Error(GetFormattedLogString(logLevelString, s, memberName, filePath, lineNumber, threadId, time));
+                    tlog.Error("TV.NUI", GetFormattedLogString(logLevelString, s, memberName, filePath, lineNumber, threadId, time));
                     break;
 #endif
             }

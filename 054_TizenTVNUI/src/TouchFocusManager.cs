@@ -73,49 +73,29 @@ namespace Tizen.TV.NUI
             }
             else
             {
-                ListView listobject = control as ListView;
-
-                if (listobject != null)
+                BannerView bannerobject = control as BannerView;
+                
+                if (bannerobject != null)
                 {
-                    // ListView, BannerView and Popup take a single index, so index2 is ignored for
-                    // them.
-                    listobject.FocusItemIndex = index1;
+                    bannerobject.FocusItemIndex = index1;
                 }
                 else
                 {
-                    GridView gridobject = control as GridView;
+                    Banner bannerobject1 = control as Banner;
 
-                    if (gridobject != null)
+                    if (bannerobject1 != null)
                     {
-                        gridobject.SetFoucsItemIndex(index1, index2);
+                        // Banner takes the two indices in reverse order compared with
+                        // GridView: index2 is passed first and index1 second.
+                        bannerobject1.SetFoucsItemIndex(index2, index1);
                     }
                     else
                     {
-                        BannerView bannerobject = control as BannerView;
-                        
-                        if (bannerobject != null)
-                        {
-                            bannerobject.FocusItemIndex = index1;
-                        }
-                        else
-                        {
-                            Banner bannerobject1 = control as Banner;
+                        Popup popupobject = control as Popup;
 
-                            if (bannerobject1 != null)
-                            {
-                                // Banner takes the two indices in reverse order compared with
-                                // GridView: index2 is passed first and index1 second.
-                                bannerobject1.SetFoucsItemIndex(index2, index1);
-                            }
-                            else
-                            {
-                                Popup popupobject = control as Popup;
-
-                                if (popupobject != null)
-                                {
-                                    popupobject.FocusedButtonIndex = index1;
-                                }
-                            }
+                        if (popupobject != null)
+                        {
+                            popupobject.FocusedButtonIndex = index1;
                         }
                     }
                 }

@@ -38,7 +38,7 @@ namespace Tizen.TV.Service.CoBA.Common
         public CheckTime(string name, [CallerMemberName] string memberName = "",
                             [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
         {
-            watch = System.Diagnostics.Stopwatch.StartNew();
+            watch = global::System.Diagnostics.Stopwatch.StartNew();
             FSLogger.Debug("CheckTime BEGIN: " + name, memberName, sourceFilePath, sourceLineNumber);
             this.memberName = memberName;
             this.sourceFilePath = sourceFilePath;
@@ -61,7 +61,7 @@ namespace Tizen.TV.Service.CoBA.Common
         public CheckTime(int hwclock, string name, [CallerMemberName] string memberName = "",
                             [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
         {
-            watch = System.Diagnostics.Stopwatch.StartNew();
+            watch = global::System.Diagnostics.Stopwatch.StartNew();
             if(hwclock == 1)
             {
                 FSLogger.CheckTime(name);
@@ -88,7 +88,7 @@ namespace Tizen.TV.Service.CoBA.Common
         public CheckTime(string name, bool checkdeadlock, [CallerMemberName] string memberName = "",
                             [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
         {
-            watch = System.Diagnostics.Stopwatch.StartNew();
+            watch = global::System.Diagnostics.Stopwatch.StartNew();
             FSLogger.Debug("CheckTime BEGIN: " + name, memberName, sourceFilePath, sourceLineNumber);
             this.memberName = memberName;
             this.sourceFilePath = sourceFilePath;

@@ -76,7 +76,7 @@ namespace Tizen.TV.Service.CoBA.Common
 			// Only the data folder is created here; a failure is logged and not rethrown.
 			try
 			{
-				System.IO.DirectoryInfo d = new System.IO.DirectoryInfo(PATH_DATA);
+				global::System.IO.DirectoryInfo d = new global::System.IO.DirectoryInfo(PATH_DATA);
 				if (!d.Exists)
 				{
 					d.Create();

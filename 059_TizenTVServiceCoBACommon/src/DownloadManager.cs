@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Tizen.Network.Connection;
-using Tizen.TV.Service.Sso.Util;
 
 namespace Tizen.TV.Service.CoBA.Common
 {

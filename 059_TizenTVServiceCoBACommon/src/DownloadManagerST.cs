@@ -812,7 +812,7 @@ namespace Tizen.TV.Service.CoBA.Common
             {
                 FSLogger.Debug("Cancel " + item.url.magicKey);
 
-                item.listener(DLResult.Cancel, item.url);
+                item.listener.Invoke(DLResult.Cancel, item.url);
             }
 
 
@@ -1283,7 +1283,7 @@ namespace Tizen.TV.Service.CoBA.Common
 
                         if (p.listener != null)
                         {
-                            p.listener(ret, url);
+                            p.listener.Invoke(ret, url);
                         }
 
                         List<DownloadingNoti> listNoti = new List<DownloadingNoti>();
@@ -1313,7 +1313,7 @@ namespace Tizen.TV.Service.CoBA.Common
                         // a new request does not run while this dictionary is locked.
                         foreach (var item in listNoti)
                         {
-                            item.listener(item.result, item.url);
+                            item.listener.Invoke(item.result, item.url);
                         }
                     }
                     catch (Exception e)

@@ -67,7 +67,7 @@ namespace Tizen.TV.Service.CoBA.Common
 		/// Every FSDownloadManager instance shares one FSDownloadManagerST, counted by
 		/// referenceCount under this lock.
 		/// </summary>
-		private static readonly Object singletonLock = new System.Object();
+		private static readonly Object singletonLock = new global::System.Object();
 		private static FSDownloadManagerST singleton = null;
 		private static int referenceCount = 0;
 
@@ -142,6 +142,14 @@ namespace Tizen.TV.Service.CoBA.Common
 		/// <summary>
 		/// 이미지 좀 예쁘게
 		/// </summary>
+		/// <summary>
+		/// Sets only the cache cap and the largest file (poster) size; the paths stay as they are.
+		/// </summary>
+		public static void Initialize(Int32 maxCacheSize, Int32 ooobePosterSize)
+		{
+			Initialize(null, null, true, 50, maxCacheSize, ooobePosterSize);
+		}
+
 		public static void EnablePictureEnhance()
 		{
 			FSDownloadManagerST.USE_ENHANCE = true;

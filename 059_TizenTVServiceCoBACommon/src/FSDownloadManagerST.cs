@@ -1003,7 +1003,7 @@ namespace Tizen.TV.Service.CoBA.Common
             foreach (DownloadBuffer item in lst)
             {
                 FSLogger.Debug("Cancel " + item.url.magicKey);
-                item.listener(FSDLResult.Cancel, item.url);
+                item.listener.Invoke(FSDLResult.Cancel, item.url);
             }
             bool ret = true;
 
@@ -1336,7 +1336,7 @@ namespace Tizen.TV.Service.CoBA.Common
                         foreach (var q in arrayNoti)
                         {
                             // notify
-                            q.listener(q.result, q.url);
+                            q.listener.Invoke(q.result, q.url);
                         }
                     }
                     catch (Exception e)

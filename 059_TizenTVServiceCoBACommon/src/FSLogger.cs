@@ -182,7 +182,7 @@ namespace Tizen.TV.Service.CoBA.Common
             public override void Puts(int threadId, string tag, string s, string memberName, string sourceFilePath, int sourceLineNumber, long time)
             {
                 string buf = sourceFilePath.Split(new Char[] { '\\', '/' }).Last();
-                System.Text.StringBuilder strBuf = new StringBuilder(MAX_STR_BUFFER);
+                global::System.Text.StringBuilder strBuf = new StringBuilder(MAX_STR_BUFFER);
                 strBuf.AppendFormat("NS{0} T{1} {2}:{3}({4}){5}", time.ToString(), threadId.ToString(), buf, memberName, sourceLineNumber.ToString(), s);
                 AddBuffer(strBuf.ToString());
             }
@@ -413,7 +413,7 @@ namespace Tizen.TV.Service.CoBA.Common
                     }
                 }
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 Error(String.Format("Exception: {0}", e));
             }
@@ -860,7 +860,7 @@ namespace Tizen.TV.Service.CoBA.Common
                     }
                 }
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 Debug("MESSAGE : " + e.Message);
             }
@@ -903,7 +903,7 @@ namespace Tizen.TV.Service.CoBA.Common
                         ssmSupport.Create();
                     }
                 }
-                catch (System.Exception e)
+                catch (global::System.Exception e)
                 {
                     FSLogger.Error("MESSAGE:" + e.Message);
                 }
@@ -1221,7 +1221,7 @@ namespace Tizen.TV.Service.CoBA.Common
         {
             Puts(LogLevel.WRN, TAG, message, memberName, sourceFilePath, sourceLineNumber);
         }
-        static public void Info(string message,
+        static public void Info(string message = "",
             [CallerMemberName]string memberName = "",
             [CallerFilePath]string sourceFilePath = "",
             [CallerLineNumber]int sourceLineNumber = 0)

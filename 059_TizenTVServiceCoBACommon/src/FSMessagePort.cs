@@ -21,7 +21,7 @@ namespace Tizen.TV.Service.CoBA.Common
             if (name == null)
             {
                 // With no name given, the process id makes the port name unique per process.
-                name = string.Format("FS/PID/{0}", System.Diagnostics.Process.GetCurrentProcess().Id);
+                name = string.Format("FS/PID/{0}", global::System.Diagnostics.Process.GetCurrentProcess().Id);
             }
             Name = name;
             FSLogger.Debug("Constructor : name " + name);
@@ -30,7 +30,7 @@ namespace Tizen.TV.Service.CoBA.Common
             // that case.
             if (OnTimer())
             {
-                System.Threading.Thread th = new System.Threading.Thread((unused) => sm_Main());
+                global::System.Threading.Thread th = new global::System.Threading.Thread((unused) => sm_Main());
                 th.Start();
             }
         }
@@ -53,7 +53,7 @@ namespace Tizen.TV.Service.CoBA.Common
             // one more pass after success.
             while (!done)
             {
-                System.Threading.Thread.Sleep(TIMER_CHECK);
+                global::System.Threading.Thread.Sleep(TIMER_CHECK);
                 FSEventManager.Send(new FSEventManager.FunctionCallback<FSEventManager.Object>(sm_CbCheck), (new FSEventManager.Object(this, null)));
             }
         }

@@ -52,7 +52,7 @@ namespace Tizen.TV.Service.CoBA.Common
                 ConnectionManager.ConnectionTypeChanged += OnConnectionTypeChanged;
                 flag = true;
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 FSLogger.Error(e);
             }
@@ -67,7 +67,7 @@ namespace Tizen.TV.Service.CoBA.Common
                 ConnectionManager.ConnectionTypeChanged -= OnConnectionTypeChanged;
                 flag = true;
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 FSLogger.Error(e);
             }
@@ -127,7 +127,7 @@ namespace Tizen.TV.Service.CoBA.Common
                     networkEventRegistered = RegisterNetworkEvent();
                 }
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 FSLogger.Error(e);
             }
@@ -189,14 +189,14 @@ namespace Tizen.TV.Service.CoBA.Common
                         connectionType = cItem.Type;
                         connectionState = cItem.State;
                     }
-                    catch (System.Exception e1)
+                    catch (global::System.Exception e1)
                     {
                         FSLogger.Error(e1);
                     }
                 }
                 FSLogger.Debug($"CnrrentNetworkStatus flagOnline:{flagOnline}, connectionType: {connectionType}, connectionState: {connectionState}");
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 FSLogger.Exception(e);
             }
@@ -235,7 +235,7 @@ namespace Tizen.TV.Service.CoBA.Common
                     if (cItem.State == ConnectionState.Connected)
                         return true;
                 }
-                catch (System.Exception e)
+                catch (global::System.Exception e)
                 {
                     FSLogger.Exception(e);
                 }
@@ -299,17 +299,17 @@ namespace Tizen.TV.Service.CoBA.Common
                             return WiFiLevel(connectedAP.NetworkInformation.RssiLevel, flagOnline);
                     }
             }
-            catch (System.InvalidOperationException e)
+            catch (global::System.InvalidOperationException e)
             {
                 FSLogger.Debug("InvalidOperationException means no signal: " + e.Message);
                 return Status.WifiNoSignal;
             }
-            catch (System.NotSupportedException e)
+            catch (global::System.NotSupportedException e)
             {
                 FSLogger.Debug("System Not Supported: " + e.Message);
                 return Status.WifiNoSignal;
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 FSLogger.Exception(e);
                 return Status.WifiNoSignal;
@@ -349,7 +349,7 @@ namespace Tizen.TV.Service.CoBA.Common
                         return Status.WifiVeryStrongNoAccess;
                 default:
                     // Caught by WiFiStatus and reported as WifiNoSignal.
-                    throw new System.Exception(string.Format("Invalid  RssiLevel: {0}", rssiLevel));
+                    throw new global::System.Exception(string.Format("Invalid  RssiLevel: {0}", rssiLevel));
             }
         }
     }

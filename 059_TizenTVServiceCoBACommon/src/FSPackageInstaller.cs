@@ -93,7 +93,7 @@ namespace Tizen.TV.Service.CoBA.Common
                 {
                     FSLogger.Debug("Exception:" + e.Message);
                 }
-                catch (System.Exception e)
+                catch (global::System.Exception e)
                 {
                     FSLogger.Exception(e);
                 }
@@ -116,8 +116,8 @@ namespace Tizen.TV.Service.CoBA.Common
                     progressList.Add(storeId);
                 }
 
-                // The id stays in progressList until an InstallComplete, InstallFailed or
-                // InstallWaiting callback arrives; if none arrives, later requests for that id are
+                // The id stays in progressList until an install success, install failure or
+                // download failure callback arrives; if none arrives, later requests for that id are
                 // ignored.
                 InstallControl installControl = new InstallControl(storeId);
 
@@ -131,27 +131,27 @@ namespace Tizen.TV.Service.CoBA.Common
                 EventType eventType = EventType.Failed;
                 switch (type)
                 {
-                    case AppManager.CallBackEventType.InstallComplete:
+                    case AppManager.CallBackEventType.WAS_EVENT_INSTALL_SUCCESS:
                         eventType = EventType.Success;
                         lock (progressList)
                         {
                             progressList.Remove(storeId);
                         }
                         break;
-                    case AppManager.CallBackEventType.InstallProcess:
+                    case AppManager.CallBackEventType.WAS_EVENT_INSTALL_PROGRESS:
                         eventType = EventType.InProgress;
                         break;
-                    case AppManager.CallBackEventType.InstallFailed:
-                    // InstallWaiting is reported to listeners as Failed and also frees the id for
+                    case AppManager.CallBackEventType.WAS_EVENT_INSTALL_FALIED:
+                    // A failed download is reported to listeners as Failed and also frees the id for
                     // a new request.
-                    case AppManager.CallBackEventType.InstallWaiting:
+                    case AppManager.CallBackEventType.WAS_EVENT_DOWNLOAD_FAILED:
                         eventType = EventType.Failed;
                         lock (progressList)
                         {
                             progressList.Remove(storeId);
                         }
                         break;
-                    case AppManager.CallBackEventType.DownloadStart:
+                    case AppManager.CallBackEventType.WAS_EVENT_INSTALL_START:
                         eventType = EventType.Downloading;
                         break;
                     // Unlisted event types are logged and not forwarded to listeners.

@@ -289,7 +289,7 @@ namespace Tizen.TV.Service.CoBA.Common
                                 }
                             }
                             //DEADLOCK
-                            Exception exception = new System.TimeoutException(string.Format("??? {0} : {1} /SS T:{2} /SE\n", exceptionCallObject.caller, exceptionCallObject.name, exceptionCallObject.th.ManagedThreadId));
+                            Exception exception = new global::System.TimeoutException(string.Format("??? {0} : {1} /SS T:{2} /SE\n", exceptionCallObject.caller, exceptionCallObject.name, exceptionCallObject.th.ManagedThreadId));
                             FSLogger.Exception(exception, exceptionCallObject.memberName, exceptionCallObject.sourceFilePath, exceptionCallObject.sourceLineNumber, exceptionCallObject);
                         }
                     }

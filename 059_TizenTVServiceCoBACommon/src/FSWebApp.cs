@@ -326,7 +326,7 @@ namespace Tizen.TV.Service.CoBA.Common
             }
 
             // The fallback icon.png is returned without checking that it exists.
-            if (!System.IO.File.Exists(iconPath))
+            if (!global::System.IO.File.Exists(iconPath))
             {
                 FSLogger.Debug(iconPath + " does not exist");
                 iconPath = wasAppInfo.FirstscreenIconDir + "icon.png";
@@ -387,7 +387,7 @@ namespace Tizen.TV.Service.CoBA.Common
             icons.accelerator.icon = DB.PATH_SHARED_TRUSTED + "data/webapp/" + storeId + "/" + icon_accelerator_width + "X" + icon_accelerator_height + ".png";
 
             // The folder must exist before a download writes into it.
-            System.IO.DirectoryInfo directoryInfo = new System.IO.DirectoryInfo(DB.PATH_SHARED_TRUSTED + "data/webapp/" + storeId + "/");
+            global::System.IO.DirectoryInfo directoryInfo = new global::System.IO.DirectoryInfo(DB.PATH_SHARED_TRUSTED + "data/webapp/" + storeId + "/");
 
             if (!directoryInfo.Exists)
             {

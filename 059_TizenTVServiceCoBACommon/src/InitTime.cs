@@ -23,7 +23,7 @@ namespace Tizen.TV.Service.CoBA.Common
                     // becomes 123450000 microseconds; the invariant culture keeps the '.' decimal
                     // point.
                     string[] tempstr = input.Split(' ');
-                    float uptime = System.Single.Parse(tempstr[0], CultureInfo.InvariantCulture);
+                    float uptime = global::System.Single.Parse(tempstr[0], CultureInfo.InvariantCulture);
                     FSLogger.dloginittime = (long)(uptime * 1000 * 1000);
                 }
                 catch (Exception)

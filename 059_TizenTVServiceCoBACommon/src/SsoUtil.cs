@@ -48,7 +48,7 @@ namespace Tizen.TV.Service.CoBA.Common
                 false
             );
 
-            Tizen.TV.Service.Sso.Sso.RequestAuthcode(clientID, "", cb, System.IntPtr.Zero);
+            Tizen.TV.Service.Sso.Sso.RequestAuthcode(clientID, "", cb, global::System.IntPtr.Zero);
             if (!timeout.WaitOne(TIMEOUT))
             {
                 throw new TimeoutException("auth code timeout");

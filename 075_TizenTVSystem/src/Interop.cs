@@ -35,6 +35,55 @@ internal static class Interop
         public const string RscManager = "libtv-resource-manager.so.1";
         public const string KeyLockControl = "libkey-lock-control.so";
         public const string RscCenter = "libresource-center-api.so.0";
+        public const string Lwipc = "liblwipc.so";
+        public const string ScreenManager = "libscreen-manager.so";
+    }
+
+    internal static class Lwipc
+    {
+        /// <summary>
+        /// Waits up to timeoutMs for the event at path to be signalled: 0 once it is, 258 when the
+        /// time runs out, a negative error otherwise.
+        /// </summary>
+        [DllImport(Libraries.Lwipc, EntryPoint = "lwipc_wait_event", CallingConvention = CallingConvention.Cdecl)]
+        internal static extern int WaitEvent(string path, uint timeoutMs);
+    }
+
+    internal static class ScreenManager
+    {
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        internal delegate void MobileDetectionCb(int state, IntPtr userData);
+
+        [DllImport(Libraries.ScreenManager, CallingConvention = CallingConvention.Cdecl)]
+        internal static extern int screen_manager_set_ambient_screen_state(
+            Tizen.TV.System.Screen.ScreenManagerAmbientScreenState state, Tizen.TV.System.Screen.ScreenManagerLifestyleAppType appType);
+
+        [DllImport(Libraries.ScreenManager, CallingConvention = CallingConvention.Cdecl)]
+        internal static extern int screen_manager_get_ambient_screen_state(out Tizen.TV.System.Screen.ScreenManagerAmbientScreenState state);
+
+        [DllImport(Libraries.ScreenManager, CallingConvention = CallingConvention.Cdecl)]
+        internal static extern int screen_manager_set_auto_brightness_setting_value(
+            bool on, Tizen.TV.System.Screen.ScreenManagerLifestyleAppType appType);
+
+        [DllImport(Libraries.ScreenManager, CallingConvention = CallingConvention.Cdecl)]
+        internal static extern int screen_manager_set_ambient_picture_setting_value(
+            Tizen.TV.System.Screen.ScreenManagerLifestyleAppType appType, Tizen.TV.System.Screen.ScreenManagerAmbientPictureSetting setting, int value);
+
+        [DllImport(Libraries.ScreenManager, CallingConvention = CallingConvention.Cdecl)]
+        internal static extern int screen_manager_set_auto_power_control(bool on);
+
+        [DllImport(Libraries.ScreenManager, CallingConvention = CallingConvention.Cdecl)]
+        internal static extern int screen_manager_set_ambient_notification_result(bool result);
+
+        /// <summary>
+        /// The delegate must stay referenced while it is subscribed, and the same instance be given
+        /// to the unsubscribe call.
+        /// </summary>
+        [DllImport(Libraries.ScreenManager, CallingConvention = CallingConvention.Cdecl)]
+        internal static extern int screen_manager_subscribe_mobile_detection_state_changed(MobileDetectionCb cb, IntPtr userData);
+
+        [DllImport(Libraries.ScreenManager, CallingConvention = CallingConvention.Cdecl)]
+        internal static extern int screen_manager_unsubscribe_mobile_detection_state_changed(MobileDetectionCb cb);
     }
 
     internal static class SystemInfoDebug

@@ -89,7 +89,7 @@ namespace Tizen.TV.System
             return Interop.Vconf.vconf_set_str(key, value);
         }
 
-        public static int NotifyKeyChanged(string key, VconfCallBack callback, IntPtr userData)
+        public static int NotifyKeyChanged(string key, VconfCallBack callback, IntPtr userData = default(IntPtr))
         {
             lock (registered)
             {

@@ -19,3 +19,8 @@ namespace Tizen.NUI.Constants
 {
     internal static class NamespaceMarker { }
 }
+
+namespace Tizen.NUI.Accessibility
+{
+    internal static class NamespaceMarker { }
+}

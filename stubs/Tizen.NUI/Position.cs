@@ -18,6 +18,19 @@ namespace Tizen.NUI
 
         public static Position Zero => new Position(0, 0, 0);
 
+        // The origin and pivot points under their short names, as the toolkit's views read them from
+        // their own ParentOrigin and PivotPoint properties (inside a view, "ParentOrigin.Center" names
+        // the property, a Position).
+        public Position TopLeft => Tizen.NUI.ParentOrigin.TopLeft;
+        public Position TopCenter => Tizen.NUI.ParentOrigin.TopCenter;
+        public Position TopRight => Tizen.NUI.ParentOrigin.TopRight;
+        public Position CenterLeft => Tizen.NUI.ParentOrigin.CenterLeft;
+        public Position Center => Tizen.NUI.ParentOrigin.Center;
+        public Position CenterRight => Tizen.NUI.ParentOrigin.CenterRight;
+        public Position BottomLeft => Tizen.NUI.ParentOrigin.BottomLeft;
+        public Position BottomCenter => Tizen.NUI.ParentOrigin.BottomCenter;
+        public Position BottomRight => Tizen.NUI.ParentOrigin.BottomRight;
+
         public static implicit operator Vector3(Position p) => p == null ? null : new Vector3(p.X, p.Y, p.Z);
         public static implicit operator Position(Vector3 v) => v == null ? null : new Position(v.X, v.Y, v.Z);
         public static implicit operator Position(Position2D p) => p == null ? null : new Position(p.X, p.Y);
@@ -32,6 +45,9 @@ namespace Tizen.NUI
 
         public int X { get; set; }
         public int Y { get; set; }
+
+        public static Position2D operator +(Position2D a, Position2D b) => new Position2D(a.X + b.X, a.Y + b.Y);
+        public static Position2D operator -(Position2D a, Position2D b) => new Position2D(a.X - b.X, a.Y - b.Y);
 
         public static implicit operator Vector2(Position2D p) => p == null ? null : new Vector2(p.X, p.Y);
         public static implicit operator Position2D(Vector2 v) => v == null ? null : new Position2D((int)v.X, (int)v.Y);

@@ -38,6 +38,8 @@ namespace Tizen.NUI
         public float Y { get; set; }
         public float W { get; set; }
         public float H { get; set; }
+        public float Width { get => W; set => W = value; }
+        public float Height { get => H; set => H = value; }
 
         public override string ToString() => "(" + X + ", " + Y + ", " + W + ", " + H + ")";
     }

@@ -112,3 +112,5 @@ int system_info_get_value_string(int key, char **value) { return get_string(mode
 int system_info_get_custom_bool(const char *key, int *value) { return get_bool(key, value); }
 int system_info_get_custom_int(const char *key, int *value) { return get_int(key, value); }
 int system_info_get_custom_string(const char *key, char **value) { return get_string(key, value); }
+/* A platform feature key ("tizen.org/feature/...") comes by name, as a custom key does. */
+int system_info_get_platform_bool(const char *key, int *value) { return get_bool(key, value); }

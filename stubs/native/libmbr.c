@@ -9,7 +9,7 @@
 
 #define MAX_ACTIVITIES 5
 #define KEY_MAP_LEN 80
-#define DEVICE_NONE 0
+#define MODE_SINGLE 0
 #define DEVICE_STB 1
 #define DEVICE_STB2 2
 #define KEY_POWER 0
@@ -127,9 +127,17 @@ static struct activity *by_index(struct mbr *m, int index)
     return NULL;
 }
 
+/* The devices an activity controls: a slot with a brand, and only the first of a single activity. */
+static int devices(const struct activity *a)
+{
+    if (!a->dev[0].brand[0])
+        return 0;
+    return a->mode == MODE_SINGLE || !a->dev[1].brand[0] ? 1 : 2;
+}
+
 static int is_stb(const struct activity *a)
 {
-    for (int d = 0; d < 2; d++)
+    for (int d = 0; d < devices(a); d++)
         if (a->dev[d].type == DEVICE_STB || a->dev[d].type == DEVICE_STB2)
             return 1;
     return 0;
@@ -319,9 +327,9 @@ int mbr_send_key_index(int key, int device_type, int from_ir)
     struct mbr m;
     load(&m);
     struct activity *a = by_index(&m, m.current);
-    if (!a || device_type == DEVICE_NONE || key < 0 || key >= KEY_MAP_LEN)
+    if (!a || key < 0 || key >= KEY_MAP_LEN)
         return 0;
-    for (int d = 0; d < 2; d++) {
+    for (int d = 0; d < devices(a); d++) {
         if (a->dev[d].type != device_type)
             continue;
         if (!a->dev[d].keys[key])
@@ -340,7 +348,7 @@ int mbr_send_channel_number_with_source_type(int major, int minor, int source)
     struct activity *a = source == -1 ? by_index(&m, m.current) : by_source(&m, source, 1);
     if (!a || major < 0 || minor < 0)
         return 0;
-    for (int d = 0; d < 2; d++) {
+    for (int d = 0; d < devices(a); d++) {
         if (a->dev[d].type == DEVICE_STB || a->dev[d].type == DEVICE_STB2) {
             select_activity(&m, a);
             sent(a, &a->dev[d], "channel=%d-%d", major, minor);
@@ -359,7 +367,7 @@ void mbr_powersync(int source)
     if (!a)
         return;
     select_activity(&m, a);
-    for (int d = 0; d < 2; d++)
-        if (a->dev[d].type != DEVICE_NONE && a->dev[d].keys[KEY_POWER])
+    for (int d = 0; d < devices(a); d++)
+        if (a->dev[d].keys[KEY_POWER])
             sent(a, &a->dev[d], "key=%d ir=1", KEY_POWER);
 }

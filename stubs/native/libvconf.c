@@ -95,12 +95,18 @@ static int watched(const char *key)
    that a listener may read, set or ignore keys. */
 static void notify(const char *key, const char *content)
 {
-    struct listener copy[MAX_LISTENERS];
+    struct {
+        vconf_callback_fn cb;
+        void *data;
+    } copy[MAX_LISTENERS];
     int n = 0;
     pthread_mutex_lock(&lock);
-    for (int i = 0; i < nlisteners; i++)
-        if (!strcmp(listeners[i].key, key))
-            copy[n++] = listeners[i];
+    for (int i = 0; i < nlisteners; i++) {
+        if (!strcmp(listeners[i].key, key)) {
+            copy[n].cb = listeners[i].cb;
+            copy[n++].data = listeners[i].data;
+        }
+    }
     pthread_mutex_unlock(&lock);
     if (!n || !content || strlen(content) < 2)
         return;

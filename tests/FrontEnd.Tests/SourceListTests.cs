@@ -38,7 +38,7 @@ namespace FrontEnd.Tests
             SourceList.NotifySourceListChanged(callback);
             try
             {
-                SourceList.SetSourceEditName((int)13, name);
+                SourceList.SetSourceEditName(13, name);
                 Assert.True(changed.Wait(5000));
                 Assert.Equal(SourceChangedEventType.changed, reported);
                 Assert.Equal(name, Source("HDMI1").editName);

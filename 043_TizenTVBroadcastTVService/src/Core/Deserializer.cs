@@ -132,14 +132,14 @@ namespace Tizen.TV.Broadcast.TVService.Core
         {
             byte[] buffer = new byte[len];
             stream.Read(buffer, 0, buffer.Length);
-            return System.Text.Encoding.UTF8.GetString(buffer);
+            return global::System.Text.Encoding.UTF8.GetString(buffer);
         }
 
         internal string DeserializeStringUTF16(int len)
         {
             byte[] buffer = new byte[len];
             stream.Read(buffer, 0, buffer.Length);
-            return System.Text.Encoding.BigEndianUnicode.GetString(buffer);
+            return global::System.Text.Encoding.BigEndianUnicode.GetString(buffer);
         }
 
         internal object DeserializePremitive(Type type)

@@ -15,15 +15,18 @@ namespace Tizen.TV.Broadcast.TVService.Types
     }
 
     /// <summary>
-    /// Which services a call reads and how: the columns to fetch, the conditions (a service matches
-    /// when, for every column named in a condition, its value equals one of the values given for
-    /// that column) and the columns to order by. It travels as four lists, in this order.
+    /// Which services a call reads and how: the columns to fetch, the conditions and the columns to
+    /// order by. A service matches when, for every column named in a Where, its value equals one of
+    /// the values given for that column, and it equals none of the WhereNot values. It travels as
+    /// six lists, in this order.
     /// </summary>
     public class CriteriaHelper
     {
         private List<int> fetchColumns = new List<int>();
         private List<int> whereColumns = new List<int>();
         private List<long> whereValues = new List<long>();
+        private List<int> whereNotColumns = new List<int>();
+        private List<long> whereNotValues = new List<long>();
         private List<int> orderByColumns = new List<int>();
 
         public void Fetch(int column)
@@ -42,6 +45,11 @@ namespace Tizen.TV.Broadcast.TVService.Types
             whereValues.Add(value);
         }
 
+        public void Where(int column, bool value)
+        {
+            Where(column, value ? 1L : 0L);
+        }
+
         public void Where(CriteriaField field, long value)
         {
             Where((int)field, value);
@@ -50,6 +58,12 @@ namespace Tizen.TV.Broadcast.TVService.Types
         public void Where(CriteriaField field, ulong value)
         {
             Where((int)field, unchecked((long)value));
+        }
+
+        public void WhereNot(int column, long value)
+        {
+            whereNotColumns.Add(column);
+            whereNotValues.Add(value);
         }
 
         public void OrderBy(CriteriaField field)

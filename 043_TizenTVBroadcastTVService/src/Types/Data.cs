@@ -14,6 +14,24 @@ namespace Tizen.TV.Broadcast.TVService.Types
 
         [Tag(4)]
         public string apdPresentationName = "";
+
+        [Tag(5)]
+        public bool audioDescription;
+
+        [Tag(6)]
+        public bool spokenSubtitles;
+
+        [Tag(7)]
+        public bool dialogueEnhancement;
+
+        /// <summary>The track describes the picture for the visually impaired.</summary>
+        public bool IsAudioDescription() => audioDescription;
+
+        /// <summary>The track speaks the subtitles.</summary>
+        public bool IsSpokenSubtitles() => spokenSubtitles;
+
+        /// <summary>The track carries enhanced dialogue.</summary>
+        public bool IsDialogueEnhancement() => dialogueEnhancement;
     }
 
     /// <summary>One hybrid (broadcast-broadband) subtitle track of a service.</summary>

@@ -31,7 +31,7 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
         private string CACHE_INDEX_PATH { get => DATA_PATH + INDEX; }
         #endregion ETag Path info
 
-        private string DATA_PATH = Application.Current.DirectoryInfo.Data;
+        private string DATA_PATH = global::Tizen.Applications.Application.Current.DirectoryInfo.Data;
 
         private class CacheInfo
         {

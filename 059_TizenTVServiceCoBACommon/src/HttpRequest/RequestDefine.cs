@@ -33,6 +33,7 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
     public enum RequestResultType
     {
         NotUpdated = 0,
+        UpToDate = NotUpdated,
         Updated = 1,
         Error = 99
     }

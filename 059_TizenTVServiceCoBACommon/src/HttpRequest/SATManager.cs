@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using Tizen.TV.System.Config;
 using Tizen.Applications;
 
-using SAFS = Tizen.TV.Service.SafFS;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -48,9 +47,9 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
         {
             try
             {
-                if (Application.Current != null)
+                if (global::Tizen.Applications.Application.Current != null)
                 {
-                    tokenPathPre = Application.Current.DirectoryInfo.Data;
+                    tokenPathPre = global::Tizen.Applications.Application.Current.DirectoryInfo.Data;
                 }
                 else
                 {
@@ -285,8 +284,8 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
 
             inputData.Header = new SortedDictionary<string, string>
                                 {
-                                    { "Package-Name", Application.Current.ApplicationInfo.ApplicationId },
-                                    { "Package-Version", Tizen.Applications.PackageManager.GetPackage(Application.Current.ApplicationInfo.ApplicationId).Version },
+                                    { "Package-Name", global::Tizen.Applications.Application.Current.ApplicationInfo.ApplicationId },
+                                    { "Package-Version", Tizen.Applications.PackageManager.GetPackage(global::Tizen.Applications.Application.Current.ApplicationInfo.ApplicationId).Version },
                                     { "Client-OS-Version", Tizen.TV.System.Config.system_info.GetString(SystemInfoKeye.SCHEMA_PLATFORM_VERSION_NAME) },
                                     { "Client-Model", modelId },
                                     { "Content-Type", "application/x-www-form-urlencoded" }

@@ -36,6 +36,17 @@ namespace Tizen.NUI.BaseComponents
         /// There are no fonts here: the natural size is the text's extent at a fixed advance of 0.6 em a
         /// character and 1.2 em a line (one point taken as one pixel).
         /// </summary>
+        /// <summary>The height of the text wrapped at the width (by the same measure as NaturalSize).</summary>
+        public override float GetHeightForWidth(float width)
+        {
+            var natural = NaturalSize;
+            if (natural.Width <= 0 || width <= 0)
+                return natural.Height;
+            float lines = MultiLine ? (float)global::System.Math.Ceiling(natural.Width / width) : 1;
+            float em = PixelSize > 0 ? PixelSize : PointSize;
+            return global::System.Math.Max(natural.Height, lines * em * 1.2f);
+        }
+
         public override Size NaturalSize
         {
             get

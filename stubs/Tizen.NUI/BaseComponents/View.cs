@@ -24,6 +24,8 @@ namespace Tizen.NUI.BaseComponents
         }
 
         public uint ID { get; }
+
+        public string GetTypeName() => GetType().Name;
         public string Name { get; set; } = "";
 
         // ---- the tree ----
@@ -102,6 +104,7 @@ namespace Tizen.NUI.BaseComponents
                 return;
             onWindow = true;
             AddedToWindow?.Invoke(this, EventArgs.Empty);
+            Relayout?.Invoke(this, EventArgs.Empty);
             foreach (var child in children.ToArray())
                 child.Connect();
         }
@@ -163,6 +166,9 @@ namespace Tizen.NUI.BaseComponents
         /// <summary>The size the view asks for when nothing is set: its own size.</summary>
         public virtual Size NaturalSize => new Size(width, height, depth);
 
+        /// <summary>The height the view needs at the given width: its own height.</summary>
+        public virtual float GetHeightForWidth(float width) => height;
+
         public Size MinimumSize { get; set; }
         public Size MaximumSize { get; set; }
 
@@ -171,7 +177,12 @@ namespace Tizen.NUI.BaseComponents
 
         public event EventHandler Relayout;
 
-        private void OnSizeChanged() => Relayout?.Invoke(this, EventArgs.Empty);
+        /// <summary>The view is laid out when it joins the window and when its size changes there.</summary>
+        private void OnSizeChanged()
+        {
+            if (onWindow)
+                Relayout?.Invoke(this, EventArgs.Empty);
+        }
 
         public Position Position
         {

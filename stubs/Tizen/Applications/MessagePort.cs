@@ -87,6 +87,9 @@ namespace Tizen.Applications.Messages
 
         public string PortName { get; }
 
+        /// <summary>Whether the port listens.</summary>
+        public bool Listening => listening;
+
         public void Listen()
         {
             lock (ports)

@@ -46,7 +46,7 @@ namespace Tizen.Applications
     {
     }
 
-    public static class ApplicationManager
+    public static partial class ApplicationManager
     {
         private static IEnumerable<ApplicationInfo> All() =>
             AppHost.InstalledPackages().SelectMany(m => m.ApplicationIds.Select(id => new ApplicationInfo(id, m.PackageId))).ToList();

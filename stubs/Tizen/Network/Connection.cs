@@ -15,7 +15,7 @@ namespace Tizen.Network.Connection
         NotSupported = -1073741822,
     }
 
-    public static class ConnectionManager
+    public static partial class ConnectionManager
     {
         private static IntPtr handle;
 

@@ -21,7 +21,7 @@ namespace Tizen.Network.WiFi
         }
     }
 
-    public static class WiFiManager
+    public static partial class WiFiManager
     {
         private static SafeWiFiManagerHandle handle;
 

@@ -104,8 +104,8 @@ namespace Tizen.TV.Broadcast.TVService.API.Bridges
 
 			// The process id and name are captured once here and sent with the single-argument
 			// mute calls.
-			processId = System.Diagnostics.Process.GetCurrentProcess().Id;
-			processName = System.Diagnostics.Process.GetCurrentProcess().ProcessName;
+			processId = global::System.Diagnostics.Process.GetCurrentProcess().Id;
+			processName = global::System.Diagnostics.Process.GetCurrentProcess().ProcessName;
 		}
 
 		/// <summary>

@@ -46,7 +46,7 @@ namespace Tizen.TV.Broadcast.TVService.API.Bridges
 			tvsConnection = pTVSConnection;
 			tvsConnection.WaitForCreateInterface(interfaceName);
 
-			processId = System.Diagnostics.Process.GetCurrentProcess().Id;
+			processId = global::System.Diagnostics.Process.GetCurrentProcess().Id;
 		}
 
 		private void _AddInterfaceProfiling(MarshalHelperProxy helper)

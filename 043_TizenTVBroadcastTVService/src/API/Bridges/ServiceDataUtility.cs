@@ -36,7 +36,7 @@ namespace Tizen.TV.Broadcast.TVService.API.Bridges
 
             // The buffer holds UTF-16 big-endian text; 1024 bytes decode to 512 characters, so
             // size must stay at or below 512 for Substring to succeed.
-            String unicodeString = System.Text.Encoding.BigEndianUnicode.GetString(resultBuffer);
+            String unicodeString = global::System.Text.Encoding.BigEndianUnicode.GetString(resultBuffer);
             // The name is cut even when ret is false, using whatever size the native call left.
             serviceName = unicodeString.Substring(0, (int)size);
             Logger.Debug("serviceName=" + serviceName);
@@ -68,7 +68,7 @@ namespace Tizen.TV.Broadcast.TVService.API.Bridges
 
                 rtn = TCServiceDataUtility_GetMultilanguageServiceName(inputBuffer.Handle, ref size, resultBuffer, (int)preferLang);
                 Logger.Debug(string.Format("ret={0}", rtn));
-                string unicodeString = System.Text.Encoding.BigEndianUnicode.GetString(resultBuffer);
+                string unicodeString = global::System.Text.Encoding.BigEndianUnicode.GetString(resultBuffer);
                 serviceName = unicodeString.Substring(0, (int)size);
                 Logger.Debug("serviceName=" + serviceName);
             }

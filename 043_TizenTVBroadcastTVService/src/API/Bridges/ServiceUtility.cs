@@ -55,7 +55,7 @@ namespace Tizen.TV.Broadcast.TVService.API.Bridges
       {
         // This resolves the native entry point up front, so a missing library or symbol throws
         // here and is caught below.
-        System.Runtime.InteropServices.Marshal.PrelinkAll(typeof(ServiceUtility));
+        global::System.Runtime.InteropServices.Marshal.PrelinkAll(typeof(ServiceUtility));
 
         TCServiceUtility_IsTvsTerminated( ref isTerminated );
       }

@@ -14,7 +14,7 @@ namespace Tizen.TV.Broadcast.TVService.API.Bridges
         /// </summary>
         private long _traceId = INVALID_TRACE_ID;
 
-        private static System.Runtime.Serialization.ObjectIDGenerator objectIdGenerator = new System.Runtime.Serialization.ObjectIDGenerator();
+        private static global::System.Runtime.Serialization.ObjectIDGenerator objectIdGenerator = new global::System.Runtime.Serialization.ObjectIDGenerator();
 
         private static readonly object locker = new object();
 

@@ -41,7 +41,7 @@ namespace Tizen.TV.Service.CoBA.Common.CustomIPC.Proxy
                     Received(bundle);
                 }
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 FSLogger.Error(string.Format("Exception: {0}", e));
             }

@@ -95,7 +95,7 @@ namespace Tizen.TV.Service.CoBA.Common
                     FSLogger.Debug(string.Format("{0}", ((HttpWebResponse)(webException.Response)).StatusCode));
                     // Only 400–409 are mapped; other error codes still return the empty string.
                     if((int)httpStatusCode >= 400 && (int)httpStatusCode <= 409)
-                        responseData = QuareMexHttpStatusCode.BadRequest.ToString();
+                        responseData = CoBAHttpStatusCode.BadRequest.ToString();
                 }
                 FSLogger.Debug("HttpWebResponse -> Close()");
                 // The error response is closed here so its connection is released.
@@ -136,8 +136,8 @@ namespace Tizen.TV.Service.CoBA.Common
             /// <summary> HTTPPOSTRequestBodydata. </summary>
             public string Body { get; set; } = null;
         }
-        /// <summary> QuareMex http status code </summary>
-        public enum QuareMexHttpStatusCode
+        /// <summary> CoBA http status code </summary>
+        public enum CoBAHttpStatusCode
         {
             /// <summary>Not less than 400 &amp;&amp; less than or equal to 409 HttpStatusCode </summary>
             BadRequest,

@@ -95,7 +95,7 @@ namespace Tizen.TV.Service.CoBA.Common
                         {
                             jobobj.job(jobobj.obj);
                         }
-                        catch (System.Exception e)
+                        catch (global::System.Exception e)
                         {
                             FSLogger.Exception(e);
                         }
@@ -117,7 +117,7 @@ namespace Tizen.TV.Service.CoBA.Common
             {
                 sem.Release();
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 FSLogger.Error(e);
             }

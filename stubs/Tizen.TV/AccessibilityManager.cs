@@ -1,8 +1,10 @@
-// Stand-in for the TV toolkit's accessibility state (AccessibilityManager): the magnifier ("Enlarge") and
-// high-contrast settings. No accessibility service runs here; both stay off unless the program sets them.
+// Stand-in for the TV's accessibility state (AccessibilityManager): the magnifier ("Enlarge") and the
+// high-contrast settings, with their change events. Its callers name it from inside Tizen.TV.* without
+// importing a namespace for it. No accessibility service runs here: both settings stay off unless the
+// program sets them.
 using System;
 
-namespace Tizen.NUI.Accessibility
+namespace Tizen.TV
 {
     public class AccessibilityManager
     {

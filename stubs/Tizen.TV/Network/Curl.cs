@@ -1,0 +1,57 @@
+// Stand-in for Tizen.TV.Network.Curl, the TV's server-request library: the header name and value pairs
+// that the TV adds to a request to its servers, built from the device's identity in vconf (the same
+// keys the config adapters read: db/comss/...).
+using System.Runtime.InteropServices;
+using System.Text;
+
+namespace Tizen.TV.Network.Curl
+{
+    public static class CurlManager
+    {
+        [DllImport("libvconf.so.0")]
+        private static extern global::System.IntPtr vconf_get_str(string key);
+
+        [DllImport("libc", EntryPoint = "free")]
+        private static extern void Free(global::System.IntPtr ptr);
+
+        private static string Vconf(string key)
+        {
+            global::System.IntPtr value = vconf_get_str(key);
+            if (value == global::System.IntPtr.Zero)
+            {
+                return "";
+            }
+            string result = Marshal.PtrToStringAnsi(value);
+            Free(value);
+            return result;
+        }
+
+        /// <summary>The client header: the model and its firmware, as the servers identify a TV.</summary>
+        public static void GetSmartTVClient(out StringBuilder header, out StringBuilder value)
+        {
+            header = new StringBuilder("X-Smart-TV-Client");
+            value = new StringBuilder(Vconf("db/comss/modelid") + "/" + Vconf("db/comss/infolinkversion"));
+        }
+
+        /// <summary>The user token header: the terms the viewer agreed to.</summary>
+        public static void GetUserTokenValue(out StringBuilder header, out StringBuilder value)
+        {
+            header = new StringBuilder("X-User-Token");
+            value = new StringBuilder(Vconf("db/homedatacontrol/disclaimeragrees"));
+        }
+
+        /// <summary>The device unique id header.</summary>
+        public static void GetDUIDValue(out StringBuilder header, out StringBuilder value)
+        {
+            header = new StringBuilder("X-DUID");
+            value = new StringBuilder(Vconf("db/comss/duid"));
+        }
+
+        /// <summary>The device's access token header.</summary>
+        public static void GetATokenValue(out StringBuilder header, out StringBuilder value)
+        {
+            header = new StringBuilder("X-AToken");
+            value = new StringBuilder(Vconf("db/comss/atoken"));
+        }
+    }
+}

@@ -1,0 +1,156 @@
+// install: /usr/lib/libcapi-system-system-settings.so.0
+/* Stand-in for the system-settings library: the TV's system settings, kept in
+   <TvRoot>/device/system-settings/settings, one "name=value" a line. A key comes by number
+   (SystemSettingsKey) and is stored under its name; a key the file does not hold has no value. */
+#include "tvstub.h"
+#include <pthread.h>
+
+#define SYSTEM_SETTINGS_ERROR_NONE 0
+#define SYSTEM_SETTINGS_ERROR_IO_ERROR -5
+#define SYSTEM_SETTINGS_ERROR_OUT_OF_MEMORY -12
+#define SYSTEM_SETTINGS_ERROR_INVALID_PARAMETER -22
+
+#define MAX_SETTINGS 64
+
+/* The keys that callers use, by their numbers. */
+static const char *const key_names[] = {
+    [1] = "ProductOfCountry", [2] = "LocaleCountry", [3] = "WizardMode", [4] = "UttEnable",
+    [5] = "DB_MENU_SYSTEM_ACCESSIBILITY_HIGH_CONTRAST", [6] = "PinForScreenMirroring",
+    [7] = "System_DefaultDisclaimerAgree", [8] = "NotificationCount", [9] = "Reset",
+    [10] = "ResetTriggered", [11] = "FactoryResetUnderProcessing", [12] = "MessagingPushConnected",
+    [13] = "NotificationServiceClientId",
+};
+
+static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
+
+struct settings {
+    int n;
+    char name[MAX_SETTINGS][64];
+    char value[MAX_SETTINGS][512];
+};
+
+static const char *key_name(int key)
+{
+    return key > 0 && key < (int)(sizeof key_names / sizeof key_names[0]) ? key_names[key] : NULL;
+}
+
+static const char *settings_path(char *buf, size_t size)
+{
+    return tv_path(buf, size, "device/system-settings/settings");
+}
+
+static int load(struct settings *s)
+{
+    char path[4096], line[600];
+    s->n = 0;
+    FILE *f = fopen(settings_path(path, sizeof path), "r");
+    if (!f)
+        return SYSTEM_SETTINGS_ERROR_IO_ERROR;
+    while (s->n < MAX_SETTINGS && fgets(line, sizeof line, f)) {
+        char *eq = strchr(line, '=');
+        if (!eq)
+            continue;
+        line[strcspn(line, "\r\n")] = 0;
+        snprintf(s->name[s->n], sizeof s->name[0], "%.*s", (int)(eq - line), line);
+        snprintf(s->value[s->n], sizeof s->value[0], "%s", eq + 1);
+        s->n++;
+    }
+    fclose(f);
+    return SYSTEM_SETTINGS_ERROR_NONE;
+}
+
+/* The key's value, in buf. */
+static int get(int key, char *buf, size_t size)
+{
+    struct settings s;
+    const char *name = key_name(key);
+    if (!name)
+        return SYSTEM_SETTINGS_ERROR_INVALID_PARAMETER;
+    pthread_mutex_lock(&lock);
+    int ret = load(&s);
+    pthread_mutex_unlock(&lock);
+    if (ret != SYSTEM_SETTINGS_ERROR_NONE)
+        return ret;
+    for (int i = 0; i < s.n; i++) {
+        if (!strcmp(s.name[i], name)) {
+            snprintf(buf, size, "%s", s.value[i]);
+            return SYSTEM_SETTINGS_ERROR_NONE;
+        }
+    }
+    return SYSTEM_SETTINGS_ERROR_INVALID_PARAMETER;
+}
+
+static int set(int key, const char *value)
+{
+    struct settings s;
+    char path[4096];
+    const char *name = key_name(key);
+    if (!name || !value || strchr(value, '\n'))
+        return SYSTEM_SETTINGS_ERROR_INVALID_PARAMETER;
+    pthread_mutex_lock(&lock);
+    load(&s);
+    int i;
+    for (i = 0; i < s.n && strcmp(s.name[i], name); i++)
+        ;
+    if (i == s.n && s.n < MAX_SETTINGS)
+        snprintf(s.name[s.n++], sizeof s.name[0], "%s", name);
+    int ret = i < s.n ? SYSTEM_SETTINGS_ERROR_NONE : SYSTEM_SETTINGS_ERROR_OUT_OF_MEMORY;
+    if (ret == SYSTEM_SETTINGS_ERROR_NONE) {
+        snprintf(s.value[i], sizeof s.value[0], "%s", value);
+        settings_path(path, sizeof path);
+        tv_mkdirs(path);
+        FILE *f = fopen(path, "w");
+        if (f) {
+            for (int j = 0; j < s.n; j++)
+                fprintf(f, "%s=%s\n", s.name[j], s.value[j]);
+        }
+        ret = f && fclose(f) == 0 ? SYSTEM_SETTINGS_ERROR_NONE : SYSTEM_SETTINGS_ERROR_IO_ERROR;
+    }
+    pthread_mutex_unlock(&lock);
+    return ret;
+}
+
+int system_settings_get_value_int(int key, int *value)
+{
+    char buf[512], *end;
+    int ret = value ? get(key, buf, sizeof buf) : SYSTEM_SETTINGS_ERROR_INVALID_PARAMETER;
+    if (ret != SYSTEM_SETTINGS_ERROR_NONE)
+        return ret;
+    long n = strtol(buf, &end, 10);
+    if (end == buf || *end)
+        return SYSTEM_SETTINGS_ERROR_INVALID_PARAMETER;
+    *value = (int)n;
+    return SYSTEM_SETTINGS_ERROR_NONE;
+}
+
+int system_settings_get_value_bool(int key, int *value)
+{
+    int n;
+    int ret = value ? system_settings_get_value_int(key, &n) : SYSTEM_SETTINGS_ERROR_INVALID_PARAMETER;
+    if (ret == SYSTEM_SETTINGS_ERROR_NONE)
+        *value = n != 0;
+    return ret;
+}
+
+/* The string value, on the C heap (the caller frees it). */
+int system_settings_get_value_string(int key, char **value)
+{
+    char buf[512];
+    int ret = value ? get(key, buf, sizeof buf) : SYSTEM_SETTINGS_ERROR_INVALID_PARAMETER;
+    if (ret != SYSTEM_SETTINGS_ERROR_NONE)
+        return ret;
+    *value = strdup(buf);
+    return *value ? SYSTEM_SETTINGS_ERROR_NONE : SYSTEM_SETTINGS_ERROR_OUT_OF_MEMORY;
+}
+
+int system_settings_set_value_int(int key, int value)
+{
+    char buf[32];
+    snprintf(buf, sizeof buf, "%d", value);
+    return set(key, buf);
+}
+
+int system_settings_set_value_string(int key, const char *value)
+{
+    return set(key, value);
+}

@@ -1,0 +1,139 @@
+// install: /usr/lib/libscreen-manager.so
+/* Stand-in for the TV's screen manager. The ambient screen's state (0 none, 1 full power) and the
+   app that set it, its auto brightness and backlight, the auto power control and the last ambient
+   notification result are kept in <TvRoot>/device/screen-manager/state, one "name=value" a line.
+   Mobile detection (a phone near the TV, by Bluetooth) has no device here: its listeners are kept
+   and never called. */
+#include "tvstub.h"
+#include <pthread.h>
+
+#define SCREEN_MANAGER_ERROR_NONE 0
+#define SCREEN_MANAGER_ERROR_IO_ERROR -5
+#define SCREEN_MANAGER_ERROR_INVALID_PARAMETER -22
+
+#define MAX_SETTINGS 16
+#define MAX_LISTENERS 16
+
+typedef void (*mobile_detection_cb)(int state, void *user_data);
+
+static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
+static struct {
+    mobile_detection_cb cb;
+    void *data;
+} listeners[MAX_LISTENERS];
+static int nlisteners;
+
+struct settings {
+    int n;
+    char name[MAX_SETTINGS][64];
+    int value[MAX_SETTINGS];
+};
+
+static const char *state_path(char *buf, size_t size)
+{
+    return tv_path(buf, size, "device/screen-manager/state");
+}
+
+static void load(struct settings *s)
+{
+    char path[4096], line[128];
+    s->n = 0;
+    FILE *f = fopen(state_path(path, sizeof path), "r");
+    if (!f)
+        return;
+    while (s->n < MAX_SETTINGS && fgets(line, sizeof line, f)) {
+        char *eq = strchr(line, '=');
+        if (!eq)
+            continue;
+        snprintf(s->name[s->n], sizeof s->name[0], "%.*s", (int)(eq - line), line);
+        s->value[s->n++] = atoi(eq + 1);
+    }
+    fclose(f);
+}
+
+static int set(const char *name, int value)
+{
+    struct settings s;
+    char path[4096];
+    int i;
+    pthread_mutex_lock(&lock);
+    load(&s);
+    for (i = 0; i < s.n && strcmp(s.name[i], name); i++)
+        ;
+    if (i == s.n && s.n < MAX_SETTINGS)
+        snprintf(s.name[s.n++], sizeof s.name[0], "%s", name);
+    if (i < s.n)
+        s.value[i] = value;
+    state_path(path, sizeof path);
+    tv_mkdirs(path);
+    FILE *f = fopen(path, "w");
+    if (f)
+        for (int j = 0; j < s.n; j++)
+            fprintf(f, "%s=%d\n", s.name[j], s.value[j]);
+    int ret = f && fclose(f) == 0 ? SCREEN_MANAGER_ERROR_NONE : SCREEN_MANAGER_ERROR_IO_ERROR;
+    pthread_mutex_unlock(&lock);
+    return ret;
+}
+
+int screen_manager_set_ambient_screen_state(int state, int app_type)
+{
+    if (state < 0 || state > 1)
+        return SCREEN_MANAGER_ERROR_INVALID_PARAMETER;
+    int ret = set("ambient_screen_state", state);
+    return ret == SCREEN_MANAGER_ERROR_NONE ? set("ambient_app", app_type) : ret;
+}
+
+int screen_manager_get_ambient_screen_state(int *state)
+{
+    struct settings s;
+    if (!state)
+        return SCREEN_MANAGER_ERROR_INVALID_PARAMETER;
+    pthread_mutex_lock(&lock);
+    load(&s);
+    pthread_mutex_unlock(&lock);
+    *state = 0;
+    for (int i = 0; i < s.n; i++)
+        if (!strcmp(s.name[i], "ambient_screen_state"))
+            *state = s.value[i];
+    return SCREEN_MANAGER_ERROR_NONE;
+}
+
+int screen_manager_set_auto_brightness_setting_value(int on, int app_type) { return set("auto_brightness", on != 0); }
+int screen_manager_set_auto_power_control(int on) { return set("auto_power_control", on != 0); }
+int screen_manager_set_ambient_notification_result(int result) { return set("notification_result", result != 0); }
+
+int screen_manager_set_ambient_picture_setting_value(int app_type, int setting, int value)
+{
+    /* the one picture setting: the backlight */
+    return setting == 0 ? set("backlight", value) : SCREEN_MANAGER_ERROR_INVALID_PARAMETER;
+}
+
+int screen_manager_subscribe_mobile_detection_state_changed(mobile_detection_cb cb, void *data)
+{
+    if (!cb)
+        return SCREEN_MANAGER_ERROR_INVALID_PARAMETER;
+    pthread_mutex_lock(&lock);
+    int ret = nlisteners < MAX_LISTENERS ? SCREEN_MANAGER_ERROR_NONE : SCREEN_MANAGER_ERROR_INVALID_PARAMETER;
+    if (ret == SCREEN_MANAGER_ERROR_NONE) {
+        listeners[nlisteners].cb = cb;
+        listeners[nlisteners].data = data;
+        nlisteners++;
+    }
+    pthread_mutex_unlock(&lock);
+    return ret;
+}
+
+int screen_manager_unsubscribe_mobile_detection_state_changed(mobile_detection_cb cb)
+{
+    int ret = SCREEN_MANAGER_ERROR_INVALID_PARAMETER;
+    pthread_mutex_lock(&lock);
+    for (int i = 0; i < nlisteners; i++) {
+        if (listeners[i].cb == cb) {
+            listeners[i] = listeners[--nlisteners];
+            ret = SCREEN_MANAGER_ERROR_NONE;
+            break;
+        }
+    }
+    pthread_mutex_unlock(&lock);
+    return ret;
+}
