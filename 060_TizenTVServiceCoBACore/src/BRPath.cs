@@ -118,9 +118,4 @@ namespace Tizen.TV.Service.CoBA.Core
         void SetRefreshCallback(Action callback);
         bool NeedToShowSetupPreview();
     }
-
-    internal interface IUpdateIcon
-    {
-        void UpdateIcon(string storeId, string focused, string normal);
-    }
 }

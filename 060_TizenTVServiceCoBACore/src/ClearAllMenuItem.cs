@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Tizen.TV.Service.CoBA.BPI.MenuItem;
+using static Tizen.TV.Service.CoBA.BPI.MenuItem;
 using Tizen.TV.Service.CoBA.Common;
 
 namespace Tizen.TV.Service.CoBA.Core

@@ -7,14 +7,14 @@ namespace Tizen.TV.Service.CoBA.Core
     /// <summary>
     /// To display the Setup Entry Point Button on the Director screen.
     /// </summary>
-    internal class CompSetupLayer : Tizen.TV.Service.CoBA.BPI.Component
+    internal class CompSetupLayer : Tizen.TV.Service.CoBA.Core.Component
     {
         /// <summary>
         /// Element ID
         /// </summary>
         public const string CLASS_ID = "s/setup.layer";
 
-        public CompSetupLayer(Tizen.TV.Service.CoBA.BPI.Component parent, string instanceId)
+        public CompSetupLayer(Tizen.TV.Service.CoBA.Core.Component parent, string instanceId)
             : base(parent, CLASS_ID, instanceId)
         {
             // The ID is set in the constructor so the element array and the control exist before
@@ -42,7 +42,7 @@ namespace Tizen.TV.Service.CoBA.Core
         /// <summary>
         /// Factory that builds a setup layer for the given parent and instance.
         /// </summary>
-        public static Tizen.TV.Service.CoBA.BPI.Component Alloc(Tizen.TV.Service.CoBA.BPI.Component parent, string instanceId)
+        public static Tizen.TV.Service.CoBA.Core.Component Alloc(Tizen.TV.Service.CoBA.Core.Component parent, string instanceId)
         {
             return new CompSetupLayer(parent, instanceId);
         }
@@ -50,7 +50,7 @@ namespace Tizen.TV.Service.CoBA.Core
 
     internal class CompCacheSetupLayer : ComponentCache
     {
-        public CompCacheSetupLayer(Tizen.TV.Service.CoBA.BPI.Component component)
+        public CompCacheSetupLayer(Tizen.TV.Service.CoBA.Core.Component component)
             : base(component)
         {
         }
@@ -65,7 +65,7 @@ namespace Tizen.TV.Service.CoBA.Core
             // The layer lists exactly one child, a preview component that shares this layer's
             // instance ID.
             items = new string[1];
-            items[0] = Tizen.TV.Service.CoBA.BPI.Component.ComponentID(CompSetupPreview.CLASS_ID, this.m_component.InstanceID);
+            items[0] = Tizen.TV.Service.CoBA.Core.Component.ComponentID(CompSetupPreview.CLASS_ID, this.m_component.InstanceID);
             return true;
         }
     }

@@ -1,7 +1,7 @@
+using System;
+using System.Collections.Generic;
 namespace Tizen.TV.Service.CoBA.Core
 {
-    using System;
-    using System.Collections.Generic;
 
     using Common;
 
@@ -97,7 +97,7 @@ namespace Tizen.TV.Service.CoBA.Core
             Singleton<Tizen.TV.Service.CoBA.Core.Util.Disclaimer>.GetInstance().Launch(this.launchType, this.actionType, this.application, this.payload);
         }
 
-        public static Tizen.TV.Service.CoBA.BPI.Component Alloc(Tizen.TV.Service.CoBA.BPI.Component parent, string instanceId)
+        public static Tizen.TV.Service.CoBA.Core.Component Alloc(Tizen.TV.Service.CoBA.Core.Component parent, string instanceId)
         {
             return new CompSetupPreview(parent, instanceId);
         }

@@ -96,7 +96,7 @@ namespace Tizen.TV.Service.CoBA.Core
             }
         }
 
-        internal System.Collections.Generic.List<System.WeakReference<IAppSync>> listListener = new System.Collections.Generic.List<System.WeakReference<IAppSync>>();
+        internal global::System.Collections.Generic.List<global::System.WeakReference<IAppSync>> listListener = new System.Collections.Generic.List<System.WeakReference<IAppSync>>();
     }
 
     /// <summary>

@@ -129,7 +129,7 @@ namespace Tizen.TV.Service.CoBA.Core
             }
         }
 
-        private async System.Threading.Tasks.Task TryToCheckCandidates()
+        private async global::System.Threading.Tasks.Task TryToCheckCandidates()
         {
             // Polls up to 6 times at 500 ms, about 3 seconds in all. It stops early when there are
             // no candidates or when every candidate has a non-empty detected name.

@@ -9,7 +9,7 @@ namespace Tizen.TV.Service.CoBA.Core
     /// </summary>
     /// <since_tizen> 5 </since_tizen>
     [Obsolete("PowerManager is deprecated, please use FSPowerManager(Tizen.TV.Service.CoBA.Common) instead.")]
-    [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+    [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
     public sealed class PowerManager // Tizen.TV.Service.CoBA.Core.PowerManager
     {
         /// <summary>
@@ -18,7 +18,7 @@ namespace Tizen.TV.Service.CoBA.Core
         /// <param name="listener">Instance of IListener interface</param>
         /// <since_tizen> 5 </since_tizen>
         [Obsolete("SetListener of PowerManager is deprecated, please use SetListener of FSPowerManager(Tizen.TV.Service.CoBA.Common) instead.")]
-        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
         public void SetListener(IListener listener)
         {
             st.AddListener(listener);
@@ -29,7 +29,7 @@ namespace Tizen.TV.Service.CoBA.Core
         /// <param name="listener">Instance of IListener interface</param>
         /// <since_tizen> 5 </since_tizen>
         [Obsolete("RemoveListener of PowerManager is deprecated, please use RemoveListener of FSPowerManager(Tizen.TV.Service.CoBA.Common) instead.")]
-        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
         public void RemoveListener(IListener listener)
         {
             st.RemoveListener(listener);
@@ -40,7 +40,7 @@ namespace Tizen.TV.Service.CoBA.Core
         /// <param name="state">This is PowerState.</param>
         /// <since_tizen> 5 </since_tizen>
         [Obsolete("SetPowerState of PowerManager is deprecated, please use SetPowerState of FSPowerManager(Tizen.TV.Service.CoBA.Common) instead.")]
-        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
         public void SetPowerState(State state)
         {
             st.SetPowerState(state);
@@ -51,7 +51,7 @@ namespace Tizen.TV.Service.CoBA.Core
         /// <returns>Return current power state.</returns>
         /// <since_tizen> 5 </since_tizen>
         [Obsolete("PowerState of PowerManager is deprecated, please use PowerState of FSPowerManager(Tizen.TV.Service.CoBA.Common) instead.")]
-        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
         public State PowerState()
         {
             return st.PowerState();
@@ -61,7 +61,7 @@ namespace Tizen.TV.Service.CoBA.Core
         /// the count tracks how many instances are alive.
         /// </summary>
         [Obsolete("PowerManager is deprecated, please use FSPowerManager(Tizen.TV.Service.CoBA.Common) instead.")]
-        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
         public PowerManager()
         {
             // The lock keeps the check, the create and the increment atomic when constructors run
@@ -185,7 +185,7 @@ namespace Tizen.TV.Service.CoBA.Core
         /// </summary>
         /// <since_tizen> 5 </since_tizen>
         [Obsolete("IListener of PowerManager is deprecated, please use IListener of FSPowerManager(Tizen.TV.Service.CoBA.Common) instead.")]
-        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
         public interface IListener
         {
             /// <summary>
@@ -202,7 +202,7 @@ namespace Tizen.TV.Service.CoBA.Core
         /// </summary>
         /// <since_tizen> 5 </since_tizen>
         [Obsolete("State of PowerManager is deprecated, please use State of FSPowerManager(Tizen.TV.Service.CoBA.Common) instead.")]
-        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
         public enum State
         {
             /// <summary> All ST systems are on (Active) state.</summary>

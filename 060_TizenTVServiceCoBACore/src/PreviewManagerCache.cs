@@ -9,6 +9,7 @@ using Newtonsoft.Json.Linq;
 
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.BPI.Library;
+using ITimer = Tizen.TV.Service.CoBA.BPI.Library.ITimer;
 using Tizen.TV.Service.CoBA.Common;
 
 namespace Tizen.TV.Service.CoBA.Core
@@ -799,7 +800,7 @@ namespace Tizen.TV.Service.CoBA.Core
             return list;
         }
 
-        public string DebugInfo(ref System.IO.StreamWriter writer)
+        public string DebugInfo(ref global::System.IO.StreamWriter writer)
         {
             Dictionary<string, Entry> copyItem = null;
             string debuginfo = "# PreviewManagerCache BEGIN \n";

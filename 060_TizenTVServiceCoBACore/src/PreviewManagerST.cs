@@ -6,7 +6,7 @@ using System.IO;
 using Newtonsoft.Json.Linq;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.BPI.Library;
-using Tizen.TV.Service.CoBA.BPI.System;
+using ITimer = Tizen.TV.Service.CoBA.BPI.Library.ITimer;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.ContentService;
 using Tizen.TV.System.Framework;

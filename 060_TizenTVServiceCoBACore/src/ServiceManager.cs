@@ -283,7 +283,7 @@ namespace Tizen.TV.Service.CoBA.Core
 
         private Dictionary<string, Commands> dicCommands = new Dictionary<string, Commands>();
 
-        private Dictionary<string, List<System.WeakReference<IServiceReady>>> dicServiceReady = new Dictionary<string, List<System.WeakReference<IServiceReady>>>();
+        private Dictionary<string, List<global::System.WeakReference<IServiceReady>>> dicServiceReady = new Dictionary<string, List<System.WeakReference<IServiceReady>>>();
 
         private class Commands
         {
@@ -302,7 +302,7 @@ namespace Tizen.TV.Service.CoBA.Core
             public string command;
             public Commands commands;
             public string doxygen;
-            public System.WeakReference<IHandleService> handle;
+            public global::System.WeakReference<IHandleService> handle;
         }
     }
 }

@@ -1,10 +1,10 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
 namespace Tizen.TV.Service.CoBA.Core
 {
     using Common;
 
-    using System;
-    using System.Collections.Generic;
-    using System.Reflection;
 
     using Tizen.Applications;
 

@@ -21,7 +21,7 @@ namespace Tizen.TV.Service.CoBA.Core
 		/// Starts at zero, so the init thread waits the full 5 seconds per attempt unless Finish
 		/// releases it early.
 		/// </summary>
-		private System.Threading.Semaphore sem = new System.Threading.Semaphore(0, 50);
+		private global::System.Threading.Semaphore sem = new System.Threading.Semaphore(0, 50);
 		private bool escape = false;
 
 		/// <summary>

@@ -7,7 +7,7 @@ using Newtonsoft.Json.Linq;
 using Tizen.Applications;
 using Tizen.TV.DownloadableApplications;
 using Tizen.TV.Service.CoBA.Common;
-using Ext = Tizen.Applications.Ext;
+using Ext = Tizen.TV.Service.CoBA.Core.Ext;
 
 namespace Tizen.TV.Service.CoBA.Core
 {

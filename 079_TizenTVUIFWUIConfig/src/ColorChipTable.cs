@@ -17,12 +17,13 @@ namespace Tizen.TV.UIFW.UIConfig
         /// </summary>
         public static ColorChipTable Instance { get { return instance; } }
 
+        private static MultiKeyDictionary<string, string, Color> ThemeDic = new MultiKeyDictionary<string, string, Color>();
+
         /// <summary>
         /// The constructor is private, so this is the only instance. Building it runs Initialize,
         /// which fills every theme table.
         /// </summary>
         private static readonly ColorChipTable instance = new ColorChipTable();
-        private static MultiKeyDictionary<string, string, Color> ThemeDic = new MultiKeyDictionary<string, string, Color>();
 
         /// <summary>
         /// Points at one theme's table inside ThemeDic. GetColor reads from here first, and

@@ -201,7 +201,12 @@ char *CS_GetChannelList(int *element_size)
     int n = load(source, ids);
     int loaded = tv_settings_load(s) == 0;
     pthread_mutex_unlock(&lock);
-    snprintf(json, size, "{\"Model\":\"%s\",\"Status\":\"%s\",\"ChList\":[", model == 0 ? "ALL" : "OTHER", loaded ? "OK" : "Error");
+    char model_name[16];
+    if (model == 0)
+        snprintf(model_name, sizeof model_name, "ALL");
+    else
+        snprintf(model_name, sizeof model_name, "%d", model);
+    snprintf(json, size, "{\"Model\":\"%s\",\"Status\":\"%s\",\"ChList\":[", model_name, loaded ? "OK" : "Error");
     for (int i = 0; loaded && i < n; i++) {
         const tv_service *v = tv_service_find(s, ids[i]);
         if (!v)

@@ -283,7 +283,7 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
                     using (var compressionStream = new DeflateStream(compressedStream, CompressionMode.Compress))
                     using (var writeStream = new StreamWriter(compressionStream))
                     {
-                        writeStream.WriteLine(responseData);
+                        writeStream.Write(responseData);
                     }
 
                     return true;

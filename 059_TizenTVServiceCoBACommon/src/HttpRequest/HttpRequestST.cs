@@ -235,6 +235,18 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
                 {
                     HttpStatusCode statusCode = webResponse.StatusCode;
                     FSLogger.Error(string.Format("statusCode:{0}", statusCode));
+                    // This runtime hands a 304 back as a response rather than as a WebException:
+                    // it answers with the cached body, as the protocol-error path below does.
+                    if (statusCode == HttpStatusCode.NotModified)
+                    {
+                        string cachedBody = "";
+                        bool cached = !string.IsNullOrEmpty(cacheKey) && Singleton<ETagManager>.GetInstance().GetResponseBody(cacheKey, out cachedBody);
+                        return new Result
+                        {
+                            ResponseData = cachedBody,
+                            ResultType = cached ? RequestResultType.UpToDate : RequestResultType.Error
+                        };
+                    }
                     // Only 200 goes into the ETag cache and is reported as Updated. Other 2xx
                     // codes fall through to the Error result at the end.
                     if (statusCode == HttpStatusCode.OK)

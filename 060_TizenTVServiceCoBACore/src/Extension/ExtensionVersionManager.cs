@@ -7,11 +7,6 @@ using Tizen.TV.Service.CoBA.BPI.Extension;
 namespace Tizen.TV.Service.CoBA.Core.Extension
 {
     /// <summary>
-    /// Factory that creates an extension instance for the requested id.
-    /// </summary>
-    public delegate IViewExtension DelegateFork(string id);
-
-    /// <summary>
     /// Class for individual extension
     /// </summary>
     public class ExtensionAgent

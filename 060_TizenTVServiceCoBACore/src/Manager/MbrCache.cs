@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using static Tizen.TV.Service.CoBA.Common.ExceptionSafeTypes;
 using Mbr = Tizen.TV.System.Mbr;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.System.Mbr;

@@ -1,9 +1,7 @@
 using System;
-using static Tizen.TV.Service.CoBA.Common.ExceptionSafeTypes;
 using Mbr = Tizen.TV.System.Mbr;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.System.Mbr;
-using Tizen.TV.Service.CoBA.BPI.Vendor.DTV;
 using Tizen.TV.Service.CoBA.BPI;
 
 namespace Tizen.TV.Service.CoBA.Core.Manager

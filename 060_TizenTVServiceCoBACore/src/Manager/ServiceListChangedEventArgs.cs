@@ -1,5 +1,4 @@
 using System;
-using Tizen.TV.Service.CoBA.BPI.BroadcastingService;
 
 namespace Tizen.TV.Service.CoBA.Core.Manager
 {

@@ -1,5 +1,4 @@
 using System;
-using Tizen.TV.Service.CoBA.Common.DBUS;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 

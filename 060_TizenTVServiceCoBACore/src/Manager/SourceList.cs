@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using static Tizen.TV.System.Mbr.MbrSourceWindows;
 
 namespace Tizen.TV.Service.CoBA.Core.Manager
 {

@@ -10,8 +10,6 @@ using Tizen.TV.DownloadableApplications;
 using Tizen.TV.Network;
 using Tizen.TV.Network.Curl;
 
-using Tizen.Applications.Common;
-using Tizen.Applications.PackageManager;
 
 using Tizen.TV.Service.ContentService;
 using Tizen.TV.Service.SourceList;
@@ -19,18 +17,11 @@ using Tizen.TV.Service.SourceList;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.BPI;
 
-using Tizen.TV.Service.CoBA.Core.HbbTV;
-using Tizen.TV.Service.CoBA.Core.Server.Packet;
-using Tizen.TV.Service.CoBA.Core.App;
-using Tizen.TV.Service.CoBA.Core.Template.LiveTVOSD;
 
-using Tizen.TV.Broadcast.Hybridcast.Property;
-using Tizen.TV.Broadcast.Hybridcast.Webapi1;
 using Tizen.TV.Service.Bnr;
 
 using Tizen.TV.System.Hdmicec;
 
-using Tizen.TV.Service.CoBA.Core.PubSub;
 
 using Tizen.TV.Security.CA;
 using Tizen.TV.Broadcast.TVService;

@@ -9,8 +9,6 @@ using Tizen.TV.Logger;
 using Tizen.TV.Security.CA;
 using Tizen.TV.Service.Bnr;
 using Tizen.TV.Service.ContentService;
-using Tizen.TV.Service.ContentService.Data;
-using Tizen.TV.Service.ContentService.Source;
 using Tizen.TV.Service.SourceList;
 using Tizen.TV.Service.Sso;
 using Tizen.TV.System;
@@ -20,8 +18,6 @@ using Tizen.TV.UIFW.UIConfig;
 
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.BPI;
-using Tizen.TV.Service.CoBA.BPI.Storage;
-using Tizen.TV.Service.CoBA.BPI.Tuner;
 
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;

@@ -8,7 +8,6 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
 
     using Tizen.TV.Service.CoBA.BPI;
     using Tizen.TV.Service.CoBA.Common;
-    using Tizen.TV.Service.CoBA.Core.Adapter;
     using Tizen.TV.Service.CoBA.Core.Util;
     using Tizen.TV.Service.SourceList;
     using Tizen.TV.System.Config;

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Tizen.Applications;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.CoBA.Core.CoBAManager.Common;
 using Tizen.TV.Service.SourceList;
 using System.Threading;
-using static Tizen.TV.Service.CoBA.BPI.SM.IUsbStorageMonitor.FListener;
 
 namespace Tizen.TV.Service.CoBA.Core.Manager
 {

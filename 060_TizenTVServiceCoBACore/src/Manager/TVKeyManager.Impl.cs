@@ -1,7 +1,7 @@
+using System;
+using System.Collections.Generic;
 namespace Tizen.TV.Service.CoBA.Core.Manager
 {
-    using System;
-    using System.Collections.Generic;
     using Tizen.TV.Service.CoBA.Common;
     using Tizen.TV.Security.CA;
     using Tizen.TV.Broadcast.TVService.Types;

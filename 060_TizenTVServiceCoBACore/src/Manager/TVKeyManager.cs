@@ -1,8 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
 namespace Tizen.TV.Service.CoBA.Core.Manager
 {
-    using System;
-    using System.Collections.Generic;
-    using System.Threading;
     using Tizen.TV.Broadcast.TVService;
     using Tizen.TV.Broadcast.TVService.Types;
     using Tizen.TV.Security.CA;

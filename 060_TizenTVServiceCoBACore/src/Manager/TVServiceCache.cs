@@ -10,7 +10,6 @@ using Newtonsoft.Json;
 
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Broadcast.Hybridcast.API.Interface;
 using Tizen.TV.Broadcast.TVService.API.Interface;
 
 using Tizen.TV.Broadcast.TVService;
@@ -19,17 +18,11 @@ using Tizen.TV.Broadcast.TVService.Types;
 
 using AntennaMode = Tizen.TV.Broadcast.TVService.Types.AntennaMode;
 using ChannelType = Tizen.TV.Broadcast.TVService.Types.ChannelType;
-using ConfigListener = Tizen.TV.Service.CoBA.Common.FSSource.ConfigListener;
 using CriteriaHelper = Tizen.TV.Broadcast.TVService.Types.CriteriaHelper;
 using Profile = Tizen.TV.Broadcast.TVService.Types.Profile;
 using ServiceData = Tizen.TV.Broadcast.TVService.Types.ServiceData;
-using SourceType = Tizen.TV.Broadcast.TVService.Types.SourceType;
 
-using SCAN_TYPE = Tizen.TV.Broadcast.TVService.Types.ScanType.Value;
-using ScanType = Tizen.TV.Broadcast.TVService.Types.ScanType;
 using System.Collections.Concurrent;
-using Tizen.TV.Broadcast.Hybridcast.API.Factory;
-using Tizen.TV.Service.ContentService.CoBA;
 
 namespace Tizen.TV.Service.CoBA.Core.Manager
 {

@@ -6,7 +6,7 @@ using Tizen.TV.Service.CoBA.Common;
 
 namespace Tizen.TV.Service.CoBA.Core.Util
 {
-    using AppMessage = Tizen.TV.Service.CoBA.Core.Message.Message;
+    using AppMessage = Tizen.TV.Service.CoBA.Core.Util.Message;
 
     public sealed partial class AppLauncher
     {

@@ -1,9 +1,9 @@
+using System;
+using System.Collections.Generic;
 namespace Tizen.TV.Service.CoBA.Core.Util
 {
-  using System;
   using Common;
   using Newtonsoft.Json;
-  using System.Collections.Generic;
 
   public partial class Disclaimer
   {

@@ -1,7 +1,7 @@
+using System;
+using System.Collections.Generic;
 namespace Tizen.TV.Service.CoBA.Core.Util
 {
-  using System;
-  using System.Collections.Generic;
   using BPI;
   using Common;
 

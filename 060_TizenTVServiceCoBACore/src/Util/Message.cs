@@ -1,6 +1,6 @@
+using System.Collections.Generic;
 namespace Tizen.TV.Service.CoBA.Core.Util
 {
-  using System.Collections.Generic;
   using Common;
   using BPI;
 

@@ -1,6 +1,7 @@
 using System;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.System.Avoc;
+using LibavocEnum = Tizen.TV.System.Avoc.LibavocEnum;
 
 namespace Tizen.TV.Service.CoBA.Core.Util
 {
