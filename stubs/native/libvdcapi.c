@@ -84,6 +84,8 @@ static void *watch_online(void *unused)
 {
     int last = 0, reported = 0;
     for (;;) {
+        /* The check takes a moment, as it does on the network: the registration returns first. */
+        usleep(100 * 1000);
         int result = online_result();
         pthread_mutex_lock(&lock);
         online_cb cb = online_callback;
@@ -98,7 +100,6 @@ static void *watch_online(void *unused)
             cb(result, user_data);
         last = result;
         reported = current;
-        usleep(100 * 1000);
     }
 }
 
