@@ -79,7 +79,9 @@ namespace Tizen.TV.Service.Bnr
             BNR_ERROR_SSO_NOT_LOGIN,
             BNR_ERROR_INVALID_PARAMETER,
             BNR_ERROR_BACKUP_UNAVAILABLE,
-            BNR_ERROR_UNKNOWN
+            BNR_ERROR_UNKNOWN,
+            /// <summary>The name callers use for success.</summary>
+            None = BNR_ERROR_SUCCESS,
         };
 
         /// <summary>

@@ -31,6 +31,9 @@ namespace Tizen.TV.DownloadableApplications
         /// Unknown
         /// </summary> 
         SETUP_UNKNOWN,
+
+        /// <summary>The name the home screen uses for a finished sync.</summary>
+        Success = WAS_TV_SYNC_DONE,
     }
 
     /// <summary>
@@ -108,6 +111,11 @@ namespace Tizen.TV.DownloadableApplications
         ///  ALL
         /// </summary> 
         ALL = 255,
+
+        /// <summary>
+        ///  UPDATED: the installed apps as the home screen lists them after an update
+        /// </summary>
+        UPDATED = 9,
     }
 
     /// <summary>
@@ -129,6 +137,9 @@ namespace Tizen.TV.DownloadableApplications
         ///  FEATURED_ALL
         /// </summary> 
         FEATURED_ALL = 255,
+
+        /// <summary>The name the home screen uses for all features.</summary>
+        ALL = FEATURED_ALL,
     };
 
     /// <summary>

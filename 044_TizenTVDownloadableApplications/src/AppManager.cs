@@ -1157,6 +1157,15 @@ namespace Tizen.TV.DownloadableApplications
             /// cancel downloading application
             /// </summary>
             WAS_EVENT_DOWNLOAD_CANCELED_SUCCESS = 130u,
+            // The names the home screen's app sync uses for the same events.
+            Start = WAS_EVENT_INSTALL_START,
+            DownloadProgress = WAS_EVENT_DOWNLOAD_PROGRESS,
+            DownloadSucceed = WAS_EVENT_DOWNLOAD_SUCCESS,
+            DownloadFailed = WAS_EVENT_DOWNLOAD_FAILED,
+            DownloadCanceled = WAS_EVENT_DOWNLOAD_CANCELED,
+            InstallProgress = WAS_EVENT_INSTALL_PROGRESS,
+            InstallSucceed = WAS_EVENT_INSTALL_SUCCESS,
+            InstallFailed = WAS_EVENT_INSTALL_FALIED,
             /// <summary>
             /// cancel downloading application
             /// </summary>
@@ -1228,6 +1237,8 @@ namespace Tizen.TV.DownloadableApplications
             AppNotInstalled = 1u,
             AppNotConfimred = 2u,
             AppNotSupport = 3u,
+            /// <summary>The store is not ready to answer yet: the request is to be sent again.</summary>
+            Ready = 4u,
         }
 
         /// <summary>
@@ -1380,6 +1391,14 @@ namespace Tizen.TV.DownloadableApplications
             SyncUninstallComplete = 13,
             SyncInstallComplete = 14,
             SyncFail = 15
+            ,
+            // The names the home screen's app sync uses: the same results, and two it knows that
+            // the sync here never reports.
+            Success = SyncSuccess,
+            Progress = SyncDownloadProgress,
+            UnexpectedError = SyncFail,
+            SyncDBError = 16,
+            DBSyncDifference = 17,
         }
 
         /// <summary>

@@ -182,6 +182,13 @@ namespace Tizen.TV.DownloadableApplications
             /// </summary>
             /// <since_tizen> 10 </since_tizen>
             APPS_TYPE_TIZEN_ALL = 65535,
+
+            // How the home screen preloads an app of this type; 0, no type, avoids preloading.
+            AvoidPreloding = 0,
+            FavoriteApp = 8,
+            AllPage = 16,
+            SelectedLaunch = 32,
+            FreeWidget = 64,
         }
 
         /// <summary>

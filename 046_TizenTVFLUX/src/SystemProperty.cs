@@ -10,6 +10,8 @@ namespace Tizen.TV.FLUX
     {
         LTR = 0,
         RTL = 1,
+        LeftToRight = LTR,
+        RightToLeft = RTL,
     }
 
     /// <summary>

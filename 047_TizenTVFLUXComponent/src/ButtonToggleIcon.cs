@@ -49,7 +49,7 @@ namespace Tizen.TV.FLUX.Component
         /// <summary>
         /// ResourceURLList
         /// </summary>
-        public System.Collections.Generic.List<string> ResourceURLList
+        public global::System.Collections.Generic.List<string> ResourceURLList
         {
             get
             {
@@ -72,7 +72,7 @@ namespace Tizen.TV.FLUX.Component
         /// <summary>
         /// TooltipTextStringList
         /// </summary>
-        public System.Collections.Generic.List<string> TooltipTextStringList
+        public global::System.Collections.Generic.List<string> TooltipTextStringList
         {
             get
             {
@@ -109,8 +109,8 @@ namespace Tizen.TV.FLUX.Component
         /// tooltip list simply stops updating the label for the higher indexes.
         /// </summary>
         private int index = 0;
-        private System.Collections.Generic.List<string> resourceURLList = new System.Collections.Generic.List<string>();
-        private System.Collections.Generic.List<string> tooltipTextStringList = new System.Collections.Generic.List<string>();
+        private global::System.Collections.Generic.List<string> resourceURLList = new global::System.Collections.Generic.List<string>();
+        private global::System.Collections.Generic.List<string> tooltipTextStringList = new global::System.Collections.Generic.List<string>();
         private Tooltip tooltipControl = null;
         private Timer timer = null;
 

@@ -43,7 +43,7 @@ namespace Tizen.TV.FLUX.Component
         /// <summary>
         /// TextStringList
         /// </summary>
-        public System.Collections.Generic.List<string> TextStringList
+        public global::System.Collections.Generic.List<string> TextStringList
         {
             get
             {
@@ -68,7 +68,7 @@ namespace Tizen.TV.FLUX.Component
         /// lands on 0.
         /// </summary>
         private int index = -1;
-        private System.Collections.Generic.List<string> textStringList = new System.Collections.Generic.List<string>();
+        private global::System.Collections.Generic.List<string> textStringList = new global::System.Collections.Generic.List<string>();
 
         /// <summary>
         /// Constructor

@@ -1,4 +1,3 @@
-using Tizen.UIConfig;
 
 namespace Tizen.TV.FLUX.Component
 {

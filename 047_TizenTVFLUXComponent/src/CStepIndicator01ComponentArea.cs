@@ -11,7 +11,7 @@ using Tizen.TV.UIFW;
 using Tizen.TV.UIFW.Text;
 using Size = Tizen.NUI.Size;
 
-using Log = Tizen.TV.Log.Log;
+using Log = Tizen.Log;
 
 namespace Tizen.TV.FLUX.Component
 {

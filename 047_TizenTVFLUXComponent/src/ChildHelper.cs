@@ -237,7 +237,7 @@ namespace Tizen.TV.FLUX.Component
             return null;
         }
 
-        private void OnTileFocusLost(object sender, System.EventArgs e)
+        private void OnTileFocusLost(object sender, global::System.EventArgs e)
         {
             Tizen.Log.Debug("PerformanceTracker", "OnTileFocusLost-Start !!");
             Component itemView = sender as Component;
@@ -251,7 +251,7 @@ namespace Tizen.TV.FLUX.Component
             Tizen.Log.Debug("PerformanceTracker", "OnTileFocusLost-End  !!");
         }
 
-        private void OnTileFocusGained(object sender, System.EventArgs e)
+        private void OnTileFocusGained(object sender, global::System.EventArgs e)
         {
             Tizen.Log.Debug("PerformanceTracker", "OnTileFocusGained-Start  !!");
             Component itemView = sender as Component;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Tizen.UIConfig;
 
 namespace Tizen.TV.FLUX.Component
 {

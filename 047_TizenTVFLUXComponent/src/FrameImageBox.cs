@@ -747,7 +747,7 @@ namespace Tizen.TV.FLUX.Component
         /// <summary>
         /// Deprecated Deprecated since Tizen6.0  User don't need to inherit this APIs. And this method works before only 6.0(API 8.8.0)
         /// </summary>
-        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
         [Obsolete("Deprecated Deprecated since Tizen6.0  User don't need to inherit this APIs. And this method works before only 6.0(API 8.8.0)\\ningroup Tizen.TV.FLUX.Component\\nbrief ChangeStateColor\\nsince_tizen 6.0\\nversion 1.1.25\\nprivlevel platform\\nprivilege")]
         protected override void ChangeStateColor()
         {
@@ -908,14 +908,14 @@ namespace Tizen.TV.FLUX.Component
 
                     try
                     {
-                        value1 = System.Text.RegularExpressions.Regex.Replace(str1[0], "[^0-9]+", "");
-                        value2 = System.Text.RegularExpressions.Regex.Replace(str2[0], "[^0-9]+", "");
+                        value1 = global::System.Text.RegularExpressions.Regex.Replace(str1[0], "[^0-9]+", "");
+                        value2 = global::System.Text.RegularExpressions.Regex.Replace(str2[0], "[^0-9]+", "");
                     }
                     catch (ArgumentException e)
                     {
                         Log.Error("TV.FLUX.Component", "Failed to extract numbers from string : " + e.Message);
                     }
-                    catch (System.Text.RegularExpressions.RegexMatchTimeoutException e)
+                    catch (global::System.Text.RegularExpressions.RegexMatchTimeoutException e)
                     {
                         Log.Error("TV.FLUX.Component", "Failed to extract numbers from string : " + e.Message);
                     }

@@ -58,7 +58,7 @@ namespace Tizen.TV.FLUX.Component
                   "version 1.1.4\\n" +
                   "privlevel platform\\n" +
                   "privilege")]
-        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
         public string BackgroundImage { get; set; }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace Tizen.TV.FLUX.Component
                   "version 1.1.4\\n" +
                   "privlevel platform\\n" +
                   "privilege")]
-        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
         public bool OverlayBackgroundImage { get; set; }
 
         /// <summary>

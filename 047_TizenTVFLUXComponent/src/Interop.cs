@@ -20,10 +20,10 @@ namespace Tizen.TV.FLUX.Component
             /// Entry points use Cdecl, and their names must match the exported symbols exactly.
             /// </summary>
             [DllImport(Interop.Library.NUIAnalyzer, EntryPoint = "clouseau_init", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-            public static extern System.IntPtr Initialize();
+            public static extern global::System.IntPtr Initialize();
 
             [DllImport(Interop.Library.NUIAnalyzer, EntryPoint = "clouseau_app_connect", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-            public static extern System.IntPtr Connect(string name);
+            public static extern global::System.IntPtr Connect(string name);
 
             /// <summary>
             /// A delegate handed to native code must stay referenced while registered, or the

@@ -528,7 +528,7 @@ namespace Tizen.TV.FLUX.Component
             return nextFocus;
         }
 
-        void OnInsertItemAniFinished(object sender, System.EventArgs e)
+        void OnInsertItemAniFinished(object sender, global::System.EventArgs e)
         {
             ScrollableBase.ListEventArgs listEvent = new ScrollableBase.ListEventArgs()
             {
@@ -539,7 +539,7 @@ namespace Tizen.TV.FLUX.Component
             insertingItem = null;
         }
 
-        void OnDeleteItemAniFinished(object sender, System.EventArgs e)
+        void OnDeleteItemAniFinished(object sender, global::System.EventArgs e)
         {
             // The event is built before deletingItem is cleared, so it still carries the deleted
             // indices. Listeners are told last, after views are destroyed and focus is moved.

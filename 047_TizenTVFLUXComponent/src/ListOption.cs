@@ -398,7 +398,7 @@ namespace Tizen.TV.FLUX.Component
         /// Handlers can only be attached once ListV exists. If it was missing, subscriptions are
         /// silently dropped.
         /// </summary>
-        public event System.EventHandler<ListBase.ItemClickEventArgs> ItemClickEvent
+        public event global::System.EventHandler<ListBase.ItemClickEventArgs> ItemClickEvent
         {
             add
             {
@@ -416,7 +416,7 @@ namespace Tizen.TV.FLUX.Component
             }
         }
 
-        public event System.EventHandler<ListBase.ListEventArgs> ListEvent
+        public event global::System.EventHandler<ListBase.ListEventArgs> ListEvent
         {
             add
             {

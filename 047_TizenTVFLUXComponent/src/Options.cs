@@ -19,7 +19,8 @@ public enum ResizePolicyTypes : int
     Reserved,
     Shared,
     MatchParent,
-    Wrap
+    Wrap,
+    FillToParent = MatchParent
 }
 
 /// <summary>

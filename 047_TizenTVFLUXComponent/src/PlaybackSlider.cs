@@ -86,13 +86,13 @@ namespace Tizen.TV.FLUX.Component
         /// The track background color chip. 
         /// </summary>
         [Obsolete("TrackBackgroundColorChip is deprecated, please use Custom Preset for that.")]
-        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
         public string TrackBackgroundColorChip { get; set; } = null;
         /// <summary>
         /// The indicator background color chip. 
         /// </summary>
         [Obsolete("IndicatorBackgroundColorChip is deprecated, please use Custom Preset for that.")]
-        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
         public string IndicatorBackgroundColorChip { get; set; } = null;
 
         /// <summary>

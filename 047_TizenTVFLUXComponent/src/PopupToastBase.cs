@@ -8,7 +8,7 @@ namespace Tizen.TV.FLUX.Component
     /// Base popup for toasts. It reapplies its scale and appear animation on creation and on every
     /// window resize, and clamps its width to the preset's unit-size range.
     /// </summary>
-    [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+    [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
     public class PopupToastBase : Component
     {
         /// <summary>

@@ -1,7 +1,8 @@
+using System;
+using System.Collections.Generic;
+
 namespace Tizen.TV.FLUX.Component
 {
-    using System;
-    using System.Collections.Generic;
     using Tizen.NUI;
     using Tizen.NUI.BaseComponents;
 

@@ -484,7 +484,7 @@ namespace Tizen.TV.FLUX.Component
         /// This API's preset level is base.
         /// </remarks>
         ///
-        protected override void OnEnlargeChanged(System.Object sender, EventArgs e)
+        protected override void OnEnlargeChanged(global::System.Object sender, EventArgs e)
         {
             if (AccessibilityManager.Instance.Enlarge)
             {

@@ -1,6 +1,7 @@
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using System;
+using Tizen.TV.NUI.GUIBuilder;
 using System.ComponentModel;
 
 namespace Tizen.TV.NUI

@@ -45,7 +45,7 @@ namespace Tizen.TV.NUI
         /// <param name="enlargeType">The enlarge type</param>
         /// <param name="highContrastState">True if high contrast is on</param>
         /// <returns>Returns attributes</returns>
-        internal override Control.Attributes GetAttr(string style, Tizen.NUI.Size newSize, bool enlargeState, EnlargeType enlargeType, bool highContrastState)
+        internal override Control.Attributes GetAttr(string style, Tizen.NUI.Size newSize, bool enlargeState, Style.EnlargeType enlargeType, bool highContrastState)
         {
             // This shared flag is refreshed from the system setting on every call, before any
             // resource path below is resolved. It takes the system value, not the

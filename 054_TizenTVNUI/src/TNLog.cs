@@ -60,7 +60,13 @@ namespace Tizen.TV.NUI
             logger?.Print(LogLevel.Warning, "W", s, memberName, filePath, lineNumber, global::System.Environment.CurrentManagedThreadId, global::System.DateTimeOffset.Now.ToUnixTimeSeconds());
         }
 
+        /// <summary>The same as I (DateTimeInfo writes it so).</summary>
+        public static void Info(string s, [CallerMemberName] string memberName = "", [CallerFilePath] string filePath = "", [CallerLineNumber] int lineNumber = 0) => I(s, memberName, filePath, lineNumber);
+
 #if TV_NUI_ERROR
+        /// <summary>The same as E (DateTimeInfo writes it so).</summary>
+        public static void Error(string s, [CallerMemberName] string memberName = "", [CallerFilePath] string filePath = "", [CallerLineNumber] int lineNumber = 0) => E(s, memberName, filePath, lineNumber);
+
         public static void E(string s, [CallerMemberName] string memberName = "", [CallerFilePath] string filePath = "", [CallerLineNumber] int lineNumber = 0)
         {
             logger?.Print(LogLevel.Error, "E", s, memberName, filePath, lineNumber, global::System.Environment.CurrentManagedThreadId, global::System.DateTimeOffset.Now.ToUnixTimeSeconds());

@@ -145,7 +145,7 @@ namespace Tizen.TV.Service.CoBA.BPI
 		@param[in] keepVisible True if do not perform hide animation otherwise false.
 		@note if uiviewer, keepVisible has not being warked
 		*/
-        void SetWindowVisible(bool visible, bool keepVisible);
+        void SetWindowVisible(bool visible, bool keepVisible = false);
 
         /**
 		@breif Return directory infomation

@@ -16,5 +16,18 @@ namespace Tizen.TV.Service.CoBA.BPI
 
         /*!< The menu type */
         MenuSet,
+
+        /*!< The show type */
+        Show,
+
+        /*!< The hide type */
+        Hide,
+
+        /* The names the views and listeners use for the types above. */
+        Begin = Focused,
+        FOCUS = Focused,
+        OnFocused = Focused,
+        OnUnfocused = Unfocused,
+        OnSelected = Selected,
     }
 }

@@ -33,6 +33,16 @@ namespace Tizen.TV.Service.CoBA.BPI
             AddToHome, /**<Show add to home voice menu */
             ClearAll, /**<Show clear all voice menu */
             Information, /**<Show information voice menu */
+            AddToFavorite, /**<Show add to favorite voice menu */
+            ProgressController, /**<Show progress controller voice menu */
+            Show_Setting_Menu_CloseOnExec, /**<Show the setting menu, closed when it runs */
+
+            /* The names the components use for the types above. */
+            REMOVE = Remove,
+            REMOVE_ALL = ClearAll,
+            CLEAR_ALL = ClearAll,
+            ADD_TO_HOME = AddToHome,
+            AddHome = AddToHome,
         }
 
         /**

@@ -11,5 +11,13 @@ namespace Tizen.TV.Service.CoBA.BPI
 
         /*!< The Bluetooth type */
         Bluetooth,
+
+        /*!< No supported remote */
+        NOT_SUPPORT,
+
+        /* The names the presentation layers and listeners use for the types above. */
+        DumbIr = IR,
+        SmartIr = Bluetooth,
+        None = NOT_SUPPORT,
     }
 }

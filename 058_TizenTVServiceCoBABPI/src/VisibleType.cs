@@ -14,5 +14,11 @@ namespace Tizen.TV.Service.CoBA.BPI
 
         /*!< The All type */
         All,
+
+        /* The names the presentation layers use for the types above. */
+        Gui = View,
+        RASTER = Window,
+        ANIMATION = View,
+        RASTER_ANIMATION = All,
     }
 }

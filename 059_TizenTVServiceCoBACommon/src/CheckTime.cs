@@ -35,7 +35,7 @@ namespace Tizen.TV.Service.CoBA.Common
         /// <param name="sourceFilePath">The full path of the source file that contains the caller.
         /// This is the compile-time file path.</param>
         /// <param name="sourceLineNumber">The line number in the source file at which the method is called.</param>
-        public CheckTime(string name, [CallerMemberName] string memberName = "",
+        public CheckTime(string name = "", [CallerMemberName] string memberName = "",
                             [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
         {
             watch = global::System.Diagnostics.Stopwatch.StartNew();

@@ -12,7 +12,8 @@ namespace Tizen.TV.Service.CoBA.Common
         Success,
         Fail,
         Equal,
-        Cancel
+        Cancel,
+        OK = Success
     }
 
     public enum MobileConnectionType

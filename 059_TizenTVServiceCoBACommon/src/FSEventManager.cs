@@ -10,7 +10,7 @@ namespace Tizen.TV.Service.CoBA.Common
         public class Object {
             public object userdata;
             public object[] param;
-            public Object(object ud, params object[] param)
+            public Object(object ud = null, params object[] param)
             {
                 userdata = ud;
                 this.param = param;

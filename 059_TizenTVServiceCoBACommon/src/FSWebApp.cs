@@ -52,7 +52,19 @@ namespace Tizen.TV.Service.CoBA.Common
         {
             WasLauncherNormalSize = 0,
             WasLauncherFocusedSize = 1,
-            WasAcceleratorNormalSize = 2
+            WasAcceleratorNormalSize = 2,
+
+            // The names callers use for the same icons.
+            Normal = WasLauncherNormalSize,
+            normal = WasLauncherNormalSize,
+            UNFOCUSED = WasLauncherNormalSize,
+            NAV_ICON = WasLauncherNormalSize,
+            Focused = WasLauncherFocusedSize,
+            FOCUSED = WasLauncherFocusedSize,
+            focus = WasLauncherFocusedSize,
+            NAV_FOCUSED_ICON = WasLauncherFocusedSize,
+            accelator = WasAcceleratorNormalSize,
+            YELLOW_PUSH_ICON = WasAcceleratorNormalSize,
         }
 
         /// <summary>

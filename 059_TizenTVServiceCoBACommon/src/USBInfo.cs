@@ -64,6 +64,14 @@ namespace Tizen.TV.Service.CoBA.Common
             }
         }
 
+        /// <summary>
+        /// Whether the path is where a connected USB storage is mounted.
+        /// </summary>
+        public static bool IsValidMountPath(string mountPath)
+        {
+            return !string.IsNullOrEmpty(mountPath) && GetUSBs().Exists(usb => usb.MountPath == mountPath);
+        }
+
         static bool IsSourceServiceReady()
         {
             if (sourceServiceReady)

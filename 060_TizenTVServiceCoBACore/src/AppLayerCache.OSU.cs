@@ -106,13 +106,13 @@ namespace Tizen.TV.Service.CoBA.Core
             global::Tizen.TV.DownloadableApplications.AppManager.RequestStoreidHandler cb = RequestStoreIdNotify;
             // The old id travels as unmanaged ANSI memory and comes back to the callback as
             // userData.
-            IntPtr pt = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(oldId);
+            IntPtr pt = global::System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(oldId);
             am.RequestStoreidByRuntitle(runTitles[oldId], "", cb, pt);
         }
 
         private void RequestStoreIdNotify(string storeId, Tizen.TV.DownloadableApplications.AppManager.AppStatus appStatus, string eTag, IntPtr userData)
         {
-            string oldId = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(userData);
+            string oldId = global::System.Runtime.InteropServices.Marshal.PtrToStringAnsi(userData);
             FSLogger.Error($"oldId: {oldId}, newId: {storeId}, {appStatus}");
 
             // A Ready status sends the same lookup again instead of restoring.

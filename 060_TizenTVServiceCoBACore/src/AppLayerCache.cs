@@ -148,7 +148,7 @@ namespace Tizen.TV.Service.CoBA.Core
             {
                 // Passes the two backup file names so the service can keep them across a Smart Hub
                 // reset.
-                Singleton<ServiceManager>.GetInstance().InvokeService("no_delete_on_smarthub_reset", new System.Collections.Generic.Dictionary<string, string>() { { "0", FILENAME + ".1" }, { "1", FILENAME + ".2" } }, null);
+                Singleton<ServiceManager>.GetInstance().InvokeService("no_delete_on_smarthub_reset", new global::System.Collections.Generic.Dictionary<string, string>() { { "0", FILENAME + ".1" }, { "1", FILENAME + ".2" } }, null);
             }
 
             RestorePreviewDB();

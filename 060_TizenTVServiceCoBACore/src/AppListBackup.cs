@@ -7,6 +7,8 @@ using Newtonsoft.Json;
 
 namespace Tizen.TV.Service.CoBA.Core
 {
+    using Bnr = Tizen.TV.Service.Bnr.Bnr;
+
     internal class BackupAppList
     {
         public List<Apps> apps = new List<Apps>();
@@ -94,7 +96,7 @@ namespace Tizen.TV.Service.CoBA.Core
                 {
                     Bnr.Initialize(OOBE_FIRSTSCREEN_ID, "OOBEFirstScreen");
                     Bnr.ErrorCode requestResult = Bnr.ErrorCode.None;
-                    requestResult = Bnr.Backup(OOBE_FIRSTSCREEN_ID, jsonData);
+                    requestResult = Bnr.Backup(OOBE_FIRSTSCREEN_ID, jsonData, null);
 
                     if (requestResult == Bnr.ErrorCode.None)
                     {

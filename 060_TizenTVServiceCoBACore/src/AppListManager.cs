@@ -122,7 +122,7 @@ namespace Tizen.TV.Service.CoBA.Core
         /// </summary>
         private void CheckMainThread()
         {
-            FSLogger.Assert(System.Threading.Thread.CurrentThread.ManagedThreadId == BPIFactory.GetInstance().MainThreadID(), "");
+            FSLogger.Assert(global::System.Threading.Thread.CurrentThread.ManagedThreadId == BPIFactory.GetInstance().MainThreadID(), "");
         }
 
         // For Sibling Component Module

@@ -47,7 +47,7 @@ namespace Tizen.TV.Service.CoBA.Core
                 {
                     FSLogger.Debug("ComponentManager::AllocInstance function shall be invoked.");
                     FSLogger.Exception(e);
-                    throw new System.Exception("Should invoke ComponentManager::AllocInstance");
+                    throw new global::System.Exception("Should invoke ComponentManager::AllocInstance");
                 }
                 timeCheck.Check();
 

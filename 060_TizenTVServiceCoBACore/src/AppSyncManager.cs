@@ -246,7 +246,7 @@ namespace Tizen.TV.Service.CoBA.Core
             using (new CheckTime("AppSyncManager:AppInstall"))
             {
                 FSLogger.Debug("AppInstall");
-                System.Threading.Tasks.Task.Run(() =>
+                global::System.Threading.Tasks.Task.Run(() =>
                 {
                     if (IsAvailableToInstallByStoredId(storedId))
                     {

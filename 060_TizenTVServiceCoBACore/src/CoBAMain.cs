@@ -273,7 +273,7 @@ namespace Tizen.TV.Service.CoBA.Core
 
                 currentAppId = vconfAppID;
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 FSLogger.Exception(e);
             }

@@ -959,7 +959,7 @@ namespace Tizen.TV.Service.CoBA.Core
         /// </summary>
         public bool OnTimer()
         {
-            System.Threading.Thread CheckAppInUsbThread = new Thread(() => CheckAppInUSB());
+            global::System.Threading.Thread CheckAppInUsbThread = new Thread(() => CheckAppInUSB());
             CheckAppInUsbThread.Start();
             return false;
         } 

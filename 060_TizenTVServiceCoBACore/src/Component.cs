@@ -373,7 +373,7 @@ namespace Tizen.TV.Service.CoBA.Core
         /// <summary>
         /// A depth of 9999 effectively means unlimited depth.
         /// </summary>
-        public bool GetComponents(string id, List<Component> list, int max = 9999)
+        public bool GetComponents(string id, List<Component> list = null, int max = 9999)
         {
             return GetComponents(id, list, max, 9999);
         }

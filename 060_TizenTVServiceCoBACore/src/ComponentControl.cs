@@ -108,7 +108,7 @@ namespace Tizen.TV.Service.CoBA.Core
             // There are three paths. On the main thread with the pool enabled, the pool takes the
             // ids. With useThread, allocation moves to a new thread. Otherwise the ids are
             // allocated here, synchronously only when already on the main thread.
-            if (System.Threading.Thread.CurrentThread.ManagedThreadId == BPIFactory.GetInstance().MainThreadID() &&
+            if (global::System.Threading.Thread.CurrentThread.ManagedThreadId == BPIFactory.GetInstance().MainThreadID() &&
                 Singleton<ComponentThreadPool>.GetInstance().Enable())
             {
                 FSLogger.Debug("CASE1:" + m_component.ID);
@@ -131,7 +131,7 @@ namespace Tizen.TV.Service.CoBA.Core
                     FSLogger.Debug("CASE3:" + m_component.ID);
                     // Off the main thread, allocation is handed to the parallel worker and the
                     // result is posted back. On the main thread it is done inline.
-                    if (System.Threading.Thread.CurrentThread.ManagedThreadId != BPIFactory.GetInstance().MainThreadID())
+                    if (global::System.Threading.Thread.CurrentThread.ManagedThreadId != BPIFactory.GetInstance().MainThreadID())
                     {
                         ThreadAlloc(ids, false);
                     }

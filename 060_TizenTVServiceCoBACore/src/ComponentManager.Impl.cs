@@ -302,8 +302,8 @@ namespace Tizen.TV.Service.CoBA.Core
             {
                 using (var ct = new CheckTime("PackageEventHandler"))
                 {
-                    packageEventHandler = new System.EventHandler<Tizen.Applications.PackageManagerEventArgs>(sm_CbProgessChanged);
-                    packageUninstallEventHandler = new System.EventHandler<Tizen.Applications.PackageManagerEventArgs>(sm_CbUninstallProgessChanged);
+                    packageEventHandler = new global::System.EventHandler<Tizen.Applications.PackageManagerEventArgs>(sm_CbProgessChanged);
+                    packageUninstallEventHandler = new global::System.EventHandler<Tizen.Applications.PackageManagerEventArgs>(sm_CbUninstallProgessChanged);
 
                     Tizen.Applications.PackageManager.InstallProgressChanged += packageEventHandler;
                     ct.Check();
@@ -396,17 +396,17 @@ namespace Tizen.TV.Service.CoBA.Core
                 foreach (var file in files)
                 {
                     // Load Assembly
-                    System.Reflection.Assembly assembly = null;
+                    global::System.Reflection.Assembly assembly = null;
                     try
                     {
                         AssemblyName an = AssemblyName.GetAssemblyName(file);
-                        assembly = System.Reflection.Assembly.Load(an.FullName);
+                        assembly = global::System.Reflection.Assembly.Load(an.FullName);
                     }
-                    catch (System.Exception e)
+                    catch (global::System.Exception e)
                     {
                         FSLogger.Error("Assembly.Load failed : " + e.Message);
                         FSLogger.Debug("Assembly.LoadFile: " + file);
-                        assembly = System.Reflection.Assembly.LoadFile(file);
+                        assembly = global::System.Reflection.Assembly.LoadFile(file);
                     }
                     if (assembly == null)
                     {
@@ -440,7 +440,7 @@ namespace Tizen.TV.Service.CoBA.Core
                     {
                         mi.Invoke(cobaFactory, new object[] { localCvm });
                     }
-                    catch (System.Exception e)
+                    catch (global::System.Exception e)
                     {
                         FSLogger.Exception(e);
                     }
@@ -801,7 +801,7 @@ namespace Tizen.TV.Service.CoBA.Core
             return c;
         }
 
-        internal Component Instance(string id, Component parent)
+        internal Component Instance(string id, Component parent = null)
         {
             using (new CheckTime("Instance:" + id))
             {

@@ -18,7 +18,7 @@ namespace Tizen.TV.Service.CoBA.Core
         public DelegateFork function;      // The function to be called
         public int version;                    // The verision of function
 
-        public ComponentAgent(DelegateFork function, int version)
+        public ComponentAgent(DelegateFork function, int version = 0)
         {
             this.function = function;
             this.version = version;

@@ -38,13 +38,13 @@ namespace Tizen.TV.Service.CoBA.Core
         {
             FSLogger.Debug();
 
-            System.Collections.Generic.List<IAppSync> list = new System.Collections.Generic.List<IAppSync>();
+            global::System.Collections.Generic.List<IAppSync> list = new global::System.Collections.Generic.List<IAppSync>();
             // Listeners are copied under the lock and called after it is released, so a callback
             // that adds or removes listeners cannot change the list mid-loop or deadlock on the
             // same lock.
             lock (sync)
             {
-                foreach (System.WeakReference<IAppSync> item in listListener)
+                foreach (global::System.WeakReference<IAppSync> item in listListener)
                 {
                     IAppSync contentEvent = null;
                     // A listener that has been garbage-collected gives null here and is skipped;
@@ -74,10 +74,10 @@ namespace Tizen.TV.Service.CoBA.Core
         {
             FSLogger.Error();
 
-            System.Collections.Generic.List<IAppSync> list = new System.Collections.Generic.List<IAppSync>();
+            global::System.Collections.Generic.List<IAppSync> list = new global::System.Collections.Generic.List<IAppSync>();
             lock (sync)
             {
-                foreach (System.WeakReference<IAppSync> item in listListener)
+                foreach (global::System.WeakReference<IAppSync> item in listListener)
                 {
                     IAppSync contentEvent = null;
                     item.TryGetTarget(out contentEvent);
@@ -96,7 +96,7 @@ namespace Tizen.TV.Service.CoBA.Core
             }
         }
 
-        internal global::System.Collections.Generic.List<global::System.WeakReference<IAppSync>> listListener = new System.Collections.Generic.List<System.WeakReference<IAppSync>>();
+        internal global::System.Collections.Generic.List<global::System.WeakReference<IAppSync>> listListener = new global::System.Collections.Generic.List<global::System.WeakReference<IAppSync>>();
     }
 
     /// <summary>

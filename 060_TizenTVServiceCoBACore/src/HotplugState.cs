@@ -135,7 +135,7 @@ namespace Tizen.TV.Service.CoBA.Core
             // no candidates or when every candidate has a non-empty detected name.
             for (int count = 0; count < 6; count++)
             {
-                await System.Threading.Tasks.Task.Delay(500);
+                await global::System.Threading.Tasks.Task.Delay(500);
                 Dictionary<string, SourceInfo> curSourceList;
                 AddToHomeHandler.GetCurrentSourceList(out curSourceList);
 		List<string> candidates;

@@ -149,7 +149,7 @@ namespace Tizen.TV.Service.CoBA.Core
                     return;
                 }
             }
-            catch (System.Net.WebException webException)
+            catch (global::System.Net.WebException webException)
             {
                 FSLogger.Error("Status: " + webException.Status.ToString());
                 FSLogger.Error("Message: " + webException.Message);

@@ -144,7 +144,7 @@ namespace Tizen.TV.Service.CoBA.Core
 		/// <param name="key">Key.</param>
 		/// <param name="value">Value.</param>
 		/// <param name="save">If set to <c>true</c> save.</param>
-		public void Set(string id, string key, string value, bool save)
+		public void Set(string id, string key, string value, bool save = false)
 		{
 			FSLogger.Debug("id:" + id + ", key:" + key + ", value:" + value);
 			lock (singleton.singletonLock)

@@ -43,14 +43,14 @@ namespace Tizen.TV.Service.CoBA.Core
                 cmd.doxygen = doxygen;
                 // Held weakly, so registering does not keep the handler alive; a collected handler
                 // is skipped silently when the command is invoked.
-                cmd.handle = new System.WeakReference<IHandleService>(handle);
+                cmd.handle = new global::System.WeakReference<IHandleService>(handle);
                 commands.listCommand.Add(cmd);
 
                 // Waiters are notified every time a handler registers for this command, not only
                 // the first time, because their list is never cleared here.
                 if (dicServiceReady.ContainsKey(command))
                 {
-                    List<System.WeakReference<IServiceReady>> list = dicServiceReady[command];
+                    List<global::System.WeakReference<IServiceReady>> list = dicServiceReady[command];
 
                     List<IServiceReady> readyList = new List<IServiceReady>();
 
@@ -155,10 +155,10 @@ namespace Tizen.TV.Service.CoBA.Core
                     return null;
                 }
 
-                List<System.WeakReference<IServiceReady>> list = null;
+                List<global::System.WeakReference<IServiceReady>> list = null;
                 if (dicServiceReady.ContainsKey(command) == false)
                 {
-                    list = new List<System.WeakReference<IServiceReady>>();
+                    list = new List<global::System.WeakReference<IServiceReady>>();
                     dicServiceReady.Add(command, list);
                 }
                 else
@@ -166,7 +166,7 @@ namespace Tizen.TV.Service.CoBA.Core
                     list = dicServiceReady[command];
                 }
 
-                System.WeakReference<IServiceReady> cmd = new System.WeakReference<IServiceReady>(handle);
+                global::System.WeakReference<IServiceReady> cmd = new global::System.WeakReference<IServiceReady>(handle);
                 list.Add(cmd);
 
                 // This same WeakReference is the token UnregisterServiceReady searches for by
@@ -193,9 +193,9 @@ namespace Tizen.TV.Service.CoBA.Core
                     return;
                 }
 
-                System.WeakReference<IServiceReady> item = obj as System.WeakReference<IServiceReady>;
+                global::System.WeakReference<IServiceReady> item = obj as global::System.WeakReference<IServiceReady>;
 
-                List<System.WeakReference<IServiceReady>> list = dicServiceReady[command];
+                List<global::System.WeakReference<IServiceReady>> list = dicServiceReady[command];
 
                 if (list.Contains(item) == false)
                 {
@@ -283,7 +283,7 @@ namespace Tizen.TV.Service.CoBA.Core
 
         private Dictionary<string, Commands> dicCommands = new Dictionary<string, Commands>();
 
-        private Dictionary<string, List<global::System.WeakReference<IServiceReady>>> dicServiceReady = new Dictionary<string, List<System.WeakReference<IServiceReady>>>();
+        private Dictionary<string, List<global::System.WeakReference<IServiceReady>>> dicServiceReady = new Dictionary<string, List<global::System.WeakReference<IServiceReady>>>();
 
         private class Commands
         {

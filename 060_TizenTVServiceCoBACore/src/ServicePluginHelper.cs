@@ -90,7 +90,7 @@ namespace Tizen.TV.Service.CoBA.Core
 
             // Creation time is converted to a Windows file time so it can be compared with the
             // long that the blacklist stores.
-            filetime = System.IO.File.GetCreationTime(path).ToFileTime();
+            filetime = global::System.IO.File.GetCreationTime(path).ToFileTime();
             return true;
         }
 
@@ -147,7 +147,7 @@ namespace Tizen.TV.Service.CoBA.Core
                     methods.Add(method.Name, method);
                 }
 
-                PluginFileTime = System.IO.File.GetCreationTime(dll_path);
+                PluginFileTime = global::System.IO.File.GetCreationTime(dll_path);
                 FSLogger.Error(dll_path + " loaded");
                 return true;
             }

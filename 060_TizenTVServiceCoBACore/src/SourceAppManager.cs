@@ -34,7 +34,7 @@ namespace Tizen.TV.Service.CoBA.Core
             // Setup is deferred to a lazy job running on its own thread. Until InitializingThread
             // finishes, alm and addToHomeHandler are null.
             FSLazyThread.RegisterJob(o => {
-                new System.Threading.Thread(new System.Threading.ThreadStart(InitializingThread)).Start();
+                new global::System.Threading.Thread(new global::System.Threading.ThreadStart(InitializingThread)).Start();
             }, null);
         }
 

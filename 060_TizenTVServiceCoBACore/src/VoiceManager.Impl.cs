@@ -272,7 +272,7 @@ namespace Tizen.TV.Service.CoBA.Core
 								Uix.VoiceControl.VoiceControlClient.SetCommandList(commandList, Uix.VoiceControl.CommandType.Foreground);
 								FSLogger.Debug($"VoiceControlClient SetCommandList Done");
 							}
-							catch (System.TimeoutException e)
+							catch (global::System.TimeoutException e)
 							{
 								FSLogger.Error($"TimeoutException [{e.Message}] in {VoiceControlClient.State}");
 							}
@@ -359,13 +359,13 @@ namespace Tizen.TV.Service.CoBA.Core
 		/// </summary>
 		private Component GetCompReference(object data)
 		{
-			if (!(data is System.WeakReference<Component>))
+			if (!(data is global::System.WeakReference<Component>))
 			{
 				return null;
 			}
 
 			Component comp;
-			((System.WeakReference<Component>)data).TryGetTarget(out comp);
+			((global::System.WeakReference<Component>)data).TryGetTarget(out comp);
 
 			return comp;
 		}

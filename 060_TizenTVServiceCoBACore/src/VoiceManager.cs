@@ -21,7 +21,7 @@ namespace Tizen.TV.Service.CoBA.Core
 		/// Starts at zero, so the init thread waits the full 5 seconds per attempt unless Finish
 		/// releases it early.
 		/// </summary>
-		private global::System.Threading.Semaphore sem = new System.Threading.Semaphore(0, 50);
+		private global::System.Threading.Semaphore sem = new global::System.Threading.Semaphore(0, 50);
 		private bool escape = false;
 
 		/// <summary>
@@ -79,7 +79,7 @@ namespace Tizen.TV.Service.CoBA.Core
 						case VCAction.CompCustom:
 						case VCAction.CompSelect:
 						case VCAction.CompSetFocus:
-							dataObj = new System.WeakReference<Component>((Component)data);
+							dataObj = new global::System.WeakReference<Component>((Component)data);
 							break;
 					}
 
@@ -139,7 +139,7 @@ namespace Tizen.TV.Service.CoBA.Core
 								case VCAction.CompCustom:
 								case VCAction.CompSelect:
 								case VCAction.CompSetFocus:
-									dataObj = new System.WeakReference<Component>(comp);
+									dataObj = new global::System.WeakReference<Component>(comp);
 									break;
 
 								// Only component actions make sense per item, so other actions add

@@ -247,7 +247,7 @@ namespace Tizen.TV.Service.CoBA.Core
                                 dirty = false;
                                 // Clears the flag before throwing so a later Save can queue again;
                                 // the flag is also cleared after the catch.
-                                throw new System.Exception("fromStoreToOthers should not be null.");
+                                throw new global::System.Exception("fromStoreToOthers should not be null.");
                             }
                         }
 
@@ -767,7 +767,7 @@ namespace Tizen.TV.Service.CoBA.Core
                     // Each change queues one write of the whole cache file.
                     Save();
                 }
-                catch (System.Exception e)
+                catch (global::System.Exception e)
                 {
                     FSLogger.Error(e);
                 }
@@ -808,7 +808,7 @@ namespace Tizen.TV.Service.CoBA.Core
                         FSLogger.Error(e);
                         return false;
                     }
-                    catch (System.Exception e)
+                    catch (global::System.Exception e)
                     {
                         FSLogger.Error("Can't find '" + packageName + "' :" + e.Message);
                         return false;
@@ -859,7 +859,7 @@ namespace Tizen.TV.Service.CoBA.Core
                     FSLogger.Error("Apps is not installed yet : " + e.Message);
                     return false;
                 }
-                catch (System.Exception e)
+                catch (global::System.Exception e)
                 {
                     FSLogger.Error("MESSAGE : " + e.Message);
                     return false;
@@ -908,7 +908,7 @@ namespace Tizen.TV.Service.CoBA.Core
                         FSLogger.Debug("After UpdateCache");
                     }
                 }
-                catch (System.Exception e)
+                catch (global::System.Exception e)
                 {
                     FSLogger.Error("MESSAGE : " + e.Message);
                     return false;
@@ -952,7 +952,7 @@ namespace Tizen.TV.Service.CoBA.Core
                         FSLogger.Debug("After UpdateCache");
                     }   
                 }
-                catch (System.Exception e)
+                catch (global::System.Exception e)
                 {
                     FSLogger.Error("MESSAGE : " + e.Message);
                     return false;
@@ -1037,7 +1037,7 @@ namespace Tizen.TV.Service.CoBA.Core
                     // A cached null throws here and is turned into a null return by the catch.
                     FSLogger.Debug("GetInstalledApplication  " + appId + "  " + applicationInfo.PackageId);
                 }
-                catch (System.Exception e)
+                catch (global::System.Exception e)
                 {
                     FSLogger.Error(e);
                     return null;

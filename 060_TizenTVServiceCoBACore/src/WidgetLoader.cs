@@ -52,7 +52,7 @@ namespace Tizen.TV.Service.CoBA.Core
                     // Task.Run plus .Result blocks this loader thread until the async query
                     // finishes; an exception thrown there is caught by the outer handler and ends
                     // the whole load.
-                    IEnumerable<ApplicationInfo> receElement = System.Threading.Tasks.Task.Run(() => ApplicationManager.GetInstalledApplicationsAsync(filter)).Result;
+                    IEnumerable<ApplicationInfo> receElement = global::System.Threading.Tasks.Task.Run(() => ApplicationManager.GetInstalledApplicationsAsync(filter)).Result;
 
                     foreach (ApplicationInfo applicationInfo in receElement)
                     {

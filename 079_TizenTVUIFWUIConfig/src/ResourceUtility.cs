@@ -11,6 +11,10 @@ namespace Tizen.TV.UIFW.UIConfig
         /// <summary>The path of a common UI image, from its path under the common image folder.</summary>
         public static string GetCommonResourcePath(string fileName) => CommonResourceRoot + fileName;
 
+        /// <summary>The path of an app's own UI image: the images folder of the package's resources.</summary>
+        public static string GetResourcePath(string packageId, string fileName) =>
+            Tizen.Applications.AppHost.PackageRoot(packageId) + "/res/images/" + fileName;
+
         private static bool isHighContrast;
 
         /// <summary>

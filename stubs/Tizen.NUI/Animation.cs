@@ -30,19 +30,10 @@ namespace Tizen.NUI
             Count,
         }
 
-        public AlphaFunction() : this(BuiltinFunctions.Default) { }
-        public AlphaFunction(BuiltinFunctions function) { BuiltinFunction = function; }
-        public AlphaFunction(Vector2 controlPoint0, Vector2 controlPoint1)
-        {
-            ControlPoint0 = controlPoint0;
-            ControlPoint1 = controlPoint1;
-        }
-
-        public BuiltinFunctions? BuiltinFunction { get; }
-        public Vector2 ControlPoint0 { get; }
-        public Vector2 ControlPoint1 { get; }
-
-        public BuiltinFunctions GetBuiltinFunction() => BuiltinFunction ?? BuiltinFunctions.Default;
+        // Nothing is drawn between the start and the end of an animation, so the curve is not used.
+        public AlphaFunction() { }
+        public AlphaFunction(BuiltinFunctions function) { }
+        public AlphaFunction(Vector2 controlPoint0, Vector2 controlPoint1) { }
     }
 
     public class Animation : BaseHandle
@@ -85,7 +76,6 @@ namespace Tizen.NUI
         public EndActions EndAction { get; set; } = EndActions.Cancel;
         public bool Looping { get; set; }
         public int LoopCount { get; set; } = 1;
-        public float SpeedFactor { get; set; } = 1.0f;
         public States State { get; private set; } = States.Stopped;
         public float CurrentProgress { get; set; }
 
@@ -141,8 +131,6 @@ namespace Tizen.NUI
                 Finished?.Invoke(this, EventArgs.Empty);
             });
         }
-
-        public void PlayFrom(float progress) => Play();
 
         public void Pause()
         {

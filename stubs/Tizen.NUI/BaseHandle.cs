@@ -12,7 +12,7 @@ namespace Tizen.NUI
     {
         protected bool disposed = false;
 
-        public bool Disposed => disposed;
+        internal bool Disposed => disposed;
 
         public void Dispose()
         {

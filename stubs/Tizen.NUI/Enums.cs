@@ -57,4 +57,24 @@ namespace Tizen.NUI
         Stationary,
         Interrupted,
     }
+
+    public enum ReleasePolicyType
+    {
+        Detached,
+        Destroyed,
+        Never,
+    }
+
+    public enum LineWrapMode
+    {
+        Word,
+        Character,
+    }
+
+    public enum VerticalLineAlignment
+    {
+        Top,
+        Center,
+        Bottom,
+    }
 }

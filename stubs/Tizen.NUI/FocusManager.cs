@@ -1,7 +1,7 @@
 // Stand-in for Tizen.NUI.FocusManager: one focused view at a time among the focusable, shown views on the
 // window. Arrow keys that no view takes move the focus: to the neighbour the view names
 // (Left/Right/Up/DownFocusableView), else to what PreFocusChange answers, else to the nearest focusable
-// view on that side.
+// view on that side outside the focused view (a view moves the focus among its own children itself).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -32,7 +32,6 @@ namespace Tizen.NUI
         public event EventHandler<FocusChangedEventArgs> FocusChanged;
         public event EventHandlerWithReturnType<object, PreFocusChangeEventArgs, View> PreFocusChange;
 
-        public bool FocusGroupLoop { get; set; }
         public View FocusIndicator { get; set; }
 
         public View GetCurrentFocusView()
@@ -113,7 +112,7 @@ namespace Tizen.NUI
             foreach (var layer in Window.Instance.layers)
                 foreach (var view in All(layer.children))
                 {
-                    if (view == from || !view.Focusable || !IsShown(view))
+                    if (view == from || !view.Focusable || !IsShown(view) || IsInside(view, from))
                         continue;
                     var c = Centre(view);
                     float dx = c.X - origin.X, dy = c.Y - origin.Y;
@@ -133,6 +132,14 @@ namespace Tizen.NUI
                     }
                 }
             return best;
+        }
+
+        private static bool IsInside(View view, View container)
+        {
+            for (var v = view.Parent; v != null; v = v.Parent)
+                if (v == container)
+                    return true;
+            return false;
         }
 
         private static Vector2 Centre(View view)

@@ -17,17 +17,13 @@ namespace Tizen.NUI
 
         public string KeyPressedName { get; set; } = "";
         public string LogicalKey { get; set; } = "";
-        public string KeyString { get; set; } = "";
         public string KeyPressed { get; set; } = "";
         public int KeyCode { get; set; }
         public int KeyModifier { get; set; }
         public uint Time { get; set; }
         public StateType State { get; set; } = StateType.Unknown;
-        public string DeviceName { get; set; } = "";
 
-        public bool IsShiftModifier() => (KeyModifier & 1) != 0;
         public bool IsCtrlModifier() => (KeyModifier & 2) != 0;
-        public bool IsAltModifier() => (KeyModifier & 4) != 0;
 
         public override string ToString() => KeyPressedName + " " + State;
     }

@@ -34,9 +34,7 @@ namespace Tizen.NUI
                 window.MoveLayer(this, (int)GetDepth() - 1);
         }
 
-        public uint GetDepth() => window == null ? 0u : (uint)window.layers.IndexOf(this);
-
-        public uint Depth => GetDepth();
+        private uint GetDepth() => window == null ? 0u : (uint)window.layers.IndexOf(this);
 
         protected override void Dispose(DisposeTypes type)
         {

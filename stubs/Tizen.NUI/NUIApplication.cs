@@ -43,7 +43,7 @@ namespace Tizen.NUI
                 if (words.Length == 0)
                     return;
                 foreach (var state in new[] { Key.StateType.Down, Key.StateType.Up })
-                    Window.Instance.FeedKey(new Key { KeyPressedName = words[0], LogicalKey = words[0], KeyString = words[0], State = state });
+                    Window.Instance.FeedKey(new Key { KeyPressedName = words[0], LogicalKey = words[0], State = state });
             });
             AppHost.AddCommand("dump", words =>
             {

@@ -47,8 +47,6 @@ namespace Tizen.NUI
                 Start();
         }
 
-        public uint GetInterval() => Interval;
-
         private void Arm()
         {
             timerId = AppHost.AddTimer((int)Interval, () =>

@@ -8,12 +8,10 @@ namespace Tizen.NUI
 {
     public class Touch : BaseHandle
     {
-        private readonly List<(PointStateType state, Vector2 local, Vector2 screen)> points = new List<(PointStateType, Vector2, Vector2)>();
+        private readonly List<(PointStateType state, Vector2 local)> points = new List<(PointStateType, Vector2)>();
 
-        public uint GetPointCount() => (uint)points.Count;
         public PointStateType GetState(uint point) => point < points.Count ? points[(int)point].state : PointStateType.Finished;
         public Vector2 GetLocalPosition(uint point) => point < points.Count ? points[(int)point].local : new Vector2(0, 0);
-        public Vector2 GetScreenPosition(uint point) => point < points.Count ? points[(int)point].screen : new Vector2(0, 0);
     }
 
     public class Radian
@@ -49,19 +47,11 @@ namespace Tizen.NUI
         }
 
         public void Detach(View view) => attached.Remove(view);
-
-        public void DetachAll() => attached.Clear();
-
-        public uint GetAttachedViewCount() => (uint)attached.Count;
-
-        public View GetAttachedView(uint index) => index < attached.Count ? attached[(int)index] : null;
     }
 
     public class TapGesture : Gesture
     {
         public uint NumberOfTaps { get; internal set; }
-        public Vector2 ScreenPoint { get; internal set; } = new Vector2(0, 0);
-        public Vector2 LocalPoint { get; internal set; } = new Vector2(0, 0);
     }
 
     public class TapGestureDetector : GestureDetector
@@ -80,8 +70,6 @@ namespace Tizen.NUI
         public Vector2 Velocity { get; internal set; } = new Vector2(0, 0);
         public Vector2 Displacement { get; internal set; } = new Vector2(0, 0);
         public Vector2 Position { get; internal set; } = new Vector2(0, 0);
-        public Vector2 ScreenVelocity { get; internal set; } = new Vector2(0, 0);
-        public Vector2 ScreenDisplacement { get; internal set; } = new Vector2(0, 0);
         public Vector2 ScreenPosition { get; internal set; } = new Vector2(0, 0);
     }
 
@@ -89,16 +77,10 @@ namespace Tizen.NUI
     {
         private readonly List<Radian> directions = new List<Radian>();
 
-        public static Radian DirectionLeft => new Radian((float)Math.PI);
-        public static Radian DirectionRight => new Radian(0);
-        public static Radian DirectionUp => new Radian((float)(-Math.PI / 2));
-        public static Radian DirectionDown => new Radian((float)(Math.PI / 2));
         public static Radian DirectionHorizontal => new Radian((float)(-Math.PI / 2));
         public static Radian DirectionVertical => new Radian(0);
 
         public void AddDirection(Radian direction) => directions.Add(direction);
-
-        public void RemoveDirection(Radian direction) => directions.RemoveAll(d => d.Value == direction.Value);
 
         public class DetectedEventArgs : EventArgs
         {

@@ -38,7 +38,6 @@ namespace Tizen.NUI
 
     public class VisualMap
     {
-        public Color MixColor { get; set; }
         public float Opacity { get; set; } = 1.0f;
         public PropertyMap OutputVisualMap { get; } = new PropertyMap();
     }

@@ -26,11 +26,44 @@ namespace Tizen.NUI
         public static Window Instance => instance ??= new Window("", new Rectangle(0, 0, 1920, 1080));
 
         public string Name { get; }
-        public Size2D WindowSize { get; set; }
+        public Size2D WindowSize
+        {
+            get => windowSize;
+            set
+            {
+                bool changed = windowSize != null && value != null && !windowSize.EqualTo(value);
+                windowSize = value;
+                if (changed)
+                    Resized?.Invoke(this, new ResizedEventArgs { WindowSize = value });
+            }
+        }
+        private Size2D windowSize;
         public Position2D WindowPosition { get; set; }
         public Size2D Size { get => WindowSize; set => WindowSize = value; }
         public Color BackgroundColor { get; set; } = new Color(0, 0, 0, 1);
         public bool Visible { get; private set; } = true;
+
+        /// <summary>Whether the window is there: the program's one window always is.</summary>
+        public static bool IsInstalled() => true;
+
+        public class ResizedEventArgs : EventArgs
+        {
+            public Size2D WindowSize { get; set; }
+        }
+
+        /// <summary>Raised when the window's size is set to another size.</summary>
+        public event EventHandler<ResizedEventArgs> Resized;
+
+        /// <summary>The key repeat the window asks of the input: repeats a second (rate) and the delay before the first.</summary>
+        public float KeyboardRepeatRate { get; private set; }
+        public float KeyboardRepeatDelay { get; private set; }
+
+        public bool SetKeyboardRepeatInfo(float rate, float delay)
+        {
+            KeyboardRepeatRate = rate;
+            KeyboardRepeatDelay = delay;
+            return true;
+        }
 
         public void Show() => Visible = true;
         public void Hide() => Visible = false;
@@ -79,8 +112,6 @@ namespace Tizen.NUI
 
         public void Remove(View view) => view?.GetParent()?.Remove(view);
 
-        public View GetRootView() => null;
-
         // ---- keys ----
         public class KeyEventArgs : EventArgs
         {
@@ -113,7 +144,7 @@ namespace Tizen.NUI
 
         // ---- the view tree as text (the app host's "dump" command) ----
         /// <summary>One line a view, indented by depth: type, Name, position, size, visibility, and its text or image.</summary>
-        public IEnumerable<string> DumpTree()
+        internal IEnumerable<string> DumpTree()
         {
             foreach (var layer in layers)
             {

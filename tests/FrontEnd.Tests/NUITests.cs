@@ -55,7 +55,7 @@ namespace FrontEnd.Tests
             button.Text = "OK";
 
             var background = button.Children.OfType<ImageView>().First(i => i.Name == "button background");
-            Assert.Equal(ResourceUtility("component/c_buttonbasic/c_basic_button_white_bg_normal.9.png"), background.ResourceUrl);
+            Assert.Equal(CommonResource("component/c_buttonbasic/c_basic_button_white_bg_normal.9.png"), background.ResourceUrl);
             Assert.Equal(300, background.SizeWidth);
             var text = button.Children.OfType<TextLabel>().Single();
             Assert.Equal("OK", text.Text);
@@ -65,11 +65,12 @@ namespace FrontEnd.Tests
             // The focused look is the style's focus highlight, 14 wider and 24 higher than the button.
             FocusManager.Instance.SetCurrentFocusView(button);
             Assert.Equal(Button.States.Focused, button.CurrentState);
-            Assert.Equal(ResourceUtility("highlight/r_highlight_textbutton_focus.9.png"), background.ResourceUrl);
-            Assert.Equal(new Size(314, 104).Width, background.SizeWidth);
+            Assert.Equal(CommonResource("highlight/r_highlight_textbutton_focus.9.png"), background.ResourceUrl);
+            Assert.Equal(314, background.SizeWidth);
+            Assert.Equal(104, background.SizeHeight);
         }
 
-        private static string ResourceUtility(string path) => Tizen.TV.UIFW.UIConfig.ResourceUtility.GetCommonResourcePath(path);
+        private static string CommonResource(string path) => Tizen.TV.UIFW.UIConfig.ResourceUtility.GetCommonResourcePath(path);
 
         [Fact]
         public void PopupTakesKeysForItsButtonsAndClosesOnAClick()
@@ -92,6 +93,7 @@ namespace FrontEnd.Tests
             Assert.Equal(1, popup.FocusedButtonIndex);
             Press("Right");
             Assert.Equal(1, popup.FocusedButtonIndex);
+            Assert.Same(popup, FocusManager.Instance.GetCurrentFocusView());
             Press("Left");
             Press("Return");
 
@@ -109,14 +111,14 @@ namespace FrontEnd.Tests
             toast.Text = "Saved";
             toast.Hide();
 
-            toast.Show(200);
+            toast.Show(600);
             Assert.True(toast.Visibility);
             Assert.Equal("Saved", toast.Children.OfType<TextLabel>().Single().Text);
             RunLoop(100);
             Assert.True(toast.Visibility);
             Assert.Equal(1.0f, toast.Opacity);
 
-            RunLoop(400);
+            RunLoop(900);
             Assert.False(toast.Visibility);
         }
 

@@ -45,7 +45,7 @@ namespace Tizen.TV.Service.CoBA.Core.Extension
                                 LoadExtDllExtension(app.PackageId);
                             }
                         }
-                        catch (System.Exception e)
+                        catch (global::System.Exception e)
                         {
                             FSLogger.Error(string.Format("Exception: {0}", e));
                         }
@@ -211,7 +211,7 @@ namespace Tizen.TV.Service.CoBA.Core.Extension
                     }
                 }
             }
-            catch (System.Exception eval)
+            catch (global::System.Exception eval)
             {
                 FSLogger.Error(string.Format("Exception: {0}", eval));
             }

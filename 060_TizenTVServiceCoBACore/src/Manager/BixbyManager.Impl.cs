@@ -177,10 +177,10 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                 // at build time.
                 string bixbyPath = DB.PATH_ROOT + "bin/Tizen.Bixby.dll";
                 FSLogger.Debug("load : " + bixbyPath);
-                Assembly asm = System.Reflection.Assembly.LoadFile(bixbyPath);
+                Assembly asm = global::System.Reflection.Assembly.LoadFile(bixbyPath);
                 if (asm != null)
                 {
-                    System.Type bixby = asm.ExportedTypes.FirstOrDefault(type => type.Name == "Bixby");
+                    global::System.Type bixby = asm.ExportedTypes.FirstOrDefault(type => type.Name == "Bixby");
                     bixbyObj = Activator.CreateInstance(bixby, true);
                 }
 

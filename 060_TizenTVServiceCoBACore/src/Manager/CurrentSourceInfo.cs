@@ -16,7 +16,12 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
         {
             None,
             Selected,
-            Selected_TVPlus
+            Selected_TVPlus,
+            // The names the source monitor uses: a current source, one shown through the VC
+            // (TV Plus) service, and a source that is not current.
+            CURRENT = Selected,
+            VC = Selected_TVPlus,
+            UNCURRENT = None,
         }
         static Dictionary<string, Status> currentSource = new Dictionary<string, Status>();
 

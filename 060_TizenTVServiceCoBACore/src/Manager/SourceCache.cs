@@ -72,7 +72,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                     }
                 }
             }
-            catch (System.Security.SecurityException e)
+            catch (global::System.Security.SecurityException e)
             {
                 FSLogger.Exception(e);
                 // A file that cannot be read for permission reasons is removed so the next save

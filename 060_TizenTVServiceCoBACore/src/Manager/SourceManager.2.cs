@@ -21,7 +21,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
             {
                 // The delegate is kept in a field so DeinitSourceList can unregister the same
                 // instance.
-                sourceListEventCallback = new SourceListChanged(this.DelegateSourceListChanged);
+                sourceListEventCallback = new SourceListChanged(DelegateSourceListChanged);
                 SourceList.SourceList.NotifySourceListChanged(sourceListEventCallback);
             }
         }
@@ -86,7 +86,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
             else
             {
                 // Unknown IDs report Undefined rather than throwing.
-                return SourceType.Undefined;
+                return Manager.SourceType.Undefined;
             }
         }
 
@@ -218,7 +218,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                 // Only an exception from the call itself reports Invalid; a timeout is treated as
                 // "no category" instead.
                 FSLogger.Exception(e);
-                return SourceCategory.Invalid;
+                return Manager.SourceCategory.Invalid;
             }
 
             FSLogger.Info($"{sourceInfo.SourceType} - SourceDeviceType : {deviceType}");
@@ -226,7 +226,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
             // member still parses and logs as the bare number rather than throwing.
             FSLogger.Info($"{sourceInfo.SourceType} - SourceDeviceType : {(DeviceType)Enum.Parse(typeof(DeviceType), deviceType.ToString())}");
 
-            SourceCategory ret2 = SourceCategory.None;
+            SourceCategory ret2 = Manager.SourceCategory.None;
 
             try
             {
@@ -236,16 +236,16 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                     case DeviceType.SatiSTB:
                     case DeviceType.PVRSTB:
                     case DeviceType.STB:
-                        ret2 = SourceCategory.CABLE_BOX;
+                        ret2 = Manager.SourceCategory.CABLE_BOX;
                         break;
 
                     case DeviceType.Game:
-                        ret2 = SourceCategory.GAME_CONSOLE;
+                        ret2 = Manager.SourceCategory.GAME_CONSOLE;
                         break;
 
                     case DeviceType.PC:
                     case DeviceType.DVIPC:
-                        ret2 = SourceCategory.PC;
+                        ret2 = Manager.SourceCategory.PC;
                         break;
 
                     case DeviceType.VCR:
@@ -253,15 +253,15 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                     case DeviceType.BluRay:
                     case DeviceType.HDDVD:
                     case DeviceType.BDDVR:
-                        ret2 = SourceCategory.DISC_PLAYER;
+                        ret2 = Manager.SourceCategory.DISC_PLAYER;
                         break;
 
                     case DeviceType.HTS:
-                        ret2 = SourceCategory.HOME_THEATER;
+                        ret2 = Manager.SourceCategory.HOME_THEATER;
                         break;
 
                     case DeviceType.OTT:
-                        ret2 = SourceCategory.OTT;
+                        ret2 = Manager.SourceCategory.OTT;
                         break;
 
                     // These device types are recognised but deliberately map to no category, so
@@ -278,7 +278,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
             catch (Exception e)
             {
                 FSLogger.Error($"Exception : {e}");
-                ret2 = SourceCategory.Invalid;
+                ret2 = Manager.SourceCategory.Invalid;
             }
 
             return ret2;
@@ -443,29 +443,29 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
         {
             switch (sourceType)
             {
-                case SourceType.HDMI1:
+                case Manager.SourceType.HDMI1:
                     // The return value of GetConfigInt is ignored, so a failed read is judged only
                     // by whether the out value equals 1.
                     FSConfigAdapter.GetInstance().GetConfigInt(IntKey.FS_KEY_SYSTEM_SENSEHDMI1_INT, out int isHDMI1Connected);
                     return (isHDMI1Connected == 1);
 
-                case SourceType.HDMI2:
+                case Manager.SourceType.HDMI2:
                     FSConfigAdapter.GetInstance().GetConfigInt(IntKey.FS_KEY_SYSTEM_SENSEHDMI2_INT, out int isHDMI2Connected);
                     return (isHDMI2Connected == 1);
 
-                case SourceType.HDMI3:
+                case Manager.SourceType.HDMI3:
                     FSConfigAdapter.GetInstance().GetConfigInt(IntKey.FS_KEY_SYSTEM_SENSEHDMI3_INT, out int isHDMI3Connected);
                     return (isHDMI3Connected == 1);
 
-                case SourceType.HDMI4:
+                case Manager.SourceType.HDMI4:
                     FSConfigAdapter.GetInstance().GetConfigInt(IntKey.FS_KEY_SYSTEM_SENSEHDMI4_INT, out int isHDMI4Connected);
                     return (isHDMI4Connected == 1);
 
-                case SourceType.HDMI5:
+                case Manager.SourceType.HDMI5:
                     FSConfigAdapter.GetInstance().GetConfigInt(IntKey.FS_KEY_SYSTEM_SENSEHDMI5_INT, out int isHDMI5Connected);
                     return (isHDMI5Connected == 1);
 
-                case SourceType.HDMI6:
+                case Manager.SourceType.HDMI6:
                     FSConfigAdapter.GetInstance().GetConfigInt(IntKey.FS_KEY_SYSTEM_SENSEHDMI6_INT, out int isHDMI6Connected);
                     return (isHDMI6Connected == 1);
             }
@@ -481,27 +481,27 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
 
             switch (sourceType)
             {
-                case SourceType.HDMI1:
+                case Manager.SourceType.HDMI1:
                     stateKey = StrKey.FS_KEY_SYSTEM_SENSEHDMI1_STATE_STR;
                     break;
 
-                case SourceType.HDMI2:
+                case Manager.SourceType.HDMI2:
                     stateKey = StrKey.FS_KEY_SYSTEM_SENSEHDMI2_STATE_STR;
                     break;
 
-                case SourceType.HDMI3:
+                case Manager.SourceType.HDMI3:
                     stateKey = StrKey.FS_KEY_SYSTEM_SENSEHDMI3_STATE_STR;
                     break;
 
-                case SourceType.HDMI4:
+                case Manager.SourceType.HDMI4:
                     stateKey = StrKey.FS_KEY_SYSTEM_SENSEHDMI4_STATE_STR;
                     break;
 
-                case SourceType.HDMI5:
+                case Manager.SourceType.HDMI5:
                     stateKey = StrKey.FS_KEY_SYSTEM_SENSEHDMI5_STATE_STR;
                     break;
 
-                case SourceType.HDMI6:
+                case Manager.SourceType.HDMI6:
                     stateKey = StrKey.FS_KEY_SYSTEM_SENSEHDMI6_STATE_STR;
                     break;
 

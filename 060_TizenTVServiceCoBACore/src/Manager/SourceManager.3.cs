@@ -79,6 +79,13 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
         private static readonly List<WeakReference<CurrentSourceEvent>> currentSourceEventHandler = new List<WeakReference<CurrentSourceEvent>>();
         public delegate void CurrentSourceEvent (object sender, CurrentSourceEventArgs e);
 
+        /// <summary>
+        /// The file and line arguments of the log calls that pass them explicitly: C# has no such
+        /// macros, so they name the class and no line.
+        /// </summary>
+        private const string __FILENAME = nameof(SourceManager);
+        private const int __LINE__ = 0;
+
         private static readonly object lockForInit = new object();
         private static readonly object lockForFlagSetting = new object();
         /// <summary>
@@ -98,6 +105,10 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
             Phase1,
             Phase2,
             Done,
+            // Names the readers use for the stage after which the device types and MBR activity
+            // modes are known: nothing marks one before the whole initialization is done.
+            Phase3 = Done,
+            DeviceType_MbrActivityMode_OK = Done,
         }
 
         private enum CurrentSourceEventType
@@ -105,6 +116,8 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
             Init,
             Vconf,
             User,
+            SourceService,
+            BooleanCheck,
         }
 
         private enum SourceChangeEventType

@@ -23,7 +23,6 @@ using Tizen.TV.Service.Bnr;
 using Tizen.TV.System.Hdmicec;
 
 
-using Tizen.TV.Security.CA;
 using Tizen.TV.Broadcast.TVService;
 using Tizen.TV.Service.Sso;
 
@@ -95,8 +94,8 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                                                readyForUse, sourceInfo.SourceCategory, sourceInfo.MbrActivityIndex,
                                                sourceInfo.MbrActivityMode ), "_IsCableBox", __FILENAME, __LINE__ );
 
-                bool cableBox = sourceInfo.SourceCategory == SourceCategory.CABLE_BOX;
-                bool stbModeHomeTheater = sourceInfo.SourceCategory == SourceCategory.HOME_THEATER && 
+                bool cableBox = sourceInfo.SourceCategory == Manager.SourceCategory.CABLE_BOX;
+                bool stbModeHomeTheater = sourceInfo.SourceCategory == Manager.SourceCategory.HOME_THEATER && 
                                           //MBR STB Mode
                                           ( sourceInfo.MbrActivityIndex >= 0 && sourceInfo.MbrActivityMode == SourceMbrActivityMode.STBHTS );       
                 return cableBox || stbModeHomeTheater;
@@ -108,7 +107,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
             try
             {
                 SourceCategory sc = _SourceCategory( sourceInfo );
-                if( sc == SourceCategory.CABLE_BOX )
+                if( sc == Manager.SourceCategory.CABLE_BOX )
                 {
                     return true;
                 }
@@ -118,7 +117,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                                     "_IsCableBox", __FILENAME, __LINE__ );
 
                     //If DeviceType is Home Theater
-                    if( sc == SourceCategory.HOME_THEATER && sourceInfo.MbrActivityIndex >= 0 )
+                    if( sc == Manager.SourceCategory.HOME_THEATER && sourceInfo.MbrActivityIndex >= 0 )
                     {
                         //Get MBR STB Mode Activity
                         SourceMbrActivityMode activityMode = _MbrActivityMode( sourceInfo );
@@ -152,7 +151,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
             try
             {
                 SourceCategory sc = _SourceCategory( sourceInfo );
-                if( sc == SourceCategory.CABLE_BOX )
+                if( sc == Manager.SourceCategory.CABLE_BOX )
                 {
                     //If MBR support Live tv, we'll launch OSD
                 }
@@ -162,7 +161,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                                     "_IsLiveTVCableBox", __FILENAME, __LINE__ );
 
                     //If DeviceType is Home Theater
-                    if( sc == SourceCategory.HOME_THEATER && sourceInfo.MbrActivityIndex >= 0 )
+                    if( sc == Manager.SourceCategory.HOME_THEATER && sourceInfo.MbrActivityIndex >= 0 )
                     {
                         //Get MBR STB Mode Activity
                         SourceMbrActivityMode activityMode = _MbrActivityMode( sourceInfo );
@@ -225,12 +224,12 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
 
             switch( sourceType )
             {
-                case SourceType.HDMI1:
-                case SourceType.HDMI2:
-                case SourceType.HDMI3:
-                case SourceType.HDMI4:
-                case SourceType.HDMI5:    //KANT4
-                case SourceType.HDMI6:    //KANT4
+                case Manager.SourceType.HDMI1:
+                case Manager.SourceType.HDMI2:
+                case Manager.SourceType.HDMI3:
+                case Manager.SourceType.HDMI4:
+                case Manager.SourceType.HDMI5:    //KANT4
+                case Manager.SourceType.HDMI6:    //KANT4
                 {
                     int portNumber = SourceTypeConverter.GetHdmiPortIndex( sourceType );
                     // Ports are treated as 1-based. With 4 HDMI ports, HDMI5 maps above the count
@@ -304,7 +303,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                 string editedSourceCategory = sourceCategoryName;
                 if( string.IsNullOrEmpty( sourceCategoryName ) )
                 {
-                    sourceCategoryName = SourceCategory.None.ToString();
+                    sourceCategoryName = Manager.SourceCategory.None.ToString();
                 }
 
                 if( string.IsNullOrEmpty( sourceName ) )
@@ -379,7 +378,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                         FSLogger.Debug( "Set Source Edit Name - prev:[" + previousSourceName + "]   new:[" + sourceName + "]",
                             "_SetEditInfoToSourceList", __FILENAME, __LINE__ );
                         
-                        SourceList.SetSourceEditName( sourceType, sourceName, mbrActivityIndex );
+                        SourceList.SourceList.SetSourceEditName( sourceType, sourceName, mbrActivityIndex );
                     },
                     null,
                     5000,
@@ -403,7 +402,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                     bool isCompleted = FSTimeoutCall.Run<Object>(delegate(object o)
                     {
                         FSLogger.Debug( "SetSourceDeviceType", "_SetEditInfoToSourceList", __FILENAME, __LINE__ );
-                        SourceList.SetSourceDeviceType( sourceType, (int)deviceTypeID, mbrActivityIndex );
+                        SourceList.SourceList.SetSourceDeviceType( sourceType, (int)deviceTypeID, mbrActivityIndex );
                     },
                     null,
                     5000,
@@ -512,7 +511,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
             if( adaptConfig == null || adaptConfig.Length == 0 )
             {
                 FSLogger.Error( "mso config is unset!!!", "_GetProviderSourceType",__FILENAME,__LINE__);
-                sourceType = SourceType.Undefined;
+                sourceType = Manager.SourceType.Undefined;
                 return false;
             }
 
@@ -546,19 +545,19 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                 // result.
                 switch( providerSource )
                 {
-                    case "TV":      sourceType = SourceType.TV;        break;
+                    case "TV":      sourceType = Manager.SourceType.TV;        break;
 
-                    case "HDMI1":   sourceType = SourceType.HDMI1;     break;
-                    case "HDMI2":   sourceType = SourceType.HDMI2;     break;
-                    case "HDMI3":   sourceType = SourceType.HDMI3;     break;
-                    case "HDMI4":   sourceType = SourceType.HDMI4;     break;
-                    case "HDMI5":   sourceType = SourceType.HDMI5;     break;     //KANT4
-                    case "HDMI6":   sourceType = SourceType.HDMI6;     break;     //KANT4
+                    case "HDMI1":   sourceType = Manager.SourceType.HDMI1;     break;
+                    case "HDMI2":   sourceType = Manager.SourceType.HDMI2;     break;
+                    case "HDMI3":   sourceType = Manager.SourceType.HDMI3;     break;
+                    case "HDMI4":   sourceType = Manager.SourceType.HDMI4;     break;
+                    case "HDMI5":   sourceType = Manager.SourceType.HDMI5;     break;     //KANT4
+                    case "HDMI6":   sourceType = Manager.SourceType.HDMI6;     break;     //KANT4
 
-                    case "AV":      sourceType = SourceType.AV1;       break;
-                    case "COMP":    sourceType = SourceType.COMP1;     break;
+                    case "AV":      sourceType = Manager.SourceType.AV1;       break;
+                    case "COMP":    sourceType = Manager.SourceType.COMP1;     break;
 
-                    default:        sourceType = SourceType.Undefined; break;
+                    default:        sourceType = Manager.SourceType.Undefined; break;
                 }
 
                 return true;
@@ -566,7 +565,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
             catch( Exception e )
             {
                 FSLogger.Error( string.Format( "Exception: {0}", e ), "_GetProviderSourceType",__FILENAME,__LINE__);
-                sourceType = SourceType.Undefined;
+                sourceType = Manager.SourceType.Undefined;
                 return false;
             }
         }

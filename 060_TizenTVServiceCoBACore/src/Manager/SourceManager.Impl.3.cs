@@ -29,27 +29,27 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
 
                 switch (sourceInfo.SourceType)
                 {
-                    case SourceType.USB:
-                    case SourceType.PTP:
-                    case SourceType.DLNA:
-                    case SourceType.RVU:
-                    case SourceType.WIDI:
-                    case SourceType.USBCAM:
+                    case Manager.SourceType.USB:
+                    case Manager.SourceType.PTP:
+                    case Manager.SourceType.DLNA:
+                    case Manager.SourceType.RVU:
+                    case Manager.SourceType.WIDI:
+                    case Manager.SourceType.USBCAM:
                         srcID += "/" + sourceInfo.UniqueKey;
                         break;
 
-                    case SourceType.AV1:
-                    case SourceType.AV2:
-                    case SourceType.AV3:
-                    case SourceType.COMP1:
-                    case SourceType.COMP2:
-                    case SourceType.COMP3:
-                    case SourceType.HDMI1:
-                    case SourceType.HDMI2:
-                    case SourceType.HDMI3:
-                    case SourceType.HDMI4:
-                    case SourceType.HDMI5:
-                    case SourceType.HDMI6:
+                    case Manager.SourceType.AV1:
+                    case Manager.SourceType.AV2:
+                    case Manager.SourceType.AV3:
+                    case Manager.SourceType.COMP1:
+                    case Manager.SourceType.COMP2:
+                    case Manager.SourceType.COMP3:
+                    case Manager.SourceType.HDMI1:
+                    case Manager.SourceType.HDMI2:
+                    case Manager.SourceType.HDMI3:
+                    case Manager.SourceType.HDMI4:
+                    case Manager.SourceType.HDMI5:
+                    case Manager.SourceType.HDMI6:
                         // A negative index (such as Invalid) leaves the ID as the bare type name,
                         // so every such source of one type maps to the same ID.
                         if (sourceInfo.MbrActivityIndex >= 0)
@@ -167,22 +167,22 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
 
             switch (sourceCategory)
             {
-                case SourceCategory.CABLE_BOX:
+                case Manager.SourceCategory.CABLE_BOX:
                     deviceType = DeviceType.CableSTB;
                     break;
-                case SourceCategory.GAME_CONSOLE:
+                case Manager.SourceCategory.GAME_CONSOLE:
                     deviceType = DeviceType.Game;
                     break;
-                case SourceCategory.PC:
+                case Manager.SourceCategory.PC:
                     deviceType = DeviceType.PC;
                     break;
-                case SourceCategory.DISC_PLAYER:
+                case Manager.SourceCategory.DISC_PLAYER:
                     deviceType = DeviceType.DVD;
                     break;
-                case SourceCategory.HOME_THEATER:
+                case Manager.SourceCategory.HOME_THEATER:
                     deviceType = DeviceType.HTS;
                     break;
-                case SourceCategory.None:
+                case Manager.SourceCategory.None:
                 default:
                     deviceType = DeviceType.Undefined;
                     break;
@@ -211,7 +211,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                 SourceListChangedEventArgs args = new SourceListChangedEventArgs();
                 SourceInfo sourceInfo = new SourceInfo
                 {
-                    SourceType = SourceType.USB,
+                    SourceType = Manager.SourceType.USB,
                     EditName = "Mass Storage Device",
                     DetectedName = "",
                     IconPath = "",
@@ -259,7 +259,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
             // Falls back to "-" when there is no edit name or no icon registered for it. This
             // assumes EditIconPath itself is not null.
             string editIconPath = string.IsNullOrEmpty(sourceInfo.EditName) == false && sourceInfo.EditIconPath.ContainsKey(sourceInfo.EditName) == true ? sourceInfo.EditIconPath[sourceInfo.EditName] : "-";
-            string usbLog = sourceInfo.SourceType == SourceType.USB ? ("usb => [" + sourceInfo.UsbCalledApp
+            string usbLog = sourceInfo.SourceType == Manager.SourceType.USB ? ("usb => [" + sourceInfo.UsbCalledApp
                 + " | D:" + sourceInfo.UsbDeviceType
                 + " | D:" + sourceInfo.UsbDeviceName
                 + " | V:" + sourceInfo.UsbVendorName

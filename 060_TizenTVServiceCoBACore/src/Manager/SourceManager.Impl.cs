@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using Tizen.TV.Logger;
-using Tizen.TV.Security.CA;
 using Tizen.TV.Service.Bnr;
 using Tizen.TV.Service.ContentService;
 using Tizen.TV.Service.SourceList;
@@ -45,7 +44,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
 
         FSPowerManager powerManager = null;
 
-        string[] sourceTypesForMyContentsPreloading = { SourceType.USB.ToString(), SourceType.PTP.ToString(), SourceType.DLNA.ToString() };
+        string[] sourceTypesForMyContentsPreloading = { Manager.SourceType.USB.ToString(), Manager.SourceType.PTP.ToString(), Manager.SourceType.DLNA.ToString() };
 
         string previousStringToHash = null;
 
@@ -214,9 +213,9 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
         {
             if (powerManager != null)
             {
-                FSReturn ret = powerManager.PowerState();
+                FSPowerManager.State ret = powerManager.PowerState();
 
-                if (ret != FSReturn.FS_OK)
+                if (ret != FSPowerManager.State.ON)
                 {
                     throw new Exception("wrong power state for " + msg);
                 }
@@ -309,7 +308,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                         {
                             FSReturn ret = FSReturn.FS_ERROR;
                             SourceServiceType serviceType = Manager.SourceServiceType.Unknown;
-                            SourceType source = SourceType.NONE;
+                            SourceType source = Manager.SourceType.NONE;
                             JObject obj = null;
 
                             // With no key_value the source type comes straight from the tuner and
@@ -352,7 +351,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
 
                                     ret = TunerAdapter.GetCurrentSource(out source);
 
-                                    if ((ret == FSReturn.FS_OK) && source != SourceType.NONE)
+                                    if ((ret == FSReturn.FS_OK) && source != Manager.SourceType.NONE)
                                     {
                                         if (!GetCurrentSourceIDFromTVService(ref sourceID, source, true))
                                         {
@@ -539,13 +538,13 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
 
             switch (realSourceType)
             {
-                case SourceType.TV:
-                case SourceType.AV1:
-                case SourceType.AV2:
-                case SourceType.AV3:
-                case SourceType.COMP1:
-                case SourceType.COMP2:
-                case SourceType.COMP3:
+                case Manager.SourceType.TV:
+                case Manager.SourceType.AV1:
+                case Manager.SourceType.AV2:
+                case Manager.SourceType.AV3:
+                case Manager.SourceType.COMP1:
+                case Manager.SourceType.COMP2:
+                case Manager.SourceType.COMP3:
                     if (!needToGenerateID)
                     {
                         // For tuner and analog inputs only the entry with activity index Dvb_0 is
@@ -570,12 +569,12 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                     }
                     break;
 
-                case SourceType.HDMI1:
-                case SourceType.HDMI2:
-                case SourceType.HDMI3:
-                case SourceType.HDMI4:
-                case SourceType.HDMI5:
-                case SourceType.HDMI6:
+                case Manager.SourceType.HDMI1:
+                case Manager.SourceType.HDMI2:
+                case Manager.SourceType.HDMI3:
+                case Manager.SourceType.HDMI4:
+                case Manager.SourceType.HDMI5:
+                case Manager.SourceType.HDMI6:
                     if (!needToGenerateID)
                     {
                         // The MBR activity-index query is given 5000 ms; on timeout sourceID is
@@ -583,11 +582,11 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                         // instead.
                         bool bIsTimeout = FSTimeoutCall.Run<object>(param =>
                         {
-                            if (Mbr.GetActivityIndex(realSourceType.ToString(), out string activityIndex) == FSReturn.FS_OK && activityIndex != null)
+                            SourceMbrActivityIndex cs = MbrManager.GetActivityIndexBySource(realSourceType);
+                            if (cs != SourceMbrActivityIndex.Invalid)
                             {
                                 try
                                 {
-                                    SourceMbrActivityIndex cs = GetInstance().convertToSourceMbrActivityIndex(activityIndex);
 
                                     var previousSourceInfo = previousSourceInfoList.Where(info => info.Value.SourceType == realSourceType &&
                                                                                                   info.Value.MbrActivityIndex == cs);
@@ -656,17 +655,17 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                     }
                     break;
 
-                case SourceType.PLAYBACK:
+                case Manager.SourceType.PLAYBACK:
                     FSLogger.Debug("PLAYBACK ---> Set Focus on LiveTV");
 
                     // Playback is reported as the TV source so that focus stays on live TV.
-                    sourceID = SourceType.TV.ToString();
+                    sourceID = Manager.SourceType.TV.ToString();
                     break;
 
-                case SourceType.HDMIPBP:
+                case Manager.SourceType.HDMIPBP:
                     FSLogger.Debug("HDMIPBP");
 
-                    sourceID = SourceType.HDMIPBP.ToString();
+                    sourceID = Manager.SourceType.HDMIPBP.ToString();
                     break;
 
                 default:

@@ -58,23 +58,23 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                 SourceInfo sourceInfo = SourceListHelper.BuildSourceInfo(sourceItem);
                 switch (sourceInfo.SourceType)
                 {
-                    case SourceType.AV1:
-                    case SourceType.AV2:
-                    case SourceType.AV3:
-                    case SourceType.COMP1:
-                    case SourceType.COMP2:
-                    case SourceType.COMP3:
+                    case Manager.SourceType.AV1:
+                    case Manager.SourceType.AV2:
+                    case Manager.SourceType.AV3:
+                    case Manager.SourceType.COMP1:
+                    case Manager.SourceType.COMP2:
+                    case Manager.SourceType.COMP3:
                         SourceListHelper.BuildSourceCondition(ref sourceInfo);
                         sourceInfo.SourceCategory = _SourceCategory(sourceInfo);
                         sourceInfo.MbrActivityMode = _MbrActivityMode(sourceInfo);
                         break;
 
-                    case SourceType.HDMI1:
-                    case SourceType.HDMI2:
-                    case SourceType.HDMI3:
-                    case SourceType.HDMI4:
-                    case SourceType.HDMI5:
-                    case SourceType.HDMI6:
+                    case Manager.SourceType.HDMI1:
+                    case Manager.SourceType.HDMI2:
+                    case Manager.SourceType.HDMI3:
+                    case Manager.SourceType.HDMI4:
+                    case Manager.SourceType.HDMI5:
+                    case Manager.SourceType.HDMI6:
                         SourceListHelper.BuildSourceCondition(ref sourceInfo);
                         // Needs the previous snapshot and the entries built so far to spot an HDMI
                         // input whose ID moved between ports.
@@ -83,12 +83,12 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                         sourceInfo.MbrActivityMode = _MbrActivityMode(sourceInfo);
                         break;
 
-                    case SourceType.USB:
+                    case Manager.SourceType.USB:
                         SourceListHelper.UpdateUSBInfo(ref sourceInfo, sourceItem.uniqueKey);
                         stringToHash += SourceListHelper.BuildHashStringForUSB(sourceInfo);
                         break;
 
-                    case SourceType.DLNA:
+                    case Manager.SourceType.DLNA:
                         // An icon path that is missing or points to an empty file is cleared so
                         // the default icon is used instead of a broken one.
                         if (false == string.IsNullOrEmpty(sourceInfo.IconPath))

@@ -52,7 +52,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                                     // comparing.
                                     foreach (var srcInfo in cachedList)
                                     {
-                                        if (srcInfo.Value.SourceType == SourceType.DLNA)
+                                        if (srcInfo.Value.SourceType == Manager.SourceType.DLNA)
                                         {
                                             srcInfo.Value.IconPath = null;
                                         }

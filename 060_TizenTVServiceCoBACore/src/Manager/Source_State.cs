@@ -16,6 +16,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
         UltraHD = 0x08,
         MbrChanged = 0x10,
         HDBT = 0x20,
+        USBCAM_RECREATED = 0x40,
     }
 
     public enum SourceMbrActivityIndex
@@ -34,6 +35,10 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
         /// Max is 5, the number of real activity slots.
         /// </summary>
         Max,
+        /// <summary>
+        /// The index the source list gives a tuner (DVB) source: no activity of its own.
+        /// </summary>
+        Dvb_0 = Current,
     }
 
     public enum SourceMbrActivityMode
@@ -93,6 +98,12 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
         /// renumbering.
         /// </summary>
         Undefined = -1,  //Undefined source type
+        NONE = Undefined,
+
+        /// <summary>
+        /// An MBR external input: an activity with video source -5 in mode 2.
+        /// </summary>
+        External = -5,
 
         TV = 0,          // Digital (ATSC/Clear QAM/External DTV)/Cable (NTSC)/Air TV(PTV)
 
@@ -132,6 +143,10 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
         /// This value lies far outside the others, so code that sizes tables by source value cannot
         /// index with it.
         /// </summary>
+        Optical = 101,       // Optical (sound) input of an MBR home theater
+        TVPLUS = 102,        // TV Plus, shown through the VC service
+        ANTENARECABLE = 103, // Antenna or cable through a cable box
+
         REMOTEWORKSPACE = 100000, // Remote Workspace
     }
 

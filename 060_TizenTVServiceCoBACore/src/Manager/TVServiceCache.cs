@@ -290,11 +290,11 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                 FSLogger.Info("Wait for addtional seconds.");
                 if (FSSystemProperty.IsTizenLite)
                 {
-                    System.Threading.Thread.Sleep(7 * 1000);
+                    global::System.Threading.Thread.Sleep(7 * 1000);
                 }
                 else
                 {
-                    System.Threading.Thread.Sleep(5 * 1000);
+                    global::System.Threading.Thread.Sleep(5 * 1000);
                 }
             }
             FSLogger.Info("TVService is ready.");

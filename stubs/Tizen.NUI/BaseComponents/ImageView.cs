@@ -11,7 +11,6 @@ namespace Tizen.NUI.BaseComponents
 
         public string ResourceUrl { get; set; } = "";
         public Rectangle Border { get; set; }
-        public bool BorderOnly { get; set; }
         public Vector4 PixelArea { get; set; }
         public bool PreMultipliedAlpha { get; set; }
         public bool SynchronosLoading { get; set; }

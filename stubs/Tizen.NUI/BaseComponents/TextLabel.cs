@@ -28,8 +28,6 @@ namespace Tizen.NUI.BaseComponents
         public float LineSpacing { get; set; }
         public Color ShadowColor { get; set; }
         public Vector2 ShadowOffset { get; set; }
-        public Color OutlineColor { get; set; }
-        public float OutlineWidth { get; set; }
         public int LineCount => string.IsNullOrEmpty(Text) ? 0 : Text.Split('\n').Length;
 
         /// <summary>

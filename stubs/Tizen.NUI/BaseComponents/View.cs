@@ -77,26 +77,7 @@ namespace Tizen.NUI.BaseComponents
                 parent.MoveChild(this, parent.children.IndexOf(this) - 1);
         }
 
-        public void RaiseAbove(View target)
-        {
-            if (parent != null && target?.parent == parent)
-            {
-                parent.children.Remove(this);
-                parent.children.Insert(parent.children.IndexOf(target) + 1, this);
-            }
-        }
-
-        public void LowerBelow(View target)
-        {
-            if (parent != null && target?.parent == parent)
-            {
-                parent.children.Remove(this);
-                parent.children.Insert(parent.children.IndexOf(target), this);
-            }
-        }
-
         public event EventHandler AddedToWindow;
-        public event EventHandler RemovedFromWindow;
 
         internal void Connect()
         {
@@ -118,7 +99,6 @@ namespace Tizen.NUI.BaseComponents
                 child.Disconnect();
             if (FocusManager.Instance.GetCurrentFocusView() == this)
                 FocusManager.Instance.ClearFocus();
-            RemovedFromWindow?.Invoke(this, EventArgs.Empty);
         }
 
         // ---- geometry ----
@@ -170,7 +150,6 @@ namespace Tizen.NUI.BaseComponents
         public virtual float GetHeightForWidth(float width) => height;
 
         public Size MinimumSize { get; set; }
-        public Size MaximumSize { get; set; }
 
         public ResizePolicyType WidthResizePolicy { get; set; } = ResizePolicyType.Fixed;
         public ResizePolicyType HeightResizePolicy { get; set; } = ResizePolicyType.Fixed;
@@ -213,7 +192,6 @@ namespace Tizen.NUI.BaseComponents
         public float PositionY { get => y; set => y = value; }
         public float PositionZ { get => z; set => z = value; }
 
-        public Position CurrentPosition => Position;
         public Size CurrentSize => Size;
 
         public Position ParentOrigin { get; set; } = Tizen.NUI.ParentOrigin.TopLeft;
@@ -269,12 +247,6 @@ namespace Tizen.NUI.BaseComponents
             set => Scale = new Vector3(Scale.X, value, Scale.Z);
         }
 
-        public float ScaleZ
-        {
-            get => Scale.Z;
-            set => Scale = new Vector3(Scale.X, Scale.Y, value);
-        }
-
         public ClippingModeType ClippingMode { get; set; } = ClippingModeType.Disabled;
 
         // ---- looks ----
@@ -290,7 +262,7 @@ namespace Tizen.NUI.BaseComponents
             if (!visible)
             {
                 visible = true;
-                VisibilityChanged?.Invoke(this, EventArgs.Empty);
+                VisibilityChanged?.Invoke(this, new VisibilityChangedEventArgs { View = this, Visibility = visible });
             }
         }
 
@@ -301,13 +273,17 @@ namespace Tizen.NUI.BaseComponents
                 visible = false;
                 if (FocusManager.Instance.GetCurrentFocusView() == this)
                     FocusManager.Instance.ClearFocus();
-                VisibilityChanged?.Invoke(this, EventArgs.Empty);
+                VisibilityChanged?.Invoke(this, new VisibilityChangedEventArgs { View = this, Visibility = visible });
             }
         }
 
-        public event EventHandler VisibilityChanged;
+        public class VisibilityChangedEventArgs : EventArgs
+        {
+            public View View { get; set; }
+            public bool Visibility { get; set; }
+        }
 
-        public bool Sensitive { get; set; } = true;
+        public event EventHandler<VisibilityChangedEventArgs> VisibilityChanged;
 
         // ---- focus and keys ----
         public enum FocusDirection

@@ -14,6 +14,21 @@ namespace Tizen.TV.Network.Curl
         [DllImport("libc", EntryPoint = "free")]
         private static extern void Free(global::System.IntPtr ptr);
 
+        [DllImport("/usr/lib/libcapi-system-info.so.0")]
+        private static extern int system_info_get_value_string(int key, out global::System.IntPtr value);
+
+        /// <summary>The model's software version (system-info SW_VERSION_KEY, number 3), or "".</summary>
+        private static string SoftwareVersion()
+        {
+            if (system_info_get_value_string(3, out global::System.IntPtr value) != 0 || value == global::System.IntPtr.Zero)
+            {
+                return "";
+            }
+            string result = Marshal.PtrToStringAnsi(value);
+            Free(value);
+            return result;
+        }
+
         private static string Vconf(string key)
         {
             global::System.IntPtr value = vconf_get_str(key);
@@ -38,6 +53,13 @@ namespace Tizen.TV.Network.Curl
         {
             header = new StringBuilder("X-User-Token");
             value = new StringBuilder(Vconf("db/homedatacontrol/disclaimeragrees"));
+        }
+
+        /// <summary>The infolink (server software) version and the firmware code the servers know the TV by.</summary>
+        public static void GetInfoLinkFirmcodeout(out StringBuilder infolink, out StringBuilder firmcode)
+        {
+            infolink = new StringBuilder(Vconf("db/comss/infolinkversion"));
+            firmcode = new StringBuilder(SoftwareVersion());
         }
 
         /// <summary>The device unique id header.</summary>

@@ -124,10 +124,12 @@ namespace Tizen.Applications
         {
             lock (Lock)
             {
-                var store = Read();
-                change(store);
-                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
-                File.WriteAllText(FilePath, JsonSerializer.Serialize(store, Options));
+                using (DeviceFile.Lock(FilePath))
+                {
+                    var store = Read();
+                    change(store);
+                    DeviceFile.Write(FilePath, JsonSerializer.Serialize(store, Options));
+                }
             }
         }
 

@@ -217,15 +217,17 @@ namespace Tizen.Applications.Notifications
             }
         }
 
-        /// <summary>Reads the store, lets the change act on it and writes it back, as one step.</summary>
+        /// <summary>Reads the store, lets the change act on it and writes it back, as one step of all the device's apps.</summary>
         internal static void Change(Action<List<Record>> change)
         {
             lock (Lock)
             {
-                var list = Read();
-                change(list);
-                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
-                File.WriteAllText(FilePath, JsonSerializer.Serialize(list, Options));
+                using (DeviceFile.Lock(FilePath))
+                {
+                    var list = Read();
+                    change(list);
+                    DeviceFile.Write(FilePath, JsonSerializer.Serialize(list, Options));
+                }
             }
         }
 
@@ -326,6 +328,35 @@ namespace Tizen.Applications.Notifications
 
 namespace Tizen.Applications
 {
+    /// <summary>A file of the device's state that several apps' processes change.</summary>
+    internal static class DeviceFile
+    {
+        /// <summary>Waits for the file's lock, which one process at a time holds (until it is disposed).</summary>
+        internal static IDisposable Lock(string path)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            while (true)
+            {
+                try
+                {
+                    return new FileStream(path + ".lock", FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
+                }
+                catch (IOException)
+                {
+                    global::System.Threading.Thread.Sleep(10);
+                }
+            }
+        }
+
+        /// <summary>Replaces the file's text in one step, so that a reader sees the old text or the new.</summary>
+        internal static void Write(string path, string text)
+        {
+            string temp = path + "." + Environment.ProcessId + ".tmp";
+            File.WriteAllText(temp, text);
+            File.Move(temp, path, true);
+        }
+    }
+
     /// <summary>The app that calls a platform service: the package of the process's security label, as the launcher gave it.</summary>
     internal static class Caller
     {

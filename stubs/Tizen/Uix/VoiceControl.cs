@@ -116,6 +116,14 @@ namespace Tizen.Uix.VoiceControl
             SetState(State.Ready);
         }
 
+        /// <summary>The languages the voice service recognizes: none, as there is no voice service here.</summary>
+        public static IEnumerable<string> GetSupportedLanguages()
+        {
+            if (State == State.None)
+                throw new InvalidOperationException("voice control client is " + State);
+            return new List<string>();
+        }
+
         public static void SetInvocationName(string name)
         {
             CheckReady();

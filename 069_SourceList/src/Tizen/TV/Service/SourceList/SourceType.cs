@@ -25,7 +25,9 @@ namespace Tizen.TV.Service.SourceList
 	public enum SourceChangedEventType
 	{
 		changed = 0,
-		invalid = -1
+		invalid = -1,
+		/// <summary>An update of the list was asked for and has not yet come (the home screen ignores it).</summary>
+		SourceListUpdateTriggered = 1
 	}
 
 	/// <summary>

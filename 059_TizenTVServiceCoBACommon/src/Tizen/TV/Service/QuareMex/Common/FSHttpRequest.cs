@@ -141,6 +141,8 @@ namespace Tizen.TV.Service.CoBA.Common
         {
             /// <summary>Not less than 400 &amp;&amp; less than or equal to 409 HttpStatusCode </summary>
             BadRequest,
+            /// <summary>The name the ciel callers compare the same result with.</summary>
+            CoBA_EVENT_HTTP_CIEL_RESULT_WRONG = BadRequest,
         }
 
     }

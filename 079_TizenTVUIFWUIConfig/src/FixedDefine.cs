@@ -1,0 +1,9 @@
+namespace Tizen.TV.UIFW.UIConfig
+{
+    /// <summary>
+    /// The UI's fixed values. Its one importer (047's Selection, by a static import) asks nothing of it yet.
+    /// </summary>
+    public static class FixedDefine
+    {
+    }
+}

@@ -1,0 +1,89 @@
+// Stand-in for Tizen.NUI.BaseComponents.AnimatedVectorImageView: a vector (Lottie) animation file shown
+// frame by frame. Nothing is loaded or drawn: the view keeps its file and frame range, Play goes to the
+// last frame of the range (the first, played in reverse) on the main loop and raises Finished, as the
+// toolkit's animations here do.
+using System;
+using Tizen.Applications;
+
+namespace Tizen.NUI.BaseComponents
+{
+    public class AnimatedVectorImageView : ImageView
+    {
+        public enum EndActions
+        {
+            Cancel,
+            Discard,
+            StopFinal,
+        }
+
+        public enum RepeatModes
+        {
+            Restart,
+            Reverse,
+        }
+
+        public enum PlayStateType
+        {
+            Stopped,
+            Playing,
+            Paused,
+        }
+
+        private int run;
+        private int minFrame;
+        private int maxFrame = -1;
+
+        public AnimatedVectorImageView() { }
+
+        public string ResourceURL
+        {
+            get => ResourceUrl;
+            set => ResourceUrl = value;
+        }
+
+        /// <summary>The frames of the file: none is known here until set.</summary>
+        public int TotalFrame { get; set; }
+        public int CurrentFrame { get; set; }
+        public int RepeatCount { get; set; }
+        public RepeatModes RepeatMode { get; set; }
+        public PlayStateType PlayState { get; private set; } = PlayStateType.Stopped;
+
+        public event EventHandler Finished;
+
+        public void SetMinAndMaxFrame(int minFrame, int maxFrame)
+        {
+            this.minFrame = minFrame;
+            this.maxFrame = maxFrame;
+        }
+
+        public void Play()
+        {
+            PlayState = PlayStateType.Playing;
+            int mine = ++run;
+            AppHost.Post(() =>
+            {
+                if (run != mine || Disposed)
+                    return;
+                CurrentFrame = RepeatMode == RepeatModes.Reverse ? minFrame : (maxFrame >= 0 ? maxFrame : Math.Max(0, TotalFrame - 1));
+                PlayState = PlayStateType.Stopped;
+                Finished?.Invoke(this, EventArgs.Empty);
+            });
+        }
+
+        public void Pause()
+        {
+            if (PlayState == PlayStateType.Playing)
+                PlayState = PlayStateType.Paused;
+        }
+
+        public void Stop(EndActions endAction = EndActions.Cancel)
+        {
+            run++;
+            if (PlayState != PlayStateType.Stopped && endAction == EndActions.StopFinal)
+                CurrentFrame = maxFrame >= 0 ? maxFrame : Math.Max(0, TotalFrame - 1);
+            else if (endAction == EndActions.Discard)
+                CurrentFrame = minFrame;
+            PlayState = PlayStateType.Stopped;
+        }
+    }
+}
