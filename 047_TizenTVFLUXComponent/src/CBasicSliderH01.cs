@@ -56,7 +56,7 @@ namespace Tizen.TV.FLUX.Component
             FrameImageBox IndicatorLeft = new FrameImageBox()
             {
                 Name = "IndicatorLeft",
-                UnitSize = new Tizen.TV.FLUX.Component.UnitSize(6, 6),
+                UnitSize = new UnitSize(6, 6),
                 BackgroundColor = Tizen.NUI.Color.Transparent,
                 FolderPath = ResourceUtility.GetCommonResourcePath("i_icon_arrow_s"),
             };
@@ -101,7 +101,7 @@ namespace Tizen.TV.FLUX.Component
             FrameImageBox IndicatorRight = new FrameImageBox()
             {
                 Name = "IndicatorRight",
-                UnitSize = new Tizen.TV.FLUX.Component.UnitSize(6, 6),
+                UnitSize = new UnitSize(6, 6),
                 BackgroundColor = Tizen.NUI.Color.Transparent,
                 FolderPath = ResourceUtility.GetCommonResourcePath("i_icon_arrow_s"),
                 Orientation = new Rotation(new Radian(new Degree(180)), Vector3.ZAxis),

@@ -54,7 +54,7 @@ namespace Tizen.TV.FLUX.Component
             FrameImageBox IndicatorUp = new FrameImageBox()
             {
                 Name = "IndicatorUp",
-                UnitSize = new Tizen.TV.FLUX.Component.UnitSize(6, 6),
+                UnitSize = new UnitSize(6, 6),
                 BackgroundColor = Tizen.NUI.Color.Transparent,
                 FolderPath = ResourceUtility.GetCommonResourcePath("i_icon_arrow_s"),
                 Orientation = new Rotation(new Radian(new Degree(90)), Vector3.ZAxis),
@@ -97,7 +97,7 @@ namespace Tizen.TV.FLUX.Component
             FrameImageBox IndicatorDown = new FrameImageBox()
             {
                 Name = "IndicatorDown",
-                UnitSize = new Tizen.TV.FLUX.Component.UnitSize(6, 6),
+                UnitSize = new UnitSize(6, 6),
                 BackgroundColor = Tizen.NUI.Color.Transparent,
                 FolderPath = ResourceUtility.GetCommonResourcePath("i_icon_arrow_s"),
                 Orientation = new Rotation(new Radian(new Degree(270)), Vector3.ZAxis),

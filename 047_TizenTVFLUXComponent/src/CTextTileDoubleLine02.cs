@@ -36,8 +36,8 @@ namespace Tizen.TV.FLUX.Component
             textBox1_2_3_2_2.LayoutParam.HeightResizePolicy = ResizePolicyTypes.MatchParent;
             textBox1_2_3_2_2.LayoutParam.WidthResizePolicy = ResizePolicyTypes.Shared;
             textBox1_2_3_2_2.LayoutParam.Weight = 7;
-            textBox1_2_3_2_2.State.ChangeStatePropertyValue(UIComponent.StateUtility.Basic, "TextWeight", "QuavilorOneUI_400");
-            textBox1_2_3_2_2.State.ChangeStatePropertyValue(UIComponent.StateUtility.Focused, "TextWeight", "QuavilorOneUI_600");
+            textBox1_2_3_2_2.State.ChangeStatePropertyValue(StateUtility.Basic, "TextWeight", "QuavilorOneUI_400");
+            textBox1_2_3_2_2.State.ChangeStatePropertyValue(StateUtility.Focused, "TextWeight", "QuavilorOneUI_600");
             // SubText2 starts hidden until something shows it.
             textBox1_2_3_2_2.Hide();
 

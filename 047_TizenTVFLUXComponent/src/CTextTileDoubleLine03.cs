@@ -31,8 +31,8 @@ namespace Tizen.TV.FLUX.Component
             textBox1_2_3_2_2.LayoutParam.WidthResizePolicy = ResizePolicyTypes.Shared;
             // With SubText1 also at weight 1, the two sub-texts split the row evenly.
             textBox1_2_3_2_2.LayoutParam.Weight = 1;
-            textBox1_2_3_2_2.State.ChangeStatePropertyValue(UIComponent.StateUtility.Basic, "TextWeight", "QuavilorOneUI_400");
-            textBox1_2_3_2_2.State.ChangeStatePropertyValue(UIComponent.StateUtility.Focused, "TextWeight", "QuavilorOneUI_600");
+            textBox1_2_3_2_2.State.ChangeStatePropertyValue(StateUtility.Basic, "TextWeight", "QuavilorOneUI_400");
+            textBox1_2_3_2_2.State.ChangeStatePropertyValue(StateUtility.Focused, "TextWeight", "QuavilorOneUI_600");
             // SubText2 starts hidden.
             textBox1_2_3_2_2.Hide();
 

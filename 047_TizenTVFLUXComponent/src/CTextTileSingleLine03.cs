@@ -28,8 +28,8 @@ namespace Tizen.TV.FLUX.Component
             // Weight 1 against MainText's 1 splits the row evenly.
             textBox1_2_3_2_2.LayoutParam.Weight = 1;
             textBox1_2_3_2_2.LayoutParam.HeightResizePolicy = ResizePolicyTypes.MatchParent;
-            textBox1_2_3_2_2.State.ChangeStatePropertyValue(UIComponent.StateUtility.Basic, "TextWeight", "QuavilorOneUI_400");
-            textBox1_2_3_2_2.State.ChangeStatePropertyValue(UIComponent.StateUtility.Focused, "TextWeight", "QuavilorOneUI_600");
+            textBox1_2_3_2_2.State.ChangeStatePropertyValue(StateUtility.Basic, "TextWeight", "QuavilorOneUI_400");
+            textBox1_2_3_2_2.State.ChangeStatePropertyValue(StateUtility.Focused, "TextWeight", "QuavilorOneUI_600");
 
             performanceTracker.Record(string.Format("{0} SubText1", this));
 

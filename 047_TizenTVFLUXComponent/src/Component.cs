@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
+using Tizen.TV.UIFW.UIConfig;
 
 namespace Tizen.TV.FLUX.Component
 {
@@ -149,6 +150,25 @@ namespace Tizen.TV.FLUX.Component
         /// <summary>Whether a list's long press (a held key) is moving this item.</summary>
         public bool LongPressed { get; set; }
 
+        /// <summary>Whether the component looks focused (it follows the focus, and can be set without it).</summary>
+        public bool Focused
+        {
+            get => state.stateController.IsFocusedState;
+            set
+            {
+                state.stateController.IsFocusedState = value;
+                UpdateState();
+            }
+        }
+
+        public bool IsFocused => Focused;
+
+        /// <summary>Whether moving the focus onto this item plays the move sound (a list's items).</summary>
+        public bool AudioFeedbackEnabled { get; set; } = true;
+
+        /// <summary>Whether the focus navigation takes this item's position as it is, without rounding.</summary>
+        public bool AutoFocusRoundingOffEnabled { get; set; }
+
         /// <summary>Changes the state to the named one (a state name made of its parts, e.g. "DisabledFocused").</summary>
         [EditorBrowsable(EditorBrowsableState.Never)]
         public void ChangeState(string stateName)
@@ -215,6 +235,12 @@ namespace Tizen.TV.FLUX.Component
             }
         }
 
+        /// <summary>Ends the state motion that plays, at its end values.</summary>
+        public void StopPlayingMotion()
+        {
+            stateMotionPlayer?.Stop(FluxAnimationPlayer.EndActions.StopFinal);
+        }
+
         private void PlayStateMotion(MotionTypes motion)
         {
             stateMotionPlayer?.Reset(FluxAnimationPlayer.EndActions.StopFinal);
@@ -241,9 +267,13 @@ namespace Tizen.TV.FLUX.Component
             }
         }
 
-        /// <summary>Colours the component for the state. The base colours nothing.</summary>
+        /// <summary>Colours the component for the state: its background takes the chip of its preset for the state.</summary>
         internal virtual void ApplyStateColor(string currentState)
         {
+            if (themeBackgroundColorPreset != null && themeBackgroundColorChip == null)
+            {
+                MapBackgroundColor(ColorPresetManager.GetColorPreset(themeBackgroundColorPreset)?.ColorPresetSet[currentState]);
+            }
         }
 
         /// <summary>The motion the component plays when its state moves (focus, select): to the motion's values.</summary>
@@ -498,6 +528,44 @@ namespace Tizen.TV.FLUX.Component
 
         #region Theme
 
+        internal const string LogTag = LogUtility.LogTag;
+
+        /// <summary>The background's colour preset (a chip for each state) and colour chip; a chip set wins over the preset.</summary>
+        internal string themeBackgroundColorPreset;
+        internal string themeBackgroundColorChip;
+        /// <summary>Whether the background colour is mapped to a chip of the theme.</summary>
+        internal bool isMap;
+
+        public string ThemeBackgroundColorPreset
+        {
+            get => themeBackgroundColorPreset;
+            set => SetThemeColorPreset(value);
+        }
+
+        public string ThemeBackgroundColorChip
+        {
+            get => themeBackgroundColorChip;
+            set => SetThemeColorChip(value);
+        }
+
+        /// <summary>Maps the background colour to a chip of the theme (once mapped, the mapping is changed).</summary>
+        private void MapBackgroundColor(string colorChip)
+        {
+            if (colorChip == null)
+            {
+                return;
+            }
+            if (!isMap)
+            {
+                ThemeHelper.Instance.MapColorChip(this, "BackgroundColor", colorChip);
+                isMap = true;
+            }
+            else
+            {
+                ThemeHelper.Instance.ChangeColorchip(this, "BackgroundColor", colorChip);
+            }
+        }
+
         /// <summary>Called after the theme changed or the component was laid out anew.</summary>
         protected virtual void OnUpdate()
         {
@@ -511,12 +579,25 @@ namespace Tizen.TV.FLUX.Component
         {
         }
 
+        /// <summary>Follows the high-contrast setting.</summary>
+        internal virtual void HandleHighcontrast(bool isHighcontrast)
+        {
+        }
+
+        /// <summary>The background takes the preset's chip of the current state (unless a chip is set).</summary>
         internal virtual void SetThemeColorPreset(string colorPreset)
         {
+            themeBackgroundColorPreset = colorPreset;
+            if (themeBackgroundColorChip == null)
+            {
+                MapBackgroundColor(ColorPresetManager.GetColorPreset(colorPreset)?.ColorPresetSet[state.PresetState]);
+            }
         }
 
         internal virtual void SetThemeColorChip(string colorChip)
         {
+            themeBackgroundColorChip = colorChip;
+            MapBackgroundColor(colorChip);
         }
 
         #endregion Theme
@@ -541,6 +622,11 @@ namespace Tizen.TV.FLUX.Component
                 Relayout -= OnRelayoutEvent;
                 AccessibilityManager.Instance.HighContrastChanged -= OnHighContrastChangedEvent;
                 AccessibilityManager.Instance.EnlargeChanged -= OnEnlargeChangedEvent;
+                if (isMap)
+                {
+                    ThemeHelper.Instance.UnMapColorChip(this, "BackgroundColor");
+                    isMap = false;
+                }
                 stateMotionPlayer?.Dispose();
                 pressMotionPlayer?.Dispose();
             }

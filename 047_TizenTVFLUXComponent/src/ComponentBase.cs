@@ -54,22 +54,28 @@ namespace Tizen.TV.FLUX.Component
     /// the resize policy on each axis, the alignment, the gap between items, the padding, and the
     /// weight by which Shared elements share the space left.
     /// </summary>
-    public class LayoutItemParam
+    public class LayoutItemParam : FluxLayoutParam
     {
         public ResizePolicyTypes WidthResizePolicy { get; set; } = ResizePolicyTypes.Fixed;
         public ResizePolicyTypes HeightResizePolicy { get; set; } = ResizePolicyTypes.Fixed;
+        public int Weight { get; set; }
+        public GravityPriorityValue Priority { get; set; }
+        public OmissionRules Omission { get; set; } = OmissionRules.Off;
+        public bool EnableGetHeightByWidth { get; set; }
+        public bool ExpandWidthToUIArea { get; set; }
+    }
+
+    /// <summary>How a layout arranges what it holds: the arrangement, the alignment, the gap between items, the padding.</summary>
+    public class FluxLayoutParam
+    {
+        /// <summary>The arrangement.</summary>
+        public LayoutTypes type { get; set; } = LayoutTypes.Frame;
         public Aligns Align { get; set; } = Aligns.TopLeft;
         public int ItemGap { get; set; }
         public Padding Padding { get; set; } = new Padding();
         public RearrangeRules Rearrange { get; set; } = RearrangeRules.On;
-        public int Weight { get; set; }
-        public GravityPriorityValue Priority { get; set; }
-        public OmissionRules Omission { get; set; } = OmissionRules.Off;
+        /// <summary>Whether the arrangement is mirrored in a right to left UI.</summary>
         public bool EnableRTL { get; set; } = true;
-        public bool EnableGetHeightByWidth { get; set; }
-        public bool ExpandWidthToUIArea { get; set; }
-        /// <summary>The arrangement, for a layout.</summary>
-        public LayoutTypes type { get; set; } = LayoutTypes.Frame;
     }
 
     /// <summary>
@@ -178,6 +184,24 @@ namespace Tizen.TV.FLUX.Component
         public Layout(LayoutTypes type)
         {
             LayoutParam.type = type;
+        }
+
+        /// <summary>How the layout arranges its elements.</summary>
+        public LayoutTypes Type
+        {
+            get => LayoutParam.type;
+            set => LayoutParam.type = value;
+        }
+
+        /// <summary>Puts an element first among the layout's elements.</summary>
+        public void AddToFirst(View child)
+        {
+            if (child == null)
+            {
+                return;
+            }
+            Add(child);
+            child.LowerToBottom();
         }
 
         internal override void LayoutChildren()

@@ -331,7 +331,7 @@ namespace Tizen.TV.FLUX.Component
             }
         }
 
-        internal override void InitializeComponent(Preset.PresetBase preset)
+        internal override void InitializeComponent(PresetBase preset)
         {
             ImageTilePreset tilePreset = preset as ImageTilePreset;
             if (tilePreset != null)

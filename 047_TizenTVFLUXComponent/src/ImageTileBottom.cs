@@ -331,7 +331,7 @@ namespace Tizen.TV.FLUX.Component
         }
 
         // Internal members
-        internal override void InitializeComponent(Preset.PresetBase preset)
+        internal override void InitializeComponent(PresetBase preset)
         {
             base.InitializeComponent(preset);
 

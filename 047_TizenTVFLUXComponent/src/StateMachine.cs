@@ -52,6 +52,17 @@ namespace Tizen.TV.FLUX.Component
 
         internal IEnumerable<KeyValuePair<string, object>> Values => values;
 
+        internal List<Action<string, string>> Actions { get; } = new List<Action<string, string>>();
+
+        /// <summary>Runs the action (from-state, to-state) when the component moves into this state.</summary>
+        public void AddStateAction(Action<string, string> action)
+        {
+            if (action != null)
+            {
+                Actions.Add(action);
+            }
+        }
+
         internal StateProperty Clone()
         {
             var copy = new StateProperty(StateName);
@@ -235,6 +246,13 @@ namespace Tizen.TV.FLUX.Component
                 if (action.Key == StateUtility.StateAll || Applies(action.Key, to))
                 {
                     action.Value(from, to);
+                }
+            }
+            foreach (var property in properties.Values.Where(p => p.StateName == to).ToArray())
+            {
+                foreach (var action in property.Actions.ToArray())
+                {
+                    action(from, to);
                 }
             }
             return true;

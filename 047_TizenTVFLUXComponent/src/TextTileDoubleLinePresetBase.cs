@@ -63,8 +63,8 @@ namespace Tizen.TV.FLUX.Component
             mainText.UnitSizeHeight = MainTextHeight;
             // Main text that overflows is clipped rather than wrapped.
             mainText.OverflowOption = TextBox.OverflowTypes.Clipping;
-            mainText.State.ChangeStatePropertyValue(UIComponent.StateUtility.Basic, "TextWeight", "QuavilorOneUI_600");
-            mainText.State.ChangeStatePropertyValue(UIComponent.StateUtility.Focused, "TextWeight", "QuavilorOneUI_700");
+            mainText.State.ChangeStatePropertyValue(StateUtility.Basic, "TextWeight", "QuavilorOneUI_600");
+            mainText.State.ChangeStatePropertyValue(StateUtility.Focused, "TextWeight", "QuavilorOneUI_700");
 
             performanceTracker.Record(string.Format("{0} TextTileDoubleLinePresetBase - MainText", this));
 
@@ -90,8 +90,8 @@ namespace Tizen.TV.FLUX.Component
             textBox1_2_3_2_1.LayoutParam.HeightResizePolicy = ResizePolicyTypes.MatchParent;
             textBox1_2_3_2_1.LayoutParam.WidthResizePolicy = ResizePolicyTypes.Shared;
             textBox1_2_3_2_1.LayoutParam.Weight = 1;
-            textBox1_2_3_2_1.State.ChangeStatePropertyValue(UIComponent.StateUtility.Basic, "TextWeight", "QuavilorOneUI_400");
-            textBox1_2_3_2_1.State.ChangeStatePropertyValue(UIComponent.StateUtility.Focused, "TextWeight", "QuavilorOneUI_600");
+            textBox1_2_3_2_1.State.ChangeStatePropertyValue(StateUtility.Basic, "TextWeight", "QuavilorOneUI_400");
+            textBox1_2_3_2_1.State.ChangeStatePropertyValue(StateUtility.Focused, "TextWeight", "QuavilorOneUI_600");
 
             performanceTracker.Record(string.Format("{0} TextTileDoubleLinePresetBase - SubText1", this));
 

@@ -69,8 +69,8 @@ namespace Tizen.TV.FLUX.Component
             mainText.LayoutParam.Weight = 1;
             // Main text that overflows is clipped rather than wrapped.
             mainText.OverflowOption = TextBox.OverflowTypes.Clipping;
-            mainText.State.ChangeStatePropertyValue(UIComponent.StateUtility.Basic, "TextWeight", "QuavilorOneUI_600");
-            mainText.State.ChangeStatePropertyValue(UIComponent.StateUtility.Focused, "TextWeight", "QuavilorOneUI_700");
+            mainText.State.ChangeStatePropertyValue(StateUtility.Basic, "TextWeight", "QuavilorOneUI_600");
+            mainText.State.ChangeStatePropertyValue(StateUtility.Focused, "TextWeight", "QuavilorOneUI_700");
 
             performanceTracker.Record(string.Format("{0} TextTileSingleLinePresetBase - MainText", this));
         }

@@ -38,7 +38,9 @@ namespace Tizen.TV.Service.CoBA.Common
         WRN,
         INF,
         CKT,
-        EXCEPTION
+        EXCEPTION,
+        /// <summary>The name the log printers use for errors.</summary>
+        Error = ERR,
     }
 
     /// <summary>

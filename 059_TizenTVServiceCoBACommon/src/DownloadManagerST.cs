@@ -812,7 +812,7 @@ namespace Tizen.TV.Service.CoBA.Common
             {
                 FSLogger.Debug("Cancel " + item.url.magicKey);
 
-                item.listener.Invoke(DLResult.Cancel, item.url);
+                item.listener?.Invoke(DLResult.Cancel, item.url);
             }
 
 

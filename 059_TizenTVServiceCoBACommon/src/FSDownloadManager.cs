@@ -189,7 +189,7 @@ namespace Tizen.TV.Service.CoBA.Common
 			return singleton.RequestDownloadImage(url, fsListener, autofilename);
 		}
 
-		public Boolean RequestDownloadImage(FSDownloadManager.FSUrl url, FSListener listener, string autofilename = null)
+		public Boolean RequestDownloadImage(FSDownloadManager.FSUrl url, FSListener listener = null, string autofilename = null)
 		{
 			return singleton.RequestDownloadImage(url, listener, autofilename);
 		}

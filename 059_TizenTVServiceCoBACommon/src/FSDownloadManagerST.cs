@@ -1003,7 +1003,7 @@ namespace Tizen.TV.Service.CoBA.Common
             foreach (DownloadBuffer item in lst)
             {
                 FSLogger.Debug("Cancel " + item.url.magicKey);
-                item.listener.Invoke(FSDLResult.Cancel, item.url);
+                item.listener?.Invoke(FSDLResult.Cancel, item.url);
             }
             bool ret = true;
 

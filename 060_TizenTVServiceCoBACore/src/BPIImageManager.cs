@@ -81,7 +81,7 @@ namespace Tizen.TV.Service.CoBA.Core
                 FSLogger.Debug("Request Again");
                 dm.RequestDownloadImage(
                     new FSDownloadManager.FSUrl(DB.PACKAGE_NAME, "",
-                                                srcUrl), null, null);
+                                                srcUrl), (FSListener)null, null);
                 // Duplicates are possible if GetPath is called again before the download
                 // completes. Remove drops one entry per completion.
                 reqDownloadNotify.Add(srcUrl);

@@ -129,12 +129,12 @@ namespace Tizen.TV.Service.CoBA.Core
 
             public void SetPowerState(State s)
             {
-                this.pm.SetPowerState(s);
+                this.pm.SetPowerState((FSPowerManager.State)s);
             }
 
             public State PowerState()
             {
-                return this.pm.PowerState();
+                return (State)this.pm.PowerState();
             }
 
             /// <summary>

@@ -18,7 +18,7 @@ namespace Tizen.TV.Service.CoBA.Core {
     internal class ResourceHelper : Singleton<ResourceHelper> {
         #region Private fields
         private List<string> dllCultures = new List<string>();
-        private ResourceManager resourceManager = null;
+        private global::System.Resources.ResourceManager resourceManager = null;
 
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace Tizen.TV.Service.CoBA.Core {
                     throw new Exception("primaryDll is not null!");
                 }
 
-                resourceManager = new ResourceManager(TEXT_RESOURCE_NAMESPACE, dll);
+                resourceManager = new global::System.Resources.ResourceManager(TEXT_RESOURCE_NAMESPACE, dll);
             }
         }
         #endregion

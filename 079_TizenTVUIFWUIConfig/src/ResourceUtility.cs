@@ -3,7 +3,7 @@ namespace Tizen.TV.UIFW.UIConfig
     /// <summary>
     /// Where the TV's UI resources are, and the display settings that the UI libraries report.
     /// </summary>
-    public static class ResourceUtility
+    public static partial class ResourceUtility
     {
         /// <summary>The TV's common UI images (highlights, icons, component images).</summary>
         private const string CommonResourceRoot = "/usr/share/resources/image/";

@@ -12,6 +12,41 @@ namespace Tizen.NUI
         Begin,
         Center,
         End,
+        Left = Begin,
+        Right = End,
+    }
+
+    /// <summary>Which way a text runs.</summary>
+    public enum TextDirection
+    {
+        LTR,
+        RTL,
+    }
+
+    /// <summary>How a view sits in its cell across and along (table layouts).</summary>
+    public enum HorizontalAlignmentType
+    {
+        Left,
+        Center,
+        Right,
+    }
+
+    public enum VerticalAlignmentType
+    {
+        Top,
+        Center,
+        Bottom,
+    }
+
+    /// <summary>How an image fills its view.</summary>
+    public enum VisualFittingModeType
+    {
+        FitKeepAspectRatio,
+        Fill,
+        OverFitKeepAspectRatio,
+        Center,
+        FitHeight,
+        FitWidth,
     }
 
     public enum VerticalAlignment

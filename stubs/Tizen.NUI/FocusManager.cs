@@ -29,6 +29,17 @@ namespace Tizen.NUI
             public View.FocusDirection Direction { get; set; }
         }
 
+        /// <summary>Chooses the view the focus moves to when no view names its neighbour.</summary>
+        public interface ICustomFocusAlgorithm
+        {
+            View GetNextFocusableView(View current, View proposed, View.FocusDirection direction);
+        }
+
+        private ICustomFocusAlgorithm customAlgorithm;
+
+        /// <summary>Sets the algorithm that chooses the next view (null: the nearest view on that side).</summary>
+        public void SetCustomAlgorithm(ICustomFocusAlgorithm algorithm) => customAlgorithm = algorithm;
+
         public event EventHandler<FocusChangedEventArgs> FocusChanged;
         public event EventHandlerWithReturnType<object, PreFocusChangeEventArgs, View> PreFocusChange;
 
@@ -79,7 +90,9 @@ namespace Tizen.NUI
             };
             if (next == null && PreFocusChange != null)
                 next = PreFocusChange(this, new PreFocusChangeEventArgs { CurrentView = from, ProposedView = null, Direction = direction });
-            if (next == null && from != null)
+            if (next == null && customAlgorithm != null)
+                next = customAlgorithm.GetNextFocusableView(from, from == null ? null : Nearest(from, direction), direction);
+            else if (next == null && from != null)
                 next = Nearest(from, direction);
             return next != null && SetCurrentFocusView(next);
         }

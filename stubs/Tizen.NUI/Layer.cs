@@ -13,6 +13,9 @@ namespace Tizen.NUI
 
         public string Name { get; set; } = "";
 
+        /// <summary>A layer is shown while it is on a window.</summary>
+        public bool Visibility => window != null;
+
         public override Container GetParent() => null;
 
         internal override bool IsOnWindow => window != null;

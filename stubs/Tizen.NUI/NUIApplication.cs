@@ -36,6 +36,15 @@ namespace Tizen.NUI
 
         public static Window GetDefaultWindow() => Window.Instance;
 
+        private static readonly System.Collections.Generic.List<Assembly> registeredAssemblies = new System.Collections.Generic.List<Assembly>();
+
+        /// <summary>Registers an assembly whose view types the toolkit resolves by name.</summary>
+        public static void RegisterAssembly(Assembly assembly)
+        {
+            if (assembly != null && !registeredAssemblies.Contains(assembly))
+                registeredAssemblies.Add(assembly);
+        }
+
         public override void Run(string[] args)
         {
             AppHost.AddCommand("key", words =>

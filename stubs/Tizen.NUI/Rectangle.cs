@@ -11,6 +11,11 @@ namespace Tizen.NUI
         public int Width { get; set; }
         public int Height { get; set; }
 
+        public int Left() => X;
+        public int Right() => X + Width;
+        public int Top() => Y;
+        public int Bottom() => Y + Height;
+
         public override string ToString() => "(" + X + ", " + Y + ", " + Width + ", " + Height + ")";
     }
 
@@ -23,6 +28,8 @@ namespace Tizen.NUI
         public ushort End { get; set; }
         public ushort Top { get; set; }
         public ushort Bottom { get; set; }
+
+        public void Dispose() { }
     }
 }
 
@@ -40,6 +47,10 @@ namespace Tizen.NUI
         public float H { get; set; }
         public float Width { get => W; set => W = value; }
         public float Height { get => H; set => H = value; }
+        public float Left() => X;
+        public float Right() => X + W;
+        public float Top() => Y;
+        public float Bottom() => Y + H;
 
         public override string ToString() => "(" + X + ", " + Y + ", " + W + ", " + H + ")";
     }

@@ -192,6 +192,9 @@ namespace Tizen.NUI.BaseComponents
         public bool EnableMarkup { get; set; }
         public bool Ellipsis { get; set; }
         public int CursorWidth { get; set; }
+        public Vector4 PrimaryCursorColor { get; set; }
+        public Vector4 SecondaryCursorColor { get; set; }
+        public bool MatchSystemLanguageDirection { get; set; }
         public PropertyMap InputMethodSettings { get; set; }
         public PropertyMap HiddenInputSettings { get; set; }
 
@@ -231,6 +234,8 @@ namespace Tizen.NUI.BaseComponents
         public HorizontalAlignment HorizontalAlignment { get; set; }
         public bool EnableMarkup { get; set; }
         public int CursorWidth { get; set; }
+        public Vector4 PrimaryCursorColor { get; set; }
+        public Vector4 SecondaryCursorColor { get; set; }
 
         public InputMethodContext GetInputMethodContext() => context;
     }

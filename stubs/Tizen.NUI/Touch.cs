@@ -17,6 +17,7 @@ namespace Tizen.NUI
     public class Radian
     {
         public Radian(float value) { Value = value; }
+        public Radian(Degree degree) : this(degree.Value * (float)Math.PI / 180.0f) { }
 
         public float Value { get; set; }
     }

@@ -37,6 +37,9 @@ namespace Tizen.NUI
 
         public static Vector3 Zero => new Vector3(0, 0, 0);
         public static Vector3 One => new Vector3(1, 1, 1);
+        public static Vector3 XAxis => new Vector3(1, 0, 0);
+        public static Vector3 YAxis => new Vector3(0, 1, 0);
+        public static Vector3 ZAxis => new Vector3(0, 0, 1);
 
         public override string ToString() => "(" + X + ", " + Y + ", " + Z + ")";
     }

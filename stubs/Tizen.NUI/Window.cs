@@ -26,6 +26,7 @@ namespace Tizen.NUI
         public static Window Instance => instance ??= new Window("", new Rectangle(0, 0, 1920, 1080));
 
         public string Name { get; }
+        public string Title { get; set; }
         public Size2D WindowSize
         {
             get => windowSize;

@@ -19,3 +19,11 @@ for c in "$here"/*.c; do
   gcc -shared -fPIC -O1 -Wall -I"$here" -DTV_ROOT="\"$root\"" -o "$dest.tmp.$$" "$c" $libs -lpthread
   mv -f "$dest.tmp.$$" "$dest"
 done
+# The machine's own libraries that the code loads by the path the TV keeps them at (FSThread:
+# /usr/lib/libpthread.so.0) are linked there, where the machine has them elsewhere.
+for lib in libpthread.so.0; do
+  real=$(ldconfig -p | awk -v l="$lib" '$1 == l && /x86-64/ { print $NF; exit }')
+  if [ -n "$real" ] && [ ! -e "/usr/lib/$lib" ]; then
+    ln -s "$real" "/usr/lib/$lib"
+  fi
+done

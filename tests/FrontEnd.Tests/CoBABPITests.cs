@@ -6,8 +6,10 @@ using Xunit;
 
 namespace FrontEnd.Tests
 {
-    public class CoBABPITests
+    public class CoBABPITests : IDisposable
     {
+        public void Dispose() => CoBAHost.Stop();
+
         /// <summary>Installs a presentation package with the given files in its shared/res.</summary>
         private static string InstallPresentation(string packageId, params (string name, string source)[] files)
         {

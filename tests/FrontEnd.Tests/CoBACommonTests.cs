@@ -66,6 +66,21 @@ namespace FrontEnd.Tests
             }
         }
 
+        /// <summary>
+        /// Ends the service's main loop, so that it takes no work that other tests post to the app host.
+        /// </summary>
+        public static void Stop()
+        {
+            lock (gate)
+            {
+                if (loop != null && loop.IsAlive)
+                {
+                    AppHost.Quit();
+                    loop.Join(10000);
+                }
+            }
+        }
+
         /// <summary>Waits until the condition holds (checked every 20 ms), at most the given time.</summary>
         public static bool WaitFor(Func<bool> condition, int ms = 10000)
         {
@@ -117,8 +132,10 @@ namespace FrontEnd.Tests
         public void Dispose() => listener.Close();
     }
 
-    public class CoBACommonTests
+    public class CoBACommonTests : IDisposable
     {
+        public void Dispose() => CoBAHost.Stop();
+
         private class StrListener : IConfigStrListener
         {
             public readonly BlockingCollection<(FSConfigAdapter.StrKey key, string value, int thread)> Changes = new BlockingCollection<(FSConfigAdapter.StrKey, string, int)>();

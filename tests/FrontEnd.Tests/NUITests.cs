@@ -18,7 +18,7 @@ namespace FrontEnd.Tests
     {
         private readonly List<View> shown = new List<View>();
 
-        /// <summary>Puts the view on the window (it is taken off again after the test).</summary>
+        /// <summary>Puts the view on the window (it is taken off and disposed after the test).</summary>
         private T Show<T>(T view) where T : View
         {
             Window.Instance.GetDefaultLayer().Add(view);
@@ -30,7 +30,7 @@ namespace FrontEnd.Tests
         {
             FocusManager.Instance.ClearFocus();
             foreach (var view in shown)
-                view.Unparent();
+                view.Dispose();
         }
 
         /// <summary>A press and a release of the key, as the app host's "key" command gives them.</summary>
@@ -40,10 +40,19 @@ namespace FrontEnd.Tests
                 Window.Instance.FeedKey(new Key { KeyPressedName = keyName, LogicalKey = keyName, State = state });
         }
 
-        /// <summary>Runs the main loop for the time (animations end, timers tick).</summary>
+        /// <summary>
+        /// Runs the main loop for the time (animations end, timers tick); again if a quit left by an
+        /// earlier run ends it sooner. Its own quit is cancelled when it is not needed.
+        /// </summary>
         private static void RunLoop(int milliseconds)
         {
-            AppHost.RunLoop(() => AppHost.AddTimer(milliseconds, AppHost.Quit));
+            var until = DateTime.UtcNow.AddMilliseconds(milliseconds);
+            while (DateTime.UtcNow < until)
+            {
+                int quit = 0;
+                AppHost.RunLoop(() => quit = AppHost.AddTimer((int)Math.Max(0, (until - DateTime.UtcNow).TotalMilliseconds), AppHost.Quit));
+                AppHost.CancelTimer(quit);
+            }
         }
 
         private static IEnumerable<View> Tree(View view) => view.Children.SelectMany(c => new[] { c }.Concat(Tree(c)));

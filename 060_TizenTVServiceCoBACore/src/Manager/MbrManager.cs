@@ -184,7 +184,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
 					Mbr.ActivityInfoUnit infoUnit;
 					Mbr.Mbr.GetActivityInfoForLastStb(out infoUnit);
 					type = (SourceType)infoUnit.videoSource;
-					index = infoUnit.activityIndex;
+					index = (SourceMbrActivityIndex)infoUnit.activityIndex;
 				}, null, 5000, nameof(GetLastConfiguredSTBInfo));
 
 				if (result == false)
@@ -382,7 +382,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
 					return SourceMbrActivityIndex.Invalid;
 				}
 
-				return activityInfoUnit.activityIndex;
+				return (SourceMbrActivityIndex)activityInfoUnit.activityIndex;
 			}
 			catch (global::System.Exception e)
 			{

@@ -132,9 +132,10 @@ namespace Tizen.TV.Service.CoBA.Core.Manager{
         /// <summary>
         /// Get Source Info
         /// </summary>
-        public void GetSourceInfo(string sourceID, out SourceInfo sourceInfo)
+        public bool GetSourceInfo(string sourceID, out SourceInfo sourceInfo)
         {
             _GetSourceInfo(sourceID, out sourceInfo);
+            return sourceInfo != null;
         }
 
         /// <summary>

@@ -198,6 +198,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
         DisplayPort = 19,
         OPS = 20,
         HDBT = 21,
+        DT_SOURCEBRIDGEBOX = HDBT,  // an HDBaseT bridge box
         DiscPlayer = 22,
         /// <summary>
         /// The values from STB on start at 50, leaving a gap after DiscPlayer at 22.

@@ -197,7 +197,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
         /// callers can tell the request was dropped. At most one cache thread exists at a time, and
         /// a request made while it runs is queued as one repeat.
         /// </summary>
-        internal void SyncCache(bool firstEntry, int syncDelayTime = 0)
+        internal void SyncCache(bool firstEntry = false, int syncDelayTime = 0)
         {
             if (initialized == false)
             {

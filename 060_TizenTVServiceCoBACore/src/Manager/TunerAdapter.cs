@@ -68,3 +68,26 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
         }
     }
 }
+
+namespace Tizen.TV.Service.CoBA.Core.Manager
+{
+    public sealed partial class SourceManager
+    {
+        /// <summary>
+        /// A TV service source number as a SourceType number: the same number where SourceType has
+        /// that source, else Undefined.
+        /// </summary>
+        private static int SourceTypeConveter(int tvsSourceType)
+        {
+            return global::System.Enum.IsDefined(typeof(Manager.SourceType), tvsSourceType) ? tvsSourceType : (int)Manager.SourceType.Undefined;
+        }
+
+        /// <summary>
+        /// Whether the source is one that the source manager knows.
+        /// </summary>
+        private static bool SourceTypeConveter(SourceType sourceType)
+        {
+            return sourceType != Manager.SourceType.Undefined && global::System.Enum.IsDefined(typeof(Manager.SourceType), sourceType);
+        }
+    }
+}

@@ -22,7 +22,7 @@ namespace Tizen.NUI.BaseComponents
             Reverse,
         }
 
-        public enum PlayStateType
+        public enum AnimationStates
         {
             Stopped,
             Playing,
@@ -46,7 +46,7 @@ namespace Tizen.NUI.BaseComponents
         public int CurrentFrame { get; set; }
         public int RepeatCount { get; set; }
         public RepeatModes RepeatMode { get; set; }
-        public PlayStateType PlayState { get; private set; } = PlayStateType.Stopped;
+        public AnimationStates AnimationState { get; private set; } = AnimationStates.Stopped;
 
         public event EventHandler Finished;
 
@@ -56,34 +56,34 @@ namespace Tizen.NUI.BaseComponents
             this.maxFrame = maxFrame;
         }
 
-        public void Play()
+        public new void Play()
         {
-            PlayState = PlayStateType.Playing;
+            AnimationState = AnimationStates.Playing;
             int mine = ++run;
             AppHost.Post(() =>
             {
                 if (run != mine || Disposed)
                     return;
                 CurrentFrame = RepeatMode == RepeatModes.Reverse ? minFrame : (maxFrame >= 0 ? maxFrame : Math.Max(0, TotalFrame - 1));
-                PlayState = PlayStateType.Stopped;
+                AnimationState = AnimationStates.Stopped;
                 Finished?.Invoke(this, EventArgs.Empty);
             });
         }
 
-        public void Pause()
+        public new void Pause()
         {
-            if (PlayState == PlayStateType.Playing)
-                PlayState = PlayStateType.Paused;
+            if (AnimationState == AnimationStates.Playing)
+                AnimationState = AnimationStates.Paused;
         }
 
-        public void Stop(EndActions endAction = EndActions.Cancel)
+        public void Stop(EndActions endAction)
         {
             run++;
-            if (PlayState != PlayStateType.Stopped && endAction == EndActions.StopFinal)
+            if (AnimationState != AnimationStates.Stopped && endAction == EndActions.StopFinal)
                 CurrentFrame = maxFrame >= 0 ? maxFrame : Math.Max(0, TotalFrame - 1);
             else if (endAction == EndActions.Discard)
                 CurrentFrame = minFrame;
-            PlayState = PlayStateType.Stopped;
+            AnimationState = AnimationStates.Stopped;
         }
     }
 }

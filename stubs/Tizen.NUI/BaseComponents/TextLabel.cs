@@ -26,6 +26,21 @@ namespace Tizen.NUI.BaseComponents
         public AutoScrollStopMode AutoScrollStopMode { get; set; }
         public bool MatchSystemLanguageDirection { get; set; }
         public float LineSpacing { get; set; }
+        public LineWrapMode LineWrapMode { get; set; }
+
+        /// <summary>The direction of the text: right to left when it starts with a right-to-left letter.</summary>
+        public TextDirection TextDirection
+        {
+            get
+            {
+                foreach (char c in Text ?? "")
+                {
+                    if (char.IsLetter(c))
+                        return (c >= '\u0590' && c <= '\u08FF') || (c >= '\uFB1D' && c <= '\uFEFC') ? TextDirection.RTL : TextDirection.LTR;
+                }
+                return TextDirection.LTR;
+            }
+        }
         public Color ShadowColor { get; set; }
         public Vector2 ShadowOffset { get; set; }
         public int LineCount => string.IsNullOrEmpty(Text) ? 0 : Text.Split('\n').Length;

@@ -249,6 +249,31 @@ namespace Tizen.NUI.BaseComponents
 
         public ClippingModeType ClippingMode { get; set; } = ClippingModeType.Disabled;
 
+        public Rotation Orientation { get; set; } = new Rotation();
+
+        /// <summary>Whether the view takes its parent's position and scale on top of its own.</summary>
+        public bool InheritPosition { get; set; } = true;
+        public bool InheritScale { get; set; } = true;
+
+        /// <summary>The scale the view shows at: its own, times its parents' while it inherits them.</summary>
+        public Vector3 WorldScale
+        {
+            get
+            {
+                var scale = new Vector3(Scale.X, Scale.Y, Scale.Z);
+                if (InheritScale && Parent != null)
+                {
+                    var parentScale = Parent.WorldScale;
+                    scale = new Vector3(scale.X * parentScale.X, scale.Y * parentScale.Y, scale.Z * parentScale.Z);
+                }
+                return scale;
+            }
+        }
+
+        /// <summary>Where the view sits in its table cell.</summary>
+        public HorizontalAlignmentType CellHorizontalAlignment { get; set; } = HorizontalAlignmentType.Left;
+        public VerticalAlignmentType CellVerticalAlignment { get; set; } = VerticalAlignmentType.Top;
+
         // ---- looks ----
         public float Opacity { get; set; } = 1.0f;
         public Color Color { get; set; } = new Color(1, 1, 1, 1);
@@ -284,6 +309,15 @@ namespace Tizen.NUI.BaseComponents
         }
 
         public event EventHandler<VisibilityChangedEventArgs> VisibilityChanged;
+
+        /// <summary>Shows or hides the view.</summary>
+        public void SetVisible(bool visible)
+        {
+            if (visible)
+                Show();
+            else
+                Hide();
+        }
 
         // ---- focus and keys ----
         public enum FocusDirection

@@ -85,6 +85,11 @@ namespace Tizen.TV.Security.CA
         }
 
         public Info GetApplicationInfo(OperatorAppType type) => new Info();
+
+        public void TryLaunchOperatorApplication(OperatorAppType type)
+        {
+            throw new InvalidOperationException("no CA module");
+        }
     }
 
     /// <summary>Signals of the module.</summary>

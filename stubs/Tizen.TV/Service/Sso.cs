@@ -1,6 +1,6 @@
 // Stand-in for Tizen.TV.Service.Sso, the TV's account sign-in service. Sign-in is not rebuilt: the
 // account is what the device's data says (<TvRoot>/device/sso/account: first line the login status,
-// second line the account's guid); without that file nobody is signed in, and an auth code request
+// second line the account's guid, third its login id); without that file nobody is signed in, and an auth code request
 // fails.
 using System;
 using System.IO;
@@ -24,6 +24,13 @@ namespace Tizen.TV.Service.Sso
         {
             string[] account = Account();
             return account.Length > 0 && int.TryParse(account[0].Trim(), out int status) ? status : 0;
+        }
+
+        /// <summary>The signed-in account's login id (third line), or an empty string.</summary>
+        public static string GetLoginUid()
+        {
+            string[] account = Account();
+            return account.Length > 2 ? account[2].Trim() : "";
         }
 
         /// <summary>The signed-in account's guid, or an empty string.</summary>

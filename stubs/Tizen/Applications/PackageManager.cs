@@ -23,6 +23,17 @@ namespace Tizen.Applications
 
         public IEnumerable<ApplicationInfo> GetApplications() =>
             manifest.ApplicationIds.Select(id => new ApplicationInfo(id, manifest.PackageId)).ToList();
+
+        /// <summary>The applications of the type: the manifest's ui-application or service-application entries.</summary>
+        public IEnumerable<ApplicationInfo> GetApplications(ApplicationType type)
+        {
+            if (type == ApplicationType.All)
+                return GetApplications();
+            string element = type == ApplicationType.Ui ? "ui-application" : "service-application";
+            return global::System.Xml.Linq.XDocument.Load(manifest.Path).Root.Descendants()
+                .Where(e => e.Name.LocalName == element && e.Attribute("appid") != null)
+                .Select(e => new ApplicationInfo((string)e.Attribute("appid"), manifest.PackageId)).ToList();
+        }
     }
 
     public static class PackageManager
@@ -97,6 +108,13 @@ namespace Tizen.Applications
                 : eventType == PackageEventType.Update ? UpdateProgressChanged : UninstallProgressChanged;
             handler?.Invoke(null, args);
         }
+    }
+
+    public enum ApplicationType
+    {
+        All,
+        Ui,
+        Service,
     }
 
     public enum PackageType

@@ -38,7 +38,13 @@ namespace Tizen.TV.Service.ContentService
         /// Tile state is updated in the content body.
         /// </summary>
         /// <since_tizen> 9 </since_tizen>
-        Modify
+        Modify,
+        // The names the home screen's preview manager uses: a package's previews removed, given
+        // (the whole body or a section of it), and a tile's state (enabled or disabled) changed.
+        Delete = DeleteAll,
+        Insert = InsertAll,
+        Update = InsertSection,
+        Set = Modify,
     }
 
     //[Explicit MessagePort Send/Receive Start]
