@@ -497,7 +497,12 @@ namespace Tizen.TV.FLUX.Component
             /// <summary>
             /// Event when an item is inserted into the list.
             /// </summary>
-            ItemInserted = 5
+            ItemInserted = 5,
+
+            /// <summary>
+            /// The focused item changed (FocusChange, as the tabs name it).
+            /// </summary>
+            CurrentItemChanged = FocusChange
         }
 
         /// <summary>

@@ -108,7 +108,7 @@ namespace Tizen.TV.FLUX.Component
             XmlNode root = doc.CreateElement("NUI");
             doc.AppendChild(root);
 
-            List<Window> winList = Application.GetWindowList();
+            List<Window> winList = new List<Window> { Window.Instance };
             foreach (Window window in winList)
             {
                 XmlNode node = doc.CreateElement("Window");

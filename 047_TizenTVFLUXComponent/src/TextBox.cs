@@ -32,7 +32,7 @@ namespace Tizen.TV.FLUX.Component
     /// textbox.WidthSize = 5;
     /// </code> <br />
     /// </summary>
-    public class TextBox : Component
+    public partial class TextBox : Component
     {
         /// <summary> brief = For OverFlowOption, if Text is overflow, text will be adjusted by the TextLabel component itself.</summary>
         /// <since_tizen> 4 </since_tizen>

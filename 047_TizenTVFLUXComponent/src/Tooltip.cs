@@ -9,7 +9,7 @@ namespace Tizen.TV.FLUX.Component
     /// <summary>
     /// Tooltip component can be used to show tips for users.
     /// </summary>
-    public class Tooltip : Component
+    public partial class Tooltip : Component
     {
         /// <summary>
         /// Specifies the arrow image position of the tooltip component.

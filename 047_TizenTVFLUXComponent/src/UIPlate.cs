@@ -11,7 +11,7 @@ namespace Tizen.TV.FLUX.Component
     /// A plate.
     /// </summary>
     /// <since_tizen> 6 </since_tizen>
-    public class UIPlate : Component
+    public partial class UIPlate : Component
     {
         #region Public constructors
         /// <summary>

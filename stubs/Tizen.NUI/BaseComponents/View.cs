@@ -280,6 +280,13 @@ namespace Tizen.NUI.BaseComponents
         public Color BackgroundColor { get; set; }
         public string BackgroundImage { get; set; }
 
+        /// <summary>Takes the background (colour or image) off the view.</summary>
+        public void ClearBackground()
+        {
+            BackgroundColor = null;
+            BackgroundImage = null;
+        }
+
         public bool Visibility => visible;
 
         public void Show()

@@ -162,12 +162,6 @@ namespace Tizen.Applications
                     RunSafely(action);
             }
             running = false;
-            // The program has ended: what it left pending does not outlive it.
-            lock (timers)
-                timers.Clear();
-            while (queue.TryTake(out _))
-            {
-            }
         }
 
         private static void RunDueTimers()
