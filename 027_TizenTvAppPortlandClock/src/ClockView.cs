@@ -82,13 +82,15 @@ namespace Tizen.Tv.App.PortlandClock
         }
 
         /// <summary>
-        /// Disposing the background also removes it from RootView; the field is set to null through
+        /// The controller's teardown (its timers, the clock view, the screensaver timeout) runs first;
+        /// disposing the background also removes it from RootView; the field is set to null through
         /// the ref parameter.
         /// </summary>
         public void Destroy()
         {
             try
             {
+                clockControl.Terminate();
                 UIMacro.DisposeView(ref backgroundView);
             }
             catch (Exception e)

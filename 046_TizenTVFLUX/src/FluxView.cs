@@ -14,10 +14,14 @@ namespace Tizen.TV.FLUX
         private readonly UnitSize unitSize = new UnitSize();
         private readonly UnitPosition unitPosition = new UnitPosition();
 
+        private float notifiedWidth;
+        private float notifiedHeight;
+
         public FluxView()
         {
             unitSize.Changed = OnUnitSizeChanged;
             unitPosition.Changed = OnUnitPositionChanged;
+            Relayout += (sender, e) => NotifySizeChanged();
         }
 
         /// <summary>The arguments of SizeChanged.</summary>
@@ -30,7 +34,11 @@ namespace Tizen.TV.FLUX
 
         public UnitSize UnitSize
         {
-            get => unitSize;
+            get
+            {
+                SyncFromPixels();
+                return unitSize;
+            }
             set
             {
                 if (value == null)
@@ -41,19 +49,23 @@ namespace Tizen.TV.FLUX
 
         public int UnitSizeWidth
         {
-            get => unitSize.Width;
-            set => SetUnitSize(value, unitSize.Height);
+            get => UnitSize.Width;
+            set => SetUnitSize(value, UnitSize.Height);
         }
 
         public int UnitSizeHeight
         {
-            get => unitSize.Height;
-            set => SetUnitSize(unitSize.Width, value);
+            get => UnitSize.Height;
+            set => SetUnitSize(UnitSize.Width, value);
         }
 
         public UnitPosition UnitPosition
         {
-            get => unitPosition;
+            get
+            {
+                SyncFromPixels();
+                return unitPosition;
+            }
             set
             {
                 if (value == null)
@@ -64,14 +76,14 @@ namespace Tizen.TV.FLUX
 
         public int UnitPositionX
         {
-            get => unitPosition.X;
-            set => SetUnitPosition(value, unitPosition.Y);
+            get => UnitPosition.X;
+            set => SetUnitPosition(value, UnitPosition.Y);
         }
 
         public int UnitPositionY
         {
-            get => unitPosition.Y;
-            set => SetUnitPosition(unitPosition.X, value);
+            get => UnitPosition.Y;
+            set => SetUnitPosition(UnitPosition.X, value);
         }
 
         /// <summary>The smallest unit size a layout gives this view (null: no bound).</summary>
@@ -82,6 +94,22 @@ namespace Tizen.TV.FLUX
 
         /// <summary>How a layout sizes and places this view (the components' layout parameters).</summary>
         public object LayoutParam { get; set; }
+
+        /// <summary>The unit size and position follow the pixel ones, also when these are set in pixels.</summary>
+        private void SyncFromPixels()
+        {
+            var metrics = DisplayMetrics.Instance;
+            var sizeChanged = unitSize.Changed;
+            unitSize.Changed = null;
+            unitSize.Width = metrics.PixelToUnit((int)Math.Round(SizeWidth));
+            unitSize.Height = metrics.PixelToUnit((int)Math.Round(SizeHeight));
+            unitSize.Changed = sizeChanged;
+            var positionChanged = unitPosition.Changed;
+            unitPosition.Changed = null;
+            unitPosition.X = metrics.PixelToUnit((int)Math.Round(PositionX));
+            unitPosition.Y = metrics.PixelToUnit((int)Math.Round(PositionY));
+            unitPosition.Changed = positionChanged;
+        }
 
         private void SetUnitSize(int width, int height)
         {
@@ -108,10 +136,19 @@ namespace Tizen.TV.FLUX
             var metrics = DisplayMetrics.Instance;
             int width = metrics.UnitToPixel(unitSize.Width);
             int height = metrics.UnitToPixel(unitSize.Height);
-            bool changed = width != (int)SizeWidth || height != (int)SizeHeight;
-            Size2D = new Size2D(width, height);
-            if (changed)
-                SizeChanged?.Invoke(this, new SizeChangedEventArgs());
+            if (width != (int)SizeWidth || height != (int)SizeHeight)
+                Size2D = new Size2D(width, height);
+            NotifySizeChanged();
+        }
+
+        /// <summary>Raises SizeChanged once for each new size (set in units or in pixels).</summary>
+        private void NotifySizeChanged()
+        {
+            if (SizeWidth == notifiedWidth && SizeHeight == notifiedHeight)
+                return;
+            notifiedWidth = SizeWidth;
+            notifiedHeight = SizeHeight;
+            SizeChanged?.Invoke(this, new SizeChangedEventArgs());
         }
 
         private void OnUnitPositionChanged()

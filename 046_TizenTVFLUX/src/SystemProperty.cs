@@ -12,6 +12,8 @@ namespace Tizen.TV.FLUX
         RTL = 1,
         LeftToRight = LTR,
         RightToLeft = RTL,
+        Ltr = LTR,
+        Rtl = RTL,
     }
 
     /// <summary>

@@ -23,6 +23,11 @@ namespace Tizen.TV.FLUX
             this.height = height;
         }
 
+        /// <summary>A size from fractional units (each cut to whole units).</summary>
+        public UnitSize(float width, float height) : this((int)width, (int)height)
+        {
+        }
+
         public int Width
         {
             get => width;

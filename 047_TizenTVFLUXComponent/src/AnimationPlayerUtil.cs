@@ -47,7 +47,7 @@ namespace Tizen.TV.FLUX.Component
                 case AnimatorTypes.PhysicsAnimator:
                     // The player's EndActions is passed straight through to the physics animation,
                     // while NUI needs it cast to its own enum.
-                    PhysicsAni?.Stop(endAction);
+                    PhysicsAni?.Stop((Animation.EndActions)endAction);
                     break;
             }
 
@@ -140,7 +140,7 @@ namespace Tizen.TV.FLUX.Component
                 case AnimatorTypes.PhysicsAnimator:
                     if (PhysicsAni != null)
                     {
-                        value = PhysicsAni.State;
+                        value = (AnimationPlayer.States)PhysicsAni.State;
                     }
                     break;
             }

@@ -68,6 +68,10 @@ namespace Tizen.TV.FLUX.Component
             }
             State = machine;
             CreateTree();
+            if (presetBase?.ThemeBackgroundColorPreset != null)
+            {
+                ThemeBackgroundColorPreset = presetBase.ThemeBackgroundColorPreset;
+            }
             InitializeComponent(presetBase);
         }
 

@@ -56,8 +56,9 @@ namespace Tizen.TV.FLUX.Component
     /// </summary>
     public class LayoutItemParam : FluxLayoutParam
     {
-        public ResizePolicyTypes WidthResizePolicy { get; set; } = ResizePolicyTypes.Fixed;
-        public ResizePolicyTypes HeightResizePolicy { get; set; } = ResizePolicyTypes.Fixed;
+        /// <summary>By default an element keeps the size it is given, and takes its parent's when it has none.</summary>
+        public ResizePolicyTypes WidthResizePolicy { get; set; } = ResizePolicyTypes.Reserved;
+        public ResizePolicyTypes HeightResizePolicy { get; set; } = ResizePolicyTypes.Reserved;
         public int Weight { get; set; }
         public GravityPriorityValue Priority { get; set; }
         public OmissionRules Omission { get; set; } = OmissionRules.Off;

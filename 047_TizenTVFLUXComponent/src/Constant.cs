@@ -113,16 +113,16 @@ namespace Tizen.TV.FLUX.Component
         public static readonly Vector2 CURVE_EASEINOUT_V2 = new Vector2(0.3f, 1.0f);
 
         /// <summary>The outline width of outlined text, in pixels.</summary>
-        public static readonly float OutStrokeWidth = 1.0f;
+        public static readonly int OutStrokeWidth = 1;
 
         // Pickers: a spinner is G20 units wide, a delimiter G3, with G3 padding on each side.
         public const int SPINCONTROL_MAX_COUNT = 3;
         public static readonly int[] PickerWidth = { 26, 49, 72 };
         public static readonly int PickerHeight = G9 + 2 * G3;
 
-        // Orientations (as the lists' and sliders' orientation helper has them).
-        public const int HORIZONTAL = 0;
-        public const int VERTICAL = 1;
+        // The sliders' orientations.
+        public const string HORIZONTAL = "Horizontal";
+        public const string VERTICAL = "Vertical";
 
         // Common presets, colour chips and element names.
         public const string C_TextBoxSingleLine_01 = "C_TextBoxSingleLine_01";

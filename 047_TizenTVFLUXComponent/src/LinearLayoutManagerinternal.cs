@@ -955,7 +955,7 @@ namespace Tizen.TV.FLUX.Component
                 gap = startOffset - orientationHelper.GetStartAfterPadding();
                 if (gap > 0)
                 {
-                    orientationHelper.OffsetChildren(-gap);
+                    orientationHelper.OffsetChildren(-gap, true);
                     return scrolled - gap;
                 }
             }
@@ -985,7 +985,7 @@ namespace Tizen.TV.FLUX.Component
                 gap = orientationHelper.GetEndAfterPadding() - endOffset;
                 if ((int)gap > 0)
                 {
-                    orientationHelper.OffsetChildren(gap);
+                    orientationHelper.OffsetChildren(gap, true);
                     return gap + scrolled;
                 }
             }

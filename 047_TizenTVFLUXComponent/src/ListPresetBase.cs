@@ -116,7 +116,7 @@ namespace Tizen.TV.FLUX.Component
                 shadow = new ScrollShadow("Left")
                 {
                     Name = "ScrollShadow1",
-                    UnitSizeWidth = 2.0f,
+                    UnitSizeWidth = 2,
                     HeightResizePolicy = ResizePolicyType.FillToParent,
                     ParentOrigin = ParentOrigin.TopLeft,
                     PivotPoint = PivotPoint.TopLeft,
@@ -130,7 +130,7 @@ namespace Tizen.TV.FLUX.Component
                 {
                     Name = "ScrollShadow1",
                     WidthResizePolicy = ResizePolicyType.FillToParent,
-                    UnitSizeHeight = 2.0f,
+                    UnitSizeHeight = 2,
                     ParentOrigin = ParentOrigin.TopLeft,
                     PivotPoint = PivotPoint.TopLeft,
                     PositionUsesPivotPoint = true,
@@ -154,7 +154,7 @@ namespace Tizen.TV.FLUX.Component
                 shadow = new ScrollShadow("Right")
                 {
                     Name = "ScrollShadow2",
-                    UnitSizeWidth = 2.0f,
+                    UnitSizeWidth = 2,
                     HeightResizePolicy = ResizePolicyType.FillToParent,
                     ParentOrigin = ParentOrigin.TopRight,
                     PivotPoint = PivotPoint.TopRight,
@@ -167,7 +167,7 @@ namespace Tizen.TV.FLUX.Component
                 {
                     Name = "ScrollShadow2",
                     WidthResizePolicy = ResizePolicyType.FillToParent,
-                    UnitSizeHeight = 2.0f,
+                    UnitSizeHeight = 2,
                     ParentOrigin = ParentOrigin.BottomLeft,
                     PivotPoint = PivotPoint.BottomLeft,
                     PositionUsesPivotPoint = true,
@@ -191,7 +191,7 @@ namespace Tizen.TV.FLUX.Component
                 scrollbar = new ScrollBar(Components.ScrollBarH_01)
                 {
                     Name = "ScrollBar",
-                    UnitSizeHeight = 1.0f,
+                    UnitSizeHeight = 1,
                 };
                 scrollbar.LayoutParam.WidthResizePolicy = ResizePolicyTypes.MatchParent;
                 scrollbar.LayoutParam.HeightResizePolicy = ResizePolicyTypes.Fixed;
@@ -202,7 +202,7 @@ namespace Tizen.TV.FLUX.Component
                 scrollbar = new ScrollBar(Components.ScrollBarV_01)
                 {
                     Name = "ScrollBar",
-                    UnitSizeWidth = 1.0f,
+                    UnitSizeWidth = 1,
                 };
                 scrollbar.LayoutParam.WidthResizePolicy = ResizePolicyTypes.Fixed;
                 scrollbar.LayoutParam.HeightResizePolicy = ResizePolicyTypes.MatchParent;

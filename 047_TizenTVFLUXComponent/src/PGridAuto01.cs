@@ -123,8 +123,8 @@ namespace Tizen.TV.FLUX.Component
             Divider divider = new Divider(Components.DividerAuto)
             {
                 Name = "Divider",
-                UnitSizeWidth = 11.0f,
-                UnitSizeHeight = 1.0f,
+                UnitSizeWidth = 11,
+                UnitSizeHeight = 1,
             };
 
             divider.LayoutParam.WidthResizePolicy = ResizePolicyTypes.MatchParent;

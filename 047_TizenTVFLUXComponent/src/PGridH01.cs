@@ -97,7 +97,7 @@ namespace Tizen.TV.FLUX.Component
             ScrollShadow shadowLeft = new ScrollShadow("Left")
             {
                 Name = "ScrollShadowLeft",
-                UnitSizeWidth = 2.0f,
+                UnitSizeWidth = 2,
                 HeightResizePolicy = ResizePolicyType.FillToParent,
                 ParentOrigin = ParentOrigin.TopLeft,
                 PivotPoint = PivotPoint.TopLeft,
@@ -116,7 +116,7 @@ namespace Tizen.TV.FLUX.Component
             ScrollShadow shadowRight = new ScrollShadow("Right")
             {
                 Name = "ScrollShadowRight",
-                UnitSizeWidth = 2.0f,
+                UnitSizeWidth = 2,
                 HeightResizePolicy = ResizePolicyType.FillToParent,
                 ParentOrigin = ParentOrigin.TopRight,
                 PivotPoint = PivotPoint.TopRight,
@@ -131,7 +131,7 @@ namespace Tizen.TV.FLUX.Component
             ScrollBar scrollbar = new ScrollBar(Components.ScrollBarH_01)
             {
                 Name = "ScrollBar",
-                UnitSizeHeight = 1.0f,
+                UnitSizeHeight = 1,
             };
             scrollbar.LayoutParam.WidthResizePolicy = ResizePolicyTypes.MatchParent;
             // The scroll bar starts fully transparent.

@@ -135,12 +135,12 @@ namespace Tizen.TV.FLUX.Component
                 // looks boxes up by these ids as "PinBox{id}".
                 for (uint i = 0; i < pinBoxCountPerRow; i++)
                 {
-                    tmpPreset.CreatePinBox(elementName["EnterPin"], index: i + 1, pinBoxId: i + 1);
+                    tmpPreset.CreatePinBox(elementName["EnterPin"], i + 1, i + 1);
                 }
 
                 for (uint i = 0; i < pinBoxCountPerRow; i++)
                 {
-                    tmpPreset.CreatePinBox(elementName["ConfirmPin"], index: i + 1, pinBoxId: pinBoxCountPerRow + i + 1);
+                    tmpPreset.CreatePinBox(elementName["ConfirmPin"], i + 1, pinBoxCountPerRow + i + 1);
                 }
 
                 // The plates must exist before they are made focusable, so this runs after both

@@ -18,7 +18,10 @@ namespace Tizen.TV.FLUX.Component
         }
 
         /// <summary>The elements' ids by their names.</summary>
-        public Dictionary<string, string> ElementName { get; } = new Dictionary<string, string>();
+        public ElementName ElementName { get; } = new ElementName();
+
+        /// <summary>The colour preset of the component's background.</summary>
+        public string ThemeBackgroundColorPreset { get; set; }
 
         /// <summary>The values the component's states give it.</summary>
         public StateMachine ComponentState { get; set; } = new StateMachine();
@@ -42,6 +45,13 @@ namespace Tizen.TV.FLUX.Component
             var layout = new Layout(type) { Name = id };
             elements[id] = layout;
             return layout;
+        }
+
+        internal Divider CreateDivider(string id, string preset)
+        {
+            var divider = new Divider(preset) { Name = id };
+            elements[id] = divider;
+            return divider;
         }
 
         internal ComponentBase CreateComponentBase(string id)
@@ -100,6 +110,15 @@ namespace Tizen.TV.FLUX.Component
         internal virtual void Destroy()
         {
         }
+    }
+
+    /// <summary>The elements' ids by their names, and the names that presets commonly give elements.</summary>
+    public class ElementName : Dictionary<string, string>
+    {
+        public const string RootLayout = "RootLayout";
+        public const string Background = "Background";
+        public const string FlexV = "FlexV";
+        public const string Message = "Message";
     }
 
     /// <summary>

@@ -418,7 +418,7 @@ namespace Tizen.TV.FLUX.Component
                 // and gap. UpdateRootView then replaces it with the measured width.
                 label.UnitSizeWidth = UnitSizeWidth - imageBoxWidth - padding.Start - padding.End - itemGap;
                 label.UnitSizeHeight = 6;
-                label.OverflowOption = TextOverflowOption.Clip;
+                label.OverflowOption = TextBox.OverflowTypes.Clipping;
                 label.Text = textContent;
                 Tizen.Log.Info("TV.FLUX.Component", "this.UnitSizeWidth : " + UnitSizeWidth + " label.UnitSizeWidth: " + label.UnitSizeWidth);
             }

@@ -354,7 +354,7 @@ namespace Tizen.TV.Service.CoBA.Common
                 {
                     value = tmpValue;
                     // The access token value is masked in logs by MaskValue.
-                    FSLogger.Debug("[Cache] GetConfigStr key: " + key.ToString() + " / value: " + MaskValue(key, value.ToString()));
+                    FSLogger.Debug("[Cache] GetConfigStr key: " + key.ToString() + " / value: " + MaskValue(key, value?.ToString()));
                     return true;
                 }
             }
@@ -387,7 +387,7 @@ namespace Tizen.TV.Service.CoBA.Common
                 return false;
             }
             UpdateStrCache(key, value);
-            FSLogger.Debug("SetConfigStr key: " + commonStrKey[key].ToString() + " / value: " + MaskValue(key, value.ToString()));
+            FSLogger.Debug("SetConfigStr key: " + commonStrKey[key].ToString() + " / value: " + MaskValue(key, value?.ToString()));
             return true;
         }
 
@@ -622,7 +622,7 @@ namespace Tizen.TV.Service.CoBA.Common
             }
 
             // Access token values are masked in the log.
-            FSLogger.Debug("NotifyKeyChanged: changedValue " + MaskValue(changedKey, changedValue.ToString()));
+            FSLogger.Debug("NotifyKeyChanged: changedValue " + MaskValue(changedKey, changedValue?.ToString()));
 
             List<IConfigStrListener> target = new List<IConfigStrListener>();
             lock (autolock)
@@ -722,7 +722,7 @@ namespace Tizen.TV.Service.CoBA.Common
         /// </summary>
         private void UpdateStrCache(FSConfigAdapter.StrKey changedKey, string changedValue)
         {
-            FSLogger.Debug(String.Format("UpdateStrCache:: changedKey[{0}] changedValue[{1}]", changedKey, MaskValue(changedKey, changedValue.ToString())));
+            FSLogger.Debug(String.Format("UpdateStrCache:: changedKey[{0}] changedValue[{1}]", changedKey, MaskValue(changedKey, changedValue?.ToString())));
             lock (strKeyCache)
             {
                 if (!strKeyCache.ContainsKey(changedKey))

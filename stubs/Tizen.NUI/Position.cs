@@ -31,6 +31,10 @@ namespace Tizen.NUI
         public Position BottomCenter => Tizen.NUI.ParentOrigin.BottomCenter;
         public Position BottomRight => Tizen.NUI.ParentOrigin.BottomRight;
 
+        // The same points under the toolkit's static names ("Position.ParentOriginCenter").
+        public static Position ParentOriginCenter => Tizen.NUI.ParentOrigin.Center;
+        public static Position PivotPointCenter => Tizen.NUI.PivotPoint.Center;
+
         public static implicit operator Vector3(Position p) => p == null ? null : new Vector3(p.X, p.Y, p.Z);
         public static implicit operator Position(Vector3 v) => v == null ? null : new Position(v.X, v.Y, v.Z);
         public static implicit operator Position(Position2D p) => p == null ? null : new Position(p.X, p.Y);

@@ -70,6 +70,20 @@ namespace Tizen.NUI
         public void Hide() => Visible = false;
         public bool IsVisible() => Visible;
 
+        /// <summary>The screen's orientations, in degrees of rotation.</summary>
+        public enum WindowOrientation
+        {
+            Portrait = 0,
+            Landscape = 90,
+            PortraitInverse = 180,
+            LandscapeInverse = 270,
+        }
+
+        /// <summary>The orientation the window asks the screen for (the TV turns its panel to it).</summary>
+        internal WindowOrientation PreferredOrientation { get; private set; } = WindowOrientation.Landscape;
+
+        public void SetPreferredOrientation(WindowOrientation orientation) => PreferredOrientation = orientation;
+
         public void Raise() { }
         public void Lower() { }
         public void Activate() { }

@@ -27,6 +27,13 @@ namespace Tizen.NUI.BaseComponents
         public bool MatchSystemLanguageDirection { get; set; }
         public float LineSpacing { get; set; }
         public LineWrapMode LineWrapMode { get; set; }
+        public VerticalLineAlignment VerticalLineAlignment { get; set; }
+        /// <summary>The least height of a line, in pixels.</summary>
+        public float MinLineSize { get; set; }
+        /// <summary>The text's underline, outline and size fitting, as property maps (enable, height, width, color, minSize ...).</summary>
+        public PropertyMap Underline { get; set; }
+        public PropertyMap Outline { get; set; }
+        public PropertyMap TextFit { get; set; }
 
         /// <summary>The direction of the text: right to left when it starts with a right-to-left letter.</summary>
         public TextDirection TextDirection

@@ -280,6 +280,10 @@ namespace Tizen.NUI.BaseComponents
         public Color BackgroundColor { get; set; }
         public string BackgroundImage { get; set; }
 
+        /// <summary>The line around the view's edge (a width of 0: none).</summary>
+        public float BorderWidth { get; set; }
+        public Color BorderColor { get; set; }
+
         /// <summary>Takes the background (colour or image) off the view.</summary>
         public void ClearBackground()
         {
