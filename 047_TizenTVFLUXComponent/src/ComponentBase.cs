@@ -170,7 +170,7 @@ namespace Tizen.TV.FLUX.Component
     }
 
     /// <summary>
-    /// An element that arranges its elements: in a row (FlexH), in a column (FlexV, Linear), or over
+    /// An element that arranges its elements: in a row (FlexH, Linear), in a column (FlexV), or over
     /// each other by their alignment (Frame). Along the row or column, Fixed and Reserved elements keep
     /// their size, MatchParent ones take the whole inner size, Wrap ones their own content's size, and
     /// Shared ones share what is left by their weight (equally when no weight is set). A Wrap layout
@@ -210,7 +210,7 @@ namespace Tizen.TV.FLUX.Component
             var param = LayoutParam;
             var children = LayoutChildren(true).ToList();
             var padding = param.Padding ?? new Padding();
-            bool horizontal = param.type == LayoutTypes.FlexH;
+            bool horizontal = param.type == LayoutTypes.FlexH || param.type == LayoutTypes.Linear;
             bool stacked = param.type == LayoutTypes.FlexH || param.type == LayoutTypes.FlexV || param.type == LayoutTypes.Linear;
 
             // Wrap children first take their own content's size.
@@ -251,10 +251,6 @@ namespace Tizen.TV.FLUX.Component
                 FitToParent(child, innerWidth, innerHeight, !horizontal, horizontal);
                 var policy = MainPolicy(child, horizontal);
                 if (policy == ResizePolicyTypes.MatchParent)
-                {
-                    SetMain(child, horizontal, main);
-                }
-                else if (policy == ResizePolicyTypes.Reserved && MainSize(child, horizontal) == 0)
                 {
                     SetMain(child, horizontal, main);
                 }

@@ -8,6 +8,7 @@ namespace Tizen.TV.Service.CoBA.Core
         /// </summary>
         Begin = 1,
         Focused = 1,
+        EventFocused = Focused,
         Unfocused = 2,
         Selected = 3,
         Run = 4,

@@ -15,7 +15,7 @@ namespace Tizen.TV.UIFW.UIConfig
             public const string Basic15 = "CC_Basic150";
             public const string Basic17 = "CC_Basic170";
             public const string Basic18 = "CC_Basic180";
-            public const string BG = "CC_BG1100";
+            public const string BG = "CC_BG4100";
         }
 
         /// <summary>The shapes of the plates, by name.</summary>

@@ -33,6 +33,11 @@ namespace Tizen.TV.UIFW.UIConfig
         /// <summary>Sets the target's colour property from the chip and keeps it mapped to that chip.</summary>
         public void MapColorChip(object target, string propertyName, string colorChip)
         {
+            // A control maps its parts' colours before it has made them: there is nothing to colour yet.
+            if (target == null)
+            {
+                return;
+            }
             var property = target.GetType().GetProperty(propertyName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
             if (property == null)
             {

@@ -27,3 +27,10 @@ for lib in libpthread.so.0; do
     ln -s "$real" "/usr/lib/$lib"
   fi
 done
+# The TV's common UI images, where the TV keeps them (/usr/share/resources/image/): the frame folders
+# and animation files that the controls open, one placeholder frame each (resources/image/). A file the
+# machine already has there is left as it is.
+if [ -d "$here/resources/image" ]; then
+  mkdir -p /usr/share/resources/image
+  cp -rn "$here/resources/image/." /usr/share/resources/image/
+fi

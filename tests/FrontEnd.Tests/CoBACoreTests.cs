@@ -243,9 +243,12 @@ namespace FrontEnd.Tests
             File.WriteAllText("/run/user/5001/.contentservice_ready", "");
             PreviewManager.EnableSync();
 
-            string package = "org.tizen.preview" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            Func<int, string> metadata = version => "{\"app_pkg_name\":\"" + package + "\",\"sections\":[{\"_id\":3,\"title\":\"Continue watching\"," +
-                "\"tiles\":[{\"_id\":7,\"title\":\"Episode 3\",\"subtitle\":\"" + version + " min left\",\"action_play_url\":\"play://ep3\"}]}]}";
+            // The content DB numbers sections and tiles across all packages.
+            int id = new Random().Next(100000, 999999);
+            string package = "org.tizen.preview" + id;
+            string section = "section@" + id, tile = "tile@" + (id + 1);
+            Func<int, string> metadata = version => "{\"app_pkg_name\":\"" + package + "\",\"sections\":[{\"_id\":" + id + ",\"title\":\"Continue watching\"," +
+                "\"tiles\":[{\"_id\":" + (id + 1) + ",\"title\":\"Episode 3\",\"subtitle\":\"" + version + " min left\",\"action_play_url\":\"play://ep3\"}]}]}";
             var pm = PreviewManager.GetInstance();
             var listener = new ContentListener();
             pm.RegisterContentStatusListener(listener, package);
@@ -261,12 +264,12 @@ namespace FrontEnd.Tests
             Assert.Equal(package, updated);
             // (A change written just before may still be rebuilding the package's tree.)
             Assert.True(CoBAHost.WaitFor(() => pm.Childs(package)?.Length == 1));
-            Assert.Equal(new[] { "section@3" }, pm.Childs(package));
-            Assert.Equal(new[] { "tile@7" }, pm.Childs("section@3"));
-            string tile = pm.Data("tile@7");
-            Assert.Contains("\"title\":\"Episode 3\"", tile);
-            Assert.Contains("\"action_play_url\":\"play://ep3\"", tile);
-            Assert.Contains("\"section_title\":\"Continue watching\"", tile);
+            Assert.Equal(new[] { section }, pm.Childs(package));
+            Assert.Equal(new[] { tile }, pm.Childs(section));
+            string data = pm.Data(tile);
+            Assert.Contains("\"title\":\"Episode 3\"", data);
+            Assert.Contains("\"action_play_url\":\"play://ep3\"", data);
+            Assert.Contains("\"section_title\":\"Continue watching\"", data);
             GC.KeepAlive(listener);
         }
 

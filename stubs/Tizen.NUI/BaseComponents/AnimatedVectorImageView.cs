@@ -35,14 +35,39 @@ namespace Tizen.NUI.BaseComponents
 
         public AnimatedVectorImageView() { }
 
+        /// <summary>The animation file (Lottie JSON): its frame count comes from its in and out points.</summary>
         public string ResourceURL
         {
             get => ResourceUrl;
-            set => ResourceUrl = value;
+            set
+            {
+                ResourceUrl = value;
+                TotalFrame = ReadFrameCount(value);
+            }
         }
 
-        /// <summary>The frames of the file: none is known here until set.</summary>
-        public int TotalFrame { get; set; }
+        /// <summary>The frames of the file.</summary>
+        public int TotalFrame { get; private set; }
+
+        private static int ReadFrameCount(string path)
+        {
+            try
+            {
+                if (string.IsNullOrEmpty(path) || !System.IO.File.Exists(path))
+                    return 0;
+                using var doc = System.Text.Json.JsonDocument.Parse(System.IO.File.ReadAllText(path));
+                var root = doc.RootElement;
+                if (root.TryGetProperty("ip", out var ip) && root.TryGetProperty("op", out var op))
+                    return Math.Max(0, (int)(op.GetDouble() - ip.GetDouble()));
+            }
+            catch (System.Text.Json.JsonException)
+            {
+            }
+            catch (System.IO.IOException)
+            {
+            }
+            return 0;
+        }
         public int CurrentFrame { get; set; }
         public int RepeatCount { get; set; }
         public RepeatModes RepeatMode { get; set; }
