@@ -117,9 +117,29 @@ namespace Tizen.TV.FLUX.Component
             }
         }
 
-        /// <summary>The elements this one sizes: its shown children that are elements.</summary>
+        /// <summary>The children in the order they were added: a layout arranges them so, whichever is raised above the others.</summary>
+        private readonly List<View> addedOrder = new List<View>();
+
+        public override void Add(View child)
+        {
+            base.Add(child);
+            if (child != null && child.GetParent() == this)
+            {
+                addedOrder.Remove(child);
+                addedOrder.Add(child);
+            }
+        }
+
+        public override void Remove(View child)
+        {
+            base.Remove(child);
+            addedOrder.Remove(child);
+        }
+
+        /// <summary>The elements this one sizes: its shown children that are elements, in the order they were added.</summary>
         internal IEnumerable<ComponentBase> LayoutChildren(bool visibleOnly) =>
-            Children.OfType<ComponentBase>().Where(child => !visibleOnly || child.Visibility).ToArray();
+            Children.OfType<ComponentBase>().Where(child => !visibleOnly || child.Visibility)
+                .OrderBy(child => addedOrder.IndexOf(child) < 0 ? int.MaxValue : addedOrder.IndexOf(child)).ToArray();
 
         internal virtual void LayoutChildren()
         {
