@@ -344,19 +344,26 @@ namespace FrontEnd.Tests
             Assert.Equal(0, Vconf.SetString("rtc/db/comss/gpmurl/cobatest", server.Root));
             Assert.True(FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, 1));
 
-            var http = new HttpRequest();
-            var request = new RequestDataPackage { API = "/cobatest/rows", Parameter = new SortedDictionary<string, string> { { "vdlangcode", "en_US" } } };
-            string cacheKey = "rows-" + Guid.NewGuid().ToString("N");
-            string first = http.RequestData(request, RequestMethodType.GET, cacheKey).Result;
-            Assert.Equal("{\"rows\":[1,2,3]}", first);
-            string second = http.RequestData(request, RequestMethodType.GET_METHOD, cacheKey).Result;
-            Assert.Equal(first, second);
-            Assert.Equal(new[] { "", etag }, ifNoneMatch.ToArray());
+            try
+            {
+                var http = new HttpRequest();
+                var request = new RequestDataPackage { API = "/cobatest/rows", Parameter = new SortedDictionary<string, string> { { "vdlangcode", "en_US" } } };
+                string cacheKey = "rows-" + Guid.NewGuid().ToString("N");
+                string first = http.RequestData(request, RequestMethodType.GET, cacheKey).Result;
+                Assert.Equal("{\"rows\":[1,2,3]}", first);
+                string second = http.RequestData(request, RequestMethodType.GET_METHOD, cacheKey).Result;
+                Assert.Equal(first, second);
+                Assert.Equal(new[] { "", etag }, ifNoneMatch.ToArray());
 
-            // Without an agreed disclaimer a request that needs the terms is refused before it is sent.
-            Assert.True(FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, 0));
-            Assert.Throws<AggregateException>(() => http.RequestData(request, RequestMethodType.GET, cacheKey).Result);
-            Assert.Equal(2, ifNoneMatch.Count);
+                // Without an agreed disclaimer a request that needs the terms is refused before it is sent.
+                Assert.True(FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, 0));
+                Assert.Throws<AggregateException>(() => http.RequestData(request, RequestMethodType.GET, cacheKey).Result);
+                Assert.Equal(2, ifNoneMatch.Count);
+            }
+            finally
+            {
+                FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, 0);
+            }
         }
     }
 }

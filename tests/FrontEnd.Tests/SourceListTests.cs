@@ -54,10 +54,20 @@ namespace FrontEnd.Tests
         [Fact]
         public void SourceChangesOnlyToAConnectedSource()
         {
-            SourceList.ChangeSource(13);
-            SourceList.ChangeSourceWithUniqueKey((int)SourceType.USB, "/dev/sda1");
-            Assert.Throws<InvalidOperationException>(() => SourceList.ChangeSource(14));
-            Assert.Throws<InvalidOperationException>(() => SourceList.ChangeSourceWithUniqueKey((int)SourceType.USB, "/dev/sdb1"));
+            // The TV's current source, as the source service keeps it: watched again afterwards.
+            string current = System.IO.Path.Combine(Tizen.Applications.AppHost.DeviceRoot, "source", "current");
+            string watched = System.IO.File.ReadAllText(current);
+            try
+            {
+                SourceList.ChangeSource(13);
+                SourceList.ChangeSourceWithUniqueKey((int)SourceType.USB, "/dev/sda1");
+                Assert.Throws<InvalidOperationException>(() => SourceList.ChangeSource(14));
+                Assert.Throws<InvalidOperationException>(() => SourceList.ChangeSourceWithUniqueKey((int)SourceType.USB, "/dev/sdb1"));
+            }
+            finally
+            {
+                System.IO.File.WriteAllText(current, watched);
+            }
         }
 
         [Fact]
