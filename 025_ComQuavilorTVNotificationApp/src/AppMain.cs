@@ -4,12 +4,13 @@ using System.Linq;
 using Tizen.TV.FLUX;
 
 using Tizen.Applications;
-using Tizen.Applications.Notification;
 using Tizen.Applications.NotificationEventListener;
 
 namespace Com.Quavilor.TV.NotificationApp
 {
     using Tizen.NUI;
+    using TVKeyGrabModes = Tizen.TV.FLUX.TVKeyGrabModes;
+    using TVWindow = Tizen.TV.FLUX.TVWindow;
 
     using Com.Quavilor.TV.NotificationApp.Common;
 
@@ -564,6 +565,21 @@ namespace Com.Quavilor.TV.NotificationApp
             public const int Center = 2;
             public const int Setting = 3;
             public const int Background = 100;
+        }
+
+        /// <summary>The views' other names for the status values.</summary>
+        public static class Status
+        {
+            public const int Idle = StatusValue.None;
+            public const int Foreground = StatusValue.Banner;
+            public const int NotiBanner = StatusValue.Banner;
+            public const int NotiCenter = StatusValue.Center;
+            public const int Dialogue = StatusValue.Setting;
+        }
+
+        public static class AppState
+        {
+            public const int NONE = StatusValue.None;
         }
 
         /// <summary>

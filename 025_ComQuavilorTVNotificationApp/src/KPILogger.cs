@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Tizen.TV.Logger;
+using Com.Quavilor.TV.NotificationApp.Models;
 
 namespace Com.Quavilor.TV.NotificationApp
 {
@@ -299,7 +300,7 @@ namespace Com.Quavilor.TV.NotificationApp
             /// </summary>
             public static int GetDurationSec(NotificationView view)
             {
-                if (view == null || view.State == BaseComponents.InstanceState.Destroyed)
+                if (view == null || view.State == InstanceState.Destroyed)
                     return -1;
 
                 return GetDurationSec(view.creationTime);

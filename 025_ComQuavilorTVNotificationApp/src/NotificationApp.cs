@@ -216,7 +216,7 @@ namespace Com.Quavilor.TV.NotificationApp
             NotiLogger.Info("SendEvent");
             // The event is sent before the KPI log and the launch, so a failure in either of those
             // never stops it.
-            NotificationDataController.Instance.SendEvent(notification, (NotificationEventListener.UserEventType)pressedButtonIndex);
+            NotificationDataController.Instance.SendEvent(notification, (Tizen.Applications.NotificationEventListener.UserEventType)pressedButtonIndex);
 
             try
             {

@@ -1,5 +1,4 @@
 using Tizen.TV.NUI;
-using Tizen.TV.NUI.GUIComponents;
 
 namespace Com.Quavilor.TV.NotificationApp
 {

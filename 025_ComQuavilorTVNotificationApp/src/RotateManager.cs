@@ -62,7 +62,7 @@ namespace Com.Quavilor.TV.NotificationApp
             {
                 case SystemConfig.ProductType.TV:
                     {
-                        if (Config.system_info.GetCustomBoolean("com.quavilor/featureconf/display_rotator_supported"))
+                        if (Tizen.TV.System.Config.system_info.GetCustomBoolean("com.quavilor/featureconf/display_rotator_supported"))
                         {
                             Current = new TheSeroRotateManager();
                         }

@@ -21,6 +21,10 @@ public enum Aligns : int
     CenterRight = 6,
     BottomLeft = 7,
     BottomCenter = 8,
-    BottomRight = 9
+    BottomRight = 9,
+    // The callers' other names for the same alignments (End: the right side).
+    TopEnd = TopRight,
+    CenterEnd = CenterRight,
+    Bottom = BottomCenter
 }
 }

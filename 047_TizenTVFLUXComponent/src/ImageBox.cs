@@ -182,6 +182,7 @@ namespace Tizen.TV.FLUX.Component
             /// Loading is success.
             /// </summary>
             Ready = 1,
+            Succeed = Ready,
 
             /// <summary>
             /// Loading is failed.
@@ -858,7 +859,9 @@ namespace Tizen.TV.FLUX.Component
             /// It will be set applying clipping property as PixelArea Because clipping is not supported yet, so cropping may occur guard areas (white area).
             /// If you load an image whose aspect ratio is different from the original image, we recommend using this mode.
             /// </summary>
-            Crop = 2
+            Crop = 2,
+            CropToFit = Crop,
+            CenterCrop = Crop
         }
 
         /// <summary>

@@ -271,6 +271,11 @@ namespace Tizen.TV.FLUX.Component
             UnitSize = TVWindow.GetWindowUnitSize(Window.Instance);
             layer?.Add(this);
         }
+
+        public RootLayout(Layer layer, LayoutTypes type) : this(layer)
+        {
+            Type = type;
+        }
     }
 
     /// <summary>A disposable object of the toolkit that holds no view: Dispose(DisposeTypes) releases what it holds.</summary>

@@ -17,5 +17,17 @@ public enum LayoutTypes : int
     FlexH,
     Linear,
     Frame,
+    // The callers' other names for the same types: stacked top to bottom (FlexV), left to right (FlexH,
+    // Linear), or each element at its own place (Frame).
+    FlexVertical = FlexV,
+    Vertical = FlexV,
+    VerticalLinear = FlexV,
+    FlexHorizontal = FlexH,
+    Horizontal = Linear,
+    HorizontalLinear = Linear,
+    Absolute = Frame,
+    RelativeFixed = Frame,
+    RelativeLayout = Frame,
+    LayerPartialFull = Frame,
 }
 }

@@ -20,7 +20,12 @@ public enum ResizePolicyTypes : int
     Shared,
     MatchParent,
     Wrap,
-    FillToParent = MatchParent
+    FillToParent = MatchParent,
+    // The callers' other names for the same policies.
+    UnitFill = MatchParent,
+    ChildMatch = Wrap,
+    SizeRelative = Shared,
+    FitToUnitSize = Fixed
 }
 
 /// <summary>

@@ -645,7 +645,8 @@ namespace Tizen.TV.FLUX.Component
         public enum EventTypes
         {
             ButtonFocusChanged,
-            ButtonClicked
+            ButtonClicked,
+            Clicked = ButtonClicked
         };
         #endregion
 

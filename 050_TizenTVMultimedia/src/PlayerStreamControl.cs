@@ -45,6 +45,15 @@ namespace Tizen.TV.Multimedia
             }
 
             /// <summary>
+            /// Plays without this stream (set before prepare).
+            /// </summary>
+            public void Deactivate()
+            {
+                player.ValidatePlayerState(PlayerState.Idle);
+                Interop.NativePlayer.SetIniParam(player.Handle, (_streamType == StreamType.Audio ? "audio" : "video") + " stream deactivated = 1");
+            }
+
+            /// <summary>
             /// Allow to mix the audio of current stream with the audio of its alternative resource.
             /// </summary>
             /// <exception cref="InvalidOperationException">mix is set on Video</exception>

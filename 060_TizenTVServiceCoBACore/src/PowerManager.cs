@@ -210,7 +210,9 @@ namespace Tizen.TV.Service.CoBA.Core
             /// <summary> All ST systems are off, except Sound and AudioOut.</summary>
             Standby,
             /// <summary> All ST systems are off, including Sound and AudioOut.</summary>
-            Off
+            Off,
+            /// <summary> The name TTS callers use for On.</summary>
+            NORMAL = On
         }
     }
 }

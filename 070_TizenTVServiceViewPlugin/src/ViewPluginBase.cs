@@ -265,9 +265,9 @@ namespace Tizen.TV.Service.ViewPlugin
             return viewPlugin;
         }
 
-        public virtual NUI.Size2D UnfocusedSize()
+        public virtual global::Tizen.NUI.Size2D UnfocusedSize()
         {
-            NUI.Size2D unfocusedSize = new NUI.Size2D(0, 0);
+            global::Tizen.NUI.Size2D unfocusedSize = new global::Tizen.NUI.Size2D(0, 0);
             return unfocusedSize;
         }
 
@@ -281,12 +281,12 @@ namespace Tizen.TV.Service.ViewPlugin
         /// Focused and selected sizes default to the unfocused size, which is 0x0 unless
         /// overridden.
         /// </summary>
-        public virtual NUI.Size2D FocusedSize()
+        public virtual global::Tizen.NUI.Size2D FocusedSize()
         {
             return UnfocusedSize();
         }
 
-        public virtual NUI.Size2D SelectedSize()
+        public virtual global::Tizen.NUI.Size2D SelectedSize()
         {
             return UnfocusedSize();
         }

@@ -84,7 +84,7 @@ namespace Tizen.TV.Service.ViewPlugin
             MyView.Add(title);
 
             opacityAni = new PhysicsAnimation();
-            opacityAni.DefaultAlphaFunction = BuiltinFunctions.EaseOut;
+            opacityAni.DefaultAlphaFunction = new AlphaFunction(AlphaFunction.BuiltinFunctions.EaseOut);
 
             focusedAni = new PhysicsAnimation();
             // Focus scales the view up to 1.1 over 200 ms; unfocus scales it back to 1.0 over the
@@ -192,7 +192,7 @@ namespace Tizen.TV.Service.ViewPlugin
             MyView.BackgroundColor = Color.Red;
             {
                 // Restarts from the start when focus arrives during a running animation.
-                if (focusedAni.State == States.Playing)
+                if (focusedAni.State == Animation.States.Playing)
                 {
                     focusedAni.Stop();
                 }
@@ -207,7 +207,7 @@ namespace Tizen.TV.Service.ViewPlugin
             base.OnUnfocused(selected, notifyEvent);
             {
                 MyView.BackgroundColor = Color.White;
-                if (unFocusedAni.State == States.Playing)
+                if (unFocusedAni.State == Animation.States.Playing)
                 {
                     unFocusedAni.Stop();
                 }
@@ -221,7 +221,7 @@ namespace Tizen.TV.Service.ViewPlugin
             base.OnSelected();
             FSLogger.Debug("OnSelected " + this.ClassID + " - " + this.InstanceID + " ", "OnSelected", "/home/abuild/rpmbuild/BUILD/csapi-tv-service-viewplugin-0.0.1/Tizen.TV.Service.ViewPlugin/Tizen.TV.Service.ViewPlugin/ViewPlugins/ViewPluginImage.cs", 188);
             {
-                if (selectedAni.State == States.Playing)
+                if (selectedAni.State == Animation.States.Playing)
                 {
                     selectedAni.Stop();
                 }

@@ -3,7 +3,6 @@ using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.TV.NUI.GraphicsImpl;
 using Tizen.NUI;
 
 namespace Tizen.TV.Service.ViewPlugin

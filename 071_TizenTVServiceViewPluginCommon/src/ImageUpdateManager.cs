@@ -49,7 +49,7 @@ namespace Tizen.TV.Service.ViewPlugin.Common
             {
                 if (kvp.Value == null)
                 {
-                    throw new System.Exception("Current vpObj list is unexpectedly null!\nCurrnt URL = " + (kvp.Key ?? "Key is null") + "\nAll URL:\n" + GetErrorInfo());
+                    throw new global::System.Exception("Current vpObj list is unexpectedly null!\nCurrnt URL = " + (kvp.Key ?? "Key is null") + "\nAll URL:\n" + GetErrorInfo());
                 }
                 kvp.Value.Remove(entity);
                 if (kvp.Value.Count == 0)

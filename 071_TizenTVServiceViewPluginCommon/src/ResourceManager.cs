@@ -95,7 +95,7 @@ namespace Tizen.TV.Service.ViewPlugin.Common
                 rawPath.StartsWith("https:", StringComparison.InvariantCulture))
             {
                 FSLogger.Debug("Resolve Remote URL to Local Path");
-                var resolvedPath = pathHandler?.Invoke(rawPath, isNeedImageInfo : true);
+                var resolvedPath = pathHandler?.Invoke(rawPath, requestNotify : true);
                 if (string.IsNullOrWhiteSpace(resolvedPath))
                 {
                     pathErrorHandler?.Invoke(rawPath);

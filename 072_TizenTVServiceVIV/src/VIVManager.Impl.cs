@@ -133,7 +133,7 @@ namespace Tizen.TV.Service.VIV
 
         internal void LoadDll(string packageId, string path)
         {
-            FSLogger.Debug("DIRECTORY:" + System.IO.Directory.GetCurrentDirectory() + "        " + path);
+            FSLogger.Debug("DIRECTORY:" + global::System.IO.Directory.GetCurrentDirectory() + "        " + path);
             string[] paths = Directory.GetFiles(path, "VIV*.dll");
             foreach (string binDllPath in paths)
             {

@@ -7,7 +7,6 @@ using Newtonsoft.Json.Linq;
 using System.Globalization;
 
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.CoBA.ViewPlugIn;
 
 using System.IO;
 using Tizen.Applications;

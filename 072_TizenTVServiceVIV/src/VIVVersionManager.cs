@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.CoBA.ViewPlugIn;
 
 /**
  * @brief Define the function that return the ui component associated with the element

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.NUI.Components;
 using Tizen.TV.Application.Utility;
 using Tizen.TV.System;
 using Tizen.TV.Service.VIV.Voice;

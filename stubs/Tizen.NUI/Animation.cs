@@ -81,6 +81,11 @@ namespace Tizen.NUI
 
         public event EventHandler Finished;
 
+        /// <summary>The progress (0 to 1) at which ProgressReached is raised; 0 raises none.</summary>
+        public float ProgressNotification { get; set; }
+
+        public event EventHandler ProgressReached;
+
         public void AnimateTo(object target, string property, object destinationValue, AlphaFunction alphaFunction = null) => Add(target, property, destinationValue, false);
         public void AnimateTo(object target, string property, object destinationValue, int startTime, int endTime, AlphaFunction alphaFunction = null)
         {
@@ -124,6 +129,8 @@ namespace Tizen.NUI
             {
                 if (run != mine || State != States.Playing || disposed)
                     return;
+                if (ProgressNotification > 0)
+                    ProgressReached?.Invoke(this, EventArgs.Empty);
                 ApplyEnd();
                 State = States.Stopped;
                 if (EndAction == EndActions.Discard)

@@ -22,6 +22,7 @@ namespace Tizen.NUI
         public static readonly Color Green = new Color(0, 1, 0, 1);
         public static readonly Color Blue = new Color(0, 0, 1, 1);
         public static readonly Color Yellow = new Color(1, 1, 0, 1);
+        public static readonly Color Cyan = new Color(0, 1, 1, 1);
 
         public static implicit operator Vector4(Color c) => c == null ? null : new Vector4(c.R, c.G, c.B, c.A);
         public static implicit operator Color(Vector4 v) => v == null ? null : new Color(v.X, v.Y, v.Z, v.W);

@@ -34,6 +34,15 @@ namespace Tizen.NUI
 
         public Window Window => Window.Instance;
 
+        /// <summary>Runs the work on the main loop when it is next idle.</summary>
+        public bool AddIdle(Delegate func)
+        {
+            if (func == null)
+                return false;
+            Tizen.Applications.AppHost.Post(() => func.DynamicInvoke());
+            return true;
+        }
+
         public static Window GetDefaultWindow() => Window.Instance;
 
         private static readonly System.Collections.Generic.List<Assembly> registeredAssemblies = new System.Collections.Generic.List<Assembly>();

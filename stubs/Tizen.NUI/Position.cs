@@ -34,6 +34,8 @@ namespace Tizen.NUI
         // The same points under the toolkit's static names ("Position.ParentOriginCenter").
         public static Position ParentOriginCenter => Tizen.NUI.ParentOrigin.Center;
         public static Position PivotPointCenter => Tizen.NUI.PivotPoint.Center;
+        public static Position ParentOriginBottomCenter => Tizen.NUI.ParentOrigin.BottomCenter;
+        public static Position PivotPointBottomCenter => Tizen.NUI.PivotPoint.BottomCenter;
 
         public static implicit operator Vector3(Position p) => p == null ? null : new Vector3(p.X, p.Y, p.Z);
         public static implicit operator Position(Vector3 v) => v == null ? null : new Position(v.X, v.Y, v.Z);

@@ -1,5 +1,6 @@
 // Stand-in for the TV's key grab on a window (TVWindow, TVKeyGrabModes). There is one window and one
 // input here: a grab is kept on the window as a record that the program asked for the key.
+using System.Collections.Generic;
 using System;
 
 namespace Tizen.NUI
@@ -13,6 +14,21 @@ namespace Tizen.NUI
 
     public static class TVWindow
     {
+        private static readonly Dictionary<Window, IntPtr> handles = new Dictionary<Window, IntPtr>();
+
+        /// <summary>The native handle of the window (one per window, for a player's video window).</summary>
+        public static IntPtr GetWindowHandle(Window window)
+        {
+            if (window == null)
+                return IntPtr.Zero;
+            lock (handles)
+            {
+                if (!handles.TryGetValue(window, out var handle))
+                    handles[window] = handle = new IntPtr(0x1000 + handles.Count);
+                return handle;
+            }
+        }
+
         public static bool GrabKey(Window window, string keyName, TVKeyGrabModes mode)
         {
             if (window == null || string.IsNullOrEmpty(keyName))

@@ -8,7 +8,24 @@ using Tizen.NUI.BaseComponents;
 
 namespace Tizen.NUI
 {
-    public class Window : BaseHandle
+    public enum WindowType
+    {
+        Normal,
+        Notification,
+        Utility,
+        Dialog,
+    }
+
+    public enum NotificationLevel
+    {
+        None = -1,
+        Base = 10,
+        Medium = 20,
+        High = 30,
+        Top = 40,
+    }
+
+    public class Window : BaseHandle, Tizen.Multimedia.IWindowProvider
     {
         private static Window instance;
         internal readonly List<Layer> layers = new List<Layer>();
@@ -64,6 +81,50 @@ namespace Tizen.NUI
             KeyboardRepeatRate = rate;
             KeyboardRepeatDelay = delay;
             return true;
+        }
+
+        private readonly List<KeyValuePair<string, string>> auxiliaryHints = new List<KeyValuePair<string, string>>();
+
+        /// <summary>Adds a hint for the window manager; answers its id.</summary>
+        public uint AddAuxiliaryHint(string hint, string value)
+        {
+            auxiliaryHints.Add(new KeyValuePair<string, string>(hint, value));
+            return (uint)auxiliaryHints.Count - 1;
+        }
+
+        public bool SetAuxiliaryHintValue(uint id, string value)
+        {
+            if (id >= auxiliaryHints.Count)
+                return false;
+            auxiliaryHints[(int)id] = new KeyValuePair<string, string>(auxiliaryHints[(int)id].Key, value);
+            return true;
+        }
+
+        public string GetAuxiliaryHintValue(uint id) => id < auxiliaryHints.Count ? auxiliaryHints[(int)id].Value : "";
+
+        public bool AcceptsFocus { get; private set; } = true;
+        public void SetAcceptFocus(bool accept) => AcceptsFocus = accept;
+
+        public WindowType Type { get; set; } = WindowType.Normal;
+        public NotificationLevel NotificationLevel { get; private set; } = NotificationLevel.None;
+
+        /// <summary>The level of a Notification window; other windows have none.</summary>
+        public bool SetNotificationLevel(NotificationLevel level)
+        {
+            if (Type != WindowType.Notification && level != NotificationLevel.None)
+                return false;
+            NotificationLevel = level;
+            return true;
+        }
+
+        public Rectangle WindowPositionSize
+        {
+            get => new Rectangle(WindowPosition.X, WindowPosition.Y, WindowSize.Width, WindowSize.Height);
+            set
+            {
+                WindowPosition = new Position2D(value.X, value.Y);
+                WindowSize = new Size2D(value.Width, value.Height);
+            }
         }
 
         public void Show() => Visible = true;

@@ -124,10 +124,10 @@ namespace Com.Quavilor.TV.NotificationApp.Common
 
                 // An absent option keeps its default of true; an explicit value is forced to match
                 // the current allow-all setting.
-                if (data.GetValue("service_default_option") == null)
+                if (!data.ContainsKey("service_default_option"))
                 {
                     NotiLogger.Info("isallowed is null");
-                    data.Add("service_default_option", true);
+                    data["service_default_option"] = true;
                 }
                 else if (info.service_default_option != AllowAllNotifications)
                 {

@@ -695,7 +695,7 @@ namespace Com.Quavilor.TV.NotificationApp.UI
                     Text = notification.GetButtonText(i),
                     UnitSize = new UnitSize(44, 9),
                     MaximumUnitSize = new UnitSize(44, 9),
-                    LayoutParam = { Priority = 4 }
+                    LayoutParam = { Priority = (GravityPriorityValue)4 }
                 };
                 // Handlers are attached once per button here and detached in ClearButtons;
                 // text-only updates never re-register them.
@@ -740,8 +740,8 @@ namespace Com.Quavilor.TV.NotificationApp.UI
                 Name = "richLayout",
                 LayoutParam =
                 {
-                    WidthResizePolicy = Component.ResizePolicyTypes.UnitFill,
-                    HeightResizePolicy = Component.ResizePolicyTypes.ChildMatch,
+                    WidthResizePolicy = ResizePolicyTypes.UnitFill,
+                    HeightResizePolicy = ResizePolicyTypes.ChildMatch,
                     Padding = { Bottom = 2 },
                     ItemGap = 0
                 },
@@ -758,8 +758,8 @@ namespace Com.Quavilor.TV.NotificationApp.UI
                 Name = "textLayout",
                 LayoutParam =
                 {
-                    WidthResizePolicy = Component.ResizePolicyTypes.UnitFill,
-                    HeightResizePolicy = Component.ResizePolicyTypes.ChildMatch,
+                    WidthResizePolicy = ResizePolicyTypes.UnitFill,
+                    HeightResizePolicy = ResizePolicyTypes.ChildMatch,
                     Padding = { Bottom = 2 },
                     ItemGap = 0
                 },
@@ -774,8 +774,8 @@ namespace Com.Quavilor.TV.NotificationApp.UI
             {
                 LayoutParam =
                 {
-                    WidthResizePolicy = Component.ResizePolicyTypes.UnitFill,
-                    HeightResizePolicy = Component.ResizePolicyTypes.ChildMatch,
+                    WidthResizePolicy = ResizePolicyTypes.UnitFill,
+                    HeightResizePolicy = ResizePolicyTypes.ChildMatch,
                     Padding = { Bottom = 1 },
                     ItemGap = 1
                 },
@@ -791,8 +791,8 @@ namespace Com.Quavilor.TV.NotificationApp.UI
                 Name = "buttonLayout",
                 LayoutParam =
                 {
-                    WidthResizePolicy = Component.ResizePolicyTypes.UnitFill,
-                    HeightResizePolicy = Component.ResizePolicyTypes.ChildMatch,
+                    WidthResizePolicy = ResizePolicyTypes.UnitFill,
+                    HeightResizePolicy = ResizePolicyTypes.ChildMatch,
                     ItemGap = 1
                 },
             };

@@ -269,7 +269,7 @@ namespace Com.Quavilor.TV.NotificationApp.UI
                 if (showTimer == null)
                 {
                     // A new notification shows after 10 ms, otherwise after 400 ms.
-                    showTimer = new Timer(AppStatus.IsNewNotification ? 10 : 400);
+                    showTimer = new Timer(AppStatus.IsNewNotification ? 10u : 400u);
                     showTimer.Tick += OnShowTimer;
                 }
                 showTimer.Start();

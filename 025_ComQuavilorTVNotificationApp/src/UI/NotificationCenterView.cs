@@ -515,7 +515,7 @@ namespace Com.Quavilor.TV.NotificationApp.UI
                 PointSize = Constant.T24,
                 ThemeTextColorPreset = "CP_Info1100",
                 TextWeight = "QuavilorOneUI_400",
-                OverflowOption = OverflowOptions.Ellipsis,
+                OverflowOption = OverflowOption.Ellipsis,
             };
             noNotificationText.VerticalAlign = VerticalAlignment.Center;
 

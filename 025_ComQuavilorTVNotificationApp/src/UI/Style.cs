@@ -2,7 +2,6 @@ using System;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.Application.Utility;
-using Extensions = Tizen.TV.FLUX.Component.Extensions;
 
 namespace Com.Quavilor.TV.NotificationApp.UI
 {

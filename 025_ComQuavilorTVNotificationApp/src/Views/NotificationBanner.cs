@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.NUI.Binding;
-using Tizen.TV.System.Framework.Bixby;
 using Tizen.TV.FLUX.Component;
 
 using Tizen.Applications.NotificationEventListener;
@@ -552,7 +551,7 @@ namespace Com.Quavilor.TV.NotificationApp.Views
             // A rotation while a video is playing in the banner is not handled. The rotation
             // callback is dropped at once so later rotations do not repeat this, and the banner
             // closes.
-            if (isVideoPlaying && bannerView.contents.Video.PlayerState != Tizen.Multimedia.MediaPlayerState.Idle)
+            if (isVideoPlaying && bannerView.contents.Video.PlayerState != UI.Components.RichVideo.State.Stopped)
             {
                 NotiLogger.Error("unsupported spec. disconnect callback and hide the current notification");
                 RotateManager.Current.ScreenRotate -= OnSeroRotated;

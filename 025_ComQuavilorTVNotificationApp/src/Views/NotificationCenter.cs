@@ -403,7 +403,7 @@ namespace Com.Quavilor.TV.NotificationApp.Views
             // PortraitReveresed.
             if (SystemConfig.IsTheSero && view != null && !view.Visibility)
             {
-                if (e.state == RotateManager.RotationChangedState.Finished &&
+                if (e.state == RotateManager.RotationState.Stop &&
                     e.orientation != RotateManager.Orientation.Landscape &&
                     e.orientation != RotateManager.Orientation.PortraitReveresed)
                 {

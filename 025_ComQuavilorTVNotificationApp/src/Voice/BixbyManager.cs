@@ -95,7 +95,7 @@ namespace Com.Quavilor.TV.NotificationApp.Voice
             NotiLogger.Info("StateRequest");
             // The state reports "noticenter" only while the popup is showing; otherwise it reports
             // a single space.
-            e.ApplicationState = AppStatus.CurrentStatus == CurrentStatus.Popup ? notiCenter : " ";
+            e.ApplicationState = AppStatus.CurrentStatus == AppStatus.StatusValue.Center ? notiCenter : " ";
         }
 
         private static void OnOpenRequsted(object o, ActionRequestEventArgs e)

@@ -153,6 +153,8 @@ namespace Tizen.NUI.BaseComponents
 
         public ResizePolicyType WidthResizePolicy { get; set; } = ResizePolicyType.Fixed;
         public ResizePolicyType HeightResizePolicy { get; set; } = ResizePolicyType.Fixed;
+        /// <summary>The offset or factor that the SizeFixedOffsetFromParent / SizeRelativeToParent policies apply.</summary>
+        public Vector3 SizeModeFactor { get; set; }
 
         public event EventHandler Relayout;
 

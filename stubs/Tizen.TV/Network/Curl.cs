@@ -69,6 +69,22 @@ namespace Tizen.TV.Network.Curl
             value = new StringBuilder(Vconf("db/comss/duid"));
         }
 
+        [DllImport("/usr/lib/libcomss-api.so", EntryPoint = "comss_get_gpmurl")]
+        private static extern int comss_get_gpmurl(string serviceKey, out global::System.IntPtr url);
+
+        /// <summary>The full URL of a server API: the GPM server of its service (the path's first segment,
+        /// from ComSS), the path, then the parameters; "" when ComSS knows no server for it.</summary>
+        public static void GetUri(string api, string parameters, out StringBuilder uri)
+        {
+            uri = new StringBuilder();
+            if (comss_get_gpmurl(api.TrimStart('/').Split('/')[0], out global::System.IntPtr url) != 1 || url == global::System.IntPtr.Zero)
+            {
+                return;
+            }
+            uri.Append(Marshal.PtrToStringAnsi(url)).Append(api).Append(parameters);
+            Free(url);
+        }
+
         /// <summary>The device's access token header.</summary>
         public static void GetATokenValue(out StringBuilder header, out StringBuilder value)
         {

@@ -33,6 +33,19 @@ namespace Tizen.TV.Service.Sso
             return account.Length > 2 ? account[2].Trim() : "";
         }
 
+        public struct LoginInfo
+        {
+            public string LoginId;
+            public string Guid;
+        }
+
+        /// <summary>The signed-in account; 0 when someone is signed in, -1 (and an empty info) when nobody is.</summary>
+        public static int GetLoginInfo(out LoginInfo info)
+        {
+            info = new LoginInfo { LoginId = GetLoginUid(), Guid = GetGuid() };
+            return GetLoginStatus() != 0 ? 0 : -1;
+        }
+
         /// <summary>The signed-in account's guid, or an empty string.</summary>
         public static string GetGuid()
         {

@@ -196,8 +196,19 @@ namespace Tizen.Applications
         public ReceivedAppControl ReceivedAppControl { get; }
     }
 
+    public enum LowMemoryStatus
+    {
+        None = 0,
+        Normal = 1,
+        SoftWarning = 2,
+        HardWarning = 4,
+    }
+
     public class LowMemoryEventArgs : EventArgs
     {
+        public LowMemoryEventArgs() { }
+        public LowMemoryEventArgs(LowMemoryStatus status) { LowMemoryStatus = status; }
+        public LowMemoryStatus LowMemoryStatus { get; } = LowMemoryStatus.Normal;
     }
 
     public class LocaleChangedEventArgs : EventArgs

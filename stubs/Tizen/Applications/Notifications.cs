@@ -19,6 +19,13 @@ namespace Tizen.Applications.Notifications
         Third = 2,
     }
 
+    public enum ProgressCategory
+    {
+        Percent,
+        Time,
+        PendingBar,
+    }
+
     public class Notification : IDisposable
     {
         private readonly Dictionary<string, Bundle> extraData = new Dictionary<string, Bundle>();
@@ -34,6 +41,22 @@ namespace Tizen.Applications.Notifications
         public string Tag { get; set; }
         public bool IsOngoing { get; set; }
         public DateTime TimeStamp { get; set; }
+        public bool IsVisible { get; set; } = true;
+        public ProgressType Progress { get; set; }
+
+        public sealed class ProgressType
+        {
+            public ProgressType(ProgressCategory category, double current, double max)
+            {
+                Category = category;
+                ProgressCurrent = current;
+                ProgressMax = max;
+            }
+
+            public ProgressCategory Category { get; set; }
+            public double ProgressCurrent { get; set; }
+            public double ProgressMax { get; set; }
+        }
 
         public void AddStyle(StyleBase style)
         {
@@ -200,6 +223,11 @@ namespace Tizen.Applications.Notifications
             public int HideTimeout;
             public int DeleteTimeout;
             public List<ButtonRecord> Buttons = new List<ButtonRecord>();
+            public bool IsVisible = true;
+            public bool HasProgress;
+            public int ProgressCategory;
+            public double ProgressCurrent;
+            public double ProgressMax;
         }
 
         private static readonly JsonSerializerOptions Options = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
@@ -249,8 +277,15 @@ namespace Tizen.Applications.Notifications
             var r = new Record
             {
                 Id = id, AppId = appId, Tag = n.Tag, Title = n.Title, Content = n.Content, Icon = n.Icon, SubIcon = n.SubIcon,
-                IsOngoing = n.IsOngoing, TimeStamp = n.TimeStamp.Ticks,
+                IsOngoing = n.IsOngoing, TimeStamp = n.TimeStamp.Ticks, IsVisible = n.IsVisible,
             };
+            if (n.Progress != null)
+            {
+                r.HasProgress = true;
+                r.ProgressCategory = (int)n.Progress.Category;
+                r.ProgressCurrent = n.Progress.ProgressCurrent;
+                r.ProgressMax = n.Progress.ProgressMax;
+            }
             foreach (var key in n.ExtraDataKeys)
             {
                 var bundle = n.GetExtraData(key);
@@ -283,7 +318,8 @@ namespace Tizen.Applications.Notifications
             var n = new Notification
             {
                 PrivateId = r.Id, Tag = r.Tag, Title = r.Title, Content = r.Content, Icon = r.Icon, SubIcon = r.SubIcon,
-                IsOngoing = r.IsOngoing, TimeStamp = new DateTime(r.TimeStamp),
+                IsOngoing = r.IsOngoing, TimeStamp = new DateTime(r.TimeStamp), IsVisible = r.IsVisible,
+                Progress = r.HasProgress ? new Notification.ProgressType((ProgressCategory)r.ProgressCategory, r.ProgressCurrent, r.ProgressMax) : null,
             };
             foreach (var e in r.ExtraData)
                 n.SetExtraData(e.Key, ToBundle(e.Value));
@@ -297,6 +333,8 @@ namespace Tizen.Applications.Notifications
             }
             return n;
         }
+
+        internal static AppControl ToAppControl(AppControlRecord r) => FromRecord(r);
 
         private static AppControl FromRecord(AppControlRecord r)
         {

@@ -33,6 +33,28 @@ namespace Tizen.Multimedia
         ErrorClass = -0x01940000,
     }
 
+    public class PlayerErrorOccurredEventArgs : EventArgs
+    {
+        public PlayerErrorOccurredEventArgs(PlayerErrorCode error) { Error = error; }
+        public PlayerErrorCode Error { get; }
+    }
+
+    /// <summary>A window that a player can show its video in (the UI toolkit's window implements it).</summary>
+    public interface IWindowProvider
+    {
+    }
+
+    /// <summary>The display of a player's video: a window.</summary>
+    public class Display
+    {
+        public Display(IWindowProvider window)
+        {
+            Window = window ?? throw new ArgumentNullException(nameof(window));
+        }
+
+        public IWindowProvider Window { get; }
+    }
+
     public abstract class MediaSource
     {
     }
@@ -81,6 +103,15 @@ namespace Tizen.Multimedia
         {
             Handle = Marshal.AllocHGlobal(IntPtr.Size);
         }
+
+        /// <summary>Where the video is shown (a window).</summary>
+        public Display Display { get; set; }
+        /// <summary>Whether the playing starts again at the end.</summary>
+        public bool IsLooping { get; set; }
+        public bool Muted { get; set; }
+
+        /// <summary>Raised when the playing fails after it was prepared.</summary>
+        public event EventHandler<PlayerErrorOccurredEventArgs> ErrorOccurred;
 
         /// <summary>The native player handle.</summary>
         public IntPtr Handle { get; private set; }

@@ -28,6 +28,11 @@ namespace Tizen.Uix.Tts
         public State Current { get; internal set; }
     }
 
+    public class UtteranceEventArgs : EventArgs
+    {
+        public int UtteranceId { get; internal set; }
+    }
+
     public class TtsClient : IDisposable
     {
         private readonly List<string> queued = new List<string>();
@@ -37,6 +42,8 @@ namespace Tizen.Uix.Tts
         public Mode CurrentMode { get; set; } = Mode.Default;
 
         public event EventHandler<StateChangedEventArgs> StateChanged;
+        public event EventHandler<UtteranceEventArgs> UtteranceStarted;
+        public event EventHandler<UtteranceEventArgs> UtteranceCompleted;
 
         public void Prepare() => SetState(State.Ready);
 
@@ -60,8 +67,13 @@ namespace Tizen.Uix.Tts
             if (CurrentState != State.Ready && CurrentState != State.Paused)
                 throw new InvalidOperationException("the tts client is not ready");
             SetState(State.Playing);
+            int id = lastUtterance - queued.Count;
             foreach (var text in queued)
+            {
+                UtteranceStarted?.Invoke(this, new UtteranceEventArgs { UtteranceId = ++id });
                 Console.Error.WriteLine("tts: " + text);
+                UtteranceCompleted?.Invoke(this, new UtteranceEventArgs { UtteranceId = id });
+            }
             queued.Clear();
             SetState(State.Ready);
         }

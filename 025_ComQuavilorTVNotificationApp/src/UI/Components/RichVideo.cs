@@ -1,7 +1,6 @@
 using Com.Quavilor.TV.NotificationApp.Interfaces;
 using Com.Quavilor.TV.NotificationApp.Models;
 using Com.Quavilor.TV.NotificationApp.UI;
-using Com.Quavilor.TV.NotificationApp.Utils;
 using Com.Quavilor.TV.NotificationApp.Video;
 using System;
 using System.Threading;
@@ -14,6 +13,7 @@ using static Com.Quavilor.TV.NotificationApp.Models.NotificationInfo;
 using static Tizen.NUI.Timer;
 using FVC = Tizen.TV.FLUX.Component;
 using Timer = Tizen.NUI.Timer;
+using TVWindow = Tizen.NUI.TVWindow;
 
 namespace Com.Quavilor.TV.NotificationApp.UI.Components
 {
@@ -134,7 +134,7 @@ namespace Com.Quavilor.TV.NotificationApp.UI.Components
             if (loadingCircle != null)
             {
                 loadingCircle.Hide();
-                FVC.Extensions.UnparentAndDispose(loadingCircle);
+                Extensions.UnparentAndDispose(loadingCircle);
                 loadingCircle = null;
             }
                 
@@ -347,8 +347,8 @@ namespace Com.Quavilor.TV.NotificationApp.UI.Components
             if (thumbnailView == null)
                 return;
             NotiLogger.Info("remove thumnail");
-            thumbnailView.ResourcesLoaded -= OnThumbnailImageLoad;
-            FVC.Extensions.UnparentAndDispose(thumbnailView);
+            thumbnailView.ResourceReady -= OnThumbnailImageLoad;
+            Extensions.UnparentAndDispose(thumbnailView);
             thumbnailView = null;
         }
 
@@ -435,9 +435,9 @@ namespace Com.Quavilor.TV.NotificationApp.UI.Components
             if (loadingCircle == null || loadingCirclLayout == null)
                 return;
             loadingCircle.Hide();
-            FVC.Extensions.UnparentAndDispose(loadingCircle);
+            Extensions.UnparentAndDispose(loadingCircle);
             loadingCircle = null;
-            FVC.Extensions.UnparentAndDispose(loadingCirclLayout);
+            Extensions.UnparentAndDispose(loadingCirclLayout);
             loadingCirclLayout = null;
         }
 
