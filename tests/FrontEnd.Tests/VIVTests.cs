@@ -18,12 +18,16 @@ namespace FrontEnd.Tests
     /// The VIV manager (072) with the clock plug-in (082) installed in the apps folder as
     /// com.quavilor.tv.coba.clock (shared/res/VIVClock.dll, metadata support-viv-plugin=true).
     /// </summary>
-    public class VIVTests
+    public class VIVTests : IDisposable
     {
+        public void Dispose() => CoBAHost.Stop();
+
         private static readonly string[] Sections = { "1st", "2nd", "3rd", "4th" };
 
         private static ViewPlugin CreateClock(View parent)
         {
+            // As the host (001) does: CoBA.Initialize, then VIV.Initiailize.
+            CoBAHost.Start();
             VIV.Initiailize(TestHost.PackageId);
             return VIVManager.GetInstance().Create(parent, JObject.Parse(
                 "{\"vivObj\":\"VIVClock\",\"id\":\"clock\",\"position\":\"0,0,1,1\",\"mode\":\"clock_simple\"}"));
