@@ -25,78 +25,8 @@ namespace FrontEnd.Tests
         private const string IotTag = "com.quavilor.notification.iot";
         private static readonly string SharedDir = Tizen.System.PlatformConfig.GetEnv("TZ_USER_SHARE") + "/.notification";
 
-        /// <summary>One run of the service's program, driven line by line.</summary>
-        private sealed class ServiceRun : IDisposable
-        {
-            private readonly Process process;
-            private readonly BlockingCollection<string> output = new BlockingCollection<string>();
-            public readonly List<string> Seen = new List<string>();
-            private readonly ConcurrentQueue<string> log = new ConcurrentQueue<string>();
-            private bool disposed;
-
-            public ServiceRun()
-            {
-                var start = new ProcessStartInfo("dotnet", Path.Combine(AppHost.PackageRoot(ServiceId), "bin", "Com.Quavilor.TV.NotificationServiceApp.dll"))
-                {
-                    RedirectStandardInput = true,
-                    RedirectStandardOutput = true,
-                    RedirectStandardError = true,
-                };
-                start.Environment["TV_ROOT"] = AppHost.TvRoot;
-                process = Process.Start(start);
-                process.OutputDataReceived += (s, e) => { if (e.Data != null) output.Add(e.Data); };
-                process.ErrorDataReceived += (s, e) => { if (e.Data != null) log.Enqueue(e.Data); };
-                process.BeginOutputReadLine();
-                process.BeginErrorReadLine();
-            }
-
-            public void Send(string line) => process.StandardInput.WriteLine(line);
-
-            /// <summary>The next printed line that holds the text.</summary>
-            public string Expect(string text, int timeoutMs = 30000)
-            {
-                var until = DateTime.UtcNow.AddMilliseconds(timeoutMs);
-                while (output.TryTake(out var line, Math.Max(0, (int)(until - DateTime.UtcNow).TotalMilliseconds)))
-                {
-                    Seen.Add(line);
-                    if (line.Contains(text))
-                        return line;
-                }
-                throw new Xunit.Sdk.XunitException("no line with \"" + text + "\"; printed:\n" + string.Join("\n", Seen) +
-                    "\nlast log lines:\n" + string.Join("\n", log.Skip(Math.Max(0, log.Count - 20))));
-            }
-
-            /// <summary>Waits for the program to end; true if it ended in time.</summary>
-            public bool WaitForExit(int timeoutMs)
-            {
-                bool exited = process.WaitForExit(timeoutMs);
-                if (exited)
-                    process.WaitForExit();
-                while (output.TryTake(out var line))
-                    Seen.Add(line);
-                return exited;
-            }
-
-            public void Dispose()
-            {
-                if (disposed)
-                    return;
-                disposed = true;
-                if (!process.HasExited)
-                {
-                    try
-                    {
-                        Send("quit");
-                    }
-                    catch (IOException)
-                    {
-                    }
-                    if (!WaitForExit(30000))
-                        process.Kill();
-                }
-                process.Dispose();
-            }
-        }
+        /// <summary>The service's program, started from the apps folder.</summary>
+        private static ProgramRun StartService() => new ProgramRun(ServiceId, "Com.Quavilor.TV.NotificationServiceApp.dll");
 
         private static string Push(string payload) => "push " + payload;
 
@@ -151,7 +81,7 @@ namespace FrontEnd.Tests
 
                 string id = Guid.NewGuid().ToString("N");
                 string tag = "com.example.news" + id;
-                using (var run = new ServiceRun())
+                using (var run = StartService())
                 {
                     run.Send(Push(ServiceMessage("notification", "{\"service_info\":{\"service_id\":\"com.example.news\"},\"message_id\":\"" + id +
                         "\",\"title\":\"Breaking\",\"message\":\"Something happened\",\"main_image\":\"http://127.0.0.1:" + port +
@@ -169,7 +99,7 @@ namespace FrontEnd.Tests
         [Fact]
         public void SmartThingsMessagePostsOnlyWhiteListedCodesWithTheDeviceIcon()
         {
-            using (var run = new ServiceRun())
+            using (var run = StartService())
             {
                 run.Send(Push(IotMessage("door_unlocked", "Front door", "oic.d.smartlock", "The door was unlocked")));
                 run.Send("wait 500");
@@ -195,7 +125,7 @@ namespace FrontEnd.Tests
                 foreach (int version in new[] { 5, 0 })
                 {
                     File.WriteAllText(serverList, "{\"version\":" + version + ",\"allowed_code_list\":[\"pet_feeder_empty\"],\"remindable_code_list\":[]}");
-                    using (var run = new ServiceRun())
+                    using (var run = StartService())
                     {
                         run.Send(Push(IotMessage("pet_feeder_empty", "Feeder", "oic.d.feeder", "The feeder is empty")));
                         run.Send("wait 500");
@@ -220,7 +150,7 @@ namespace FrontEnd.Tests
             string tag = IotTag + "dryer_finished";
             string remind = "appcontrol " + AppControlOperations.Default + " KEY_NOTIFICATION_REMIND_REQUESTED=" + tag;
             string message = Push(IotMessage("dryer_finished", "Dryer", "oic.d.dryer", "Drying is done"));
-            using (var run = new ServiceRun())
+            using (var run = StartService())
             {
                 run.Send(message);
                 run.Expect("tag=" + tag + " ");
@@ -279,7 +209,7 @@ namespace FrontEnd.Tests
             try
             {
                 Assert.Equal(0, SystemSettings.SetValueInt(SystemSettingsKey.System_DefaultDisclaimerAgree, 1));
-                using (var run = new ServiceRun())
+                using (var run = StartService())
                 {
                     run.Send("appcontrol " + AppControlOperations.Default + " appid=" + one);
                     run.Send("wait 300");
@@ -287,7 +217,7 @@ namespace FrontEnd.Tests
                 Assert.Equal("News", ServiceName(one));
                 Assert.Null(ServiceName(other));
 
-                using (var run = new ServiceRun())
+                using (var run = StartService())
                 {
                     run.Send("appcontrol " + AppControlOperations.Default + " cmd=scan_package_info");
                     run.Send("wait 300");
@@ -311,7 +241,7 @@ namespace FrontEnd.Tests
         public void DataControlProviderAnswersGetAddAndRemoveFromTheServiceDb()
         {
             string id = "org.tests.dc" + Guid.NewGuid().ToString("N");
-            using (var run = new ServiceRun())
+            using (var run = StartService())
             {
                 run.Send("datacontrol _SERVICE_ID_ add service_id " + id);
                 Assert.EndsWith(": result=True", run.Expect("datacontrol _SERVICE_ID_ add service_id " + id + ":"));
@@ -338,7 +268,7 @@ namespace FrontEnd.Tests
         [Fact]
         public void ActionMessagesAndTuneDeeplinkAppControlsEndInTheirLaunchRequest()
         {
-            using (var run = new ServiceRun())
+            using (var run = StartService())
             {
                 run.Send(Push(ServiceMessage("action", "{\"action_type\":\"launch\",\"launch_info\":{\"launch_appid\":\"com.example.weather\"," +
                     "\"launch_params\":{\"launch_uri\":\"weather://today\",\"launch_args\":[{\"key\":\"city\",\"value\":\"Seoul\"}]}}}")));
@@ -356,7 +286,7 @@ namespace FrontEnd.Tests
         public void FactoryResetDeletesEveryNotificationAndTheSharedFiles()
         {
             string id = Guid.NewGuid().ToString("N");
-            using (var run = new ServiceRun())
+            using (var run = StartService())
             {
                 run.Send(Push(ServiceMessage("notification", "{\"message_id\":\"" + id + "\",\"title\":\"Before\",\"message\":\"reset\"}")));
                 run.Expect("notification posted: tag=" + id + " ");
@@ -364,7 +294,7 @@ namespace FrontEnd.Tests
             File.WriteAllText(Path.Combine(SharedDir, "left-over"), "x");
             Assert.Equal(0, SystemSettings.SetValueInt(SystemSettingsKey.FactoryResetUnderProcessing, 0));
 
-            using (var run = new ServiceRun())
+            using (var run = StartService())
                 run.Expect("notifications deleted: all");
 
             Assert.DoesNotContain(NotificationEventListenerTags(), t => t == id);
@@ -377,7 +307,7 @@ namespace FrontEnd.Tests
         public void ServiceExitsByItselfOnceNoWorkIsPending()
         {
             string id = Guid.NewGuid().ToString("N");
-            using (var run = new ServiceRun())
+            using (var run = StartService())
             {
                 var clock = Stopwatch.StartNew();
                 run.Send(Push(ServiceMessage("notification", "{\"message_id\":\"" + id + "\",\"title\":\"Last\",\"message\":\"work\"}")));

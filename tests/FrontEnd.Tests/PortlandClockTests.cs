@@ -22,60 +22,15 @@ namespace FrontEnd.Tests
     {
         private const string ClockId = "com.quavilor.tv.portlandclock";
 
-        /// <summary>One run of the clock's program, driven line by line.</summary>
-        private sealed class ClockRun : IDisposable
+        /// <summary>The texts of the labels that "dump" prints (hours first, then minutes).</summary>
+        private static string[] DumpLabels(ProgramRun run)
         {
-            private readonly Process process;
-            private readonly BlockingCollection<string> output = new BlockingCollection<string>();
-            public readonly ConcurrentQueue<string> Log = new ConcurrentQueue<string>();
-
-            public ClockRun()
-            {
-                var start = new ProcessStartInfo("dotnet", Path.Combine(AppHost.PackageRoot(ClockId), "bin", "Tizen.Tv.App.PortlandClock.dll"))
-                {
-                    RedirectStandardInput = true,
-                    RedirectStandardOutput = true,
-                    RedirectStandardError = true,
-                };
-                start.Environment["TV_ROOT"] = AppHost.TvRoot;
-                process = Process.Start(start);
-                process.OutputDataReceived += (s, e) => { if (e.Data != null) output.Add(e.Data); };
-                process.ErrorDataReceived += (s, e) => { if (e.Data != null) Log.Enqueue(e.Data); };
-                process.BeginOutputReadLine();
-                process.BeginErrorReadLine();
-            }
-
-            public void Send(string line) => process.StandardInput.WriteLine(line);
-
-            /// <summary>The texts of the labels that "dump" prints (hours first, then minutes).</summary>
-            public string[] DumpLabels()
-            {
-                Send("dump");
-                var texts = new List<string>();
-                while (texts.Count < 2 && output.TryTake(out var line, 30000))
-                    if (line.TrimStart().StartsWith("TextLabel "))
-                        texts.Add(line.Substring(line.IndexOf("text=\"") + 6).TrimEnd('"'));
-                return texts.ToArray();
-            }
-
-            public bool WaitForExit(int timeoutMs) => process.WaitForExit(timeoutMs) && process.WaitForExit(timeoutMs);
-
-            public void Dispose()
-            {
-                if (!process.HasExited)
-                {
-                    try
-                    {
-                        Send("quit");
-                    }
-                    catch (IOException)
-                    {
-                    }
-                    if (!process.WaitForExit(30000))
-                        process.Kill();
-                }
-                process.Dispose();
-            }
+            run.Send("dump");
+            var texts = new List<string>();
+            while (texts.Count < 2 && run.TryReadLine(out var line, 30000))
+                if (line.TrimStart().StartsWith("TextLabel "))
+                    texts.Add(line.Substring(line.IndexOf("text=\"") + 6).TrimEnd('"'));
+            return texts.ToArray();
         }
 
         private static string[] Shown(DateTime time) => new[] { time.Hour.ToString("D2"), time.Minute.ToString("D2") };
@@ -86,10 +41,10 @@ namespace FrontEnd.Tests
         [Fact]
         public void ClockShowsTheMachinesHoursAndMinutes()
         {
-            using (var run = new ClockRun())
+            using (var run = new ProgramRun(ClockId, "Tizen.Tv.App.PortlandClock.dll"))
             {
                 var before = DateTime.Now;
-                string[] labels = run.DumpLabels();
+                string[] labels = DumpLabels(run);
                 var after = DateTime.Now;
                 Assert.True(labels.SequenceEqual(Shown(before)) || labels.SequenceEqual(Shown(after)),
                     "shown: " + string.Join(":", labels) + ", machine: " + after.ToString("HH:mm"));
@@ -127,9 +82,9 @@ namespace FrontEnd.Tests
         {
             string lastInput = Path.Combine(AppHost.DeviceRoot, "screensaver", "last_input");
             File.Delete(lastInput);
-            using (var run = new ClockRun())
+            using (var run = new ProgramRun(ClockId, "Tizen.Tv.App.PortlandClock.dll"))
             {
-                Assert.Equal(2, run.DumpLabels().Length);
+                Assert.Equal(2, DumpLabels(run).Length);
                 run.Send("pause");
                 Assert.True(run.WaitForExit(10000), "the clock still runs after pause");
                 Assert.Contains(run.Log, line => line.Contains("Clock is Deactivated"));
