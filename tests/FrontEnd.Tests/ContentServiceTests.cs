@@ -10,11 +10,14 @@ namespace FrontEnd.Tests
         /// <summary>Runs the main loop (where port messages arrive) until Quit or the timeout.</summary>
         private static void RunLoop(Action started, int timeoutMs = 5000)
         {
+            int timeout = 0;
             AppHost.RunLoop(() =>
             {
-                AppHost.AddTimer(timeoutMs, AppHost.Quit);
+                timeout = AppHost.AddTimer(timeoutMs, AppHost.Quit);
                 started();
             });
+            // Ended sooner: its timeout must not end a later test's loop.
+            AppHost.CancelTimer(timeout);
         }
 
         [Fact]
