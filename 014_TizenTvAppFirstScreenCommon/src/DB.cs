@@ -65,7 +65,7 @@ namespace Tizen.Tv.App.FirstScreen.Common
 
             try
             {
-                var create = new System.IO.DirectoryInfo(PATH_DATA);
+                var create = new global::System.IO.DirectoryInfo(PATH_DATA);
                 if (!create.Exists)
                     create.Create();
             }

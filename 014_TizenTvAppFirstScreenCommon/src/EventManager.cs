@@ -57,7 +57,7 @@ namespace Tizen.Tv.App.FirstScreen.Common
         {
             // The wrapper ignores its argument and calls callback with the captured obj, so the
             // same value reaches the callback.
-            FSEventManager.Send<T>(o => { callback(obj); }, obj, priority, memberName, sourceFilePath, sourceLineNumber);
+            FSEventManager.Send<T>(o => { callback(obj); }, obj, (FSEventManager.Priority)priority, memberName, sourceFilePath, sourceLineNumber);
         }
     }
 }

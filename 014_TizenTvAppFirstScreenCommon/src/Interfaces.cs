@@ -1,3 +1,5 @@
+using Tizen.TV.Service.CoBA.Core;
+
 namespace Tizen.Tv.App.FirstScreen.Common
 {
     public enum LogLevel

@@ -24,10 +24,10 @@ namespace Tizen.Tv.App.FirstScreen.Common
                 parent = logger;
             }
 
-            public void Print(LogLevel level, string tag, string s, string memberName, string sourceFilePath, int sourceLineNumber, int threadId,
+            public void Print(Tizen.TV.Service.CoBA.Common.LogLevel level, string tag, string s, string memberName, string sourceFilePath, int sourceLineNumber, int threadId,
                  long time)
             {
-                parent.Print(level, s, memberName, sourceFilePath, sourceLineNumber, threadId, time);
+                parent.Print((LogLevel)level, s, memberName, sourceFilePath, sourceLineNumber, threadId, time);
             }
         }
 

@@ -6,12 +6,7 @@ using Newtonsoft.Json.Linq;
 using Tizen.NUI;
 using System.Runtime.ExceptionServices;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.NUI.TV;
-using Tizen.TV.UIControls.NUI;
-using Tizen.TV.UIControls.NUI.EvasObject;
-using CobaNUIHelper.NUIExport;
 using Tizen.TV.UIFW.UIConfig;
-using ResourceGUI;
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI
 {
@@ -41,6 +36,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
         public static readonly string RESOURCE_LOGIC_DLL = "ResourceGUI.dll";
         public static readonly string TEXT_RESOURCE_DLL = "TextResourcePresentation.dll";
+        public static readonly string TEXT_RESOURCE_LOCAL_DLL = "TextResourcePresentation.resources.dll";
 
         /// <summary>
         /// Static initializers run in text order, so this runs after SHARED_LIB_PATH has already

@@ -44,6 +44,27 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 			NumberOfEpisodes,			 
 			MoreOption,         
 			MoreOptionWithExclamation, 
+			GROUP,
+			Items,
+			MainMenu,
+			MenuList,
+			TotalListTag,
+			SingleTag,
+			MoveStart,
+			MoveFinish,
+			MoveCancel,
+			MoveInserted,
+			MoveLeftFixed,
+			MoveRightFixed,
+			MoveUpDownArea,
+			FocusBtnTts,
+			TurnsLastBtnTts,
+			FollowContent,
+			Program,
+			Row,
+			RowCount,
+			Ch,
+			Dim,
 		}
 
 		/// <summary>
@@ -164,6 +185,69 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 				case TextType.MoreOptionWithExclamation:
 					stringID = "TV_SID_AMBIENT_CAOCT_PRESS_UP_VIEW_INFO";
 					break;
+				case TextType.GROUP:
+					stringID = "TV_SID_EDEN_MIX_GROUP";
+					break;
+				case TextType.Items:
+					stringID = "COM_SID_MIX_ITEMS";
+					break;
+				case TextType.MainMenu:
+					stringID = "COM_SID_MAIN_MENU";
+					break;
+				case TextType.MenuList:
+					stringID = "COM_SID_MENU_LIST";
+					break;
+				case TextType.TotalListTag:
+					stringID = "COM_SID_MIX_LIST_TOTAL_ITEMS";
+					break;
+				case TextType.SingleTag:
+					stringID = "COM_SID_LIST_1_ITEM";
+					break;
+				case TextType.MoveStart:
+					stringID = "TV_SID_EDEN_MIX_MOVE_START";
+					break;
+				case TextType.MoveFinish:
+					stringID = "TV_SID_EDEN_MOVE_COMPLETED";
+					break;
+				case TextType.MoveCancel:
+					stringID = "TV_SID_EDEN_MOVE_CANCELED";
+					break;
+				case TextType.MoveInserted:
+					stringID = "TV_SID_EDEN_MIX_MIX_MOVE_INSERTED";
+					break;
+				case TextType.MoveLeftFixed:
+					stringID = "TV_SID_EDEN_MIX_CANNOT_MOVE_LEFT";
+					break;
+				case TextType.MoveRightFixed:
+					stringID = "TV_SID_EDEN_MIX_CANNOT_MOVE_RIGHT";
+					break;
+				case TextType.MoveUpDownArea:
+					stringID = "TV_SID_EDEN_MIX_MIX_MIX_NOW_BETWEEN";
+					break;
+				case TextType.FocusBtnTts:
+					stringID = "TV_SID_EDEN_PRESS_SELECT_TO_FOCUS";
+					break;
+				case TextType.TurnsLastBtnTts:
+					stringID = "TV_SID_EDEN_TURNS_TO_LAST_CONTENT";
+					break;
+				case TextType.FollowContent:
+					stringID = "TV_SID_EDEN_FOLLOWING_CONTENT";
+					break;
+				case TextType.Program:
+					stringID = "TV_SID_EDEN_MIX_PROGRAM";
+					break;
+				case TextType.Row:
+					stringID = "COM_SID_ROW";
+					break;
+				case TextType.RowCount:
+					stringID = "COM_SID_MIX_OF_MIX";
+					break;
+				case TextType.Ch:
+					stringID = "COM_SID_CHANNEL";
+					break;
+				case TextType.Dim:
+					stringID = "COM_SID_DIMMED";
+					break;
 				// Values outside the enum, such as a cast integer, fall back to a placeholder ID
 				// and are logged.
 				default:
@@ -222,33 +306,5 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 				FSLogger.Error(e);
 			}
 		}
-	}
-
-	internal static class Globals
-	{
-		public static readonly string PACKAGE_ID = "com.quavilor.tv.coba.edenview";
-
-		private static string basePath = null;
-		public static string BASE_PATH
-		{
-			get
-			{
-				// The path is fetched once and cached; a null result is fetched again on the next
-				// read.
-				if(basePath == null)
-				{
-					basePath = PackageManagerAgent.GetInstance().Path(PACKAGE_ID);
-					FSLogger.Debug("[" + PACKAGE_ID + "] Base Path : [" + basePath + "]");
-				}
-				return basePath;
-			}
-		}
-
-		/// <summary>
-		/// Reading BASE_PATH here queries the package manager during static initialization, which
-		/// caches the base path at that moment.
-		/// </summary>
-		public static readonly string SHARED_LIB_PATH = BASE_PATH + "/shared/res/";
-		public static readonly string TEXT_RESOURCE_LOCAL_DLL = "TextResourcePresentation.resources.dll";
 	}
 }

@@ -2,16 +2,16 @@ using System;
 
 namespace Tizen.TV.Service.CoBA.Common
 {
-    internal static class Ext
+    public static class Ext
     {
         /// <summary>
-        /// Returns null once the target has been collected.
+        /// Returns null if the target has been collected, so callers must check on every call.
         /// </summary>
-        public static T Get<T>(this WeakReference<T> reference)
-            where T : class
+        public static T Get<T>(this WeakReference<T> reference) where T : class
         {
-            reference.TryGetTarget(out T target);
-            return target;
+            var target = default(T);
+            
+            return reference.TryGetTarget(out target) ? target : null;
         }
     }
 }

@@ -1,12 +1,14 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using Tizen.Uix.VoiceControl;
+using Logger = Tizen.TV.Service.CoBA.Common.FSLogger;
 
 namespace Tizen.TV.Service.CoBA.Common
 {
     /// <summary>
-    /// The culture voice commands are registered in: the menu language when the voice service supports
-    /// it, else the nearest one it does (es_MX to es_ES, pt_PT to pt_BR, fr_CA to fr_FR, else en_US).
+    /// Reads the voice-control language list once, when the singleton is constructed, and
+    /// initializes the client first if it is in neither the Initialized nor the Ready state.
     /// </summary>
     public sealed class VoiceLocale : Singleton<VoiceLocale>
     {
@@ -17,22 +19,29 @@ namespace Tizen.TV.Service.CoBA.Common
             if (VoiceControlClient.State != Tizen.Uix.VoiceControl.State.Initialized
                 && VoiceControlClient.State != Tizen.Uix.VoiceControl.State.Ready)
             {
-                FSLogger.Debug("Voice Service isn't intialized. Try to init.");
+                Logger.Debug("Voice Service isn't intialized. Try to init.");
                 VoiceControlClient.Initialize();
             }
 
             foreach (string language in VoiceControlClient.GetSupportedLanguages())
             {
+                Logger.Debug("Voice Service Supported Language: " + language);
                 SupportedLanguageList.Add(language);
             }
-            FSLogger.Debug($"Voice Service Supported Language Count: {SupportedLanguageList.Count}");
+            Logger.Debug($"Voice Service Supported Language Count: {SupportedLanguageList.Count}");
         }
 
+        /// <summary>
+        /// Maps the menu language to a voice language. Example: "fr_CA" is kept if supported,
+        /// otherwise it becomes "fr_FR". Any other unsupported value becomes "en_US".
+        /// </summary>
         public CultureInfo CurrentCultureInfo()
         {
             string language;
             FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.MenuLanguage, out language);
-            // Only the "xx_YY" part is compared.
+            Logger.Debug("Current Menu Lagnuage: " + language);
+            // Only the first five characters are compared, the "xx_YY" form; any longer value is
+            // cut to that length.
             if (language.Length > 5)
             {
                 language = language.Substring(0, 5);
@@ -40,6 +49,7 @@ namespace Tizen.TV.Service.CoBA.Common
 
             if (!SupportedLanguageList.Contains(language))
             {
+                Logger.Debug(language + " is NOT supported in Voice Service.");
                 if (language == "es_MX")
                 {
                     language = "es_ES";
@@ -56,11 +66,16 @@ namespace Tizen.TV.Service.CoBA.Common
                 {
                     language = "en_US";
                 }
-                FSLogger.Debug("Voice Language is changing to " + language + ".");
+                Logger.Debug("Voice Language is changing to " + language + ".");
+            }
+            else
+            {
+                Logger.Debug(language + " is supported in Voice Service.");
             }
 
-            // "en_US" becomes the culture name "en-US".
+            // Converts the underscore form to a culture name, so "en_US" becomes "en-US".
             return new CultureInfo(language.Replace('_', '-'));
         }
+
     }
 }

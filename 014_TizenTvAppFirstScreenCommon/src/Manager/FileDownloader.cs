@@ -49,7 +49,7 @@ namespace Tizen.Tv.App.FirstScreen.Common.Manager
             using (HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, url.srcUrl))
             using (HttpResponseMessage response = await httpClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead))
             {
-                System.IO.FileInfo f = new System.IO.FileInfo(url.fullfilename);
+                global::System.IO.FileInfo f = new global::System.IO.FileInfo(url.fullfilename);
                 if ( f.Exists )
                 {
                     try {
@@ -82,14 +82,14 @@ namespace Tizen.Tv.App.FirstScreen.Common.Manager
                 {
                     byte[] buffer = new byte[NETWORK_READ_BUFFER_SIZE];
                     using (var contentStream = await response.Content.ReadAsStreamAsync())
-                    using (var fileStream = new System.IO.FileStream(url.fullfilename, System.IO.FileMode.Create))
+                    using (var fileStream = new global::System.IO.FileStream(url.fullfilename, global::System.IO.FileMode.Create))
                     {
                         int readLength = 0;
                         do
                         {
                             // A fresh token per read bounds each chunk to REQUEST_TIMEOUT_MS, not
                             // the whole transfer; a slow but steady stream never times out.
-                            using (var cancellationTokenSource = new System.Threading.CancellationTokenSource(REQUEST_TIMEOUT_MS))
+                            using (var cancellationTokenSource = new global::System.Threading.CancellationTokenSource(REQUEST_TIMEOUT_MS))
                             {
                                 readLength = await contentStream.ReadAsync(buffer, 0, NETWORK_READ_BUFFER_SIZE, cancellationTokenSource.Token);
                                 // filesize keeps adding across retries because it is not reset
@@ -101,12 +101,12 @@ namespace Tizen.Tv.App.FirstScreen.Common.Manager
                         } while (readLength > 0);
                     }
                 }
-                catch (System.Threading.Tasks.TaskCanceledException)
+                catch (global::System.Threading.Tasks.TaskCanceledException)
                 {
                     Logger.Error("Timeout while reading from network");
                     // The partial file is removed so a later size check cannot mistake it for a
                     // complete copy.
-                    System.IO.File.Delete(url.fullfilename);
+                    global::System.IO.File.Delete(url.fullfilename);
                     throw new TimeoutException($"ContentStream timeout: could not read in {REQUEST_TIMEOUT_MS} ms");
                 }
             }

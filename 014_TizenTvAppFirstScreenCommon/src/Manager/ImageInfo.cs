@@ -156,17 +156,17 @@ namespace Tizen.Tv.App.FirstScreen.Common.Manager
                     }
                 }
             }
-            catch (System.IO.DirectoryNotFoundException e)
+            catch (global::System.IO.DirectoryNotFoundException e)
             {
                 Logger.Error("MESSAGE:" + e.Message);
                 throw;
             }
-            catch (System.IO.FileNotFoundException e)
+            catch (global::System.IO.FileNotFoundException e)
             {
                 Logger.Error("MESSAGE:" + e.Message);
                 throw;
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 Logger.Error(e);
             }

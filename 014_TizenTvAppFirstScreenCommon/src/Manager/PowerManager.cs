@@ -1,3 +1,4 @@
+using CheckTime = Tizen.TV.Service.CoBA.Common.CheckTime;
 using System;
 using System.Collections.Generic;
 using Tizen.Applications;

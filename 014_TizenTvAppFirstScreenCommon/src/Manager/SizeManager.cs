@@ -24,7 +24,7 @@ namespace Tizen.Tv.App.FirstScreen.Common.Manager
                     dictionary = JsonConvert.DeserializeObject<Dictionary<string, Size>>(buf);
                 }
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 Logger.Debug("File not found : " + e.Message);
             }
@@ -133,17 +133,17 @@ namespace Tizen.Tv.App.FirstScreen.Common.Manager
                     Logger.Error("Failed to analyze image size for " + url);
                 }
             }
-            catch (System.IO.DirectoryNotFoundException e)
+            catch (global::System.IO.DirectoryNotFoundException e)
             {
                 SetSize(url, -1, -1);
                 Logger.Error("Failed to analyze image size for " + url + ": " + e);
             }
-            catch (System.IO.FileNotFoundException e)
+            catch (global::System.IO.FileNotFoundException e)
             {
                 SetSize(url, -1, -1);
                 Logger.Error("Failed to analyze image size for " + url + ": " + e);
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 Logger.Exception(e);
             }

@@ -1,3 +1,4 @@
+using Tizen.TV.Service.CoBA.Common;
 using System;
 using System.Diagnostics;
 using Tizen.Applications;
@@ -37,7 +38,7 @@ namespace Tizen.Tv.App.FirstScreen.Common.Util
 
             if (OnTimer())
             {
-                System.Threading.Thread lang = new System.Threading.Thread(new System.Threading.ParameterizedThreadStart((unused) => { sm_Main(); }));
+                global::System.Threading.Thread lang = new global::System.Threading.Thread(new global::System.Threading.ParameterizedThreadStart((unused) => { sm_Main(); }));
                 lang.Start();
             }
         }
@@ -58,7 +59,7 @@ namespace Tizen.Tv.App.FirstScreen.Common.Util
                         messagePort.Listen();
                     }
                 }
-                catch (System.Exception ex)
+                catch (global::System.Exception ex)
                 {
                     Logger.Error("MESSAGE:" + ex.Message);
                     return true;
@@ -103,7 +104,7 @@ namespace Tizen.Tv.App.FirstScreen.Common.Util
             // several checks can be queued at once.
             for (; !done;)
             {
-                System.Threading.Thread.Sleep(TIMER_CHECK);
+                global::System.Threading.Thread.Sleep(TIMER_CHECK);
 
                 EventManager.Send<EventManager.Object>(
                     new EventManager.FunctionCallback<EventManager.Object>(sm_CbCheck), new EventManager.Object(this, null), EventManager.Priority.Low);

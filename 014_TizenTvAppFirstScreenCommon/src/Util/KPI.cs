@@ -21,7 +21,7 @@ namespace Tizen.Tv.App.FirstScreen.Common.Util
                 Logger.Debug("MESSAGE :" + ex);
                 return false;
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 Logger.Exception(ex);
                 return false;

@@ -52,7 +52,7 @@ namespace Tizen.Tv.App.FirstScreen.Common.Util
 
                 Logger.Debug(string.Format("connectionType: {0}, connectionState: {1}", connectionType, connectionState));
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 Logger.Exception(ex);
             }
@@ -94,7 +94,7 @@ namespace Tizen.Tv.App.FirstScreen.Common.Util
                     return true;
                 }
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 Logger.Exception(ex);
             }
@@ -167,17 +167,17 @@ namespace Tizen.Tv.App.FirstScreen.Common.Util
                         return WiFiLevel(Ap.NetworkInformation.RssiLevel, flagOnline);
                 }
             }
-            catch (System.InvalidOperationException e)
+            catch (global::System.InvalidOperationException e)
             {
                 Logger.Debug("InvalidOperationException means no signal: " + e.Message);
                 return EStatus.WifiNoSignal;
             }
-            catch (System.NotSupportedException e)
+            catch (global::System.NotSupportedException e)
             {
                 Logger.Debug("System Not Supported: " + e.Message);
                 return EStatus.WifiNoSignal;
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 Logger.Exception(e);
                 return EStatus.WifiNoSignal;             }
@@ -233,7 +233,7 @@ namespace Tizen.Tv.App.FirstScreen.Common.Util
                 default:
                     // This throw is caught by the general handler in WiFiStatus, which turns it
                     // into WifiNoSignal.
-                    throw new System.Exception(string.Format("Invalid  RssiLevel: {0}", rssiLevel));
+                    throw new global::System.Exception(string.Format("Invalid  RssiLevel: {0}", rssiLevel));
             }
         }
     }

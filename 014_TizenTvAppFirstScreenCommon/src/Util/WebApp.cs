@@ -1,3 +1,4 @@
+using Tizen.TV.Service.CoBA.Common;
 using System;
 using System.IO;
 using Tizen.TV.Service.SourceList;

@@ -1,3 +1,4 @@
+using Tizen.TV.Service.CoBA.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
