@@ -9,6 +9,7 @@ using Tizen.TV.System.Manager;
 using Tizen.TV.Service.CoBA.Core.Util;
 using Tizen.Applications;
 using Tizen.TV.UIFW.UIConfig;
+using ITimer = Tizen.TV.Service.CoBA.BPI.Library.ITimer;
 
 namespace Tizen.Tv.App.FirstScreen
 {
@@ -25,6 +26,12 @@ namespace Tizen.Tv.App.FirstScreen
             Hide,
             Show,
             DelayedShow,
+        }
+
+        /// <summary>How the screen was last launched from an external entry point (Vdb FIRSTSCREEN_EXTLAUNCHED).</summary>
+        public enum ExtEntryState
+        {
+            ENTRYPOINT_NOT,
         }
 
         private BPIBase bpi;
@@ -279,13 +286,13 @@ namespace Tizen.Tv.App.FirstScreen
                 {
                     FSThread.SetName("TriggerFSDone");
                     FSLogger.Info(String.Format("Wait for DALDATRA Done {0}", DALDATRA_DONE_DELAY));
-                    System.Threading.Thread.Sleep(DALDATRA_DONE_DELAY);
+                    global::System.Threading.Thread.Sleep(DALDATRA_DONE_DELAY);
                     // The content browser flag is read after the first sleep, so a
                     // CONTENTBROWSER_SHOW arriving during those 4000 ms still adds the extra 3000
                     // ms.
                     if (isContentBrowser)
                     {
-                        System.Threading.Thread.Sleep(DALDATRA_DONE_DELAY_EXTRA);
+                        global::System.Threading.Thread.Sleep(DALDATRA_DONE_DELAY_EXTRA);
                     }
                     CreateFirstscreenFile("/tmp/firstscreen_done");
                 })

@@ -5,8 +5,6 @@ using Tizen.Applications;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Core.Util;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.UIFW.App;
-using Tizen.TV.UIFW.Platform;
 using Tizen.TV.System.Config;
 using System;
 using System.Globalization;
@@ -30,6 +28,9 @@ using Tizen.TV.UIFW.UIConfig.MultiResolution;
 
 namespace Tizen.Tv.App.FirstScreen
 {
+    using CoBA = Tizen.TV.Service.CoBA.Core.CoBA;
+    using DelegateFork = Tizen.TV.Service.CoBA.Core.DelegateFork;
+
     class Program : BPIMain, IConfigIntListener, IConfigStrListener, IBixbyHandler, ITimer, IHandleService
     {
         private static readonly string LOGTAG = "DALDATRA";
@@ -656,8 +657,10 @@ namespace Tizen.Tv.App.FirstScreen
             ViewPlugin.Initialize(bixbyItemDALDATRA, viewPluginAppGroups);
             FSLogger.CheckTime(".5");
 
-            // This starts the app loop and should remain the last step of Main.
+            // This runs the app loop; when it returns the program ends, and the framework's threads
+            // are finished with it.
             CoBA.Start(args);
+            CoBA.Finish();
         }
 
         private static void InitialzeInitData(ref CoBAInitData initData)
@@ -767,7 +770,7 @@ namespace Tizen.Tv.App.FirstScreen
             {
                 FSLogger.Info(string.Format("DeleteAllFiles {0} {1}", path, forceDeleteAll));
                 // file
-                System.IO.DirectoryInfo directory = new System.IO.DirectoryInfo(path);
+                global::System.IO.DirectoryInfo directory = new global::System.IO.DirectoryInfo(path);
                 foreach (FileInfo file in directory.GetFiles())
                 {
                     // A file is kept only when a reset is not forced and its name was registered
@@ -781,7 +784,7 @@ namespace Tizen.Tv.App.FirstScreen
                 }
 
                 // directory
-                foreach (System.IO.DirectoryInfo subDirectory in directory.GetDirectories())
+                foreach (global::System.IO.DirectoryInfo subDirectory in directory.GetDirectories())
                 {
                     FSLogger.Info("Delete " + subDirectory.FullName);
                     subDirectory.Delete(true);

@@ -36,7 +36,7 @@ namespace Tizen.Tv.App.FirstScreen.Common
         /// <summary>
         /// Only the first call has any effect; later calls with other arguments are ignored.
         /// </summary>
-        public static void Initialize(string packageName, Tizen.Applications.DirectoryInfo info)
+        public static void Initialize(string packageName, Tizen.Applications.DirectoryInfo info = null)
         {
             if (flag)
                 return;

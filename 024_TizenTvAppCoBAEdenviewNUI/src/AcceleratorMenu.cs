@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Log = Tizen.TV.Service.CoBA.Common.FSLogger;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
@@ -8,6 +7,7 @@ using Tizen.TV.FLUX.Component;
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI
 {
+    using Log = Tizen.TV.Service.CoBA.Common.FSLogger;
     /// <summary>
     /// Pop-up option menu that opens upward from an anchor point, with focus starting on the last
     /// entry. Down past the last entry leaves the menu; Up on the first entry stays put.

@@ -1,9 +1,9 @@
-using FSEventType = Tizen.Tv.App.CoBA.Edenview.NUI.FSEventArgs.FSEventType;
+using FSEventType = Tizen.Tv.App.CoBA.Aodview.NUI.FSEventArgs.FSEventType;
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI
 {
-    using System;
-    using System.Collections.Generic;
+    using global::System;
+    using global::System.Collections.Generic;
     using Tizen.NUI;
     using Tizen.NUI.BaseComponents;
     using Tizen.TV.Service.CoBA.Common;

@@ -494,7 +494,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                     currPageView = new AcceleratorPageView (this, currentViewModel);
                     currPageView.CreateViews (bgLayout);
                     currPageView.CreateMenu = CreateMenu;
-                    currPageView.ResetViews(isResetRow:true);
+                    currPageView.ResetViews(needDefaultFocus: true);
                     pageViews.Add(currentViewModel, currPageView);
                 }
             }
@@ -568,7 +568,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         }
 
         internal delegate void CreateMenuDelegate (TileViewModel tile, UnitPosition position,
-            Tuple <int, int> width, Action hideAction);
+            Tuple <int, int> width, Action hideAction = null);
 
         internal delegate void DestroyMenuDelegate (AcceleratorPageView sender);
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.CoBA.Component.EDEN;
 
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI

@@ -234,7 +234,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         /// </summary>
         private void OnListEvent(object sender, ListBase.ListEventArgs e)
         {
-            Component component = ((object[])e.data)[1] as Component;
+            Tizen.TV.FLUX.Component.Component component = ((object[])e.data)[1] as Tizen.TV.FLUX.Component.Component;
 
             int behavior, type;
             int layoutRow, layoutCol;

@@ -5,7 +5,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
     /// <summary>
     /// Track submit data
     /// </summary>
-    internal class BulkOperationTracker : System.IDisposable
+    internal class BulkOperationTracker : global::System.IDisposable
     {
         private readonly ImplNUI implNui;
 

@@ -1,22 +1,15 @@
 using Tizen.NUI;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.FLUX.NUI.Container;
-using Tizen.TV.NUI.GUIComponent;
-using Tizen.TV.NUI.UIComponent.BaseType;
-using Tizen.Tv.App.CoBA.Edenview.NUI.Common;
-using static Tizen.Tv.App.CoBA.Edenview.NUI.Common.LayoutExtensions;
 
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI
 {
-    using System.Collections.Generic;
+    using global::System.Collections.Generic;
     using Tizen.TV.Service.CoBA.Common;
 
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
     using Tizen.TV.FLUX;
-    using Tizen.TV.FLUX.NUI.Container;
-    using ResourceGUI;
     using Tizen.TV.UIFW.UIConfig;
 
     /// <summary>

@@ -7,7 +7,6 @@ using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.Common;
-using Toast = Tizen.TV.FLUX.Component.Toast;
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI
 {
@@ -92,7 +91,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
       CreateImageTile(imageUnfocusedSize);
 
       var bgURI = TileView.FirstNonEmpty(ce.FocusedBackground, ce.UnfocusedBackground, ce.FocusedIcon, ce.UnfocusedIcon);
-      var newURL = ImageUrl.GetImageLocalPath(imageTile.MainImageResourceURL, bgURI, data.Tile, forThumbnail: true);
+      var newURL = ImageUrl.GetImageLocalPath(imageTile.MainImageResourceURL, bgURI, data.Tile, true);
 
       if (newURL != null)
       {

@@ -397,7 +397,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 			return vm?.GetTotalCount() ?? 0;
 		}
 
-		public void SetViewRecycler(Recycler<TileView> recycler)
+		public void SetViewRecycler(Recycler<string, TileView> recycler)
 		{
 		}
 	}

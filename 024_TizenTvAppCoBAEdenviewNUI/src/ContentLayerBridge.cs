@@ -116,7 +116,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             result.TileType = type;
             return result;
         }
-        protected override void Tile_FocusLost(object sender, System.EventArgs e)
+        protected override void Tile_FocusLost(object sender, global::System.EventArgs e)
         {
             TileView tileView = sender as TileView;
             if (null == tileView)
@@ -135,7 +135,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             }
         }
 
-        protected override void Tile_FocusGained(object sender, System.EventArgs e)
+        protected override void Tile_FocusGained(object sender, global::System.EventArgs e)
         {
             TileView tileView = sender as TileView;
             if (null == tileView)

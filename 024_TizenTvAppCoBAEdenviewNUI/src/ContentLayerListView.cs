@@ -427,7 +427,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                         ItemCenter = currentItem.UnitSizeWidth / 2;
                     }
 
-                    int tempDiff = (int)System.Math.Abs(position.X + ItemCenter - preFocusPositionX);
+                    int tempDiff = (int)global::System.Math.Abs(position.X + ItemCenter - preFocusPositionX);
 
                     if (LeastFocusDiff > tempDiff)
                     {

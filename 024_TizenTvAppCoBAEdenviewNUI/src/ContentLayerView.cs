@@ -668,7 +668,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             CreateListH();
         }
 
-        public void SetViewRecycler(Recycler<TileView> recycler)
+        public void SetViewRecycler(Recycler<string, TileView> recycler)
         {
         }
 

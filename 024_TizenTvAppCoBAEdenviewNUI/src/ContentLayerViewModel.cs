@@ -7,6 +7,9 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 {
     internal class ContentLayerViewModel : ListViewModel
     {
+        /// <summary>The focus position the row reopens at (none saved: the view keeps its own).</summary>
+        internal Position LastPosition { get; set; }
+
         
         internal readonly int Serial = lastSerial++;
 

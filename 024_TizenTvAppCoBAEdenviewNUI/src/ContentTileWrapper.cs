@@ -3,7 +3,6 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.CoBA.Core.Entity;
 using Tizen.TV.Service.ViewPlugin;
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI

@@ -4,9 +4,9 @@ using System.Threading.Tasks;
 using Tizen.Multimedia;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.TV.NUI.Components;
-using Tizen.TV.Service.CoBA.Bpi;
+using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
+using Timer = Tizen.NUI.Timer;
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI
 {

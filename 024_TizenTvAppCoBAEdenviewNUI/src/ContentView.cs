@@ -5,9 +5,7 @@ using Tizen.NUI;
 using Tizen.NUI.Components;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.NUI;
-using Tizen.TV.NUI.GUIComponents;
 
-using Tizen.TV.NUI.Components;
 using Tizen.TV.FLUX;
 using FluxToolkit = Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
@@ -15,8 +13,6 @@ using Layout = Tizen.TV.FLUX.Component.Layout;
 using View = Tizen.TV.FLUX.Component.ComponentBase;
 
 using Color = Tizen.NUI.Color;
-using Circle = Tizen.TV.NUI.GUIComponents.Circle;
-using MultimediaView = Tizen.TV.NUI.Multimedia.MultimediaView;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.UIFW.UIConfig;
 

@@ -165,7 +165,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             case FSEventArgs.FSEventType.ModelDataChanged:
             {
                 // Reacts only to changes whose parent is this exact root instance.
-                if (System.Object.ReferenceEquals(this.root, args.Parent))
+                if (global::System.Object.ReferenceEquals(this.root, args.Parent))
                 {
                     // Root node visible information changed.
                     if (this.rootVisible != (this.root?.Visible ?? false))

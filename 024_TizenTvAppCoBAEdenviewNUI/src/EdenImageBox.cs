@@ -20,7 +20,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
         }
 
-        internal void SetImage(string url, Tile tile, bool compare = true)
+        internal void SetImage(string url, Tile tile = null, bool compare = true)
         {
             string fixedUrl = FixUrl(url, tile);
             // Unless compare is off, an unchanged resolved path leaves ResourceUrl alone and logs
@@ -49,8 +49,8 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 FSLogger.Error("Trying to set invalid URL(Json)");
                 return string.Empty;
             }
-            string fixedUrl = url.StartsWith("/", System.StringComparison.InvariantCulture) ? url : GUIDef.RES_PREFIX + url;
-            if (System.IO.File.Exists(fixedUrl))
+            string fixedUrl = url.StartsWith("/", global::System.StringComparison.InvariantCulture) ? url : GUIDef.RES_PREFIX + url;
+            if (global::System.IO.File.Exists(fixedUrl))
                 return fixedUrl;
             FSLogger.Error("Error loading url " + fixedUrl);
 
@@ -58,7 +58,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             if(tile == null)
             {
                 // A missing file with no tile throws.
-                throw new System.Exception("Should not delete local image resource in any cases!");
+                throw new global::System.Exception("Should not delete local image resource in any cases!");
             }
             FSEventManager.Send<Tile>(tile.InvokeImageError);
             return GUIDef.IMG_BAD;

@@ -44,7 +44,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         /// </summary>
         public new void SetImage(string url)
         {
-            throw new System.Exception("This call should be removed");
+            throw new global::System.Exception("This call should be removed");
         }
 
         public string ResourceUrl
@@ -74,8 +74,8 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 FSLogger.Error("Trying to set invalid URL(Json)");
                 return string.Empty;
             }
-            string fixedUrl = url.StartsWith("/", System.StringComparison.InvariantCulture) ? url : GUIDef.RES_PREFIX + url;
-            if (System.IO.File.Exists(fixedUrl))
+            string fixedUrl = url.StartsWith("/", global::System.StringComparison.InvariantCulture) ? url : GUIDef.RES_PREFIX + url;
+            if (global::System.IO.File.Exists(fixedUrl))
                 return fixedUrl;
             FSLogger.Error("Error loading url " + fixedUrl);
 
@@ -84,7 +84,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             {
                 // Without a tile there is nowhere to report the error, so a missing file fails
                 // loudly.
-                throw new System.Exception("Should not delete local image resource in any cases!");
+                throw new global::System.Exception("Should not delete local image resource in any cases!");
             }
             // The tile hears of the missing image through the event manager before the placeholder
             // is returned.

@@ -2,7 +2,6 @@ using Tizen.TV.FLUX.Component;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.NUI;
-using Tizen.TV.NUI.GUIComponents;
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI
 {
@@ -100,7 +99,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             }
         }
 
-        public static void DisposeAndEraseAni(ref Tizen.TV.NUI.FrameAnimation animation)
+        public static void DisposeAndEraseAni(ref FrameAnimation animation)
         {
             if (animation != null)
             {

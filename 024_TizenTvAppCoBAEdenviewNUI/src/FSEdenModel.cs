@@ -509,6 +509,40 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         /// Sets only identity and visibility, so a deferred tile can be placed and looked up before
         /// its full fill.
         /// </summary>
+        /// <summary>
+        /// Fills the tile from the entity: its identity, a new version (so views bound to the old one
+        /// rebind), the entity's handlers and its current element; the images not loaded yet are
+        /// registered so that the tile is filled again once they are.
+        /// </summary>
+        void FillTile(Tile tile, Entity entity)
+        {
+            FSLogger.Debug("FillTile Enter, id = " + entity?.ID);
+
+            if (tile == null || entity == null)
+            {
+                FSLogger.Debug("NULL Tile or Entity, Do nothing.");
+                return;
+            }
+
+            PreFillTile(tile, entity);
+            tile.Version++;
+            tile.ViewPluginEntity = entity;
+            tile.Focused = () => entity.OnFocused(entity.CurrentElement);
+            tile.Unfocused = () => entity.OnUnfocused(entity.CurrentElement);
+            tile.Selected = () => entity.OnSelected(entity.CurrentElement);
+            tile.Prepare = entity.OnPrepare;
+            tile.Show += entity.OnShow;
+            tile.Hide += entity.OnHide;
+            tile.Move = entity.OnMove;
+            tile.Remove = entity.OnRemove;
+            tile.CurrentElement = entity.CurrentElement == null ? null : new TileElement(entity.CurrentElement, entity.Elements, PathHandler);
+
+            if (tile.CurrentElement?.UnloadedUrls?.Count > 0)
+            {
+                imageUpdateManager.RegisterUrls(entity, tile.CurrentElement.UnloadedUrls);
+            }
+        }
+
         void PreFillTile(Tile tile, Entity entity)
         {
             FSLogger.Debug("PreFillTile Enter, id = " + entity?.ID);

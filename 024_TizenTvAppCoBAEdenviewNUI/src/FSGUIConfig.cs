@@ -202,7 +202,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI {
                 // WINDOW_HEIGHT. Later window size changes are not seen.
                 if (window_size == null)
                 {
-                    window_size = TVWindow.GetWindowUnitSize(Window.Instance);
+                    window_size = Tizen.TV.FLUX.TVWindow.GetWindowUnitSize(Window.Instance);
                 }
 
                 return window_size.Width;
@@ -214,7 +214,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI {
             {
                 if (window_size == null)
                 {
-                    window_size = TVWindow.GetWindowUnitSize(Window.Instance);
+                    window_size = Tizen.TV.FLUX.TVWindow.GetWindowUnitSize(Window.Instance);
                 }
 
                 return window_size.Height;
@@ -714,7 +714,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI {
         /// Runs once per digit image load. Each run lays out all digits again from their current
         /// sizes.
         /// </summary>
-        private void ImageOnResourcesLoaded(object o, System.EventArgs eventArgs)
+        private void ImageOnResourcesLoaded(object o, global::System.EventArgs eventArgs)
         {
             RepositionViews();
         }

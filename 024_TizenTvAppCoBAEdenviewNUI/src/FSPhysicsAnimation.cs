@@ -1,7 +1,6 @@
 using System;
 using Tizen.NUI;
-using Tizen.TV.NUI;
-using Tizen.TV.NUI.Constants;
+using Tizen.TV.FLUX;
 using Tizen.NUI.BaseComponents;
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI

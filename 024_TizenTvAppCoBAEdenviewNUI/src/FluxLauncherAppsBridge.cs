@@ -55,7 +55,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
         // Overridden without stopping the animation,
         // to keep camera-related animation in operating status.
-        protected override void Tile_FocusLost(object sender, System.EventArgs e)
+        protected override void Tile_FocusLost(object sender, global::System.EventArgs e)
         {
             var tileView = sender as TileView;
             if (tileView == null)

@@ -565,7 +565,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         /// Negative indices fall back to the system row's own focus handling. Otherwise (-1, -1,
         /// -1) is passed as the last focus so that it differs from the target.
         /// </summary>
-        internal void FocusToSelf(int groupIndex, int itemIndex, int subIndex)
+        internal void FocusToSelf(int groupIndex, int itemIndex, int subIndex = -1)
         {
             FSLogger.Debug($"group={groupIndex}, item={itemIndex}");
 

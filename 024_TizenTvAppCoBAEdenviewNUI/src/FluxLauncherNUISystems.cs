@@ -412,7 +412,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             this.listItems[focusedSubItem].OnSelected();
         }
 
-        public void PlayFocusMoveAnimation(bool toL, bool toR)
+        public void PlayFocusMoveAnimation(bool toL, bool toR = false)
         {
         }
 

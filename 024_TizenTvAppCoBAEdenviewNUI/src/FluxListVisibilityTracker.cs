@@ -142,6 +142,14 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             }
         }
 
+        /// <summary>Sets the list's visibility and reports the change at once.</summary>
+        public void SetListVisibilityWithoutTimer(bool newVisible)
+        {
+            listVisible = newVisible;
+            updateTimer.Stop();
+            CheckVisibilityChange();
+        }
+
         private void CheckVisibilityChangeDelayed()
         {
             // A running timer is not restarted, so further events during the wait don't postpone

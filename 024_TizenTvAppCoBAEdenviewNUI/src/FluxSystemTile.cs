@@ -103,7 +103,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             if (GetElement("Main Text") is TC.TextBox mainText)
             {
                 // Selected tiles clip the title; focused tiles use Auto overflow instead.
-                mainText.OverflowOption = TC.TextBoxOverflowOption.Clip;
+                mainText.OverflowOption = (int)TC.TextBoxOverflowOption.Clip;
                 mainText.Show();
             }
             if (GetElement("Icon") is TC.ImageBox icon)
@@ -128,7 +128,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             UpdateLayout();
         }
 
-        public override void OnFocused(TileViewModel tile, TtsPlayer.Mode ttsMode, int groupCount = 0, TileViewModel groupTile = null, String buttonText = null)
+        public override void OnFocused(TileViewModel tile, TtsPlayer.Mode ttsMode = TtsPlayer.Mode.Short, int groupCount = 0, TileViewModel groupTile = null, String buttonText = null)
         {
             // buttonText is always passed to the base as null for this tile.
             base.OnFocused(tile, ttsMode, groupCount, groupTile, null);
@@ -138,7 +138,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             
             if (GetElement("Main Text") is TC.TextBox mainText)
             {
-                mainText.OverflowOption = TC.TextBoxOverflowOption.Auto;
+                mainText.OverflowOption = (int)TC.TextBoxOverflowOption.Auto;
                 mainText.Show();
             }
             if (GetElement("Icon") is TC.ImageBox icon)
@@ -190,7 +190,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 if (GetElement("Main Text") is TC.TextBox mainText)
                 {
                     mainText.EnableAutoScroll = false;
-                    mainText.OverflowOption = TC.TextBoxOverflowOption.Clip;
+                    mainText.OverflowOption = (int)TC.TextBoxOverflowOption.Clip;
                 }
             }
             else
@@ -198,7 +198,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 UnitSize = UnfocusedSize;
                 if (GetElement("Main Text") is TC.TextBox mainText)
                 {
-                    mainText.OverflowOption = TC.TextBoxOverflowOption.Clip;
+                    mainText.OverflowOption = (int)TC.TextBoxOverflowOption.Clip;
                     mainText.Hide();
                 }
                 if (GetElement("Icon") is TC.ImageBox icon)
@@ -232,7 +232,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             UnitSize = UnfocusedSize;
             if (GetElement("Main Text") is TC.TextBox mainText)
             {
-                mainText.OverflowOption = TC.TextBoxOverflowOption.Clip;
+                mainText.OverflowOption = (int)TC.TextBoxOverflowOption.Clip;
                 mainText.Hide();
             }
 

@@ -63,7 +63,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 PointSize = TV.Component.Constant.T24,
                 HorizontalAlign = Tizen.NUI.HorizontalAlignment.Center,
                 VerticalAlign = Tizen.NUI.VerticalAlignment.Center,
-                OverflowOption = TV.Component.TextBoxOverflowOption.Auto
+                OverflowOption = (int)TV.Component.TextBoxOverflowOption.Auto
             };
 
             bgLayout.Add(systemText);

@@ -4,7 +4,6 @@ using Newtonsoft.Json.Linq;
 using Tizen.TV.Service.CoBA.Common;
 
 using Tizen.TV.Service.ViewPlugin.Common;
-using Tizen.TV.Service.ViewPlugin.Common.Attribute;
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI
 {

@@ -41,8 +41,8 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 FSLogger.Debug("Trying to set invalid URL(Json)");
                 return string.Empty;
             }
-            string fixedUrl = url.StartsWith("/", System.StringComparison.InvariantCulture) ? url : GUIDef.RES_PREFIX + url;
-            if (System.IO.File.Exists(fixedUrl))
+            string fixedUrl = url.StartsWith("/", global::System.StringComparison.InvariantCulture) ? url : GUIDef.RES_PREFIX + url;
+            if (global::System.IO.File.Exists(fixedUrl))
                 return fixedUrl;
             FSLogger.Error("Error loading url " + fixedUrl);
 
@@ -50,7 +50,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             if(tile == null)
             {
                 // A missing file throws when there is no tile.
-                throw new System.Exception("Should not delete local image resource in any cases!");
+                throw new global::System.Exception("Should not delete local image resource in any cases!");
             }
             // The tile is notified before the placeholder path is returned.
             FSEventManager.Send<Tile>(tile.InvokeImageError);

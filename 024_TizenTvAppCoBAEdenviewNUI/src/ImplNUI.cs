@@ -9,7 +9,6 @@ using Tizen.NUI;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.BPI.Library;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.CoBA.Common.Config;
 using Tizen.TV.System.Framework.Lwipc;
 using Tizen.TV.UIFW.UIConfig;
 using static Tizen.TV.Service.CoBA.Common.FSConfigAdapter;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Log = Tizen.TV.Service.CoBA.Common.FSLogger;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
@@ -8,6 +7,7 @@ using Tizen.TV.FLUX.Component;
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI
 {
+    using Log = Tizen.TV.Service.CoBA.Common.FSLogger;
     /// <summary>
     /// Drop-down option menu of fixed size whose focus starts on the first entry. Up on the first
     /// entry leaves the menu; Down on the last stays put.

@@ -14,7 +14,6 @@ using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 
 
-using Tizen.Tv.App.CoBA.Edenview.NUI.WatchNow;
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI
 {
@@ -155,7 +154,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             // When the first tile is composite, its own focus changes are forwarded. The
             // registerFocusChanged check avoids subscribing twice, because VerifyViews() repeats
             // this.
-            if (tilevms[0][0] is CompositeTileViewModel css)
+            if (tilevms.FirstOrDefault()?.FirstOrDefault() is CompositeTileViewModel css)
             {
                 // composite의 경우 offScreen에 있어도 포커스가 넘어오는 현상은 없을 것이다.
                 if (css.registerFocusChanged == false)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Tizen.TV.FLUX;
 using Tizen.TV.Service.CoBA.Common;
-using static FluxSystemView.InterfaceExtension;
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI
 {
@@ -39,11 +38,11 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             UpdateAndNotifyViewChange();
         }
 
-        override protected (List<TileViewModel> rawItems, List<List<TileViewModel>> items) GenerateGroupsAndItems()
+        override protected (List<TileViewModel> groupList, List<List<TileViewModel>> dataList) GenerateGroupsAndItems()
         {
             var res = base.GenerateGroupsAndItems();
-            List<TileViewModel> allItems = res.rawItems;
-            List<List<TileViewModel>> items = res.items;
+            List<TileViewModel> allItems = res.groupList;
+            List<List<TileViewModel>> items = res.dataList;
             FSLogger.Debug($"original:{TileUtils.Describe(items)}");
 
             if (movingGroupIndex != -1)

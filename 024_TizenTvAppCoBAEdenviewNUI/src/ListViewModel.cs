@@ -287,7 +287,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             // visibilty property update on child tile in OnNotify. 
             switch (args.Type)
             {
-                case TileItemsChangedModelEventArgs.EventType:
+                case FSEventArgs.FSEventType.ModelDataChanged:
                     {
                         // The view model is refreshed only for changes under the root, a listed
                         // group or a hidden group. Changes elsewhere in the tree are ignored.
@@ -357,11 +357,11 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
         private void NotifyInsertChild(TileViewModel tile, int groupIndex, int itemIndex)
         {
-            Notify(new FSViewModelEventArgs(FSEventArgs.FSEventType.ViewModelInsertItem, tileViewModel: tile, groupIndex: groupIndex, itemIndex: itemIndex));
+            Notify(new FSViewModelEventArgs(FSEventArgs.FSEventType.ViewModelInsertItem, tile: tile, groupIndex: groupIndex, itemIndex: itemIndex));
         }
         private void NotifyInsertGroup(TileViewModel group, int groupIndex)
         {
-            Notify(new FSViewModelEventArgs(FSEventArgs.FSEventType.ViewModelInsertGroup, tileViewModel: group, groupIndex: groupIndex));
+            Notify(new FSViewModelEventArgs(FSEventArgs.FSEventType.ViewModelInsertGroup, tile: group, groupIndex: groupIndex));
         }
         private void NotifyRemoveChild(int groupIndex, int itemIndex)
         {
@@ -373,11 +373,11 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         }
         private void NotifyUpdateChild(TileViewModel tile, int groupIndex, int itemIndex)
         {
-            Notify(new FSViewModelEventArgs(FSEventArgs.FSEventType.ViewModelUpdateItem, tileViewModel: tile, groupIndex: groupIndex, itemIndex: itemIndex));
+            Notify(new FSViewModelEventArgs(FSEventArgs.FSEventType.ViewModelUpdateItem, tile: tile, groupIndex: groupIndex, itemIndex: itemIndex));
         }
         private void NotifyUpdateGroup(TileViewModel tile, int groupIndex)
         {
-            Notify(new FSViewModelEventArgs(FSEventArgs.FSEventType.ViewModelUpdateGroup, tileViewModel: tile, groupIndex: groupIndex));
+            Notify(new FSViewModelEventArgs(FSEventArgs.FSEventType.ViewModelUpdateGroup, tile: tile, groupIndex: groupIndex));
         }
 
         public virtual void OnItemClick(int groupIndex, int itemIndex)
@@ -514,10 +514,17 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             public int Group { get; private set; }
             public int Item { get; private set; }
 
+            public int Offset { get; private set; }
+
             public Position(int group, int item)
             {
                 Group = group;
                 Item = item;
+            }
+
+            public Position(int group, int item, int offset) : this(group, item)
+            {
+                Offset = offset;
             }
 
             public override string ToString()

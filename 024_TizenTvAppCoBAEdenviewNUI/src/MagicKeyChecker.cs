@@ -108,7 +108,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         {
             // Resets state before logging, so the same sequence can be entered again later.
             StopExceptionMagicKey();
-            FSLogger.Exception(new System.Exception("Forced TriggerException !!!"));
+            FSLogger.Exception(new global::System.Exception("Forced TriggerException !!!"));
         }
 
         private void TesterIDMagicKey(string key)

@@ -17,13 +17,13 @@ using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.System.Framework.Lwipc;
-using Tizen.TV.Service.CoBA.ViewPlugin;
+using Tizen.TV.Service.ViewPlugin;
 using Tizen.TV.System;
-using Tizen.TV.System.Base;
 using Tizen.TV.System.Manager;
-using static Tizen.TV.Service.CoBA.BPI.BPICommon;
 using static Tizen.TV.Service.CoBA.BPI.BPIEvent;
 using static Tizen.TV.Service.CoBA.BPI.BPIMain;
+using TVKeyGrabModes = Tizen.TV.FLUX.TVKeyGrabModes;
+using TVWindow = Tizen.TV.FLUX.TVWindow;
 
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI

@@ -113,6 +113,13 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 		}
 
 		public override string ToString() => ID ?? "ID is null";
+
+		/// <summary>The UIJson types that the views treat apart.</summary>
+		internal static class TileType
+		{
+			public const string DescriptionPreview = "DescriptionPreview";
+			public const string SetupPreview = "SetupPreview";
+		}
 	}
 
 	class TileElement
@@ -192,6 +199,10 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 		public bool ShowMenuOnFocus { get; set; }
 
 		public bool DefaultFocus { get; set; }
+
+		public bool Private { get; set; }
+		public float FocusedIconOpacity { get; set; }
+		public string UIJson { get; set; }
 
 		public
 		TileElement(Element element, IReadOnlyList<Element> entityElements, GetPathHandler pathHandler)

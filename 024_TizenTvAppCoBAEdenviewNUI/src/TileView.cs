@@ -121,7 +121,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             return true;
         }
 
-        public virtual void OnFocused(TileViewModel tile, TtsPlayer.Mode ttsMode, int groupCount = 0, TileViewModel groupTile = null, string buttonText = null)
+        public virtual void OnFocused(TileViewModel tile, TtsPlayer.Mode ttsMode = TtsPlayer.Mode.Short, int groupCount = 0, TileViewModel groupTile = null, string buttonText = null)
         {
             Focused = true;
             // When button text is present, it is spoken with a group count of 1 in place of the

@@ -241,7 +241,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             // not asked again until the tile is invalidated.
             if(tileCache.UnfocusedSize == null) {
                 string uiType = GetUiType(tile);
-                System.Drawing.Size? size = knownUiTypes.GetOrDefault(uiType)?
+                global::System.Drawing.Size? size = knownUiTypes.GetOrDefault(uiType)?
                     .GetUnfocusedSize(MakeUIJson(tile));
 
                 FSLogger.Debug($"TileViewFactory.GetUnfocusedSize id={GetId(tile)} uiType={uiType} = {size}");
@@ -256,7 +256,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             TileCache tileCache = GetOrCreateTileCache(tile);
             if(tileCache.FocusedSize == null) {
                 string uiType = GetUiType(tile);
-                System.Drawing.Size? size = knownUiTypes.GetOrDefault(uiType)?
+                global::System.Drawing.Size? size = knownUiTypes.GetOrDefault(uiType)?
                     .GetFocusedSize(MakeUIJson(tile));
 
                 FSLogger.Debug($"TileViewFactory.GetFocusedSize id={GetId(tile)} uiType={uiType} = {size}");

@@ -11,8 +11,6 @@ using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.ViewPlugin.Common;
-using Tizen.TV.Service.ViewPlugin.Common.Attribute;
-using Tizen.TV.Service.ViewPlugin.Common.Constant;
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI
 {
@@ -98,7 +96,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             popup.UpdateLayout();
 
             // Observers are told to show the dim before focus moves into the popup.
-            VisibleChangeHandler?.Invoke(visible: true, reload: true, DimType.InIndependence);
+            VisibleChangeHandler?.Invoke(true, true, DimType.InIndependence);
 
             FocusManager.Instance.SetCurrentFocusView(popup);
             FSLogger.Debug("end");
@@ -124,7 +122,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 if (e.Key.KeyPressedName == "XF86Back")
                 {
                     Hide();
-                    VisibleChangeHandler?.Invoke(visible: false, reload: true, DimType.InDependence);
+                    VisibleChangeHandler?.Invoke(false, true, DimType.InDependence);
                     return true;
                 }
             }
@@ -259,17 +257,17 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                             // WriteAllText creates the file on its own; the explicit Create only
                             // adds an empty file before the write. An IO failure here throws
                             // before the hidden state is reported.
-                            if (!System.IO.File.Exists(testerIDFilePath))
+                            if (!global::System.IO.File.Exists(testerIDFilePath))
                             {
-                                System.IO.FileStream myFile = System.IO.File.Create(testerIDFilePath);
+                                global::System.IO.FileStream myFile = global::System.IO.File.Create(testerIDFilePath);
                                 myFile.Close();
                             }
-                            System.IO.File.WriteAllText(testerIDFilePath, inputText);
+                            global::System.IO.File.WriteAllText(testerIDFilePath, inputText);
                         }
                         }
                         // Observers hear about the hide for every button, even when nothing was
                         // saved.
-                        VisibleChangeHandler?.Invoke(visible: false, reload: true, DimType.InDependence);
+                        VisibleChangeHandler?.Invoke(false, true, DimType.InDependence);
                         break;
                     }
                 case PopupBase.EventTypes.Show:

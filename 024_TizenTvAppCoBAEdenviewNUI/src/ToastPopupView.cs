@@ -11,7 +11,6 @@ using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.ViewPlugin.Common;
-using Tizen.TV.Service.ViewPlugin.Common.Attribute;
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI
 {

@@ -5,8 +5,6 @@ using Tizen.NUI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.System.Framework;
 
-using MTSLWrapper = Tizen.TV.Service.CoBA.Common.FSMediaTrackingService.MTSLWrapper;
-using MTSLData = Tizen.TV.Service.CoBA.Common.FSMediaTrackingService.MTSLData;
 using Newtonsoft.Json.Linq;
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI
@@ -22,6 +20,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             SetupPreview = 4,
             PlayIndexWithContentInfo = 5,
             ContentInfo = 6,
+            Content = ContentInfo,
         }
 
         internal static Timer ttsPlayerTimer = null;
@@ -219,7 +218,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
     public class TtsWrapper
     {
-        public enum ContentPosition { Front, Back, Total }
+        public enum ContentPosition { Front, Back, Total, Standalone = Total }
 
         public static TtsWrapper GetInstance()
         {
@@ -336,10 +335,10 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                     using(new CheckTime("CT:Wait dbus_launch_user ready"))
                     {
                         const UInt32 NOTIFY_TIMEOUT  = 10000;  // Wait until timeout
-                        int _ret = Lwipc.Lwipc.WaitEvent("/tmp/dbus_launch_user", NOTIFY_TIMEOUT);
+                        int _ret = Tizen.TV.System.Framework.Lwipc.Lwipc.WaitEvent("/tmp/dbus_launch_user", NOTIFY_TIMEOUT);
                         if (_ret == 258)
                         {
-                            throw new System.Exception("/tmp/dbus_launch_user is not ready");
+                            throw new global::System.Exception("/tmp/dbus_launch_user is not ready");
                         }
                     }
 
@@ -348,7 +347,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                         client.CurrentMode = Tizen.Uix.Tts.Mode.ScreenReader;
                         client.Prepare();
                     }
-                    catch (System.InvalidOperationException e) {
+                    catch (global::System.InvalidOperationException e) {
                         // This one message is expected under audio policy and is logged as an
                         // error only. Any other exception is logged in full, and the client may
                         // then stay unprepared.
@@ -361,7 +360,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                             FSLogger.Exception(e);
                         }
                     }
-                    catch (System.Exception e) {
+                    catch (global::System.Exception e) {
                         FSLogger.Exception(e);
                     }
                 }
@@ -376,7 +375,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             {
                 FSLogger.Debug("currentState: " + client?.CurrentState);
 
-                System.Nullable<Tizen.Uix.Tts.State> currentState = client?.CurrentState;
+                global::System.Nullable<Tizen.Uix.Tts.State> currentState = client?.CurrentState;
                 if(currentState != null) {
                     Tizen.Uix.Tts.State state = (Tizen.Uix.Tts.State)currentState;
                     // A freshly created client must be prepared before it can speak. A playing or
@@ -408,7 +407,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                     FSLogger.Debug("tts is not played current state: " + client?.CurrentState);
                 }
             }
-            catch (System.InvalidOperationException e)
+            catch (global::System.InvalidOperationException e)
             {
                 // AudioPolicyBlocked error
                 // AudioManager blocks playing audio , when vconf setting value(key: memory/sysman/mmc ) is [ full || warning normal critical ]
@@ -419,7 +418,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                     FSLogger.Exception(e);
                 }
             }
-            catch (System.Exception e) {
+            catch (global::System.Exception e) {
                 FSLogger.Exception(e);
             }
         }
@@ -449,7 +448,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             }
         }
 
-        private bool WaitFrontContentTimerTick(object o, System.EventArgs args) {
+        private bool WaitFrontContentTimerTick(object o, global::System.EventArgs args) {
             // The back part is replayed with the default Total position, so it plays by itself and
             // clears the pending state.
             Play(backContent);

@@ -14,6 +14,10 @@ using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.UIFW.UIConfig;
 using Window = Tizen.NUI.Window;
+using ToastPopup = Tizen.TV.Service.CoBA.BPI.ToastPopup;
+using SystemProperty = Tizen.TV.FLUX.SystemProperty;
+using UIDirection = Tizen.TV.FLUX.UIDirection;
+using Utility = Tizen.TV.FLUX.Component.Utility;
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI
 {
@@ -1224,7 +1228,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             changeContentVisible?.Invoke();
         }
 
-        public void FocusToAccelerator(bool withDefaultFocus)
+        public void FocusToAccelerator(bool withDefaultFocus = true)
         {
             if (showContentView)
             {
@@ -1240,7 +1244,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             }
         }
 
-        public void FocusToContent(bool withDefaultFocus)
+        public void FocusToContent(bool withDefaultFocus = true)
         {
             FSLogger.Debug("ViewController.FocusToContent");
             // Full mode only once the content view is ready to load; otherwise the call does

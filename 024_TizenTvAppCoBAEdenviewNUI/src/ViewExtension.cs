@@ -1,6 +1,5 @@
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Xaml;
 using Tizen.TV.FLUX;
 using Tizen.TV.Service.CoBA.Common;
 

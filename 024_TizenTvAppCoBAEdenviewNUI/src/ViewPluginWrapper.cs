@@ -1,10 +1,9 @@
 using Newtonsoft.Json.Linq;
 using Tizen.NUI;
 using Tizen.TV.FLUX;
+using Tizen.TV.FLUX.Component;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.CoBA.Core.Common;
-using Tizen.TV.Service.CoBA.Core.Entity;
 using Tizen.TV.Service.ViewPlugin;
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI

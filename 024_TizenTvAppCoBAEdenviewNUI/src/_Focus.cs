@@ -8,9 +8,9 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 		public FocusState(FocusType type)
 		{
 			Type = type;
-			// None and Popup may only be created through the protected constructor used by
+			// Launcher and Popup may only be created through the protected constructor used by
 			// subclasses.
-			if (type == FocusType.None || type == FocusType.Popup)
+			if (type == FocusType.Launcher || type == FocusType.Popup)
 			{
 				throw new Exception("Should use inherited state type");
 			}

@@ -44,6 +44,15 @@ namespace Tizen.TV.FLUX
             AnimateTo(target, property, destinationValue, startTime, endTime);
         }
 
+        /// <summary>The curve the animation takes where a call names none.</summary>
+        public new BuiltinFunctions DefaultAlphaFunction { get; set; } = BuiltinFunctions.Default;
+
+        /// <summary>No curve given (null): the default one.</summary>
+        public void AnimateTo(object target, string property, object destinationValue, int startTime, int endTime, BuiltinFunctions? function)
+        {
+            AnimateTo(target, property, destinationValue, startTime, endTime, function ?? DefaultAlphaFunction);
+        }
+
         public void AnimateBy(object target, string property, object relativeValue, BuiltinFunctions function)
         {
             AnimateBy(target, property, relativeValue);

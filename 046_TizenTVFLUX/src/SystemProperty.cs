@@ -14,6 +14,7 @@ namespace Tizen.TV.FLUX
         RightToLeft = RTL,
         Ltr = LTR,
         Rtl = RTL,
+        Grill = RTL,
     }
 
     /// <summary>

@@ -25,6 +25,15 @@ public enum Aligns : int
     // The callers' other names for the same alignments (End: the right side).
     TopEnd = TopRight,
     CenterEnd = CenterRight,
-    Bottom = BottomCenter
+    Bottom = BottomCenter,
+    // The home screen's names (024); centred on one axis is combined with the other as Center.
+    Top = TopCenter,
+    HCenter = TopCenter,
+    CenterV = CenterLeft,
+    CenterCenter = Center,
+    CenterMiddle = Center,
+    HorizonCenter = Center,
+    VerticalCenter = Center,
+    LEFT_BOTTOM = BottomLeft
 }
 }

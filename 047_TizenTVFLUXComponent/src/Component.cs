@@ -406,6 +406,21 @@ namespace Tizen.TV.FLUX.Component
 
         #region Focus and keys
 
+        /// <summary>Makes the component look focused (SetFocus) or not (KillFocus), without moving the focus.</summary>
+        public virtual void SetFocus() => Focused = true;
+
+        public virtual void KillFocus() => Focused = false;
+
+        /// <summary>The child takes this component's state from now on, as the elements do.</summary>
+        public void JoinStatePropagation(Component child)
+        {
+            if (child != null && child != this && !elements.ContainsValue(child))
+            {
+                elements["joined:" + child.ID] = child;
+                PropagateState();
+            }
+        }
+
         /// <summary>Called when the component gains the focus (after its state became focused).</summary>
         public virtual void OnFocusGained()
         {

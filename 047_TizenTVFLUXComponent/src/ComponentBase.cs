@@ -77,6 +77,14 @@ namespace Tizen.TV.FLUX.Component
         public RearrangeRules Rearrange { get; set; } = RearrangeRules.On;
         /// <summary>Whether the arrangement is mirrored in a right to left UI.</summary>
         public bool EnableRTL { get; set; } = true;
+        /// <summary>The space kept outside the arrangement on its sides.</summary>
+        public LayoutMargin Margin { get; } = new LayoutMargin();
+    }
+
+    public class LayoutMargin
+    {
+        public int LeftMargin { get; set; }
+        public int RightMargin { get; set; }
     }
 
     /// <summary>
@@ -87,6 +95,9 @@ namespace Tizen.TV.FLUX.Component
     public class ComponentBase : FluxView, ILayoutable
     {
         private bool inLayout;
+
+        /// <summary>The space kept around the element, in units.</summary>
+        public Tizen.NUI.Extents UnitMargin { get; set; }
 
         public ComponentBase()
         {

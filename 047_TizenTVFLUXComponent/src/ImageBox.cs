@@ -861,7 +861,9 @@ namespace Tizen.TV.FLUX.Component
             /// </summary>
             Crop = 2,
             CropToFit = Crop,
-            CenterCrop = Crop
+            CenterCrop = Crop,
+            ScaleToFill = Fill,
+            Image = Fit
         }
 
         /// <summary>

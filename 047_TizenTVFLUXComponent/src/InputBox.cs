@@ -141,7 +141,9 @@ namespace Tizen.TV.FLUX.Component
             /// Email
             /// </summary>
             /// <since_tizen> 5 </since_tizen>
-            Email = 3
+            Email = 3,
+
+            Qwerty = Normal
         }
 
         /// <summary>

@@ -258,6 +258,13 @@ namespace Tizen.TV.FLUX.Component
         public Divider(string preset) : base(preset, null)
         {
         }
+
+        /// <summary>The colour of the line.</summary>
+        public Color MainColor
+        {
+            get => BackgroundColor;
+            set => BackgroundColor = value;
+        }
     }
 
     /// <summary>

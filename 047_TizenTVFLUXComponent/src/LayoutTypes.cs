@@ -29,5 +29,20 @@ public enum LayoutTypes : int
     RelativeFixed = Frame,
     RelativeLayout = Frame,
     LayerPartialFull = Frame,
+    // The home screen's names (024).
+    VerticalBoxLayout = FlexV,
+    LinearLayout = FlexV,
+    LinearVertical = FlexV,
+    LinearV = FlexV,
+    LayoutFlex = FlexV,
+    HorizontalBoxLayout = FlexH,
+    LayoutHBox = FlexH,
+    Horizon = FlexH,
+    HorizontalFlow = FlexH,
+    Fixed = Frame,
+    ABSOLUTE = Frame,
+    Collection = Frame,
+    Grid = Frame,
+    Normal = Frame,
 }
 }

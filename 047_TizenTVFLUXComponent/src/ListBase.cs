@@ -502,7 +502,26 @@ namespace Tizen.TV.FLUX.Component
             /// <summary>
             /// The focused item changed (FocusChange, as the tabs name it).
             /// </summary>
-            CurrentItemChanged = FocusChange
+            CurrentItemChanged = FocusChange,
+
+            // The home screen's names (024): an item got the focus, or the focus left the list.
+            FOCUSED_ITEM_CHANGED_BY_KEY = FocusChange,
+            ItemGotFocus = FocusChange,
+            ItemFocused = FocusChange,
+            Focused = FocusChange,
+            Focus = FocusChange,
+            EVENT_FOCUSED = FocusChange,
+            ItemLostFocus = FocusMoveOut,
+            ItemFocusLost = FocusMoveOut,
+            Unfocused = FocusMoveOut,
+            EVENT_UNFOCUSED = FocusMoveOut,
+
+            // Events that no list here raises (touch, scroll notices, content changes).
+            FOCUSED_ITEM_CHANGED_BY_TOUCH = 6,
+            ListChanged = 7,
+            ItemScrolled = 8,
+            GroupScrolled = 9,
+            ReadyToContinuousScroll = 10,
         }
 
         /// <summary>

@@ -25,7 +25,34 @@ public enum ResizePolicyTypes : int
     UnitFill = MatchParent,
     ChildMatch = Wrap,
     SizeRelative = Shared,
-    FitToUnitSize = Fixed
+    FitToUnitSize = Fixed,
+    // The home screen's names (024): fitting the children, filling the parent, a share of it, a fixed
+    // size, or no policy.
+    FitToChildren = Wrap,
+    FIT_TO_CHILDREN = Wrap,
+    ResizeToChild = Wrap,
+    UseNatural = Wrap,
+    UseNaturalSize = Wrap,
+    UseCurrentAndChildAndSiblings = Wrap,
+    FILL_TO_PARENT = MatchParent,
+    FIT_TO_PARENT = MatchParent,
+    FlexibleFillToParentHeight = MatchParent,
+    Ratio = Shared,
+    FillRemainingToTotalWeightRatio = Shared,
+    Explicit = Fixed,
+    UseCurrent = Fixed,
+    Free = None,
+    Empty = None
+}
+
+/// <summary>
+/// A text box's overflow option by name (TextBox.OverflowOption): ellipsized (Clip) or scrolled while
+/// focused (Auto).
+/// </summary>
+public enum TextBoxOverflowOption : int
+{
+    Clip = TextBox.OverFlowOption1,
+    Auto = TextBox.OverFlowOption4
 }
 
 /// <summary>
@@ -56,7 +83,14 @@ public enum RearrangeRules : int
     /// The reverse of OmissionRules: On is 0 and Off is 1.
     /// </summary>
     On,
-    Off
+    Off,
+    // The home screen's names (024): the layout may rearrange (reverse, float, run horizontally) or
+    // keeps its order.
+    Reverse = On,
+    Horizontal = On,
+    Floating = On,
+    NONE = Off,
+    AlwaysStay = Off
 }
 
 

@@ -646,7 +646,12 @@ namespace Tizen.TV.FLUX.Component
         {
             ButtonFocusChanged,
             ButtonClicked,
-            Clicked = ButtonClicked
+            Clicked = ButtonClicked,
+            // The home screen's names (024); the popup raises no show or hide events.
+            Selected = ButtonClicked,
+            Moved = ButtonFocusChanged,
+            Show = 2,
+            Hide = 3
         };
         #endregion
 

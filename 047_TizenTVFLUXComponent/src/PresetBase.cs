@@ -11,7 +11,7 @@ namespace Tizen.TV.FLUX.Component
     /// </summary>
     public class PresetBase
     {
-        internal Dictionary<string, ComponentBase> elements = new Dictionary<string, ComponentBase>();
+        protected internal Dictionary<string, ComponentBase> elements = new Dictionary<string, ComponentBase>();
 
         public PresetBase()
         {
@@ -31,7 +31,7 @@ namespace Tizen.TV.FLUX.Component
         public UnitSize MaximumUnitSize { get; set; }
 
         /// <summary>Puts an element in the tree under its id and name.</summary>
-        internal void AddToElementTree(string id, ComponentBase element, string name)
+        protected internal void AddToElementTree(string id, ComponentBase element, string name)
         {
             elements[id] = element;
             if (name != null)

@@ -22,6 +22,8 @@ namespace Tizen.TV.FLUX.Component
         {
             LongPressStart = 0,
             LongPressEnd = 1,
+            Start = LongPressStart,
+            End = LongPressEnd,
         }
 
         /// <summary>

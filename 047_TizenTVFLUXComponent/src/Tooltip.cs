@@ -32,6 +32,8 @@ namespace Tizen.TV.FLUX.Component
             BottomRight,
             LeftCenter,
             RightCenter,
+            LeftBottom = BottomLeft,
+            RightBottom = BottomRight,
         }
 
         ///

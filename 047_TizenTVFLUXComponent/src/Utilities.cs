@@ -30,7 +30,31 @@ namespace Tizen.TV.FLUX.Component
     public static class Utility
     {
         /// <summary>A colour from its 0xRRGGBB value and an alpha (0..1).</summary>
-        public static Color Hex2Color(uint hex, float alpha)
+        /// <summary>
+        /// The motion of lists that can go no further in the direction ("Left" or "Right"): they move a
+        /// little that way and come back, in the animation given.
+        /// </summary>
+        public static void PlayBounceBackMotion(Animation animation, View list1, View list2, string direction)
+        {
+            if (animation == null)
+            {
+                return;
+            }
+            float offset = direction == "Left" ? -BounceBackOffset : BounceBackOffset;
+            animation.Stop(Animation.EndActions.StopFinal);
+            animation.Clear();
+            foreach (var list in new[] { list1, list2 }.Where(l => l != null))
+            {
+                animation.AnimateTo(list, "PositionX", list.PositionX + offset, 0, BounceBackTime / 2);
+                animation.AnimateTo(list, "PositionX", list.PositionX, BounceBackTime / 2, BounceBackTime);
+            }
+            animation.Play();
+        }
+
+        private const float BounceBackOffset = 20.0f;
+        private const int BounceBackTime = 300;
+
+        public static Color Hex2Color(uint hex, float alpha = 1.0f)
         {
             return new Color(((hex >> 16) & 0xff) / 255.0f, ((hex >> 8) & 0xff) / 255.0f, (hex & 0xff) / 255.0f, alpha);
         }

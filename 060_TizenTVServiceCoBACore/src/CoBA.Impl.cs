@@ -33,7 +33,7 @@ namespace Tizen.TV.Service.CoBA.Core
             FSParallelThread.Task(o =>
             {
                 using (new CheckTime("Waiting tv-viewer_ready")) {
-                    while (Lwipc.WaitEvent("", 10000) != 0) {
+                    while (Lwipc.WaitEvent("/tmp/tv-viewer_ready", 10000) != 0) {
                         FSLogger.Debug("Waiting for tv-viewer");
                     }
                 }
@@ -44,7 +44,7 @@ namespace Tizen.TV.Service.CoBA.Core
            FSParallelThread.Task(o =>
             {
                 using (new CheckTime("Waiting cb_show")) {
-                    while (Lwipc.WaitEvent("", 10000) != 0) {
+                    while (Lwipc.WaitEvent("/tmp/cb_show", 10000) != 0) {
                         FSLogger.Debug("Waiting for tv-cb_show");
                     }
                 }

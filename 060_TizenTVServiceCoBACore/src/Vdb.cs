@@ -22,7 +22,11 @@ namespace Tizen.TV.Service.CoBA.Core
             FocusMove,
             ChangeAppLayer,
             AutoVideoPlayPercent,
-            Idle
+            Idle,
+            // How far the presentation's video preview played, in percent (the home screen's name).
+            TUTORIAL_BAR = AutoVideoPlayPercent,
+            // How the first screen was last launched from an external entry point (0: it was not).
+            FIRSTSCREEN_EXTLAUNCHED = Idle + 1,
         }
 
         /// <summary>

@@ -4,7 +4,7 @@ namespace Tizen.TV.Service.ViewPlugin
 {
     public sealed class ViewPlugin
     {
-        static public void Initialize(string packageName)
+        static public void Initialize(string packageName, global::System.Collections.Generic.List<string> appGroups = null)
         {
             // Storage is set up before the manager singleton is created.
             DB.Initialize(packageName);

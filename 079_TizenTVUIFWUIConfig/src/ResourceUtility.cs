@@ -15,6 +15,9 @@ namespace Tizen.TV.UIFW.UIConfig
         public static string GetResourcePath(string packageId, string fileName) =>
             Tizen.Applications.AppHost.PackageRoot(packageId) + "/res/images/" + fileName;
 
+        /// <summary>Whether the UI takes the high-dimension (4K) resources; set before any resource loads.</summary>
+        public static bool IsHighDimension { get; set; }
+
         private static bool isHighContrast;
 
         /// <summary>

@@ -16,6 +16,8 @@ namespace Tizen.NUI
         }
 
         public string KeyPressedName { get; set; } = "";
+        /// <summary>The input device the key came from (the remote control's name).</summary>
+        public string DeviceName { get; set; } = "";
         public string LogicalKey { get; set; } = "";
         public string KeyPressed { get; set; } = "";
         public int KeyCode { get; set; }

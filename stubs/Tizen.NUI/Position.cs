@@ -34,6 +34,7 @@ namespace Tizen.NUI
         // The same points under the toolkit's static names ("Position.ParentOriginCenter").
         public static Position ParentOriginCenter => Tizen.NUI.ParentOrigin.Center;
         public static Position PivotPointCenter => Tizen.NUI.PivotPoint.Center;
+        public static Position PivotPointCenterLeft => Tizen.NUI.PivotPoint.CenterLeft;
         public static Position ParentOriginBottomCenter => Tizen.NUI.ParentOrigin.BottomCenter;
         public static Position PivotPointBottomCenter => Tizen.NUI.PivotPoint.BottomCenter;
 

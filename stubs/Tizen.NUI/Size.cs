@@ -25,9 +25,12 @@ namespace Tizen.NUI
         public override string ToString() => Width + "x" + Height;
     }
 
-    public class Size2D
+    public class Size2D : IDisposable
     {
         public Size2D() { }
+
+        /// <summary>A value: nothing native to free.</summary>
+        public void Dispose() { }
         public Size2D(int width, int height) { Width = width; Height = height; }
 
         public int Width { get; set; }

@@ -24,9 +24,12 @@ namespace Tizen.NUI
         public override string ToString() => "(" + X + ", " + Y + ")";
     }
 
-    public class Vector3
+    public class Vector3 : IDisposable
     {
         public Vector3() { }
+
+        /// <summary>A value: nothing native to free.</summary>
+        public void Dispose() { }
         public Vector3(float x, float y, float z) { X = x; Y = y; Z = z; }
 
         public float X { get; set; }

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Tizen.NUI.BaseComponents;
+using Tizen.Applications;
 
 namespace Tizen.NUI
 {
@@ -102,6 +103,20 @@ namespace Tizen.NUI
 
         public string GetAuxiliaryHintValue(uint id) => id < auxiliaryHints.Count ? auxiliaryHints[(int)id].Value : "";
 
+        /// <summary>The id of a hint added before, or 0 when there is none by that name.</summary>
+        public uint GetAuxiliaryHintId(string hint)
+        {
+            int id = auxiliaryHints.FindIndex(h => h.Key == hint);
+            return id < 0 ? 0 : (uint)id;
+        }
+
+        /// <summary>Whether the window tells the compositor that it covers what is below it, and whether it is see-through.</summary>
+        public bool IsOpaqueState() => opaque;
+        public void SetOpaqueState(bool opaque) => this.opaque = opaque;
+        private bool opaque;
+        public bool Transparency { get; private set; }
+        public void SetTransparency(bool transparent) => Transparency = transparent;
+
         public bool AcceptsFocus { get; private set; } = true;
         public void SetAcceptFocus(bool accept) => AcceptsFocus = accept;
 
@@ -127,9 +142,36 @@ namespace Tizen.NUI
             }
         }
 
-        public void Show() => Visible = true;
-        public void Hide() => Visible = false;
+        public void Show()
+        {
+            Visible = true;
+            SetFocused(true);
+        }
+
+        public void Hide()
+        {
+            Visible = false;
+            SetFocused(false);
+        }
+
         public bool IsVisible() => Visible;
+
+        // ---- the window manager's input focus: a shown window has it, a hidden or lowered one loses it ----
+        public class FocusChangedEventArgs : EventArgs
+        {
+            public bool FocusGained { get; set; }
+        }
+
+        public event EventHandler<FocusChangedEventArgs> FocusChanged;
+        private bool focused;
+
+        private void SetFocused(bool gained)
+        {
+            if (focused == gained)
+                return;
+            focused = gained;
+            AppHost.Post(() => FocusChanged?.Invoke(this, new FocusChangedEventArgs { FocusGained = gained }));
+        }
 
         /// <summary>The screen's orientations, in degrees of rotation.</summary>
         public enum WindowOrientation
@@ -145,8 +187,13 @@ namespace Tizen.NUI
 
         public void SetPreferredOrientation(WindowOrientation orientation) => PreferredOrientation = orientation;
 
-        public void Raise() { }
-        public void Lower() { }
+        public void Raise()
+        {
+            if (Visible)
+                SetFocused(true);
+        }
+
+        public void Lower() => SetFocused(false);
         public void Activate() { }
 
         // ---- layers ----

@@ -96,6 +96,31 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
         }
 
         /// <summary>
+        /// Returns the first tile, in group then item order, that must take the focus (the current
+        /// source). Returns null if no tile is.
+        /// </summary>
+        public Position GetForcedFocusPosition()
+        {
+            for (var i = 0; i < items.Count; i++)
+            {
+                for (var j = 0; j < items[i].Count; j++)
+                {
+                    if (items[i][j]?.CurrentElement?.IsForcedFocus == true)
+                    {
+                        return new Position(i, j);
+                    }
+                }
+            }
+            return null;
+        }
+
+        /// <summary>Whether the page takes the focus: its launcher tile's element says so (by default it does).</summary>
+        internal bool IsPageFocusable()
+        {
+            return root?.CurrentElement?.PageFocusable ?? true;
+        }
+
+        /// <summary>
         /// Returns null when the neighbour would fall outside the group. The groupIndex argument
         /// itself is not range-checked.
         /// </summary>

@@ -15,6 +15,18 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
         /// 스크롤이 필요한 경우 TextLabel 에 EnableAutoScroll 을 enable 하고 callback 등록.
         /// 이미 스크롤 중이면 무시하고, 더 이상 필요 없으면 스크롤을 중지함.
         /// </summary>
+        /// <summary>The text with a right-to-left mark before it, so it runs right to left whatever it starts with.</summary>
+        public static string FixRTLText(this string text)
+        {
+            return "\u200F" + text;
+        }
+
+        /// <summary>The text with a left-to-right mark before it.</summary>
+        public static string FixLTRText(this string text)
+        {
+            return "\u200E" + text;
+        }
+
         public static void StartAutoScroll(this TextLabel self)
         {
             // No scrolling in enlarge or high-contrast mode, and a label that is already scrolling

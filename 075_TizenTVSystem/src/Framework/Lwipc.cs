@@ -12,4 +12,10 @@ namespace Tizen.TV.System.Framework.Lwipc
             return global::Interop.Lwipc.WaitEvent(path, timeout);
         }
     }
+
+    /// <summary>What WaitEvent answers once the event is signalled.</summary>
+    public static class LwipcResult
+    {
+        public const int SUCCESS = 0;
+    }
 }

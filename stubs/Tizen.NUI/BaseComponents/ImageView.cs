@@ -9,7 +9,21 @@ namespace Tizen.NUI.BaseComponents
         public ImageView() { }
         public ImageView(string url) { ResourceUrl = url; }
 
-        public string ResourceUrl { get; set; } = "";
+        public string ResourceUrl
+        {
+            get => resourceUrl;
+            set
+            {
+                resourceUrl = value;
+                // The image is "loaded" (read when asked) on the main loop after the url is set.
+                if (ResourcesLoaded != null)
+                    Tizen.Applications.AppHost.Post(() => ResourcesLoaded?.Invoke(this, EventArgs.Empty));
+            }
+        }
+        private string resourceUrl = "";
+
+        /// <summary>Raised on the main loop after a url is set, when the view's resources are ready.</summary>
+        public event EventHandler ResourcesLoaded;
         public Rectangle Border { get; set; }
         public Vector4 PixelArea { get; set; }
         public bool PreMultipliedAlpha { get; set; }

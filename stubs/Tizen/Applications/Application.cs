@@ -124,6 +124,23 @@ namespace Tizen.Applications
                 OnStarted();
             });
             OnTerminate();
+            EndProcessAfterMain();
+        }
+
+        /// <summary>
+        /// The TV ends an app's process once the app has terminated. A program run from its Main (the
+        /// process's first thread) gets a moment to finish Main; threads it left running then end
+        /// with the process.
+        /// </summary>
+        private static void EndProcessAfterMain()
+        {
+            if (Environment.CurrentManagedThreadId != 1)
+                return;
+            new System.Threading.Thread(() =>
+            {
+                System.Threading.Thread.Sleep(3000);
+                Environment.Exit(Environment.ExitCode);
+            }) { IsBackground = true, Name = "app-host-exit" }.Start();
         }
 
         internal virtual void OnStarted()

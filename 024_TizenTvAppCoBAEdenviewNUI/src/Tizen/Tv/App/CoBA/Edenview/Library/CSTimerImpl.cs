@@ -120,7 +120,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.Library
         public override void Start([CallerMemberName] string memberName = "", [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
         {
             FSLogger.Debug("CSTimer:Start");
-            FSEventManager.Send(CbStart, new FSEventManager.Object(timer), priority: FSEventManager.Priority.Immediately, name: memberName + "/CSTimer.Start", sourceFilePath, sourceLineNumber);
+            FSEventManager.Send(CbStart, new FSEventManager.Object(timer), priority: FSEventManager.Priority.Immediately, memberName: memberName + "/CSTimer.Start", sourceFilePath, sourceLineNumber);
         }
 
         private static void CbStop(FSEventManager.Object o)
