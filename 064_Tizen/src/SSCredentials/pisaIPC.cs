@@ -54,7 +54,7 @@ namespace Tizen.TV.Service.Pisa.IPC
 				userName = File.ReadAllText("/proc/self/attr/current");
 				session = Cynara.GetUid();
 
-				if (Cynara.CynaraCheck(userName, previlege, session, "http://tizen.org/privilege/internal/default/platform") == (int)Cynara.Cynara_Outcome.CYNARA_OUTCOME_ALLOW)
+				if (Cynara.CynaraCheck(userName, previlege, session, "http://tizen.org/privilege/internal/default/platform") == Cynara.CynaraResult.CynaraAllow)
 				{
 					InternalLog.Info("PISA_DOT_NET_IPC", "Cynara Privilege Check success : App has privilege");
 			

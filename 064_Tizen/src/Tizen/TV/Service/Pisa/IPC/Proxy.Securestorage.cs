@@ -10,9 +10,9 @@ namespace Tizen.TV.Service.Pisa.IPC
         /// The module id and both UUID parts together with the credential version select which
         /// storage credentials InitCredentials builds.
         /// </summary>
-        private const uint PisaServiceSecureStorageModuleId = 0u; // placeholder: secure storage module id
-        private const ulong PisaServiceSecureStorageUuid1 = 0UL; // placeholder: secure storage uuid part 1
-        private const ulong PisaServiceSecureStorageUuid2 = 0UL; // placeholder: secure storage uuid part 2
+        private const uint PisaServiceSecureStorageModuleId = SSCredentials.SSDataPISA_SERVICE_NATIVE.PISA_SERVICE_NATIVE_moduleid;
+        private const ulong PisaServiceSecureStorageUuid1 = SSCredentials.SSDataPISA_SERVICE_NATIVE.PISA_SERVICE_NATIVE_uuid1;
+        private const ulong PisaServiceSecureStorageUuid2 = SSCredentials.SSDataPISA_SERVICE_NATIVE.PISA_SERVICE_NATIVE_uuid2;
         private const uint PisaServiceCredentialVersionMajor = 1;
         private const uint PisaServiceCredentialVersionMinor = 0;
         private const string PisaServiceObjectName = @"pisa_ipc_key";
@@ -33,7 +33,7 @@ namespace Tizen.TV.Service.Pisa.IPC
         internal bool Initialize()
         {
             int ret = Tizen.TV.Security.SecureStorage.API.InitCredentials(ref PisaCreds, PisaServiceSecureStorageModuleId, PisaServiceSecureStorageUuid1, PisaServiceSecureStorageUuid2, PisaServiceCredentialVersionMajor, PisaServiceCredentialVersionMinor);
-            if (ret != (int)SecureStorageError.Ok)
+            if (ret != (int)ErrorType.None)
             {
                 InternalLog.Error("PISA_DOT_NET_IPC", "Initialization for credential has failed.");
                 IsInitialized = false;
@@ -59,7 +59,7 @@ namespace Tizen.TV.Service.Pisa.IPC
             // leaves the value empty.
             byte [] Data = null;
             int ret = API.Read(ref Data, objectName, PisaCreds);
-            if(ret != (int)SecureStorageError.Ok)
+            if(ret != (int)ErrorType.None)
             {
                 InternalLog.Error("PISA_DOT_NET_IPC", "ObjectName " + objectName + " is not installed. Need to (re)install");
                 return false;
