@@ -251,9 +251,9 @@ namespace Tizen.TV.Service.Ambient
         internal void StartLaunchTimer(string appId)
         {
             // One-shot: fires once, 100 ms after start.
-            launchTimer = new System.Timers.Timer(100) { AutoReset = false };
+            launchTimer = new global::System.Timers.Timer(100) { AutoReset = false };
             launchTimer.Elapsed += delegate (object sender,
-                System.Timers.ElapsedEventArgs e)
+                global::System.Timers.ElapsedEventArgs e)
             {
                 // Disposes this timer inside its own Elapsed handler; the rest of the handler
                 // keeps running.
@@ -281,7 +281,7 @@ namespace Tizen.TV.Service.Ambient
                             break;
                         }
 
-                        System.Threading.Thread.Sleep(100);
+                        global::System.Threading.Thread.Sleep(100);
                     }
 
                     SendMessageToAmbientApp(EMessageToAmbientApp.E_MESSAGE_PREPARED_LAUNCH);
@@ -365,12 +365,12 @@ namespace Tizen.TV.Service.Ambient
 
         private BGMusicUtil musicUtil;
 
-        private System.Timers.Timer launchTimer;
+        private global::System.Timers.Timer launchTimer;
 
         private event EventHandler<ContentAppEventArgs> appEventHandler;
 
         private event EventHandler<MessageReceivedEventArgs> onMessageHandler;
 
-        internal System.Threading.SynchronizationContext UIContext;
+        internal global::System.Threading.SynchronizationContext UIContext;
     }
 }

@@ -3,6 +3,7 @@ using Tizen.Applications;
 using Tizen.Applications.Messages;
 using Tizen.NUI;
 using Tizen.TV.NUI;
+using Tizen.TV.NUI.Component;
 
 using Tizen.TV.Service.Ambient.Util;
 
@@ -85,7 +86,7 @@ namespace Tizen.TV.Service.Ambient
             baseControl = new ContentAppBaseControl();
             // The synchronization context is captured at construction, which is expected to happen
             // on the UI thread, so the control can post work back to that thread.
-            this.baseControl.UIContext = System.Threading.SynchronizationContext.Current;
+            this.baseControl.UIContext = global::System.Threading.SynchronizationContext.Current;
         }
         public override void Run(string[] args)
         {
@@ -251,7 +252,7 @@ namespace Tizen.TV.Service.Ambient
                 try
                 {
                     HWLog.H("[HW][TOMATO][ContentAppBase] Check Running ");
-                    string packageID = Application.Current.ApplicationInfo.ApplicationId;
+                    string packageID = Tizen.Applications.Application.Current.ApplicationInfo.ApplicationId;
                     ApplicationRunningContext runningInstance = new ApplicationRunningContext(packageID);
                     SerialLog.E($"[{packageID}] app context state {runningInstance.State}");
                     // The launch timer starts only when this app is not already in the foreground.
@@ -369,7 +370,7 @@ namespace Tizen.TV.Service.Ambient
         {
             // Builds a per-app path. For example, an app id "a.b" gives
             // "/home/owner/share/AmbientConfigs/a.b/Configfile.json".
-            string path = "/home/owner/share/AmbientConfigs/" + Application.Current.ApplicationInfo.ApplicationId + "/Configfile.json";
+            string path = "/home/owner/share/AmbientConfigs/" + Tizen.Applications.Application.Current.ApplicationInfo.ApplicationId + "/Configfile.json";
             Console.WriteLine(" Config Path : " + path);
             HWLog.H("[HW][TOMATO][ContentAppBase] GetAppConfigPath ");
             return path;

@@ -10,6 +10,8 @@ namespace Tizen.NUI
     {
         TopPosition = 1 << 0,
         TopmostPosition = 1 << 1,
+        Topmost = TopmostPosition,
+        Exclusive = 1 << 2,
     }
 
     public static class TVWindow
@@ -35,6 +37,13 @@ namespace Tizen.NUI
                 return false;
             window.GrabKey(keyName);
             return true;
+        }
+
+        /// <summary>Asks that the window get no key events from the input (kept as a record, as the grabs are).</summary>
+        public static void IgnoreKeyEvent(Window window)
+        {
+            if (window != null)
+                window.IgnoresKeys = true;
         }
 
         public static bool UnGrabKey(Window window, string keyName, TVKeyGrabModes mode)

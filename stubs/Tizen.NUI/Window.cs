@@ -215,6 +215,8 @@ namespace Tizen.NUI
         }
 
         internal void GrabKey(string keyName) => grabbedKeys.Add(keyName);
+        /// <summary>Set by TVWindow.IgnoreKeyEvent: a record that the program asked for no keys from the input.</summary>
+        internal bool IgnoresKeys { get; set; }
         internal bool UnGrabKey(string keyName) => grabbedKeys.Remove(keyName);
         internal bool IsKeyGrabbed(string keyName) => grabbedKeys.Contains(keyName);
 

@@ -30,8 +30,8 @@ namespace Tizen.TV.Service.Ambient.Util
         /// </summary>
         private static MediaUriSource uriSoruce;
         private static Tizen.TV.Multimedia.Player player;
-        private System.Timers.Timer startPlayTimer;
-        private System.Timers.Timer endPlayTimer;
+        private global::System.Timers.Timer startPlayTimer;
+        private global::System.Timers.Timer endPlayTimer;
         /// <summary>
         /// Fade-in starts here and steps by volumeInterval every timeInterval ms, so reaching 1.0
         /// takes about nine ticks, roughly 0.9 s.
@@ -129,7 +129,7 @@ namespace Tizen.TV.Service.Ambient.Util
 
                     player.Volume = startVolume;
                     currentVolume = player.Volume;
-                    startPlayTimer = new System.Timers.Timer(timeInterval);
+                    startPlayTimer = new global::System.Timers.Timer(timeInterval);
                     startPlayTimer.Elapsed += OnPlayBgMusic;
                     startPlayTimer.Start();
                 }
@@ -151,7 +151,7 @@ namespace Tizen.TV.Service.Ambient.Util
             // Dont' check audio Path !!! if audio Path is invalid Stop sound and dispose Player!!!
             try
             {
-                endPlayTimer = new System.Timers.Timer(timeInterval);
+                endPlayTimer = new global::System.Timers.Timer(timeInterval);
                 endPlayTimer.Elapsed += OnStopBgMusic;
                 endPlayTimer.Start();
             }
@@ -169,7 +169,7 @@ namespace Tizen.TV.Service.Ambient.Util
         /// </summary>
         private static async Task PreparePlayerAsync(Tizen.TV.Multimedia.Player player)
         {
-            PlayerError? error = null;
+            PlayerErrorCode? error = null;
 
             EventHandler<PlayerErrorOccurredEventArgs> errorHandler = new EventHandler<PlayerErrorOccurredEventArgs>(
                 (s, e) => { error = e.Error; });
@@ -236,7 +236,7 @@ namespace Tizen.TV.Service.Ambient.Util
             utilEventHandler?.Invoke(this, e);
         }
 
-        private void OnPlayBgMusic(Object source, System.Timers.ElapsedEventArgs e)
+        private void OnPlayBgMusic(Object source, global::System.Timers.ElapsedEventArgs e)
         {
             if (player == null)
             {
@@ -269,7 +269,7 @@ namespace Tizen.TV.Service.Ambient.Util
             return;
         }
 
-        private void OnStopBgMusic(Object source, System.Timers.ElapsedEventArgs e)
+        private void OnStopBgMusic(Object source, global::System.Timers.ElapsedEventArgs e)
         {
             if (player == null)
             {

@@ -80,7 +80,7 @@ namespace Tizen.Applications
 
         public static event EventHandler<ApplicationTerminatedEventArgs> ApplicationTerminated;
 
-        public static bool IsRunning(string applicationId) => applicationId != null && applicationId == OwnAppId;
+        public static bool IsRunning(string applicationId) => applicationId != null && (applicationId == OwnAppId || (applicationId == AmbientApp.AppId && AmbientApp.Running));
 
         /// <summary>The application id of the process, which must be this one.</summary>
         public static string GetAppId(int processId)

@@ -110,6 +110,20 @@ namespace Tizen.Multimedia
         public bool IsLooping { get; set; }
         public bool Muted { get; set; }
 
+        private float volume = 1;
+
+        /// <summary>The playing's volume, from 0 to 1.</summary>
+        public float Volume
+        {
+            get => volume;
+            set
+            {
+                if (value < 0 || value > 1)
+                    throw new ArgumentOutOfRangeException(nameof(value), value, "Valid range is 0 to 1.0");
+                volume = value;
+            }
+        }
+
         /// <summary>Raised when the playing fails after it was prepared.</summary>
         public event EventHandler<PlayerErrorOccurredEventArgs> ErrorOccurred;
 
