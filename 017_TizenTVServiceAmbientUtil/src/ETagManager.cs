@@ -16,11 +16,11 @@ namespace Tizen.TV.Service.Ambient.Util
     {
         private ETagManager()
         {
-            if (Application.Current != null)
+            if (Tizen.Applications.Application.Current != null)
             {
                 // If Application.Current is null, eTagDataPath stays null and cache files are
                 // built from the bare sanitized path.
-                eTagDataPath = Application.Current.DirectoryInfo?.Data + "ETAG/";
+                eTagDataPath = Tizen.Applications.Application.Current.DirectoryInfo?.Data + "ETAG/";
 
                 if (!Directory.Exists(eTagDataPath))
                 {

@@ -164,9 +164,9 @@ namespace Tizen.TV.Service.Ambient.Util
 
             CurlManager.GetUserTokenValue(out em, out sv);
             req.Headers[em.ToString()] = sv.ToString();
-            if(Application.Current != null)
+            if(Tizen.Applications.Application.Current != null)
             {
-                req.Headers["X-Vd-Caller"] = Application.Current.ApplicationInfo?.ApplicationId;
+                req.Headers["X-Vd-Caller"] = Tizen.Applications.Application.Current.ApplicationInfo?.ApplicationId;
             }
             else
             {

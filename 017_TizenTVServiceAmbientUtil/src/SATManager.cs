@@ -8,6 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Tizen.Applications;
 using Tizen.TV.Network.Curl;
+using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.Sso;
 using Tizen.TV.System;
 using Tizen.TV.System.Config;
@@ -36,7 +37,7 @@ namespace Tizen.TV.Service.Ambient.Util
         public Dictionary<string, string> GetSAccessToken(CancellationToken ct)
         {
             ct.ThrowIfCancellationRequested();
-            if (!SSOUtil.IsSSOLoggedIn())
+            if (!SsoUtil.IsLogin())
             {
                 throw new NotLoggedInException();
             }
@@ -104,7 +105,7 @@ namespace Tizen.TV.Service.Ambient.Util
                     }
                     ct.ThrowIfCancellationRequested();
                     // The auth code and verifier from SSO are traded for the access token below.
-                    var json = await SSOUtil.GetAuthCodeAsync(DEFINE.COMMON.AMBIENT_CLIENT_ID, ct).ConfigureAwait(false);
+                    var json = await SsoUtil.GetAuthCodeAsync(DEFINE.COMMON.AMBIENT_CLIENT_ID, ct).ConfigureAwait(false);
                     JObject jo = JObject.Parse(json);
                     var code = jo["code"].ToString();
                     var apiDomain = jo["ssp_api_domain"].ToString();
@@ -157,10 +158,10 @@ namespace Tizen.TV.Service.Ambient.Util
                 ct.Register(() => { reqx.Abort(); }, false);
                 reqx.AutomaticDecompression = DecompressionMethods.Deflate | DecompressionMethods.GZip;
                 reqx.ApplyCommonHeaders();
-                if(Application.Current != null)
+                if(Tizen.Applications.Application.Current != null)
                 {
-                    reqx.Headers["Package-Name"] = Application.Current.ApplicationInfo.ApplicationId;
-                    reqx.Headers["Package-Version"] = PackageManager.GetPackage(Application.Current.ApplicationInfo.ApplicationId)?.Version;
+                    reqx.Headers["Package-Name"] = Tizen.Applications.Application.Current.ApplicationInfo.ApplicationId;
+                    reqx.Headers["Package-Version"] = PackageManager.GetPackage(Tizen.Applications.Application.Current.ApplicationInfo.ApplicationId)?.Version;
                 }
                 else
                 {
