@@ -206,6 +206,39 @@ namespace Tizen.Applications
 
         public bool RemoveItem(string key) => items.Remove(key);
 
+        /// <summary>The bundle as text that Decode reads back: a line an item, type, key and value in base64.</summary>
+        public string Encode()
+        {
+            static string B64(string text) => Convert.ToBase64String(global::System.Text.Encoding.UTF8.GetBytes(text));
+            return string.Join("\n", items.Select(i => (int)GetItemType(i.Key) + "\t" + B64(i.Key) + "\t" + (i.Value switch
+            {
+                string s => B64(s),
+                byte[] b => Convert.ToBase64String(b),
+                _ => string.Join(",", ((string[])i.Value).Select(B64)),
+            })));
+        }
+
+        public static Bundle Decode(string bundleRaw)
+        {
+            static string Text(string b64) => global::System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(b64));
+            if (bundleRaw == null)
+                throw new ArgumentException("Invalid bundle raw", nameof(bundleRaw));
+            var bundle = new Bundle();
+            foreach (var line in bundleRaw.Split('\n', StringSplitOptions.RemoveEmptyEntries))
+            {
+                var f = line.Split('\t');
+                if (f.Length != 3 || !int.TryParse(f[0], out int type))
+                    throw new ArgumentException("Invalid bundle raw", nameof(bundleRaw));
+                if (type == (int)BundleType.String)
+                    bundle.AddItem(Text(f[1]), Text(f[2]));
+                else if (type == (int)BundleType.Byte)
+                    bundle.AddItem(Text(f[1]), Convert.FromBase64String(f[2]));
+                else
+                    bundle.AddItem(Text(f[1]), f[2].Split(',', StringSplitOptions.RemoveEmptyEntries).Select(Text));
+            }
+            return bundle;
+        }
+
         public void Dispose()
         {
         }

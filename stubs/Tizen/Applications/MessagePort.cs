@@ -30,7 +30,7 @@ namespace Tizen.Applications.Messages
         public RemoteValues Remote { get; }
     }
 
-    public class MessagePort
+    public class MessagePort : IDisposable
     {
         private static readonly Dictionary<(string appId, string portName, bool trusted), MessagePort> ports =
             new Dictionary<(string, string, bool), MessagePort>();
@@ -113,6 +113,13 @@ namespace Tizen.Applications.Messages
             }
         }
 
+        /// <summary>Stops listening, if the port listens.</summary>
+        public void Dispose()
+        {
+            if (listening)
+                StopListening();
+        }
+
         public void Send(Bundle message, string remoteAppId, string remotePortName) => Send(message, remoteAppId, remotePortName, false);
 
         /// <summary>Delivers a copy of the message to the remote port (on the main loop for this program's ports); throws when no such port listens.</summary>
@@ -126,6 +133,7 @@ namespace Tizen.Applications.Messages
             lock (ports)
             {
                 ContentTilesProvider.EnsureStarted();
+                VoiceInteractionService.EnsureStarted();
                 ports.TryGetValue((remoteAppId, remotePortName, trusted), out remote);
             }
             if (remote == null)
