@@ -1,5 +1,6 @@
 using System;
 using Tizen;
+using SmartThingsError = Quavilor.Tizen.SmartThings.Client.SmartThingsClientError.SmartThingsClientErrorCode;
 
 namespace Quavilor.Tizen.SmartThings.Client
 {

@@ -1,11 +1,10 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Interop = Interop.SmartThingsClient;
+using SmartThingsInterop = Interop.SmartThingsClient;
 using System.Runtime.InteropServices;
 using Tizen;
-using static Interop.Common;
-using static Quavilor.Tizen.SmartThings.Client.HttpCode;
+using ExceptionCode = Quavilor.Tizen.SmartThings.Client.SmartThingsClientError.SmartThingsClientErrorCode;
 using System;
 
 using Newtonsoft.Json;
@@ -479,7 +478,7 @@ namespace Quavilor.Tizen.SmartThings.Client
             int _ret = 0;
             // The native callback is shared by all devices. Incoming notifications name their
             // device by deviceId, not by which Device subscribed.
-            _ret = Interop.Subscribe(handle, _Id, uris, pluginCallbackName, _subscribeCallback, IntPtr.Zero);
+            _ret = SmartThingsInterop.Subscribe(handle, _Id, uris, pluginCallbackName, _subscribeCallback, IntPtr.Zero);
             if (_ret != 0)
             {
                 Log.Error("SC_CSAPI", "Fail to Subscribe");
@@ -504,7 +503,7 @@ namespace Quavilor.Tizen.SmartThings.Client
             int _ret = 0;
             // Sends the raw uris string. It must match what the native layer received in
             // Subscribe.
-            _ret = Interop.Unsubscribe(handle, _Id, uris);
+            _ret = SmartThingsInterop.Unsubscribe(handle, _Id, uris);
             if (_ret != 0)
             {
                 Log.Debug("SC_CSAPI", "Fail to Unsubscribe");
@@ -535,7 +534,7 @@ namespace Quavilor.Tizen.SmartThings.Client
             int ret = 0;
 
             // On success, resUris points to urisSize native string pointers.
-            ret = Interop.GetResourceUris(handle, _Id, resourceType, out resUris, out urisSize);
+            ret = SmartThingsInterop.GetResourceUris(handle, _Id, resourceType, out resUris, out urisSize);
             if (ret != 0)
             {
                 Log.Debug("SC_CSAPI", "Fail to Unsubscribe");
@@ -585,7 +584,7 @@ namespace Quavilor.Tizen.SmartThings.Client
 
             IntPtr handle = _handle.GetHandle();
 
-            int _ret = Interop.GetRemoteRepresentation(handle,
+            int _ret = SmartThingsInterop.GetRemoteRepresentation(handle,
                                                        _Id,
                                                        resourceUri,
                                                        resourceQueryParam,
@@ -632,7 +631,7 @@ namespace Quavilor.Tizen.SmartThings.Client
 
             // The representation is the first parameter of this method but goes after resourceUri
             // in the native call.
-            int _ret = Interop.SetRemoteRepresentation(handle,
+            int _ret = SmartThingsInterop.SetRemoteRepresentation(handle,
                                                        _Id,
                                                        resourceUri,
                                                        resourceRepresentation,
@@ -673,7 +672,7 @@ namespace Quavilor.Tizen.SmartThings.Client
 
             IntPtr handle = _handle.GetHandle();
 
-            int _ret = Interop.GetRemoteAttributes(handle,
+            int _ret = SmartThingsInterop.GetRemoteAttributes(handle,
                                                    _Id,
                                                    resourceUri,
                                                    resourceQueryParam,
@@ -720,7 +719,7 @@ namespace Quavilor.Tizen.SmartThings.Client
 
             // The attributes are the first parameter of this method but go after resourceUri in
             // the native call.
-            int _ret = Interop.SetRemoteAttributes(handle,
+            int _ret = SmartThingsInterop.SetRemoteAttributes(handle,
                                                    _Id,
                                                    resourceUri,
                                                    attributes,
@@ -839,7 +838,7 @@ namespace Quavilor.Tizen.SmartThings.Client
         /// whenever this field is null. It forwards every native notification to
         /// InstanceSubscribeChanged, whichever device it names.
         /// </summary>
-        private static Interop.SubscribeCallback _subscribeCallback = (string deviceId, string resUri, string rcsRep,
+        private static SmartThingsInterop.SubscribeCallback _subscribeCallback = (string deviceId, string resUri, string rcsRep,
                                                                         string rcsDataType, string ocfErrorCode, string CallbackName, IntPtr userData) =>
         {
             Log.Info("SC_CSAPI", "_subscribeCallback Di : " + deviceId + ", uri : " + resUri);
@@ -861,8 +860,8 @@ namespace Quavilor.Tizen.SmartThings.Client
         /// with an equivalent lambda. Keeping the delegate in a field keeps it referenced while
         /// native code may still call it.
         /// </summary>
-        private static Interop.RemoteRepresentationCallback _remoteRepresentationCallback = null;
-        private static Interop.RemoteAttributesCallback _remoteAttributesCallback = null;
+        private static SmartThingsInterop.RemoteRepresentationCallback _remoteRepresentationCallback = null;
+        private static SmartThingsInterop.RemoteAttributesCallback _remoteAttributesCallback = null;
 
     }
 

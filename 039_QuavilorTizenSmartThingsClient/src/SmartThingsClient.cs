@@ -5,12 +5,15 @@ using System.Threading.Tasks;
 
 namespace Quavilor.Tizen.SmartThings.Client
 {
+    using Tizen = global::Tizen;
+
     /// <summary>
     /// This class provides the C# interfaces for the SmartThings Client  features.
     /// It includes interfaces to connect or disconnect with the SmartThings Client, get the list of devices and interact with them, get the scenes, execute the scene, get the devices or groups data.
     /// </summary>
     public class SmartThingsClient : IDisposable
     {
+        internal const string TAG = SmartThingsClientLog.LOG_TAG;
         /// <summary>
         /// Zero until ConnectAsync obtains a handle from native Connect. It is reset to zero when
         /// the connection callback reports any status other than Connected.

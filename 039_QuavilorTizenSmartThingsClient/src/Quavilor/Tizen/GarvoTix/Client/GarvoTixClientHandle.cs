@@ -1,18 +1,18 @@
 using System;
 
-namespace Quavilor.Tizen.GarvoTix.Client
+namespace Quavilor.Tizen.SmartThings.Client
 {
-    internal class GarvoTixClientHandle
+    internal class SmartThingsClientHandle
     {
         private IntPtr _handle = IntPtr.Zero;
-        private static GarvoTixClientHandle Handle = null;
+        private static SmartThingsClientHandle Handle = null;
 
-        internal GarvoTixClientHandle()
+        internal SmartThingsClientHandle()
         {
             global::Tizen.Log.Debug("SC_CSAPI", "GarvoTixClient Handle");
         }
 
-        ~GarvoTixClientHandle()
+        ~SmartThingsClientHandle()
         {
         }
 
@@ -20,11 +20,11 @@ namespace Quavilor.Tizen.GarvoTix.Client
         /// Creates the shared instance on the first call, and every later call returns that same
         /// object.
         /// </summary>
-        internal static GarvoTixClientHandle GetInstance()
+        internal static SmartThingsClientHandle GetInstance()
         {
             if (Handle == null)
             {
-                Handle = new GarvoTixClientHandle();
+                Handle = new SmartThingsClientHandle();
             }
             return Handle;
         }
