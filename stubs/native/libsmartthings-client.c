@@ -83,7 +83,14 @@ static char **split(const char *text, char sep, int *count)
     return out;
 }
 
-typedef struct { device_t *list; int n; const char *only; } devices_arg;
+/* The entries of a kind that the home file lists (all, or the one with an id), copied one after another. */
+typedef struct { char *items; int n; size_t size; const char *only; } list_arg;
+
+static void *append(list_arg *a)
+{
+    a->items = realloc(a->items, (a->n + 1) * a->size);
+    return memset(a->items + a->n++ * a->size, 0, a->size);
+}
 
 static void add_resource_uri(char **f, int n, void *arg)
 {
@@ -96,12 +103,10 @@ static void add_resource_uri(char **f, int n, void *arg)
 
 static void add_device(char **f, int n, void *arg)
 {
-    devices_arg *a = arg;
+    list_arg *a = arg;
     if (n < 6 || (a->only && strcmp(a->only, f[0]) != 0))
         return;
-    a->list = realloc(a->list, (a->n + 1) * sizeof *a->list);
-    device_t *d = &a->list[a->n++];
-    memset(d, 0, sizeof *d);
+    device_t *d = append(a);
     d->id = strdup(f[0]);
     d->name = strdup(f[1]);
     d->types = split(f[2], ',', &d->ntypes);
@@ -111,18 +116,48 @@ static void add_device(char **f, int n, void *arg)
     each_line("resource", add_resource_uri, d);
 }
 
-typedef struct { scene_t *list; int n; const char *only; } scenes_arg;
-
 static void add_scene(char **f, int n, void *arg)
 {
-    scenes_arg *a = arg;
+    list_arg *a = arg;
     if (n < 3 || (a->only && strcmp(a->only, f[0]) != 0))
         return;
-    a->list = realloc(a->list, (a->n + 1) * sizeof *a->list);
-    a->list[a->n].id = strdup(f[0]);
-    a->list[a->n].json = strdup(f[1]);
-    a->list[a->n].actions = strdup(f[2]);
-    a->n++;
+    scene_t *sc = append(a);
+    sc->id = strdup(f[0]);
+    sc->json = strdup(f[1]);
+    sc->actions = strdup(f[2]);
+}
+
+/* The entries as an array of handles (NULL after the last), which stay the library's. */
+static int entries(void *handle, const char *kind, void (*add)(char **, int, void *), size_t size, const char *only,
+                   void ***list, int *count)
+{
+    if (!handle || !list || !count)
+        return ST_INVALID_PARAMETER;
+    list_arg a = { NULL, 0, size, only };
+    pthread_mutex_lock(&lock);
+    each_line(kind, add, &a);
+    *list = calloc(a.n + 1, sizeof **list);
+    for (int i = 0; i < a.n; i++)
+        (*list)[i] = memcpy(malloc(size), a.items + i * size, size);
+    free(a.items);
+    pthread_mutex_unlock(&lock);
+    *count = a.n;
+    return ST_NONE;
+}
+
+/* The handle of the entry with the id. */
+static int entry(void *handle, const char *kind, void (*add)(char **, int, void *), size_t size, const char *id, void **one)
+{
+    void **list;
+    int n;
+    if (!id || !one)
+        return ST_INVALID_PARAMETER;
+    int ret = entries(handle, kind, add, size, id, &list, &n);
+    if (ret == ST_NONE && n == 0)
+        return ST_INVALID_PARAMETER;
+    if (ret == ST_NONE)
+        *one = list[0];
+    return ret;
 }
 
 /* ---- flat JSON objects: {"key": value, ...} with string, number, true, false or null values ---- */
@@ -390,39 +425,14 @@ int st_client_unset_group_list_updated_cb(void *handle) { return handle ? ST_NON
 int st_client_set_scene_list_updated_cb(void *handle, list_cb cb, void *user_data) { return handle && cb ? ST_NONE : ST_INVALID_PARAMETER; }
 int st_client_unset_scene_list_updated_cb(void *handle) { return handle ? ST_NONE : ST_INVALID_PARAMETER; }
 
-static int device_list(void *handle, const char *only, device_t ***details, int *count)
-{
-    if (!handle || !details || !count)
-        return ST_INVALID_PARAMETER;
-    devices_arg a = { NULL, 0, only };
-    pthread_mutex_lock(&lock);
-    each_line("device", add_device, &a);
-    *details = calloc(a.n + 1, sizeof **details);
-    for (int i = 0; i < a.n; i++)
-        (*details)[i] = memcpy(malloc(sizeof(device_t)), &a.list[i], sizeof(device_t));
-    free(a.list);
-    pthread_mutex_unlock(&lock);
-    *count = a.n;
-    return ST_NONE;
-}
-
 int st_client_get_device_detail_list(void *handle, device_t ***details, int *count)
 {
-    return device_list(handle, NULL, details, count);
+    return entries(handle, "device", add_device, sizeof(device_t), NULL, (void ***)details, count);
 }
 
 int st_client_get_device_detail(void *handle, const char *device_id, device_t **detail)
 {
-    device_t **list;
-    int n;
-    if (!device_id || !detail)
-        return ST_INVALID_PARAMETER;
-    int ret = device_list(handle, device_id, &list, &n);
-    if (ret == ST_NONE && n == 0)
-        return ST_INVALID_PARAMETER;
-    if (ret == ST_NONE)
-        *detail = list[0];
-    return ret;
+    return entry(handle, "device", add_device, sizeof(device_t), device_id, (void **)detail);
 }
 
 int st_client_device_detail_get_string(device_t *d, int attribute, char **value)
@@ -460,39 +470,14 @@ int st_client_device_detail_get_string_array(device_t *d, int attribute, char **
     return ST_NONE;
 }
 
-static int scene_list(void *handle, const char *only, scene_t ***scenes, int *count)
-{
-    if (!handle || !scenes || !count)
-        return ST_INVALID_PARAMETER;
-    scenes_arg a = { NULL, 0, only };
-    pthread_mutex_lock(&lock);
-    each_line("scene", add_scene, &a);
-    *scenes = calloc(a.n + 1, sizeof **scenes);
-    for (int i = 0; i < a.n; i++)
-        (*scenes)[i] = memcpy(malloc(sizeof(scene_t)), &a.list[i], sizeof(scene_t));
-    free(a.list);
-    pthread_mutex_unlock(&lock);
-    *count = a.n;
-    return ST_NONE;
-}
-
 int st_client_get_scene_list(void *handle, scene_t ***scenes, int *count)
 {
-    return scene_list(handle, NULL, scenes, count);
+    return entries(handle, "scene", add_scene, sizeof(scene_t), NULL, (void ***)scenes, count);
 }
 
 int st_client_get_scene(void *handle, const char *scene_id, scene_t **scene)
 {
-    scene_t **list;
-    int n;
-    if (!scene_id || !scene)
-        return ST_INVALID_PARAMETER;
-    int ret = scene_list(handle, scene_id, &list, &n);
-    if (ret == ST_NONE && n == 0)
-        return ST_INVALID_PARAMETER;
-    if (ret == ST_NONE)
-        *scene = list[0];
-    return ret;
+    return entry(handle, "scene", add_scene, sizeof(scene_t), scene_id, (void **)scene);
 }
 
 int st_client_scene_get_string(scene_t *s, int attribute, char **value)
@@ -506,14 +491,11 @@ int st_client_scene_get_string(scene_t *s, int attribute, char **value)
 /* Runs the scene's actions: each sets a device resource's attributes, which its subscribers are told. */
 int st_client_do_scene(void *handle, const char *scene_id, scene_result_cb cb, void *user_data)
 {
-    scene_t **list;
-    int n, count = 0, result = ST_NONE;
-    if (!handle || !scene_id || !cb)
+    scene_t *scene;
+    int count = 0, result = ST_NONE;
+    if (!cb || st_client_get_scene(handle, scene_id, &scene) != ST_NONE)
         return ST_INVALID_PARAMETER;
-    scene_list(handle, scene_id, &list, &n);
-    if (n == 0)
-        return ST_INVALID_PARAMETER;
-    char **actions = split(list[0]->actions, ';', &count);
+    char **actions = split(scene->actions, ';', &count);
     pthread_mutex_lock(&lock);
     for (int i = 0; i < count; i++) {
         char *uri = strchr(actions[i], '|'), *attributes = uri ? strchr(uri + 1, '|') : NULL;
@@ -534,7 +516,7 @@ int st_client_do_scene(void *handle, const char *scene_id, scene_result_cb cb, v
     for (int i = 0; i < count; i++)
         free(actions[i]);
     free(actions);
-    post(R_SCENE, cb, user_data, result, scene_id, NULL, list[0]->json, NULL);
+    post(R_SCENE, cb, user_data, result, scene_id, NULL, scene->json, NULL);
     return ST_NONE;
 }
 
