@@ -45,6 +45,8 @@ namespace Tizen.TV.UIFW.UIConfig
         private readonly string bg3 = "BG3";
         private readonly string bg4 = "BG4";
         private readonly string bg5 = "BG5";
+        private readonly string bg6 = "BG6";
+        private readonly string bg7 = "BG7";
         private readonly string point1 = "Point1";
         private readonly string point2 = "Point2";
         private readonly string point3 = "Point3";
@@ -185,6 +187,8 @@ namespace Tizen.TV.UIFW.UIConfig
             ThemeDic.Add(DARK_THEME, CC + bg3 + Opacity100, Hex2Color(this.BG3Color, 1.0f));
             ThemeDic.Add(DARK_THEME, CC + bg4 + Opacity100, Hex2Color(this.BG4Color, 1.0f));
             ThemeDic.Add(DARK_THEME, CC + bg5 + Opacity100, Hex2Color(this.BG5Color, 1.0f));
+            ThemeDic.Add(DARK_THEME, CC + bg6 + Opacity100, Hex2Color(this.BG6Color, 1.0f));
+            ThemeDic.Add(DARK_THEME, CC + bg7 + Opacity100, Hex2Color(this.BG7Color, 1.0f));
             // Point chips get only 100, 90 and 80 from this loop (i > 70). Their 40% variant is
             // added separately below, and there are no point chips at 70% or below.
             for (int i = 100; i > 70; i = i - 10)
@@ -232,6 +236,8 @@ namespace Tizen.TV.UIFW.UIConfig
             ThemeDic.Add(LIGHT_THEME, CC + bg3 + Opacity100, Hex2Color(this.BG3Color, 1.0f));
             ThemeDic.Add(LIGHT_THEME, CC + bg4 + Opacity100, Hex2Color(this.BG4Color, 1.0f));
             ThemeDic.Add(LIGHT_THEME, CC + bg5 + Opacity100, Hex2Color(this.BG5Color, 1.0f));
+            ThemeDic.Add(LIGHT_THEME, CC + bg6 + Opacity100, Hex2Color(this.BG6Color, 1.0f));
+            ThemeDic.Add(LIGHT_THEME, CC + bg7 + Opacity100, Hex2Color(this.BG7Color, 1.0f));
             for (int i = 100; i > 70; i = i - 10)
             {
                 ThemeDic.Add(LIGHT_THEME, CC + point1 + i, Hex2Color(this.Point1Color, i * 0.01f));
@@ -306,6 +312,8 @@ namespace Tizen.TV.UIFW.UIConfig
             ThemeDic.Add(HIGHCONTRAST_THEME, CC + bg4 + Opacity100, Hex2Color(this.BG4Color, 1.0f));
             // BG5 is black in this theme instead of BG5Color.
             ThemeDic.Add(HIGHCONTRAST_THEME, CC + bg5 + Opacity100, Hex2Color(this.BlackColor, 1.0f));
+            ThemeDic.Add(HIGHCONTRAST_THEME, CC + bg6 + Opacity100, Hex2Color(this.BG6Color, 1.0f));
+            ThemeDic.Add(HIGHCONTRAST_THEME, CC + bg7 + Opacity100, Hex2Color(this.BG7Color, 1.0f));
 
             for (int i = 100; i > 70; i = i - 10)
             {
@@ -514,6 +522,13 @@ namespace Tizen.TV.UIFW.UIConfig
         /// Constant for bg5
         /// </summary>
         public readonly uint BG5Color = 0x112D46;
+
+        /// <summary>
+        /// Constants for bg6 and bg7. No file gives these two colours: each is a placeholder, the colour of
+        /// the nearest background chip (BG5).
+        /// </summary>
+        public readonly uint BG6Color = 0x112D46;
+        public readonly uint BG7Color = 0x112D46;
 
         /// <summary>
         /// Constant for Point1

@@ -301,6 +301,46 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void FullBannerMovesWithKeysUnderItsHeader()
+        {
+            var banner = Show(new FullBanner() { UnitSize = new UnitSize(200, 60) });
+            for (int i = 0; i < 3; i++)
+                banner.AddItem(new ButtonBasicText("C_ButtonBasicText_01") { Text = "Full" + i });
+            banner.UpdateLayout();
+            var pagination = (Pagination)banner.GetElement("Pagination");
+            Assert.Equal(3, pagination.TotalStep);
+            FocusManager.Instance.SetCurrentFocusView(banner);
+            RunLoop(400);
+            Press("Right");
+            RunLoop(400);
+            Assert.Equal(1, pagination.CurrentStep);
+            Press("Left");
+            RunLoop(400);
+            Press("Left");
+            RunLoop(400);
+            Assert.Equal(2, pagination.CurrentStep);
+        }
+
+        [Theory]
+        [InlineData("P_PopupToast_01")]
+        [InlineData("P_PopupToast_02")]
+        public void ToastOfEachBackgroundPresetShowsItsTextAndCloses(string preset)
+        {
+            var layout = new RootLayout(Window.Instance.GetDefaultLayer());
+            var toast = new PopupToast(preset) { UnitSize = new UnitSize(60, 10) };
+            layout.Add(toast);
+            shown.Add(layout);
+            toast.MessageText = "Saved";
+            toast.ShowWithAppearAnimation();
+            RunLoop(400);
+            Assert.True(toast.Visibility);
+            Assert.Equal("Saved", toast.MessageText);
+            toast.HideWithDisappearAnimation();
+            RunLoop(600);
+            Assert.False(toast.Visibility);
+        }
+
+        [Fact]
         public void RepeatKeyManagerTellsALongPressAndAnimationPlayerPlaysToTheEndValues()
         {
             var button = Show(new ButtonBasicText("C_ButtonBasicText_01"));
