@@ -134,6 +134,7 @@ namespace Tizen.Applications.Messages
             {
                 ContentTilesProvider.EnsureStarted();
                 AmbientApp.EnsureStarted();
+                VoiceInteractionService.EnsureStarted();
                 ports.TryGetValue((remoteAppId, remotePortName, trusted), out remote);
             }
             if (remote == null)
