@@ -11,7 +11,7 @@ namespace Tizen.NUI
         TopPosition = 1 << 0,
         TopmostPosition = 1 << 1,
         Topmost = TopmostPosition,
-        Exclusive = 1 << 2,
+        Exclusive = 1 << 3,
     }
 
     public static class TVWindow
@@ -39,12 +39,10 @@ namespace Tizen.NUI
             return true;
         }
 
-        /// <summary>Asks that the window get no key events from the input (kept as a record, as the grabs are).</summary>
-        public static void IgnoreKeyEvent(Window window)
-        {
-            if (window != null)
-                window.IgnoresKeys = true;
-        }
+        /// <summary>The window stops getting keys until ReceiveKeyEvent.</summary>
+        public static void IgnoreKeyEvent(Window window) => window.ReceivesKeys = false;
+
+        public static void ReceiveKeyEvent(Window window) => window.ReceivesKeys = true;
 
         public static bool UnGrabKey(Window window, string keyName, TVKeyGrabModes mode)
         {

@@ -202,7 +202,7 @@ namespace Tizen.NUI
         /// </summary>
         public void FeedKey(Key keyEvent)
         {
-            if (keyEvent == null)
+            if (keyEvent == null || !ReceivesKeys)
                 return;
             bool consumed = false;
             for (View view = FocusManager.Instance.GetCurrentFocusView(); view != null && !consumed; view = view.Parent)
@@ -214,9 +214,10 @@ namespace Tizen.NUI
                 FocusManager.Instance.MoveFocusByKey(keyEvent.KeyPressedName);
         }
 
+        /// <summary>Whether keys reach the window (TVWindow.IgnoreKeyEvent / ReceiveKeyEvent).</summary>
+        internal bool ReceivesKeys { get; set; } = true;
+
         internal void GrabKey(string keyName) => grabbedKeys.Add(keyName);
-        /// <summary>Set by TVWindow.IgnoreKeyEvent: a record that the program asked for no keys from the input.</summary>
-        internal bool IgnoresKeys { get; set; }
         internal bool UnGrabKey(string keyName) => grabbedKeys.Remove(keyName);
         internal bool IsKeyGrabbed(string keyName) => grabbedKeys.Contains(keyName);
 

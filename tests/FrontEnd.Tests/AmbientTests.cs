@@ -4,6 +4,7 @@ using System.IO;
 using BigGustave;
 using Tizen.Applications;
 using Tizen.Applications.Messages;
+using Tizen.NUI;
 using Tizen.TV.Service.Ambient;
 using Xunit;
 
@@ -64,6 +65,8 @@ namespace FrontEnd.Tests
             {
                 AppHost.CancelTimer(send);
                 AppHost.CancelTimer(end);
+                // The base leaves the program's window ignoring the input's keys (they come as messages).
+                TVWindow.ReceiveKeyEvent(Window.Instance);
                 Console.SetOut(console);
                 File.Delete(image);
             }
