@@ -671,6 +671,7 @@ namespace Tizen.Tv.App.FirstScreen
                 return;
 
             initData.packageName = bixbyItemDALDATRA;
+            initData.resourcePackageName = "com.quavilor.tv.coba.edenview";
             initData.logTag = LOGTAG;
             initData.fileLogPath = "/run/user/5001/cslog.txt";
             initData.packageOwnerEmail = "package.owner@mail.example";

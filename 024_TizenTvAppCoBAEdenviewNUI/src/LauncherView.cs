@@ -932,7 +932,8 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             // The data list is read again because ResetViews() may have rebuilt things. The
             // composite hook is then re-checked.
             viewVMs = vm.GetDataList();
-            if (viewVMs[0][0] is CompositeTileViewModel css)
+            var firstVM = viewVMs.FirstOrDefault()?.FirstOrDefault();
+            if (firstVM is CompositeTileViewModel css)
             {
                 // composite의 경우 offScreen에 있어도 포커스가 넘어오는 현상은 없을 것이다.
                 if (css.registerFocusChanged == false)
@@ -943,7 +944,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             }
             else
             {
-                FSLogger.Error("not exist : " + viewVMs[0][0].Type + ", " + viewVMs[0][0].ToString());
+                FSLogger.Error("not exist : " + firstVM?.Type + ", " + firstVM?.ToString());
             }
 
             RestoreFocusedState();

@@ -28,6 +28,9 @@ namespace Tizen.TV.FLUX.Component
         /// </summary>
         private void Initialize()
         {
+            // A horizontal list spans the UI area unless it is given a width.
+            UnitSize = new UnitSize(PolicyManager.Instance.UIAreaUnitSize.Width, 0);
+
             Layout RootLayout = new Layout(LayoutTypes.FlexV)
             {
                 Name = "RootLayout",

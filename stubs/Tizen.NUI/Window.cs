@@ -269,9 +269,13 @@ namespace Tizen.NUI
         internal bool IsKeyGrabbed(string keyName) => grabbedKeys.Contains(keyName);
 
         // ---- the view tree as text (the app host's "dump" command) ----
-        /// <summary>One line a view, indented by depth: type, Name, position, size, visibility, and its text or image.</summary>
+        /// <summary>
+        /// The window (shown or hidden), then one line a view, indented by depth: type, Name, position,
+        /// size, visibility, "focused" for the view that has the focus, and its text or image.
+        /// </summary>
         internal IEnumerable<string> DumpTree()
         {
+            yield return "Window " + (Visible ? "shown" : "hidden");
             foreach (var layer in layers)
             {
                 yield return "Layer '" + layer.Name + "'";
@@ -285,7 +289,8 @@ namespace Tizen.NUI
         {
             string line = new string(' ', depth * 2) + view.GetType().Name + " '" + view.Name + "'" +
                 " pos=" + view.PositionX + "," + view.PositionY + " size=" + view.SizeWidth + "x" + view.SizeHeight +
-                (view.Visibility ? " shown" : " hidden");
+                (view.Visibility ? " shown" : " hidden") +
+                (FocusManager.Instance.GetCurrentFocusView() == view ? " focused" : "");
             if (view is TextLabel label && !string.IsNullOrEmpty(label.Text))
                 line += " text=\"" + label.Text + "\"";
             else if (view is ImageView image && !string.IsNullOrEmpty(image.ResourceUrl))

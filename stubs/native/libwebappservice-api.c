@@ -161,6 +161,11 @@ static void fill_info(app_info_s *info, const struct entry *e)
     info->app_version = strdup(e->f[F_VERSION]);
     info->app_installed_path = strdup(e->f[F_PATH]);
     info->app_icon_path = strdup(e->f[F_ICON]);
+    /* The folder of the first screen's icons: the app's own icon's folder (it holds no sized ones). */
+    info->firstscreen_icon_dir = strdup(e->f[F_ICON]);
+    char *slash = strrchr(info->firstscreen_icon_dir, '/');
+    if (slash)
+        slash[1] = 0;
     info->install_date = strdup(e->f[F_DATE]);
     info->type = strdup("webapp");
     info->app_featured = APP_FEATURED_MYAPP;
