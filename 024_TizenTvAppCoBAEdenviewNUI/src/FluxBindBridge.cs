@@ -75,7 +75,8 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
         public override int GetGroupCount() => objects.Count;
 
-        public override int GetItemCount(int groupIndex) => objects[groupIndex].Count;
+        /// <summary>The items of the group (a list asks for group 0 even when there are no groups: none).</summary>
+        public override int GetItemCount(int groupIndex) => groupIndex < objects.Count ? objects[groupIndex].Count : 0;
 
         /// <summary>The number of items in all groups.</summary>
         public int GetItemCount() => GetTotalCount();

@@ -54,7 +54,9 @@ namespace Tizen.NUI
 
         public bool SetCurrentFocusView(View view)
         {
-            if (view == null || view.Disposed || !view.Focusable || !view.IsOnWindow || !IsShown(view))
+            // A view on the window takes the focus even while it (or a parent) is hidden, as the
+            // toolkit's focus manager lets a program put the focus before it shows the view.
+            if (view == null || view.Disposed || !view.Focusable || !view.IsOnWindow)
                 return false;
             if (view == current)
                 return true;

@@ -145,7 +145,9 @@ namespace Tizen.NUI
         public void Show()
         {
             Visible = true;
+            lowered = false;
             SetFocused(true);
+            AppHost.OnWindowShown();
         }
 
         public void Hide()
@@ -189,11 +191,19 @@ namespace Tizen.NUI
 
         public void Raise()
         {
+            lowered = false;
             if (Visible)
                 SetFocused(true);
         }
 
-        public void Lower() => SetFocused(false);
+        /// <summary>Sends the window behind the others (the TV picture): it is not seen, and loses the focus.</summary>
+        public void Lower()
+        {
+            lowered = true;
+            SetFocused(false);
+        }
+
+        private bool lowered;
         public void Activate() { }
 
         // ---- layers ----
@@ -275,7 +285,7 @@ namespace Tizen.NUI
         /// </summary>
         internal IEnumerable<string> DumpTree()
         {
-            yield return "Window " + (Visible ? "shown" : "hidden");
+            yield return "Window " + (!Visible ? "hidden" : lowered ? "lowered" : "shown");
             foreach (var layer in layers)
             {
                 yield return "Layer '" + layer.Name + "'";

@@ -117,5 +117,28 @@ namespace FrontEnd.Tests
                 Assert.True(run.Logged("ImplNUI.AddItem entity=d/webapp@" + storeId + " to parent=s/app.layer"));
             }
         }
+
+        [Fact]
+        public void BackHidesTheWindowAndAnAppControlShowsItWithTheFocusWhereItAsks()
+        {
+            using (var run = Start())
+            {
+                run.Send("wait 4000");
+                // Back: WindowHider lowers the window, the listeners hear of the hide, and the show
+                // status is written; the platform then pauses the hidden app.
+                run.Send("key XF86Back");
+                run.Send("wait 1000");
+                Assert.Equal("Window lowered", Dump(run)[0]);
+                Assert.Equal("none", Tizen.TV.System.Vconf.GetString("memory/eden/show_status"));
+                run.Send("pause");
+
+                // An app control that asks for the web app's tile resumes the screen with the focus there.
+                run.Send("appcontrol http://tizen.org/appcontrol/operation/default __COBA_REQUEST_FOCUS_ON__=d/webapp@" + storeId);
+                run.Send("wait 3000");
+                var dump = Dump(run);
+                Assert.Equal("Window shown", dump[0]);
+                Assert.Single(Subtree(dump, "ListH 'LauncherApps'"), l => l.TrimStart().StartsWith("ContentItemView 'ItemView0-0'") && l.EndsWith(" focused"));
+            }
+        }
     }
 }

@@ -140,6 +140,11 @@ namespace Tizen.Applications
         /// <summary>A command of standard input ("name arg ..."), acted on in the main loop.</summary>
         public static void AddCommand(string name, Action<string[]> handler) => commands[name] = handler;
 
+        /// <summary>Raised when the program's window is shown (the UI toolkit's window tells it).</summary>
+        public static event Action WindowShown;
+
+        public static void OnWindowShown() => WindowShown?.Invoke();
+
         public static void Quit() => queue.Add(() => running = false);
 
         /// <summary>Runs the loop on the calling thread until Quit, reading commands from standard input.</summary>

@@ -186,9 +186,27 @@ namespace Tizen.Applications
         public event EventHandler Resumed;
         public event EventHandler Paused;
 
+        private bool paused;
+
+        /// <summary>
+        /// The app is paused by the platform ("pause"); the platform resumes a paused app once its
+        /// window is shown again.
+        /// </summary>
         internal override void OnStarted()
         {
-            AppHost.AddCommand("pause", words => OnPause());
+            AppHost.AddCommand("pause", words =>
+            {
+                paused = true;
+                OnPause();
+            });
+            AppHost.WindowShown += () => AppHost.Post(() =>
+            {
+                if (paused)
+                {
+                    paused = false;
+                    OnResume();
+                }
+            });
             OnResume();
         }
 
