@@ -5,7 +5,10 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Tizen.Applications;
+using Mono.Data.Sqlite;
+using Tizen.Applications.NotificationEventListener;
 using Tizen.Applications.Notifications;
+using Tizen.TV.System.Information;
 using Xunit;
 
 namespace FrontEnd.Tests
@@ -18,6 +21,131 @@ namespace FrontEnd.Tests
     public class NotificationAppTests
     {
         private const string AppId = "com.quavilor.tv.notification-app";
+        private static readonly string SharedDir = Tizen.System.PlatformConfig.GetEnv("TZ_USER_SHARE") + "/.notification";
+
+        private static ProgramRun StartApp() => new ProgramRun(AppId, "Com.Quavilor.TV.NotificationApp.dll");
+
+        private static string AppControlLine(string extra) => "appcontrol " + AppControlOperations.Default + " " + extra;
+
+        /// <summary>The store's notification with the tag, as a viewer sees it, or null.</summary>
+        private static NotificationEventArgs Stored(string tag) => NotificationListenerManager.GetList().FirstOrDefault(n => n.Tag == tag);
+
+        /// <summary>Deletes what the app posted itself (its test hooks), so later tests start from the store they left.</summary>
+        private static void DeleteAppsOwnNotifications()
+        {
+            foreach (var n in NotificationListenerManager.GetList().Where(n => n.AppID == AppId))
+                NotificationListenerManager.Delete(n.AppID, n.UniqueNumber);
+        }
+
+        /// <summary>Waits for a line of the program's log (standard error, read apart from its output).</summary>
+        private static void WaitLogged(ProgramRun run, string text)
+        {
+            var until = DateTime.UtcNow.AddSeconds(15);
+            while (!run.Logged(text))
+            {
+                Assert.True(DateTime.UtcNow < until, "not logged: " + text);
+                System.Threading.Thread.Sleep(50);
+            }
+        }
+
+        private static List<string> ServiceRows(string serviceId)
+        {
+            var rows = new List<string>();
+            using (var connection = new SqliteConnection("Data Source=" + Path.Combine(SharedDir, ".notification-serviceapp.db")))
+            {
+                connection.Open();
+                foreach (var sql in new[] { "SELECT service_onoff_option FROM service_info WHERE service_id=@id", "SELECT service_id FROM service_list WHERE service_id=@id" })
+                {
+                    using (var command = new SqliteCommand(sql, connection))
+                    {
+                        command.Parameters.AddWithValue("@id", serviceId);
+                        using (var reader = command.ExecuteReader())
+                        {
+                            while (reader.Read())
+                                rows.Add(reader.GetString(0));
+                        }
+                    }
+                }
+            }
+            return rows;
+        }
+
+        [Fact]
+        public void TestHooksPostTheirNotifications()
+        {
+            try
+            {
+                using (var run = StartApp())
+                {
+                    run.Send(AppControlLine("tomato=1"));
+                    WaitLogged(run, "[NotificationApp] test");
+                    run.Send(AppControlLine("testtest=send"));
+                    run.Expect("notification posted: tag= title=title content=Msg ");
+                    run.Send(AppControlLine("testtest=send2"));
+                    run.Expect("notification posted: tag= title=Video Notification content=Video is running");
+                    run.Send(AppControlLine("view=banner titleText=Hooked msgText=Body buttonNum=2 currentValue=40 uid=4242"));
+                    run.Expect("notification posted: tag=4242 title=Hooked content=Body icon=- buttons=[Button0 -> app= | Button1 -> app=]");
+                    run.Send("wait 1000");
+                    run.Send("dump");
+                    run.Expect("text=\"Hooked\"");
+                    run.Expect("text=\"40/100\"");
+                }
+            }
+            finally
+            {
+                DeleteAppsOwnNotifications();
+            }
+        }
+
+        [Fact]
+        public void ServiceRegistryAddsAndRemovesTheService()
+        {
+            string id = "svc." + Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (var run = StartApp())
+            {
+                run.Send(AppControlLine("service_register={\"service_id\":\"" + id + "\",\"service_name\":\"Deliveries\",\"service_icon\":\"box.png\"}"));
+                WaitLogged(run, "insert service info:" + id);
+                Assert.Equal(new[] { "True", id }, ServiceRows(id));
+                run.Send(AppControlLine("service_unregister=" + id));
+                WaitLogged(run, "delete service id:" + id);
+            }
+            Assert.Empty(ServiceRows(id));
+        }
+
+        [Fact]
+        public void ExpiredNotificationsAreDeletedByTheAlarmAndBeforeTheAppExits()
+        {
+            string alarmed = "alarm-" + Guid.NewGuid().ToString("N"), aged = "aged-" + Guid.NewGuid().ToString("N");
+            var style = new Notification.ActiveStyle { IsAutoRemove = true };
+            style.SetRemoveTime(10, 3);
+            var old = new Notification { Title = "Old", Content = "expired an hour ago", Tag = aged, TimeStamp = DateTime.Now.AddHours(-1) };
+            old.AddStyle(style);
+            NotificationManager.Post(old);
+            NotificationManager.Post(new Notification { Title = "Alarm", Content = "expires by its alarm", Tag = alarmed, TimeStamp = DateTime.Now });
+            using (var run = StartApp())
+            {
+                run.Send(AppControlLine("expired_notification=" + Stored(alarmed).UniqueNumber + "," + TestHost.PackageId));
+                run.Expect("notification deleted: tag=" + alarmed + " ");
+                run.Expect("notification deleted: tag=" + aged + " ");
+                Assert.True(run.WaitForExit(30000), "the app did not exit by itself");
+            }
+        }
+
+        [Fact]
+        public void ResetClearsTheStoreAndTheSharedFilesOnce()
+        {
+            string tag = "reset-" + Guid.NewGuid().ToString("N");
+            NotificationManager.Post(new Notification { Title = "Before", Content = "the reset", Tag = tag, TimeStamp = DateTime.Now });
+            Directory.CreateDirectory(SharedDir);
+            File.WriteAllText(Path.Combine(SharedDir, "left-over"), "x");
+            Assert.Equal(0, SystemSettings.SetValueInt(SystemSettingsKey.Reset, 0));
+            using (var run = StartApp())
+                run.Expect("notifications deleted: all");
+            Assert.Null(Stored(tag));
+            Assert.False(File.Exists(Path.Combine(SharedDir, "left-over")));
+            Assert.Equal(0, SystemSettings.GetValueInt(SystemSettingsKey.Reset, out int reset));
+            Assert.Equal(1, reset);
+        }
 
         [Fact]
         public void ShowsTheBannerOfANotificationAnotherAppPosts()
