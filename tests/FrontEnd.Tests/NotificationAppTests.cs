@@ -70,6 +70,87 @@ namespace FrontEnd.Tests
             return rows;
         }
 
+        /// <summary>Starts the app and waits until it shows its window, so that what is posted next reaches it.</summary>
+        private static ProgramRun StartAppAndWait()
+        {
+            var run = StartApp();
+            run.Send("dump");
+            run.Expect("RootLayout 'rootLayout'");
+            return run;
+        }
+
+        /// <summary>Posts a notification whose one button launches the app, as another app does.</summary>
+        private static Notification PostWithButton(string tag, string title, string launchedAppId)
+        {
+            var style = new Notification.ActiveStyle();
+            style.AddButtonAction(new Notification.ButtonAction { Index = ButtonIndex.First, Text = "Open", Action = new AppControl { Operation = AppControlOperations.Default, ApplicationId = launchedAppId } });
+            var notification = new Notification { Title = title, Content = "Tap to open", Tag = tag, TimeStamp = DateTime.Now };
+            notification.AddStyle(style);
+            NotificationManager.Post(notification);
+            return notification;
+        }
+
+        [Fact]
+        public void BannerButtonLaunchesItsActionAndDeletesTheNotification()
+        {
+            string tag = "action-" + Guid.NewGuid().ToString("N");
+            using (var run = StartAppAndWait())
+            {
+                PostWithButton(tag, "Order shipped", "org.example.shop");
+                run.Send("wait 1000");
+                run.Send("key Return");
+                run.Expect("launch request: operation=" + AppControlOperations.Default + " app=org.example.shop");
+                run.Expect("notification deleted: tag=" + tag + " ");
+            }
+        }
+
+        [Fact]
+        public void KpiRecordsCarryTheTitleOnlyWhileTheViewingAgreementIsGiven()
+        {
+            string log = Path.Combine(AppHost.DeviceRoot, "logger", "events.log"), terms = Path.Combine(AppHost.DeviceRoot, "terms", "agreements");
+            long start = File.Exists(log) ? new FileInfo(log).Length : 0;
+            Func<string, string> record = eventName =>
+            {
+                for (int i = 0; i < 100; i++, System.Threading.Thread.Sleep(100))
+                {
+                    using (var reader = new StreamReader(new FileStream(log, FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite)))
+                    {
+                        reader.BaseStream.Seek(start, SeekOrigin.Begin);
+                        string found = reader.ReadToEnd().Split('\n').FirstOrDefault(l => l.Contains("\t" + eventName + "\t"));
+                        if (found != null)
+                            return found;
+                    }
+                }
+                throw new Xunit.Sdk.XunitException("no KPI record " + eventName);
+            };
+            try
+            {
+                using (var run = StartAppAndWait())
+                {
+                    PostWithButton("kpi-" + Guid.NewGuid().ToString("N"), "Not agreed", "org.example.shop");
+                    run.Send("wait 1000");
+                    run.Send("key Return");
+                    run.Expect("launch request: ");
+                    string plain = record("BTN_SEL");
+                    Assert.Contains("21_notiservice\tBTN_SEL\tEV101\t{caller=" + TestHost.PackageId + ";", plain);
+                    Assert.DoesNotContain("title=", plain);
+
+                    Directory.CreateDirectory(Path.GetDirectoryName(terms));
+                    File.WriteAllText(terms, "viewing=1\n");
+                    PostWithButton("kpi-" + Guid.NewGuid().ToString("N"), "Agreed", "org.example.shop");
+                    run.Send("wait 1000");
+                    run.Send("key Return");
+                    run.Expect("launch request: ");
+                    Assert.Contains("\tVW_BTN_SEL\tEV101_VW\t", record("VW_BTN_SEL"));
+                    Assert.Contains("title=Agreed", record("VW_BTN_SEL"));
+                }
+            }
+            finally
+            {
+                File.Delete(terms);
+            }
+        }
+
         [Fact]
         public void TestHooksPostTheirNotifications()
         {
