@@ -152,6 +152,27 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void StateIsPublishedAndTheAppExitsOnceNothingIsShown()
+        {
+            const string StateKey = "memory/notification/current_state";
+            string tag = "life-" + Guid.NewGuid().ToString("N");
+            using (var run = StartAppAndWait())
+            {
+                PostWithButton(tag, "Shown", "org.example.shop");
+                run.Send("wait 1000");
+                run.Send("dump");
+                run.Expect("text=\"Shown\"");
+                Assert.Equal(0, Tizen.TV.System.Vconf.GetInt(StateKey, out int shown));
+                Assert.Equal(1, shown);
+                run.Send("key XF86Back");
+                run.Expect("notification deleted: tag=" + tag + " ");
+                Assert.True(run.WaitForExit(30000), "the app did not exit by itself");
+            }
+            Assert.Equal(0, Tizen.TV.System.Vconf.GetInt(StateKey, out int closed));
+            Assert.Equal(0, closed);
+        }
+
+        [Fact]
         public void TestHooksPostTheirNotifications()
         {
             try
