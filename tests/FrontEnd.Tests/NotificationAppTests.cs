@@ -173,6 +173,31 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void VoiceOpensAndClosesTheCentreAndTheSettingsAndAnswersTheState()
+        {
+            using (var run = StartAppAndWait())
+            {
+                run.Send("bixby tvLauncher.Open item=noticenter");
+                WaitLogged(run, "bixby result: 1 {\"result_code\":\"SUCCESS\"}");
+                run.Send("bixby state");
+                WaitLogged(run, "bixby state: noticenter");
+                run.Send("dump");
+                run.Expect("NotificationCenterView");
+                run.Send("bixby tvLauncher.Close item=noticenter");
+                run.Send("bixby state");
+                WaitLogged(run, "bixby state:  ");
+                run.Send("bixby tvLauncher.Open item=settings");
+                run.Send("wait 1000");
+                run.Send("dump");
+                run.Expect("SettingPopup");
+                run.Send("bixby tvLauncher.Close item=settings");
+                run.Send("dump");
+                run.Expect("RootLayout 'rootLayout'");
+                Assert.False(run.TryReadLine(out string line, 500) && line.StartsWith("  "), "a view is still shown: " + line);
+            }
+        }
+
+        [Fact]
         public void TestHooksPostTheirNotifications()
         {
             try

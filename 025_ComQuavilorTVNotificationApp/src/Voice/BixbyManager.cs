@@ -183,7 +183,7 @@ namespace Com.Quavilor.TV.NotificationApp.Voice
                 // or "FAIL".
                 JsonData actionResult = new JsonData();
                 actionResult["result_code"] = response.ToString();
-                bixby.CompleteExecutionRequestHandler(actionHandlerKey, actionResult.ToString());
+                bixby.CompleteExecutionRequestHandler(actionHandlerKey, actionResult.ToJson());
                 NotiLogger.Info(actionResult.ToJson());
             }
             catch (Exception)
