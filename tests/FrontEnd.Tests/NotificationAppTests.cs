@@ -198,6 +198,55 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void SettingsSwitchOffAServiceWhoseNotificationsNoLongerShowAndKeepSoundAndAllowAll()
+        {
+            const string AllowSound = "db/notification_service/allow_sound", AllowAll = "db/notification_service/allow_all_notification";
+            string suffix = Guid.NewGuid().ToString("N").Substring(0, 8), id = "svc." + suffix, name = "Weather" + suffix, tag = "denied-" + suffix;
+            Tizen.TV.System.Vconf.GetBool(AllowSound, out bool soundBefore);
+            Tizen.TV.System.Vconf.GetBool(AllowAll, out bool allBefore);
+            try
+            {
+                using (var run = StartAppAndWait())
+                {
+                    run.Send(AppControlLine("service_register={\"service_id\":\"" + id + "\",\"service_name\":\"" + name + "\",\"service_icon\":\"sun.png\"}"));
+                    run.Send(AppControlLine("view=setting"));
+                    run.Send("wait 1000");
+                    run.Send(AppControlLine("view=setting focus_to=" + name));
+                    run.Send("key Return");
+                    WaitLogged(run, "serviceid : " + id + " , value False");
+                    Assert.Equal("False", ServiceRows(id)[0]);
+
+                    var notification = new Notification { Title = "Rain", Content = "from a switched-off service", Tag = tag, TimeStamp = DateTime.Now };
+                    var details = new Bundle();
+                    details.AddItem("service_id", id);
+                    notification.SetExtraData("vd_details", details);
+                    NotificationManager.Post(notification);
+                    run.Expect("notification deleted: tag=" + tag + " ");
+
+                    for (int i = 0; i < 20; i++)
+                        run.Send("key Up");
+                    run.Send("key Return");
+                    run.Send("key Down");
+                    if (allBefore)
+                        run.Send("key Return");
+                    run.Send("key Return");
+                    run.Send("dump");
+                    run.Expect("text=\"" + name + " [on]\"");
+                }
+                Assert.Equal(0, Tizen.TV.System.Vconf.GetBool(AllowSound, out bool sound));
+                Assert.Equal(!soundBefore, sound);
+                Assert.Equal(0, Tizen.TV.System.Vconf.GetBool(AllowAll, out bool all));
+                Assert.True(all);
+                Assert.Equal("True", ServiceRows(id)[0]);
+            }
+            finally
+            {
+                Tizen.TV.System.Vconf.SetBool(AllowSound, soundBefore);
+                Tizen.TV.System.Vconf.SetBool(AllowAll, allBefore);
+            }
+        }
+
+        [Fact]
         public void TestHooksPostTheirNotifications()
         {
             try

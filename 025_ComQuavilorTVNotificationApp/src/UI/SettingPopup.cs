@@ -3,17 +3,19 @@ using System.Collections.Generic;
 using System.Linq;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
+using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Com.Quavilor.TV.NotificationApp.Models;
 
 namespace Com.Quavilor.TV.NotificationApp.UI
 {
     /// <summary>
-    /// The notification settings popup: an allow-sound tile, a select-all check box, one check box a
-    /// service and the close button ("Button1"). Return on a tile switches it and raises its change; a
-    /// change of select-all switches every service with it.
+    /// The notification settings popup, a right popup (047's PopupRight) whose custom area holds an
+    /// allow-sound tile, a select-all check box and one check box a service, with its close button
+    /// ("Button1"). Return on a tile switches it and raises its change; a change of select-all
+    /// switches every service with it.
     /// </summary>
-    public class SettingPopup : Layout
+    public class SettingPopup : PopupRight
     {
         public class PopupEventArgs : EventArgs
         {
@@ -36,19 +38,18 @@ namespace Com.Quavilor.TV.NotificationApp.UI
         public event EventHandler<ServiceOptionChangedEventArgs> ServiceOptionChange;
         public event EventHandler<PopupEventArgs> ConfigChange;
 
-        private readonly Layout content;
-        private readonly Dictionary<string, View> elements = new Dictionary<string, View>();
-        private readonly List<(ServiceInfo service, TextLabel tile)> services = new List<(ServiceInfo, TextLabel)>();
-        private TextLabel allowSoundTile;
-        private readonly TextLabel selectAllTile;
+        private readonly List<(ServiceInfo service, TextBox tile)> services = new List<(ServiceInfo, TextBox)>();
+        private TextBox allowSoundTile;
+        private readonly TextBox selectAllTile;
         private bool allowSound;
         private bool selectAll;
 
-        public SettingPopup() : base(LayoutTypes.FlexV)
+        public SettingPopup()
         {
             Name = "SettingPopup";
-            content = new Layout(LayoutTypes.FlexV) { Name = "SettingPopupContent" };
-            Add(content);
+            TitleText = NotificationAppTextResources.Resources.COM_SID_VOICE_NOTIFICATION;
+            ButtonCount = 1;
+            SetButtonText(0, NotificationAppTextResources.Resources.COM_SID_CLOSE);
             selectAllTile = CreateTile("SelectAll", () =>
             {
                 SelectAllNotifications = !selectAll;
@@ -56,12 +57,7 @@ namespace Com.Quavilor.TV.NotificationApp.UI
                 foreach (var (service, _) in services.ToList())
                     SetService(service, selectAll, true);
             });
-            var close = new TextLabel(NotificationAppTextResources.Resources.COM_SID_CLOSE) { Name = "Button1", Focusable = true };
-            elements["Button1"] = close;
-            Add(close);
         }
-
-        public View GetElement(string name) => elements.TryGetValue(name, out var view) ? view : null;
 
         public bool AllowSound
         {
@@ -93,7 +89,6 @@ namespace Com.Quavilor.TV.NotificationApp.UI
                 AllowSound = !allowSound;
                 ConfigChange?.Invoke(this, new PopupEventArgs { Type = PopupEventArgs.PopupItem.AllowSoundButton, Option = allowSound });
             });
-            allowSoundTile.LowerToBottom();
             AllowSound = allowSound;
         }
 
@@ -109,13 +104,13 @@ namespace Com.Quavilor.TV.NotificationApp.UI
             }
         }
 
-        /// <summary>Puts the tiles made so far into the popup's content area, in their order.</summary>
+        /// <summary>Puts the tiles made so far into the popup's custom area, in their order.</summary>
         public void AddToCustomAfterAddingContent()
         {
             foreach (var tile in new View[] { allowSoundTile, selectAllTile }.Concat(services.Select(s => (View)s.tile)))
             {
-                if (tile != null && tile.GetParent() != content)
-                    content.Add(tile);
+                if (tile != null && tile.GetParent() == null)
+                    AddToCustom(tile);
             }
         }
 
@@ -141,9 +136,9 @@ namespace Com.Quavilor.TV.NotificationApp.UI
                 SelectAllNotifications = false;
         }
 
-        private TextLabel CreateTile(string name, Action click)
+        private static TextBox CreateTile(string name, Action click)
         {
-            var tile = new TextLabel { Name = name, Focusable = true };
+            var tile = new TextBox { Name = name, Focusable = true, UnitSize = new UnitSize(69, 8) };
             tile.KeyEvent += (s, e) =>
             {
                 if (e.Key.State == Key.StateType.Down && e.Key.KeyPressedName == "Return")
@@ -153,7 +148,6 @@ namespace Com.Quavilor.TV.NotificationApp.UI
                 }
                 return false;
             };
-            elements[name] = tile;
             return tile;
         }
 
