@@ -1,7 +1,8 @@
 // install: /usr/lib/libcapi-media-player.so.0
 /* Stand-in for the TV's extensions of the player library, on the handle of a player
    (Tizen.Multimedia.Player.Handle): the callbacks a player registers for its subtitles and its
-   other events are kept by handle. Nothing is decoded, so no subtitle or stream event comes. */
+   other events are kept by handle, and so are the ini settings it is given before it is prepared
+   ("name = value", one a line). Nothing is decoded, so no subtitle or stream event comes. */
 #include "tvstub.h"
 #include <pthread.h>
 
@@ -19,6 +20,7 @@ struct player {
     void *subtitle_user_data;
     other_event_cb other_cb;
     void *other_user_data;
+    char ini[1024];
 };
 
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
@@ -79,4 +81,19 @@ int player_set_other_event_cb(void *handle, other_event_cb cb, void *user_data)
     }
     pthread_mutex_unlock(&lock);
     return p ? PLAYER_ERROR_NONE : PLAYER_ERROR_OUT_OF_MEMORY;
+}
+
+int player_set_ini_param(void *handle, const char *param)
+{
+    if (!handle || !param)
+        return PLAYER_ERROR_INVALID_PARAMETER;
+    pthread_mutex_lock(&lock);
+    struct player *p = player_of(handle);
+    int fits = p && strlen(p->ini) + strlen(param) + 2 <= sizeof p->ini;
+    if (fits) {
+        strcat(p->ini, param);
+        strcat(p->ini, "\n");
+    }
+    pthread_mutex_unlock(&lock);
+    return !p ? PLAYER_ERROR_OUT_OF_MEMORY : fits ? PLAYER_ERROR_NONE : PLAYER_ERROR_INVALID_PARAMETER;
 }

@@ -247,6 +247,36 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void RichBannerVideosPlayThroughTheIoTPlayerAndTheMediaPlayer()
+        {
+            string clip = Path.Combine(Path.GetTempPath(), "noti-clip-" + Guid.NewGuid().ToString("N") + ".mp4");
+            File.WriteAllBytes(clip, new byte[] { 0, 0, 0, 24 });
+            try
+            {
+                using (var run = StartAppAndWait())
+                {
+                    foreach (var uri in new[] { "rtsp://camera.local/front-door", clip })
+                    {
+                        var notification = new Notification { Title = "Video " + uri, Content = "Someone is at the door", Tag = "video-" + Guid.NewGuid().ToString("N"), TimeStamp = DateTime.Now };
+                        var video = new Bundle();
+                        video.AddItem("uri", uri);
+                        notification.SetExtraData("video_info", video);
+                        NotificationManager.Post(notification);
+                        run.Send("wait 2500");
+                        run.Send("dump");
+                        Assert.EndsWith(" size=352x200 shown", run.Expect("VideoCanvasView 'VideoCanvasView'"));
+                        run.Expect("text=\"Video " + uri + "\"");
+                    }
+                    WaitLogged(run, "iotplayer: connect rtsp://camera.local/front-door");
+                }
+            }
+            finally
+            {
+                File.Delete(clip);
+            }
+        }
+
+        [Fact]
         public void TestHooksPostTheirNotifications()
         {
             try
