@@ -192,9 +192,10 @@ namespace Tizen.TV.FLUX.Component
     /// <summary>
     /// An element that arranges its elements: in a row (FlexH, Linear), in a column (FlexV), or over
     /// each other by their alignment (Frame). Along the row or column, Fixed and Reserved elements keep
-    /// their size, MatchParent ones take the whole inner size, Wrap ones their own content's size, and
-    /// Shared ones share what is left by their weight (equally when no weight is set). A Wrap layout
-    /// takes the size of what it holds, within its minimum and maximum.
+    /// their size (a layout with none yet takes the whole inner size), MatchParent ones take the whole
+    /// inner size, Wrap ones their own content's size, and Shared ones share what is left by their
+    /// weight (equally when no weight is set; in a frame, the whole inner size). A Wrap layout takes the
+    /// size of what it holds, within its minimum and maximum.
     /// </summary>
     public class Layout : Component
     {
@@ -255,6 +256,14 @@ namespace Tizen.TV.FLUX.Component
                 foreach (var child in children)
                 {
                     FitToParent(child, innerWidth, innerHeight, true, true);
+                    if (child.LayoutParam.WidthResizePolicy == ResizePolicyTypes.Shared)
+                    {
+                        child.UnitSizeWidth = Clamp(innerWidth, child.MinimumUnitSize?.Width ?? 0, child.MaximumUnitSize?.Width ?? 0);
+                    }
+                    if (child.LayoutParam.HeightResizePolicy == ResizePolicyTypes.Shared)
+                    {
+                        child.UnitSizeHeight = Clamp(innerHeight, child.MinimumUnitSize?.Height ?? 0, child.MaximumUnitSize?.Height ?? 0);
+                    }
                     child.UpdateLayout();
                     Place(child, padding, innerWidth, innerHeight, AlignX(child.LayoutParam.Align == Aligns.none ? param.Align : child.LayoutParam.Align), AlignY(child.LayoutParam.Align == Aligns.none ? param.Align : child.LayoutParam.Align));
                 }
@@ -270,7 +279,7 @@ namespace Tizen.TV.FLUX.Component
             {
                 FitToParent(child, innerWidth, innerHeight, !horizontal, horizontal);
                 var policy = MainPolicy(child, horizontal);
-                if (policy == ResizePolicyTypes.MatchParent)
+                if (policy == ResizePolicyTypes.MatchParent || (child is Layout && policy == ResizePolicyTypes.Reserved && MainSize(child, horizontal) == 0))
                 {
                     SetMain(child, horizontal, main);
                 }

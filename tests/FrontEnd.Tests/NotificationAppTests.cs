@@ -273,6 +273,38 @@ namespace FrontEnd.Tests
             finally
             {
                 File.Delete(clip);
+                foreach (var n in NotificationListenerManager.GetList().Where(n => n.Tag.StartsWith("video-")))
+                    NotificationListenerManager.Delete(n.AppID, n.UniqueNumber);
+            }
+        }
+
+        [Fact]
+        public void CentreListsTheStoreAndItsButtonsDeleteOneByOneUntilItIsEmpty()
+        {
+            NotificationListenerManager.DeleteAll();
+            string older = "older-" + Guid.NewGuid().ToString("N"), newer = "newer-" + Guid.NewGuid().ToString("N");
+            PostWithButton(older, "Older", "org.example.first");
+            System.Threading.Thread.Sleep(20);
+            PostWithButton(newer, "Newer", "org.example.second");
+            using (var run = StartApp())
+            {
+                run.Send(AppControlLine("view=center"));
+                run.Send("wait 1500");
+                run.Send("dump");
+                run.Expect("NotiCenterItem 'ItemView0-0'");
+                run.Expect("text=\"Newer\"");
+                run.Expect("text=\"Notification (2)\"");
+                run.Send("key Return");
+                run.Expect("launch request: operation=" + AppControlOperations.Default + " app=org.example.second");
+                run.Expect("notification deleted: tag=" + newer + " ");
+                run.Send("wait 800");
+                run.Send("key Return");
+                run.Expect("launch request: operation=" + AppControlOperations.Default + " app=org.example.first");
+                run.Expect("notification deleted: tag=" + older + " ");
+                run.Send("wait 800");
+                run.Send("dump");
+                run.Expect("text=\"There are no notifications.\"");
+                run.Expect("text=\"Notification (0)\"");
             }
         }
 
