@@ -309,6 +309,38 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void CentreHeaderDeletesAllAfterConfirmingAndOpensTheSettings()
+        {
+            NotificationListenerManager.DeleteAll();
+            using (var run = StartApp())
+            {
+                run.Send(AppControlLine("view=center"));
+                run.Send("wait 1500");
+                run.Send("key Up");
+                run.Send("key Return");
+                run.Send("dump");
+                run.Expect("PopupBottom");
+                run.Expect("text=\"There are no notifications.\"");
+                run.Expect("text=\"OK\"");
+                run.Send("key Return");
+
+                PostWithButton("all-" + Guid.NewGuid().ToString("N"), "Arrived", "org.example.shop");
+                run.Send("wait 1000");
+                run.Send("key Return");
+                run.Send("dump");
+                run.Expect("text=\"Do you want to delete all notifications?\"");
+                run.Send("key Return");
+                run.Expect("notifications deleted: all count=1");
+
+                run.Send("key Right");
+                run.Send("key Return");
+                run.Send("wait 1000");
+                run.Send("dump");
+                run.Expect("SettingPopup 'SettingPopup'");
+            }
+        }
+
+        [Fact]
         public void TestHooksPostTheirNotifications()
         {
             try
