@@ -11,7 +11,6 @@
 #define AVOC_EXIT_FAILURE -1
 #define AVOC_EXIT_NOSUPPORT -2
 
-#define MAX_SETTINGS 32
 #define MAX_CALLBACKS 128
 
 typedef void (*avoc_cb)(int option, void *user_data);
@@ -26,113 +25,59 @@ static struct {
 static int ncallbacks;
 static long next_id = 1;
 
-struct settings {
-    int n;
-    char name[MAX_SETTINGS][64];
-    char value[MAX_SETTINGS][256];
-};
-
-static const char *settings_path(char *buf, size_t size)
-{
-    return tv_path(buf, size, "device/avoc/settings");
-}
-
-static void load(struct settings *s)
-{
-    char path[4096], line[400];
-    s->n = 0;
-    FILE *f = fopen(settings_path(path, sizeof path), "r");
-    if (!f)
-        return;
-    while (s->n < MAX_SETTINGS && fgets(line, sizeof line, f)) {
-        char *eq = strchr(line, '=');
-        if (!eq)
-            continue;
-        line[strcspn(line, "\r\n")] = 0;
-        snprintf(s->name[s->n], sizeof s->name[0], "%.*s", (int)(eq - line), line);
-        snprintf(s->value[s->n], sizeof s->value[0], "%s", eq + 1);
-        s->n++;
-    }
-    fclose(f);
-}
-
-static const char *find(const struct settings *s, const char *name)
-{
-    for (int i = 0; i < s->n; i++)
-        if (!strcmp(s->name[i], name))
-            return s->value[i];
-    return NULL;
-}
+#define SETTINGS "device/avoc/settings"
 
 static int get(const char *name, int *value)
 {
-    struct settings s;
     if (!value)
         return AVOC_EXIT_FAILURE;
     pthread_mutex_lock(&lock);
-    load(&s);
+    char *v = tv_conf_get(SETTINGS, name);
     pthread_mutex_unlock(&lock);
-    const char *v = find(&s, name);
     if (!v)
         return AVOC_EXIT_NOSUPPORT;
     *value = atoi(v);
+    free(v);
     return AVOC_EXIT_SUCCESS;
 }
 
 /* Whether the value is one of those that the list setting (e.g. picture_modes) offers. */
 static int offered(const char *list, int value)
 {
-    struct settings s;
     pthread_mutex_lock(&lock);
-    load(&s);
+    char *all = tv_conf_get(SETTINGS, list), *v = all;
     pthread_mutex_unlock(&lock);
-    const char *v = find(&s, list);
+    int ret = AVOC_EXIT_NOSUPPORT;
     while (v && *v) {
         char *end;
         long n = strtol(v, &end, 10);
         if (end == v)
             break;
-        if (n == value)
-            return AVOC_EXIT_SUCCESS;
+        if (n == value) {
+            ret = AVOC_EXIT_SUCCESS;
+            break;
+        }
         v = end;
     }
-    return AVOC_EXIT_NOSUPPORT;
+    free(all);
+    return ret;
 }
 
 /* Stores the setting; if its value changed, calls the callbacks of the signal of its name. */
 static int set(const char *name, int value)
 {
-    struct settings s;
-    char path[4096];
-    int i, changed;
+    char text[32];
     pthread_mutex_lock(&lock);
-    load(&s);
-    for (i = 0; i < s.n && strcmp(s.name[i], name); i++)
-        ;
-    if (i == s.n) {
-        if (s.n == MAX_SETTINGS) {
-            pthread_mutex_unlock(&lock);
-            return AVOC_EXIT_FAILURE;
-        }
-        snprintf(s.name[s.n++], sizeof s.name[0], "%s", name);
-        s.value[i][0] = 0;
-    }
-    changed = !*s.value[i] || atoi(s.value[i]) != value;
-    snprintf(s.value[i], sizeof s.value[0], "%d", value);
-    settings_path(path, sizeof path);
-    tv_mkdirs(path);
-    FILE *f = fopen(path, "w");
-    if (f) {
-        for (int j = 0; j < s.n; j++)
-            fprintf(f, "%s=%s\n", s.name[j], s.value[j]);
-        if (fclose(f) != 0)
-            f = NULL;
-    }
+    char *old = tv_conf_get(SETTINGS, name);
+    int changed = !old || !*old || atoi(old) != value;
+    free(old);
+    snprintf(text, sizeof text, "%d", value);
+    int written = tv_conf_set(SETTINGS, name, text) == 0;
     typeof(callbacks) copy;
     int n = ncallbacks;
     memcpy(copy, callbacks, sizeof copy);
     pthread_mutex_unlock(&lock);
-    if (!f)
+    if (!written)
         return AVOC_EXIT_FAILURE;
     if (changed)
         for (int j = 0; j < n; j++)

@@ -3,6 +3,7 @@
    model's settings, <TvRoot>/device/system-info/model.conf, one "key=value" a line. A model key
    comes by number (SystemInfoKeye) and is looked up under its name; a feature key comes by name. */
 #include "tvstub.h"
+#include <unistd.h>
 
 #define SYSTEM_INFO_ERROR_NONE 0
 #define SYSTEM_INFO_ERROR_IO_ERROR -5
@@ -38,25 +39,15 @@ static const struct { int id; const char *name; } model_keys[] = {
 /* The key's value from the model's settings, in buf. */
 static int lookup(const char *key, char *buf, size_t size)
 {
-    char path[4096], line[1024];
-    size_t klen;
+    char path[4096];
     if (!key || !*key)
         return SYSTEM_INFO_ERROR_INVALID_PARAMETER;
-    FILE *f = fopen(tv_path(path, sizeof path, "device/system-info/model.conf"), "r");
-    if (!f)
-        return SYSTEM_INFO_ERROR_IO_ERROR;
-    klen = strlen(key);
-    int ret = SYSTEM_INFO_ERROR_INVALID_PARAMETER;
-    while (fgets(line, sizeof line, f)) {
-        if (line[0] == '#' || strncmp(line, key, klen) != 0 || line[klen] != '=')
-            continue;
-        line[strcspn(line, "\r\n")] = 0;
-        snprintf(buf, size, "%s", line + klen + 1);
-        ret = SYSTEM_INFO_ERROR_NONE;
-        break;
-    }
-    fclose(f);
-    return ret;
+    char *value = tv_conf_get("device/system-info/model.conf", key);
+    if (!value)
+        return access(tv_path(path, sizeof path, "device/system-info/model.conf"), R_OK) == 0 ? SYSTEM_INFO_ERROR_INVALID_PARAMETER : SYSTEM_INFO_ERROR_IO_ERROR;
+    snprintf(buf, size, "%s", value);
+    free(value);
+    return SYSTEM_INFO_ERROR_NONE;
 }
 
 static const char *model_key(int id)

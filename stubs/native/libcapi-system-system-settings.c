@@ -3,6 +3,7 @@
    <TvRoot>/device/system-settings/settings, one "name=value" a line. A key comes by number
    (SystemSettingsKey) and is stored under its name; a key the file does not hold has no value. */
 #include "tvstub.h"
+#include <unistd.h>
 #include <pthread.h>
 
 #define SYSTEM_SETTINGS_ERROR_NONE 0
@@ -10,7 +11,6 @@
 #define SYSTEM_SETTINGS_ERROR_OUT_OF_MEMORY -12
 #define SYSTEM_SETTINGS_ERROR_INVALID_PARAMETER -22
 
-#define MAX_SETTINGS 64
 
 /* The keys that callers use, by their numbers. */
 static const char *const key_names[] = {
@@ -23,89 +23,37 @@ static const char *const key_names[] = {
 
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 
-struct settings {
-    int n;
-    char name[MAX_SETTINGS][64];
-    char value[MAX_SETTINGS][512];
-};
-
 static const char *key_name(int key)
 {
     return key > 0 && key < (int)(sizeof key_names / sizeof key_names[0]) ? key_names[key] : NULL;
 }
 
-static const char *settings_path(char *buf, size_t size)
-{
-    return tv_path(buf, size, "device/system-settings/settings");
-}
-
-static int load(struct settings *s)
-{
-    char path[4096], line[600];
-    s->n = 0;
-    FILE *f = fopen(settings_path(path, sizeof path), "r");
-    if (!f)
-        return SYSTEM_SETTINGS_ERROR_IO_ERROR;
-    while (s->n < MAX_SETTINGS && fgets(line, sizeof line, f)) {
-        char *eq = strchr(line, '=');
-        if (!eq)
-            continue;
-        line[strcspn(line, "\r\n")] = 0;
-        snprintf(s->name[s->n], sizeof s->name[0], "%.*s", (int)(eq - line), line);
-        snprintf(s->value[s->n], sizeof s->value[0], "%s", eq + 1);
-        s->n++;
-    }
-    fclose(f);
-    return SYSTEM_SETTINGS_ERROR_NONE;
-}
+#define SETTINGS "device/system-settings/settings"
 
 /* The key's value, in buf. */
 static int get(int key, char *buf, size_t size)
 {
-    struct settings s;
+    char path[4096];
     const char *name = key_name(key);
     if (!name)
         return SYSTEM_SETTINGS_ERROR_INVALID_PARAMETER;
     pthread_mutex_lock(&lock);
-    int ret = load(&s);
+    char *value = tv_conf_get(SETTINGS, name);
     pthread_mutex_unlock(&lock);
-    if (ret != SYSTEM_SETTINGS_ERROR_NONE)
-        return ret;
-    for (int i = 0; i < s.n; i++) {
-        if (!strcmp(s.name[i], name)) {
-            snprintf(buf, size, "%s", s.value[i]);
-            return SYSTEM_SETTINGS_ERROR_NONE;
-        }
-    }
-    return SYSTEM_SETTINGS_ERROR_INVALID_PARAMETER;
+    if (!value)
+        return access(tv_path(path, sizeof path, SETTINGS), R_OK) == 0 ? SYSTEM_SETTINGS_ERROR_INVALID_PARAMETER : SYSTEM_SETTINGS_ERROR_IO_ERROR;
+    snprintf(buf, size, "%s", value);
+    free(value);
+    return SYSTEM_SETTINGS_ERROR_NONE;
 }
 
 static int set(int key, const char *value)
 {
-    struct settings s;
-    char path[4096];
     const char *name = key_name(key);
     if (!name || !value || strchr(value, '\n'))
         return SYSTEM_SETTINGS_ERROR_INVALID_PARAMETER;
     pthread_mutex_lock(&lock);
-    load(&s);
-    int i;
-    for (i = 0; i < s.n && strcmp(s.name[i], name); i++)
-        ;
-    if (i == s.n && s.n < MAX_SETTINGS)
-        snprintf(s.name[s.n++], sizeof s.name[0], "%s", name);
-    int ret = i < s.n ? SYSTEM_SETTINGS_ERROR_NONE : SYSTEM_SETTINGS_ERROR_OUT_OF_MEMORY;
-    if (ret == SYSTEM_SETTINGS_ERROR_NONE) {
-        snprintf(s.value[i], sizeof s.value[0], "%s", value);
-        settings_path(path, sizeof path);
-        tv_mkdirs(path);
-        FILE *f = fopen(path, "w");
-        if (f) {
-            for (int j = 0; j < s.n; j++)
-                fprintf(f, "%s=%s\n", s.name[j], s.value[j]);
-        }
-        ret = f && fclose(f) == 0 ? SYSTEM_SETTINGS_ERROR_NONE : SYSTEM_SETTINGS_ERROR_IO_ERROR;
-    }
+    int ret = tv_conf_set(SETTINGS, name, value) == 0 ? SYSTEM_SETTINGS_ERROR_NONE : SYSTEM_SETTINGS_ERROR_IO_ERROR;
     pthread_mutex_unlock(&lock);
     return ret;
 }

@@ -10,28 +10,14 @@
 #define COMSS_OK 1
 #define COMSS_FAIL 0
 
-/* The value of the key in the file (free it), or NULL. */
-static char *file_value(const char *rel, const char *key)
-{
-    char path[4096];
-    char *all = tv_read_file(tv_path(path, sizeof path, rel), NULL);
-    char *value = NULL;
-    size_t n = strlen(key);
-    for (char *line = all ? strtok(all, "\n") : NULL; line && !value; line = strtok(NULL, "\n"))
-        if (strncmp(line, key, n) == 0 && line[n] == '=')
-            value = strdup(line + n + 1);
-    free(all);
-    return value;
-}
-
 static char *setting(const char *key)
 {
-    return file_value("device/comss/comss.conf", key);
+    return tv_conf_get("device/comss/comss.conf", key);
 }
 
 static char *country(void)
 {
-    char *cc = file_value("device/comss/countrycode", "countrycode");
+    char *cc = tv_conf_get("device/comss/countrycode", "countrycode");
     return cc ? cc : setting("countrycode");
 }
 

@@ -108,21 +108,6 @@ struct channel {
     char genre[32];
 };
 
-static char *field(char **p)
-{
-    char *s = *p, *bar;
-    if (!s)
-        return "";
-    bar = strchr(s, '|');
-    if (bar) {
-        *bar = 0;
-        *p = bar + 1;
-    } else {
-        s[strcspn(s, "\r\n")] = 0;
-        *p = NULL;
-    }
-    return s;
-}
 
 #define COPY(dst, src) snprintf(dst, sizeof dst, "%s", src)
 
@@ -138,16 +123,16 @@ static int load_channels(struct channel *ch)
         if (line[0] == '#' || line[0] == '\n')
             continue;
         struct channel *c = &ch[n++];
-        COPY(c->lists, field(&p));
-        COPY(c->service_id, field(&p));
-        COPY(c->source_id, field(&p));
-        COPY(c->name, field(&p));
-        COPY(c->number, field(&p));
-        COPY(c->major, field(&p));
-        COPY(c->minor, field(&p));
-        COPY(c->icon, field(&p));
-        COPY(c->genre_id, field(&p));
-        COPY(c->genre, field(&p));
+        COPY(c->lists, tv_field(&p));
+        COPY(c->service_id, tv_field(&p));
+        COPY(c->source_id, tv_field(&p));
+        COPY(c->name, tv_field(&p));
+        COPY(c->number, tv_field(&p));
+        COPY(c->major, tv_field(&p));
+        COPY(c->minor, tv_field(&p));
+        COPY(c->icon, tv_field(&p));
+        COPY(c->genre_id, tv_field(&p));
+        COPY(c->genre, tv_field(&p));
     }
     fclose(f);
     return n;

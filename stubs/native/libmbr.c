@@ -38,22 +38,6 @@ struct mbr {
     int last_stb;
 };
 
-/* The next "|"-separated field of a line (empty fields kept). */
-static char *field(char **p)
-{
-    char *s = *p, *bar;
-    if (!s)
-        return "";
-    bar = strchr(s, '|');
-    if (bar) {
-        *bar = 0;
-        *p = bar + 1;
-    } else {
-        s[strcspn(s, "\r\n")] = 0;
-        *p = NULL;
-    }
-    return s;
-}
 
 static void keys(unsigned char *map, char *list)
 {
@@ -78,20 +62,20 @@ static void load(struct mbr *m)
             if (strncmp(line, "activity ", 9) || m->n == MAX_ACTIVITIES)
                 continue;
             struct activity *a = &m->act[m->n++];
-            a->index = atoi(field(&p));
-            a->mode = atoi(field(&p));
-            a->source = atoi(field(&p));
+            a->index = atoi(tv_field(&p));
+            a->mode = atoi(tv_field(&p));
+            a->source = atoi(tv_field(&p));
             for (int d = 0; d < 2; d++) {
-                a->dev[d].type = atoi(field(&p));
-                snprintf(a->dev[d].brand, sizeof a->dev[d].brand, "%s", field(&p));
-                snprintf(a->dev[d].codeset, sizeof a->dev[d].codeset, "%s", field(&p));
-                a->dev[d].method = atoi(field(&p));
+                a->dev[d].type = atoi(tv_field(&p));
+                snprintf(a->dev[d].brand, sizeof a->dev[d].brand, "%s", tv_field(&p));
+                snprintf(a->dev[d].codeset, sizeof a->dev[d].codeset, "%s", tv_field(&p));
+                a->dev[d].method = atoi(tv_field(&p));
             }
-            first_keys = field(&p);
-            second_keys = field(&p);
+            first_keys = tv_field(&p);
+            second_keys = tv_field(&p);
             keys(a->dev[0].keys, first_keys);
             keys(a->dev[1].keys, second_keys);
-            snprintf(a->name, sizeof a->name, "%s", field(&p));
+            snprintf(a->name, sizeof a->name, "%s", tv_field(&p));
         }
         fclose(f);
     }

@@ -11,7 +11,6 @@
 #define SCREEN_MANAGER_ERROR_IO_ERROR -5
 #define SCREEN_MANAGER_ERROR_INVALID_PARAMETER -22
 
-#define MAX_SETTINGS 16
 #define MAX_LISTENERS 16
 
 typedef void (*mobile_detection_cb)(int state, void *user_data);
@@ -23,54 +22,14 @@ static struct {
 } listeners[MAX_LISTENERS];
 static int nlisteners;
 
-struct settings {
-    int n;
-    char name[MAX_SETTINGS][64];
-    int value[MAX_SETTINGS];
-};
-
-static const char *state_path(char *buf, size_t size)
-{
-    return tv_path(buf, size, "device/screen-manager/state");
-}
-
-static void load(struct settings *s)
-{
-    char path[4096], line[128];
-    s->n = 0;
-    FILE *f = fopen(state_path(path, sizeof path), "r");
-    if (!f)
-        return;
-    while (s->n < MAX_SETTINGS && fgets(line, sizeof line, f)) {
-        char *eq = strchr(line, '=');
-        if (!eq)
-            continue;
-        snprintf(s->name[s->n], sizeof s->name[0], "%.*s", (int)(eq - line), line);
-        s->value[s->n++] = atoi(eq + 1);
-    }
-    fclose(f);
-}
+#define STATE "device/screen-manager/state"
 
 static int set(const char *name, int value)
 {
-    struct settings s;
-    char path[4096];
-    int i;
+    char text[32];
+    snprintf(text, sizeof text, "%d", value);
     pthread_mutex_lock(&lock);
-    load(&s);
-    for (i = 0; i < s.n && strcmp(s.name[i], name); i++)
-        ;
-    if (i == s.n && s.n < MAX_SETTINGS)
-        snprintf(s.name[s.n++], sizeof s.name[0], "%s", name);
-    if (i < s.n)
-        s.value[i] = value;
-    state_path(path, sizeof path);
-    tv_mkdirs(path);
-    FILE *f = fopen(path, "w");
-    if (f)
-        for (int j = 0; j < s.n; j++)
-            fprintf(f, "%s=%d\n", s.name[j], s.value[j]);
-    int ret = f && fclose(f) == 0 ? SCREEN_MANAGER_ERROR_NONE : SCREEN_MANAGER_ERROR_IO_ERROR;
+    int ret = tv_conf_set(STATE, name, text) == 0 ? SCREEN_MANAGER_ERROR_NONE : SCREEN_MANAGER_ERROR_IO_ERROR;
     pthread_mutex_unlock(&lock);
     return ret;
 }
@@ -85,16 +44,13 @@ int screen_manager_set_ambient_screen_state(int state, int app_type)
 
 int screen_manager_get_ambient_screen_state(int *state)
 {
-    struct settings s;
     if (!state)
         return SCREEN_MANAGER_ERROR_INVALID_PARAMETER;
     pthread_mutex_lock(&lock);
-    load(&s);
+    char *v = tv_conf_get(STATE, "ambient_screen_state");
     pthread_mutex_unlock(&lock);
-    *state = 0;
-    for (int i = 0; i < s.n; i++)
-        if (!strcmp(s.name[i], "ambient_screen_state"))
-            *state = s.value[i];
+    *state = v ? atoi(v) : 0;
+    free(v);
     return SCREEN_MANAGER_ERROR_NONE;
 }
 

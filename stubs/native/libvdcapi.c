@@ -21,52 +21,19 @@ static void *online_user_data;
 static int watching;
 static int registration; /* counts the registrations, so that each new one gets the state at once */
 
-static const char *settings_file(char *buf, size_t size)
-{
-    return tv_path(buf, size, "device/network/settings");
-}
+#define SETTINGS "device/network/settings"
 
 /* The setting's value (malloc'ed), or NULL. */
 static char *get(const char *key)
 {
-    char path[4096], *save = NULL, *value = NULL;
-    char *text = tv_read_file(settings_file(path, sizeof path), NULL);
-    if (!text)
-        return NULL;
-    size_t klen = strlen(key);
-    for (char *line = strtok_r(text, "\n", &save); line && !value; line = strtok_r(NULL, "\n", &save))
-        if (line[0] != '#' && strncmp(line, key, klen) == 0 && line[klen] == '=')
-            value = strdup(line + klen + 1);
-    free(text);
-    return value;
+    return tv_conf_get(SETTINGS, key);
 }
 
 /* Writes key=value in place of the setting's line (or after the others). */
 static int set(const char *key, const char *value)
 {
-    char path[4096], tmp[4200], *save = NULL;
     pthread_mutex_lock(&lock);
-    char *text = tv_read_file(settings_file(path, sizeof path), NULL);
-    snprintf(tmp, sizeof tmp, "%s.tmp", path);
-    tv_mkdirs(path);
-    FILE *out = fopen(tmp, "w");
-    int done = 0, ret = CONNECTION_ERROR_INVALID_OPERATION;
-    if (out) {
-        size_t klen = strlen(key);
-        for (char *line = text ? strtok_r(text, "\n", &save) : NULL; line; line = strtok_r(NULL, "\n", &save)) {
-            if (line[0] != '#' && strncmp(line, key, klen) == 0 && line[klen] == '=') {
-                fprintf(out, "%s=%s\n", key, value);
-                done = 1;
-            } else {
-                fprintf(out, "%s\n", line);
-            }
-        }
-        if (!done)
-            fprintf(out, "%s=%s\n", key, value);
-        if (fclose(out) == 0 && rename(tmp, path) == 0)
-            ret = CONNECTION_ERROR_NONE;
-    }
-    free(text);
+    int ret = tv_conf_set(SETTINGS, key, value) == 0 ? CONNECTION_ERROR_NONE : CONNECTION_ERROR_INVALID_OPERATION;
     pthread_mutex_unlock(&lock);
     return ret;
 }

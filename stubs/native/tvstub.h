@@ -7,6 +7,7 @@
 #include <sys/stat.h>
 #include <sys/types.h>
 #include <errno.h>
+pid_t getpid(void);
 
 __attribute__((used)) static const char tvstub_marker[] = "TVSTUB-STANDIN";
 
@@ -54,5 +55,67 @@ static inline char *tv_read_file(const char *path, size_t *len)
     if (len)
         *len = got;
     return buf;
+}
+
+/* The value of the key in the "name=value" settings file <TvRoot>/<rel> (free it), or NULL. Lines that
+   start with '#' are comments. */
+static inline char *tv_conf_get(const char *rel, const char *key)
+{
+    char path[4096], *save = NULL, *value = NULL;
+    char *text = tv_read_file(tv_path(path, sizeof path, rel), NULL);
+    size_t klen = strlen(key);
+    for (char *line = text ? strtok_r(text, "\n", &save) : NULL; line && !value; line = strtok_r(NULL, "\n", &save))
+        if (line[0] != '#' && strncmp(line, key, klen) == 0 && line[klen] == '=') {
+            line[strcspn(line, "\r")] = 0;
+            value = strdup(line + klen + 1);
+        }
+    free(text);
+    return value;
+}
+
+/* Writes key=value in place of the key's line of the settings file <TvRoot>/<rel> (or after the other
+   lines); 0 when written. */
+static inline int tv_conf_set(const char *rel, const char *key, const char *value)
+{
+    char path[4096], tmp[4200], *save = NULL;
+    char *text = tv_read_file(tv_path(path, sizeof path, rel), NULL);
+    snprintf(tmp, sizeof tmp, "%s.%d.tmp", path, (int)getpid());
+    tv_mkdirs(path);
+    FILE *out = fopen(tmp, "w");
+    int done = 0, ret = -1;
+    if (out) {
+        size_t klen = strlen(key);
+        for (char *line = text ? strtok_r(text, "\n", &save) : NULL; line; line = strtok_r(NULL, "\n", &save)) {
+            if (line[0] != '#' && strncmp(line, key, klen) == 0 && line[klen] == '=') {
+                fprintf(out, "%s=%s\n", key, value);
+                done = 1;
+            } else {
+                fprintf(out, "%s\n", line);
+            }
+        }
+        if (!done)
+            fprintf(out, "%s=%s\n", key, value);
+        if (fclose(out) == 0 && rename(tmp, path) == 0)
+            ret = 0;
+    }
+    free(text);
+    return ret;
+}
+
+/* The next "|"-separated field of a line (empty fields kept). */
+static inline char *tv_field(char **p)
+{
+    char *s = *p, *bar;
+    if (!s)
+        return "";
+    bar = strchr(s, '|');
+    if (bar) {
+        *bar = 0;
+        *p = bar + 1;
+    } else {
+        s[strcspn(s, "\r\n")] = 0;
+        *p = NULL;
+    }
+    return s;
 }
 #endif
