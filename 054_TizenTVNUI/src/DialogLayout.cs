@@ -168,5 +168,10 @@ namespace Tizen.TV.NUI
         /// To enlarge just text
         /// </summary>
         TextOnly = 1,
+        /// <summary>
+        /// Not to enlarge (EnlargeNone: the same)
+        /// </summary>
+        None = 2,
+        EnlargeNone = None,
     };
 }

@@ -28,6 +28,8 @@ namespace Tizen.TV.NUI
             ButtonKeyLeft,
             ButtonKeyRight,
             ButtonClicked,
+            ButtonPressed,
+            BackPressed,
         }
         public enum ButtonPositionStyle
         {

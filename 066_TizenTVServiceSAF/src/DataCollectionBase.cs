@@ -142,7 +142,7 @@ namespace Tizen.TV.Service.SAF
 				{
 					collectionChanged.Invoke(this, eventArgs);
 				}
-				catch (System.Exception e)
+				catch (global::System.Exception e)
 				{
 					SAFLogger.Log("e = " + e.Message);
 				}

@@ -57,7 +57,7 @@ namespace Tizen.TV.Service.SAF
 
 			// The check uses the runtime type of value, so a boxed primitive stored as object is
 			// also compared by Equals.
-			System.Type t = value.GetType();
+			global::System.Type t = value.GetType();
 			bool isPrim = t.GetTypeInfo().IsPrimitive;
 			if (isPrim && object.Equals(field, value))
 			{

@@ -3,7 +3,6 @@ using System.Reflection;
 using Tizen.NUI;
 using Tizen.TV.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.TV.Accessibility;
 using static Tizen.NUI.BaseComponents.View;
 
 namespace Tizen.TV.Service.SAF

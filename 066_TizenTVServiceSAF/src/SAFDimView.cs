@@ -178,7 +178,7 @@ namespace Tizen.TV.Service.SAF
                 {
                     component.GetParent().Remove(component);
                 }
-                System.Type type = obj.GetType();
+                global::System.Type type = obj.GetType();
                 MethodInfo methodInfo = type.GetMethod("Dispose");
                 if (null != methodInfo)
                 {

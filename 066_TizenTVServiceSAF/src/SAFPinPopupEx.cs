@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.TV.UIControls.NUI;
 using Tizen.TV.Service.Settings;
 using Tizen.TV.Service.Seal;
 namespace Tizen.TV.Service.SAF

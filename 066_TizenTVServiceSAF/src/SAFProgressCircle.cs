@@ -71,7 +71,7 @@ namespace Tizen.TV.Service.SAF
             this.bindData.DelBindData((int)_propertyType);
         }
 
-        public void UpdateProperty(int bindType, System.Reflection.PropertyInfo propertyInfo, ViewModelBase _VM)
+        public void UpdateProperty(int bindType, global::System.Reflection.PropertyInfo propertyInfo, ViewModelBase _VM)
         {
             BindPropertyType realType = (BindPropertyType)bindType;
             if ((realType.Equals(BindPropertyType.Min)) || (realType.Equals(BindPropertyType.Max)) || (propertyInfo == null))

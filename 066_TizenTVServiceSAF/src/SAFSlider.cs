@@ -87,7 +87,7 @@ namespace Tizen.TV.Service.SAF
         /// <param name="bindType"></param>
         /// <param name="propertyInfo"></param>
         /// <param name="_VM"></param>
-        public void UpdateProperty(int bindType, System.Reflection.PropertyInfo propertyInfo, ViewModelBase _VM)
+        public void UpdateProperty(int bindType, global::System.Reflection.PropertyInfo propertyInfo, ViewModelBase _VM)
         {
             BindPropertyType realType = (BindPropertyType)bindType;
             // Sentinel types and a missing property are ignored.

@@ -82,7 +82,7 @@ namespace Tizen.TV.Service.SAF
         /// The bindType int is cast back to BindPropertyType; values outside the enum fall to the
         /// else branch and only log.
         /// </summary>
-        public void UpdateProperty(int bindType, System.Reflection.PropertyInfo propertyInfo, ViewModelBase _VM)
+        public void UpdateProperty(int bindType, global::System.Reflection.PropertyInfo propertyInfo, ViewModelBase _VM)
         {
             BindPropertyType _takeType = (BindPropertyType)bindType;
             // A null propertyInfo returns before GetValue, so an unresolved view-model property

@@ -6,7 +6,8 @@ using Tizen.Uix.Tts;
 using Tizen.TV.Service.Seal;
 using LitJson;
 using Tizen.TV.NUI;
-using Log = Tizen.Log.Log;
+using Tizen.TV.NUI.Component;
+using Log = Tizen.Log;
 using Tizen.TV.Service.Settings;
 
 namespace Tizen.TV.Service.SAF
@@ -263,17 +264,17 @@ namespace Tizen.TV.Service.SAF
         /// <summary>
         /// The thread is started before it is returned, and it is left as a foreground thread.
         /// </summary>
-        public static System.Threading.Thread ThreadStart(System.Threading.ThreadStart tm)
+        public static global::System.Threading.Thread ThreadStart(global::System.Threading.ThreadStart tm)
         {
-            System.Threading.Thread t = new System.Threading.Thread(tm);
+            global::System.Threading.Thread t = new global::System.Threading.Thread(tm);
             t.Start();
 
             return t;
         }
 
-        public static System.Threading.Thread ThreadStart(System.Threading.ParameterizedThreadStart tm, object o)
+        public static global::System.Threading.Thread ThreadStart(global::System.Threading.ParameterizedThreadStart tm, object o)
         {
-            System.Threading.Thread t = new System.Threading.Thread(tm);
+            global::System.Threading.Thread t = new global::System.Threading.Thread(tm);
             t.Start(o);
 
             return t;

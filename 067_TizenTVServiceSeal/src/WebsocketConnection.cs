@@ -638,7 +638,7 @@ namespace Tizen.TV.Service.Seal
 		/// </summary>
 		/// <param name="SendMessage"></param>
 		/// <param name="CbFunc"></param>
-		public static async void SendAsync(String SendMessage, ReceiveDelegate CbFunc)
+		public static async void SendAsync(String SendMessage, ReceiveDelegate CbFunc = null)
 		{
 			SealLogger.E("WebsocketConnection - SendAsync Start");
 

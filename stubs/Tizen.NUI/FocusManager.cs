@@ -29,6 +29,22 @@ namespace Tizen.NUI
             public View.FocusDirection Direction { get; set; }
         }
 
+        /// <summary>The focused view that Enter activated (no view here is activated that way).</summary>
+        public class FocusedViewActivatedEventArgs : EventArgs
+        {
+            public View View { get; set; }
+        }
+
+        /// <summary>A move of the focus to another focus group (there are no focus groups here).</summary>
+        public class FocusGroupChangedEventArgs : EventArgs
+        {
+            public View CurrentView { get; set; }
+            public bool ForwardDirection { get; set; }
+        }
+
+        public event EventHandler<FocusedViewActivatedEventArgs> FocusedViewActivated;
+        public event EventHandler<FocusGroupChangedEventArgs> FocusGroupChanged;
+
         /// <summary>Chooses the view the focus moves to when no view names its neighbour.</summary>
         public interface ICustomFocusAlgorithm
         {

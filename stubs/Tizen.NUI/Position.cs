@@ -36,6 +36,8 @@ namespace Tizen.NUI
         public static Position PivotPointCenter => Tizen.NUI.PivotPoint.Center;
         public static Position ParentOriginBottomCenter => Tizen.NUI.ParentOrigin.BottomCenter;
         public static Position PivotPointBottomCenter => Tizen.NUI.PivotPoint.BottomCenter;
+        public static Position ParentOriginTopLeft => Tizen.NUI.ParentOrigin.TopLeft;
+        public static Position PivotPointTopLeft => Tizen.NUI.PivotPoint.TopLeft;
 
         public static implicit operator Vector3(Position p) => p == null ? null : new Vector3(p.X, p.Y, p.Z);
         public static implicit operator Position(Vector3 v) => v == null ? null : new Position(v.X, v.Y, v.Z);
@@ -98,5 +100,12 @@ namespace Tizen.NUI
         public static Position BottomLeft => new Position(0.0f, 1.0f, 0.5f);
         public static Position BottomCenter => new Position(0.5f, 1.0f, 0.5f);
         public static Position BottomRight => new Position(1.0f, 1.0f, 0.5f);
+    }
+
+    /// <summary>The pivot points under their older name (View.AnchorPoint is View.PivotPoint).</summary>
+    public static class AnchorPoint
+    {
+        public static Position TopLeft => Tizen.NUI.PivotPoint.TopLeft;
+        public static Position Center => Tizen.NUI.PivotPoint.Center;
     }
 }

@@ -33,6 +33,11 @@ namespace Tizen.Uix.Tts
         public int UtteranceId { get; internal set; }
     }
 
+    public class ErrorOccurredEventArgs : EventArgs
+    {
+        public string ErrorMessage { get; internal set; }
+    }
+
     public class TtsClient : IDisposable
     {
         private readonly List<string> queued = new List<string>();
@@ -44,6 +49,11 @@ namespace Tizen.Uix.Tts
         public event EventHandler<StateChangedEventArgs> StateChanged;
         public event EventHandler<UtteranceEventArgs> UtteranceStarted;
         public event EventHandler<UtteranceEventArgs> UtteranceCompleted;
+        /// <summary>The engine's errors: with no engine here there are none.</summary>
+        public event EventHandler<ErrorOccurredEventArgs> ErrorOccurred;
+
+        /// <summary>The longest text the engine takes.</summary>
+        public uint MaxTextSize => 2000;
 
         public void Prepare() => SetState(State.Ready);
 

@@ -28,6 +28,9 @@ internal static partial class Interop
         [DllImport(Libraries.WebSockets, CallingConvention = CallingConvention.Cdecl)]
         internal static extern bool CloseClient();
 
+        [DllImport(Libraries.WebSockets, CallingConvention = CallingConvention.Cdecl)]
+        internal static extern bool GetWebsocketConnectStatus();
+
         /// <summary>
         /// Cdecl matches the calling convention of the imports, so native code can call back into
         /// managed code.
