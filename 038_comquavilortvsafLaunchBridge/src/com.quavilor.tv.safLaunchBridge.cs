@@ -9,6 +9,7 @@ using Tizen.TV.System;
 using Tizen.TV.System.Information;
 using System.Collections;
 using Tizen.TV.Service.Seal;
+using JsonHelper = Tizen.TV.Service.SAF.JsonHelper;
 using Tizen.Applications;
 using LitJson;
 using System.Threading.Tasks;
@@ -233,7 +234,7 @@ namespace com.quavilor.tv.safLaunchBridge
                                 model["title"] = result.title;
                                 isTVPlus = true;
 
-                                return model.ToString();
+                                return model.ToJson();
                         }
                         catch(Exception asd)
                         {
@@ -303,7 +304,7 @@ namespace com.quavilor.tv.safLaunchBridge
                                 #region EdenPreview cases
                        
                                 string key = "PayLoad";
-                                if (potentialKeys.TryGet(key, out var strPayload) && !string.IsNullOrEmpty(strPayload))
+                                if (potentialKeys.TryGet(key, out string strPayload) && !string.IsNullOrEmpty(strPayload))
                                 {
                                         LaunchBridgeLogger.Log("It's From EdenPreview!!");
                                         LaunchBridgeLogger.Log(" keyDeviceType === " + keyDeviceType);
@@ -898,7 +899,7 @@ namespace com.quavilor.tv.safLaunchBridge
                                 query["func"] = strFunc;
                                 query["params"] = param;
 
-                                WebsocketConnection.SendAsync(query.ToString(), null);
+                                WebsocketConnection.SendAsync(query.ToJson(), null);
                                 AppControl appControl = new AppControl();
                                 appControl.ApplicationId = "org.tizen.tv-viewer";
                                 try
@@ -1384,7 +1385,7 @@ namespace com.quavilor.tv.safLaunchBridge
                 bool isPinPopup = false;
                 bool isTVPlus = false;
                 bool isTVPlusV2 = false;
-                CommonDefines.ActionType eActionType = CommonDefines.ActionType.eActionTypeNone;
+                CommonDefines.ActionType eActionType = CommonDefines.ActionType.eActionTypeTune;
                 string contentID = "";
                 string appIDForDeeplink = "";
                 string LastFocusInfo = "";

@@ -157,12 +157,12 @@ namespace Tizen.TV.Service.Seal
             try
             {
                 Cmd.Add("params", Prms);
-                return Cmd.ToString();
+                return Cmd.ToJson();
             }
             catch (Exception e)
             {
                 SealLogger.E("JsonHelper GetCommand failed = " + e);
-                return Cmd.ToString();
+                return Cmd.ToJson();
             }
         }
     }

@@ -72,7 +72,7 @@ namespace Tizen.TV.Service.Seal
         /// launchType becomes the function name of the command. The listener is shared, so a later
         /// LaunchApp replaces the callback of an earlier one that has not been answered yet.
         /// </summary>
-        public static void LaunchApp(string launchType, string appId, string callerId, string contentId, string amazonType, string payload, JsonData bundle, CallbackDelegate cb)
+        public static void LaunchApp(string launchType, string appId, string callerId, string contentId, string amazonType, string payload, JsonData bundle, CallbackDelegate cb = null)
         {
             init();
             AddEventListener("launchApp", cb);

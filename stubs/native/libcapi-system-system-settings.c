@@ -1,8 +1,10 @@
 // install: /usr/lib/libcapi-system-system-settings.so.0
 /* Stand-in for the system-settings library: the TV's system settings, kept in
    <TvRoot>/device/system-settings/settings, one "name=value" a line. A key comes by number
-   (SystemSettingsKey) and is stored under its name; a key the file does not hold has no value. */
+   (SystemSettingsKey) and is stored under its name; a key the file does not hold has no value. A key that
+   is a vconf key on the TV (the PIN) is that key of the vconf stand-in. */
 #include "tvstub.h"
+#include <dlfcn.h>
 #include <pthread.h>
 
 #define SYSTEM_SETTINGS_ERROR_NONE 0
@@ -20,6 +22,24 @@ static const char *const key_names[] = {
     [10] = "ResetTriggered", [11] = "FactoryResetUnderProcessing", [12] = "MessagingPushConnected",
     [13] = "NotificationServiceClientId",
 };
+
+/* The keys that are vconf keys on the TV: their one value is the vconf stand-in's (libvconf). */
+static const char *const vconf_keys[] = {
+    [6] = "db/menu/system/change_pin",
+};
+
+static const char *vconf_key(int key)
+{
+    return key > 0 && key < (int)(sizeof vconf_keys / sizeof vconf_keys[0]) ? vconf_keys[key] : NULL;
+}
+
+static void *vconf_fn(const char *name)
+{
+    static void *lib;
+    if (!lib)
+        lib = dlopen("libvconf.so.0", RTLD_NOW | RTLD_GLOBAL);
+    return lib ? dlsym(lib, name) : NULL;
+}
 
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 
@@ -66,6 +86,14 @@ static int get(int key, char *buf, size_t size)
     const char *name = key_name(key);
     if (!name)
         return SYSTEM_SETTINGS_ERROR_INVALID_PARAMETER;
+    if (vconf_key(key)) {
+        char *(*get_str)(const char *) = vconf_fn("vconf_get_str");
+        char *value = get_str ? get_str(vconf_key(key)) : NULL;
+        if (value)
+            snprintf(buf, size, "%s", value);
+        free(value);
+        return value ? SYSTEM_SETTINGS_ERROR_NONE : SYSTEM_SETTINGS_ERROR_IO_ERROR;
+    }
     pthread_mutex_lock(&lock);
     int ret = load(&s);
     pthread_mutex_unlock(&lock);
@@ -87,6 +115,10 @@ static int set(int key, const char *value)
     const char *name = key_name(key);
     if (!name || !value || strchr(value, '\n'))
         return SYSTEM_SETTINGS_ERROR_INVALID_PARAMETER;
+    if (vconf_key(key)) {
+        int (*set_str)(const char *, const char *) = vconf_fn("vconf_set_str");
+        return set_str && set_str(vconf_key(key), value) == 0 ? SYSTEM_SETTINGS_ERROR_NONE : SYSTEM_SETTINGS_ERROR_IO_ERROR;
+    }
     pthread_mutex_lock(&lock);
     load(&s);
     int i;

@@ -20,14 +20,18 @@ namespace FrontEnd.Tests
         public readonly List<string> Seen = new List<string>();
         private bool disposed;
 
-        public ProgramRun(string packageId, string assembly)
+        /// <summary>Starts the program; each "key=value" argument goes into its launch AppControl's extra data.</summary>
+        public ProgramRun(string packageId, string assembly, params string[] extraData)
         {
-            var start = new ProcessStartInfo("dotnet", Path.Combine(AppHost.PackageRoot(packageId), "bin", assembly))
+            var start = new ProcessStartInfo("dotnet")
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
             };
+            start.ArgumentList.Add(Path.Combine(AppHost.PackageRoot(packageId), "bin", assembly));
+            foreach (string data in extraData)
+                start.ArgumentList.Add(data);
             start.Environment["TV_ROOT"] = AppHost.TvRoot;
             process = Process.Start(start);
             process.OutputDataReceived += (s, e) => { if (e.Data != null) output.Add(e.Data); };

@@ -56,6 +56,17 @@ namespace Tizen.TV.System.Information
         NotificationServiceClientId = 13,
     }
 
+    /// <summary>The countries that LocaleCountry gives, by the settings library's numbers.</summary>
+    public enum SystemSettingsCountry
+    {
+        EU_TURKEY = 1,
+        ASIA_TAIWAN = 2,
+        LATIN_MEXICO = 3,
+        EU_RUSSIA = 4,
+        ASIA_HONG_KONG = 5,
+        CENTRAL_AFRICA = 6,
+    }
+
     /// <summary>The run-time information keys of the runtime-info library. Nothing reads one.</summary>
     public enum RuntimeInfoKeyE
     {
