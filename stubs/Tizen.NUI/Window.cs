@@ -210,7 +210,7 @@ namespace Tizen.NUI
         /// </summary>
         public void FeedKey(Key keyEvent)
         {
-            if (keyEvent == null)
+            if (keyEvent == null || !ReceivesKeys)
                 return;
             bool consumed = false;
             for (View view = FocusManager.Instance.GetCurrentFocusView(); view != null && !consumed; view = view.Parent)
@@ -221,6 +221,9 @@ namespace Tizen.NUI
             if (keyEvent.State == Key.StateType.Down)
                 FocusManager.Instance.MoveFocusByKey(keyEvent.KeyPressedName);
         }
+
+        /// <summary>Whether keys reach the window (TVWindow.IgnoreKeyEvent / ReceiveKeyEvent).</summary>
+        internal bool ReceivesKeys { get; set; } = true;
 
         internal void GrabKey(string keyName) => grabbedKeys.Add(keyName);
         internal bool UnGrabKey(string keyName) => grabbedKeys.Remove(keyName);
