@@ -72,6 +72,14 @@ namespace Tizen.NUI
         /// <summary>Raised when the window's size is set to another size.</summary>
         public event EventHandler<ResizedEventArgs> Resized;
 
+        public class FocusChangedEventArgs : EventArgs
+        {
+            public bool FocusGained { get; set; }
+        }
+
+        /// <summary>The window's focus: the program's one window keeps it, so this is not raised.</summary>
+        public event EventHandler<FocusChangedEventArgs> FocusChanged;
+
         /// <summary>The key repeat the window asks of the input: repeats a second (rate) and the delay before the first.</summary>
         public float KeyboardRepeatRate { get; private set; }
         public float KeyboardRepeatDelay { get; private set; }
@@ -202,7 +210,7 @@ namespace Tizen.NUI
         /// </summary>
         public void FeedKey(Key keyEvent)
         {
-            if (keyEvent == null)
+            if (keyEvent == null || !ReceivesKeys)
                 return;
             bool consumed = false;
             for (View view = FocusManager.Instance.GetCurrentFocusView(); view != null && !consumed; view = view.Parent)
@@ -213,6 +221,9 @@ namespace Tizen.NUI
             if (keyEvent.State == Key.StateType.Down)
                 FocusManager.Instance.MoveFocusByKey(keyEvent.KeyPressedName);
         }
+
+        /// <summary>Whether keys reach the window (TVWindow.IgnoreKeyEvent / ReceiveKeyEvent).</summary>
+        internal bool ReceivesKeys { get; set; } = true;
 
         internal void GrabKey(string keyName) => grabbedKeys.Add(keyName);
         internal bool UnGrabKey(string keyName) => grabbedKeys.Remove(keyName);
