@@ -73,14 +73,6 @@ namespace Tizen.NUI
         /// <summary>Raised when the window's size is set to another size.</summary>
         public event EventHandler<ResizedEventArgs> Resized;
 
-        public class FocusChangedEventArgs : EventArgs
-        {
-            public bool FocusGained { get; set; }
-        }
-
-        /// <summary>The window's focus: the program's one window keeps it, so this is not raised.</summary>
-        public event EventHandler<FocusChangedEventArgs> FocusChanged;
-
         /// <summary>The key repeat the window asks of the input: repeats a second (rate) and the delay before the first.</summary>
         public float KeyboardRepeatRate { get; private set; }
         public float KeyboardRepeatDelay { get; private set; }
