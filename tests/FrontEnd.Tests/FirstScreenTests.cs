@@ -23,58 +23,80 @@ namespace FrontEnd.Tests
         private static readonly string Was = Path.Combine(AppHost.DeviceRoot, "was");
         private static readonly string Power = Path.Combine(AppHost.DeviceRoot, "deviced", "power");
 
-        private readonly string storeId = "3201" + Guid.NewGuid().ToString("N").Substring(0, 9);
+        /// <summary>The two web apps of the home layout, in the app row's order.</summary>
+        private readonly string[] storeIds = { NewStoreId(), NewStoreId() };
+        private readonly string[] titles = { "Weather", "News" };
         private readonly string power;
+        private readonly string terms;
         private readonly AppManager manager = new AppManager();
+
+        private string storeId => storeIds[0];
+
+        private static string NewStoreId() => "3201" + Guid.NewGuid().ToString("N").Substring(0, 9);
+
+        private static string Package(string storeId) => "W" + storeId.Substring(4);
 
         public FirstScreenTests()
         {
             power = File.ReadAllText(Power);
             File.WriteAllText(Power, power.Replace("ambient_mode=0", "ambient_mode=1"));
+            // The viewer has agreed to the terms (the apps that need them are launched).
+            FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, out terms);
+            FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, "{\"tnc\":\"true\",\"pp\":\"true\"}");
 
+            // The home layout the TV keeps: the app row holds the web apps, with their previews (icons, title).
+            Directory.CreateDirectory(Data);
+            using (var cache = new FSStreamWriter(Data + ".appLayerCache"))
+            using (var preview = new FSStreamWriter(Data + ".previewCache2"))
+            {
+                preview.WriteLine(storeIds.Length.ToString());
+                for (int i = 0; i < storeIds.Length; i++)
+                {
+                    Install(storeIds[i], titles[i]);
+                    cache.WriteLine("d/webapp@" + storeIds[i]);
+                    string icon = Path.Combine(AppHost.PackageRoot(Package(storeIds[i])), "res", "wgt", "icon.png");
+                    preview.WriteLine(storeIds[i]);
+                    preview.WriteLine("{\"focused_icon\":\"" + icon + "\",\"unfocused_icon\":\"" + icon + "\",\"title\":\"" + titles[i] +
+                        "\",\"stored_id\":\"" + storeIds[i] + "\",\"type\":\"WebAppLauncher\"}");
+                    preview.WriteLine("0");
+                }
+            }
+        }
+
+        /// <summary>Installs a web app from the store through the TV's web app service.</summary>
+        private void Install(string storeId, string title)
+        {
             string dir = Path.Combine(Was, "store", storeId);
             Directory.CreateDirectory(dir);
             File.WriteAllText(Path.Combine(dir, "config.xml"),
                 "<widget xmlns=\"http://www.w3.org/ns/widgets\" xmlns:tizen=\"http://tizen.org/ns/widgets\" version=\"1.0.0\">" +
-                "<tizen:application id=\"W" + storeId.Substring(4) + ".Weather\" package=\"W" + storeId.Substring(4) + "\"/><name>Weather</name><icon src=\"icon.png\"/></widget>");
+                "<tizen:application id=\"" + Package(storeId) + "." + title + "\" package=\"" + Package(storeId) + "\"/><name>" + title + "</name><icon src=\"icon.png\"/></widget>");
             File.WriteAllBytes(Path.Combine(dir, "icon.png"), new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' });
+            Request(cb => manager.Install(new InstallControl(storeId), cb), CallBackEventType.WAS_EVENT_INSTALL_SUCCESS, CallBackEventType.WAS_EVENT_INSTALL_FALIED);
+        }
+
+        private static void Request(Action<InstallEventHandler> start, params CallBackEventType[] last)
+        {
             using (var done = new ManualResetEventSlim())
             {
-                manager.Install(new InstallControl(storeId), (id, type, progress, error, userData) =>
+                start((id, type, progress, error, userData) =>
                 {
-                    if (type == CallBackEventType.WAS_EVENT_INSTALL_SUCCESS || type == CallBackEventType.WAS_EVENT_INSTALL_FALIED)
+                    if (last.Contains(type))
                         done.Set();
                 });
-                Assert.True(done.Wait(10000), "the web app service did not install the app");
-            }
-
-            // The home layout the TV keeps: the app row holds the web app, with its preview (icons, title).
-            Directory.CreateDirectory(Data);
-            using (var cache = new FSStreamWriter(Data + ".appLayerCache"))
-                cache.WriteLine("d/webapp@" + storeId);
-            string icon = Path.Combine(AppHost.PackageRoot("W" + storeId.Substring(4)), "res", "wgt", "icon.png");
-            using (var preview = new FSStreamWriter(Data + ".previewCache2"))
-            {
-                preview.WriteLine("1");
-                preview.WriteLine(storeId);
-                preview.WriteLine("{\"focused_icon\":\"" + icon + "\",\"unfocused_icon\":\"" + icon + "\",\"title\":\"Weather\",\"stored_id\":\"" + storeId + "\",\"type\":\"WebAppLauncher\"}");
-                preview.WriteLine("0");
+                Assert.True(done.Wait(10000), "the web app service did not answer");
             }
         }
 
         public void Dispose()
         {
-            using (var done = new ManualResetEventSlim())
+            foreach (var id in storeIds)
             {
-                manager.Uninstall(new InstallControl(storeId), (id, type, progress, error, userData) =>
-                {
-                    if (type == CallBackEventType.WAS_EVENT_UNINSTALL_SUCCESS || type == CallBackEventType.WAS_EVENT_UNINSTALL_FAILED)
-                        done.Set();
-                });
-                done.Wait(10000);
+                Request(cb => manager.Uninstall(new InstallControl(id), cb), CallBackEventType.WAS_EVENT_UNINSTALL_SUCCESS, CallBackEventType.WAS_EVENT_UNINSTALL_FAILED);
+                Directory.Delete(Path.Combine(Was, "store", id), true);
             }
-            Directory.Delete(Path.Combine(Was, "store", storeId), true);
             File.WriteAllText(Power, power);
+            FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, terms ?? "");
         }
 
         private static ProgramRun Start() => new ProgramRun(AppId, "Tizen.Tv.App.FirstScreen.dll");
@@ -108,12 +130,13 @@ namespace FrontEnd.Tests
 
                 // The launch AppControl shows the window: the background, the launcher bar with the
                 // system row (no component package is installed: empty) and the app row, which holds
-                // the web app of the home layout (.appLayerCache).
+                // the web apps of the home layout (.appLayerCache).
                 Assert.Equal("Window shown", dump[0]);
                 Assert.Contains(dump, l => l.TrimStart().StartsWith("Layout 'commonBackground'") && l.EndsWith("shown"));
                 Assert.DoesNotContain(Subtree(dump, "ListH 'LauncherSystem'"), l => l.Contains("'ItemView"));
                 var apps = Subtree(dump, "ListH 'LauncherApps'");
-                Assert.Single(apps, l => l.TrimStart().StartsWith("ContentItemView 'ItemView0-0'") && l.EndsWith("shown"));
+                Assert.Equal(new[] { "ItemView0-0", "ItemView0-1" }, apps.Where(l => l.TrimStart().StartsWith("ContentItemView ") && l.EndsWith("shown"))
+                    .Select(l => l.Split('\'')[1]));
                 Assert.True(run.Logged("ImplNUI.AddItem entity=d/webapp@" + storeId + " to parent=s/app.layer"));
             }
         }
@@ -138,6 +161,39 @@ namespace FrontEnd.Tests
                 var dump = Dump(run);
                 Assert.Equal("Window shown", dump[0]);
                 Assert.Single(Subtree(dump, "ListH 'LauncherApps'"), l => l.TrimStart().StartsWith("ContentItemView 'ItemView0-0'") && l.EndsWith(" focused"));
+            }
+        }
+
+        /// <summary>Back, the platform's pause, then an app control that asks for the tile: the screen shows with the focus on it.</summary>
+        private static void FocusTile(ProgramRun run, string componentId)
+        {
+            run.Send("key XF86Back");
+            run.Send("pause");
+            run.Send("appcontrol http://tizen.org/appcontrol/operation/default __COBA_REQUEST_FOCUS_ON__=" + componentId);
+            run.Send("wait 3000");
+        }
+
+        private static string Focused(List<string> dump) => dump.Single(l => l.EndsWith(" focused")).Trim().Split('\'')[1];
+
+        [Fact]
+        public void KeysMoveTheFocusAlongTheLauncherAndReturnLaunchesTheFocusedApp()
+        {
+            using (var run = Start())
+            {
+                run.Send("wait 4000");
+                FocusTile(run, "d/webapp@" + storeIds[0]);
+                run.Send("key Right");
+                Assert.Equal("ItemView0-1", Focused(Dump(run)));
+                run.Send("key Left");
+                Assert.Equal("ItemView0-0", Focused(Dump(run)));
+
+                // Return: the tile's component (the web app) is selected, and the TV's web app service
+                // launches the app.
+                run.Send("key Return");
+                run.Send("wait 2000");
+                Dump(run);
+                Assert.True(run.Logged("OnSelected ID:d/webapp@" + storeIds[0]));
+                Assert.Contains(storeIds[0], File.ReadAllLines(Path.Combine(Was, "running")));
             }
         }
     }
