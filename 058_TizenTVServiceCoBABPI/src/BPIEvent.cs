@@ -86,9 +86,6 @@ namespace Tizen.TV.Service.CoBA.BPI
         /*!< The source changed event */
         ONSourceChanged = 26,
 
-        /*!< The render ready event */
-        REND_READY = 27,
-
         /*!< The network negotiated event */
         Network_Negotiated = 28,
 
@@ -109,6 +106,7 @@ namespace Tizen.TV.Service.CoBA.BPI
         GUI_SHOW_FINISHED = ShowFinished,
         ShowDone = ShowFinished,
         LAYER_SHOW_DONE = ShowFinished,
+        REND_READY = ShowFinished,
         End = Hide,
         LAUNCHER_HIDING = Hide,
         HIDE_AFTER = Hide,

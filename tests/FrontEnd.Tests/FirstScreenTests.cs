@@ -196,5 +196,52 @@ namespace FrontEnd.Tests
                 Assert.Contains(storeIds[0], File.ReadAllLines(Path.Combine(Was, "running")));
             }
         }
+
+        [Fact]
+        public void AtColdBootTheRenderedScreenMakesTheBootMarks()
+        {
+            // A cold boot (no boot mark yet) with Smart Hub's auto start on shows the screen; once it is
+            // rendered the marks that the boot waits for appear, the second one four seconds later.
+            File.Delete("/tmp/firstscreen_ready");
+            File.Delete("/tmp/firstscreen_done");
+            Tizen.TV.System.Vconf.GetInt("db/menu/smart_hub/ontvsetting/auto_start", out int autoStart);
+            Tizen.TV.System.Vconf.SetInt("db/menu/smart_hub/ontvsetting/auto_start", 1);
+            try
+            {
+                using (var run = Start())
+                {
+                    run.Send("wait 3000");
+                    Assert.Equal("Window shown", Dump(run)[0]);
+                    Assert.True(run.Logged("/tmp/firstscreen_ready is generated"));
+                    Assert.True(File.Exists("/tmp/firstscreen_ready"));
+                    run.Send("wait 5000");
+                    Dump(run);
+                    Assert.True(File.Exists("/tmp/firstscreen_done"));
+                }
+            }
+            finally
+            {
+                Tizen.TV.System.Vconf.SetInt("db/menu/smart_hub/ontvsetting/auto_start", autoStart);
+            }
+        }
+
+        [Fact]
+        public void ContentsBrowserRequestIsAnsweredOnceTheTvViewerShowsThePicture()
+        {
+            using (var run = Start())
+            {
+                run.Send("wait 4000");
+                Dump(run);
+                // The app control waits for the TV viewer's /tmp/cb_show (its stand-in signals it once
+                // up), so the screen answers at once; the core's waits for the viewer end as well.
+                var asked = DateTime.UtcNow;
+                run.Send("appcontrol http://tizen.org/appcontrol/operation/default contentbrowser=1");
+                Assert.Equal("Window shown", Dump(run)[0]);
+                Assert.True(DateTime.UtcNow - asked < TimeSpan.FromSeconds(5));
+                Assert.True(run.Logged("CheckTime END  : Waiting cb_show"));
+                Assert.True(run.Logged("CheckTime END  : Waiting tv-viewer_ready"));
+                Assert.False(run.Logged("tv-viewer(/tmp/cb_show) file not created."));
+            }
+        }
     }
 }
