@@ -283,103 +283,20 @@ namespace Tizen.TV.FLUX.Component
                     }
                 }
             }
-            return proposed ?? Nearest(AllViews(), current, direction);
+            return proposed ?? FocusManager.FindNearestFocusableView(current, direction);
         }
 
         /// <summary>The nearest focusable view under the root on that side of the current one.</summary>
         public View FindNextFocusableView(View root, View current, View.FocusDirection direction)
         {
-            return root == null ? null : Nearest(Descendants(root), current, direction);
+            return root == null ? null : FocusManager.FindNearestFocusableView(current, direction, root);
         }
 
         /// <summary>The nearest focusable view among the child's siblings (and what they hold) on that side of the origin.</summary>
         public View FindFocusableSiblingsFluxView(View child, View.FocusDirection direction, View origin)
         {
             var parent = child?.GetParent() as View;
-            return parent == null ? null : Nearest(Descendants(parent), origin, direction);
-        }
-
-        private static IEnumerable<View> Descendants(View root)
-        {
-            foreach (var child in root.Children)
-            {
-                yield return child;
-                foreach (var sub in Descendants(child))
-                {
-                    yield return sub;
-                }
-            }
-        }
-
-        private static IEnumerable<View> AllViews()
-        {
-            var window = Window.Instance;
-            for (uint i = 0; i < window.LayerCount; i++)
-            {
-                var layer = window.GetLayer(i);
-                foreach (var child in layer.Children.ToArray())
-                {
-                    yield return child;
-                    foreach (var sub in Descendants(child))
-                    {
-                        yield return sub;
-                    }
-                }
-            }
-        }
-
-        private static bool IsShown(View view)
-        {
-            for (var v = view; v != null; v = v.GetParent() as View)
-            {
-                if (!v.Visibility)
-                {
-                    return false;
-                }
-            }
-            return true;
-        }
-
-        /// <summary>The closest focusable, shown view whose centre lies on the given side of the origin's centre.</summary>
-        private static View Nearest(IEnumerable<View> views, View origin, View.FocusDirection direction)
-        {
-            if (origin == null)
-            {
-                return null;
-            }
-            var from = Centre(origin);
-            View best = null;
-            float bestDistance = float.MaxValue;
-            foreach (var view in views)
-            {
-                if (view == origin || !view.Focusable || !IsShown(view))
-                {
-                    continue;
-                }
-                var c = Centre(view);
-                float dx = c.X - from.X, dy = c.Y - from.Y;
-                bool onSide = direction switch
-                {
-                    View.FocusDirection.Left => dx < 0 && Math.Abs(dx) >= Math.Abs(dy),
-                    View.FocusDirection.Right => dx > 0 && Math.Abs(dx) >= Math.Abs(dy),
-                    View.FocusDirection.Up => dy < 0 && Math.Abs(dy) >= Math.Abs(dx),
-                    View.FocusDirection.Down => dy > 0 && Math.Abs(dy) >= Math.Abs(dx),
-                    _ => false,
-                };
-                float distance = dx * dx + dy * dy;
-                if (onSide && distance < bestDistance)
-                {
-                    best = view;
-                    bestDistance = distance;
-                }
-            }
-            return best;
-        }
-
-        private static Vector2 Centre(View view)
-        {
-            var p = view.ScreenPosition;
-            return new Vector2(p.X + view.SizeWidth / 2, p.Y + view.SizeHeight / 2);
+            return parent == null ? null : FocusManager.FindNearestFocusableView(origin, direction, parent);
         }
     }
 

@@ -107,9 +107,9 @@ namespace Tizen.NUI
             if (next == null && PreFocusChange != null)
                 next = PreFocusChange(this, new PreFocusChangeEventArgs { CurrentView = from, ProposedView = null, Direction = direction });
             if (next == null && customAlgorithm != null)
-                next = customAlgorithm.GetNextFocusableView(from, from == null ? null : Nearest(from, direction), direction);
+                next = customAlgorithm.GetNextFocusableView(from, FindNearestFocusableView(from, direction), direction);
             else if (next == null && from != null)
-                next = Nearest(from, direction);
+                next = FindNearestFocusableView(from, direction);
             return next != null && SetCurrentFocusView(next);
         }
 
@@ -132,34 +132,38 @@ namespace Tizen.NUI
             return true;
         }
 
-        /// <summary>The closest focusable view whose centre lies on the given side of the view's centre.</summary>
-        private static View Nearest(View from, View.FocusDirection direction)
+        /// <summary>
+        /// The toolkit's search: the closest focusable, shown view whose centre lies on the given side of the
+        /// view's centre, among all the window's views or those under the root.
+        /// </summary>
+        public static View FindNearestFocusableView(View from, View.FocusDirection direction, View root = null)
         {
+            if (from == null)
+                return null;
             var origin = Centre(from);
             View best = null;
             float bestDistance = float.MaxValue;
-            foreach (var layer in Window.Instance.layers)
-                foreach (var view in All(layer.children))
+            foreach (var view in root != null ? All(root.Children) : Window.Instance.layers.ToArray().SelectMany(layer => All(layer.children.ToArray())))
+            {
+                if (view == from || !view.Focusable || !IsShown(view) || IsInside(view, from))
+                    continue;
+                var c = Centre(view);
+                float dx = c.X - origin.X, dy = c.Y - origin.Y;
+                bool onSide = direction switch
                 {
-                    if (view == from || !view.Focusable || !IsShown(view) || IsInside(view, from))
-                        continue;
-                    var c = Centre(view);
-                    float dx = c.X - origin.X, dy = c.Y - origin.Y;
-                    bool onSide = direction switch
-                    {
-                        View.FocusDirection.Left => dx < 0 && Math.Abs(dx) >= Math.Abs(dy),
-                        View.FocusDirection.Right => dx > 0 && Math.Abs(dx) >= Math.Abs(dy),
-                        View.FocusDirection.Up => dy < 0 && Math.Abs(dy) >= Math.Abs(dx),
-                        View.FocusDirection.Down => dy > 0 && Math.Abs(dy) >= Math.Abs(dx),
-                        _ => false,
-                    };
-                    float distance = dx * dx + dy * dy;
-                    if (onSide && distance < bestDistance)
-                    {
-                        best = view;
-                        bestDistance = distance;
-                    }
+                    View.FocusDirection.Left => dx < 0 && Math.Abs(dx) >= Math.Abs(dy),
+                    View.FocusDirection.Right => dx > 0 && Math.Abs(dx) >= Math.Abs(dy),
+                    View.FocusDirection.Up => dy < 0 && Math.Abs(dy) >= Math.Abs(dx),
+                    View.FocusDirection.Down => dy > 0 && Math.Abs(dy) >= Math.Abs(dx),
+                    _ => false,
+                };
+                float distance = dx * dx + dy * dy;
+                if (onSide && distance < bestDistance)
+                {
+                    best = view;
+                    bestDistance = distance;
                 }
+            }
             return best;
         }
 
