@@ -383,19 +383,19 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         }
 
         /// <summary>
-        /// Under RTL, "Left" lowers the index; otherwise "Left" raises it. Any other direction
-        /// string counts as right.
+        /// Left-to-right, "Left" lowers the index; under RTL (the first tile on the right) "Left"
+        /// raises it. Any other direction string counts as right.
         /// </summary>
         internal int GetNextItemIndex(int itemIndex, string direction)
         {
             int resultIndex = itemIndex;
             if (SystemProperty.Instance.UIDirection == UIDirection.RTL)
             {
-                resultIndex += (direction == "Left" ? -1 : 1);
+                resultIndex += (direction == "Left" ? 1 : -1);
             }
             else
             {
-                resultIndex += (direction == "Left" ? 1 : -1);
+                resultIndex += (direction == "Left" ? -1 : 1);
             }
             return resultIndex;
         }

@@ -950,6 +950,17 @@ namespace Tizen.TV.FLUX.Component
                 child.CurrentState = StateUtility.Focused;
                 if (editModeEnabled)
                 {
+                    // Edit mode switched on while no item of the list had the focus (a menu held
+                    // it): the move starts from the item that gets the focus.
+                    if (arrowManager != null && arrowManager.editFromItemIndex == -1 && child.ItemType == ScrollableItem.Type.TYPE_ITEM_VIEW)
+                    {
+                        if (arrowManager.editGroupIndex == -1)
+                        {
+                            arrowManager.SetEditableRange(child.GroupIndex, 0, bridge.GetItemCount(child.GroupIndex) - 1);
+                        }
+                        arrowManager.editFromItemIndex = child.ItemIndex;
+                        arrowManager.editToItemIndex = child.ItemIndex;
+                    }
                     UpdateMovingArrow(Int32.MaxValue);
                 }
                 performanceFocusTracker.Record("    SetCurrentFocusView : OnChildFocusGained - UpdateMovingArrow");

@@ -29,6 +29,7 @@ namespace FrontEnd.Tests
         private readonly string power;
         private readonly string terms;
         private readonly AppManager manager = new AppManager();
+        private readonly IDisposable data = HoldData();
 
         private string storeId => storeIds[0];
 
@@ -97,9 +98,32 @@ namespace FrontEnd.Tests
             }
             File.WriteAllText(Power, power);
             FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, terms ?? "");
+            data.Dispose();
         }
 
-        private static ProgramRun Start() => new ProgramRun(AppId, "Tizen.Tv.App.FirstScreen.dll");
+        /// <summary>
+        /// The first screen keeps its data (home layout, caches) where the TV does, under /home/owner,
+        /// which is one folder for every checkout on this machine. A test that writes it or runs the
+        /// first screen holds this machine-wide lock for its length (dispose to release), so that
+        /// test runs from other checkouts, or other test classes, do not change it under it.
+        /// </summary>
+        public static IDisposable HoldData()
+        {
+            var until = DateTime.UtcNow.AddMinutes(10);
+            while (true)
+            {
+                try
+                {
+                    return new FileStream("/tmp/" + AppId + ".data.lock", FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
+                }
+                catch (IOException) when (DateTime.UtcNow < until)
+                {
+                    Thread.Sleep(200);
+                }
+            }
+        }
+
+        private static ProgramRun Start(params string[] extraData) => new ProgramRun(AppId, "Tizen.Tv.App.FirstScreen.dll", extraData);
 
         /// <summary>The lines of one "dump".</summary>
         private static List<string> Dump(ProgramRun run)
@@ -173,6 +197,21 @@ namespace FrontEnd.Tests
             run.Send("wait 3000");
         }
 
+        private static void WaitFor(Func<bool> condition, int timeoutMs)
+        {
+            for (int i = 0; i < timeoutMs / 100 && !condition(); i++)
+                Thread.Sleep(100);
+            Assert.True(condition());
+        }
+
+        /// <summary>Waits until the program has logged the text.</summary>
+        private static void WaitLogged(ProgramRun run, string text, int timeoutMs = 15000)
+        {
+            for (int i = 0; i < timeoutMs / 100 && !run.Logged(text); i++)
+                Thread.Sleep(100);
+            Assert.True(run.Logged(text), "not logged: " + text);
+        }
+
         private static string Focused(List<string> dump) => dump.Single(l => l.EndsWith(" focused")).Trim().Split('\'')[1];
 
         [Fact]
@@ -200,23 +239,22 @@ namespace FrontEnd.Tests
         [Fact]
         public void AtColdBootTheRenderedScreenMakesTheBootMarks()
         {
-            // A cold boot (no boot mark yet) with Smart Hub's auto start on shows the screen; once it is
-            // rendered the marks that the boot waits for appear, the second one four seconds later.
+            // A cold boot (the boot manager's launch says so) with Smart Hub's auto start on shows the
+            // screen; once it is rendered the marks that the boot waits for appear, the second one four
+            // seconds later. (The marks are the machine's: a first screen run from another checkout
+            // may make them too.)
             File.Delete("/tmp/firstscreen_ready");
             File.Delete("/tmp/firstscreen_done");
             Tizen.TV.System.Vconf.GetInt("db/menu/smart_hub/ontvsetting/auto_start", out int autoStart);
             Tizen.TV.System.Vconf.SetInt("db/menu/smart_hub/ontvsetting/auto_start", 1);
             try
             {
-                using (var run = Start())
+                using (var run = Start("entry_point=cold_booting"))
                 {
-                    run.Send("wait 3000");
+                    WaitLogged(run, "isColdboot True");
+                    WaitFor(() => File.Exists("/tmp/firstscreen_ready"), 15000);
                     Assert.Equal("Window shown", Dump(run)[0]);
-                    Assert.True(run.Logged("/tmp/firstscreen_ready is generated"));
-                    Assert.True(File.Exists("/tmp/firstscreen_ready"));
-                    run.Send("wait 5000");
-                    Dump(run);
-                    Assert.True(File.Exists("/tmp/firstscreen_done"));
+                    WaitFor(() => File.Exists("/tmp/firstscreen_done"), 10000);
                 }
             }
             finally
@@ -241,6 +279,40 @@ namespace FrontEnd.Tests
                 Assert.True(run.Logged("CheckTime END  : Waiting cb_show"));
                 Assert.True(run.Logged("CheckTime END  : Waiting tv-viewer_ready"));
                 Assert.False(run.Logged("tv-viewer(/tmp/cb_show) file not created."));
+            }
+        }
+
+        [Fact]
+        public void DownOpensTheTileMenuWhoseMoveKeepsTheNewOrderInTheAppLayerCache()
+        {
+            using (var run = Start())
+            {
+                run.Send("wait 4000");
+                FocusTile(run, "d/webapp@" + storeIds[0]);
+                // Down on a launcher tile opens its option menu (Move, Remove); Return on Move starts
+                // the move mode, Right moves the tile past its neighbour and Return ends the move.
+                run.Send("key Down");
+                run.Send("wait 1000");
+                var menu = Subtree(Dump(run), "ListOption 'buttonListOption'");
+                Assert.Contains(menu, l => l.EndsWith("text=\"Move\""));
+                Assert.Contains(menu, l => l.EndsWith("text=\"Remove\""));
+                run.Send("key Return");
+                run.Send("wait 1000");
+                WaitLogged(run, "ImplNUI.RequestMove obj=d/webapp@" + storeIds[0]);
+                run.Send("key Right");
+                run.Send("wait 1000");
+                run.Send("key Return");
+                run.Send("wait 2000");
+                // The focus stays on the moved tile (its view keeps its name), now the second.
+                var dump = Dump(run);
+                Assert.Equal("ItemView0-0", Focused(dump));
+                Assert.True(run.Logged("FSModelBase.MoveItem done  from:0 to:1"));
+                // The home layout is saved in the new order. (The file is the TV's, under /home/owner,
+                // which first screens run from other checkouts write too: the save is read from the log.)
+                var log = run.Log.ToList();
+                var saved = log.Skip(log.FindLastIndex(l => l.Contains("UpdateAppList --- BEGIN"))).TakeWhile(l => !l.Contains("UpdateAppList --- END"))
+                    .Where(l => l.Contains("APP       : ")).Select(l => l.Substring(l.IndexOf("APP       : ") + 12).Trim());
+                Assert.Equal(new[] { "d/webapp@" + storeIds[1], "d/webapp@" + storeIds[0] }, saved);
             }
         }
     }
