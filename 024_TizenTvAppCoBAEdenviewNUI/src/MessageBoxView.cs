@@ -211,10 +211,11 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 		private void SetContentImage(string url)
 		{
 			FSLogger.Debug("content_url = " + url);
-			// Null and empty both mean no image; the pop-up then returns to the smaller size.
+			// Null and empty both mean no image; the pop-up then returns to the smaller size. A path
+			// that is not absolute lies under the resource root (EdenImageBox).
 			if (url != null && url != string.Empty)
 			{
-				imageBox.SetImage(GUIDef.RES_PREFIX + url);
+				imageBox.SetImage(url);
 
 				popup.UnitSize = popupSizeWithImage;
 				popup.AddToCustom(imageBox);

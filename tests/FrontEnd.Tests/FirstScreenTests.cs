@@ -135,13 +135,17 @@ namespace FrontEnd.Tests
             return lines;
         }
 
-        /// <summary>The dump's lines from the view with the name to the end of its subtree.</summary>
+        /// <summary>
+        /// The dump's lines from the view with the name to the end of its subtree (the further lines of
+        /// a text of several lines, which are not view lines, included).
+        /// </summary>
         private static List<string> Subtree(List<string> dump, string typeAndName)
         {
             int at = dump.FindIndex(l => l.TrimStart().StartsWith(typeAndName));
             Assert.True(at >= 0, typeAndName + " is not in the view tree");
             int depth = dump[at].Length - dump[at].TrimStart().Length;
-            return dump.Skip(at).TakeWhile((l, i) => i == 0 || l.Length - l.TrimStart().Length > depth).ToList();
+            return dump.Skip(at).TakeWhile((l, i) => i == 0 || l.Length - l.TrimStart().Length > depth ||
+                !System.Text.RegularExpressions.Regex.IsMatch(l, @"^\s*\S+ '[^']*'( |$)")).ToList();
         }
 
         [Fact]
@@ -313,6 +317,40 @@ namespace FrontEnd.Tests
                 var saved = log.Skip(log.FindLastIndex(l => l.Contains("UpdateAppList --- BEGIN"))).TakeWhile(l => !l.Contains("UpdateAppList --- END"))
                     .Where(l => l.Contains("APP       : ")).Select(l => l.Substring(l.IndexOf("APP       : ") + 12).Trim());
                 Assert.Equal(new[] { "d/webapp@" + storeIds[1], "d/webapp@" + storeIds[0] }, saved);
+            }
+        }
+
+        [Fact]
+        public void RemoveAsksInAMessageBoxWhoseButtonRemovesTheTileAndToastsIt()
+        {
+            using (var run = Start())
+            {
+                run.Send("wait 4000");
+                FocusTile(run, "d/webapp@" + storeIds[0]);
+                // The tile's menu, its second entry (Remove): the core asks in a message box (BPI
+                // MessageBox.Show), whose first button (Remove) answers it; the tile goes and a toast
+                // (BPI ToastPopup.Show) tells of it.
+                run.Send("key Down");
+                run.Send("wait 1000");
+                run.Send("key Down");
+                run.Send("key Return");
+                run.Send("wait 1000");
+                var box = Subtree(Dump(run), "PopupBottom 'EdenMessage'");
+                Assert.EndsWith("shown", box[0]);
+                Assert.Contains(box, l => l.EndsWith("text=\"Remove from the Home Screen?"));
+                Assert.Equal(new[] { "Remove", "Cancel" }, Subtree(box, "Layout '1-2-4'").Where(l => l.Contains("TextLabel ") && l.EndsWith("shown text=" + l.Split("text=")[1]))
+                    .Select(l => l.Split("text=\"")[1].TrimEnd('"')));
+                // The focus starts on Cancel; Left, Return: Remove.
+                run.Send("key Left");
+                run.Send("key Return");
+                run.Send("wait 2000");
+                var dump = Dump(run);
+                Assert.EndsWith("hidden", Subtree(dump, "PopupBottom 'EdenMessage'")[0]);
+                var toast = Subtree(dump, "PopupToast 'EdenToast'");
+                Assert.EndsWith("shown", toast[0]);
+                Assert.Contains(toast, l => l.EndsWith("text=\"Removed successfully.\""));
+                Assert.Single(Subtree(dump, "ListH 'LauncherApps'"), l => l.TrimStart().StartsWith("ContentItemView ") && l.Contains(" shown"));
+                Assert.True(run.Logged("ImplNUI.RemoveItem ID=d/webapp@" + storeIds[0]));
             }
         }
     }
