@@ -353,5 +353,40 @@ namespace FrontEnd.Tests
                 Assert.True(run.Logged("ImplNUI.RemoveItem ID=d/webapp@" + storeIds[0]));
             }
         }
+
+        [Fact]
+        public void FirstScreenResetWipesItsDataButTheCachesThatAskToBeSpared()
+        {
+            // The TV's reset of the first screen (db/smarthub/reset/firstscreen set to 0) wipes its
+            // data folder, except the caches registered with no_delete_on_smarthub_reset (the home
+            // layout, the sources).
+            const string key = "db/smarthub/reset/firstscreen";
+            Tizen.TV.System.Vconf.GetInt(key, out int reset);
+            Tizen.TV.System.Vconf.SetInt(key, 1);
+            FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.XML_STATUS, out string xmlStatus);
+            File.WriteAllText(Data + "resetProbe", "");
+            try
+            {
+                using (var run = Start())
+                {
+                    run.Send("wait 5000");
+                    Dump(run);
+                    Assert.True(run.Logged(".appLayerCache.1 is added in noResetFiles"));
+                    Tizen.TV.System.Vconf.SetInt(key, 0);
+                    WaitLogged(run, "OnFirstScreenReset 0");
+                    run.Send("wait 1000");
+                    Dump(run);
+                    Assert.True(run.Logged("Delete " + Data + "resetProbe"));
+                    Assert.False(File.Exists(Data + "resetProbe"));
+                    Assert.False(run.Logged("Delete " + Data + ".appLayerCache"));
+                    Assert.Equal("reset", FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.XML_STATUS, out string status) ? status : null);
+                }
+            }
+            finally
+            {
+                Tizen.TV.System.Vconf.SetInt(key, reset);
+                FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.XML_STATUS, xmlStatus ?? "");
+            }
+        }
     }
 }
