@@ -1,5 +1,5 @@
 using Tizen.TV.Service.CoBA.Core;
-using Tizen.TV.Service.CoBA.BPI.MenuItem;
+using static Tizen.TV.Service.CoBA.BPI.MenuItem;
 using Tizen.TV.Service.CoBA.Common;
 
 namespace Tizen.Tv.App.CoBA.Components.Source

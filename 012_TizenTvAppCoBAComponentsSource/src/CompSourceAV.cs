@@ -95,7 +95,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
 
             Tuple<string, string, string, string, string> resourceinfo;
 
-            ResourceSource.GetResourceInfoWithFullPath(ResourceSource.ComponentType.Source, SourceInfo.SourceType.ToString(), out resourceinfo);
+            ResourceSource.GetResourceInfoWithFullPath(ResourceSource.ComponentType.SourcePreview, SourceInfo.SourceType.ToString(), out resourceinfo);
 
             var srcID = InstanceID;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Core.Manager;
-using Tizen.TV.Service.CoBA.Common.Util;
 
 namespace Tizen.Tv.App.CoBA.Components.Source
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ResourceSource;
+using static Tizen.Tv.App.CoBA.Components.Source.ResourceSource;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
@@ -102,7 +102,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             var element = CurrentElement as CompSourceElementBase;
             if (element != null)
             {
-                if (element.currentSourceState == CurrentSourceState.Met)
+                if (element.currentSourceState == CurrentSourceState.Selected)
                 {
                     priority = 10;
                     return true;
@@ -462,9 +462,9 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                 // ID, the tile is hidden rather than left with stale data.
                 switch (SourceInfo.SourceType)
                 {
-                    case SourceType.STB:
+                    case SourceType.ANTENARECABLE:
                     case SourceType.TV:
-                    case SourceType.RADIO:
+                    case SourceType.External:
                     case SourceType.HDMI1:
                     case SourceType.HDMI2:
                     case SourceType.HDMI3:
@@ -494,8 +494,8 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                 // A copy outside the source layer reloads when its SetupTV child no longer matches
                 // its category: it has the child but is not a tuner, or it is a tuner without the
                 // child.
-                if (m_control != null && IsOriginalComponent() == false && (((Child(Component.ComponentID(Globals.SETUP_LAYER_CLASS_ID, "SetupTV")) != null) && SourceInfo.SourceCategory != SourceCategory.Tuners)
-                      || ((Child(Component.ComponentID(Globals.SETUP_LAYER_CLASS_ID, "SetupTV")) == null) && SourceInfo.SourceCategory == SourceCategory.Tuners)))
+                if (m_control != null && IsOriginalComponent() == false && (((Child(Component.ComponentID(Globals.SETUP_LAYER_CLASS_ID, "SetupTV")) != null) && SourceInfo.SourceCategory != SourceCategory.CABLE_BOX)
+                      || ((Child(Component.ComponentID(Globals.SETUP_LAYER_CLASS_ID, "SetupTV")) == null) && SourceInfo.SourceCategory == SourceCategory.CABLE_BOX)))
                 {
                     needReload = true;
                 }
@@ -585,12 +585,12 @@ namespace Tizen.Tv.App.CoBA.Components.Source
         /// </summary>
         protected Globals.SourceLocation GetLayerType()
         {
-            if (SourceManager.GetInstance().IsMbrSupported() && IsOriginalComponent() == false && SourceInfo.SourceCategory == SourceCategory.Tuners)
+            if (SourceManager.GetInstance().IsMbrSupported() && IsOriginalComponent() == false && SourceInfo.SourceCategory == SourceCategory.CABLE_BOX)
             {
                 // if mbr is supported, need to seperate Setup TV from STB,ATV,DTV,UHD
                 return Globals.SourceLocation.AppLayerForSetupTV;
             }
-            else if ((SourceInfo.Conditions & SourceCondition.UHD) == SourceCondition.UHD)
+            else if ((SourceInfo.Conditions & SourceCondition.UltraHD) == SourceCondition.UltraHD)
             {
                 return Globals.SourceLocation.AppLayerForUHDBD;
             }
@@ -599,12 +599,13 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                 switch (SourceInfo.MbrActivityMode)
                 {
                     case SourceMbrActivityMode.BD:
-                    case SourceMbrActivityMode.FW_UPDATE:
+                    case SourceMbrActivityMode.BDHTS:
                         return Globals.SourceLocation.AppLayerForBD;
-                    case SourceMbrActivityMode.HTS:
+                    case SourceMbrActivityMode.HTSOut:
+                    case SourceMbrActivityMode.HTSIn:
                         return Globals.SourceLocation.AppLayerForHTS;
                     case SourceMbrActivityMode.STB:
-                    case SourceMbrActivityMode.RADIO:
+                    case SourceMbrActivityMode.STBHTS:
                         return Globals.SourceLocation.AppLayerForSTB;
                     default:
                         if (IsGameConsole())

@@ -8,13 +8,11 @@ using Tizen.TV.Service.CoBA.Core.Util;
 using Tizen.TV.Service.CoBA.Core.Manager;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.BPI;
-using Tizen.TV.ScreenOnScreen;
 using Newtonsoft.Json.Linq;
 
 using Button = Tizen.TV.Service.CoBA.BPI.MessageBox.Button;
 using StrKey = Tizen.TV.Service.CoBA.Common.FSConfigAdapter.StrKey;
-using ResArtifactType = ResourceSource.ComponentType;
-using EditMenuItem = ResourceSource.EditMenuItem;
+using ResArtifactType = Tizen.Tv.App.CoBA.Components.Source.ResourceSource.ComponentType;
 
 namespace Tizen.Tv.App.CoBA.Components.Source
 {
@@ -41,17 +39,17 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             // sources, and HDMI on MBR-capable sets, use the plain SourceType name as the key.
             string mbrFlag = (sourceInfo.SourceType.ToString().StartsWith("HDMI") && SourceManager.GetInstance().IsMbrSupported() == false) ? ResourceSource.NON_MBR_FLAG : "";
             Tuple<string, string, string, string, string> altInfo;
-            ResourceSource.GetResourceInfoWithFullPath(ResArtifactType.SourceIcon_Alternative, sourceInfo.SourceType.ToString() + mbrFlag, out altInfo);
+            ResourceSource.GetResourceInfoWithFullPath(ResArtifactType.SourcePreview, sourceInfo.SourceType.ToString() + mbrFlag, out altInfo);
 
             SourceCategory sourceCategory = SourceManager.GetInstance().SourceCategory(sourceInfo);
-            EditMenuItem position = ConvertSourceDeviceTypeToMenuItem(sourceCategory.ToString());
+            ResourceSource.EditMenuItem position = ConvertSourceDeviceTypeToMenuItem(sourceCategory.ToString());
             bool isUserEdited = IsUserEditedSource(sourceInfo, position);
 
             string editDeviceType = string.IsNullOrEmpty(sourceInfo.EditDeviceType) ? "none" : sourceInfo.EditDeviceType;
             // With no stored device type and no detected name, the category-derived menu item is
             // used as the device type. "none" stays only when the category does not parse to a
             // menu item.
-            if (editDeviceType == "none" && string.IsNullOrEmpty(sourceInfo.DetectedName) && position != EditMenuItem.None)
+            if (editDeviceType == "none" && string.IsNullOrEmpty(sourceInfo.DetectedName) && position != ResourceSource.EditMenuItem.None)
             {
                 editDeviceType = position.ToString();
             }
@@ -163,7 +161,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             return null;
         }
 
-        public static EditMenuItem ConvertSourceDeviceTypeToMenuItem(SourceInfo sourceInfo)
+        public static ResourceSource.EditMenuItem ConvertSourceDeviceTypeToMenuItem(SourceInfo sourceInfo)
         {
             try
             {
@@ -188,34 +186,34 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                         return ConvertSourceDeviceTypeToMenuItem(sourceCategory.ToString());
                     default:
                         FSLogger.Error(String.Format("Invalid SourceType: [{0}]", sourceInfo.SourceType));
-                        return EditMenuItem.None;
+                        return ResourceSource.EditMenuItem.None;
                 }
             }
             catch (Exception e)
             {
                 FSLogger.Info("Exception: " + e.Message);
-                return EditMenuItem.None;
+                return ResourceSource.EditMenuItem.None;
             }
         }
 
-        public static EditMenuItem ConvertSourceDeviceTypeToMenuItem(string sourceDeviceType)
+        public static ResourceSource.EditMenuItem ConvertSourceDeviceTypeToMenuItem(string sourceDeviceType)
         {
             try
             {
                 // The match is case-insensitive. A null, empty or unknown name throws and gives
                 // None, as do numeric strings that don't match a defined value.
-                EditMenuItem menuItem = (EditMenuItem)Enum.Parse(typeof(EditMenuItem), sourceDeviceType, true);
+                ResourceSource.EditMenuItem menuItem = (ResourceSource.EditMenuItem)Enum.Parse(typeof(ResourceSource.EditMenuItem), sourceDeviceType, true);
                 FSLogger.Info(string.Format("  [{0}]", menuItem));
                 return menuItem;
             }
             catch (Exception e)
             {
                 FSLogger.Info("Exception: " + e.Message);
-                return EditMenuItem.None;
+                return ResourceSource.EditMenuItem.None;
             }
         }
 
-        public static bool IsUserEditedSource(SourceInfo sourceInfo, EditMenuItem menuItem)
+        public static bool IsUserEditedSource(SourceInfo sourceInfo, ResourceSource.EditMenuItem menuItem)
         {
             try
             {
@@ -239,7 +237,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
         {
             // Only a non-original component that is waiting for a user response can be moved. Its
             // Parent must be set, because it is read for the log.
-            if (!originalComponent && comp.GetStatus() == Component.Status.WAITING_USER_RESPONSE)
+            if (!originalComponent && comp.GetStatus() == Component.Status.WaitingForUserResponse)
             {
                 FSLogger.Info("MovableState : " + comp.ID + " is waiting for user response on " + comp.Parent.ID + ".");
                 return true;
@@ -403,10 +401,10 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             FSLogger.Error();
             List<Button> buttons = new List<Button>()
             {
-                new Button(ResourceSource.CommonText(ResourceSource.CommonTextType.OK), null)
+                new Button(ResourceSource.CommonText(ResourceSource.CommonTextType.Ok), null)
             };
             string title = ResourceSource.CommonText(ResourceSource.CommonTextType.Information);
-            string message = ResourceSource.CommonText(ResourceSource.CommonTextType.MsgDataUpdate);
+            string message = ResourceSource.CommonText(ResourceSource.CommonTextType.UpdateingTryAgain);
             MessageBox msgBox = new MessageBox(title, message, buttons, 0, DimType.DIM_SCREEN);
             msgBox.Show();
         }
@@ -417,12 +415,12 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             SourceCategory srcCategory = SourceManager.GetInstance().SourceCategory(sourceInfo);
             // Soundbar-category sources, and sources renamed to exactly "Soundbar" or "Receiver",
             // get branded handling. A source with no edit name never counts as brand-named.
-            bool isBrandName = editName != null && ((srcCategory == SourceCategory.Soundbar) || editName == "Soundbar" || editName == "Receiver");
-            bool hasBrandLogo = sourceInfo.Conditions.HasFlag(SourceCondition.S_LOGO);
+            bool isBrandName = editName != null && ((srcCategory == SourceCategory.HOME_THEATER) || editName == "Soundbar" || editName == "Receiver");
+            bool hasBrandLogo = sourceInfo.Conditions.HasFlag(SourceCondition.BrandLogo);
             bool hasLauncherIcon = !string.IsNullOrEmpty(sourceInfo.LauncherFocusedIconPath) && !string.IsNullOrEmpty(sourceInfo.LauncherUnfocusedIconPath);
 
             // get EDIT ICON
-            if (sourceInfo.Conditions.HasFlag(SourceCondition.RENAME) | isBrandName)
+            if (sourceInfo.Conditions.HasFlag(SourceCondition.Edited) | isBrandName)
             {
                 FSLogger.Info("try to get Edit resources");
                 try
@@ -430,16 +428,16 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                     string menuString = srcCategory.ToString();
                     if (isBrandName)
                     {
-                        menuString = EditMenuItem.SmartTv.ToString();
+                        menuString = ResourceSource.EditMenuItem.HOME_THEATER.ToString();
                         if (!string.IsNullOrEmpty(sourceInfo.IconPath))
                         {
-                            string fileName = System.IO.Path.GetFileName(sourceInfo.IconPath);
+                            string fileName = global::System.IO.Path.GetFileName(sourceInfo.IconPath);
                             // The receiver icon is chosen either from the edit name or from the
                             // existing icon file name, so a renamed source keeps its soundbar or
                             // receiver icon.
                             if (editName == "Soundbar" || fileName.StartsWith("source_icon_soundbar"))
                             {
-                                info = new Tuple<string, string, string>(null, ResourceSource.GetReceiverLauncherIcon(ResourceSource.ReceiverType.Soundbar), (null));
+                                info = new Tuple<string, string, string>(null, ResourceSource.GetReceiverLauncherIcon(ResourceSource.ReceiverType.SoundBar), (null));
                                 return;
                             }
                             else if (editName == "Receiver" || fileName.StartsWith("source_icon_receiver"))
@@ -463,7 +461,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                         ResourceSource.GetEditMenuResource(editMenuItem, out altInfo);
                         // Brand-named sources and sources with no matching menu item get a null
                         // first icon; only the launcher icons come from the edit-menu resource.
-                        info = new Tuple<string, string, string>(isBrandName ? null : ((editMenuItem == EditMenuItem.None) ? null : altInfo.Item1), altInfo.Item2, altInfo.Item3);
+                        info = new Tuple<string, string, string>(isBrandName ? null : ((editMenuItem == ResourceSource.EditMenuItem.None) ? null : altInfo.Item1), altInfo.Item2, altInfo.Item3);
                         return;
                     }
                 }
@@ -474,7 +472,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             }
 
             // get BRAND LOGO
-            if (sourceInfo.Conditions.HasFlag(SourceCondition.S_LOGO))
+            if (sourceInfo.Conditions.HasFlag(SourceCondition.BrandLogo))
             {
                 FSLogger.Info("try to get Brand Logo resources");
                 try
@@ -500,9 +498,9 @@ namespace Tizen.Tv.App.CoBA.Components.Source
 
             // get MBR ICON
             SourceMbrActivityMode activityMode = SourceManager.GetInstance().MbrActivityMode(sourceInfo);
-            // When the MBR activity mode is Unknown, the MBR icon is skipped. The ResourceSource
+            // When the MBR activity mode is None, the MBR icon is skipped. The ResourceSource
             // enum must contain a name matching each mode, or Parse throws and info ends up null.
-            if (sourceInfo.Conditions.HasFlag(SourceCondition.MBR) && activityMode != SourceMbrActivityMode.Unknown)
+            if (sourceInfo.Conditions.HasFlag(SourceCondition.Mbr) && activityMode != SourceMbrActivityMode.None)
             {
                 FSLogger.Info("try to get MBR resources");
                 try

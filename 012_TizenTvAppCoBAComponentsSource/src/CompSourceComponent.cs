@@ -1,7 +1,7 @@
+using System;
+using System.Collections.Generic;
 namespace Tizen.Tv.App.CoBA.Components.Source
 {
-    using System;
-    using System.Collections.Generic;
     using Tizen.TV.Service.CoBA.Common;
     using Tizen.TV.Service.CoBA.Core;
     using Tizen.TV.Service.CoBA.Core.Manager;
@@ -73,7 +73,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             }
 
             CompSourceComponentElement element = this.CurrentElement as CompSourceComponentElement;
-            ResourceSource.GetResourceInfoWithFullPath(ResourceSource.ComponentType.SOURCE, this.SourceInfo.SourceType.ToString(), out Tuple<string, string, string, string, string> resourceInfo);
+            ResourceSource.GetResourceInfoWithFullPath(ResourceSource.ComponentType.SourcePreview, this.SourceInfo.SourceType.ToString(), out Tuple<string, string, string, string, string> resourceInfo);
 
             // When no name was detected, the resource name is used; otherwise the source type
             // string. The element's icon wins over the resource icon when set.

@@ -47,15 +47,15 @@ namespace Tizen.Tv.App.CoBA.Components.Source
         /// </summary>
         public override bool WantToMaintainLastFocus()
         {
-            FSLogger.Info("WantToMaintainLastFocus: " + Singleton<Vdb>.GetInstance().Data(Vdb.StringKey.MEDIA_APP_IDS));
+            FSLogger.Info("WantToMaintainLastFocus: " + Singleton<Vdb>.GetInstance().Data(Vdb.StringKey.CallerAppId));
             // Any other media app id, including null, means focus does not stay on this entry.
-            if (Singleton<Vdb>.GetInstance().Data(Vdb.StringKey.MEDIA_APP_IDS) != "org.tizen.connection-guide-app")
+            if (Singleton<Vdb>.GetInstance().Data(Vdb.StringKey.CallerAppId) != "org.tizen.connection-guide-app")
             {
                 return false;
             }
             else
             {
-                string appControlData = Singleton<Vdb>.GetInstance().Data(Vdb.StringKey.MEDIA_APP_CONTROL);
+                string appControlData = Singleton<Vdb>.GetInstance().Data(Vdb.StringKey.AppControlData);
                 FSLogger.Info("AppControlData: " + appControlData);
                 // Keep focus only when the guide was opened without launch data. An empty object
                 // "{}" counts as no data, so any other non-empty payload returns false.

@@ -7,8 +7,9 @@ using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Core.Manager;
-using static ResourceSource;
+using static Tizen.Tv.App.CoBA.Components.Source.ResourceSource;
 using Newtonsoft.Json.Linq;
+using MenuItem = Tizen.TV.Service.CoBA.BPI.MenuItem;
 
 namespace Tizen.Tv.App.CoBA.Components.Source
 {
@@ -24,7 +25,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
         public string sourceIconPath = null;                        //!< source icon
         public string launcherFocusedIconPath = null;               //!< source launcher focused icon
         public string launcherUnfocusedIconPath = null;             //!< source launcher unfocused icon
-        public CurrentSourceState currentSourceState = CurrentSourceState.Unchecked;    //!< source state
+        public CurrentSourceState currentSourceState = CurrentSourceState.Unknown;    //!< source state
 
         public bool HasMenu { get; private set; } = true;                  //!< has menu
         private CurrentSourceMonitor currentSourceMonitor = null;           //!< current source monitor
@@ -89,7 +90,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
          */
         public override void Update()
         {
-            Update(CurrentSourceState.Unchecked);
+            Update(CurrentSourceState.Unknown);
         }
 
         /**
@@ -180,7 +181,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             this.UpdateMSLayer();
 
             FSLogger.Debug(UIJson);
-            this.rawTitle = SourceRawTitle(previewData, ComponentType.Productivity);
+            this.rawTitle = SourceRawTitle(previewData, ComponentType.SourceLauncher);
             FSLogger.Info($"ID: [{this.parent.ID}]   rawTitle: [{this.rawTitle}]");
 
             // The title is taken from the final UIJson, so it reflects the multi-screen patch as
@@ -245,10 +246,10 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             bool isCurrentSource = false;
 
             //init
-            if (currentSourceState == CurrentSourceState.Unchecked)
+            if (currentSourceState == CurrentSourceState.Unknown)
             {
                 isCurrentSource = currentSourceMonitor?.IsCurrent ?? false;
-                this.currentSourceState = isCurrentSource ? CurrentSourceState.IsCurrent : CurrentSourceState.Notcurrent;
+                this.currentSourceState = isCurrentSource ? CurrentSourceState.Selected : CurrentSourceState.Unselected;
                 FSLogger.Info($"[{this.parent.ID}] currentSourceState : {this.currentSourceState}");
             }
             else
@@ -262,7 +263,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                     this.currentSourceState = currentSourceState;
                     FSLogger.Info($"[{this.parent.ID}] currentSourceState changed : {this.currentSourceState}");
                 }
-                isCurrentSource = this.currentSourceState == CurrentSourceState.IsCurrent;
+                isCurrentSource = this.currentSourceState == CurrentSourceState.Selected;
             }
 
             return isCurrentSource;
@@ -292,14 +293,14 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             previewData.title = sourceInfo.UsbDeviceName ?? sourceInfo.EditName ?? sourceInfo.DetectedName ?? null;
             previewData.focused_icon = this.launcherFocusedIconPath;
             previewData.unfocused_icon = this.launcherUnfocusedIconPath;
-            UIJson = SourceLauncher(previewData, ComponentType.Productivity);
+            UIJson = SourceLauncher(previewData, ComponentType.SourceLauncher);
         }
 
         protected string GetPrincipleDeviceIcon(string path)
         {
             if (!string.IsNullOrEmpty(path))
             {
-                var iconFilename = System.IO.Path.GetFileName(path);
+                var iconFilename = global::System.IO.Path.GetFileName(path);
                 // E-Skin, IR, Webbrowser, Dlna
                 if ((iconFilename.StartsWith("i_icon_device_") || iconFilename.StartsWith("r_icon_device_")
                     || path.Contains("/canalysis/") || path.Contains("/dlna/"))
@@ -360,8 +361,8 @@ namespace Tizen.Tv.App.CoBA.Components.Source
         {
             // state is whether the tile currently shows as current; an Unchecked state always
             // forces an update so the first notification is never dropped.
-            var state = this.currentSourceState == CurrentSourceState.IsCurrent;
-            var update = this.currentSourceState == CurrentSourceState.Unchecked;
+            var state = this.currentSourceState == CurrentSourceState.Selected;
+            var update = this.currentSourceState == CurrentSourceState.Unknown;
             if (state == changed)
             {
                 FSLogger.Info($"[{this.parent.ID}] No Change: {changed}");
@@ -374,7 +375,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
 
             // Update gets an explicit state here, so IsCurrentSource stores it without asking the
             // monitor again.
-            if (update && Update(changed ? CurrentSourceState.IsCurrent : CurrentSourceState.Notcurrent))
+            if (update && Update(changed ? CurrentSourceState.Selected : CurrentSourceState.Unselected))
             {
                 FSLogger.Info($"[{this.parent.ID}] Update");
                 parent.UpdateItem();

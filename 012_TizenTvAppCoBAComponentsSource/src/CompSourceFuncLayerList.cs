@@ -48,7 +48,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                     SourceManager.GetInstance().GetSourceInfo(funcLayerComponent.Parent.InstanceID, out SourceInfo sourceInfo);
                     // Function names must match CompSourceFunction.Type names exactly; this parse
                     // is case-sensitive and throws on a mismatch.
-                    CompSourceFunction.Type type = (CompSourceFunction.Type)System.Enum.Parse(typeof(CompSourceFunction.Type), function);
+                    CompSourceFunction.Type type = (CompSourceFunction.Type)global::System.Enum.Parse(typeof(CompSourceFunction.Type), function);
                     bool[] supportedKeyMap = Singleton<MbrManager>.GetInstance().GetSupportedKeyMap(sourceInfo.SourceType, (int)sourceInfo.MbrActivityIndex);
                     if (supportedKeyMap == null)
                     {

@@ -54,7 +54,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
         public override void OnSelected(Element element)
         {
             base.OnSelected(element);
-            if (Util.Valsalin.ShowPopup())
+            if (Tizen.TV.Service.CoBA.Core.Util.Valsalin.ShowPopup())
             {
                 return;
             }
@@ -67,7 +67,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             {
                 bool needSourceChange = true;
                 if (source.CurrentElement is CompSourceElementBase elementBase)
-                    if (elementBase.currentSourceState == CurrentSourceState.STABLE)
+                    if (elementBase.currentSourceState == CurrentSourceState.Selected)
                         needSourceChange = false;
 
                 if (needSourceChange)
@@ -96,14 +96,17 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                 mode = SourceManager.GetInstance().MbrActivityMode(source.SourceInfo);
                 switch (mode)
                 {
-                    case SourceMbrActivityMode.SINGLE_DEVICE_SINGLE_SOURCE:
-                    case SourceMbrActivityMode.SINGLE_SOURCE:
-                    case SourceMbrActivityMode.DUAL_SOURCE:
+                    case SourceMbrActivityMode.STB:
+                    case SourceMbrActivityMode.BD:
+                    case SourceMbrActivityMode.OTT:
+                    case SourceMbrActivityMode.HTSOut:
+                    case SourceMbrActivityMode.HTSIn:
                         deviceType = activityInfo.firstDeviceType;
                         break;
 
-                    case SourceMbrActivityMode.DUAL_SOURCE_WITH_DEVICE_SOURCE:
-                    case SourceMbrActivityMode.DUAL_SOURCE_WITH_SINGLE_DEVICE_SOURCE:
+                    case SourceMbrActivityMode.STBHTS:
+                    case SourceMbrActivityMode.BDHTS:
+                    case SourceMbrActivityMode.OTTHTS:
                         // In mixed modes the first slot may be the device itself; then the second
                         // slot is the target.
                         deviceType = activityInfo.firstDeviceType == MbrDeviceType.DEVICE ? activityInfo.secondDeviceType : activityInfo.firstDeviceType;
@@ -128,7 +131,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             {
                 FSLogger.Info(string.Format("Send Key [{0}] to [{1}]", functionType, deviceType));
                 // A timeout is only logged, and the pause below still runs.
-                bool result = FSTimeoutCall.Run(delegate (object o) { Mbr.SendKeyIndex(functionType, deviceType, false); }, null, 5000);
+                bool result = FSTimeoutCall.Run(delegate (object o) { Mbr.SendKeyIndex((MbrKeyIndex)functionType, deviceType, false); }, null, 5000);
                 if (!result)
                 {
                     FSLogger.Error("Timeout - Mbr.SendKeyIndex");

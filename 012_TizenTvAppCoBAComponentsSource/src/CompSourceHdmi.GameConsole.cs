@@ -49,7 +49,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                     case Globals.SourceLocation.AppLayerForSTB:
                         // -2 marks an invalid MBR activity index. No function layer is added, and
                         // GetItems returns false with an empty list.
-                        if (hdmiComponent.SourceInfo.MbrActivityIndex == -2)
+                        if ((int)hdmiComponent.SourceInfo.MbrActivityIndex == -2)
                         {
                             FSLogger.Info("[" + hdmiComponent.ID + " has invalid mbrActivityIndex...");
                             break;

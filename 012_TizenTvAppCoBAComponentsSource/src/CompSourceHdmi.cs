@@ -107,12 +107,12 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             {
                 switch (state)
                 {
-                    // SetTitle turns the title on but leaves the menu flag as it was.
-                    case ReceiverConnectionState.SetTitle:
+                    // HTS1st turns the title on but leaves the menu flag as it was.
+                    case ReceiverConnectionState.HTS1st:
                         IsShowReceiverTitle = true;
                         break;
-                    case ReceiverConnectionState.BothSetTitleAndMenu:
-                    case ReceiverConnectionState.SetMenu:
+                    case ReceiverConnectionState.HTS2nd:
+                    case ReceiverConnectionState.Receiver:
                         IsShowReceiverTitle = true;
                         isShowReceiverMenu = true;
                         break;
@@ -151,7 +151,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             // Non-MBR models look up the resource key with NON_MBR_FLAG appended to the source
             // type name.
             string flag = SourceManager.GetInstance().IsMbrSupported() ? "" : ResourceSource.NON_MBR_FLAG;
-            ResourceSource.GetResourceInfoWithFullPath(ResourceSource.ComponentType.SourceLayerHdmi,
+            ResourceSource.GetResourceInfoWithFullPath(ResourceSource.ComponentType.SourcePreview,
                 SourceInfo.SourceType.ToString() + flag, out var resourceInfo);
             // A device with a detected name is titled by its source type name, otherwise by the
             // resource's default name. The element's icon is preferred over the resource icon.
@@ -232,8 +232,6 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                 case SourceType.HDMI2:
                 case SourceType.HDMI3:
                 case SourceType.HDMI4:
-                case SourceType.HDMI3_STB:
-                case SourceType.HDMI4_STB:
                     // The port already set as the provider does not offer TV set-up again.
                     return providerSourceType != SourceInfo.SourceType;
                 default:

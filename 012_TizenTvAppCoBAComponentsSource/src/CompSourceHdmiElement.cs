@@ -53,7 +53,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             previewData.source = info.SourceType.ToString() + flag;
             // The "external device with" subtitle is used only on the original, non-movable tile
             // with no input-list edit, receiver title on and a detected name.
-            if (parent.IsOriginalComponent() && isMovable == false && !info.Conditions.HasFlag(SourceCondition.CSR_INPUTLIST)
+            if (parent.IsOriginalComponent() && isMovable == false && !info.Conditions.HasFlag(SourceCondition.Edited)
                 && (parent as CompSourceHdmi)?.IsShowReceiverTitle == true && info.DetectedName != null)
             {
                 previewData.title = string.Format(ResourceSource.ResourceHelper.Text(ResourceSource.KeyMap.TV_SID_SOURCE_MIX_CASEP_EXTERNAL_DEVICE_WITH), info.DetectedName);
@@ -64,9 +64,9 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                 previewData.title = info.EditName ?? info.DetectedName ?? null;
             }
             // Replaces the whole source key, including any NON_MBR_FLAG suffix added above.
-            if (info.Conditions.HasFlag(SourceCondition.QUAVILORCAST))
+            if (info.Conditions.HasFlag(SourceCondition.HDBT))
             {
-                previewData.source = SourceCondition.QUAVILORCAST.ToString();
+                previewData.source = SourceCondition.HDBT.ToString();
             }
 
             UpdateBottomBadgeIcon(ref previewData);
@@ -92,7 +92,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                 bool isNoTitle = CheckNoTitle(); // Not in source menu window
                 previewData.focused_icon = launcherFocusedIconPath;
                 previewData.unfocused_icon = launcherUnfocusedIconPath;
-                UIJson = ResourceSource.SourceLauncher(previewData, isNoTitle ? ResourceSource.ComponentType.LauncherNotitle : ResourceSource.ComponentType.Launcher);
+                UIJson = ResourceSource.SourceLauncher(previewData, isNoTitle ? ResourceSource.ComponentType.SourceLauncherIcon : ResourceSource.ComponentType.SourceLauncher);
             }
 
             UpdateMSLayer();
@@ -100,7 +100,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             FSLogger.Info(UIJson);
             // Both titles are derived after UIJson is final, because ExtractTitle reads the title
             // from UIJson.
-            rawTitle = ResourceSource.SourceRawTitle(previewData, ResourceSource.ComponentType.Launcher);
+            rawTitle = ResourceSource.SourceRawTitle(previewData, ResourceSource.ComponentType.SourceLauncher);
             FSLogger.Info("ID: [" + parent.ID + "]   rawTitle: [" + rawTitle + "]");
             title = CompSourceCommon.ExtractTitle(parent.ID, UIJson, parent.SourceInfo.SourceType.ToString());
 
@@ -109,11 +109,11 @@ namespace Tizen.Tv.App.CoBA.Components.Source
 
         private bool CheckNoTitle()
         {
-            bool isChanging = parent.SourceInfo.Conditions.HasFlag(SourceCondition.CSR_CHANGING);
-            bool hasLauncherIcons = parent.SourceInfo.Conditions.HasFlag(SourceCondition.HASLAUNCHERICON) &&
+            bool isChanging = parent.SourceInfo.Conditions.HasFlag(SourceCondition.MbrChanged);
+            bool hasLauncherIcons = parent.SourceInfo.Conditions.HasFlag(SourceCondition.BrandLogo) &&
                                     string.IsNullOrEmpty(parent.SourceInfo.LauncherFocusedIconPath) == false &&
                                     string.IsNullOrEmpty(parent.SourceInfo.LauncherUnfocusedIconPath) == false;
-            bool hasEditDeviceType = parent.SourceInfo.Conditions.HasFlag(SourceCondition.CSR_INPUTLIST);
+            bool hasEditDeviceType = parent.SourceInfo.Conditions.HasFlag(SourceCondition.Edited);
             var resultEditMenuItem = CompSourceCommon.ConvertSourceDeviceTypeToMenuItem(parent.SourceInfo.SourceCategory.ToString());
             bool hasEditResource = CompSourceCommon.IsUserEditedSource(parent.SourceInfo, resultEditMenuItem);
 
@@ -151,8 +151,6 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                         {
                             case SourceType.HDMI3:
                             case SourceType.HDMI4:
-                            case SourceType.HDMI3_STB:
-                            case SourceType.HDMI4_STB:
                                 isSupportBottomBadgeIcon = true;
                                 // Initial badge state comes from the multiview component's current
                                 // visibility among siblings; false if it is absent.

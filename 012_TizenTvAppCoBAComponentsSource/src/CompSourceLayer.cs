@@ -5,7 +5,7 @@ using Tizen.TV.Broadcast.Hybridcast;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Core.Manager;
-using Tizen.TV.Service.CoBA.Core.Mask;
+using static Tizen.TV.Service.CoBA.Core.Mask;
 using BPI = Tizen.TV.Service.CoBA.BPI;
 using Manager = Tizen.TV.Service.CoBA.Core.Manager;
 namespace Tizen.Tv.App.CoBA.Components.Source
@@ -423,29 +423,29 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             {
                 string instanceID = CompSourceCommon.InstanceID(id);
 
-                if (id.Contains(Manager.SourceType.TUNERTV_DVB.ToString()))
+                if (id.Contains(Manager.SourceType.HDMI1.ToString()))
                 {
-                    componentID = CompSourceCommon.GenerateComponentID(Manager.SourceType.TUNERTV_DVB, instanceID);
+                    componentID = CompSourceCommon.GenerateComponentID(Manager.SourceType.HDMI1, instanceID);
                 }
-                else if (id.Contains(Manager.SourceType.TUNERTV_ANTENNA.ToString()))
+                else if (id.Contains(Manager.SourceType.HDMI2.ToString()))
                 {
-                    componentID = CompSourceCommon.GenerateComponentID(Manager.SourceType.TUNERTV_ANTENNA, instanceID);
+                    componentID = CompSourceCommon.GenerateComponentID(Manager.SourceType.HDMI2, instanceID);
                 }
-                else if (id.Contains(Manager.SourceType.TUNERTV_CABLE.ToString()))
+                else if (id.Contains(Manager.SourceType.HDMI3.ToString()))
                 {
-                    componentID = CompSourceCommon.GenerateComponentID(Manager.SourceType.TUNERTV_CABLE, instanceID);
+                    componentID = CompSourceCommon.GenerateComponentID(Manager.SourceType.HDMI3, instanceID);
                 }
-                else if (id.Contains(Manager.SourceType.TUNERTV_SATELLITE.ToString()))
+                else if (id.Contains(Manager.SourceType.HDMI4.ToString()))
                 {
-                    componentID = CompSourceCommon.GenerateComponentID(Manager.SourceType.TUNERTV_SATELLITE, instanceID);
+                    componentID = CompSourceCommon.GenerateComponentID(Manager.SourceType.HDMI4, instanceID);
                 }
-                else if (id.Contains(Manager.SourceType.UPNP_DLNA.ToString()))
+                else if (id.Contains(Manager.SourceType.HDMI5.ToString()))
                 {
-                    componentID = CompSourceCommon.GenerateComponentID(Manager.SourceType.UPNP_DLNA, instanceID);
+                    componentID = CompSourceCommon.GenerateComponentID(Manager.SourceType.HDMI5, instanceID);
                 }
-                else if (id.Contains(Manager.SourceType.UPNP_MIRACAST.ToString()))
+                else if (id.Contains(Manager.SourceType.HDMI6.ToString()))
                 {
-                    componentID = CompSourceCommon.GenerateComponentID(Manager.SourceType.UPNP_MIRACAST, instanceID);
+                    componentID = CompSourceCommon.GenerateComponentID(Manager.SourceType.HDMI6, instanceID);
                 }
                 else if (id.Contains(Manager.SourceType.AV1.ToString()))
                 {
@@ -459,17 +459,17 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                 {
                     componentID = CompSourceCommon.GenerateComponentID(Manager.SourceType.AV3, instanceID);
                 }
-                else if (id.Contains(Manager.SourceType.COMPONENT1.ToString()))
+                else if (id.Contains(Manager.SourceType.COMP1.ToString()))
                 {
-                    componentID = CompSourceCommon.GenerateComponentID(Manager.SourceType.COMPONENT1, instanceID);
+                    componentID = CompSourceCommon.GenerateComponentID(Manager.SourceType.COMP1, instanceID);
                 }
-                else if (id.Contains(Manager.SourceType.COMPONENT2.ToString()))
+                else if (id.Contains(Manager.SourceType.COMP2.ToString()))
                 {
-                    componentID = CompSourceCommon.GenerateComponentID(Manager.SourceType.COMPONENT2, instanceID);
+                    componentID = CompSourceCommon.GenerateComponentID(Manager.SourceType.COMP2, instanceID);
                 }
-                else if (id.Contains(Manager.SourceType.COMPONENT3.ToString()))
+                else if (id.Contains(Manager.SourceType.COMP3.ToString()))
                 {
-                    componentID = CompSourceCommon.GenerateComponentID(Manager.SourceType.COMPONENT3, instanceID);
+                    componentID = CompSourceCommon.GenerateComponentID(Manager.SourceType.COMP3, instanceID);
                 }
             }
             else if (id.StartsWith(CLASS_ID))
@@ -492,7 +492,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
 
                 // Uses a separate AppListManager with no owner just to count visible system tiles;
                 // alm is left untouched.
-                int systemCount = (new AppListManager(null)).VisibleChildCount(AppListManager.Type.SystemOnly);
+                int systemCount = (new AppListManager(null)).VisibleChildCount(AppListManager.Type.System);
                 // Reported pin position is one-based and counts system tiles ahead of the app
                 // layer. Example: 2 visible system tiles and the launcher at index 3 in the app
                 // layer give 2 + 3 + 1 = 6.

@@ -146,7 +146,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
 					FSLogger.Info("Add Item : " + componentID + " (" + item + ")");
 				}
 			}
-			catch (System.Exception ex)
+			catch (global::System.Exception ex)
 			{
 				FSLogger.Exception(ex);
 			}
@@ -184,7 +184,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
 					}
 				}
 			}
-			catch (System.Exception ex)
+			catch (global::System.Exception ex)
 			{
 				FSLogger.Info(string.Format("Exception: {0}", ex));
 			}
@@ -282,7 +282,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
 				}
 
 			}
-			catch (System.Exception ex)
+			catch (global::System.Exception ex)
 			{
 				FSLogger.Info(string.Format("Exception: {0}", ex));
 			}
@@ -380,7 +380,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
 				}
 
 			}
-			catch (System.Exception ex)
+			catch (global::System.Exception ex)
 			{
 				FSLogger.Info(string.Format("Exception: {0}", ex));
 			}

@@ -73,7 +73,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             Tuple<string, string, string, string, string> resourceInfo;
 
             // Item1 serves as both type name and source name; Item2 is the icon path.
-            ResourceSource.GetResourceInfoWithFullPath(ResourceSource.ComponentType.SourceLayer, sourceInfo.SourceType.ToString(), out resourceInfo);
+            ResourceSource.GetResourceInfoWithFullPath(ResourceSource.ComponentType.SourcePreview, sourceInfo.SourceType.ToString(), out resourceInfo);
 
             // Enum values are sent as decimal text of their integer value, e.g. 5 becomes "5";
             // deviceType is always "none".
@@ -100,5 +100,12 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             payload = payloadForMenu;
         }
 
+    }
+
+    internal class CompSourceRvuElement : CompSourceElementBase
+    {
+        public CompSourceRvuElement(Entity entity) : base(entity, true)
+        {
+        }
     }
 }

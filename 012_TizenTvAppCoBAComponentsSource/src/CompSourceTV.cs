@@ -76,7 +76,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
         {
             SourceInfo sourceInfo = new SourceInfo
             {
-                SourceType = SourceType.SOURCE_TYPE_TV,
+                SourceType = SourceType.TV,
                 ConnectionState = true
             };
 
@@ -123,7 +123,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             CurrentSourceInfo.Status outVisualStatus;
             CurrentSourceInfo.GetCurrentSource(out outAppId, out outVisualStatus);
 
-            return outVisualStatus == CurrentSourceInfo.Status.SOURCE_BUFFERING ? GetTVType.Equals(Globals.TVType.TVPlus) : GetTVType.Equals(Globals.TVType.TV);
+            return outVisualStatus == CurrentSourceInfo.Status.Selected_TVPlus ? GetTVType.Equals(Globals.TVType.TVPlus) : GetTVType.Equals(Globals.TVType.TV);
         }
 
         public override String ContentInfo() // item heading
@@ -155,7 +155,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             String sourceType = element?.sourceType ?? Type().ToString();
 
             Tuple<String, String, String, String, String> resourceInfo;
-            ResourceSource.GetResourceInfoWithFullPath(ResourceSource.ComponentType.COMP_SOURCE_TV, sourceType, out resourceInfo);
+            ResourceSource.GetResourceInfoWithFullPath(ResourceSource.ComponentType.SourcePreview, sourceType, out resourceInfo);
 
             // A single-type tile launches the viewer itself with a service ID. The combined tile
             // hands the change to the common path.
@@ -228,7 +228,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             FSLogger.Info("SourceType : " + sourceType.ToString());
             switch (sourceType)
             {
-                case SourceType.SOURCE_TYPE_TV:
+                case SourceType.TV:
                     return false;
                 default:
                     break;
@@ -286,10 +286,10 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             // The DTV capability is set to TV before the brand name lookup and before the setup
             // menu opens.
             FSConfigAdapter.GetInstance().SetConfigInt(
-                FSConfigAdapter.IntKey.SYS_CURRENT_DTV_CAPABILITY, Convert.ToInt32(SourceType.SOURCE_TYPE_TV));
+                FSConfigAdapter.IntKey.SYS_CURRENT_DTV_CAPABILITY, Convert.ToInt32(SourceType.TV));
 
             List<String> brandName;
-            SourceManager.GetInstance().GetBrandNameForSTB(SourceType.SOURCE_TYPE_TV, out brandName);
+            SourceManager.GetInstance().GetBrandNameForSTB(SourceType.TV, out brandName);
 
             // Index 0 is tried first and index 1 is the fallback. If the list is non-null but has
             // fewer entries than the index read, this throws.
@@ -386,12 +386,12 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             launchParams.Add("change_source", "0");
             launchParams.Add("sourceName", resourceInfo.Item1);
             launchParams.Add("sourceIcon", resourceInfo.Item2);
-            launchParams.Add("mbrIndex", Convert.ToInt32(SourceMbrActivityIndex.TV_SOURCE).ToString(CultureInfo.InvariantCulture));
+            launchParams.Add("mbrIndex", Convert.ToInt32(SourceMbrActivityIndex.Dvb_0).ToString(CultureInfo.InvariantCulture));
 
             // Any type other than TV alone is treated as TVPlus here. Only single types reach this
             // method.
             TVSourceType tvSourceType =
-                GetTVType.Equals(Globals.TVType.TV) ? TVSourceType.SOURCE_TV : TVSourceType.SOURCE_TVPLUS;
+                GetTVType.Equals(Globals.TVType.TV) ? TVSourceType.RF : TVSourceType.TVPlus;
 
             String tvServiceID;
             TVServiceManager.GetInstance().GetTVServiceIDForSourceChange(tvSourceType, out tvServiceID);
@@ -497,13 +497,13 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             else
             {
                 tvSourceData.source = CompSourceCommon.RealTVType(tvType).ToString(); ;
-                UIJson = ResourceSource.SourceLauncher(tvSourceData, ResourceSource.ComponentType.COMP_SOURCE_TV);
+                UIJson = ResourceSource.SourceLauncher(tvSourceData, ResourceSource.ComponentType.SourcePreview);
             }
 
             UpdateMSLayer();
 
             FSLogger.Info(UIJson);
-            rawTitle = ResourceSource.SourceRawTitle(tvSourceData, ResourceSource.ComponentType.COMP_SOURCE_TV);
+            rawTitle = ResourceSource.SourceRawTitle(tvSourceData, ResourceSource.ComponentType.SourcePreview);
             FSLogger.Info("ID: [" + parent.ID + "]   rawTitle: [" + rawTitle + "]");
 
             return true;
@@ -526,7 +526,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                 CurrentSourceInfo.Status outVisualStatus;
                 CurrentSourceInfo.GetCurrentSource(out outAppId, out outVisualStatus);
 
-                return outVisualStatus == CurrentSourceInfo.Status.SOURCE_BUFFERING ? tvType.Equals(Globals.TVType.TVPlus) : tvType.Equals(Globals.TVType.TV);
+                return outVisualStatus == CurrentSourceInfo.Status.Selected_TVPlus ? tvType.Equals(Globals.TVType.TVPlus) : tvType.Equals(Globals.TVType.TV);
             }
         }
 

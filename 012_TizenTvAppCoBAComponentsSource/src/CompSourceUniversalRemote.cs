@@ -5,7 +5,6 @@ using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core.Manager;
-using Tizen.TV.Service.CoBA.Core.Data;
 using Tizen.TV.Service.CoBA.Core.Util;
 
 namespace Tizen.Tv.App.CoBA.Components.Source
@@ -33,14 +32,14 @@ namespace Tizen.Tv.App.CoBA.Components.Source
         {
             // Focus is kept only when returning from the remote setup app with a reply whose
             // "return_point" is "manual_return_firstscreen".
-            String callerAppId = Vdb.GetInstance().Data(Vdb.StringKey.Common_CallerAppId);
+            String callerAppId = Vdb.GetInstance().Data(Vdb.StringKey.CallerAppId);
             FSLogger.Debug("CallerAppId: " + callerAppId);
             if (callerAppId != "org.tizen.mbr-app")
             {
                 return false;
             }
 
-            String appControlReplyData = Vdb.GetInstance().Data(Vdb.StringKey.Common_AppControlReplyData);
+            String appControlReplyData = Vdb.GetInstance().Data(Vdb.StringKey.AppControlReplyData);
             FSLogger.Debug("AppControlReplyData: " + appControlReplyData);
             if (appControlReplyData == null || appControlReplyData.Equals(""))
             {

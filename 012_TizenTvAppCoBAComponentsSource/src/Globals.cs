@@ -1,6 +1,6 @@
+using System.Collections.Generic;
 namespace Tizen.Tv.App.CoBA.Components.Source
 {
-    using System.Collections.Generic;
     using Tizen.TV.Service.CoBA.BPI;
     using Tizen.TV.Service.CoBA.Common;
     using Tizen.TV.Service.CoBA.Core;
@@ -29,7 +29,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
         /// <summary>
         /// Flags enum, so TV | TVPlus (0b0011) stands for both.
         /// </summary>
-        [System.Flags]
+        [global::System.Flags]
         public enum TVType
         {
             None = 0b0000,
@@ -161,24 +161,24 @@ namespace Tizen.Tv.App.CoBA.Components.Source
         /// </summary>
         public static readonly Dictionary<SourceType, string> classIDRefTable = new Dictionary<SourceType, string>
         {
-            { SourceType.DTV, CompSourceTV.CLASS_ID },
-            { SourceType.ATV, CompSourceAV.CLASS_ID },
-            { SourceType.PC, CompSourceAV.CLASS_ID },
-            { SourceType.Composite, CompSourceAV.CLASS_ID },
-            { SourceType.Component, CompSourceComponent.CLASS_ID },
-            { SourceType.Component1080p, CompSourceComponent.CLASS_ID },
-            { SourceType.Component480p, CompSourceComponent.CLASS_ID },
+            { SourceType.TV, CompSourceTV.CLASS_ID },
+            { SourceType.AV1, CompSourceAV.CLASS_ID },
+            { SourceType.AV2, CompSourceAV.CLASS_ID },
+            { SourceType.AV3, CompSourceAV.CLASS_ID },
+            { SourceType.COMP1, CompSourceComponent.CLASS_ID },
+            { SourceType.COMP2, CompSourceComponent.CLASS_ID },
+            { SourceType.COMP3, CompSourceComponent.CLASS_ID },
             { SourceType.HDMI1, CompSourceHdmi.CLASS_ID },
             { SourceType.HDMI2, CompSourceHdmi.CLASS_ID },
             { SourceType.HDMI3, CompSourceHdmi.CLASS_ID },
             { SourceType.HDMI4, CompSourceHdmi.CLASS_ID },
             { SourceType.HDMI5, CompSourceHdmi.CLASS_ID },
-            { SourceType.HDMICEC, CompSourceHdmi.CLASS_ID },
-            { SourceType.USBCam, CompSourceUsbCam.CLASS_ID },
-            { SourceType.P7_USB, CompSourceUsb.CLASS_ID },
-            { SourceType.P7_MOVIE1, CompSourcePtp.CLASS_ID },
-            { SourceType.DLNA_STB, CompSourceDlna.CLASS_ID },
-            { SourceType.RVU_DMP_L, CompSourceRvu.CLASS_ID },
+            { SourceType.HDMI6, CompSourceHdmi.CLASS_ID },
+            { SourceType.USBCAM, CompSourceUsbCam.CLASS_ID },
+            { SourceType.USB, CompSourceUsb.CLASS_ID },
+            { SourceType.PTP, CompSourcePtp.CLASS_ID },
+            { SourceType.DLNA, CompSourceDlna.CLASS_ID },
+            { SourceType.RVU, CompSourceRvu.CLASS_ID },
             { SourceType.WIDI, CompSourceWIDI.CLASS_ID }
         };
 
@@ -186,20 +186,20 @@ namespace Tizen.Tv.App.CoBA.Components.Source
 
         public static readonly List<SourceType> liveTVSupportSourceTypes = new List<SourceType>
         {
-            SourceType.DTV,
-            SourceType.ATV,
-            SourceType.PC,
-            SourceType.Composite,
-            SourceType.Component,
-            SourceType.Component1080p,
-            SourceType.Component480p,
+            SourceType.TV,
+            SourceType.AV1,
+            SourceType.AV2,
+            SourceType.AV3,
+            SourceType.COMP1,
+            SourceType.COMP2,
+            SourceType.COMP3,
             SourceType.HDMI1,
             SourceType.HDMI2,
             SourceType.HDMI3,
             SourceType.HDMI4,
             SourceType.HDMI5,
-            SourceType.HDMICEC,
-            SourceType.RVU_DMP_L
+            SourceType.HDMI6,
+            SourceType.RVU
         };
 
         /// <summary>

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using ResourceSource;
-using Tizen.TV.Service.CoBA.Common.Define;
-using Tizen.TV.Service.CoBA.Common.Util;
+using static Tizen.Tv.App.CoBA.Components.Source.ResourceSource;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Core.Manager;
 using Tizen.TV.System.Mbr;

@@ -1,6 +1,4 @@
 using Tizen.TV.Service.CoBA.BPI;
-using Tizen.TV.Service.CoBA.Common.Define;
-using Tizen.TV.Service.CoBA.Common.Util;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Core.Manager;
 

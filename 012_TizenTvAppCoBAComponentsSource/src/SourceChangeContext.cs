@@ -12,6 +12,7 @@ using Tizen.TV.System;
 using Tizen.TV.System.Framework;
 using Tizen.TV.System.Mbr;
 using static Tizen.TV.Service.CoBA.Common.FSConfigAdapter;
+using SourceType = Tizen.TV.Service.CoBA.Core.Manager.SourceType;
 
 namespace Tizen.Tv.App.CoBA.Components.Source
 {
@@ -25,22 +26,16 @@ namespace Tizen.Tv.App.CoBA.Components.Source
 
             switch (sourceInfo.SourceType)
             {
-                case SourceType.DTV:
-                case SourceType.DTV_MAIN:
-                case SourceType.DTV_SUB:
-                case SourceType.DTV2:
-                case SourceType.DTMB:
-                case SourceType.DTMB_MAIN:
-                case SourceType.DTMB_SUB:
+                case SourceType.TV:
                 {
                     changer = new SourceChangeViaTVViewer();
                 }
                 break;
 
                 case SourceType.HDMI1:
-                case SourceType.HDMI1_DVI:
+                case SourceType.HDMI5:
                 case SourceType.HDMI2:
-                case SourceType.HDMI2_DVI:
+                case SourceType.HDMI6:
                 case SourceType.HDMI4:
                 case SourceType.HDMI3:
                 {
@@ -76,11 +71,11 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                 }
                 break;
 
-                case SourceType.CONTENTS:
-                case SourceType.CONTENTS_HOMEMOVIE:
-                case SourceType.CONTENTS_MUSIC:
-                case SourceType.CONTENTS_PHOTO:
-                case SourceType.CONTENTS_ALL:
+                case SourceType.PTP:
+                case SourceType.DLNA:
+                case SourceType.RVU:
+                case SourceType.WIDI:
+                case SourceType.USBCAM:
                 {
                     changer = new SourceChangeViaSourcelist();
                 }
@@ -253,9 +248,9 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                     {
                         switch (sourceInfo.SourceType)
                         {
-                            case SourceType.CONTENTS:
-                            case SourceType.CONTENTS_HOMEMOVIE:
-                                // Only the CONTENTS and CONTENTS_HOMEMOVIE types first move focus
+                            case SourceType.PTP:
+                            case SourceType.DLNA:
+                                // Only the PTP and DLNA types first move focus
                                 // to the contents app. The other content types go straight to the
                                 // unique-key change.
                                 CompSourceCommon.RequestToSetFocusedVSID("com.quavilor.tv.mycontents");
@@ -299,8 +294,8 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                 throw new Exception("resourceInfo is null!!!");
             }
 
-            // 2. Workaround logic for SourceType is "DTV" only.
-            if (sourceInfo.SourceType == SourceType.DTV)
+            // 2. Workaround logic for SourceType is "TV" only.
+            if (sourceInfo.SourceType == SourceType.TV)
             {
                 try
                 {
@@ -339,7 +334,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                 bool timeout = FSTimeoutCall.Run<object>((o) =>
                 {
                     // 3. To avoid freeze for response from launcher side
-                    Mbr.SetActivityIndex(sourceInfo.MbrActivityIndex);
+                    Mbr.SetActivityIndex((MbrActivityIndex)sourceInfo.MbrActivityIndex);
                 }, null, 5000);
 
                 if (timeout == false)
@@ -423,7 +418,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                     // within the timed block, even when SetSource reports an error.
                     using (ISourceControl api = TVServiceAPI.Instance().CreateSourceControl(Profile.Main, (ushort)0))
                     {
-                        int result = api.SetSource(sourceInfo.SourceType, "NoAppId");
+                        int result = api.SetSource((Tizen.TV.Broadcast.TVService.Types.Source)sourceInfo.SourceType, "NoAppId");
 
                         // A SetSource error is logged but not raised, so the caller cannot tell
                         // whether the source switch succeeded.

@@ -1,10 +1,10 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
 namespace Tizen.Tv.App.CoBA.Components.Source
 {
-    using System;
-    using System.Collections.Generic;
-    using System.IO;
-    using System.Linq;
-    using System.Runtime.CompilerServices;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
     using Tizen.TV.Service.CoBA.Common;
@@ -119,7 +119,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                     }
                 }
             }
-            catch (System.Security.SecurityException e)
+            catch (global::System.Security.SecurityException e)
             {
                 FSLogger.Exception(e);
                 this.TryToDelete(SORTED_ITEM_LIST_CACHE_PATH);

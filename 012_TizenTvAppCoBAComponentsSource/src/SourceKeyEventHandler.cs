@@ -128,9 +128,9 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             string currentSourceComponentID;
             // With TV Plus tiles, the tuner maps to one of two TV tiles depending on whether the
             // status is TVPLUS.
-            if (isSupportTVPlusTile && id == SourceType.TUNER.ToString())
+            if (isSupportTVPlusTile && id == SourceType.TV.ToString())
             {
-                currentSourceComponentID = Component.ComponentID(Globals.CLASS_ID_TV, status == CurrentSourceInfo.Status.TVPLUS ? Globals.TV_TVPLUS : Globals.TV_TV);
+                currentSourceComponentID = Component.ComponentID(Globals.CLASS_ID_TV, status == CurrentSourceInfo.Status.Selected_TVPlus ? Globals.TV_TVPLUS : Globals.TV_TV);
             }
             else
             {

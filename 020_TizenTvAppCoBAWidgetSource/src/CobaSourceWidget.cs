@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.CoBA.DataService.BPI.Interface;
-using Tizen.TV.Service.CoBA.BPI.Proxy.Source.Av;
-using Tizen.TV.Service.CoBA.DataService.Interface;
 
 namespace Tizen.Tv.App.CoBA.Widget.Source
 {

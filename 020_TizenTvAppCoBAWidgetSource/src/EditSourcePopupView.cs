@@ -120,7 +120,7 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
         private void CreatePopup()
         {
             editSourcePopupLayout = new RootLayout(Window.Instance.GetDefaultLayer());
-            editSourcePopupLayout.LayoutParam.Align = Aligns.CENTER;
+            editSourcePopupLayout.LayoutParam.Align = Aligns.Center;
 
             editSourcePopup = new SourceWidgetPopupBottom("P_PopupBasicBottom_01", new UnitSize(POPUP_WIDTH, POPUP_HEIGHT), editSourceUserData.fixedInfo.popupTitle);
             editSourcePopupLayout.Add(editSourcePopup);
@@ -128,7 +128,7 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
 
         private void CreateContents()
         {
-            contentLayout = new Layout(LayoutTypes.HLayout);
+            contentLayout = new Layout(LayoutTypes.FlexH);
             // Two content columns of 49 each plus 7 for the divider and gaps: 3 + 1 + 3 = 7, so
             // the total width is 105.
             contentLayout.UnitSize = new UnitSize(CONTENT_LAYOUT_WIDTH * 2 + 7, CONTENT_LAYOUT_HEIGHT);
@@ -143,12 +143,12 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
             if (customLayout != null)
             {
                 customLayout.ClearBackground();
-                customLayout.LayoutParam.Align = Aligns.CENTER;
+                customLayout.LayoutParam.Align = Aligns.Center;
             }
 
             editSourcePopup.AddToCustom(contentLayout);
 
-            leftContentLayout = new Layout(LayoutTypes.VLayout);
+            leftContentLayout = new Layout(LayoutTypes.FlexV);
             leftContentLayout.UnitSize = new UnitSize(CONTENT_LAYOUT_WIDTH, CONTENT_LAYOUT_HEIGHT);
             leftContentLayout.LayoutParam.ItemGap = 2;
             contentLayout.Add(leftContentLayout);
@@ -163,7 +163,7 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
             contentDivider = new SourceWidgetDivider("I_DividerV", new UnitSize(1, 45));
             dividerLayout.Add(contentDivider);
 
-            rightContentLayout = new Layout(LayoutTypes.VLayout);
+            rightContentLayout = new Layout(LayoutTypes.FlexV);
             rightContentLayout.UnitSize = new UnitSize(CONTENT_LAYOUT_WIDTH, CONTENT_LAYOUT_HEIGHT);
             rightContentLayout.LayoutParam.ItemGap = 2;
             contentLayout.Add(rightContentLayout);
@@ -179,7 +179,7 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
 
             deviceIconLayout = new Layout();
             deviceIconLayout.UnitSize = new UnitSize(CONTENT_WIDTH, 30);
-            deviceIconLayout.LayoutParam.Align = Aligns.CENTER;
+            deviceIconLayout.LayoutParam.Align = Aligns.Center;
             rightContentLayout.Add(deviceIconLayout);
 
             rightContentLayout.UpdateLayout();
@@ -463,7 +463,7 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
 
             switch (e.EventType)
             {
-                case EventTypes.YES:
+                case PopupBase.EventTypes.ButtonClicked:
                     BPIFactory.GetInstance().VisibleChange(false, true, DimType.NONE, false);
                     // The handler is only invoked when something was edited; confirming with no
                     // edits just hides the popup and sends nothing.
@@ -474,7 +474,7 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
                     break;
                 // This branch checks for a typed name that was never confirmed through the input
                 // panel, treats it as an edit, and keeps the popup open.
-                case EventTypes.NO:
+                case PopupBase.EventTypes.ButtonFocusChanged:
                     UpdateDeviceIcon();
 
                     if (curDeviceName != nameInputfield.Text)
@@ -530,7 +530,7 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
 
         private void ListEventHandler(object source, ListEventArgs e)
         {
-            if (e.EventType == ListEventType.EVENT_FOCUS_CHANGED)
+            if (e.EventType == ListEventType.FocusChange)
             {
                 FSLogger.Info(string.Format("ListEventHandler e.param[3] : {0}", e.param[3]));
                 // param[3] carries the newly focused list position; values outside dataList are

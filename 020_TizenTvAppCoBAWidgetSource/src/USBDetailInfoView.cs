@@ -203,13 +203,13 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
         void CreatePopup()
         {
             usbDetailInfoPopupLayout = new RootLayout(Window.Instance.GetDefaultLayer());
-            usbDetailInfoPopupLayout.LayoutParam.Align = Aligns.CENTER;
+            usbDetailInfoPopupLayout.LayoutParam.Align = Aligns.Center;
 
             usbDetailInfoPopup = new SourceWidgetPopupBottom("P_PopupBasicBottom_01", new UnitSize(POPUP_WIDTH, POPUP_HEIGHT), usbDetailInfo.title);
             usbDetailInfoPopup.KeyEvent += KeyEventHandler;
             usbDetailInfoPopupLayout.Add(usbDetailInfoPopup);
 
-            contentLayout = new Layout(Tizen.TV.FLUX.Component.LayoutTypes.HOR_LAYOUT);
+            contentLayout = new Layout(Tizen.TV.FLUX.Component.LayoutTypes.FlexH);
             contentLayout.UnitSize = new UnitSize(ICON_LAYOUT_WIDTH + LABEL_WIDTH, CONTENT_LAYOUT_HEIGHT);
             contentLayout.LayoutParam.ItemGap = 0;
 
@@ -221,7 +221,7 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
             if (customLayout != null)
             {
                 customLayout.ClearBackground();
-                customLayout.LayoutParam.Align = Aligns.CENTER;
+                customLayout.LayoutParam.Align = Aligns.Center;
             }
             usbDetailInfoPopup.AddToCustom(contentLayout);
 
@@ -229,7 +229,7 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
 
         void CreateContents()
         {
-            usbInfoLayout = new Layout(Tizen.TV.FLUX.Component.LayoutTypes.HOR_LAYOUT);
+            usbInfoLayout = new Layout(Tizen.TV.FLUX.Component.LayoutTypes.FlexH);
             usbInfoLayout.UnitSize = new UnitSize(LABEL_WIDTH, CONTENT_LAYOUT_HEIGHT);
             usbInfoLayout.LayoutParam.ItemGap = 0;
             contentLayout.Add(usbInfoLayout);
@@ -356,7 +356,7 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
             usbIconLayout = new Layout();
             usbIconLayout.UnitSize = new UnitSize(ICON_LAYOUT_WIDTH, CONTENT_LAYOUT_HEIGHT);
             usbIconLayout.LayoutParam.ItemGap = 0;
-            usbIconLayout.LayoutParam.Align = Aligns.CENTER_VERTICAL;
+            usbIconLayout.LayoutParam.Align = Aligns.CenterLeft;
             contentLayout.Add(usbIconLayout);
 
             uiPlateRound = new SourceWidgetUIPlateRound(new UnitSize(12, 12));
@@ -379,7 +379,7 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
         {
             switch (e.EventType)
             {
-                case PopupBase.EventTypes.CLICK:
+                case PopupBase.EventTypes.ButtonClicked:
                     BPIFactory.GetInstance().VisibleChange(false, true, DimType.BG_SOLID);
                     break;
             }

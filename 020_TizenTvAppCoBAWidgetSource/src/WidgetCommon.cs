@@ -1,6 +1,8 @@
 using Tizen.NUI;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.FLUX;
+using TVKeyGrabModes = Tizen.TV.FLUX.TVKeyGrabModes;
+using TVWindow = Tizen.TV.FLUX.TVWindow;
 
 namespace Tizen.Tv.App.CoBA.Widget.Source
 {
@@ -24,6 +26,21 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
 				layout.Unparent();
 				layout.Dispose();
 				layout = null;
+			}
+		}
+
+		/// <summary>
+		/// Dispose and erase component.
+		/// </summary>
+		/// <param name="component">Component class.</param>
+		public static void DisposeAndEraseComponent<T>(ref T component) where T : Component
+		{
+			if (component != null)
+			{
+				component.Hide();
+				component.Unparent();
+				component.Dispose();
+				component = null;
 			}
 		}
 

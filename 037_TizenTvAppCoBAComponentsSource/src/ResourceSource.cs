@@ -556,7 +556,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                 // On models that report no HDMI cable identification, a powered-off source is
                 // shown dimmed with no power-off icon. Its power_state is then reported as 0
                 // instead of the PowerOff value.
-                if (IsNoHdmiIdent && previewData.power_state == System.Convert.ToInt32(SourcePowerState.PowerOff))
+                if (IsNoHdmiIdent && previewData.power_state == global::System.Convert.ToInt32(SourcePowerState.Off))
                 {
                     uiJsonObj.extension.dim = true;
                     uiJsonObj.extension.power_off_icon = null;
@@ -1022,7 +1022,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             /// <summary>
             /// Undecided is the default until the caller reports the power state.
             /// </summary>
-            public int power_state = (int)SourcePowerState.Undecided;
+            public int power_state = (int)SourcePowerState.Unknown;
             public bool from_hotplug = false;
             public bool icon_downscale = false;
             public bool icon_fit = false;
@@ -1037,7 +1037,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
         {
             public bool icon_downscale = false;
             public bool current_source = false;
-            public int power_state = (int)SourcePowerState.Undecided;
+            public int power_state = (int)SourcePowerState.Unknown;
             public string check_icon = ResourceSource.ResourcePath(ResourceSource.PRINCIPLE_PATH + "i_icon_info_check.svg");
             public string power_off_icon = ResourceSource.ResourcePath(ResourceSource.SOURCE_PATH + "icon_power_off.svg");
             public string bottom_badge_icon = null;

@@ -55,7 +55,12 @@ namespace Tizen.TV.System.Hdmicec
 
     public class HdmiCec
     {
-        private static Interop.Hdmicec.cec_signal_handler_cb _cec_signal_handler_cb;
+        private static Interop.Hdmicec.cec_signal_handler_cb _cec_signal_handler_cb = OnCecSignal;
+
+        private static void OnCecSignal(int signal_id, IntPtr data, IntPtr user_data)
+        {
+            Log.Info("cs_cec", "CEC signal: " + signal_id);
+        }
 
         public HdmiCec()
         {

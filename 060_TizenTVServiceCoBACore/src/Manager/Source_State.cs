@@ -171,6 +171,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
         DISC_PLAYER,
         HOME_THEATER,
         OTT,
+        GameBar,         // the game bar's own input (the source component dims it as powered off)
     }
 
     // Variable type as per Bixby connected Index for Inputs

@@ -37,6 +37,7 @@ namespace Tizen.Tv.App.CoBA.Components
             cvm.Add(CompSourceUsbCam.CLASS_ID, new ComponentAgent(new DelegateFork(CompSourceUsbCam.Alloc), 1));
             cvm.Add(CompSourceUsb.CLASS_ID, new ComponentAgent(new DelegateFork(CompSourceUsb.Alloc), 2));
             cvm.Add(CompSourcePtp.CLASS_ID, new ComponentAgent(new DelegateFork(CompSourcePtp.Alloc), 2));
+            cvm.Add(CompSourceRvu.CLASS_ID, new ComponentAgent(new DelegateFork(CompSourceRvu.Alloc), 2));
             cvm.Add(CompSourceDlna.CLASS_ID, new ComponentAgent(new DelegateFork(CompSourceDlna.Alloc), 2));
             cvm.Add(CompSourceWIDI.CLASS_ID, new ComponentAgent(new DelegateFork(CompSourceWIDI.Alloc), 2));
             cvm.Add(CompSourceConnectionGuide.CLASS_ID, new ComponentAgent(new DelegateFork(CompSourceConnectionGuide.Alloc), 2));
