@@ -197,6 +197,11 @@ char *get_usb_data(const char *unique_key)
         char *f[6] = { 0 };
         if (line[0] == '#' || split(line, f, 6) < 6 || strcmp(f[0], unique_key) != 0)
             continue;
+        /* The device is mounted at its path, as the TV mounts a USB storage: the folder is made. */
+        char mount[4096];
+        snprintf(mount, sizeof mount, "%s/", f[5]);
+        if (f[5][0] == '/')
+            tv_mkdirs(mount);
         size_t size = 0;
         free(result);
         FILE *out = open_memstream(&result, &size);
