@@ -1,0 +1,247 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Tizen.Applications;
+using Tizen.TV.DownloadableApplications;
+using Tizen.TV.Service.CoBA.Common;
+using Xunit;
+using static Tizen.TV.DownloadableApplications.AppManager;
+
+namespace FrontEnd.Tests
+{
+    /// <summary>
+    /// The first screen (013 with its presentation 024/031 on the CoBA core), run as the TV starts it. The
+    /// TV it runs on is in ambient mode (the home screen shows only then) and has a web app installed that
+    /// the home layout (the app row's cache) holds.
+    /// </summary>
+    public class FirstScreenTests : IDisposable
+    {
+        private const string AppId = "com.quavilor.tv.daldatra";
+        private const string Data = "/home/owner/apps_rw/" + AppId + "/data/";
+        private static readonly string Was = Path.Combine(AppHost.DeviceRoot, "was");
+        private static readonly string Power = Path.Combine(AppHost.DeviceRoot, "deviced", "power");
+
+        /// <summary>The two web apps of the home layout, in the app row's order.</summary>
+        private readonly string[] storeIds = { NewStoreId(), NewStoreId() };
+        private readonly string[] titles = { "Weather", "News" };
+        private readonly string power;
+        private readonly string terms;
+        private readonly AppManager manager = new AppManager();
+
+        private string storeId => storeIds[0];
+
+        private static string NewStoreId() => "3201" + Guid.NewGuid().ToString("N").Substring(0, 9);
+
+        private static string Package(string storeId) => "W" + storeId.Substring(4);
+
+        public FirstScreenTests()
+        {
+            power = File.ReadAllText(Power);
+            File.WriteAllText(Power, power.Replace("ambient_mode=0", "ambient_mode=1"));
+            // The viewer has agreed to the terms (the apps that need them are launched).
+            FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, out terms);
+            FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, "{\"tnc\":\"true\",\"pp\":\"true\"}");
+
+            // The home layout the TV keeps: the app row holds the web apps, with their previews (icons, title).
+            Directory.CreateDirectory(Data);
+            using (var cache = new FSStreamWriter(Data + ".appLayerCache"))
+            using (var preview = new FSStreamWriter(Data + ".previewCache2"))
+            {
+                preview.WriteLine(storeIds.Length.ToString());
+                for (int i = 0; i < storeIds.Length; i++)
+                {
+                    Install(storeIds[i], titles[i]);
+                    cache.WriteLine("d/webapp@" + storeIds[i]);
+                    string icon = Path.Combine(AppHost.PackageRoot(Package(storeIds[i])), "res", "wgt", "icon.png");
+                    preview.WriteLine(storeIds[i]);
+                    preview.WriteLine("{\"focused_icon\":\"" + icon + "\",\"unfocused_icon\":\"" + icon + "\",\"title\":\"" + titles[i] +
+                        "\",\"stored_id\":\"" + storeIds[i] + "\",\"type\":\"WebAppLauncher\"}");
+                    preview.WriteLine("0");
+                }
+            }
+        }
+
+        /// <summary>Installs a web app from the store through the TV's web app service.</summary>
+        private void Install(string storeId, string title)
+        {
+            string dir = Path.Combine(Was, "store", storeId);
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "config.xml"),
+                "<widget xmlns=\"http://www.w3.org/ns/widgets\" xmlns:tizen=\"http://tizen.org/ns/widgets\" version=\"1.0.0\">" +
+                "<tizen:application id=\"" + Package(storeId) + "." + title + "\" package=\"" + Package(storeId) + "\"/><name>" + title + "</name><icon src=\"icon.png\"/></widget>");
+            File.WriteAllBytes(Path.Combine(dir, "icon.png"), new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' });
+            Request(cb => manager.Install(new InstallControl(storeId), cb), CallBackEventType.WAS_EVENT_INSTALL_SUCCESS, CallBackEventType.WAS_EVENT_INSTALL_FALIED);
+        }
+
+        private static void Request(Action<InstallEventHandler> start, params CallBackEventType[] last)
+        {
+            using (var done = new ManualResetEventSlim())
+            {
+                start((id, type, progress, error, userData) =>
+                {
+                    if (last.Contains(type))
+                        done.Set();
+                });
+                Assert.True(done.Wait(10000), "the web app service did not answer");
+            }
+        }
+
+        public void Dispose()
+        {
+            foreach (var id in storeIds)
+            {
+                Request(cb => manager.Uninstall(new InstallControl(id), cb), CallBackEventType.WAS_EVENT_UNINSTALL_SUCCESS, CallBackEventType.WAS_EVENT_UNINSTALL_FAILED);
+                Directory.Delete(Path.Combine(Was, "store", id), true);
+            }
+            File.WriteAllText(Power, power);
+            FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, terms ?? "");
+        }
+
+        private static ProgramRun Start() => new ProgramRun(AppId, "Tizen.Tv.App.FirstScreen.dll");
+
+        /// <summary>The lines of one "dump".</summary>
+        private static List<string> Dump(ProgramRun run)
+        {
+            run.Send("dump");
+            var lines = new List<string> { run.Expect("Window ") };
+            while (run.TryReadLine(out var line, 2000))
+                lines.Add(line);
+            return lines;
+        }
+
+        /// <summary>The dump's lines from the view with the name to the end of its subtree.</summary>
+        private static List<string> Subtree(List<string> dump, string typeAndName)
+        {
+            int at = dump.FindIndex(l => l.TrimStart().StartsWith(typeAndName));
+            Assert.True(at >= 0, typeAndName + " is not in the view tree");
+            int depth = dump[at].Length - dump[at].TrimStart().Length;
+            return dump.Skip(at).TakeWhile((l, i) => i == 0 || l.Length - l.TrimStart().Length > depth).ToList();
+        }
+
+        [Fact]
+        public void StartShowsTheHomeScreenWithItsBackgroundAndLauncher()
+        {
+            using (var run = Start())
+            {
+                run.Send("wait 6000");
+                var dump = Dump(run);
+
+                // The launch AppControl shows the window: the background, the launcher bar with the
+                // system row (no component package is installed: empty) and the app row, which holds
+                // the web apps of the home layout (.appLayerCache).
+                Assert.Equal("Window shown", dump[0]);
+                Assert.Contains(dump, l => l.TrimStart().StartsWith("Layout 'commonBackground'") && l.EndsWith("shown"));
+                Assert.DoesNotContain(Subtree(dump, "ListH 'LauncherSystem'"), l => l.Contains("'ItemView"));
+                var apps = Subtree(dump, "ListH 'LauncherApps'");
+                Assert.Equal(new[] { "ItemView0-0", "ItemView0-1" }, apps.Where(l => l.TrimStart().StartsWith("ContentItemView ") && l.EndsWith("shown"))
+                    .Select(l => l.Split('\'')[1]));
+                Assert.True(run.Logged("ImplNUI.AddItem entity=d/webapp@" + storeId + " to parent=s/app.layer"));
+            }
+        }
+
+        [Fact]
+        public void BackHidesTheWindowAndAnAppControlShowsItWithTheFocusWhereItAsks()
+        {
+            using (var run = Start())
+            {
+                run.Send("wait 4000");
+                // Back: WindowHider lowers the window, the listeners hear of the hide, and the show
+                // status is written; the platform then pauses the hidden app.
+                run.Send("key XF86Back");
+                run.Send("wait 1000");
+                Assert.Equal("Window lowered", Dump(run)[0]);
+                Assert.Equal("none", Tizen.TV.System.Vconf.GetString("memory/eden/show_status"));
+                run.Send("pause");
+
+                // An app control that asks for the web app's tile resumes the screen with the focus there.
+                run.Send("appcontrol http://tizen.org/appcontrol/operation/default __COBA_REQUEST_FOCUS_ON__=d/webapp@" + storeId);
+                run.Send("wait 3000");
+                var dump = Dump(run);
+                Assert.Equal("Window shown", dump[0]);
+                Assert.Single(Subtree(dump, "ListH 'LauncherApps'"), l => l.TrimStart().StartsWith("ContentItemView 'ItemView0-0'") && l.EndsWith(" focused"));
+            }
+        }
+
+        /// <summary>Back, the platform's pause, then an app control that asks for the tile: the screen shows with the focus on it.</summary>
+        private static void FocusTile(ProgramRun run, string componentId)
+        {
+            run.Send("key XF86Back");
+            run.Send("pause");
+            run.Send("appcontrol http://tizen.org/appcontrol/operation/default __COBA_REQUEST_FOCUS_ON__=" + componentId);
+            run.Send("wait 3000");
+        }
+
+        private static string Focused(List<string> dump) => dump.Single(l => l.EndsWith(" focused")).Trim().Split('\'')[1];
+
+        [Fact]
+        public void KeysMoveTheFocusAlongTheLauncherAndReturnLaunchesTheFocusedApp()
+        {
+            using (var run = Start())
+            {
+                run.Send("wait 4000");
+                FocusTile(run, "d/webapp@" + storeIds[0]);
+                run.Send("key Right");
+                Assert.Equal("ItemView0-1", Focused(Dump(run)));
+                run.Send("key Left");
+                Assert.Equal("ItemView0-0", Focused(Dump(run)));
+
+                // Return: the tile's component (the web app) is selected, and the TV's web app service
+                // launches the app.
+                run.Send("key Return");
+                run.Send("wait 2000");
+                Dump(run);
+                Assert.True(run.Logged("OnSelected ID:d/webapp@" + storeIds[0]));
+                Assert.Contains(storeIds[0], File.ReadAllLines(Path.Combine(Was, "running")));
+            }
+        }
+
+        [Fact]
+        public void AtColdBootTheRenderedScreenMakesTheBootMarks()
+        {
+            // A cold boot (no boot mark yet) with Smart Hub's auto start on shows the screen; once it is
+            // rendered the marks that the boot waits for appear, the second one four seconds later.
+            File.Delete("/tmp/firstscreen_ready");
+            File.Delete("/tmp/firstscreen_done");
+            Tizen.TV.System.Vconf.GetInt("db/menu/smart_hub/ontvsetting/auto_start", out int autoStart);
+            Tizen.TV.System.Vconf.SetInt("db/menu/smart_hub/ontvsetting/auto_start", 1);
+            try
+            {
+                using (var run = Start())
+                {
+                    run.Send("wait 3000");
+                    Assert.Equal("Window shown", Dump(run)[0]);
+                    Assert.True(run.Logged("/tmp/firstscreen_ready is generated"));
+                    Assert.True(File.Exists("/tmp/firstscreen_ready"));
+                    run.Send("wait 5000");
+                    Dump(run);
+                    Assert.True(File.Exists("/tmp/firstscreen_done"));
+                }
+            }
+            finally
+            {
+                Tizen.TV.System.Vconf.SetInt("db/menu/smart_hub/ontvsetting/auto_start", autoStart);
+            }
+        }
+
+        [Fact]
+        public void ContentsBrowserRequestIsAnsweredOnceTheTvViewerShowsThePicture()
+        {
+            using (var run = Start())
+            {
+                run.Send("wait 4000");
+                Dump(run);
+                // The app control waits for the TV viewer's /tmp/cb_show (its stand-in signals it once
+                // up), so the screen answers at once; the core's waits for the viewer end as well.
+                var asked = DateTime.UtcNow;
+                run.Send("appcontrol http://tizen.org/appcontrol/operation/default contentbrowser=1");
+                Assert.Equal("Window shown", Dump(run)[0]);
+                Assert.True(DateTime.UtcNow - asked < TimeSpan.FromSeconds(5));
+                Assert.True(run.Logged("CheckTime END  : Waiting cb_show"));
+                Assert.True(run.Logged("CheckTime END  : Waiting tv-viewer_ready"));
+                Assert.False(run.Logged("tv-viewer(/tmp/cb_show) file not created."));
+            }
+        }
+    }
+}
