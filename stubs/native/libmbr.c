@@ -39,6 +39,16 @@ struct mbr {
 };
 
 
+/* The service is up once its client is loaded: it makes the ready mark that the home screen waits for. */
+__attribute__((constructor)) static void service_ready(void)
+{
+    const char *mark = "/run/user/5001/mbr_service_ready";
+    tv_mkdirs(mark);
+    FILE *f = fopen(mark, "a");
+    if (f)
+        fclose(f);
+}
+
 static void keys(unsigned char *map, char *list)
 {
     memset(map, 0, KEY_MAP_LEN);
