@@ -30,6 +30,16 @@ static const char *file(char *buf, size_t size, const char *name)
     return tv_path(buf, size, rel);
 }
 
+/* The service is up once its client is loaded: it makes the ready mark that the home screen waits for. */
+__attribute__((constructor)) static void service_ready(void)
+{
+    const char *mark = "/run/user/5001/source_service_ready";
+    tv_mkdirs(mark);
+    FILE *f = fopen(mark, "a");
+    if (f)
+        fclose(f);
+}
+
 /* Splits line in place at tabs into at most max fields (empty fields kept); returns the count. */
 static int split(char *line, char **fields, int max)
 {
