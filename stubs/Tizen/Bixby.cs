@@ -15,6 +15,9 @@ namespace Tizen.Bixby
     {
         public int ActionHandlerKey { get; internal set; }
         public Bundle Parameters { get; internal set; }
+
+        /// <summary>The app's answer to the action, if it gives one.</summary>
+        public string Response { get; set; }
     }
 
     public class StateRequestEventArgs : EventArgs
@@ -68,6 +71,12 @@ namespace Tizen.Bixby
         public void CompleteExecutionRequestHandler(int actionHandlerKey, string result)
         {
             Console.Error.WriteLine("bixby result: " + actionHandlerKey + " " + result);
+        }
+
+        /// <summary>The app's answer to a state request made through its state handler's key.</summary>
+        public void CompleteApplicationStateRequestHandler(int appStateHandlerKey, string appState)
+        {
+            Console.Error.WriteLine("bixby state: " + appState);
         }
 
         public void Dispose()

@@ -388,5 +388,28 @@ namespace FrontEnd.Tests
                 FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.XML_STATUS, xmlStatus ?? "");
             }
         }
+
+        [Fact]
+        public void VoiceClosesAndOpensTheScreen()
+        {
+            using (var run = Start())
+            {
+                // The voice assistant's app control: the core loads the voice library and registers
+                // its actions.
+                run.Send("appcontrol http://tizen.org/appcontrol/operation/default caller=org.tizen.voice-client");
+                run.Send("wait 4000");
+                Assert.Equal("Window shown", Dump(run)[0]);
+                // "Close the home screen": the screen goes (the app pauses).
+                run.Send("bixby tvLauncher.Close actionId=tvLauncher.Close item=" + AppId + " action=close");
+                run.Send("wait 1000");
+                Assert.NotEqual("Window shown", Dump(run)[0]);
+                Assert.True(run.Logged("bixby result: 1 {"));
+                // "Open the home screen": it shows again.
+                run.Send("bixby tvLauncher.Open actionId=tvLauncher.Open item=" + AppId + " action=open");
+                run.Send("wait 2000");
+                Assert.Equal("Window shown", Dump(run)[0]);
+                Assert.True(run.Logged("bixby result: 2 {"));
+            }
+        }
     }
 }

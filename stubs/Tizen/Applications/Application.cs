@@ -112,8 +112,10 @@ namespace Tizen.Applications
             AppHost.AddCommand("appcontrol", words =>
             {
                 var request = new AppControl { Operation = words.Length > 0 ? words[0] : AppControlOperations.Default };
-                AppHost.AddExtraData(request, words.Skip(1));
-                OnAppControlReceived(new AppControlReceivedEventArgs(new ReceivedAppControl(request, "host")));
+                // caller=<app id> names the app that sends it (the host by default).
+                string caller = words.Skip(1).LastOrDefault(w => w.StartsWith("caller="))?.Substring(7) ?? "host";
+                AppHost.AddExtraData(request, words.Skip(1).Where(w => !w.StartsWith("caller=")));
+                OnAppControlReceived(new AppControlReceivedEventArgs(new ReceivedAppControl(request, caller)));
             });
             AppHost.RunLoop(() =>
             {
