@@ -21,30 +21,18 @@ namespace Tizen.TV.FLUX
 
     /// <summary>
     /// The TV's window extras: key grabs, whether the window takes keys at all, its resource id and its
-    /// size in layout units. There is one window and one input here, so a grab is a record that the
-    /// program asked for the key, and IgnoreKeyEvent/ReceiveKeyEvent keep whether it takes keys.
+    /// size in layout units. A grab is the platform's (the window keeps the keys it grabbed, whatever the
+    /// mode), and IgnoreKeyEvent/ReceiveKeyEvent keep whether it takes keys.
     /// </summary>
     public static class TVWindow
     {
-        private static readonly Dictionary<Window, Dictionary<string, TVKeyGrabModes>> grabs = new Dictionary<Window, Dictionary<string, TVKeyGrabModes>>();
         private static readonly HashSet<Window> ignoring = new HashSet<Window>();
 
-        public static bool GrabKey(Window window, string keyName, TVKeyGrabModes mode)
-        {
-            if (window == null || string.IsNullOrEmpty(keyName))
-                return false;
-            if (!grabs.TryGetValue(window, out var keys))
-                grabs[window] = keys = new Dictionary<string, TVKeyGrabModes>();
-            keys[keyName] = mode;
-            return true;
-        }
+        public static bool GrabKey(Window window, string keyName, TVKeyGrabModes mode) =>
+            global::Tizen.NUI.TVWindow.GrabKey(window, keyName, default);
 
-        public static bool UnGrabKey(Window window, string keyName, TVKeyGrabModes mode)
-        {
-            if (window == null || string.IsNullOrEmpty(keyName))
-                return false;
-            return grabs.TryGetValue(window, out var keys) && keys.Remove(keyName);
-        }
+        public static bool UnGrabKey(Window window, string keyName, TVKeyGrabModes mode) =>
+            global::Tizen.NUI.TVWindow.UnGrabKey(window, keyName, default);
 
         public static bool GrabKeyList(Window window, List<KeyValuePair<string, TVKeyGrabModes>> keys)
         {

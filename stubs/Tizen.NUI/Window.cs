@@ -280,12 +280,15 @@ namespace Tizen.NUI
 
         // ---- the view tree as text (the app host's "dump" command) ----
         /// <summary>
-        /// The window (shown or hidden), then one line a view, indented by depth: type, Name, position,
-        /// size, visibility, "focused" for the view that has the focus, and its text or image.
+        /// The window (shown or hidden), the keys it grabbed if any, then one line a view, indented by
+        /// depth: type, Name, position, size, visibility, "focused" for the view that has the focus, and
+        /// its text or image.
         /// </summary>
         internal IEnumerable<string> DumpTree()
         {
             yield return "Window " + (!Visible ? "hidden" : lowered ? "lowered" : "shown");
+            if (grabbedKeys.Count > 0)
+                yield return "Keys grabbed: " + string.Join(" ", grabbedKeys.OrderBy(k => k, StringComparer.Ordinal));
             foreach (var layer in layers)
             {
                 yield return "Layer '" + layer.Name + "'";

@@ -411,5 +411,37 @@ namespace FrontEnd.Tests
                 Assert.True(run.Logged("bixby result: 2 {"));
             }
         }
+
+        [Fact]
+        public void TheWindowGrabsTheListedKeysAndTheFocusedTileIsSpoken()
+        {
+            // The voice guide is on: what the screen says goes to the TV's speech (standard error).
+            const string tts = "db/setting/accessibility/tts";
+            Tizen.TV.System.Vconf.GetBool(tts, out bool ttsOn);
+            Tizen.TV.System.Vconf.SetBool(tts, true);
+            try
+            {
+                using (var run = Start())
+                {
+                    run.Send("wait 4000");
+                    // The program lists its keys (register_keylist); the window grabs them with the
+                    // navigation keys.
+                    var grabbed = Dump(run)[1];
+                    Assert.StartsWith("Keys grabbed: ", grabbed);
+                    foreach (var key in new[] { "XF86Home", "XF86Display", "XF86MultiView", "XF86Back", "Up", "Down", "Left", "Right", "Return" })
+                        Assert.Contains(" " + key, grabbed);
+                    FocusTile(run, "d/webapp@" + storeIds[0]);
+                    run.Send("key Right");
+                    run.Send("wait 1000");
+                    Dump(run);
+                    // The tile the focus moved to is spoken.
+                    Assert.Contains(run.Log, l => l.StartsWith("tts: ") && l.Contains(titles[1]));
+                }
+            }
+            finally
+            {
+                Tizen.TV.System.Vconf.SetBool(tts, ttsOn);
+            }
+        }
     }
 }
