@@ -24,6 +24,8 @@ namespace FrontEnd.Tests
         private static readonly string ProviderSetting = Path.Combine(AppHost.DeviceRoot, "vconf", "db", "mw", "autoadaptive_care_info");
 
         private readonly Dictionary<string, string> saved = new Dictionary<string, string>();
+        // The first screen's data folder is the machine's: held for the test's length.
+        private readonly IDisposable data = FirstScreenTests.HoldData();
 
         public SourceComponentTests()
         {
@@ -44,6 +46,7 @@ namespace FrontEnd.Tests
                 else
                     File.WriteAllText(file.Key, file.Value);
             }
+            data.Dispose();
         }
 
         private static ProgramRun Start()
