@@ -100,7 +100,7 @@ namespace  Tizen.Tv.App.CoBA.Aodview.NUI
             try {
                 text = Resources.ResourceManager.GetString(resIdString, CultureInfo.CurrentCulture);
                 FSLogger.Debug("  "+ resIdString + " : " + text);
-            } catch (System.Exception e){
+            } catch (global::System.Exception e){
                 FSLogger.Exception(e);
             }
             return text;
@@ -156,38 +156,11 @@ namespace  Tizen.Tv.App.CoBA.Aodview.NUI
                 dllCultures.Add(lang);
 
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 FSLogger.Error(e);
             }
         }
 
-    }
-
-    static class Globals
-    {
-        public static readonly string PACKAGE_ID = "com.quavilor.tv.coba.aodview";
-        /// <summary>
-        /// Looks up the package root once and caches it; if the package is not found the root stays
-        /// null and the lookup is repeated on the next read.
-        /// </summary>
-        public static string BASE_PATH {
-            get {
-                if( basePath == null) {
-                    var package = PackageManager.GetPackage(PACKAGE_ID);
-                    basePath = package?.RootPath;
-                    FSLogger.Debug("["+PACKAGE_ID+"] Base Path : [" + basePath + "]");
-                }
-                return basePath; }
-        }
-
-        private static string basePath = null;
-        /// <summary>
-        /// Static initializers run in textual order, so basePath must stay declared above this
-        /// line; moved below it, its null initializer would run after BASE_PATH cached the root and
-        /// wipe it.
-        /// </summary>
-        public static readonly string SHARED_LIB_PATH = BASE_PATH + "/shared/res/";
-        public static readonly string TEXT_RESOURCE_LOCAL_DLL = "AodTextResource.resources.dll";
     }
 }

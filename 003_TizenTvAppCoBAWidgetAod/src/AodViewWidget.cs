@@ -206,8 +206,8 @@ namespace Tizen.Tv.App.CoBA.Widget.Aod
             FSLogger.Debug(string.Format("Create NotiPopup timeout: {0}", NOTI_POPUP_TIMEOUT_SEC));
             noti = new Notification
             {
-                Title = Text(TextType.BUILTIN_RECEIVE_GUIDE),
-                Content = Text(TextType.BUILTIN_BUILTIN_ASK),
+                Title = Text(TextType.NotiTitle),
+                Content = Text(TextType.NotiContent1Minute),
                 Count = (int)NOTI_POPUP_TIMEOUT_SEC
             };
 
@@ -231,7 +231,7 @@ namespace Tizen.Tv.App.CoBA.Widget.Aod
             Notification.ButtonAction button01 = new Notification.ButtonAction
             {
                 Index = ButtonIndex.First,
-                Text = Text(TextType.NO),
+                Text = Text(TextType.NotiButtonNo),
                 Action = btn01AppCtrl
             };
 
@@ -244,7 +244,7 @@ namespace Tizen.Tv.App.CoBA.Widget.Aod
             Notification.ButtonAction button02 = new Notification.ButtonAction
             {
                 Index = ButtonIndex.Second,
-                Text = Text(TextType.YES),
+                Text = Text(TextType.NotiButtonYes),
                 Action = btn02AppCtrl
             };
 

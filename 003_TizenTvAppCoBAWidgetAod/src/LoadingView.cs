@@ -194,7 +194,7 @@ namespace Tizen.Tv.App.CoBA.Widget.Aod
                 PivotPoint = PivotPoint.Center,
                 Position2D = new Position2D(0, 0)
             };
-            bgImage.SetImage(ImagePath(ImageType.FM_AOD_CH_BG));
+            bgImage.SetImage(ImagePath(ImageType.Background));
             // Starts fully transparent, so nothing is visible until the enter fade plays.
             bgImage.Opacity = 0.0f;
             rootView.Add(bgImage);
@@ -214,7 +214,7 @@ namespace Tizen.Tv.App.CoBA.Widget.Aod
                 PivotPoint = PivotPoint.Center,
                 Position2D = new Position2D(40, 350)
             };
-            contentContainer.SetImage(ImagePath(ImageType.FM_AOD_CH_BOX));
+            contentContainer.SetImage(ImagePath(ImageType.LoadingBg));
             contentContainer.Opacity = 0.0f;
             bgImage.Add(contentContainer);
         }
@@ -242,7 +242,7 @@ namespace Tizen.Tv.App.CoBA.Widget.Aod
             // for example path + "00.png" through path + "44.png".
             loadingAnimation.ImageArray = new string[LOADING_SEQ_NUM];
 
-            string path = ImagePath(ImageType.FM_AOD_CH_LOADING);
+            string path = ImagePath(ImageType.PrefixLoading);
             for (int i = 0; i < LOADING_SEQ_NUM; i++)
             {
                 loadingAnimation.ImageArray[i] = path + i.ToString("D2") + ".png";
@@ -283,7 +283,7 @@ namespace Tizen.Tv.App.CoBA.Widget.Aod
             titleText.ShadowOffset = new Vector2(0, 1.0f);
             titleText.VerticalAlignment = VerticalAlignment.Center;
             titleText.HorizontalAlignment = HorizontalAlignment.Center;
-            titleText.Text = Text(TextType.FM_AOD_TITLE);
+            titleText.Text = Text(TextType.UpdateContentTitle);
             contentContainer.Add(titleText);
             // The subtitle is placed 4 px below the title's measured height for width 720. For
             // example, a 90 px title puts the subtitle at y = 549 + 90 + 4 = 643.
@@ -307,7 +307,7 @@ namespace Tizen.Tv.App.CoBA.Widget.Aod
             subtitleText.ShadowOffset = new Vector2(0, 1.0f);
             subtitleText.VerticalAlignment = VerticalAlignment.Center;
             subtitleText.HorizontalAlignment = HorizontalAlignment.Center;
-            subtitleText.Text = Text(TextType.FM_AOD_DETAIL);
+            subtitleText.Text = Text(TextType.UpdateContentDescription);
             contentContainer.Add(subtitleText);
         }
 

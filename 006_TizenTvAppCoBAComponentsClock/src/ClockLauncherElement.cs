@@ -16,7 +16,7 @@ namespace Tizen.Tv.App.CoBA.Components.Clock
 
         public override void Update()
         {
-            UIJson = ResourceClock.Data();
+            UIJson = ResourceClock.Data(ResourceClock.UIType.Launcher);
             // Assumes ResourceClock.Data() returns a JSON object; a non-object string makes
             // JObject.Parse throw here.
             JObject uiData = JObject.Parse(UIJson);

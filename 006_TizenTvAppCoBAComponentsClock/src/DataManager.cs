@@ -1,9 +1,9 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using System.Linq;
 namespace Tizen.Tv.App.CoBA.Components.Clock
 {
-    using System;
-    using System.IO;
-    using System.Collections.Generic;
-    using System.Linq;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
     using Tizen.TV.Service.CoBA.Common;

@@ -55,8 +55,8 @@ namespace Tizen.Tv.App.CoBA.Components.Clock
             /// </summary>
             public sealed class Extention
             {
-                public System.Collections.Generic.List<string> extensionList;
-                public System.Collections.Generic.Dictionary<string, string> extensionCreateParam;
+                public global::System.Collections.Generic.List<string> extensionList;
+                public global::System.Collections.Generic.Dictionary<string, string> extensionCreateParam;
             }
         }
 
@@ -161,9 +161,9 @@ namespace Tizen.Tv.App.CoBA.Components.Clock
             // create parameters, so the two must stay in step.
             string componentId = Component.ComponentID("VIVClock", instanceId);
             FSLogger.Debug("component id: " + componentId);
-            data.extension.extensionList = new System.Collections.Generic.List<string>();
+            data.extension.extensionList = new global::System.Collections.Generic.List<string>();
             data.extension.extensionList.Add(componentId);
-            data.extension.extensionCreateParam = new System.Collections.Generic.Dictionary<string, string>();
+            data.extension.extensionCreateParam = new global::System.Collections.Generic.Dictionary<string, string>();
 
             var dict = data.extension.extensionCreateParam;
             
@@ -201,7 +201,7 @@ namespace Tizen.Tv.App.CoBA.Components.Clock
         public static class ResourceHelper
         {
             private static readonly string TEXT_RESOURCE_LOCAL_DLL = "TextResourceClock.resources.dll";
-            private static System.Collections.Generic.List<string> dllCultures = new System.Collections.Generic.List<string>();
+            private static global::System.Collections.Generic.List<string> dllCultures = new global::System.Collections.Generic.List<string>();
 
             public static readonly string PACKAGE_ID = "com.quavilor.tv.coba.clock";
 
@@ -247,10 +247,10 @@ namespace Tizen.Tv.App.CoBA.Components.Clock
                 string str = null;
                 try
                 {
-                    str = global::Tizen.Tv.App.CoBA.Text.Clock.Resources.ResourceManager.GetString(propertyName, System.Globalization.CultureInfo.CurrentCulture);
+                    str = global::Tizen.Tv.App.CoBA.Text.Clock.Resources.ResourceManager.GetString(propertyName, global::System.Globalization.CultureInfo.CurrentCulture);
                     FSLogger.Debug("  " + propertyName + " : " + str);
                 }
-                catch (System.Exception e)
+                catch (global::System.Exception e)
                 {
                     FSLogger.Exception(e);
                 }
@@ -279,12 +279,12 @@ namespace Tizen.Tv.App.CoBA.Components.Clock
                     // named after the converted culture.
                     var path = BASE_PATH + "/" + cultureInfo + "/";
                     FSLogger.Debug("Load dll path : " + path);
-                    System.Runtime.Loader.AssemblyLoadContext.Default.LoadFromAssemblyPath(path + TEXT_RESOURCE_LOCAL_DLL);
+                    global::System.Runtime.Loader.AssemblyLoadContext.Default.LoadFromAssemblyPath(path + TEXT_RESOURCE_LOCAL_DLL);
                     // Adding only after a successful load keeps dllCultures to the cultures whose
                     // assembly is actually in the default context.
                     dllCultures.Add(cultureInfo);
                 }
-                catch (System.Exception e)
+                catch (global::System.Exception e)
                 {
                     FSLogger.Error(e);
                 }

@@ -37,6 +37,8 @@ namespace Tizen.TV.NUI
             AfterShow,
             BeforeHide,
             AfterHide,
+            /// <summary>The item's view came into the screen (as AfterShow).</summary>
+            Visible = AfterShow,
         }
 
         /// <summary>Raised when the data changes, for the view to follow.</summary>
@@ -134,6 +136,18 @@ namespace Tizen.TV.NUI
         /// <summary>Moves the group's item data from one index to another (the user moves an item).</summary>
         public virtual void SwapGroupData(int groupIndex, int fromItemIndex, int toItemIndex)
         {
+        }
+
+        /// <summary>The data of the item, or null where the bridge keeps none.</summary>
+        public virtual object GetData(int itemIndex, int groupIndex)
+        {
+            return null;
+        }
+
+        /// <summary>Tells the view what changed in the data (the indices as DataChangeEventArgs.param holds them).</summary>
+        protected void NotifyDataChange(DataChangeEventType type, int param0 = 0, int param1 = 0, int param2 = 0, int param3 = 0)
+        {
+            DataChangeEvent?.Invoke(this, new DataChangeEventArgs { ChangeType = type, param = new[] { param0, param1, param2, param3 } });
         }
 
         /// <summary>Whether the moving arrows show on either side of the item being moved: where it can still move.</summary>

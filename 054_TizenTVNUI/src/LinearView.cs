@@ -27,6 +27,10 @@ namespace Tizen.TV.NUI
             Moving,
             /// <summary>The focused item is selected.</summary>
             Select,
+            /// <summary>Names that callers use for the states above.</summary>
+            Default = Normal,
+            Accelerator = Focused,
+            Expanded = Select,
         }
 
         /// <summary>What a list event (LinearViewEvent) tells; ListEventArgs.param holds the indices.</summary>

@@ -69,6 +69,21 @@ namespace Tizen.TV.Service.CoBA.Core
             }
         }
 
+        /// <summary>
+        /// How a program's own component is created. Either way it is registered as AddComponent's default
+        /// version, above the built-in components (version 0) that it takes the place of.
+        /// </summary>
+        public enum CREATE_TYPE
+        {
+            SINGLETON = 1,
+            INDEPENDENT = 1,
+        }
+
+        public bool AddComponent(string id, DelegateFork callback, CREATE_TYPE createType)
+        {
+            return AddComponent(id, callback, (int)createType);
+        }
+
         public bool AvailableClassID(string id)
         {
             lock (this)

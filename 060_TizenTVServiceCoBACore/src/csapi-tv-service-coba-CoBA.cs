@@ -148,9 +148,9 @@ namespace Tizen.TV.Service.CoBA.Core
                 case CompEventType.Begin:
                     Element element = obj as Element;
                     // Begin is treated as the start of focus. The focused element's parent is
-                    // remembered as the last focused component before listeners run. obj must be
-                    // an Element here, or the parent access throws.
-                    lastFocusedComponent = element.Parent as Component;
+                    // remembered as the last focused component before listeners run. A focus that
+                    // names no Element (the portrait view's launcher/preview ids) leaves none.
+                    lastFocusedComponent = element?.Parent as Component;
                     FSLogger.Debug("Last Focused Component : " + lastFocusedComponent?.ID);
                     break;
                 default:

@@ -59,6 +59,9 @@ namespace Tizen.NUI
         public static implicit operator Position2D(Vector2 v) => v == null ? null : new Position2D((int)v.X, (int)v.Y);
         public static implicit operator Position2D(Position p) => p == null ? null : new Position2D((int)p.X, (int)p.Y);
 
+        /// <summary>A plain value holds nothing to release.</summary>
+        public void Dispose() { }
+
         public override string ToString() => "(" + X + ", " + Y + ")";
     }
 

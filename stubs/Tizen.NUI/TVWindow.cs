@@ -10,6 +10,8 @@ namespace Tizen.NUI
     {
         TopPosition = 1 << 0,
         TopmostPosition = 1 << 1,
+        Private = 1 << 2,
+        TOP_POSITION_GRAB = TopPosition,
     }
 
     public static class TVWindow
@@ -36,6 +38,16 @@ namespace Tizen.NUI
             window.GrabKey(keyName);
             return true;
         }
+
+        public static void UnGrabAllKey(Window window, TVKeyGrabModes mode) => window?.UnGrabAllKeys();
+
+        /// <summary>The window stops getting keys until ReceiveKeyEvent.</summary>
+        public static void IgnoreKeyEvent(Window window) => window.ReceivesKeys = false;
+
+        public static void ReceiveKeyEvent(Window window) => window.ReceivesKeys = true;
+
+        /// <summary>The window's resource id at the window manager: its native handle's number.</summary>
+        public static int GetResourceID(Window window) => (int)GetWindowHandle(window);
 
         public static bool UnGrabKey(Window window, string keyName, TVKeyGrabModes mode)
         {

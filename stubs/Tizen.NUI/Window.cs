@@ -127,8 +127,17 @@ namespace Tizen.NUI
             }
         }
 
-        public void Show() => Visible = true;
-        public void Hide() => Visible = false;
+        public void Show()
+        {
+            Visible = true;
+            SetFocused(true);
+        }
+
+        public void Hide()
+        {
+            Visible = false;
+            SetFocused(false);
+        }
         public bool IsVisible() => Visible;
 
         /// <summary>The screen's orientations, in degrees of rotation.</summary>
@@ -145,9 +154,27 @@ namespace Tizen.NUI
 
         public void SetPreferredOrientation(WindowOrientation orientation) => PreferredOrientation = orientation;
 
-        public void Raise() { }
-        public void Lower() { }
-        public void Activate() { }
+        public void Raise() => SetFocused(Visible);
+        public void Lower() => SetFocused(false);
+        public void Activate() => Show();
+
+        public class FocusChangedEventArgs : EventArgs
+        {
+            public bool FocusGained { get; set; }
+        }
+
+        /// <summary>The window has the input focus while it is shown on top: Show, Raise and Activate give it,
+        /// Hide and Lower take it; each change is raised on the main loop, as the window manager's event.</summary>
+        public event EventHandler<FocusChangedEventArgs> FocusChanged;
+        private bool focused;
+
+        private void SetFocused(bool gained)
+        {
+            if (focused == gained)
+                return;
+            focused = gained;
+            Tizen.Applications.AppHost.Post(() => FocusChanged?.Invoke(this, new FocusChangedEventArgs { FocusGained = gained }));
+        }
 
         // ---- layers ----
         public Layer GetDefaultLayer() => layers.FirstOrDefault(l => l.Name == "DefaultLayer") ?? layers.FirstOrDefault();
@@ -202,7 +229,7 @@ namespace Tizen.NUI
         /// </summary>
         public void FeedKey(Key keyEvent)
         {
-            if (keyEvent == null)
+            if (keyEvent == null || !ReceivesKeys)
                 return;
             bool consumed = false;
             for (View view = FocusManager.Instance.GetCurrentFocusView(); view != null && !consumed; view = view.Parent)
@@ -214,9 +241,16 @@ namespace Tizen.NUI
                 FocusManager.Instance.MoveFocusByKey(keyEvent.KeyPressedName);
         }
 
+        /// <summary>Nothing is drawn here: a frame rendered at once is a frame not rendered.</summary>
+        public void RenderOnce() { }
+
+        /// <summary>Whether keys reach the window (TVWindow.IgnoreKeyEvent / ReceiveKeyEvent).</summary>
+        internal bool ReceivesKeys { get; set; } = true;
+
         internal void GrabKey(string keyName) => grabbedKeys.Add(keyName);
         internal bool UnGrabKey(string keyName) => grabbedKeys.Remove(keyName);
         internal bool IsKeyGrabbed(string keyName) => grabbedKeys.Contains(keyName);
+        internal void UnGrabAllKeys() => grabbedKeys.Clear();
 
         // ---- the view tree as text (the app host's "dump" command) ----
         /// <summary>One line a view, indented by depth: type, Name, position, size, visibility, and its text or image.</summary>

@@ -37,7 +37,7 @@ namespace Tizen.Tv.App.CoBA.Aodview.Library
         this.sourceFilePath = frames[2].GetFileName();
         this.memberName = frames[2].GetMethod().ReflectedType.Name + "." + frames[2].GetMethod().Name;
         this.sourceLineNumber = frames[2].GetFileLineNumber();
-      } catch (System.Exception e) {
+      } catch (global::System.Exception e) {
         this.memberName = memberName;
         this.sourceFilePath = sourceFilePath;
         this.sourceLineNumber = sourceLineNumber;
@@ -121,7 +121,7 @@ namespace Tizen.Tv.App.CoBA.Aodview.Library
     {
       if (sync) {
         if (!exist) {
-          System.Exception e = new System.Exception("Timer instance is invalid");
+          global::System.Exception e = new global::System.Exception("Timer instance is invalid");
           FSLogger.Exception(e);
         }
         timer.Stop();

@@ -5,7 +5,6 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.NUI;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.CoBA.GUI;
 
 namespace Tizen.Tv.App.CoBA.Aodview.NUI
 {

@@ -4,7 +4,6 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.NUI;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.Tv.App.CoBA.Aodview.Common;
 using Tizen.Tv.App.CoBA.Aodview.UIComponent;
 using Newtonsoft.Json.Linq;
 using Tizen.TV.Service.CoBA.BPI;

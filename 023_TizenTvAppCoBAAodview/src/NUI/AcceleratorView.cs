@@ -2,13 +2,8 @@ using System;
 using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.TV.NUI.GUIComponents;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.HomeScreen.Launcher.Component;
-using Tizen.TV.Service.HomeScreen.Model.DTO;
-using Tizen.TV.Service.HomeScreen.Model.Info;
 using Tizen.Tv.App.CoBA.Aodview.UIComponent;
-using Tizen.Uix.Accelerator;
 
 namespace Tizen.Tv.App.CoBA.Aodview.NUI
 {
@@ -38,8 +33,8 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
             // Tile views are pooled per accelerator type. A view that is reused is shown again,
             // and a view that leaves the pool is disposed.
             viewRecycler = new Recycler<AcceleratorBridge.AcceleratorType, TileView>(
-                recyclePoolSize: 20,
-                warmupCount: 5);
+                maxTotal: 20,
+                maxByKey: 5);
             viewRecycler.DestroyValue += (type, view) => view.DisposeItem();
             viewRecycler.ResetValue += (view) => view.Show();
         }

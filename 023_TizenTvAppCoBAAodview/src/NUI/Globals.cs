@@ -3,7 +3,7 @@ using Tizen.NUI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.Applications;
 using Tizen.TV.NUI;
-using Tizen.TV.NUI.LinearBridge;
+using static Tizen.TV.NUI.LinearBridge;
 using Tizen.TV.Service.VIV;
 
 namespace Tizen.Tv.App.CoBA.Aodview.NUI
@@ -34,6 +34,7 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
         public static readonly string SHARED_LIB_PATH = BASE_PATH + "/shared/res/";
         public static readonly string RESOURCE_LOGIC_DLL = "AodResourceGUI.dll";
         public static readonly string TEXT_RESOURCE_DLL = "AodTextResource.dll";
+        public static readonly string TEXT_RESOURCE_LOCAL_DLL = "AodTextResource.resources.dll";
         public static readonly string UPDATE_TILE_CHANGED = "update_tile_changed";
 
         public static readonly string VCONF_ACCESSIBILITY_HIGHCONTRAST = "db/menu/system/accessibility/highcontrast";

@@ -54,7 +54,7 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
             {
                 if (keyValue.Value == null)
                 {
-                    throw new System.Exception("Current tile list is unexpectedly null!\n" +
+                    throw new global::System.Exception("Current tile list is unexpectedly null!\n" +
                         $"Currnt URL = {keyValue.Key ?? "Key is null"}\n" +
                         $"All URL:\n{GetErrorInfo()}");
                 }

@@ -176,9 +176,9 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
             FSLogger.Debug($"e.Key.State: {e.Key.State}");
             if (e.Key.State != Key.StateType.Down) return;
             FSLogger.Debug($"KeyEvent: {e.Key.KeyPressedName}, Orientation: {displayRotator.Orientation}");
-            // Key handling stops unless the display is in Orientation0. A rotated screen never
+            // Key handling stops unless the display is in portrait (orientation 0). A rotated screen never
             // shows the notice.
-            if (displayRotator.Orientation != DisplayOrientation.Orientation0) return;
+            if (displayRotator.Orientation != DisplayRotatorOrientation.Portrait) return;
 
             FSLogger.Debug($"WindowFocused: {Singleton.Resolve<ViewController>()?.IsWindowFocused()}");
             FSLogger.Debug($"Aod Shown: {Singleton.Resolve<ViewController>()?.IsShown()}");
@@ -202,7 +202,7 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
                     case "XF86PlayBack":
                     case "XF86SysMenu":
                     case "XF86PictureMode":
-                        ShowSysPopupToast(ResourceAod.Text(ResourceAod.TextType.Watch));
+                        ShowSysPopupToast(ResourceAod.Text(ResourceAod.TextType.ModeNotSupported));
                         break;
                 }
             }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.NUI;
-using Tizen.TV.NUI.LinearBridge;
+using static Tizen.TV.NUI.LinearBridge;
 using Tizen.TV.Service.CoBA.Common;
 
 namespace Tizen.Tv.App.CoBA.Aodview.NUI

@@ -27,7 +27,7 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
 		{
 		}
 
-		protected override (List<TileViewModel> groups, List<List<TileViewModel>> items) GenerateGroupsAndItems()
+		protected override (List<TileViewModel>, List<List<TileViewModel>>) GenerateGroupsAndItems()
 		{
 			var (groups, items) = base.GenerateGroupsAndItems();
 			FSLogger.Debug("original:" + items.Describe());

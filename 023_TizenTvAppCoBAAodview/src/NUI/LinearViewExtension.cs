@@ -50,7 +50,7 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
 
             // Get item width and position here
             View scrollArea = typeof(LinearView).GetTypeInfo().GetField("scrollArea", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(linearView) as View;
-            if (scrollArea == null) FSLogger.Exception(new System.Exception("ScrollArea should be not null, please check for changes in NUI"));
+            if (scrollArea == null) FSLogger.Exception(new global::System.Exception("ScrollArea should be not null, please check for changes in NUI"));
 
             // Use below logic for finding if an item is on screen
             var itemPos = item.GetRelativePosition(linearView);

@@ -497,6 +497,7 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
 		{
 			///Model to ViewModel
 			ModelDataChanged,
+			ModelDiffFinished,
 			///ViewModel to View
 			ViewModelInsertItem,
 			ViewModelUpdateItem,

@@ -39,17 +39,17 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
             switch (mode)
             {
                 case Mode.FirstPlay:
-                    tts = ResourceAod.Text(ResourceAod.TextType.CoBA) + ", ";
+                    tts = ResourceAod.Text(ResourceAod.TextType.Title) + ", ";
                     Singleton.Resolve<ViewController>().GetGroupPosition(tile, out int currentGroupPos, out int totalGroupNum);
                     // A group count is only announced when there is more than one group; a single
                     // group gets the first-line text instead.
                     if (totalGroupNum > 1)
                     {
-                        tts += string.Format(ResourceAod.Text(ResourceAod.TextType.TTSgroupFormat), totalGroupNum) + ", ";
+                        tts += string.Format(ResourceAod.Text(ResourceAod.TextType.MixItems), totalGroupNum) + ", ";
                     }
                     else
                     {
-                        tts += ResourceAod.Text(ResourceAod.TextType.TTSfirstLine) + ", ";
+                        tts += ResourceAod.Text(ResourceAod.TextType.OneItem) + ", ";
                     }
 
                     // Blank or missing titles are skipped, so no empty ", " segments are spoken.

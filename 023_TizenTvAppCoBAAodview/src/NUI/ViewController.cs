@@ -19,9 +19,6 @@ using ToastPopup = Tizen.TV.Service.CoBA.BPI.ToastPopup;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.Tv.App.CoBA.Aodview.UIComponent;
 using Logger = Tizen.TV.Service.CoBA.Common.FSLogger;
-using Tizen.TV.Service.Util;
-using static AodviewApp;
-using Tizen.TV.NUI.GUIComponent;
 
 namespace Tizen.Tv.App.CoBA.Aodview.NUI
 {

@@ -31,7 +31,7 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
             }
             FSLogger.Info($"WindowHider.Hide");
             // The reason must be set before parent.Hide, since OnHideFinished reads it afterwards.
-            parent.hideReason = byDownKey ? NUIApp.HideReason.Down : NUIApp.HideReason.SingleVideoRestriction;
+            parent.hideReason = byDownKey ? NUIApp.HideReason.ByDown : NUIApp.HideReason.BySelf;
             parent.Hide();
         }
 

@@ -5,7 +5,6 @@ using Tizen.TV.Service.CoBA.Common;
 using Tizen.NUI.UIComponents;
 using Tizen.NUI.BaseComponents;
 using Tizen.NUI.Binding;
-using Tizen.TV.NUI.GUIBuilder;
 using Tizen.Tv.App.CoBA.Aodview.NUI;
 
 namespace Tizen.Tv.App.CoBA.Aodview.UIComponent

@@ -2,7 +2,6 @@ using Tizen.NUI.BaseComponents;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.Tv.App.CoBA.Aodview.NUI;
 using Tizen.Tv.App.CoBA.Aodview.UIComponent.ImageControl;
-using Tizen.Tv.App.CoBA.Aodview.View.Zone;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.Tv.App.CoBA.Aodview.UIComponent;
 using Newtonsoft.Json.Linq;
@@ -11,7 +10,7 @@ using Tizen.TV.Service.VIV;
 using System.Collections.Generic;
 using Tizen.NUI;
 using Newtonsoft.Json;
-using static Tizen.TV.Service.CoBA.Common.RotateManager;
+using static Tizen.Tv.App.CoBA.Aodview.UIComponent.RotateManager;
 using Utility = Tizen.TV.NUI.Utility;
 
 namespace Tizen.Tv.App.CoBA.Aodview.UIComponent

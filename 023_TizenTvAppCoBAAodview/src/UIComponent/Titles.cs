@@ -33,9 +33,9 @@ namespace Tizen.Tv.App.CoBA.Aodview.UIComponent
             {
                 // Sideways moves and no move hide both labels even though their text was just
                 // updated; every other direction shows them.
-                case ViewController.FocusMoveDirection.RIGHT:
-                case ViewController.FocusMoveDirection.LEFT:
-                case ViewController.FocusMoveDirection.NONE:
+                case ViewController.FocusMoveDirection.Right:
+                case ViewController.FocusMoveDirection.Left:
+                case ViewController.FocusMoveDirection.None:
                     Hide();
                     break;
 

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
-using Model.Io;
 
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.TV.NUI.GUIComponents;
 using Tizen.NUI.Components;
 
 namespace Tizen.Tv.App.CoBA.Aodview.UIComponent

@@ -62,6 +62,13 @@ namespace Tizen.TV.Network.Curl
             firmcode = new StringBuilder(SoftwareVersion());
         }
 
+        /// <summary>The country header: the country the TV is set up for.</summary>
+        public static void GetCountyCode(out StringBuilder header, out StringBuilder value)
+        {
+            header = new StringBuilder("X-Country-Code");
+            value = new StringBuilder(Vconf("db/comss/countrycode"));
+        }
+
         /// <summary>The device unique id header.</summary>
         public static void GetDUIDValue(out StringBuilder header, out StringBuilder value)
         {

@@ -124,6 +124,25 @@ namespace Tizen.Applications
                 OnStarted();
             });
             OnTerminate();
+            EndProcessWithProgram();
+        }
+
+        /// <summary>
+        /// As the TV's launcher does, a program's process ends when its Main returns, whatever threads the
+        /// program left running. Only where the app runs on the process's main thread (a program, not a
+        /// test): the runtime marks that thread background once Main has returned.
+        /// </summary>
+        private static void EndProcessWithProgram()
+        {
+            var main = global::System.Threading.Thread.CurrentThread;
+            if (main.ManagedThreadId != 1)
+                return;
+            new global::System.Threading.Thread(() =>
+            {
+                while (main.IsAlive && !main.IsBackground)
+                    global::System.Threading.Thread.Sleep(100);
+                Environment.Exit(Environment.ExitCode);
+            }) { IsBackground = true }.Start();
         }
 
         internal virtual void OnStarted()

@@ -42,6 +42,8 @@ namespace Tizen.Applications.Notifications
         public bool IsOngoing { get; set; }
         public DateTime TimeStamp { get; set; }
         public bool IsVisible { get; set; } = true;
+        /// <summary>The number the notification shows.</summary>
+        public int Count { get; set; }
         public ProgressType Progress { get; set; }
 
         public sealed class ProgressType

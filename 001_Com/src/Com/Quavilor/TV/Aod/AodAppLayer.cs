@@ -1,8 +1,7 @@
 using System;
 
-using Tizen.TV.Log;
 using Tizen.TV.NUI;
-using Tizen.TV.NUI.Components;
+using Tizen.TV.NUI.Component;
 using Tizen.TV.Service.CoBA;
 using Tizen.TV.Service.CoBA.Common;
 
@@ -17,7 +16,6 @@ using Newtonsoft.Json.Linq;
 using Com.Quavilor.TV.Aod.Voice;
 using Tizen.Tv.App.Aod.Util;
 using Tizen.Tv.App.Aod;
-using AodTVServices;
 
 namespace Com.Quavilor.TV.Aod
 {
@@ -62,8 +60,8 @@ namespace Com.Quavilor.TV.Aod
             // Counts a launch as "by power on" only when the screen enters Screenoff from a state
             // other than Active or Screenoff. A move from Active to Screenoff does not set the
             // flag.
-            if(e.PrevState != PowerState.Active && e.PrevState != PowerState.Screenoff &&
-                e.CurState == PowerState.Screenoff)
+            if(e.PrevState != Tizen.TV.System.Manager.PowerState.Active && e.PrevState != Tizen.TV.System.Manager.PowerState.Screenoff &&
+                e.CurState == Tizen.TV.System.Manager.PowerState.Screenoff)
             {
                 Singleton<AodKPILogger>.GetInstance().SetLaunchedByPowerOn(true);
             }

@@ -7,7 +7,6 @@ using Tizen.TV.System.Manager;
 using System.Text;
 using Tizen.TV.System;
 using Newtonsoft.Json.Linq;
-using Tizen.Tv.App.Aod.BroadcastReceiver;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Core.Manager;

@@ -8,6 +8,7 @@ using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.VIV;
 using Tizen.TV.NUI;
+using DB = Tizen.TV.Service.CoBA.Common.DB;
 
 namespace Com.Quavilor.TV.Aod
 {

@@ -6,11 +6,7 @@ using Tizen.TV.Logger;
 using Tizen.TV.Network.Curl;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Tizen.TV.Service.CoBA.Core.Observer;
 using Tizen.TV.Application.Window;
-using EFL = Tizen.TV.Service.CoBA.BPI.EFL;
-using EOL = Tizen.TV.Service.CoBA.BPI.EOL;
-using CompAutoBluetooth;
 
 namespace Com.Quavilor.TV.Aod
 {

@@ -15,6 +15,9 @@ using Tizen.Applications;
 using Tizen.Tv.App.Aod.Manager;
 using Tizen.Tv.App.Aod.Util;
 using Window = Tizen.NUI.Window;
+using DB = Tizen.TV.Service.CoBA.Common.DB;
+using DirectoryInfo = System.IO.DirectoryInfo;
+using ToastPopup = Tizen.TV.Service.CoBA.BPI.ToastPopup;
 
 namespace Com.Quavilor.TV.Aod
 {

@@ -2,14 +2,12 @@ using System;
 using Tizen.Applications;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.Tv.App.Aod.Manager;
-using Tizen.Tv.App.Aod.Service;
 using Tizen.TV.System;
 using Tizen.TV.System.Manager;
 using Tizen.Tv.App.Aod.Util;
 using Tizen.NUI;
 using Tizen.TV.System.Framework;
 using Tizen.TV.Service.IoT.Server;
-using CompAutoBluetooth;
 
 namespace Com.Quavilor.TV.Aod
 {
@@ -69,9 +67,9 @@ namespace Com.Quavilor.TV.Aod
             FSLogger.Info(string.Format("Power State: {0}", powerManager?.PowerState()));
             if (powerManager?.PowerState() == FSPowerManager.State.DISPLAY_OFF)
             {
-                PowerState state = Deviced.DevicePowerGetState();
+                Tizen.TV.System.Manager.PowerState state = Deviced.DevicePowerGetState();
                 FSLogger.Info(string.Format("Double Check Devided state: {0}", state));
-                if (state == PowerState.S1)
+                if (state == Tizen.TV.System.Manager.PowerState.S1)
                 {
                     return true;
                 }

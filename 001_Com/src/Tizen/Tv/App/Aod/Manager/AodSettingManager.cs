@@ -10,6 +10,7 @@ using Tizen.TV.Service.CoBA.Core;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Com.Quavilor.TV.Aod;
+using ITimer = Tizen.TV.Service.CoBA.BPI.Library.ITimer;
 
 namespace Tizen.Tv.App.Aod.Manager
 {

@@ -5,9 +5,9 @@ using System.Threading;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.BPI.Library;
 using Tizen.TV.Service.CoBA.Core;
-using Tizen.TV.Service.CoBA.Core.CommonManager;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.IoT.Server;
+using ITimer = Tizen.TV.Service.CoBA.BPI.Library.ITimer;
 
 namespace Tizen.Tv.App.Aod.Manager
 {
@@ -77,7 +77,7 @@ namespace Tizen.Tv.App.Aod.Manager
                 FSLogger.Debug("Send: " + data);
                 this.channel.Send(data);
             }
-            catch (System.Exception exception)
+            catch (global::System.Exception exception)
             {
                 FSLogger.Error(exception);
             }
@@ -113,7 +113,7 @@ namespace Tizen.Tv.App.Aod.Manager
                     };
                     initialized = true;
                 }
-                catch (System.Exception exception)
+                catch (global::System.Exception exception)
                 {
                     FSLogger.Error(exception);
                     initialized = false;

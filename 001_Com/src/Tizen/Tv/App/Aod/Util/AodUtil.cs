@@ -8,6 +8,7 @@ using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.System.Manager;
 using Tizen.Applications;
 using Com.Quavilor.TV.Aod;
+using DirectoryInfo = System.IO.DirectoryInfo;
 
 namespace Tizen.Tv.App.Aod.Util
 {
@@ -126,7 +127,7 @@ namespace Tizen.Tv.App.Aod.Util
                     subDir.Delete(true);
                 }
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 FSLogger.Error("Can't delete file or directory. " + e.Message);
             }
