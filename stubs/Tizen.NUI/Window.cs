@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Tizen.NUI.BaseComponents;
+using Tizen.Applications;
 
 namespace Tizen.NUI
 {
@@ -130,7 +131,7 @@ namespace Tizen.NUI
         public void Show()
         {
             Visible = true;
-            SetFocused(true);
+            SetFocused(!lowered);
         }
 
         public void Hide()
@@ -139,6 +140,25 @@ namespace Tizen.NUI
             SetFocused(false);
         }
         public bool IsVisible() => Visible;
+
+        // ---- the window manager's input focus: a shown window has it, a hidden or lowered one loses it ----
+        public class FocusChangedEventArgs : EventArgs
+        {
+            public bool FocusGained { get; set; }
+        }
+
+        public event EventHandler<FocusChangedEventArgs> FocusChanged;
+        private bool focused;
+        /// <summary>Lower puts the window under the others (shown or not) until Raise or Activate.</summary>
+        private bool lowered;
+
+        private void SetFocused(bool gained)
+        {
+            if (focused == gained)
+                return;
+            focused = gained;
+            AppHost.Post(() => FocusChanged?.Invoke(this, new FocusChangedEventArgs { FocusGained = gained }));
+        }
 
         /// <summary>The screen's orientations, in degrees of rotation.</summary>
         public enum WindowOrientation
@@ -154,26 +174,24 @@ namespace Tizen.NUI
 
         public void SetPreferredOrientation(WindowOrientation orientation) => PreferredOrientation = orientation;
 
-        public void Raise() => SetFocused(Visible);
-        public void Lower() => SetFocused(false);
-        public void Activate() => Show();
-
-        public class FocusChangedEventArgs : EventArgs
+        public void Raise()
         {
-            public bool FocusGained { get; set; }
+            lowered = false;
+            if (Visible)
+                SetFocused(true);
         }
 
-        /// <summary>The window has the input focus while it is shown on top: Show, Raise and Activate give it,
-        /// Hide and Lower take it; each change is raised on the main loop, as the window manager's event.</summary>
-        public event EventHandler<FocusChangedEventArgs> FocusChanged;
-        private bool focused;
-
-        private void SetFocused(bool gained)
+        public void Lower()
         {
-            if (focused == gained)
-                return;
-            focused = gained;
-            Tizen.Applications.AppHost.Post(() => FocusChanged?.Invoke(this, new FocusChangedEventArgs { FocusGained = gained }));
+            lowered = true;
+            SetFocused(false);
+        }
+
+        /// <summary>Shows the window on top of the others.</summary>
+        public void Activate()
+        {
+            lowered = false;
+            Show();
         }
 
         // ---- layers ----
@@ -253,9 +271,11 @@ namespace Tizen.NUI
         internal void UnGrabAllKeys() => grabbedKeys.Clear();
 
         // ---- the view tree as text (the app host's "dump" command) ----
-        /// <summary>One line a view, indented by depth: type, Name, position, size, visibility, and its text or image.</summary>
+        /// <summary>The window (shown or hidden, and "focused" while it is on top with the input focus), then one
+        /// line a view, indented by depth: type, Name, position, size, visibility, and its text or image.</summary>
         internal IEnumerable<string> DumpTree()
         {
+            yield return "Window '" + Name + "' " + (Visible ? "shown" : "hidden") + (focused ? " focused" : "");
             foreach (var layer in layers)
             {
                 yield return "Layer '" + layer.Name + "'";

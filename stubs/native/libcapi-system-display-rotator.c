@@ -2,11 +2,14 @@
 /* Stand-in for the display rotator, which turns the TV's screen between landscape and portrait.
    The screen's orientation is kept in <TvRoot>/device/display-rotator/state ("orientation=N"; 0
    portrait, 1 landscape, 2 portrait reversed, 3 landscape reversed). Setting another orientation
-   turns the screen at once, and this process's listeners are told twice: a rotation running
-   (clockwise towards landscape, counterclockwise towards portrait; orientation -1), then stopped
-   at the new orientation. */
+   turns the screen at once, and the listeners are told twice: a rotation running (clockwise
+   towards landscape, counterclockwise towards portrait; orientation -1), then stopped at the new
+   orientation. Those of this process at once, those of other processes from a watcher thread
+   (inotify on the state's folder), started with the first listener. */
 #include "tvstub.h"
 #include <pthread.h>
+#include <sys/inotify.h>
+#include <unistd.h>
 
 #define DISPLAY_ROTATOR_ERROR_NONE 0
 #define DISPLAY_ROTATOR_ERROR_OPERATION_FAILED -1
@@ -33,6 +36,9 @@ static struct {
     void *data;
 } listeners[MAX_LISTENERS];
 static int nlisteners;
+/* The orientation this process last told its listeners of (-2: none yet). */
+static int known = -2;
+static int watching;
 
 /* The screen's angle in degrees, turning clockwise from landscape. */
 static const float angles[] = {90.0f, 0.0f, 270.0f, 180.0f};
@@ -76,6 +82,37 @@ static void report(display_rotator_status_t *status)
         copy[i].cb(status, copy[i].data);
 }
 
+static void report_rotation(int from, int orientation)
+{
+    display_rotator_status_t running = {
+        orientation % 2 ? STATUS_RUNNING_CLOCKWISE : STATUS_RUNNING_COUNTERCLOCKWISE,
+        ORIENTATION_INVALID,
+        from >= 0 && from <= ORIENTATION_LAST ? angles[from] : 0.0f,
+    };
+    report(&running);
+    display_rotator_status_t stopped = {STATUS_STOPPED, orientation, angles[orientation]};
+    report(&stopped);
+}
+
+/* Another process turned the screen: the state file changed to an orientation not told yet. */
+static void *watch(void *folder)
+{
+    int fd = inotify_init1(IN_CLOEXEC);
+    if (fd < 0 || inotify_add_watch(fd, folder, IN_CLOSE_WRITE | IN_MOVED_TO) < 0)
+        return NULL;
+    char buf[4096] __attribute__((aligned(__alignof__(struct inotify_event))));
+    while (read(fd, buf, sizeof buf) > 0) {
+        int orientation = load_orientation();
+        pthread_mutex_lock(&lock);
+        int from = known;
+        known = orientation;
+        pthread_mutex_unlock(&lock);
+        if (from != orientation && orientation >= 0 && orientation <= ORIENTATION_LAST)
+            report_rotation(from, orientation);
+    }
+    return NULL;
+}
+
 int display_rotator_set_orientation(int orientation)
 {
     char path[4096];
@@ -85,6 +122,9 @@ int display_rotator_set_orientation(int orientation)
     if (from == orientation)
         return DISPLAY_ROTATOR_ERROR_NONE;
 
+    pthread_mutex_lock(&lock);
+    known = orientation;
+    pthread_mutex_unlock(&lock);
     display_rotator_status_t running = {
         orientation % 2 ? STATUS_RUNNING_CLOCKWISE : STATUS_RUNNING_COUNTERCLOCKWISE,
         ORIENTATION_INVALID,
@@ -117,7 +157,20 @@ int display_rotator_add_cb(display_rotator_cb cb, void *data)
         listeners[nlisteners].data = data;
         nlisteners++;
     }
+    int start = ret == DISPLAY_ROTATOR_ERROR_NONE && !watching;
+    if (start) {
+        watching = 1;
+        known = load_orientation();
+    }
     pthread_mutex_unlock(&lock);
+    if (start) {
+        static char folder[4096];
+        tv_path(folder, sizeof folder, "device/display-rotator/");
+        tv_mkdirs(folder);
+        pthread_t th;
+        if (pthread_create(&th, NULL, watch, folder) == 0)
+            pthread_detach(th);
+    }
     return ret;
 }
 

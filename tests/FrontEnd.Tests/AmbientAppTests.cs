@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading;
+using Tizen.Applications;
 using Tizen.TV.System;
+using Tizen.TV.System.DisplayRotator;
 using Xunit;
 
 namespace FrontEnd.Tests
@@ -21,10 +25,34 @@ namespace FrontEnd.Tests
         /// The program as a newly installed app starts it: no status JSON of an earlier run (whose last focus
         /// would be put back; the device's status key is shared with other tests).
         /// </summary>
-        private static ProgramRun StartFresh()
+        private static ProgramRun StartFresh(DisplayRotatorOrientation orientation = DisplayRotatorOrientation.Landscape)
         {
             Vconf.SetString("db/portland/status", "");
+            Rotate(orientation);
             return new ProgramRun(AppId, Program);
+        }
+
+        /// <summary>The TV's stand turns the screen (the rotator tells every program that listens).</summary>
+        private static void Rotate(DisplayRotatorOrientation orientation) => new DisplayRotator().Orientation = orientation;
+
+        /// <summary>The window manager shows (1) or hides (0) a dim window over the screen.</summary>
+        [DllImport("libscreen-controller.so", EntryPoint = "screen_controller_set_status")]
+        private static extern int SetDimWindow(int kind, int status);
+
+        /// <summary>The screen manager's ambient screen state (0 none, 1 full power), once it is the one expected.</summary>
+        private static void ExpectAmbientState(int expected, int timeoutMs = 15000)
+        {
+            string state = Path.Combine(AppHost.DeviceRoot, "screen-manager", "state");
+            var until = DateTime.UtcNow.AddMilliseconds(timeoutMs);
+            string line = null;
+            while (DateTime.UtcNow < until)
+            {
+                line = File.ReadAllLines(state).FirstOrDefault(l => l.StartsWith("ambient_screen_state="));
+                if (line == "ambient_screen_state=" + expected)
+                    return;
+                Thread.Sleep(200);
+            }
+            throw new Xunit.Sdk.XunitException("ambient screen state: " + line + ", expected " + expected);
         }
 
         /// <summary>The window's view tree, once it holds the line that shows the screen is built.</summary>
@@ -37,6 +65,8 @@ namespace FrontEnd.Tests
                 var lines = new List<string>();
                 while (run.TryReadLine(out var line, 1000))
                     lines.Add(line);
+                // The last tree printed (each starts with its window's line; an earlier dump may come late).
+                lines = lines.Skip(lines.FindLastIndex(l => l.StartsWith("Window '"))).ToList();
                 if (lines.Any(l => l.Contains(shown)))
                     return lines;
                 run.Send("wait 500");
@@ -60,6 +90,49 @@ namespace FrontEnd.Tests
                 Assert.True(launcher > 0, "no launcher list");
                 Assert.Equal(2, tree.Skip(launcher).Count(line => line.Contains("DummyView")));
                 Assert.True(File.GetLastWriteTime("/run/user/5001/.aod_ready") >= started, "the ready mark was not written");
+            }
+        }
+
+        [Fact]
+        public void LaunchModesShowAndLowerTheWindowAndPauseTurnsTheAmbientScreenOff()
+        {
+            using (var run = StartFresh())
+            {
+                Assert.Equal("Window '' shown focused", DumpWhen(run, "text=\"Clock Layer\"")[0]);
+
+                // Lowered under the landscape app that comes to the front, and shown on top again.
+                run.Send("appcontrol http://tizen.org/appcontrol/operation/default mode=lower type=on_landscape");
+                Assert.Equal("Window '' shown", DumpWhen(run, "Window ''")[0]);
+                run.Send("appcontrol http://tizen.org/appcontrol/operation/default mode=activate");
+                Assert.Equal("Window '' shown focused", DumpWhen(run, "Window ''")[0]);
+
+                // In portrait the focused window turns the ambient screen on; leaving the front turns it off.
+                Rotate(DisplayRotatorOrientation.Portrait);
+                ExpectAmbientState(1);
+                run.Send("pause");
+                ExpectAmbientState(0);
+            }
+        }
+
+        [Fact]
+        public void RotationAndTheDimWindowTurnTheAmbientScreenAndLandscapeBeforeSetupLaunchesTheWizard()
+        {
+            Vconf.SetInt("db/wizard/oobe_ending_status", 0);
+            using (var run = StartFresh(DisplayRotatorOrientation.Portrait))
+            {
+                DumpWhen(run, "text=\"Clock Layer\"");
+                ExpectAmbientState(1);
+
+                Rotate(DisplayRotatorOrientation.Landscape);
+                run.Expect("app=org.tizen.wizard type=TV_SETUP mode=popup_continue");
+                ExpectAmbientState(0);
+
+                Rotate(DisplayRotatorOrientation.Portrait);
+                ExpectAmbientState(1);
+                SetDimWindow(0, 1);
+                ExpectAmbientState(0);
+                SetDimWindow(0, 0);
+                ExpectAmbientState(1);
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Threading;
 
 namespace Tizen.TV.System.DisplayRotator
 {
@@ -20,6 +21,8 @@ namespace Tizen.TV.System.DisplayRotator
         private EventHandler<DisplayRotatorDataUpdatedEventArgs> dataUpdated;
         /// <summary>Held here for as long as native code holds it.</summary>
         private readonly global::Interop.DisplayRotator.DisplayRotatorEventCallback callback;
+        /// <summary>The main loop of the thread that subscribed first.</summary>
+        private SynchronizationContext context;
 
         public DisplayRotator()
         {
@@ -35,6 +38,7 @@ namespace Tizen.TV.System.DisplayRotator
                 {
                     if (dataUpdated == null)
                     {
+                        context = SynchronizationContext.Current;
                         Check(global::Interop.DisplayRotator.RegisterCallback(callback, IntPtr.Zero));
                     }
                     dataUpdated += value;
@@ -92,7 +96,17 @@ namespace Tizen.TV.System.DisplayRotator
         private bool OnEvent(IntPtr eventData, IntPtr data)
         {
             var status = global::Interop.IntPtrToEventStruct(eventData);
-            dataUpdated?.Invoke(this, new DisplayRotatorDataUpdatedEventArgs(status.status, status.orientation, status.angle));
+            var args = new DisplayRotatorDataUpdatedEventArgs(status.status, status.orientation, status.angle);
+            // A rotation that another process made is reported on the rotator's own thread: it reaches
+            // the handlers on the main loop of the thread that subscribed, as the platform's events do.
+            if (context != null && SynchronizationContext.Current != context)
+            {
+                context.Post(unused => dataUpdated?.Invoke(this, args), null);
+            }
+            else
+            {
+                dataUpdated?.Invoke(this, args);
+            }
             return true;
         }
 
