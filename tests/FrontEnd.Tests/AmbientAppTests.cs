@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Tizen.Applications;
+using Tizen.TV.DownloadableApplications;
 using Tizen.TV.System;
 using Tizen.TV.System.DisplayRotator;
 using Xunit;
@@ -53,6 +54,28 @@ namespace FrontEnd.Tests
                 Thread.Sleep(200);
             }
             throw new Xunit.Sdk.XunitException("ambient screen state: " + line + ", expected " + expected);
+        }
+
+        /// <summary>The phone's JSON on the channel "aodBrowser", and the TV's reply.</summary>
+        private static string Phone(ProgramRun run, string json)
+        {
+            run.Send("iot aodBrowser " + json);
+            return run.Expect("iot aodBrowser: ");
+        }
+
+        /// <summary>The ambient status JSON's field, once it has the value expected.</summary>
+        private static void ExpectStatus(string field, string expected, int timeoutMs = 15000)
+        {
+            var until = DateTime.UtcNow.AddMilliseconds(timeoutMs);
+            string status = null;
+            while (DateTime.UtcNow < until)
+            {
+                status = Vconf.GetString("db/portland/status");
+                if (!string.IsNullOrEmpty(status) && (string)Newtonsoft.Json.Linq.JObject.Parse(status)[field] == expected)
+                    return;
+                Thread.Sleep(200);
+            }
+            throw new Xunit.Sdk.XunitException("status: " + status + ", expected " + field + "=" + expected);
         }
 
         /// <summary>The window's view tree, once it holds the line that shows the screen is built.</summary>
@@ -133,6 +156,48 @@ namespace FrontEnd.Tests
                 ExpectAmbientState(0);
                 SetDimWindow(0, 0);
                 ExpectAmbientState(1);
+            }
+        }
+
+        [Fact]
+        public void PhoneCommandsGetTheirRepliesAndUpdateContentAppInstallsAndFocusesTheClock()
+        {
+            // A clock face that the store server holds (a web app package, as the TV's store has it).
+            string storeId = "3201" + Guid.NewGuid().ToString("N").Substring(0, 9);
+            string package = "C" + storeId.Substring(4);
+            string store = Path.Combine(AppHost.DeviceRoot, "was", "store", storeId);
+            Directory.CreateDirectory(store);
+            File.WriteAllText(Path.Combine(store, "config.xml"),
+                "<widget xmlns=\"http://www.w3.org/ns/widgets\" xmlns:tizen=\"http://tizen.org/ns/widgets\" version=\"1.0.0\">" +
+                "<tizen:application id=\"" + package + ".Clock\" package=\"" + package + "\"/><name>Neon Clock</name></widget>");
+            File.WriteAllText(Path.Combine(store, "index.html"), "<html><body>clock</body></html>");
+            try
+            {
+                using (var run = StartFresh())
+                {
+                    DumpWhen(run, "text=\"Clock Layer\"");
+                    Assert.Contains("\"version\": \"1.0\",   \"request_id\": \"1\"", Phone(run, "{\"request\":\"api_version\",\"request_id\":\"1\"}"));
+                    string info = Phone(run, "{\"request\":\"tv_information\",\"request_id\":\"2\"}");
+                    Assert.Contains("\"lifeStyleType\": \"portland\"", info);
+                    Assert.Contains("\"event\": \"tv_information\"", info);
+
+                    string setting = Phone(run, "{\"request\":\"update_setting\",\"request_id\":\"3\",\"function\":\"overlaid_info\",\"value\":\"Y\"}");
+                    Assert.Contains("\"stat\": \"ok\",   \"request_id\": \"3\",   \"event\": \"update_setting\"", setting);
+                    ExpectStatus("overlaid_info", "Y");
+                    Assert.Contains("\"event\": \"current_status\"", Phone(run, "{\"request\":\"current_status\",\"request_id\":\"4\"}"));
+
+                    // The clock category installs the face, adds it to its row and focuses it.
+                    string content = Phone(run, "{\"request\":\"update_content_app\",\"request_id\":\"5\",\"item_attr\":\"clock_3201901017676\",\"item_id\":\"" + storeId + "\"}");
+                    Assert.Contains("\"current_app_id\": \"" + storeId + "\",   \"stat\": \"ok\",   \"request_id\": \"5\",   \"event\": \"update_content_app\"", content);
+                    Assert.True(Directory.Exists(AppHost.PackageRoot(package)), "the clock face was not installed");
+                    ExpectStatus("lastPreviewFocus", "s/clock.layer.preview@" + storeId);
+                }
+            }
+            finally
+            {
+                Directory.Delete(store, true);
+                if (Directory.Exists(AppHost.PackageRoot(package)))
+                    new AppManager().Uninstall(new InstallControl(storeId), (id, type, progress, error, data) => { });
             }
         }
     }
