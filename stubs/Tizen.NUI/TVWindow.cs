@@ -12,6 +12,8 @@ namespace Tizen.NUI
         TopmostPosition = 1 << 1,
         Private = 1 << 2,
         TOP_POSITION_GRAB = TopPosition,
+        Topmost = TopmostPosition,
+        Exclusive = 1 << 3,
     }
 
     public static class TVWindow

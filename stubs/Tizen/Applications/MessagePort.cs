@@ -133,6 +133,7 @@ namespace Tizen.Applications.Messages
             lock (ports)
             {
                 ContentTilesProvider.EnsureStarted();
+                AmbientApp.EnsureStarted();
                 VoiceInteractionService.EnsureStarted();
                 ports.TryGetValue((remoteAppId, remotePortName, trusted), out remote);
             }
