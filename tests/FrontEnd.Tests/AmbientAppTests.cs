@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using Tizen.Applications;
 using Tizen.TV.DownloadableApplications;
+using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.System;
 using Tizen.TV.System.DisplayRotator;
 using Xunit;
@@ -198,6 +199,51 @@ namespace FrontEnd.Tests
                 Directory.Delete(store, true);
                 if (Directory.Exists(AppHost.PackageRoot(package)))
                     new AppManager().Uninstall(new InstallControl(storeId), (id, type, progress, error, data) => { });
+            }
+        }
+    
+
+        [Fact]
+        public void SettingsAreKeptInTheirCacheMirroredToTheStatusAndSyncedWithTheServer()
+        {
+            // The ambient server: it supports the portrait mode and takes the settings posted to it.
+            var posted = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            using (var server = new LocalServer(context =>
+            {
+                string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+                if (context.Request.Url.AbsolutePath == "/ciel/ambient/v3/config/ambientsetting")
+                    posted.Enqueue(body);
+                byte[] reply = System.Text.Encoding.UTF8.GetBytes(context.Request.Url.AbsolutePath == "/ciel/ambient/v3/config" ?
+                    "{\"rsp\":{\"stat\":\"ok\",\"mode\":[\"aod\"]}}" : "{\"rsp\":{\"stat\":\"ok\"}}");
+                context.Response.OutputStream.Write(reply, 0, reply.Length);
+            }))
+            {
+                Vconf.SetString("rtc/db/comss/gpmurl/ciel", server.Root);
+                FSConfigAdapter.GetInstance().GetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, out int agreed);
+                FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, 1);
+                try
+                {
+                    using (var run = StartFresh())
+                    {
+                        DumpWhen(run, "text=\"Clock Layer\"");
+                        ExpectStatus("ambient_config", "Y");
+                        Assert.True(SpinWait.SpinUntil(() => posted.Count > 0, 15000), "the settings were not posted");
+
+                        // A setting the phone changes is kept, mirrored and posted again.
+                        Phone(run, "{\"request\":\"update_setting\",\"request_id\":\"7\",\"function\":\"off_timer\",\"value\":\"2\"}");
+                        ExpectStatus("off_timer_time", "2");
+                        Assert.True(SpinWait.SpinUntil(() => posted.Any(p => p.Contains("\"off_timer_time\": \"2\"")), 15000), "the change was not posted");
+                        string last = posted.Last();
+                        var settings = Newtonsoft.Json.Linq.JObject.Parse(last);
+                        Assert.Equal(10, settings.Properties().Count(p => p.Name != "attribute") + ((Newtonsoft.Json.Linq.JObject)settings["attribute"]).Count);
+                        string cache = Path.Combine("/home/owner/apps_rw", AppId, "data");
+                        Assert.Contains(Directory.GetFiles(cache, ".AodSettingCache*"), file => File.ReadAllText(file).Contains("\"off_timer_time\":\"2\""));
+                    }
+                }
+                finally
+                {
+                    FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, agreed);
+                }
             }
         }
     }
