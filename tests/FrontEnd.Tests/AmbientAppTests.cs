@@ -246,5 +246,20 @@ namespace FrontEnd.Tests
                 }
             }
         }
+    
+
+        [Fact]
+        public void WhenTheOffTimerEndsTheWelcomeModeIsLaunched()
+        {
+            using (var run = StartFresh(DisplayRotatorOrientation.Portrait))
+            {
+                DumpWhen(run, "text=\"Clock Layer\"");
+                ExpectStatus("off_timer", "Y");
+                ExpectAmbientState(1);
+                // The ambient screen's off timer counts whole hours: a day passes.
+                run.Send("clock 86400");
+                run.Expect("launch request: operation= app=org.tizen.welcome-mode");
+            }
+        }
     }
 }

@@ -59,6 +59,7 @@ namespace Tizen.Applications
                 if (words.Length == 0 || !int.TryParse(words[0], out int seconds))
                     return;
                 Change(store => store.Alarms.ForEach(a => a.DueUtcTicks -= TimeSpan.TicksPerSecond * seconds));
+                AppHost.PassTime(TimeSpan.FromSeconds(seconds));
                 Console.WriteLine("clock: " + seconds + " s passed");
                 Schedule();
             });

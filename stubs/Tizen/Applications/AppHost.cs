@@ -137,6 +137,14 @@ namespace Tizen.Applications
                 timers.RemoveAll(t => t.id == id);
         }
 
+        /// <summary>Lets the time pass for the main loop's timers: each comes that much sooner.</summary>
+        internal static void PassTime(TimeSpan time)
+        {
+            lock (timers)
+                for (int i = 0; i < timers.Count; i++)
+                    timers[i] = (timers[i].due - time, timers[i].id, timers[i].act);
+        }
+
         /// <summary>A command of standard input ("name arg ..."), acted on in the main loop.</summary>
         public static void AddCommand(string name, Action<string[]> handler) => commands[name] = handler;
 
