@@ -2,10 +2,14 @@
 /* Stand-in for the TV's screen manager. The ambient screen's state (0 none, 1 full power) and the
    app that set it, its auto brightness and backlight, the auto power control and the last ambient
    notification result are kept in <TvRoot>/device/screen-manager/state, one "name=value" a line.
-   Mobile detection (a phone near the TV, by Bluetooth) has no device here: its listeners are kept
-   and never called. */
+   Mobile detection (a phone near the TV, by Bluetooth): the Bluetooth scanner's side,
+   screen_manager_report_mobile_detection, writes each detection state to
+   <TvRoot>/device/screen-manager/mobile_detection; a watcher thread (inotify on the folder, started
+   with the first listener) calls the listeners of every process with it. */
 #include "tvstub.h"
 #include <pthread.h>
+#include <sys/inotify.h>
+#include <unistd.h>
 
 #define SCREEN_MANAGER_ERROR_NONE 0
 #define SCREEN_MANAGER_ERROR_IO_ERROR -5
@@ -21,6 +25,7 @@ static struct {
     void *data;
 } listeners[MAX_LISTENERS];
 static int nlisteners;
+static int watching;
 
 #define STATE "device/screen-manager/state"
 
@@ -64,6 +69,50 @@ int screen_manager_set_ambient_picture_setting_value(int app_type, int setting, 
     return setting == 0 ? set("backlight", value) : SCREEN_MANAGER_ERROR_INVALID_PARAMETER;
 }
 
+/* Each write of the detection file is one detection, told to the listeners. */
+static void *watch_detection(void *folder)
+{
+    int fd = inotify_init1(IN_CLOEXEC);
+    if (fd < 0 || inotify_add_watch(fd, folder, IN_CLOSE_WRITE | IN_MOVED_TO) < 0)
+        return NULL;
+    char buf[4096] __attribute__((aligned(__alignof__(struct inotify_event))));
+    ssize_t len;
+    while ((len = read(fd, buf, sizeof buf)) > 0) {
+        for (char *p = buf; p < buf + len; p += sizeof(struct inotify_event) + ((struct inotify_event *)p)->len) {
+            struct inotify_event *ev = (struct inotify_event *)p;
+            if (!ev->len || strcmp(ev->name, "mobile_detection"))
+                continue;
+            char path[4096];
+            char *text = tv_read_file(tv_path(path, sizeof path, "device/screen-manager/mobile_detection"), NULL);
+            int state = text ? atoi(text) : 0;
+            free(text);
+            typeof(listeners) copy;
+            pthread_mutex_lock(&lock);
+            int n = nlisteners;
+            memcpy(copy, listeners, sizeof copy);
+            pthread_mutex_unlock(&lock);
+            for (int i = 0; i < n; i++)
+                copy[i].cb(state, copy[i].data);
+        }
+    }
+    return NULL;
+}
+
+/* The Bluetooth scanner reports a phone's detection state (0: a phone came near). */
+int screen_manager_report_mobile_detection(int state)
+{
+    char path[4096], tmp[4200];
+    tv_path(path, sizeof path, "device/screen-manager/mobile_detection");
+    tv_mkdirs(path);
+    snprintf(tmp, sizeof tmp, "%s.%d", path, (int)getpid());
+    FILE *f = fopen(tmp, "w");
+    if (!f)
+        return SCREEN_MANAGER_ERROR_IO_ERROR;
+    fprintf(f, "%d\n", state);
+    fclose(f);
+    return rename(tmp, path) == 0 ? SCREEN_MANAGER_ERROR_NONE : SCREEN_MANAGER_ERROR_IO_ERROR;
+}
+
 int screen_manager_subscribe_mobile_detection_state_changed(mobile_detection_cb cb, void *data)
 {
     if (!cb)
@@ -75,7 +124,17 @@ int screen_manager_subscribe_mobile_detection_state_changed(mobile_detection_cb 
         listeners[nlisteners].data = data;
         nlisteners++;
     }
+    int start = ret == SCREEN_MANAGER_ERROR_NONE && !watching;
+    watching |= start;
     pthread_mutex_unlock(&lock);
+    if (start) {
+        static char folder[4096];
+        tv_path(folder, sizeof folder, "device/screen-manager/");
+        tv_mkdirs(folder);
+        pthread_t th;
+        if (pthread_create(&th, NULL, watch_detection, folder) == 0)
+            pthread_detach(th);
+    }
     return ret;
 }
 

@@ -41,20 +41,47 @@ namespace FrontEnd.Tests
         [DllImport("libscreen-controller.so", EntryPoint = "screen_controller_set_status")]
         private static extern int SetDimWindow(int kind, int status);
 
-        /// <summary>The screen manager's ambient screen state (0 none, 1 full power), once it is the one expected.</summary>
-        private static void ExpectAmbientState(int expected, int timeoutMs = 15000)
+        /// <summary>The screen manager's state of the name, once it has the value expected.</summary>
+        private static void ExpectScreenManager(string name, int expected, int timeoutMs = 15000)
         {
             string state = Path.Combine(AppHost.DeviceRoot, "screen-manager", "state");
             var until = DateTime.UtcNow.AddMilliseconds(timeoutMs);
             string line = null;
             while (DateTime.UtcNow < until)
             {
-                line = File.ReadAllLines(state).FirstOrDefault(l => l.StartsWith("ambient_screen_state="));
-                if (line == "ambient_screen_state=" + expected)
+                line = File.ReadAllLines(state).FirstOrDefault(l => l.StartsWith(name + "="));
+                if (line == name + "=" + expected)
                     return;
                 Thread.Sleep(200);
             }
-            throw new Xunit.Sdk.XunitException("ambient screen state: " + line + ", expected " + expected);
+            throw new Xunit.Sdk.XunitException("screen manager: " + line + ", expected " + expected);
+        }
+
+        /// <summary>The ambient screen's state: 0 none, 1 full power.</summary>
+        private static void ExpectAmbientState(int expected) => ExpectScreenManager("ambient_screen_state", expected);
+
+        /// <summary>The Bluetooth scanner reports a phone near the TV (0).</summary>
+        [DllImport("libscreen-manager.so", EntryPoint = "screen_manager_report_mobile_detection")]
+        private static extern int ReportMobileDetection(int state);
+
+        /// <summary>A clock face that the store server holds (a web app package, as the TV's store has it); its package.</summary>
+        private static string PutClockFaceInStore(string storeId)
+        {
+            string package = "C" + storeId.Substring(4);
+            string store = Path.Combine(AppHost.DeviceRoot, "was", "store", storeId);
+            Directory.CreateDirectory(store);
+            File.WriteAllText(Path.Combine(store, "config.xml"),
+                "<widget xmlns=\"http://www.w3.org/ns/widgets\" xmlns:tizen=\"http://tizen.org/ns/widgets\" version=\"1.0.0\">" +
+                "<tizen:application id=\"" + package + ".Clock\" package=\"" + package + "\"/><name>Neon Clock</name></widget>");
+            File.WriteAllText(Path.Combine(store, "index.html"), "<html><body>clock</body></html>");
+            return package;
+        }
+
+        private static void RemoveClockFace(string storeId, string package)
+        {
+            Directory.Delete(Path.Combine(AppHost.DeviceRoot, "was", "store", storeId), true);
+            if (Directory.Exists(AppHost.PackageRoot(package)))
+                new AppManager().Uninstall(new InstallControl(storeId), (id, type, progress, error, data) => { });
         }
 
         /// <summary>The phone's JSON on the channel "aodBrowser", and the TV's reply.</summary>
@@ -163,15 +190,8 @@ namespace FrontEnd.Tests
         [Fact]
         public void PhoneCommandsGetTheirRepliesAndUpdateContentAppInstallsAndFocusesTheClock()
         {
-            // A clock face that the store server holds (a web app package, as the TV's store has it).
             string storeId = "3201" + Guid.NewGuid().ToString("N").Substring(0, 9);
-            string package = "C" + storeId.Substring(4);
-            string store = Path.Combine(AppHost.DeviceRoot, "was", "store", storeId);
-            Directory.CreateDirectory(store);
-            File.WriteAllText(Path.Combine(store, "config.xml"),
-                "<widget xmlns=\"http://www.w3.org/ns/widgets\" xmlns:tizen=\"http://tizen.org/ns/widgets\" version=\"1.0.0\">" +
-                "<tizen:application id=\"" + package + ".Clock\" package=\"" + package + "\"/><name>Neon Clock</name></widget>");
-            File.WriteAllText(Path.Combine(store, "index.html"), "<html><body>clock</body></html>");
+            string package = PutClockFaceInStore(storeId);
             try
             {
                 using (var run = StartFresh())
@@ -196,9 +216,7 @@ namespace FrontEnd.Tests
             }
             finally
             {
-                Directory.Delete(store, true);
-                if (Directory.Exists(AppHost.PackageRoot(package)))
-                    new AppManager().Uninstall(new InstallControl(storeId), (id, type, progress, error, data) => { });
+                RemoveClockFace(storeId, package);
             }
         }
     
@@ -259,6 +277,43 @@ namespace FrontEnd.Tests
                 // The ambient screen's off timer counts whole hours: a day passes.
                 run.Send("clock 86400");
                 run.Expect("launch request: operation= app=org.tizen.welcome-mode");
+            }
+        }
+    
+
+        [Fact]
+        public void WidgetShowsTheLoadingOverlayAndTheBleNotificationWhoseAnswerReachesTheScreenManager()
+        {
+            string storeId = "3201" + Guid.NewGuid().ToString("N").Substring(0, 9);
+            string package = PutClockFaceInStore(storeId);
+            try
+            {
+                using (var run = StartFresh())
+                {
+                    DumpWhen(run, "text=\"Clock Layer\"");
+                    // The widget is loaded a while after the start.
+                    Assert.True(SpinWait.SpinUntil(() => run.Logged("command:update_aod_loading"), 20000), "the widget was not loaded");
+
+                    // A face that the phone asks for is downloaded under the loading overlay (shown while the download
+                    // runs, too briefly here for a dump); the phone's cancel hides it.
+                    Phone(run, "{\"request\":\"update_content_app\",\"request_id\":\"8\",\"item_attr\":\"clock_3201901017676\",\"item_id\":\"" + storeId + "\"}");
+                    Assert.True(SpinWait.SpinUntil(() => run.Logged("Show _runApp:" + storeId) && run.Logged("opacityEnter play"), 10000), "the overlay was not shown");
+                    run.Send("iot aodBrowser {\"request\":\"cancel_photo_update\",\"request_id\":\"9\"}");
+                    Assert.True(SpinWait.SpinUntil(() => run.Logged("LoadingView hide"), 10000), "the overlay was not hidden");
+                    Assert.DoesNotContain(DumpWhen(run, "Window ''"), line => line.Contains("Downloading content"));
+
+                    // A phone comes near: the popup with its two buttons; the Yes button's answer.
+                    ReportMobileDetection(0);
+                    string popup = run.Expect("notification posted:");
+                    Assert.Contains("title=The Portland", popup);
+                    Assert.Contains("buttons=[No -> app=" + AppId + " ble_notipopup_operation=cancel | Yes -> app=" + AppId + " ble_notipopup_operation=close]", popup);
+                    run.Send("appcontrol http://tizen.org/appcontrol/operation/default ble_notipopup_operation=close");
+                    ExpectScreenManager("notification_result", 1);
+                }
+            }
+            finally
+            {
+                RemoveClockFace(storeId, package);
             }
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 
 namespace Tizen.TV.System.Screen
 {
@@ -13,6 +14,8 @@ namespace Tizen.TV.System.Screen
         private static EventHandler<MobileDetectionStateChangedEventArgs> mobileDetectionStateChanged;
         /// <summary>Held here for as long as native code holds it.</summary>
         private static readonly global::Interop.ScreenManager.MobileDetectionCb mobileDetectionCb = OnMobileDetection;
+        /// <summary>The main loop of the thread that subscribed first.</summary>
+        private static SynchronizationContext context;
 
         public static int ScreenManagerSetAmbientScreenState(ScreenManagerAmbientScreenState state, ScreenManagerLifestyleAppType appType)
         {
@@ -53,6 +56,7 @@ namespace Tizen.TV.System.Screen
                 {
                     if (mobileDetectionStateChanged == null)
                     {
+                        context = SynchronizationContext.Current;
                         global::Interop.ScreenManager.screen_manager_subscribe_mobile_detection_state_changed(mobileDetectionCb, IntPtr.Zero);
                     }
                     mobileDetectionStateChanged += value;
@@ -73,7 +77,17 @@ namespace Tizen.TV.System.Screen
 
         private static void OnMobileDetection(int state, IntPtr userData)
         {
-            mobileDetectionStateChanged?.Invoke(null, new MobileDetectionStateChangedEventArgs { intVal = state });
+            // The detection comes on the screen manager's own thread: it reaches the handlers on the
+            // main loop of the thread that subscribed first, as the platform's events do.
+            var args = new MobileDetectionStateChangedEventArgs { intVal = state };
+            if (context != null && SynchronizationContext.Current != context)
+            {
+                context.Post(unused => mobileDetectionStateChanged?.Invoke(null, args), null);
+            }
+            else
+            {
+                mobileDetectionStateChanged?.Invoke(null, args);
+            }
         }
     }
 
