@@ -84,6 +84,25 @@ namespace FrontEnd.Tests
                 new AppManager().Uninstall(new InstallControl(storeId), (id, type, progress, error, data) => { });
         }
 
+        /// <summary>Whether the settings cache (.AodSettingCache, kept in two files in turn) holds the text.</summary>
+        private static bool SettingsCacheHolds(string text)
+        {
+            foreach (string file in Directory.GetFiles(Path.Combine("/home/owner/apps_rw", AppId, "data"), ".AodSettingCache*"))
+            {
+                try
+                {
+                    using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete)))
+                        if (reader.ReadToEnd().Contains(text))
+                            return true;
+                }
+                catch (IOException)
+                {
+                    // Being written: read at the next try.
+                }
+            }
+            return false;
+        }
+
         /// <summary>The phone's JSON on the channel "aodBrowser", and the TV's reply.</summary>
         private static string Phone(ProgramRun run, string json)
         {
@@ -254,8 +273,7 @@ namespace FrontEnd.Tests
                         string last = posted.Last();
                         var settings = Newtonsoft.Json.Linq.JObject.Parse(last);
                         Assert.Equal(10, settings.Properties().Count(p => p.Name != "attribute") + ((Newtonsoft.Json.Linq.JObject)settings["attribute"]).Count);
-                        string cache = Path.Combine("/home/owner/apps_rw", AppId, "data");
-                        Assert.Contains(Directory.GetFiles(cache, ".AodSettingCache*"), file => File.ReadAllText(file).Contains("\"off_timer_time\":\"2\""));
+                        Assert.True(SpinWait.SpinUntil(() => SettingsCacheHolds("\"off_timer_time\":\"2\""), 15000), "the change was not kept");
                     }
                 }
                 finally
@@ -314,6 +332,28 @@ namespace FrontEnd.Tests
             finally
             {
                 RemoveClockFace(storeId, package);
+            }
+        }
+    
+
+        [Fact]
+        public void AutoBluetoothLaunchesTheBluetoothAppAnswersThePhoneAndForwardsTheAutoConnectList()
+        {
+            using (var run = StartFresh())
+            {
+                DumpWhen(run, "text=\"Clock Layer\"");
+                string reply = Phone(run, "{\"request\":\"auto_bt_connection\",\"request_id\":\"10\",\"mobile_list\":[\"AA:BB\"]}");
+                Assert.Contains("\"request_id\": \"10\",   \"event\": \"auto_bt_connection\",   \"stat\": \"ok\"", reply);
+                // Launched before the reply, with the phone's message (printed over several lines).
+                int launch = run.Seen.FindIndex(l => l.StartsWith("launch request: operation= app=org.tizen.btapp cmd=auto_connect data={"));
+                Assert.True(launch >= 0, "the Bluetooth app was not launched");
+                Assert.Contains(run.Seen.Skip(launch), l => l.Trim() == "\"AA:BB\"");
+
+                // The Bluetooth app changes its list of phones to connect; the settings take it.
+                string list = "[\"CC:DD:" + Guid.NewGuid().ToString("N").Substring(0, 4) + "\"]";
+                Vconf.SetString("db/btapp/auto_connect_mobile_list", list);
+                string stored = "\"auto_bt_connection_list\":" + Newtonsoft.Json.JsonConvert.SerializeObject(list);
+                Assert.True(SpinWait.SpinUntil(() => SettingsCacheHolds(stored), 15000), "the list did not reach the settings");
             }
         }
     }
