@@ -356,5 +356,59 @@ namespace FrontEnd.Tests
                 Assert.True(SpinWait.SpinUntil(() => SettingsCacheHolds(stored), 15000), "the list did not reach the settings");
             }
         }
+    
+
+        [Fact]
+        public void FullViewShowsTheVivClockAndTheClockRowTakesTheInstalledFacesOfThePlacementServer()
+        {
+            string storeId = "3201" + Guid.NewGuid().ToString("N").Substring(0, 9);
+            string package = PutClockFaceInStore(storeId);
+            var requested = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            using (var server = new LocalServer(context =>
+            {
+                requested.Enqueue(context.Request.Url.PathAndQuery);
+                string path = context.Request.Url.AbsolutePath;
+                byte[] reply = path == "/ciel/ambient/v2/store/placement" ? System.Text.Encoding.UTF8.GetBytes(
+                    "{\"rsp\":{\"stat\":\"ok\",\"items\":[{\"item_type\":\"app\",\"item_attribute\":\"category|appid_3201901017676\",\"sub_items\":[" +
+                    "{\"item_id\":\"" + storeId + "\",\"item_detail\":{\"item_name\":\"Neon Clock\",\"item_url\":{\"icon\":\"" + context.Request.Url.GetLeftPart(UriPartial.Authority) +
+                    "/preview/" + storeId + "_{w}x{h}.png\",\"mobile2\":\"\"}}}]}]}}")
+                    : path.StartsWith("/preview/") ? Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==")
+                    : System.Text.Encoding.UTF8.GetBytes("{\"rsp\":{\"stat\":\"fail\"}}");
+                context.Response.OutputStream.Write(reply, 0, reply.Length);
+            }))
+            {
+                Vconf.SetString("rtc/db/comss/gpmurl/ciel", server.Root);
+                FSConfigAdapter.GetInstance().GetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, out int agreed);
+                FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, 1);
+                try
+                {
+                    // The face is installed on the TV (from the store, as its app does).
+                    using (var done = new ManualResetEventSlim())
+                    {
+                        new AppManager().Install(new InstallControl(storeId), (id, type, progress, error, data) =>
+                        {
+                            if (type == AppManager.CallBackEventType.WAS_EVENT_INSTALL_SUCCESS)
+                                done.Set();
+                        });
+                        Assert.True(done.Wait(15000), "the face was not installed");
+                    }
+                    using (var run = StartFresh())
+                    {
+                        // The focused preview's full view holds the VIV clock plug-in's view (its digit sections).
+                        Assert.Contains(DumpWhen(run, "SectionView"), line => line.Contains("/com.quavilor.tv.coba.clock/shared/res/Resource/clock_02/c2_"));
+
+                        // The placement server's faces that are installed make the clock row, whose preview takes the focus.
+                        ExpectStatus("lastPreviewFocus", "s/clock.layer.preview@" + storeId);
+                        Assert.Contains(requested, request => request.StartsWith("/ciel/ambient/v2/store/placement?") && request.Contains("mode=aod"));
+                        Assert.True(SpinWait.SpinUntil(() => requested.Contains("/preview/" + storeId + "_1080x1920.png"), 15000), "the preview image was not downloaded");
+                    }
+                }
+                finally
+                {
+                    FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, agreed);
+                    RemoveClockFace(storeId, package);
+                }
+            }
+        }
     }
 }

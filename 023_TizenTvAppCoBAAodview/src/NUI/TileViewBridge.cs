@@ -69,9 +69,13 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
 
         public override object GetData(int itemIndex, int groupIndex) => GetDataItem(groupIndex, itemIndex);
 
+        /// <summary>
+        /// New data: the view drops its groups and items (Clear), then lays out and loads the new ones.
+        /// </summary>
         public void Reset(IReadOnlyList<IReadOnlyList<TileViewModel>> objects, IReadOnlyList<TileViewModel> groups = null)
         {
             SetData(objects, groups);
+            NotifyDataChange(DataChangeEventType.Clear);
             NotifyDataChange(DataChangeEventType.Reset);
         }
 
