@@ -217,7 +217,7 @@ namespace Tizen.Tv.App.CoBA.Components.Clock
             string currentStatus = "";
             string lastPreviewFocus = "";
             string strKeyValue = "";
-            FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.COMMON_SETTING_CONFIG_FILE_PATH, out strKeyValue);
+            FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.AodState, out strKeyValue);
             if (!string.IsNullOrEmpty(strKeyValue))
             {
                 JObject json_data = JObject.Parse(strKeyValue);

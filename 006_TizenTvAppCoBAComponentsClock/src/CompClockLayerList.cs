@@ -318,14 +318,14 @@ namespace Tizen.Tv.App.CoBA.Components.Clock
         }
 
         /// <summary>
-        /// Both outputs default to empty strings when AOD_CALLBACK_STATUS is empty or lacks the
+        /// Both outputs default to empty strings when the AoD status is empty or lacks the
         /// keys; malformed JSON throws to the caller.
         /// </summary>
         private static void LastFocusId(out string lastFocus, out string lastPreviewFocus)
         {
             lastFocus = "";
             lastPreviewFocus = "";
-            FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.AOD_CALLBACK_STATUS, out var aodStatus);
+            FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.AodState, out var aodStatus);
             FSLogger.Info("aodStatus: " + aodStatus);
             if (!string.IsNullOrEmpty(aodStatus))
             {

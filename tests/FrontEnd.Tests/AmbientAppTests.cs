@@ -77,6 +77,39 @@ namespace FrontEnd.Tests
             return package;
         }
 
+        /// <summary>The face is installed on the TV (from the store, as its app does).</summary>
+        private static void InstallClockFace(string storeId)
+        {
+            using (var done = new ManualResetEventSlim())
+            {
+                new AppManager().Install(new InstallControl(storeId), (id, type, progress, error, data) =>
+                {
+                    if (type == AppManager.CallBackEventType.WAS_EVENT_INSTALL_SUCCESS)
+                        done.Set();
+                });
+                Assert.True(done.Wait(15000), "the face was not installed");
+            }
+        }
+
+        /// <summary>
+        /// The ambient server, at the setting that names it: its placement lists the clock faces (with their
+        /// preview images, which it serves too); the requests are kept.
+        /// </summary>
+        private static LocalServer PlacementServer(System.Collections.Concurrent.ConcurrentQueue<string> requested, params string[] faces) =>
+            new LocalServer(context =>
+            {
+                requested.Enqueue(context.Request.Url.PathAndQuery);
+                string path = context.Request.Url.AbsolutePath;
+                string root = context.Request.Url.GetLeftPart(UriPartial.Authority);
+                byte[] reply = path == "/ciel/ambient/v2/store/placement" ? System.Text.Encoding.UTF8.GetBytes(
+                    "{\"rsp\":{\"stat\":\"ok\",\"items\":[{\"item_type\":\"app\",\"item_attribute\":\"category|appid_3201901017676\",\"sub_items\":[" +
+                    string.Join(",", faces.Select(face => "{\"item_id\":\"" + face + "\",\"item_detail\":{\"item_name\":\"Neon Clock\",\"item_url\":{\"icon\":\"" +
+                        root + "/preview/" + face + "_{w}x{h}.png\",\"mobile2\":\"\"}}}")) + "]}]}}")
+                    : path.StartsWith("/preview/") ? Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==")
+                    : System.Text.Encoding.UTF8.GetBytes("{\"rsp\":{\"stat\":\"fail\"}}");
+                context.Response.OutputStream.Write(reply, 0, reply.Length);
+            });
+
         private static void RemoveClockFace(string storeId, string package)
         {
             Directory.Delete(Path.Combine(AppHost.DeviceRoot, "was", "store", storeId), true);
@@ -364,34 +397,14 @@ namespace FrontEnd.Tests
             string storeId = "3201" + Guid.NewGuid().ToString("N").Substring(0, 9);
             string package = PutClockFaceInStore(storeId);
             var requested = new System.Collections.Concurrent.ConcurrentQueue<string>();
-            using (var server = new LocalServer(context =>
-            {
-                requested.Enqueue(context.Request.Url.PathAndQuery);
-                string path = context.Request.Url.AbsolutePath;
-                byte[] reply = path == "/ciel/ambient/v2/store/placement" ? System.Text.Encoding.UTF8.GetBytes(
-                    "{\"rsp\":{\"stat\":\"ok\",\"items\":[{\"item_type\":\"app\",\"item_attribute\":\"category|appid_3201901017676\",\"sub_items\":[" +
-                    "{\"item_id\":\"" + storeId + "\",\"item_detail\":{\"item_name\":\"Neon Clock\",\"item_url\":{\"icon\":\"" + context.Request.Url.GetLeftPart(UriPartial.Authority) +
-                    "/preview/" + storeId + "_{w}x{h}.png\",\"mobile2\":\"\"}}}]}]}}")
-                    : path.StartsWith("/preview/") ? Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==")
-                    : System.Text.Encoding.UTF8.GetBytes("{\"rsp\":{\"stat\":\"fail\"}}");
-                context.Response.OutputStream.Write(reply, 0, reply.Length);
-            }))
+            using (var server = PlacementServer(requested, storeId))
             {
                 Vconf.SetString("rtc/db/comss/gpmurl/ciel", server.Root);
                 FSConfigAdapter.GetInstance().GetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, out int agreed);
                 FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, 1);
                 try
                 {
-                    // The face is installed on the TV (from the store, as its app does).
-                    using (var done = new ManualResetEventSlim())
-                    {
-                        new AppManager().Install(new InstallControl(storeId), (id, type, progress, error, data) =>
-                        {
-                            if (type == AppManager.CallBackEventType.WAS_EVENT_INSTALL_SUCCESS)
-                                done.Set();
-                        });
-                        Assert.True(done.Wait(15000), "the face was not installed");
-                    }
+                    InstallClockFace(storeId);
                     using (var run = StartFresh())
                     {
                         // The focused preview's full view holds the VIV clock plug-in's view (its digit sections).
@@ -408,6 +421,38 @@ namespace FrontEnd.Tests
                     FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, agreed);
                     RemoveClockFace(storeId, package);
                 }
+            }
+        }
+    
+
+        [Fact]
+        public void BlockedKeysToastTheLastFocusComesBackKpiRecordsAreWrittenAndAPrivacyResetWipesTheData()
+        {
+            string events = Path.Combine(AppHost.DeviceRoot, "logger", "events.log");
+            int recorded = File.Exists(events) ? File.ReadAllLines(events).Length : 0;
+            string focused;
+            using (var run = StartFresh(DisplayRotatorOrientation.Portrait))
+            {
+                DumpWhen(run, "text=\"Clock Layer\"");
+                run.Send("key XF86ChannelList");
+                run.Expect("launch request: operation=http://tizen.org/appcontrol/operation/default app=org.tizen.alert-syspopup type=toast text=Not supported in this mode.");
+                Assert.True(SpinWait.SpinUntil(() => Vconf.GetString("db/portland/status").Contains("\"lastPreviewFocus\""), 10000), "no focus kept");
+                focused = (string)Newtonsoft.Json.Linq.JObject.Parse(Vconf.GetString("db/portland/status"))["lastPreviewFocus"];
+            }
+            // The ambient content's KPI records, through the logger (018).
+            Assert.Contains(File.ReadAllLines(events).Skip(recorded), line => line.Contains("_portrait\tCONTENT_IN\t"));
+
+            using (var run = new ProgramRun(AppId, Program))
+            {
+                // The focus of the last run is where the next start puts it.
+                DumpWhen(run, "text=\"Clock Layer\"");
+                Assert.True(SpinWait.SpinUntil(() => run.Logged("SetInitiailFocusID :s/clock") && run.Logged("lastPreviewFocus:" + focused), 10000), "the last focus was not read");
+                ExpectStatus("lastPreviewFocus", focused);
+
+                // The privacy reset (its counter set to 0 by the settings) wipes the app's data.
+                Vconf.SetInt("db/smarthub/reset/privacy_counter", 0);
+                Assert.True(SpinWait.SpinUntil(() => Vconf.GetInt("db/smarthub/reset/privacy_counter", out int counter) == 0 && counter == 1, 10000), "no reset");
+                Assert.Empty(Directory.GetFileSystemEntries(Path.Combine("/home/owner/apps_rw", AppId, "data")));
             }
         }
     }
