@@ -103,6 +103,20 @@ namespace Tizen.NUI
 
         public string GetAuxiliaryHintValue(uint id) => id < auxiliaryHints.Count ? auxiliaryHints[(int)id].Value : "";
 
+        /// <summary>The id of a hint added before, or 0 when there is none by that name.</summary>
+        public uint GetAuxiliaryHintId(string hint)
+        {
+            int id = auxiliaryHints.FindIndex(h => h.Key == hint);
+            return id < 0 ? 0 : (uint)id;
+        }
+
+        /// <summary>Whether the window tells the compositor that it covers what is below it, and whether it is see-through.</summary>
+        public bool IsOpaqueState() => opaque;
+        public void SetOpaqueState(bool opaque) => this.opaque = opaque;
+        private bool opaque;
+        public bool Transparency { get; private set; }
+        public void SetTransparency(bool transparent) => Transparency = transparent;
+
         public bool AcceptsFocus { get; private set; } = true;
         public void SetAcceptFocus(bool accept) => AcceptsFocus = accept;
 
@@ -132,6 +146,7 @@ namespace Tizen.NUI
         {
             Visible = true;
             SetFocused(!lowered);
+            AppHost.OnWindowShown();
         }
 
         public void Hide()
@@ -139,6 +154,7 @@ namespace Tizen.NUI
             Visible = false;
             SetFocused(false);
         }
+
         public bool IsVisible() => Visible;
 
         // ---- the window manager's input focus: a shown window has it, a hidden or lowered one loses it ----
@@ -149,8 +165,6 @@ namespace Tizen.NUI
 
         public event EventHandler<FocusChangedEventArgs> FocusChanged;
         private bool focused;
-        /// <summary>Lower puts the window under the others (shown or not) until Raise or Activate.</summary>
-        private bool lowered;
 
         private void SetFocused(bool gained)
         {
@@ -181,11 +195,15 @@ namespace Tizen.NUI
                 SetFocused(true);
         }
 
+        /// <summary>Sends the window behind the others (the TV picture): it is not seen, and loses the focus.</summary>
         public void Lower()
         {
             lowered = true;
             SetFocused(false);
         }
+
+        /// <summary>Lower puts the window under the others (shown or not) until Raise or Activate.</summary>
+        private bool lowered;
 
         /// <summary>Shows the window on top of the others.</summary>
         public void Activate()
@@ -271,11 +289,13 @@ namespace Tizen.NUI
         internal void UnGrabAllKeys() => grabbedKeys.Clear();
 
         // ---- the view tree as text (the app host's "dump" command) ----
-        /// <summary>The window (shown or hidden, and "focused" while it is on top with the input focus), then one
-        /// line a view, indented by depth: type, Name, position, size, visibility, and its text or image.</summary>
+        /// <summary>
+        /// The window (shown or hidden), then one line a view, indented by depth: type, Name, position,
+        /// size, visibility, "focused" for the view that has the focus, and its text or image.
+        /// </summary>
         internal IEnumerable<string> DumpTree()
         {
-            yield return "Window '" + Name + "' " + (Visible ? "shown" : "hidden") + (focused ? " focused" : "");
+            yield return "Window " + (!Visible ? "hidden" : lowered ? "lowered" : "shown");
             foreach (var layer in layers)
             {
                 yield return "Layer '" + layer.Name + "'";
@@ -289,7 +309,8 @@ namespace Tizen.NUI
         {
             string line = new string(' ', depth * 2) + view.GetType().Name + " '" + view.Name + "'" +
                 " pos=" + view.PositionX + "," + view.PositionY + " size=" + view.SizeWidth + "x" + view.SizeHeight +
-                (view.Visibility ? " shown" : " hidden");
+                (view.Visibility ? " shown" : " hidden") +
+                (FocusManager.Instance.GetCurrentFocusView() == view ? " focused" : "");
             if (view is TextLabel label && !string.IsNullOrEmpty(label.Text))
                 line += " text=\"" + label.Text + "\"";
             else if (view is ImageView image && !string.IsNullOrEmpty(image.ResourceUrl))

@@ -169,7 +169,7 @@ namespace FrontEnd.Tests
                 while (run.TryReadLine(out var line, 1000))
                     lines.Add(line);
                 // The last tree printed (each starts with its window's line; an earlier dump may come late).
-                lines = lines.Skip(lines.FindLastIndex(l => l.StartsWith("Window '"))).ToList();
+                lines = lines.Skip(lines.FindLastIndex(l => l.StartsWith("Window "))).ToList();
                 if (lines.Any(l => l.Contains(shown)))
                     return lines;
                 run.Send("wait 500");
@@ -201,13 +201,13 @@ namespace FrontEnd.Tests
         {
             using (var run = StartFresh())
             {
-                Assert.Equal("Window '' shown focused", DumpWhen(run, "text=\"Clock Layer\"")[0]);
+                Assert.Equal("Window shown", DumpWhen(run, "text=\"Clock Layer\"")[0]);
 
                 // Lowered under the landscape app that comes to the front, and shown on top again.
                 run.Send("appcontrol http://tizen.org/appcontrol/operation/default mode=lower type=on_landscape");
-                Assert.Equal("Window '' shown", DumpWhen(run, "Window ''")[0]);
+                Assert.Equal("Window lowered", DumpWhen(run, "Window ")[0]);
                 run.Send("appcontrol http://tizen.org/appcontrol/operation/default mode=activate");
-                Assert.Equal("Window '' shown focused", DumpWhen(run, "Window ''")[0]);
+                Assert.Equal("Window shown", DumpWhen(run, "Window ")[0]);
 
                 // In portrait the focused window turns the ambient screen on; leaving the front turns it off.
                 Rotate(DisplayRotatorOrientation.Portrait);
@@ -351,7 +351,7 @@ namespace FrontEnd.Tests
                     Assert.True(SpinWait.SpinUntil(() => run.Logged("Show _runApp:" + storeId) && run.Logged("opacityEnter play"), 10000), "the overlay was not shown");
                     run.Send("iot aodBrowser {\"request\":\"cancel_photo_update\",\"request_id\":\"9\"}");
                     Assert.True(SpinWait.SpinUntil(() => run.Logged("LoadingView hide"), 10000), "the overlay was not hidden");
-                    Assert.DoesNotContain(DumpWhen(run, "Window ''"), line => line.Contains("Downloading content"));
+                    Assert.DoesNotContain(DumpWhen(run, "Window "), line => line.Contains("Downloading content"));
 
                     // A phone comes near: the popup with its two buttons; the Yes button's answer.
                     ReportMobileDetection(0);

@@ -124,7 +124,7 @@ namespace Tizen.Applications
                 OnStarted();
             });
             OnTerminate();
-            EndProcessWithProgram();
+            EndProcessAfterMain();
         }
 
         /// <summary>
@@ -132,7 +132,7 @@ namespace Tizen.Applications
         /// program left running. Only where the app runs on the process's main thread (a program, not a
         /// test): the runtime marks that thread background once Main has returned.
         /// </summary>
-        private static void EndProcessWithProgram()
+        private static void EndProcessAfterMain()
         {
             var main = global::System.Threading.Thread.CurrentThread;
             if (main.ManagedThreadId != 1)
@@ -142,7 +142,7 @@ namespace Tizen.Applications
                 while (main.IsAlive && !main.IsBackground)
                     global::System.Threading.Thread.Sleep(100);
                 Environment.Exit(Environment.ExitCode);
-            }) { IsBackground = true }.Start();
+            }) { IsBackground = true, Name = "app-host-exit" }.Start();
         }
 
         internal virtual void OnStarted()
@@ -188,9 +188,27 @@ namespace Tizen.Applications
         public event EventHandler Resumed;
         public event EventHandler Paused;
 
+        private bool paused;
+
+        /// <summary>
+        /// The app is paused by the platform ("pause"); the platform resumes a paused app once its
+        /// window is shown again.
+        /// </summary>
         internal override void OnStarted()
         {
-            AppHost.AddCommand("pause", words => OnPause());
+            AppHost.AddCommand("pause", words =>
+            {
+                paused = true;
+                OnPause();
+            });
+            AppHost.WindowShown += () => AppHost.Post(() =>
+            {
+                if (paused)
+                {
+                    paused = false;
+                    OnResume();
+                }
+            });
             OnResume();
         }
 
