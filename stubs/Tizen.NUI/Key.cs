@@ -24,8 +24,6 @@ namespace Tizen.NUI
         public int KeyModifier { get; set; }
         public uint Time { get; set; }
         public StateType State { get; set; } = StateType.Unknown;
-        /// <summary>The input device the key came from (the app host's keys come from no named device).</summary>
-        public string DeviceName { get; set; } = "";
 
         public bool IsCtrlModifier() => (KeyModifier & 2) != 0;
 

@@ -39,9 +39,6 @@ namespace Tizen.NUI
         public bool EqualTo(Size2D other) => other != null && Width == other.Width && Height == other.Height;
         public bool NotEqualTo(Size2D other) => !EqualTo(other);
 
-        /// <summary>A plain value holds nothing to release.</summary>
-        public void Dispose() { }
-
         public static implicit operator Vector2(Size2D s) => s == null ? null : new Vector2(s.Width, s.Height);
         public static implicit operator Size2D(Vector2 v) => v == null ? null : new Size2D((int)v.X, (int)v.Y);
         public static implicit operator Size2D(Size s) => s == null ? null : new Size2D((int)s.Width, (int)s.Height);

@@ -79,10 +79,15 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
         public string FocusedBackground { get; set; }
         public List<string> UnloadedUrls { get; set; }
         public bool DefaultFocus { get; set; }
+        /// <summary>Whether the page of this launcher element takes the focus (a null element or Focusable does).</summary>
+        public bool PageFocusable { get; }
+        /// <summary>The element of the current source, which must take the focus.</summary>
+        public bool IsForcedFocus => UiExtension?.Value<bool?>("current_source") ?? false;
 
         public TileElement(Element element, GetPathHandler pathHandler)
         {
             MetaElement = element;
+            PageFocusable = element?.Focusable ?? true;
             JsonParser.Parse(element, this, pathHandler);
         }
     }
