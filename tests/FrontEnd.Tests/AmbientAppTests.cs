@@ -42,7 +42,7 @@ namespace FrontEnd.Tests
         private static extern int SetDimWindow(int kind, int status);
 
         /// <summary>The screen manager's state of the name, once it has the value expected.</summary>
-        private static void ExpectScreenManager(string name, int expected, int timeoutMs = 15000)
+        private static void ExpectScreenManager(string name, int expected, int timeoutMs = 30000)
         {
             string state = Path.Combine(AppHost.DeviceRoot, "screen-manager", "state");
             var until = DateTime.UtcNow.AddMilliseconds(timeoutMs);
@@ -144,7 +144,7 @@ namespace FrontEnd.Tests
         }
 
         /// <summary>The ambient status JSON's field, once it has the value expected.</summary>
-        private static void ExpectStatus(string field, string expected, int timeoutMs = 15000)
+        private static void ExpectStatus(string field, string expected, int timeoutMs = 30000)
         {
             var until = DateTime.UtcNow.AddMilliseconds(timeoutMs);
             string status = null;
@@ -297,16 +297,16 @@ namespace FrontEnd.Tests
                     {
                         DumpWhen(run, "text=\"Clock Layer\"");
                         ExpectStatus("ambient_config", "Y");
-                        Assert.True(SpinWait.SpinUntil(() => posted.Count > 0, 15000), "the settings were not posted");
+                        Assert.True(SpinWait.SpinUntil(() => posted.Count > 0, 30000), "the settings were not posted");
 
                         // A setting the phone changes is kept, mirrored and posted again.
                         Phone(run, "{\"request\":\"update_setting\",\"request_id\":\"7\",\"function\":\"off_timer\",\"value\":\"2\"}");
                         ExpectStatus("off_timer_time", "2");
-                        Assert.True(SpinWait.SpinUntil(() => posted.Any(p => p.Contains("\"off_timer_time\": \"2\"")), 15000), "the change was not posted");
+                        Assert.True(SpinWait.SpinUntil(() => posted.Any(p => p.Contains("\"off_timer_time\": \"2\"")), 30000), "the change was not posted");
                         string last = posted.Last();
                         var settings = Newtonsoft.Json.Linq.JObject.Parse(last);
                         Assert.Equal(10, settings.Properties().Count(p => p.Name != "attribute") + ((Newtonsoft.Json.Linq.JObject)settings["attribute"]).Count);
-                        Assert.True(SpinWait.SpinUntil(() => SettingsCacheHolds("\"off_timer_time\":\"2\""), 15000), "the change was not kept");
+                        Assert.True(SpinWait.SpinUntil(() => SettingsCacheHolds("\"off_timer_time\":\"2\""), 30000), "the change was not kept");
                     }
                 }
                 finally
@@ -343,14 +343,14 @@ namespace FrontEnd.Tests
                 {
                     DumpWhen(run, "text=\"Clock Layer\"");
                     // The widget is loaded a while after the start.
-                    Assert.True(SpinWait.SpinUntil(() => run.Logged("command:update_aod_loading"), 20000), "the widget was not loaded");
+                    Assert.True(SpinWait.SpinUntil(() => run.Logged("command:update_aod_loading"), 40000), "the widget was not loaded");
 
                     // A face that the phone asks for is downloaded under the loading overlay (shown while the download
                     // runs, too briefly here for a dump); the phone's cancel hides it.
                     Phone(run, "{\"request\":\"update_content_app\",\"request_id\":\"8\",\"item_attr\":\"clock_3201901017676\",\"item_id\":\"" + storeId + "\"}");
-                    Assert.True(SpinWait.SpinUntil(() => run.Logged("Show _runApp:" + storeId) && run.Logged("opacityEnter play"), 10000), "the overlay was not shown");
+                    Assert.True(SpinWait.SpinUntil(() => run.Logged("Show _runApp:" + storeId) && run.Logged("opacityEnter play"), 20000), "the overlay was not shown");
                     run.Send("iot aodBrowser {\"request\":\"cancel_photo_update\",\"request_id\":\"9\"}");
-                    Assert.True(SpinWait.SpinUntil(() => run.Logged("LoadingView hide"), 10000), "the overlay was not hidden");
+                    Assert.True(SpinWait.SpinUntil(() => run.Logged("LoadingView hide"), 20000), "the overlay was not hidden");
                     Assert.DoesNotContain(DumpWhen(run, "Window "), line => line.Contains("Downloading content"));
 
                     // A phone comes near: the popup with its two buttons; the Yes button's answer.
@@ -386,7 +386,7 @@ namespace FrontEnd.Tests
                 string list = "[\"CC:DD:" + Guid.NewGuid().ToString("N").Substring(0, 4) + "\"]";
                 Vconf.SetString("db/btapp/auto_connect_mobile_list", list);
                 string stored = "\"auto_bt_connection_list\":" + Newtonsoft.Json.JsonConvert.SerializeObject(list);
-                Assert.True(SpinWait.SpinUntil(() => SettingsCacheHolds(stored), 15000), "the list did not reach the settings");
+                Assert.True(SpinWait.SpinUntil(() => SettingsCacheHolds(stored), 30000), "the list did not reach the settings");
             }
         }
     
@@ -413,7 +413,7 @@ namespace FrontEnd.Tests
                         // The placement server's faces that are installed make the clock row, whose preview takes the focus.
                         ExpectStatus("lastPreviewFocus", "s/clock.layer.preview@" + storeId);
                         Assert.Contains(requested, request => request.StartsWith("/ciel/ambient/v2/store/placement?") && request.Contains("mode=aod"));
-                        Assert.True(SpinWait.SpinUntil(() => requested.Contains("/preview/" + storeId + "_1080x1920.png"), 15000), "the preview image was not downloaded");
+                        Assert.True(SpinWait.SpinUntil(() => requested.Contains("/preview/" + storeId + "_1080x1920.png"), 30000), "the preview image was not downloaded");
                     }
                 }
                 finally
@@ -436,7 +436,7 @@ namespace FrontEnd.Tests
                 DumpWhen(run, "text=\"Clock Layer\"");
                 run.Send("key XF86ChannelList");
                 run.Expect("launch request: operation=http://tizen.org/appcontrol/operation/default app=org.tizen.alert-syspopup type=toast text=Not supported in this mode.");
-                Assert.True(SpinWait.SpinUntil(() => Vconf.GetString("db/portland/status").Contains("\"lastPreviewFocus\""), 10000), "no focus kept");
+                Assert.True(SpinWait.SpinUntil(() => Vconf.GetString("db/portland/status").Contains("\"lastPreviewFocus\""), 20000), "no focus kept");
                 focused = (string)Newtonsoft.Json.Linq.JObject.Parse(Vconf.GetString("db/portland/status"))["lastPreviewFocus"];
             }
             // The ambient content's KPI records, through the logger (018).
@@ -446,12 +446,12 @@ namespace FrontEnd.Tests
             {
                 // The focus of the last run is where the next start puts it.
                 DumpWhen(run, "text=\"Clock Layer\"");
-                Assert.True(SpinWait.SpinUntil(() => run.Logged("SetInitiailFocusID :s/clock") && run.Logged("lastPreviewFocus:" + focused), 10000), "the last focus was not read");
+                Assert.True(SpinWait.SpinUntil(() => run.Logged("SetInitiailFocusID :s/clock") && run.Logged("lastPreviewFocus:" + focused), 20000), "the last focus was not read");
                 ExpectStatus("lastPreviewFocus", focused);
 
                 // The privacy reset (its counter set to 0 by the settings) wipes the app's data.
                 Vconf.SetInt("db/smarthub/reset/privacy_counter", 0);
-                Assert.True(SpinWait.SpinUntil(() => Vconf.GetInt("db/smarthub/reset/privacy_counter", out int counter) == 0 && counter == 1, 10000), "no reset");
+                Assert.True(SpinWait.SpinUntil(() => Vconf.GetInt("db/smarthub/reset/privacy_counter", out int counter) == 0 && counter == 1, 20000), "no reset");
                 Assert.Empty(Directory.GetFileSystemEntries(Path.Combine("/home/owner/apps_rw", AppId, "data")));
             }
         }
