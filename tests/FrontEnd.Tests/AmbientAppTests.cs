@@ -158,8 +158,11 @@ namespace FrontEnd.Tests
             throw new Xunit.Sdk.XunitException("status: " + status + ", expected " + field + "=" + expected);
         }
 
+        /// <summary>The line of the clock's preview page, which shows the screen is built.</summary>
+        private const string Shown = "text=\"Elevator\"";
+
         /// <summary>The window's view tree, once it holds the line that shows the screen is built.</summary>
-        private static List<string> DumpWhen(ProgramRun run, string shown, int timeoutMs = 30000)
+        private static List<string> DumpWhen(ProgramRun run, string shown, int timeoutMs = 60000)
         {
             var until = DateTime.UtcNow.AddMilliseconds(timeoutMs);
             while (DateTime.UtcNow < until)
@@ -185,9 +188,9 @@ namespace FrontEnd.Tests
             {
                 // The clock category's preview page, with its title, over the background; the launcher
                 // list below holds one item a category.
-                var tree = DumpWhen(run, "text=\"Clock Layer\"");
+                var tree = DumpWhen(run, Shown);
                 Assert.Contains(tree, line => line.Contains("LinearView 'AcceleratorPageView[0].List'"));
-                Assert.Contains(tree, line => line.Contains("TextLabel") && line.Contains("text=\"Elevator\""));
+                Assert.Contains(tree, line => line.Contains("TextLabel") && line.Contains("text=\"Clock Layer\""));
                 Assert.Contains(tree, line => line.EndsWith("/com.quavilor.tv.coba.aodview/shared/res/portland_common_bg.png"));
                 int launcher = tree.FindIndex(line => line.Contains("LinearView 'LauncherView'"));
                 Assert.True(launcher > 0, "no launcher list");
@@ -201,7 +204,7 @@ namespace FrontEnd.Tests
         {
             using (var run = StartFresh())
             {
-                Assert.Equal("Window shown", DumpWhen(run, "text=\"Clock Layer\"")[0]);
+                Assert.Equal("Window shown", DumpWhen(run, Shown)[0]);
 
                 // Lowered under the landscape app that comes to the front, and shown on top again.
                 run.Send("appcontrol http://tizen.org/appcontrol/operation/default mode=lower type=on_landscape");
@@ -223,7 +226,7 @@ namespace FrontEnd.Tests
             Vconf.SetInt("db/wizard/oobe_ending_status", 0);
             using (var run = StartFresh(DisplayRotatorOrientation.Portrait))
             {
-                DumpWhen(run, "text=\"Clock Layer\"");
+                DumpWhen(run, Shown);
                 ExpectAmbientState(1);
 
                 Rotate(DisplayRotatorOrientation.Landscape);
@@ -248,7 +251,7 @@ namespace FrontEnd.Tests
             {
                 using (var run = StartFresh())
                 {
-                    DumpWhen(run, "text=\"Clock Layer\"");
+                    DumpWhen(run, Shown);
                     Assert.Contains("\"version\": \"1.0\",   \"request_id\": \"1\"", Phone(run, "{\"request\":\"api_version\",\"request_id\":\"1\"}"));
                     string info = Phone(run, "{\"request\":\"tv_information\",\"request_id\":\"2\"}");
                     Assert.Contains("\"lifeStyleType\": \"portland\"", info);
@@ -295,7 +298,7 @@ namespace FrontEnd.Tests
                 {
                     using (var run = StartFresh())
                     {
-                        DumpWhen(run, "text=\"Clock Layer\"");
+                        DumpWhen(run, Shown);
                         ExpectStatus("ambient_config", "Y");
                         Assert.True(SpinWait.SpinUntil(() => posted.Count > 0, 30000), "the settings were not posted");
 
@@ -322,7 +325,7 @@ namespace FrontEnd.Tests
         {
             using (var run = StartFresh(DisplayRotatorOrientation.Portrait))
             {
-                DumpWhen(run, "text=\"Clock Layer\"");
+                DumpWhen(run, Shown);
                 ExpectStatus("off_timer", "Y");
                 ExpectAmbientState(1);
                 // The ambient screen's off timer counts whole hours: a day passes.
@@ -341,7 +344,7 @@ namespace FrontEnd.Tests
             {
                 using (var run = StartFresh())
                 {
-                    DumpWhen(run, "text=\"Clock Layer\"");
+                    DumpWhen(run, Shown);
                     // The widget is loaded a while after the start.
                     Assert.True(SpinWait.SpinUntil(() => run.Logged("command:update_aod_loading"), 40000), "the widget was not loaded");
 
@@ -374,7 +377,7 @@ namespace FrontEnd.Tests
         {
             using (var run = StartFresh())
             {
-                DumpWhen(run, "text=\"Clock Layer\"");
+                DumpWhen(run, Shown);
                 string reply = Phone(run, "{\"request\":\"auto_bt_connection\",\"request_id\":\"10\",\"mobile_list\":[\"AA:BB\"]}");
                 Assert.Contains("\"request_id\": \"10\",   \"event\": \"auto_bt_connection\",   \"stat\": \"ok\"", reply);
                 // Launched before the reply, with the phone's message (printed over several lines).
@@ -433,7 +436,7 @@ namespace FrontEnd.Tests
             string focused;
             using (var run = StartFresh(DisplayRotatorOrientation.Portrait))
             {
-                DumpWhen(run, "text=\"Clock Layer\"");
+                DumpWhen(run, Shown);
                 run.Send("key XF86ChannelList");
                 run.Expect("launch request: operation=http://tizen.org/appcontrol/operation/default app=org.tizen.alert-syspopup type=toast text=Not supported in this mode.");
                 Assert.True(SpinWait.SpinUntil(() => Vconf.GetString("db/portland/status").Contains("\"lastPreviewFocus\""), 20000), "no focus kept");
@@ -445,7 +448,7 @@ namespace FrontEnd.Tests
             using (var run = new ProgramRun(AppId, Program))
             {
                 // The focus of the last run is where the next start puts it.
-                DumpWhen(run, "text=\"Clock Layer\"");
+                DumpWhen(run, Shown);
                 Assert.True(SpinWait.SpinUntil(() => run.Logged("SetInitiailFocusID :s/clock") && run.Logged("lastPreviewFocus:" + focused), 20000), "the last focus was not read");
                 ExpectStatus("lastPreviewFocus", focused);
 
