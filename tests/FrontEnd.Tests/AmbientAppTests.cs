@@ -18,6 +18,8 @@ namespace FrontEnd.Tests
     /// host's commands, with its presentation (023, 002, 003) and the clock component (006, 029, 082) loaded
     /// from their packages.
     /// </summary>
+    // Run apart from the tests that rotate the display or change the disclaimer setting the app reads.
+    [Collection("Display and disclaimer")]
     public class AmbientAppTests
     {
         private const string AppId = "com.quavilor.tv.aod";
@@ -177,7 +179,8 @@ namespace FrontEnd.Tests
                     return lines;
                 run.Send("wait 500");
             }
-            throw new Xunit.Sdk.XunitException("the window never showed \"" + shown + "\"");
+            throw new Xunit.Sdk.XunitException("the window never showed \"" + shown + "\"; last log lines:\n" +
+                string.Join("\n", run.Log.Skip(Math.Max(0, run.Log.Count - 30))));
         }
 
         [Fact]

@@ -132,6 +132,7 @@ namespace FrontEnd.Tests
         public void Dispose() => listener.Close();
     }
 
+    [Collection("Display and disclaimer")]
     public class CoBACommonTests : IDisposable
     {
         public void Dispose() => CoBAHost.Stop();

@@ -15,6 +15,7 @@ using Xunit;
 
 namespace FrontEnd.Tests
 {
+    [Collection("Display and disclaimer")]
     public class SystemTests
     {
         /// <summary>The TV's power hardware, which moves the power state (deviced's own entry).</summary>
