@@ -10,6 +10,8 @@ namespace Tizen.NUI
     {
         TopPosition = 1 << 0,
         TopmostPosition = 1 << 1,
+        Private = 1 << 2,
+        TOP_POSITION_GRAB = TopPosition,
         Topmost = TopmostPosition,
         Exclusive = 1 << 3,
     }
@@ -39,10 +41,15 @@ namespace Tizen.NUI
             return true;
         }
 
+        public static void UnGrabAllKey(Window window, TVKeyGrabModes mode) => window?.UnGrabAllKeys();
+
         /// <summary>The window stops getting keys until ReceiveKeyEvent.</summary>
         public static void IgnoreKeyEvent(Window window) => window.ReceivesKeys = false;
 
         public static void ReceiveKeyEvent(Window window) => window.ReceivesKeys = true;
+
+        /// <summary>The window's resource id at the window manager: its native handle's number.</summary>
+        public static int GetResourceID(Window window) => (int)GetWindowHandle(window);
 
         public static bool UnGrabKey(Window window, string keyName, TVKeyGrabModes mode)
         {

@@ -145,8 +145,7 @@ namespace Tizen.NUI
         public void Show()
         {
             Visible = true;
-            lowered = false;
-            SetFocused(true);
+            SetFocused(!lowered);
             AppHost.OnWindowShown();
         }
 
@@ -203,8 +202,15 @@ namespace Tizen.NUI
             SetFocused(false);
         }
 
+        /// <summary>Lower puts the window under the others (shown or not) until Raise or Activate.</summary>
         private bool lowered;
-        public void Activate() { }
+
+        /// <summary>Shows the window on top of the others.</summary>
+        public void Activate()
+        {
+            lowered = false;
+            Show();
+        }
 
         // ---- layers ----
         public Layer GetDefaultLayer() => layers.FirstOrDefault(l => l.Name == "DefaultLayer") ?? layers.FirstOrDefault();
@@ -271,12 +277,16 @@ namespace Tizen.NUI
                 FocusManager.Instance.MoveFocusByKey(keyEvent.KeyPressedName);
         }
 
+        /// <summary>Nothing is drawn here: a frame rendered at once is a frame not rendered.</summary>
+        public void RenderOnce() { }
+
         /// <summary>Whether keys reach the window (TVWindow.IgnoreKeyEvent / ReceiveKeyEvent).</summary>
         internal bool ReceivesKeys { get; set; } = true;
 
         internal void GrabKey(string keyName) => grabbedKeys.Add(keyName);
         internal bool UnGrabKey(string keyName) => grabbedKeys.Remove(keyName);
         internal bool IsKeyGrabbed(string keyName) => grabbedKeys.Contains(keyName);
+        internal void UnGrabAllKeys() => grabbedKeys.Clear();
 
         // ---- the view tree as text (the app host's "dump" command) ----
         /// <summary>

@@ -130,17 +130,19 @@ namespace Tizen.Applications
         }
 
         /// <summary>
-        /// The TV ends an app's process once the app has terminated. A program run from its Main (the
-        /// process's first thread) gets a moment to finish Main; threads it left running then end
-        /// with the process.
+        /// As the TV's launcher does, a program's process ends when its Main returns, whatever threads the
+        /// program left running. Only where the app runs on the process's main thread (a program, not a
+        /// test): the runtime marks that thread background once Main has returned.
         /// </summary>
         private static void EndProcessAfterMain()
         {
-            if (Environment.CurrentManagedThreadId != 1)
+            var main = global::System.Threading.Thread.CurrentThread;
+            if (main.ManagedThreadId != 1)
                 return;
-            new System.Threading.Thread(() =>
+            new global::System.Threading.Thread(() =>
             {
-                System.Threading.Thread.Sleep(3000);
+                while (main.IsAlive && !main.IsBackground)
+                    global::System.Threading.Thread.Sleep(100);
                 Environment.Exit(Environment.ExitCode);
             }) { IsBackground = true, Name = "app-host-exit" }.Start();
         }
