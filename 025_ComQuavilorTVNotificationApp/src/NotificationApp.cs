@@ -131,6 +131,12 @@ namespace Com.Quavilor.TV.NotificationApp
             }
 
             AppStatus.PreExit += OnPreExit;
+
+            if (SystemConfig.IsTheSero)
+            {
+                rotationChangedCallback = OnRotationChangedForTheSero;
+                RotateManager.Current.ScreenRotate += rotationChangedCallback;
+            }
         }
 
         public void ShowNotificationCenter()

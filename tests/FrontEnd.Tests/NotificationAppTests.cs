@@ -8,6 +8,7 @@ using Tizen.Applications;
 using Mono.Data.Sqlite;
 using Tizen.Applications.NotificationEventListener;
 using Tizen.Applications.Notifications;
+using Tizen.TV.System.DisplayRotator;
 using Tizen.TV.System.Information;
 using Xunit;
 
@@ -18,6 +19,8 @@ namespace FrontEnd.Tests
     /// standard-input commands, posts into the device's notification store as another app does, and
     /// reads the window the program dumps.
     /// </summary>
+    // Run apart from the other tests that rotate the display (the rotation test turns it).
+    [Collection("Display and disclaimer")]
     public class NotificationAppTests
     {
         private const string AppId = "com.quavilor.tv.notification-app";
@@ -194,6 +197,38 @@ namespace FrontEnd.Tests
                 run.Send("dump");
                 run.Expect("RootLayout 'rootLayout'");
                 Assert.False(run.TryReadLine(out string line, 500) && line.StartsWith("  "), "a view is still shown: " + line);
+            }
+        }
+
+        [Fact]
+        public void OnTheRotatingModelTurningToPortraitClosesTheViewsAndTheAppExits()
+        {
+            string model = Path.Combine(AppHost.DeviceRoot, "system-info", "model.conf"), saved = File.ReadAllText(model);
+            // The home screen reads the same model key: its tests wait meanwhile.
+            using (FirstScreenTests.HoldData())
+            {
+                try
+                {
+                    new DisplayRotator().Orientation = DisplayRotatorOrientation.Landscape;
+                    File.WriteAllText(model, saved.Replace("display_rotator_supported=false", "display_rotator_supported=true"));
+                    using (var run = StartApp())
+                    {
+                        run.Send(AppControlLine("view=center"));
+                        run.Send("dump");
+                        run.Expect("NotificationCenterView");
+                        new DisplayRotator().Orientation = DisplayRotatorOrientation.Portrait;
+                        WaitLogged(run, "close all");
+                        run.Send("dump");
+                        run.Expect("RootLayout 'rootLayout'");
+                        Assert.False(run.TryReadLine(out string line, 500) && line.StartsWith("  "), "a view is still shown: " + line);
+                        Assert.True(run.WaitForExit(15000), "the app did not exit after the rotation");
+                    }
+                }
+                finally
+                {
+                    File.WriteAllText(model, saved);
+                    new DisplayRotator().Orientation = DisplayRotatorOrientation.Landscape;
+                }
             }
         }
 
