@@ -24,6 +24,11 @@ namespace Tizen.TV.FLUX
             EaseOutBack,
             EaseOutElastic,
             EaseInOut_BackOut,
+            // The cubic Bezier curves (the view plug-ins' animations, 081).
+            BezierCurve,
+            BezierCurveEaseInOut,
+            BezierCurveEaseIn,
+            BezierCurveEaseOut,
         }
 
         public PhysicsAnimation() : base()

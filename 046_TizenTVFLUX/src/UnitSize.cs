@@ -23,6 +23,9 @@ namespace Tizen.TV.FLUX
             this.height = height;
         }
 
+        /// <summary>A size written as a pair, (width, height).</summary>
+        public static implicit operator UnitSize((int width, int height) size) => new UnitSize(size.width, size.height);
+
         /// <summary>A size from fractional units (each cut to whole units).</summary>
         public UnitSize(float width, float height) : this((int)width, (int)height)
         {

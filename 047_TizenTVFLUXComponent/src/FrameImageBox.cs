@@ -77,7 +77,9 @@ namespace Tizen.TV.FLUX.Component
                       /// StopFinal is like the Discard state except you cannot play this animation again as the animation
                       /// is destroyed.
                       /// </summary>
-            StopFinal
+            StopFinal,
+            /// <summary>Stop the animation at the current frame (Cancel).</summary>
+            EndCurrentFrame = Cancel
         }
 
         /// <summary>

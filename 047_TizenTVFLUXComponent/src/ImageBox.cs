@@ -187,7 +187,8 @@ namespace Tizen.TV.FLUX.Component
             /// <summary>
             /// Loading is failed.
             /// </summary>
-            Failed = 2
+            Failed = 2,
+            Error = Failed
         }
 
         /// <summary>

@@ -25,6 +25,12 @@ namespace Tizen.TV.FLUX.Component
             OverflowToBottom = OverFlowOption3,
         }
 
+        public static class OverflowFunctionType
+        {
+            /// <summary>The text ends in an ellipsis (OverFlowOption1).</summary>
+            public const int EllipsisCustom = OverFlowOption1;
+        }
+
         public static class OverflowType
         {
             /// <summary>The text ends in an ellipsis (OverFlowOption1).</summary>

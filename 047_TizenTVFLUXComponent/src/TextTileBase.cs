@@ -14,6 +14,10 @@ namespace Tizen.TV.FLUX.Component
     /// </summary>
     public class TextTileBase : Component
     {
+        /// <summary>The names of the main and first sub text elements (GetElement).</summary>
+        public const string ElementNameForMainText = "MainText";
+        public const string ElementNameForSubText1 = "SubText1";
+
         ///<Attribute>
         protected string mainTextStr;
 

@@ -39,7 +39,10 @@ namespace Tizen.TV.Service.ViewPlugin
         public string ClassID { get; protected set; }
         public string InstanceID { get; protected set; }
         public View MyView { get; protected set; } = null;
+        public FluxView MyFluxView { get; protected set; } = null;
         public JObject Json { get; protected set; } = null;
+        /// <summary>Set by a plug-in whose tile keeps its size in every focus state.</summary>
+        public bool NoScale { get; protected set; } = false;
 
         // member for Entity
         public Entity MyEntity { get; protected set; } = null;
@@ -73,6 +76,13 @@ namespace Tizen.TV.Service.ViewPlugin
             MyView = myView;
             MyEntity = entity;
             IsEntityMode = true;
+        }
+
+        /// <summary>The entity form on a FLUX view, which the manager creates for each plug-in.</summary>
+        public virtual void Create(FluxView myView, Entity entity)
+        {
+            MyFluxView = myView;
+            Create((View)myView, entity);
         }
 
         public abstract string Doxygen();

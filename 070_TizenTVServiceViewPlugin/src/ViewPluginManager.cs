@@ -6,6 +6,7 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
+using Tizen.TV.FLUX;
 using Tizen.Applications;
 
 namespace Tizen.TV.Service.ViewPlugin
@@ -203,9 +204,9 @@ namespace Tizen.TV.Service.ViewPlugin
         }
 
         // the child view is made in the center of parentview
-        private View CreateView(View pView, JObject json)
+        private FluxView CreateView(View pView, JObject json)
         {
-            var view = new View();
+            var view = new FluxView();
             view.ParentOrigin = ParentOrigin.Center;
             view.PivotPoint = PivotPoint.Center;
             view.PositionUsesPivotPoint = true;
@@ -290,7 +291,7 @@ namespace Tizen.TV.Service.ViewPlugin
                     if (vp != null)
                     {
                         FSLogger.Debug("ViewPlugin != null");
-                        View view = CreateView(parentView, uiObj);
+                        FluxView view = CreateView(parentView, uiObj);
                         vp.Create(view, entity);
 
                         if (parent != null)
@@ -369,7 +370,7 @@ namespace Tizen.TV.Service.ViewPlugin
                     if (vp != null)
                     {
                         FSLogger.Debug("VP != null");
-                        View view = CreateView(parentView, uiObj);
+                        FluxView view = CreateView(parentView, uiObj);
                         vp.Create(view, entity);
 
                         if (parent != null)

@@ -18,6 +18,15 @@ namespace Tizen.TV.UIFW.UIConfig
             public const string BG = "CC_BG4100";
         }
 
+        /// <summary>The resolutions that the common images are made for.</summary>
+        public enum ResourceSizes
+        {
+            R_1080x1080,
+        }
+
+        /// <summary>The path of a common UI image made for a resolution (the TV holds one set, as GetCommonResourcePath).</summary>
+        public static string GetCommonResourcePath(string fileName, ResourceSizes size) => GetCommonResourcePath(fileName);
+
         /// <summary>The shapes of the plates, by name.</summary>
         public static class ResourcePaths
         {

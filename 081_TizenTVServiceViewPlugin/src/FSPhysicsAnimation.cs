@@ -6,7 +6,7 @@ using Tizen.NUI.BaseComponents;
 namespace Tizen.TV.Service.ViewPlugin
 {
     using NUIAnimation = Tizen.NUI.Animation;
-    using TvAnimation = Tizen.TV.NUI.PhysicsAnimation;
+    using TvAnimation = Tizen.TV.FLUX.PhysicsAnimation;
 
     /// <summary>
     /// Wraps either a plain NUI animation (lite devices) or a TV physics animation. Exactly one of

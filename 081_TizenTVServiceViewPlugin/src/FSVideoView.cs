@@ -28,7 +28,7 @@ namespace Tizen.TV.Service.ViewPlugin
         private int label = -1;
         private bool onSound = false;
 
-        internal System.Action PlayBackCompleted = null;
+        internal global::System.Action PlayBackCompleted = null;
 
         public bool PausePlayer { get; set; } = false;
 

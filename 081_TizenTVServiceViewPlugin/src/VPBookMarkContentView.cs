@@ -308,7 +308,7 @@ namespace Tizen.TV.Service.ViewPlugin
             UpdateView(entity);
         }
 
-        public override UnitSize UnfocusedUnitSize()
+        public override UnitSize FluxUnfocusedSize()
         {
             return unfocusedSize;
         }

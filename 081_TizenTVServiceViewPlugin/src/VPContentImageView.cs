@@ -349,7 +349,7 @@ namespace Tizen.TV.Service.ViewPlugin
                 // Width follows the image aspect ratio at the fixed height of 28 units: a 16x9
                 // image gives round(16*28/9) = round(49.8) = 50, and a 1x1 fallback gives 28.
                 UnitSize before = new UnitSize((int)Math.Round((double)(svgWidth * imageBoxHeight) / svgHeight), imageBoxHeight);
-                // unfocusedSize is returned by UnfocusedUnitSize, so the tile's width is updated
+                // unfocusedSize is returned by FluxUnfocusedSize, so the tile's width is updated
                 // in place. Its height stays at imageBoxHeight + textBoxHeight.
                 unfocusedSize.Width = before.Width;
                 // contentPreiveWidth is the one width that the plate, inner line and text tile are
@@ -607,7 +607,7 @@ namespace Tizen.TV.Service.ViewPlugin
             UpdateView(entity);
         }
 
-        public override UnitSize UnfocusedUnitSize()
+        public override UnitSize FluxUnfocusedSize()
         {
             return unfocusedSize;
         }

@@ -209,7 +209,7 @@ namespace Tizen.TV.Service.ViewPlugin
                 await Task.WhenAll(play, timeOut);
                 pauseVideoCts = null;
             }
-            catch (System.OperationCanceledException)
+            catch (global::System.OperationCanceledException)
             {
                 //Player is paused and not restarted.
                 if (player_state_is_paused)

@@ -39,7 +39,7 @@ namespace Tizen.TV.Service.ViewPlugin
             return new VPDescriptionView(parent, CLASS_ID, instanceId);
         }
 
-        public override void GetPresetInfo(out string preset, out Type presetType)
+        public void GetPresetInfo(out string preset, out Type presetType)
         {
             preset = "DescriptionViewPreset";
             presetType = typeof(DescriptionViewPreset);

@@ -31,6 +31,13 @@ namespace Tizen.TV.Service.ViewPlugin
         public static readonly AlphaFunction ALPHAFUNCTION_FLUX_BASIC = new AlphaFunction(new Vector2(0.3f, 0f), new Vector2(0.15f, 1.0f));
         public static readonly AlphaFunction ALPHAFUNCTION_FLUX_OUT = new AlphaFunction(new Vector2(0.15f, 1.0f), new Vector2(0.35f, 1.0f));
         public static readonly AlphaFunction ALPHAFUNCTION_FLUX_APPEAR_02 = new AlphaFunction(new Vector2(0.320f, 1.35f), new Vector2(0.3f, 1.0f));
+        /// <summary>Whether the texts take the theme's colour (THEME_COLOR) instead of their own.</summary>
+        public static bool IS_THEME_MODE { get; set; } = false;
+        public static Color THEME_COLOR { get; set; } = null;
+
+        /// <summary>A font size, a fifth larger while the TV's enlarge setting is on (truncated).</summary>
+        public static int FontSize(int size) => (int)(size * (Tizen.TV.NUI.SystemProperty.Instance.Enlarge ? 1.2f : 1.0f));
+
         public static readonly AlphaFunction ALPHAFUNCTION_FLUX_ELASTIC = new AlphaFunction(new Vector2(0.21f, 1.5f), new Vector2(0.54f, 1.0f));
 
         /// <summary>

@@ -245,7 +245,7 @@ namespace Tizen.TV.Service.ViewPlugin
                 unfocusedSize = normalUnfocusedSize;
             }
 
-            // The outer view and the overlay are given the same size so UnfocusedUnitSize, which
+            // The outer view and the overlay are given the same size so FluxUnfocusedSize, which
             // reads the view, matches what is drawn: 50x28 units for video, 28x28 otherwise.
             MyFluxView.UnitSize = unfocusedSize;
             imageTile.UnitSize = unfocusedSize;
@@ -302,7 +302,7 @@ namespace Tizen.TV.Service.ViewPlugin
 
             imageTile.UpdateLayout();
         }
-        public override UnitSize UnfocusedUnitSize()
+        public override UnitSize FluxUnfocusedSize()
         {
             return MyFluxView.UnitSize;
         }

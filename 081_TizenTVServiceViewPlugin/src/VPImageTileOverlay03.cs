@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Tizen.NUI;
-using Tizen.NUI.Animation;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
@@ -498,7 +497,7 @@ namespace Tizen.TV.Service.ViewPlugin
                     {
                         // The file check runs only in develop mode, to tell a missing file apart
                         // from an image that failed to decode.
-                        bool exist = System.IO.File.Exists(icon.MainImageResourceURL);
+                        bool exist = global::System.IO.File.Exists(icon.MainImageResourceURL);
                         FSLogger.Exception(new Exception($"{icon.MainImageResourceURL} load error! exist={exist}"));
                     }
                 }

@@ -318,7 +318,7 @@ namespace Tizen.TV.Service.ViewPlugin
         /// <summary>
         /// Reports the card size set in UpdateView, which depends on the window width.
         /// </summary>
-        public override UnitSize UnfocusedUnitSize()
+        public override UnitSize FluxUnfocusedSize()
         {
             return MyFluxView.UnitSize;
         }

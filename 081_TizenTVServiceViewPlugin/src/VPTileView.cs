@@ -11,6 +11,7 @@ using Tizen.TV.Service.ViewPlugin;
 
 using BaseView = Tizen.NUI.BaseComponents.View;
 using Animation = Tizen.NUI.Animation;
+using FrameAnimation = Tizen.NUI.FrameAnimation;
 
 namespace Tizen.TV.Service.ViewPlugin
 {
@@ -99,7 +100,7 @@ namespace Tizen.TV.Service.ViewPlugin
         /// <summary>
         /// Gives a zero size before Create assigns MyFluxView, instead of throwing.
         /// </summary>
-        public override UnitSize UnfocusedUnitSize()
+        public override UnitSize FluxUnfocusedSize()
         {
             return MyFluxView?.UnitSize ?? new UnitSize(0, 0);
         }

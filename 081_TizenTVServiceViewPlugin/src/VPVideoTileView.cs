@@ -1,3 +1,7 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
 namespace Tizen.TV.Service.ViewPlugin
 {
     using Tizen.NUI;
@@ -6,9 +10,6 @@ namespace Tizen.TV.Service.ViewPlugin
     using Tizen.TV.Service.CoBA;
     using Tizen.TV.Service.CoBA.BPI;
     using Tizen.TV.Service.CoBA.Common;
-    using System;
-    using System.Threading;
-    using System.Threading.Tasks;
 
     internal class VPVideoTileView : VPAcceleratorImageView
    {

@@ -43,6 +43,8 @@ namespace Tizen.NUI
             Cancel,
             Discard,
             StopFinal,
+            /// <summary>Stops and puts the animated values back where they started, as Discard.</summary>
+            StopAndResetBack = Discard,
         }
 
         public enum States

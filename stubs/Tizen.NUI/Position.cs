@@ -38,6 +38,7 @@ namespace Tizen.NUI
         public static Position PivotPointBottomCenter => Tizen.NUI.PivotPoint.BottomCenter;
         public static Position ParentOriginTopLeft => Tizen.NUI.ParentOrigin.TopLeft;
         public static Position PivotPointTopLeft => Tizen.NUI.PivotPoint.TopLeft;
+        public static Position ParentOriginCenterLeft => Tizen.NUI.ParentOrigin.CenterLeft;
 
         public static implicit operator Vector3(Position p) => p == null ? null : new Vector3(p.X, p.Y, p.Z);
         public static implicit operator Position(Vector3 v) => v == null ? null : new Position(v.X, v.Y, v.Z);

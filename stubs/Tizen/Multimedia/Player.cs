@@ -39,6 +39,33 @@ namespace Tizen.Multimedia
         public PlayerErrorCode Error { get; }
     }
 
+    /// <summary>A player's media properties; none is known without decoding.</summary>
+    public class StreamInfo
+    {
+        /// <summary>The duration in milliseconds (0: unknown).</summary>
+        public int GetDuration() => 0;
+    }
+
+    /// <summary>The buffering before the start and before resuming, in milliseconds.</summary>
+    public struct PlayerBufferingTime
+    {
+        public PlayerBufferingTime(int preparationTime, int resumeTime)
+        {
+            PreparationTime = preparationTime;
+            ResumeTime = resumeTime;
+        }
+
+        public int PreparationTime { get; set; }
+        public int ResumeTime { get; set; }
+    }
+
+    /// <summary>Why the playing was interrupted (another program took the player's resources).</summary>
+    public class PlaybackInterruptedEventArgs : EventArgs
+    {
+        public PlaybackInterruptedEventArgs(int reason) { Reason = reason; }
+        public int Reason { get; }
+    }
+
     /// <summary>A window that a player can show its video in (the UI toolkit's window implements it).</summary>
     public interface IWindowProvider
     {
@@ -92,6 +119,13 @@ namespace Tizen.Multimedia
         }
     }
 
+    /// <summary>How far a streamed source is buffered, in percent.</summary>
+    public class BufferingProgressChangedEventArgs : EventArgs
+    {
+        public BufferingProgressChangedEventArgs(int percent) { Percent = percent; }
+        public int Percent { get; }
+    }
+
     public class Player : IDisposable
     {
         private readonly object stateLock = new object();
@@ -109,6 +143,8 @@ namespace Tizen.Multimedia
         /// <summary>Whether the playing starts again at the end.</summary>
         public bool IsLooping { get; set; }
         public bool Muted { get; set; }
+        /// <summary>Raised while a streamed source buffers (nothing is fetched here, so none is raised).</summary>
+        public event EventHandler<BufferingProgressChangedEventArgs> BufferingProgressChanged;
 
         private float volume = 1;
 
@@ -126,6 +162,20 @@ namespace Tizen.Multimedia
 
         /// <summary>Raised when the playing fails after it was prepared.</summary>
         public event EventHandler<PlayerErrorOccurredEventArgs> ErrorOccurred;
+        /// <summary>Raised at the end of the media (none is decoded here, so none ends).</summary>
+        public event EventHandler<EventArgs> PlaybackCompleted;
+
+        /// <summary>The media's properties: nothing is decoded, so none is known.</summary>
+        public StreamInfo StreamInfo { get; } = new StreamInfo();
+
+        /// <summary>The position in the media, in milliseconds (nothing plays: the start).</summary>
+        public int GetPlayPosition() => 0;
+
+        /// <summary>How much the player buffers before it starts and before it resumes.</summary>
+        public PlayerBufferingTime BufferingTime { get; set; }
+
+        /// <summary>Raised when another program takes the player's resources (none does here).</summary>
+        public event EventHandler<PlaybackInterruptedEventArgs> PlaybackInterrupted;
 
         /// <summary>The native player handle.</summary>
         public IntPtr Handle { get; private set; }
