@@ -862,7 +862,9 @@ namespace Tizen.TV.FLUX.Component
             /// </summary>
             Crop = 2,
             CropToFit = Crop,
-            CenterCrop = Crop
+            CenterCrop = Crop,
+            ScaleToFill = Fill,
+            Image = Fit
         }
 
         /// <summary>
