@@ -559,6 +559,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             tile.ID = entity.ID;
             tile.ClassID = entity.ClassID;
             tile.InstanceID = entity.InstanceID;
+            tile.ViewPluginEntity = entity;
             tile.Visible = entity.Visible;
         }
 

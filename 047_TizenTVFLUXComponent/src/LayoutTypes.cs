@@ -44,5 +44,10 @@ public enum LayoutTypes : int
     Collection = Frame,
     Grid = Frame,
     Normal = Frame,
+    // The view plug-ins' names (081).
+    LinearHorizontal = Linear,
+    ORDER_LAYOUT_VERTICAL = FlexV,
+    ORDER_LAYOUT_HORIZONTAL = FlexH,
+    AbsoluteLayout = Frame,
 }
 }

@@ -42,7 +42,11 @@ public enum ResizePolicyTypes : int
     Explicit = Fixed,
     UseCurrent = Fixed,
     Free = None,
-    Empty = None
+    Empty = None,
+    // The view plug-ins' names (081).
+    AlignToChildren = Wrap,
+    SizeFixedToChildSum = Wrap,
+    Fill = MatchParent
 }
 
 /// <summary>

@@ -22,6 +22,8 @@ namespace Tizen.TV.Service.CoBA.Core
             FocusMove,
             ChangeAppLayer,
             AutoVideoPlayPercent,
+            // The furthest the view plug-ins' video preview played, in percent (081's name).
+            RetrievedVideoPercent = AutoVideoPlayPercent,
             Idle,
             // How far the presentation's video preview played, in percent (the home screen's name).
             TUTORIAL_BAR = AutoVideoPlayPercent,

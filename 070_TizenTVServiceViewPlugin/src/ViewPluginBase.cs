@@ -275,9 +275,13 @@ namespace Tizen.TV.Service.ViewPlugin
             return viewPlugin;
         }
 
+        /// <summary>
+        /// In pixels: the size a plug-in gives in units (FluxUnfocusedSize), 0x0 unless overridden.
+        /// </summary>
         public virtual global::Tizen.NUI.Size2D UnfocusedSize()
         {
-            global::Tizen.NUI.Size2D unfocusedSize = new global::Tizen.NUI.Size2D(0, 0);
+            UnitSize unitSize = FluxUnfocusedSize();
+            global::Tizen.NUI.Size2D unfocusedSize = new global::Tizen.NUI.Size2D(DisplayMetrics.Instance.UnitToPixel(unitSize.Width), DisplayMetrics.Instance.UnitToPixel(unitSize.Height));
             return unfocusedSize;
         }
 
@@ -288,8 +292,7 @@ namespace Tizen.TV.Service.ViewPlugin
         }
 
         /// <summary>
-        /// Focused and selected sizes default to the unfocused size, which is 0x0 unless
-        /// overridden.
+        /// Focused and selected sizes default to the unfocused size.
         /// </summary>
         public virtual global::Tizen.NUI.Size2D FocusedSize()
         {

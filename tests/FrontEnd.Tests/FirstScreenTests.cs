@@ -16,15 +16,18 @@ namespace FrontEnd.Tests
     /// TV it runs on is in ambient mode (the home screen shows only then) and has a web app installed that
     /// the home layout (the app row's cache) holds.
     /// </summary>
+    [Collection(Collection)]
     public class FirstScreenTests : IDisposable
     {
+        /// <summary>The tests that run the first screen, one at a time (they share its device and data).</summary>
+        internal const string Collection = "First screen";
         private const string AppId = "com.quavilor.tv.daldatra";
-        private const string Data = "/home/owner/apps_rw/" + AppId + "/data/";
+        internal const string Data = "/home/owner/apps_rw/" + AppId + "/data/";
         private static readonly string Was = Path.Combine(AppHost.DeviceRoot, "was");
         private static readonly string Power = Path.Combine(AppHost.DeviceRoot, "deviced", "power");
 
         /// <summary>The two web apps of the home layout, in the app row's order.</summary>
-        private readonly string[] storeIds = { NewStoreId(), NewStoreId() };
+        internal readonly string[] storeIds = { NewStoreId(), NewStoreId() };
         private readonly string[] titles = { "Weather", "News" };
         private readonly string power;
         private readonly string terms;
@@ -34,7 +37,7 @@ namespace FrontEnd.Tests
 
         private static string NewStoreId() => "3201" + Guid.NewGuid().ToString("N").Substring(0, 9);
 
-        private static string Package(string storeId) => "W" + storeId.Substring(4);
+        internal static string Package(string storeId) => "W" + storeId.Substring(4);
 
         public FirstScreenTests()
         {
@@ -99,10 +102,10 @@ namespace FrontEnd.Tests
             FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, terms ?? "");
         }
 
-        private static ProgramRun Start() => new ProgramRun(AppId, "Tizen.Tv.App.FirstScreen.dll");
+        internal static ProgramRun Start() => new ProgramRun(AppId, "Tizen.Tv.App.FirstScreen.dll");
 
         /// <summary>The lines of one "dump".</summary>
-        private static List<string> Dump(ProgramRun run)
+        internal static List<string> Dump(ProgramRun run)
         {
             run.Send("dump");
             var lines = new List<string> { run.Expect("Window ") };
@@ -112,7 +115,7 @@ namespace FrontEnd.Tests
         }
 
         /// <summary>The dump's lines from the view with the name to the end of its subtree.</summary>
-        private static List<string> Subtree(List<string> dump, string typeAndName)
+        internal static List<string> Subtree(List<string> dump, string typeAndName)
         {
             int at = dump.FindIndex(l => l.TrimStart().StartsWith(typeAndName));
             Assert.True(at >= 0, typeAndName + " is not in the view tree");
@@ -165,7 +168,7 @@ namespace FrontEnd.Tests
         }
 
         /// <summary>Back, the platform's pause, then an app control that asks for the tile: the screen shows with the focus on it.</summary>
-        private static void FocusTile(ProgramRun run, string componentId)
+        internal static void FocusTile(ProgramRun run, string componentId)
         {
             run.Send("key XF86Back");
             run.Send("pause");
@@ -173,7 +176,7 @@ namespace FrontEnd.Tests
             run.Send("wait 3000");
         }
 
-        private static string Focused(List<string> dump) => dump.Single(l => l.EndsWith(" focused")).Trim().Split('\'')[1];
+        internal static string Focused(List<string> dump) => dump.Single(l => l.EndsWith(" focused")).Trim().Split('\'')[1];
 
         [Fact]
         public void KeysMoveTheFocusAlongTheLauncherAndReturnLaunchesTheFocusedApp()
