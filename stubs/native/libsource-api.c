@@ -30,6 +30,16 @@ static const char *file(char *buf, size_t size, const char *name)
     return tv_path(buf, size, rel);
 }
 
+/* The service is up once its client is loaded: it makes the ready mark that the home screen waits for. */
+__attribute__((constructor)) static void service_ready(void)
+{
+    const char *mark = "/run/user/5001/source_service_ready";
+    tv_mkdirs(mark);
+    FILE *f = fopen(mark, "a");
+    if (f)
+        fclose(f);
+}
+
 /* Splits line in place at tabs into at most max fields (empty fields kept); returns the count. */
 static int split(char *line, char **fields, int max)
 {
@@ -197,6 +207,11 @@ char *get_usb_data(const char *unique_key)
         char *f[6] = { 0 };
         if (line[0] == '#' || split(line, f, 6) < 6 || strcmp(f[0], unique_key) != 0)
             continue;
+        /* The device is mounted at its path, as the TV mounts a USB storage: the folder is made. */
+        char mount[4096];
+        snprintf(mount, sizeof mount, "%s/", f[5]);
+        if (f[5][0] == '/')
+            tv_mkdirs(mount);
         size_t size = 0;
         free(result);
         FILE *out = open_memstream(&result, &size);
