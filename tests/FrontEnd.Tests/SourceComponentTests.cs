@@ -12,6 +12,7 @@ namespace FrontEnd.Tests
     /// com.quavilor.tv.coba.source, in the running first screen. The TV's inputs come from the source
     /// service's stand-in (TV, HDMI 1 with a game console, a USB storage; HDMI 2 is not connected).
     /// </summary>
+    [Collection(FirstScreenTests.Collection)]
     public class SourceComponentTests : IDisposable
     {
         private const string AppId = "com.quavilor.tv.daldatra";
