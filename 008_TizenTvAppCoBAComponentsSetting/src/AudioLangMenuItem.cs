@@ -25,7 +25,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
         override public void Update()
         {
-            Title = ResourceAudioLang.Text(ResourceAudioLang.TextType.AUDIO_LANGAUGE);
+            Title = ResourceAudioLang.Text(ResourceAudioLang.TextType.AudioOption);
         }
 
         public override string VoiceMenuCommandSid()

@@ -17,7 +17,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
         override public void Update()
         {
-            Title = ResourceAutoMotion.Text(ResourceAutoMotion.TextType.AUTO_MOTION_PLUS);
+            Title = ResourceAutoMotion.Text(ResourceAutoMotion.TextType.AutoMotionSetting);
         }
 
         public override string VoiceMenuCommandSid()

@@ -19,7 +19,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
         public override void Update()
         {
-            Title = ResourceSoundOutput.Text(ResourceSoundOutput.TextType.SpeakerList);
+            Title = ResourceSoundOutput.Text(ResourceSoundOutput.TextType.BtDeviceList);
         }
 
         public override string VoiceMenuCommandSid()

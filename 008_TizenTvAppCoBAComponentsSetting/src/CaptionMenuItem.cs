@@ -21,7 +21,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
         public override void Update()
         {
-            Title = ResourceCaption.Text(ResourceCaption.TextType.TEXT_CAPTION);
+            Title = ResourceCaption.Text(ResourceCaption.TextType.CaptionOption);
         }
 
         public override string VoiceMenuCommandSid()

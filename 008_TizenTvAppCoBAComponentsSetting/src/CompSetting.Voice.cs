@@ -34,11 +34,11 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                 // later call will try again.
                 flagShowVocieCommandRegister = register;
 
-                string vid = ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.OPEN_SETTINGS);
+                string vid = ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.OpenSettings);
                 if (register) {
-                    Singleton<VoiceManager>.GetInstance().RegisterVoiceCommand(vid, VCAction.ACTIVATE, comp, true);
+                    Singleton<VoiceManager>.GetInstance().RegisterVoiceCommand(vid, VCAction.CompSelect, comp, true);
                 } else {
-                    Singleton<VoiceManager>.GetInstance().UnregisterVoiceCommand(vid, VCAction.ACTIVATE, comp, true);
+                    Singleton<VoiceManager>.GetInstance().UnregisterVoiceCommand(vid, VCAction.CompSelect, comp, true);
                 }
                 break;
 
@@ -135,22 +135,22 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         /// </summary>
         void InitializeVoiceCommand()
         {
-            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.CHANGE_PICTURE_MODE), false);
-            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.CHANGE_SOUND_MODE), false);
-            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.CHANGE_SOURCE), false);
-            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.COMPARE_PICTURE_MODE), false);
-            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.SMART_HUB), false);
-            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.SLEEP_TIMER), false);
-            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.CONNECT_MOBILE_DEVICE), false);
-            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.EDIT_SOURCE), false);
-            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.GAME_MODE_SETTINGS), false);
-            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.START_APPS), false);
-            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.CONNECT_DEVICE), false);
-            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.ALL_SETTINGS), false);
-            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.QUICK_SETTINGS), false);
+            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.ChangePictureMode), false);
+            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.ChangeSoundMode), false);
+            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.ChangeSource), false);
+            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.ComparePictureMode), false);
+            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.SmartHub), false);
+            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.SleepTimer), false);
+            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.ConnectMobileDevice), false);
+            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.EditSource), false);
+            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.GameModeSettings), false);
+            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.StartApps), false);
+            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.ConnectDevice), false);
+            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.AllSettings), false);
+            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.QuickSetting), false);
             // Only the voice guide entry carries true; that flag is passed through with the
             // command on register and unregister.
-            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.VOICE_GUIDE), true);
+            voiceCommandList.Add(ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.VoiceGuide), true);
         }
 
         void SetCompVoiceCommand(bool flagRegister)
@@ -186,23 +186,23 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                 {
                     // Tiles that are not accelerators still reach this call, with a null select
                     // id.
-                    Singleton<VoiceManager>.GetInstance().RegisterVoiceCommand(selectCommandSid, VCAction.FOCUS, comp);
+                    Singleton<VoiceManager>.GetInstance().RegisterVoiceCommand(selectCommandSid, VCAction.CompSetFocus, comp);
                     if (menuCommandSid != null)
                     {
                         foreach (var command in menuCommandSid)
                         {
-                            Singleton<VoiceManager>.GetInstance().RegisterVoiceCommand(command, VCAction.MONITOR, comp);
+                            Singleton<VoiceManager>.GetInstance().RegisterVoiceCommand(command, VCAction.CompCustom, comp);
                         }
                     }
                 }
                 else
                 {
-                    Singleton<VoiceManager>.GetInstance().UnregisterVoiceCommand(selectCommandSid, VCAction.FOCUS, comp);
+                    Singleton<VoiceManager>.GetInstance().UnregisterVoiceCommand(selectCommandSid, VCAction.CompSetFocus, comp);
                     if (menuCommandSid != null)
                     {
                         foreach (var command in menuCommandSid)
                         {
-                            Singleton<VoiceManager>.GetInstance().UnregisterVoiceCommand(command, VCAction.MONITOR, comp);
+                            Singleton<VoiceManager>.GetInstance().UnregisterVoiceCommand(command, VCAction.CompCustom, comp);
                         }
                     }
                 }
@@ -215,16 +215,16 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         /// </summary>
         void SetToastVoiceCommand(bool flagRegister)
         {
-            string vid = ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.END_WORD);
+            string vid = ResourceSettingLayer.GetVoiceId(ResourceSettingLayer.VoiceId.ToastMessage);
             foreach (KeyValuePair<string, bool> item in voiceCommandList)
             {
                 if (flagRegister)
                 {
-                    Singleton<VoiceManager>.GetInstance().RegisterVoiceCommand(item.Key, VCAction.CHECK, vid, item.Value);
+                    Singleton<VoiceManager>.GetInstance().RegisterVoiceCommand(item.Key, VCAction.ToastException, vid, item.Value);
                 }
                 else
                 {
-                    Singleton<VoiceManager>.GetInstance().UnregisterVoiceCommand(item.Key, VCAction.CHECK, vid, item.Value);
+                    Singleton<VoiceManager>.GetInstance().UnregisterVoiceCommand(item.Key, VCAction.ToastException, vid, item.Value);
                 }
             }
         }

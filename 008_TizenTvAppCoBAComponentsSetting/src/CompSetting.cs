@@ -119,12 +119,12 @@ namespace Tizen.Tv.App.CoBA.Components.Setting {
                 {
                     VoiceShowCommand(true);
                     FSEventManager.Send<FSEventManager.Object>(UpdateEnableStatus, new FSEventManager.Object(true));
-                    string ret = Singleton<Vdb>.GetInstance().Data(Vdb.StringKey.SETTING_BIXBY_ACTION_ON_HIDDEN);
+                    string ret = Singleton<Vdb>.GetInstance().Data(Vdb.StringKey.BixbySetFocusCompID);
                     if (!string.IsNullOrEmpty(ret)) {
                         SetFocusOnLauncher(ret);
                         // An empty string marks "no pending request", matching the IsNullOrEmpty
                         // check above.
-                        Singleton<Vdb>.GetInstance().Set(Vdb.StringKey.SETTING_BIXBY_ACTION_ON_HIDDEN, "");
+                        Singleton<Vdb>.GetInstance().Set(Vdb.StringKey.BixbySetFocusCompID, "");
                     }
                     break;
                 }
@@ -187,7 +187,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting {
                 } else {
                     // The screen is not showing, so the id is saved for the HIDE_AFTER handler to
                     // apply later.
-                    Singleton<Vdb>.GetInstance().Set(Vdb.StringKey.SETTING_BIXBY_ACTION_ON_HIDDEN, id);
+                    Singleton<Vdb>.GetInstance().Set(Vdb.StringKey.BixbySetFocusCompID, id);
                 }
             }
         }

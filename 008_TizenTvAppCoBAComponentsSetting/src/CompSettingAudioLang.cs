@@ -456,65 +456,65 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             switch (code)
             {
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.Mpeg:
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.MPEG);
+                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.MPEG2);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.Ac3:
                     return ResourceAudioLang.Text(ResourceAudioLang.TextType.AC3);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.Ac3Plus:
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.AC3_PLUS);
+                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.EnhancedAC3);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.Ac3pMaa:
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.AC3P);
+                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.EnhancedAC3);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.PcmS16Le:
                     return ResourceAudioLang.Text(ResourceAudioLang.TextType.PCM);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.Ac3P51:
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.AC3P51);
+                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.EnhancedAC3_5_1);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.AacP51:
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.AACP51);
+                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.HE_AAC5_1);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.Dts:
                     return ResourceAudioLang.Text(ResourceAudioLang.TextType.DTS);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.DtsLbr:
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.DTS_LBR);
+                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.DTSHD_LBR);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.DtsHdHr:
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.DTS_HD_HR);
+                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.DTSHD);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.DtsHdMa:
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.DTS_HD_MA);
+                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.DTSHD);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.DtsMonoM6:
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.DTS_MONO);
+                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.DTS);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.DtsP51:
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.DTSP51);
+                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.DTS);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.DtsExDtsEs:
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.DTS_ES);
+                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.DTS);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.DtsHdMaT2:
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.DTS_HD_MA_M8);
+                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.DTSHD);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.DtsM8:
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.DTS_M8);
+                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.DTS);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.DtsXP2:
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.DTSXP2);
+                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.DTS);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.Flac:
                     return ResourceAudioLang.Text(ResourceAudioLang.TextType.FLAC);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.Aac:
                     return ResourceAudioLang.Text(ResourceAudioLang.TextType.AAC);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.AacP:
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.AACP);
+                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.HE_AAC);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.AacMainLevel:
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.AAC_ML);
+                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.AAC);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.AacLcLevel:
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.AAC_LC);
+                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.AAC);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.Dra:
                     return ResourceAudioLang.Text(ResourceAudioLang.TextType.DRA);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.Ac4:
                     return ResourceAudioLang.Text(ResourceAudioLang.TextType.AC4);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.MpegH:
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.MPEG_H);
+                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.MPEGH);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.Opus:
                     return ResourceAudioLang.Text(ResourceAudioLang.TextType.OPUS);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.Vorbis:
                     return ResourceAudioLang.Text(ResourceAudioLang.TextType.VORBIS);
                 case Tizen.TV.Broadcast.TVService.Types.AudioEncodeType.Unsupported:
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.UNSUPPORTED);
+                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.Unknown);
                 // Types not listed here are logged and shown with the UNDEFINED text.
                 default:
                     FSLogger.Error("Wrong encode type: " + code);
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.UNDEFINED);
+                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.Unknown);
             }
         }
 
@@ -523,14 +523,10 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             FSLogger.Error("type: " + type);
             switch (type)
             {
-                case AudioEncodingType.Ac3:
+                case AudioEncodingType.AC3:
                     return ResourceAudioLang.Text(ResourceAudioLang.TextType.AC3);
-                case AudioEncodingType.Mpeg:
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.MPEG);
-                case AudioEncodingType.Ac3Plus:
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.AC3_PLUS);
-                case AudioEncodingType.Ac3P:
-                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.AC3P);
+                case AudioEncodingType.MPEG:
+                    return ResourceAudioLang.Text(ResourceAudioLang.TextType.MPEG2);
                 // Any encoding type not listed here is shown with the AC3 text.
                 default:
                     FSLogger.Error("Wrong index: " + type);

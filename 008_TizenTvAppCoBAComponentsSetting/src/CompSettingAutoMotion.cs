@@ -50,9 +50,9 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
         private void InitializeAutoMotionUiData()
         {
-            autoMotionUiTypeData.Add(AutoMotionMode.Off, ResourceAutoMotion.UIType.OFF);
-            autoMotionUiTypeData.Add(AutoMotionMode.Auto, ResourceAutoMotion.UIType.AUTO);
-            autoMotionUiTypeData.Add(AutoMotionMode.Custom, ResourceAutoMotion.UIType.CUSTOM);
+            autoMotionUiTypeData.Add(AutoMotionMode.Off, ResourceAutoMotion.UIType.Off);
+            autoMotionUiTypeData.Add(AutoMotionMode.Auto, ResourceAutoMotion.UIType.Auto);
+            autoMotionUiTypeData.Add(AutoMotionMode.Custom, ResourceAutoMotion.UIType.Custom);
         }
 
         /// <summary>

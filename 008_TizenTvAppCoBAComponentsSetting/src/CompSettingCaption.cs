@@ -31,8 +31,8 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             SetVisible();
             // Element order must match CaptionOnOff: index 0 is the focused UI and index 1 the
             // unfocused UI.
-            Elements = new Element[]{ new CaptionElement(this, ResourceCaption.UIType.UIFocus, settingEnable),
-                new CaptionElement(this, ResourceCaption.UIType.UIUnfocus, settingEnable)};
+            Elements = new Element[]{ new CaptionElement(this, ResourceCaption.UIType.Off, settingEnable),
+                new CaptionElement(this, ResourceCaption.UIType.On, settingEnable)};
             // Any non-zero stored caption value maps to On, so the index is always 0 or 1.
             CaptionOnOff captionOnOff = CurrentCaptionStatus();
             CurrentElement = Elements[Convert.ToInt32(captionOnOff)];

@@ -7,6 +7,7 @@ using Tizen.TV.Service.CoBA.Core.Manager;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Broadcast.TVService.Types;
 using Tizen.TV.System.Avoc;
+using LibavocEnum = Tizen.TV.System.Avoc.LibavocEnum;
 
 namespace Tizen.Tv.App.CoBA.Components.Setting
 {
@@ -52,8 +53,8 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         /// </summary>
         private void InitializeColorSpaceUiData()
         {
-            colorSpaceUiTypeData.Add(ColorSpaceMode.Auto, ResourceColorSpace.UIType.UI_AUTO);
-            colorSpaceUiTypeData.Add(ColorSpaceMode.Native, ResourceColorSpace.UIType.UI_NATIVE);
+            colorSpaceUiTypeData.Add(ColorSpaceMode.Auto, ResourceColorSpace.UIType.Auto);
+            colorSpaceUiTypeData.Add(ColorSpaceMode.Native, ResourceColorSpace.UIType.Native);
 
             // get additional information to determine the specific menu
             bool colorSpaceSupport;
@@ -62,7 +63,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
             if (colorSpaceSupport == true)
             {
-                colorSpaceUiTypeData.Add(ColorSpaceMode.Custom, ResourceColorSpace.UIType.UI_CUSTOM);
+                colorSpaceUiTypeData.Add(ColorSpaceMode.Custom, ResourceColorSpace.UIType.Custom);
             }
         }
 

@@ -142,7 +142,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
         public static void ShowDisableMessage()
         {
-            string message = ResourceMessage.Text(ResourceMessage.TextType.TEXT_TV_DOES_NOT_SUPPORT_THIS_FUNCTIONALITY_COLON_PLEASE_ENABLE_ALL);
+            string message = ResourceMessage.Text(ResourceMessage.TextType.FunctionNotAvailable);
             BPIFactory.GetInstance().ShowToastPopup(new ToastPopup(message));
         }
 
@@ -234,7 +234,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         /// and "__K_RELOCATE_BELOW" = this package's name. Otherwise it carries only "menuitem" =
         /// value.
         /// </summary>
-        public static void LaunchSettingApp(string value, RelocateType relocateType)
+        public static void LaunchSettingApp(string value, RelocateType relocateType = RelocateType.None)
         {
             Dictionary<string, string> bundle = new Dictionary<string, string>();
             // Unlike the parameterless overload, this path never reads the pincode restriction and
@@ -269,29 +269,29 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             switch (code)
             {
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.KOR:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_KOREAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Korean);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.DEU:
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.GER:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_GERMAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.German);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.ENG:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_ENGLISH);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.English);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.SPA:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_SPANISH);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Spanish);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.FRA:
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.FRE:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_FRENCH);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.French);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.JPN:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_JAPANESE);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Japanese);
                 // The name for CHI depends on the country. In Hong Kong it is Traditional Chinese,
                 // and everywhere else it is plain Chinese.
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.CHI:
                     if (systemInfoCountry == SystemInfoCountryE.HONGKONG)
                     {
-                        return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_CHINESE_TRADITIONAL);
+                        return ResourceLanguage.Text(ResourceLanguage.TextType.TChinese);
                     }
                     else
                     {
-                        return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_CHINESE);
+                        return ResourceLanguage.Text(ResourceLanguage.TextType.Chinese);
                     }
                 // The name for CHS also depends on the country. Hong Kong gets Simplified Chinese,
                 // Taiwan gets the STR_NA text (the same as an unknown code), and other countries
@@ -299,201 +299,201 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.CHS:
                     if (systemInfoCountry == SystemInfoCountryE.HONGKONG)
                     {
-                        return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_CHINESE_SIMPLIFIED);
+                        return ResourceLanguage.Text(ResourceLanguage.TextType.SChinese);
                     }
                     else if (systemInfoCountry == SystemInfoCountryE.TAIWAN)
                     {
-                        return ResourceLanguage.Text(ResourceLanguage.TextType.STR_NA);
+                        return ResourceLanguage.Text(ResourceLanguage.TextType.Undefined);
                     }
                     else
                     {
-                        return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_CHINESE);
+                        return ResourceLanguage.Text(ResourceLanguage.TextType.Chinese);
                     }
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.ITA:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_ITALIAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Italian);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.RUS:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_RUSSIAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Russian);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.DUT:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_DUTCH);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Dutch);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.POR:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_PORTUGUESE);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Portuguese);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.SWE:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_SWEDISH);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Swedish);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.BUL:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_BULGARIAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Bulgarian);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.HRV:
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.SCR:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_CROATIAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Croatian);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.CZE:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_CZECH);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Czech);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.GRE:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_GREEK);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Greek);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.HUN:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_HUNGARIAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Hungarian);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.POL:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_POLISH);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Polish);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.RUM:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_ROMANIAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Romanian);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.TUR:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_TURKISH);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Turkish);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.DAN:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_DANISH);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Danish);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.FIN:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_FINNISH);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Finnish);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.NOR:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_NORWEGIAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Norwegian);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.SRP:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_SERBIAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Serbian);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.CYM:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_WELSH);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Welsh);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.GDH:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_GAELIC);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Gaelic);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.IRI:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_IRISH);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Irish);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.SLK:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_SLOVAK);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Slovakia);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.MAO:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_MAORI);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Maori);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.CMN:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_MANDARIN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Mandarin);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.YUE:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_CANTONESE);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Cantonese);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.HIN:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_HINDI);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Hindi);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.QAA:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_ORIGINAL);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Qaa);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.QAB:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_QAB);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Qab);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.QAC:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_QAC);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Qac);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.AD:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_AUDIO_DESCRIPTION);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Ad);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.CAT:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_CATALAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Catalan);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.VAL:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_VALENCIAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Valenciano);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.GLG:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_GALICIAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Galician);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.EUS:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_BASQUE);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Basque);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.TAM:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_TAMIL);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Tamil);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.YYY:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_YYY);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Auto);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.EST:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_ESTONIAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Estonian);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.ARA:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_ARABIC);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Arabic);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.THA:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_THAI);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Thai);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.HEB:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_HEBREW);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Hebrew);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.IND:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_INDONESIAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Indonesian);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.VIE:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_VIETNAMESE);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Vietnamese);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.AFR:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_AFRIKAANS);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Afrikaans);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.ZUL:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_ZULU);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Zulu);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.XHO:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_XHOSA);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Xhosa);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.YOR:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_YORUBA);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Yoruba);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.IGB:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_IGBO);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Igbo);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.HAU:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_HAUSA);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Hausa);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.SCA:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_SCA);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Swahili);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.AMH:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_AMHARIC);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Amharic);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.LIT:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_LITHUANIAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Lithuanian);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.LAV:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_LATVIAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Latvian);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.NBL:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_NDEBELE);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Ndebele);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.NSO:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_SEPEDI);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.SohoNorthern);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.SOT:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_SESOTHO);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.SohoSouthern);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.SSW:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_SWATI);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Swati);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.TSO:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_TSONGA);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Tsonga);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.TSN:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_TSWANA);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Tswana);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.VEN:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_VENDA);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Venda);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.MUL:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_MULTIPLE);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Multiple);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.UKR:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_UKRAINIAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Ukraine);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.PER:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_PERSIAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Persian);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.GAA:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_GA);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Gaa);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.NZI:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_NZEMA);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Nzema);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.DAG:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_DAGBANI);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Dagbani);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.BEN:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_BENGALI);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Bengali);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.TEL:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_TELUGU);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Telugu);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.MAR:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_MARATHI);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Marathi);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.KOK:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_KONKANI);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Konkani);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.GUJ:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_GUJARATI);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Gujarati);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.KAN:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_KANNADA);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Kannada);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.MAL:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_MALAYALAM);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Malaylam);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.ORI:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_ORIYA);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Oriya);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.PAN:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_PUNJABI);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Punjabi);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.ASM:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_ASSAMESE);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Assmese);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.SLV:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_SLOVENIAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Slovenian);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.AKA:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_AKAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Akan);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.TWI:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_TWI);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Twi);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.EWE:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_EWE);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Ewe);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.XSM:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_KASEM);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Kasem);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.ZHO:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_CHINESE);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Chinese);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.MAY:
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.MSA:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_MALAY);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Malay);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.LANG888:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_888);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Valsalin888);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.GOS:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_GRONINGS);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Gos);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.ALB:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_ALBANIAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Albanian);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.MKD:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_MACEDONIAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Macedonian);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.BOS:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_BOSNIAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Bosnian);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.KAZ:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_KAZAKH);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Kazakhstan);
                 case Tizen.TV.Broadcast.TVService.Types.LanguageCode.SMO:
-                    return ResourceLanguage.Text(ResourceLanguage.TextType.STR_LANGUAGE_SAMOAN);
+                    return ResourceLanguage.Text(ResourceLanguage.TextType.Smo);
                 // An unlisted code is logged here and then falls through to the shared STR_NA
                 // return after the switch.
                 default:
                     FSLogger.Debug("Undefiend Code or Wrong type !!!: " + code.ToString());
                     break;
             }
-            return ResourceLanguage.Text(ResourceLanguage.TextType.STR_NA);
+            return ResourceLanguage.Text(ResourceLanguage.TextType.Undefined);
         }
     }
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Tizen.TV.Broadcast.TVService.Types;
 using Tizen.TV.Service.CoBA.BPI;
-using Tizen.TV.Service.CoBA.BPI.MessageBox;
+using static Tizen.TV.Service.CoBA.BPI.MessageBox;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Core.Manager;
@@ -302,7 +302,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 			{
 				if (GameModeCommon.FlagEnergyRegulation)
 				{
-					ShowEnergyRegulationMessageBox(ResourceGameMode.Text(ResourceGameMode.TextType.MESSAGE_BOX_TURN_ON_GAME_MODE));
+					ShowEnergyRegulationMessageBox(ResourceGameMode.Text(ResourceGameMode.TextType.On));
 					return gameMode;
 				}
 				gameMode = CompSettingGameMode.GameMode.On;
@@ -315,7 +315,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 			{
 				if (GameModeCommon.FlagEnergyRegulation)
 				{
-					ShowEnergyRegulationMessageBox(ResourceGameMode.Text(ResourceGameMode.TextType.MESSAGE_BOX_TURN_ON_AUTO_GAME_MODE));
+					ShowEnergyRegulationMessageBox(ResourceGameMode.Text(ResourceGameMode.TextType.Auto));
 					return gameMode;
 				}
 				gameMode = CompSettingGameMode.GameMode.Auto;
@@ -367,11 +367,11 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 		{
 			List<Button> options = new List<Button>
 			{
-				new Button(ResourceGameMode.Text(ResourceGameMode.TextType.TURN_ON), OnOkButtonSelected),
-				new Button(ResourceGameMode.Text(ResourceGameMode.TextType.CANCEL), OnCancelButtonSelected)
+				new Button(ResourceGameMode.Text(ResourceGameMode.TextType.Ok), OnOkButtonSelected),
+				new Button(ResourceGameMode.Text(ResourceGameMode.TextType.Cancel), OnCancelButtonSelected)
 			};
-			string title = ResourceGameMode.Text(ResourceGameMode.TextType.SETTINGS);
-			string message = string.Format(ResourceGameMode.Text(ResourceGameMode.TextType.MESSAGE_BOX_ENERGY_REGULATION_POWER), option);
+			string title = ResourceGameMode.Text(ResourceGameMode.TextType.Information);
+			string message = string.Format(ResourceGameMode.Text(ResourceGameMode.TextType.EnergyRegulation), option);
 			MessageBox messageBox = new MessageBox(title, message, options, 0, DimType.ORIGIN_COLOR);
 			messageBox.Show();
 		}

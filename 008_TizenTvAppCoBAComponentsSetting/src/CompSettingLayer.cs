@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Common;
 
@@ -37,11 +38,11 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             multiViewDisableList.Add(CompSettingPip.CLASS_ID);
             multiViewDisableList.Add(CompSettingSoundMode.CLASS_ID);
             multiViewDisableList.Add(CompSettingSoundOutput.CLASS_ID);
-            multiViewDisableList.Add(CompSettingColorTone.CLASS_ID);
-            multiViewDisableList.Add(CompSettingAudioFormat.CLASS_ID);
+            multiViewDisableList.Add("s/setting.layer.colortone");
+            multiViewDisableList.Add("s/setting.layer.audioformat");
             multiViewDisableList.Add(CompSettingAutoMotion.CLASS_ID);
             multiViewDisableList.Add(CompSettingColorSpace.CLASS_ID);
-            multiViewDisableList.Add(CompSettingContrastEnhancer.CLASS_ID);
+            multiViewDisableList.Add("s/setting.layer.contrastenhancer");
             multiViewDisableList.Add(CompSettingPictureSize.CLASS_ID);
         }
 

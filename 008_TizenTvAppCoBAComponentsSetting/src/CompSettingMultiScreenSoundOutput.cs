@@ -213,16 +213,16 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             // data.soundOutputData.multiRoomId.
             directPopupId = multiRoomId;
             FSLogger.Debug("ShowPushDirectPopup directPopupId: " + directPopupId);
-            string button1Text = ResourceSoundOutput.Text(ResourceSoundOutput.TextType.PUSH_SPEAKER_AUTO_SETTING);
-            string button2Text = ResourceSoundOutput.Text(ResourceSoundOutput.TextType.PUSH_SPEAKER_SPEAKER_LIST);
+            string button1Text = ResourceSoundOutput.Text(ResourceSoundOutput.TextType.AutoSetting);
+            string button2Text = ResourceSoundOutput.Text(ResourceSoundOutput.TextType.BtDeviceList);
 
-            var buttonList = new System.Collections.Generic.List<MessageBox.Button>
+            var buttonList = new global::System.Collections.Generic.List<MessageBox.Button>
             {
                 new MessageBox.Button(button1Text, OnAutoSettingButtonSelected),
                 new MessageBox.Button(button2Text, null)
             };
-            string infoMessage = ResourceSoundOutput.Text(ResourceSoundOutput.TextType.MULTIROOM_LINK_AUTO_DESCRIPTION);
-            string title = ResourceSoundOutput.Text(ResourceSoundOutput.TextType.MULTIROOM_LINK_AUTO);
+            string infoMessage = ResourceSoundOutput.Text(ResourceSoundOutput.TextType.PushDirectMessage);
+            string title = ResourceSoundOutput.Text(ResourceSoundOutput.TextType.AudioOut);
             MessageBox msgBox1 = new MessageBox(title, infoMessage, buttonList, 0, DimType.MultiView);
             msgBox1.Show();
         }

@@ -110,10 +110,10 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         /// </summary>
         public override bool WantToMaintainLastFocus()
         {
-            string callerAppId = Singleton<Vdb>.GetInstance().Data(Vdb.StringKey.CALLER_APP_ID);
+            string callerAppId = Singleton<Vdb>.GetInstance().Data(Vdb.StringKey.CallerAppId);
             FSLogger.Debug("CallerAppId: " + callerAppId);
 
-            string appControl = Singleton<Vdb>.GetInstance().Data(Vdb.StringKey.APP_CONTROL);
+            string appControl = Singleton<Vdb>.GetInstance().Data(Vdb.StringKey.AppControlData);
             FSLogger.Debug("AppControlData: " + appControl);
 
             if (callerAppId == "org.tizen.menu")
@@ -166,22 +166,22 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         /// </summary>
         private void InitializeNetworkUiData()
         {
-            networkUiData.Add(FSNetworkUtil.Status.NetworkStatusWiredConnected, ResourceNetwork.UIType.Wired);
-            networkUiData.Add(FSNetworkUtil.Status.NetworkStatusIPErrorConnected, ResourceNetwork.UIType.WiredError);
-            networkUiData.Add(FSNetworkUtil.Status.NetworkStatusInternetNotConnected, ResourceNetwork.UIType.WiredDNS);
-            networkUiData.Add(FSNetworkUtil.Status.NetworkStatusDisconnected, ResourceNetwork.UIType.Network);
-            networkUiData.Add(FSNetworkUtil.Status.NetworkStatusWifi5LowRssi, ResourceNetwork.UIType.Wifi5Low);
-            networkUiData.Add(FSNetworkUtil.Status.NetworkStatusWifi5MidRssi, ResourceNetwork.UIType.Wifi5Mid);
-            networkUiData.Add(FSNetworkUtil.Status.NetworkStatusWifi5HighRssi, ResourceNetwork.UIType.Wifi5High);
-            networkUiData.Add(FSNetworkUtil.Status.NetworkStatusWifiLowRssi, ResourceNetwork.UIType.WifiLow);
-            networkUiData.Add(FSNetworkUtil.Status.NetworkStatusWifiMidRssi, ResourceNetwork.UIType.WifiMid);
-            networkUiData.Add(FSNetworkUtil.Status.NetworkStatusWifiHighRssi, ResourceNetwork.UIType.WifiHigh);
-            networkUiData.Add(FSNetworkUtil.Status.NetworkStatusIPErrorWifi5LowRssi, ResourceNetwork.UIType.Wifi5LowError);
-            networkUiData.Add(FSNetworkUtil.Status.NetworkStatusIPErrorWifi5MidRssi, ResourceNetwork.UIType.Wifi5MidError);
-            networkUiData.Add(FSNetworkUtil.Status.NetworkStatusIPErrorWifi5HighRssi, ResourceNetwork.UIType.Wifi5HighError);
-            networkUiData.Add(FSNetworkUtil.Status.NetworkStatusIPErrorWifiLowRssi, ResourceNetwork.UIType.WifiLowError);
-            networkUiData.Add(FSNetworkUtil.Status.NetworkStatusIPErrorWifiMidRssi, ResourceNetwork.UIType.WifiMidError);
-            networkUiData.Add(FSNetworkUtil.Status.NetworkStatusIPErrorWifiHighRssi, ResourceNetwork.UIType.WifiHighError);
+            networkUiData.Add(FSNetworkUtil.Status.Checking, ResourceNetwork.UIType.Checking);
+            networkUiData.Add(FSNetworkUtil.Status.WireConnected, ResourceNetwork.UIType.ConnectedWire);
+            networkUiData.Add(FSNetworkUtil.Status.WireConnectedNoAccess, ResourceNetwork.UIType.ConnectedNoAccessWire);
+            networkUiData.Add(FSNetworkUtil.Status.CellularConnected, ResourceNetwork.UIType.ConnectedCellular);
+            networkUiData.Add(FSNetworkUtil.Status.Disconnected, ResourceNetwork.UIType.DisconnectedNormal);
+            networkUiData.Add(FSNetworkUtil.Status.WifiVeryWeakConnected, ResourceNetwork.UIType.ConnectedWifiVeryWeak);
+            networkUiData.Add(FSNetworkUtil.Status.WifiWeakConnected, ResourceNetwork.UIType.ConnectedWifiWeak);
+            networkUiData.Add(FSNetworkUtil.Status.WifiMediumConnected, ResourceNetwork.UIType.ConnectedWifiMidium);
+            networkUiData.Add(FSNetworkUtil.Status.WifiStrongConnected, ResourceNetwork.UIType.ConnectedWifiStrong);
+            networkUiData.Add(FSNetworkUtil.Status.WifiVeryStrongConnected, ResourceNetwork.UIType.ConnectedWifiVeryStrong);
+            networkUiData.Add(FSNetworkUtil.Status.WifiNoSignal, ResourceNetwork.UIType.DisconnectedWifiNoSignal);
+            networkUiData.Add(FSNetworkUtil.Status.WifiVeryWeakNoAccess, ResourceNetwork.UIType.DisconnectedWifiVeryWeak);
+            networkUiData.Add(FSNetworkUtil.Status.WifiWeakNoAccess, ResourceNetwork.UIType.DisconnectedWifiWeak);
+            networkUiData.Add(FSNetworkUtil.Status.WifiMediumNoAccess, ResourceNetwork.UIType.DisconnectedWifiMidium);
+            networkUiData.Add(FSNetworkUtil.Status.WifiStrongNoAccess, ResourceNetwork.UIType.DisconnectedWifiStrong);
+            networkUiData.Add(FSNetworkUtil.Status.WifiVeryStrongNoAccess, ResourceNetwork.UIType.DisconnectedWifiVeryStrong);
         }
 
         private void UpdateCurrentItemInformation()
@@ -210,7 +210,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             else
             {
                 FSLogger.Debug("Wrong Network Mode: " + status);
-                Elements = new Element[1] { new NetworkElement(this, ResourceNetwork.UIType.Wired, settingEnable) };
+                Elements = new Element[1] { new NetworkElement(this, ResourceNetwork.UIType.ConnectedWire, settingEnable) };
             }
 
             // Elements always has one entry here, because both branches above assign a
@@ -380,7 +380,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
         public override void Update()
         {
-            Title = ResourceNetwork.Text(ResourceNetwork.TextType.Settings);
+            Title = ResourceNetwork.Text(ResourceNetwork.TextType.NetworkSetting);
         }
 
         public override string VoiceMenuCommandSid()
@@ -409,7 +409,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
         public override void Update()
         {
-            Title = ResourceNetwork.Text(ResourceNetwork.TextType.Status);
+            Title = ResourceNetwork.Text(ResourceNetwork.TextType.NetworkStatus);
         }
 
         public override string VoiceMenuCommandSid()

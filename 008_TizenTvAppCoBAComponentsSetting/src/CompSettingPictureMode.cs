@@ -224,8 +224,8 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         {
             try
             {
-                VconfCallbackData keyNode = System.Runtime.InteropServices.Marshal.PtrToStructure<VconfCallbackData>(node);
-                string changedKey = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(keyNode.keyname);
+                VconfCallbackData keyNode = global::System.Runtime.InteropServices.Marshal.PtrToStructure<VconfCallbackData>(node);
+                string changedKey = global::System.Runtime.InteropServices.Marshal.PtrToStringAnsi(keyNode.keyname);
                 FSLogger.Info("keyNode name: " + changedKey);
                 // A retail reset can change only which submenu items are enabled, so it refreshes
                 // just those and leaves the mode list alone.
@@ -251,7 +251,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                     return;
                 }
                 FSLogger.Info($"Current Picture UI type: {pictureUiData[pictureMode]}");
-                if (pictureUiData[pictureMode] == ResourcePictureMode.UIType.Game || pictureUiData[pictureMode] == ResourcePictureMode.UIType.Game_Hdr)
+                if (pictureUiData[pictureMode] == ResourcePictureMode.UIType.Game || pictureUiData[pictureMode] == ResourcePictureMode.UIType.GameHdr)
                 {
                     UpdateElements();
                     UpdateItem();
@@ -590,14 +590,14 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         {
             List<MessageBox.Button> listButtons = new List<MessageBox.Button>
             {
-                new MessageBox.Button(ResourcePictureMode.Text(ResourcePictureMode.TextType.COM_SID_OK), OnOkButtonSelected),
-                new MessageBox.Button(ResourcePictureMode.Text(ResourcePictureMode.TextType.COM_SID_CANCEL), OnCancelButtonSelected)
+                new MessageBox.Button(ResourcePictureMode.Text(ResourcePictureMode.TextType.Ok), OnOkButtonSelected),
+                new MessageBox.Button(ResourcePictureMode.Text(ResourcePictureMode.TextType.Cancel), OnCancelButtonSelected)
             };
 
-            var title = ResourcePictureMode.Text(ResourcePictureMode.TextType.TV_SID_CONFIRM);
+            var title = ResourcePictureMode.Text(ResourcePictureMode.TextType.Information);
             // The energy message text holds a placeholder for the name of the mode being switched
             // to.
-            var contents = string.Format(ResourcePictureMode.Text(ResourcePictureMode.TextType.TV_SID_ENERGY_MESSAGE), option);
+            var contents = string.Format(ResourcePictureMode.Text(ResourcePictureMode.TextType.EnergyRegulation), option);
             // The box is created and shown through FSEventManager.Send rather than directly on the
             // calling thread.
             FSEventManager.Send<FSEventManager.Object>((o) =>
@@ -712,12 +712,12 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         private void InitializePictureUiData()
         {
             pictureUiData.Add(PictureModeCommon.PictureMode.Dynamic, ResourcePictureMode.UIType.Dynamic);
-            pictureUiData.Add(PictureModeCommon.PictureMode.Entertain, ResourcePictureMode.UIType.Entertain);
-            pictureUiData.Add(PictureModeCommon.PictureMode.DynamicPcHdr, ResourcePictureMode.UIType.Entertain);
+            pictureUiData.Add(PictureModeCommon.PictureMode.Entertain, ResourcePictureMode.UIType.DynamicPC);
+            pictureUiData.Add(PictureModeCommon.PictureMode.DynamicPcHdr, ResourcePictureMode.UIType.DynamicPC);
             pictureUiData.Add(PictureModeCommon.PictureMode.Standard, ResourcePictureMode.UIType.Standard);
             pictureUiData.Add(PictureModeCommon.PictureMode.StandardHdr, ResourcePictureMode.UIType.Standard);
-            pictureUiData.Add(PictureModeCommon.PictureMode.PcStandard, ResourcePictureMode.UIType.PCStandard);
-            pictureUiData.Add(PictureModeCommon.PictureMode.PcStandardHdr, ResourcePictureMode.UIType.PCStandard);
+            pictureUiData.Add(PictureModeCommon.PictureMode.PcStandard, ResourcePictureMode.UIType.StandardPC);
+            pictureUiData.Add(PictureModeCommon.PictureMode.PcStandardHdr, ResourcePictureMode.UIType.StandardPC);
             if(!FSSystemProperty.IsProjector)
             {
                 pictureUiData.Add(PictureModeCommon.PictureMode.Natural, ResourcePictureMode.UIType.Natural);
@@ -726,8 +726,8 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             pictureUiData.Add(PictureModeCommon.PictureMode.MovieHdr, ResourcePictureMode.UIType.Movie);
             pictureUiData.Add(PictureModeCommon.PictureMode.CalNight, ResourcePictureMode.UIType.CalNight);
             pictureUiData.Add(PictureModeCommon.PictureMode.CalDay, ResourcePictureMode.UIType.CalDay);
-            pictureUiData.Add(PictureModeCommon.PictureMode.CalNightHdr, ResourcePictureMode.UIType.CalNightHDR);
-            pictureUiData.Add(PictureModeCommon.PictureMode.CalDayHdr, ResourcePictureMode.UIType.CalDayHDR);
+            pictureUiData.Add(PictureModeCommon.PictureMode.CalNightHdr, ResourcePictureMode.UIType.CalNightHdr);
+            pictureUiData.Add(PictureModeCommon.PictureMode.CalDayHdr, ResourcePictureMode.UIType.CalDayHdr);
             if(!FSSystemProperty.IsProjector)
             {
                 pictureUiData.Add(PictureModeCommon.PictureMode.RetailBright, ResourcePictureMode.UIType.RetailBright);
@@ -738,14 +738,14 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             pictureUiData.Add(PictureModeCommon.PictureMode.Game, ResourcePictureMode.UIType.Game);
             pictureUiData.Add(PictureModeCommon.PictureMode.PcGame, ResourcePictureMode.UIType.Game);
             pictureUiData.Add(PictureModeCommon.PictureMode.GameBoost, ResourcePictureMode.UIType.Game);
-            pictureUiData.Add(PictureModeCommon.PictureMode.GameHdr, ResourcePictureMode.UIType.Game_Hdr);
-            pictureUiData.Add(PictureModeCommon.PictureMode.PcGameHdr, ResourcePictureMode.UIType.Game_Hdr);
-            pictureUiData.Add(PictureModeCommon.PictureMode.GameBoostHdr, ResourcePictureMode.UIType.Game_Hdr);
+            pictureUiData.Add(PictureModeCommon.PictureMode.GameHdr, ResourcePictureMode.UIType.GameHdr);
+            pictureUiData.Add(PictureModeCommon.PictureMode.PcGameHdr, ResourcePictureMode.UIType.GameHdr);
+            pictureUiData.Add(PictureModeCommon.PictureMode.GameBoostHdr, ResourcePictureMode.UIType.GameHdr);
             pictureUiData.Add(PictureModeCommon.PictureMode.SeeColors, ResourcePictureMode.UIType.SeeColors);
-            pictureUiData.Add(PictureModeCommon.PictureMode.AdativePicture, ResourcePictureMode.UIType.AdativePicture);
-            pictureUiData.Add(PictureModeCommon.PictureMode.AdativePictureHdr, ResourcePictureMode.UIType.AdativePictureHdr);
-            pictureUiData.Add(PictureModeCommon.PictureMode.FilmMaker, ResourcePictureMode.UIType.Flimmaker);
-            pictureUiData.Add(PictureModeCommon.PictureMode.FilmMakerHdr, ResourcePictureMode.UIType.Flimmaker);
+            pictureUiData.Add(PictureModeCommon.PictureMode.AdativePicture, ResourcePictureMode.UIType.AdaptivePicture);
+            pictureUiData.Add(PictureModeCommon.PictureMode.AdativePictureHdr, ResourcePictureMode.UIType.AdaptivePictureHdr);
+            pictureUiData.Add(PictureModeCommon.PictureMode.FilmMaker, ResourcePictureMode.UIType.FilmMaker);
+            pictureUiData.Add(PictureModeCommon.PictureMode.FilmMakerHdr, ResourcePictureMode.UIType.FilmMaker);
         }
     }
 }

@@ -215,9 +215,9 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
         private void InitializePictureSizeUiData()
         {
-            pictureSizeUiData.Add(PictureSize.Ratio16x9, ResourcePictureSize.UIType.Ratio16x9);
+            pictureSizeUiData.Add(PictureSize.Ratio16x9, ResourcePictureSize.UIType.Ratio16to9);
             pictureSizeUiData.Add(PictureSize.Custom, ResourcePictureSize.UIType.Custom);
-            pictureSizeUiData.Add(PictureSize.Ratio4x3, ResourcePictureSize.UIType.Ratio4x3);
+            pictureSizeUiData.Add(PictureSize.Ratio4x3, ResourcePictureSize.UIType.Ratio4to3);
         }
 
         private void InitializePictureSizePayloadData()
@@ -282,7 +282,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                         foreach (PictureSize pictureSize in Enum.GetValues(typeof(PictureSize)))
                         {
                             bool enable = true;
-                            videoControl.CheckPictureSize(pictureSize, ref enable);
+                            videoControl.CheckPictureSize((PictureSizeType)pictureSize, ref enable);
                             FSLogger.Debug(string.Format("TVS picturesize: {0}, enable: {1} ", pictureSize, enable));
                             pictureSizeEnableData[pictureSize] = enable;
                         }
@@ -349,7 +349,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             }
 
             FSLogger.Debug("Wrong Picture Size: " + pictureSize);
-            return new PictureSizeElement(this, ResourcePictureSize.UIType.Ratio16x9, settingEnable);
+            return new PictureSizeElement(this, ResourcePictureSize.UIType.Ratio16to9, settingEnable);
         }
 
         /// <summary>
@@ -559,7 +559,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         public override void Update()
         {
             // Update title
-            Title = ResourcePictureSize.Text(ResourcePictureSize.TextType.MenuItemTitle);
+            Title = ResourcePictureSize.Text(ResourcePictureSize.TextType.GotoPictureSetup);
         }
 
         public override string VoiceMenuCommandSid()

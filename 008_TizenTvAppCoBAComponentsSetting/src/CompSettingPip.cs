@@ -3,15 +3,11 @@ using System;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Core.Manager;
 using Tizen.TV.Service.CoBA.BPI;
-using Tizen.TV.Service.CoBA.Base;
 using Tizen.TV.Service.CoBA.Common;
 
 using Tizen.TV.Service.Settings;
 using Tizen.TV.System.Avoc;
 
-using Tizen.Tv.Resource;
-using Tizen.Tv.CoBA.Resource.Setting;
-using Tizen.TV.Base;
 using Tizen.TV.Broadcast.TVService.Types;
 
 
@@ -33,7 +29,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
             // Enum values double as indexes into Elements: Off is 0, On is 1.
             PipOnOff pipStatus = CurrentPipStatus();
-            CurrentElement = Elements[System.Convert.ToInt32(pipStatus)];
+            CurrentElement = Elements[global::System.Convert.ToInt32(pipStatus)];
 
             RegisterUpdateHandler();
         }
@@ -107,7 +103,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             TogglePipOnOff();
 
             // Reads the status back from config rather than assuming the toggle took effect.
-            CurrentElement = Elements[System.Convert.ToInt32(CurrentPipStatus())];
+            CurrentElement = Elements[global::System.Convert.ToInt32(CurrentPipStatus())];
             UpdateItem();
 
             KPIManager.SendSelect(this);
@@ -186,7 +182,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                 return;
             }
 
-            CurrentElement = Elements[System.Convert.ToInt32(CurrentPipStatus())];
+            CurrentElement = Elements[global::System.Convert.ToInt32(CurrentPipStatus())];
             UpdateItem();
 
             UpdateEnable();
@@ -224,7 +220,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                 toggle = PipOnOff.Off;
 
             FSLogger.Debug("Set pipOnOff: " + toggle);
-            FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.PipMode, System.Convert.ToInt32(toggle));
+            FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.PipMode, global::System.Convert.ToInt32(toggle));
         }
 
         /// <summary>

@@ -61,7 +61,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
 					BPIFactory.GetInstance().Pause();
 				}
-				catch (System.Exception e)
+				catch (global::System.Exception e)
 				{
 					FSLogger.Error(e);
 				}
@@ -78,7 +78,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 		/// </summary>
 		public override bool WantToMaintainLastFocus()
 		{
-			string callerAppid = Singleton<Vdb>.GetInstance().Data(Vdb.StringKey.CALLER_APPID);
+			string callerAppid = Singleton<Vdb>.GetInstance().Data(Vdb.StringKey.CallerAppId);
 			FSLogger.Debug("CallerAppId: " + callerAppid);
 			// Focus is kept only when the caller is the same app these entries launch, so
 			// returning from it restores the last focused entry.
@@ -127,7 +127,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
 		public override void Update()
 		{
-			Title = ResourceProjector.Text(ResourceProjector.TextType.FOCUS);
+			Title = ResourceProjector.Text(ResourceProjector.TextType.Focus);
 		}
 
 		public override string VoiceMenuCommandSid()
@@ -159,7 +159,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
 		public override void Update()
 		{
-			Title = ResourceProjector.Text(ResourceProjector.TextType.PROJECTOR_SETTING);
+			Title = ResourceProjector.Text(ResourceProjector.TextType.ProjectorSettings);
 		}
 
 		public override string VoiceMenuCommandSid()
@@ -190,7 +190,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
 		public override void Update()
 		{
-			Title = ResourceProjector.Text(ResourceProjector.TextType.SCREEN_ADJUSTMENT);
+			Title = ResourceProjector.Text(ResourceProjector.TextType.ScreenAdjustment);
 		}
 
 		public override string VoiceMenuCommandSid()

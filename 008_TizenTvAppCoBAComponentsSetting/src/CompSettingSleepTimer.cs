@@ -47,16 +47,14 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         {
             InitializeSleepTimeData();
 
-            // Elements are indexed by SleepTimerType, so element i must match type i. There are
-            // five entries, so Timer180Min (index 4) lands on the element built with the
-            // 120-minute UI type.
+            // Elements are indexed by SleepTimerType, so element i must match type i.
             Elements = new Element[]
             {
-                new SleepTimerElement(this, ResourceSleepTimer.UIType.UI_SLEEPTIMER_SELECTED),
-                new SleepTimerElement(this, ResourceSleepTimer.UIType.UI_SLEEPTIMER_TIMER_OFF),
-                new SleepTimerElement(this, ResourceSleepTimer.UIType.UI_SLEEPTIMER_TIMER_30),
-                new SleepTimerElement(this, ResourceSleepTimer.UIType.UI_SLEEPTIMER_TIMER_60),
-                new SleepTimerElement(this, ResourceSleepTimer.UIType.UI_SLEEPTIMER_TIMER_120)
+                new SleepTimerElement(this, ResourceSleepTimer.UIType.TimerOff),
+                new SleepTimerElement(this, ResourceSleepTimer.UIType.Timer30),
+                new SleepTimerElement(this, ResourceSleepTimer.UIType.Timer60),
+                new SleepTimerElement(this, ResourceSleepTimer.UIType.Timer120),
+                new SleepTimerElement(this, ResourceSleepTimer.UIType.Timer180)
             };
 
             sleepTimerType = CurrentSleepTimerType();

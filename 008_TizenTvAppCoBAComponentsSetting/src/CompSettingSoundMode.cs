@@ -11,6 +11,7 @@ using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Core.Manager;
 using Tizen.TV.System;
 using Tizen.TV.System.Avoc;
+using LibavocEnum = Tizen.TV.System.Avoc.LibavocEnum;
 using Tizen.TV.System.Config;
 
 namespace Tizen.Tv.App.CoBA.Components.Setting
@@ -114,7 +115,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
         public override bool WantToMaintainLastFocus()
         {
-            string callerAppId = Singleton<Vdb>.GetInstance().Data(Vdb.StringKey.caller_app_id);
+            string callerAppId = Singleton<Vdb>.GetInstance().Data(Vdb.StringKey.CallerAppId);
             FSLogger.Debug("CallerAppId: " + callerAppId);
             // Focus is kept when launched from this caller, and otherwise only when the menu
             // return type is "equalizer".
@@ -358,7 +359,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         {
             // Building the list queries the sound daemon or the soundbar once per mode, so it runs
             // off the calling thread.
-            await System.Threading.Tasks.Task.Run(() =>
+            await global::System.Threading.Tasks.Task.Run(() =>
             {
                 GenerateData();
             });
@@ -526,7 +527,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                 FSLogger.Debug("Wrong Sound Mode: " + soundMode);
                 // Modes with no UI mapping are shown with the soundbar Standard label, even for TV
                 // speaker modes.
-                return new SoundModeElement(this, ResourceSoundMode.UIType.SOUNDBAR_STANDARD, settingEnable);
+                return new SoundModeElement(this, ResourceSoundMode.UIType.SoundbarStandard, settingEnable);
             }
         }
 
@@ -732,28 +733,28 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
         private void InitializeSoundUiData()
         {
-            soundUiData.Add(SoundMode.Standard, ResourceSoundMode.UIType.STANDARD);
-            soundUiData.Add(SoundMode.Music, ResourceSoundMode.UIType.MUSIC);
-            soundUiData.Add(SoundMode.Movie, ResourceSoundMode.UIType.MOVIE);
-            soundUiData.Add(SoundMode.ClearVoice, ResourceSoundMode.UIType.CLEARVOICE);
-            soundUiData.Add(SoundMode.Optimize, ResourceSoundMode.UIType.OPTIMIZE);
-            soundUiData.Add(SoundMode.Adative, ResourceSoundMode.UIType.ADAPTIVE);
-            soundUiData.Add(SoundMode.Amplify, ResourceSoundMode.UIType.AMPLIFY);
-            soundUiData.Add(SoundMode.Game, ResourceSoundMode.UIType.GAME);
+            soundUiData.Add(SoundMode.Standard, ResourceSoundMode.UIType.Standard);
+            soundUiData.Add(SoundMode.Music, ResourceSoundMode.UIType.Music);
+            soundUiData.Add(SoundMode.Movie, ResourceSoundMode.UIType.Movie);
+            soundUiData.Add(SoundMode.ClearVoice, ResourceSoundMode.UIType.ClearVoice);
+            soundUiData.Add(SoundMode.Optimize, ResourceSoundMode.UIType.Optimize);
+            soundUiData.Add(SoundMode.Adative, ResourceSoundMode.UIType.Adative);
+            soundUiData.Add(SoundMode.Amplify, ResourceSoundMode.UIType.Amplify);
+            soundUiData.Add(SoundMode.Game, ResourceSoundMode.UIType.Game);
 
-            soundUiData.Add(SoundMode.SoundbarStandard, ResourceSoundMode.UIType.SOUNDBAR_STANDARD);
-            soundUiData.Add(SoundMode.SoundbarDtsVirtualX, ResourceSoundMode.UIType.SOUNDBAR_DTSVIRTUALX);
-            soundUiData.Add(SoundMode.SoundbarMusic, ResourceSoundMode.UIType.SOUNDBAR_MUSIC);
-            soundUiData.Add(SoundMode.SoundbarSpeech, ResourceSoundMode.UIType.SOUNDBAR_SPEECH);
-            soundUiData.Add(SoundMode.SoundbarSport, ResourceSoundMode.UIType.SOUNDBAR_SPORT);
-            soundUiData.Add(SoundMode.SoundbarMovie, ResourceSoundMode.UIType.SOUNDBAR_MOVIE);
-            soundUiData.Add(SoundMode.SoundbarNight, ResourceSoundMode.UIType.SOUNDBAR_NIGHT);
-            soundUiData.Add(SoundMode.SoundbarSurround, ResourceSoundMode.UIType.SOUNDBAR_SURROUND);
-            soundUiData.Add(SoundMode.SoundbarSmart, ResourceSoundMode.UIType.SOUNDBAR_SMART);
-            soundUiData.Add(SoundMode.SoundbarGame, ResourceSoundMode.UIType.SOUNDBAR_GAME);
-            soundUiData.Add(SoundMode.SoundbarAdaptive, ResourceSoundMode.UIType.SOUNDBAR_ADAPTIVE);
-            soundUiData.Add(SoundMode.SoundbarBassBoost, ResourceSoundMode.UIType.SOUNDBAR_BASS_BOOST);
-            soundUiData.Add(SoundMode.SoundbarAdaptivePlus, ResourceSoundMode.UIType.SOUNDBAR_ADAPTIVE_PLUS);
+            soundUiData.Add(SoundMode.SoundbarStandard, ResourceSoundMode.UIType.SoundbarStandard);
+            soundUiData.Add(SoundMode.SoundbarDtsVirtualX, ResourceSoundMode.UIType.SoundbarDtsVirtualX);
+            soundUiData.Add(SoundMode.SoundbarMusic, ResourceSoundMode.UIType.SoundbarMusic);
+            soundUiData.Add(SoundMode.SoundbarSpeech, ResourceSoundMode.UIType.SoundbarSpeech);
+            soundUiData.Add(SoundMode.SoundbarSport, ResourceSoundMode.UIType.SoundbarSport);
+            soundUiData.Add(SoundMode.SoundbarMovie, ResourceSoundMode.UIType.SoundbarMovie);
+            soundUiData.Add(SoundMode.SoundbarNight, ResourceSoundMode.UIType.SoundbarNight);
+            soundUiData.Add(SoundMode.SoundbarSurround, ResourceSoundMode.UIType.SoundbarSurround);
+            soundUiData.Add(SoundMode.SoundbarSmart, ResourceSoundMode.UIType.SoundbarSmart);
+            soundUiData.Add(SoundMode.SoundbarGame, ResourceSoundMode.UIType.SoundbarGame);
+            soundUiData.Add(SoundMode.SoundbarAdaptive, ResourceSoundMode.UIType.SoundbarAdaptive);
+            soundUiData.Add(SoundMode.SoundbarBassBoost, ResourceSoundMode.UIType.SoundbarBassBoost);
+            soundUiData.Add(SoundMode.SoundbarAdaptivePlus, ResourceSoundMode.UIType.SoundbarAdaptivePlus);
         }
     }
 }

@@ -1,4 +1,3 @@
-using CommonResource;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,9 +9,7 @@ using Tizen.TV.Network.Speaker;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
-using Tizen.TV.Service.CoBA.Core.DataSource;
 using Tizen.TV.Service.CoBA.Core.Manager;
-using Tizen.TV.Service.CoBA.Core.Nodes;
 using Tizen.TV.System;
 using Tizen.TV.System.Hdmicec;
 using Tizen.Applications;

@@ -12,7 +12,6 @@ using System.Threading.Tasks;
 using Element = Tizen.TV.Service.CoBA.BPI.Element;
 using Tizen.TV.System;
 using Tizen.TV.Connectivity.ExternalSpeaker;
-using ResourceEdenSetting;
 
 namespace Tizen.Tv.App.CoBA.Components.Setting
 {
@@ -164,8 +163,8 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             FSLogger.Debug($"[{InstanceID}] {eventArgs.EventType}); {eventArgs.Source} {eventArgs.OldSource}");
             // Only adding or removing an MTA changes which outputs can be listed. Other MBR events
             // leave the list as it is.
-            if (eventArgs.EventType == MbrStateEvent.MBR_EVENT_MASTER_SET_MTA_ADDED ||
-                eventArgs.EventType == MbrStateEvent.MBR_EVENT_MASTER_SET_MTA_REMOVED)
+            if (eventArgs.EventType == MbrStateEvent.ADD ||
+                eventArgs.EventType == MbrStateEvent.DELETE)
             {
                 UpdateAllElements();
             }
@@ -353,7 +352,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                 // for OnOk and OnCancel to use.
                 if (SoundOutputCommon.FlagCenterSpeaker)
                 {
-                    SoundTvOutputRoute soundOutput = soundOutputData[currentIndex].soundOutputData.soundOutputType;
+                    SoundTvOutputRoute soundOutput = (SoundTvOutputRoute)soundOutputData[currentIndex].soundOutputData.soundOutputType;
                     if ((soundOutput == SoundTvOutputRoute.WallCenterModeMtA) || (soundOutput == SoundTvOutputRoute.WallCenterModeTvSpeakers))
                     {
                         timer.Stop(true);
@@ -399,7 +398,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             {
                 currentIndex++;
                 currentIndex %= soundOutputData.Count;
-                SoundTvOutputRoute soundOutput = soundOutputData[currentIndex].soundOutputData.soundOutputType;
+                SoundTvOutputRoute soundOutput = (SoundTvOutputRoute)soundOutputData[currentIndex].soundOutputData.soundOutputType;
                 if ((soundOutput == SoundTvOutputRoute.WallCenterModeMtA) || (soundOutput == SoundTvOutputRoute.WallCenterModeTvSpeakers))
                 {
                     FSLogger.Error("Selected mode is Center mode, Move to next mode");
@@ -653,7 +652,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         private void GenerateCenterSpeakerData(int dualType)
         {
             // The center receiver entry is shown only when no dual mode is active.
-            if (dualType != (int)SoundOutputElementCommon.DualType.Off)
+            if (dualType != (int)SoundOutputElementCommon.DualType.None)
             {
                 FSLogger.Info($"dualType: {dualType} symphony mode do not add Center Speaker");
                 return;
@@ -693,7 +692,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                 SoundOutputElementCommon.SoundOutput currentSoundOutput = SoundOutputCommon.SoundOutput();
                 FSLogger.Debug($"currentSoundOutput: {currentSoundOutput}");
                 FSLogger.Error($"currentIndex: {currentIndex}, previousIndex: {previousIndex}, toSelectIndexByTimer: {toSelectIndexByTimer}");
-                SoundTvOutputRoute speakerSelection = soundOutputData[toSelectIndexByTimer].soundOutputData.soundOutputType;
+                SoundTvOutputRoute speakerSelection = (SoundTvOutputRoute)soundOutputData[toSelectIndexByTimer].soundOutputData.soundOutputType;
                 FSLogger.Error($"soundOutput: {soundOutputData[toSelectIndexByTimer].soundOutputData.soundOutputType}, speakerSelection: {speakerSelection}");
                 if (((int)currentSoundOutput == (int)speakerSelection) &&
                     (toSelectIndexByTimer == previousIndex))

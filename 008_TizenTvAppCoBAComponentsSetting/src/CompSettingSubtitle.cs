@@ -555,7 +555,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             multiUiInputData.subtitleName = elementData.subtitleName;
             // Mode value 1 is displayed as the hard-of-hearing variant.
             multiUiInputData.subtitleHohMode = elementData.subtitleMode == 1;
-            return ResourceSubtitle.Data(ResourceSubtitle.UIType.MultiLang, multiUiInputData, flagDim);
+            return ResourceSubtitle.Data(ResourceSubtitle.UIType.MultiLanguage, multiUiInputData, flagDim);
         }
 
         public override void UpdateEnable(bool enable)
@@ -599,7 +599,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
         public override void Update()
         {
-            Title = ResourceSubtitle.Text(ResourceSubtitle.TextType.Title);
+            Title = ResourceSubtitle.Text(ResourceSubtitle.TextType.SubtitleSetup);
         }
 
         public override string VoiceMenuCommandSid()

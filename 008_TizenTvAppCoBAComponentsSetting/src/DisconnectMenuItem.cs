@@ -132,7 +132,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             // holding a bool.
             bool result = (bool)((object[])obj.param)[0];
             FSLogger.Debug("Result: " + result);
-            string closeBtn = ResourceSoundOutput.Text(ResourceSoundOutput.TextType.Close);
+            string closeBtn = ResourceSoundOutput.Text(ResourceSoundOutput.TextType.Ok);
             List<MessageBox.Button> btnList = new List<MessageBox.Button>()
             {
                 new MessageBox.Button(closeBtn, null),
@@ -151,11 +151,11 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         {
             if (result)
             {
-                return string.Format(ResourceSoundOutput.Text(ResourceSoundOutput.TextType.DisconnectContentsSuccess),
+                return string.Format(ResourceSoundOutput.Text(ResourceSoundOutput.TextType.DisconnectCompelete),
                     deviceName);
             }
 
-            return ResourceSoundOutput.Text(ResourceSoundOutput.TextType.DisconnectContentsFail);
+            return ResourceSoundOutput.Text(ResourceSoundOutput.TextType.Failed);
         }
     }
 }

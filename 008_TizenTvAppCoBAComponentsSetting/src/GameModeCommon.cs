@@ -55,7 +55,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             // check whether the current input source is TV or Others.
             try
             {
-                using (var checkDeadlock = new CheckDeadlock(note: "Check See Color"))
+                using (var checkDeadlock = new CheckDeadlock("Check See Color"))
                 {
                     // Stays NONE when the TV service has terminated, and NONE is treated like any
                     // other non-TV input below.
@@ -95,9 +95,9 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
             // Reached whenever no game mode menu is enabled and the Game picture case did not
             // apply. The prompt has a single OK button with no action.
-            string message = ResourceGameMode.Text(ResourceGameMode.TextType.SetPictureOrGoBack);
-            List<MessageBox.Button> buttons = new List<MessageBox.Button>() { new MessageBox.Button(ResourceGameMode.Text(ResourceGameMode.TextType.OK), null) };
-            string title = ResourceGameMode.Text(ResourceGameMode.TextType.Message);
+            string message = ResourceGameMode.Text(ResourceGameMode.TextType.NotAvailable);
+            List<MessageBox.Button> buttons = new List<MessageBox.Button>() { new MessageBox.Button(ResourceGameMode.Text(ResourceGameMode.TextType.Ok), null) };
+            string title = ResourceGameMode.Text(ResourceGameMode.TextType.Information);
             MessageBox messageBox = new MessageBox(title, message, buttons, 0
                 , DimType.PERSIST_DIM);
             messageBox.Show();

@@ -8,9 +8,9 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         /// Full tile set with no regional choice, used for TestAll and for any unknown setting
         /// type. PIP is added here without the PIP_MAX_NUMBER check.
         /// </summary>
-        public override System.Collections.Generic.List<string> ComponentList()
+        public override global::System.Collections.Generic.List<string> ComponentList()
         {
-            System.Collections.Generic.List<string> componentList = new System.Collections.Generic.List<string>();
+            global::System.Collections.Generic.List<string> componentList = new global::System.Collections.Generic.List<string>();
             componentList.Add(CompSettingAudioLang.CLASS_ID);
             componentList.Add(CompSettingCaption.CLASS_ID);
             componentList.Add(CompSettingNetwork.CLASS_ID);

@@ -9,10 +9,10 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         /// Carries both subtitle and caption. Audio language and PIP depend on broadcast and
         /// display checks.
         /// </summary>
-        public override System.Collections.Generic.List<string> ComponentList()
+        public override global::System.Collections.Generic.List<string> ComponentList()
         {
             FSLogger.Debug("LayerListCreatorEmerging start");
-            System.Collections.Generic.List<string> componentList = new System.Collections.Generic.List<string>();
+            global::System.Collections.Generic.List<string> componentList = new global::System.Collections.Generic.List<string>();
 
             AddTvCommonComponent(componentList);
             componentList.Add(CompSettingSubtitle.CLASS_ID);
@@ -31,7 +31,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         /// Audio language is skipped for ATSC regions and for sets that report only analogue
         /// channels.
         /// </summary>
-        private void AddAudioLanguage(System.Collections.Generic.List<string> componentList)
+        private void AddAudioLanguage(global::System.Collections.Generic.List<string> componentList)
         {
             if (CompSettingCommon.FlagATSC())
             {

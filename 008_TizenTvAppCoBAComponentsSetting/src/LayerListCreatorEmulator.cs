@@ -8,15 +8,15 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         /// Fixed list with no feature checks, so the e-manual tile is added even without the
         /// emanual_supported flag.
         /// </summary>
-        public override System.Collections.Generic.List<string> ComponentList()
+        public override global::System.Collections.Generic.List<string> ComponentList()
         {
-            System.Collections.Generic.List<string> componentList = new System.Collections.Generic.List<string>();
-            componentList.Add(CompSettingEManual.CLASS_ID);
+            global::System.Collections.Generic.List<string> componentList = new global::System.Collections.Generic.List<string>();
+            componentList.Add("s/setting.layer.emanual");
             componentList.Add(CompSettingSoundOutput.CLASS_ID);
             componentList.Add(CompSettingCaption.CLASS_ID);
             componentList.Add(CompSettingSleepTimer.CLASS_ID);
             componentList.Add(CompSettingNetwork.CLASS_ID);
-            componentList.Add(CompSettingAudioFormat.CLASS_ID);
+            componentList.Add("s/setting.layer.audioformat");
             componentList.Add(DEVICE_MANAGER_CLASS_ID);
             componentList.Add(CompSettingStoreDemo.CLASS_ID);
             return componentList;

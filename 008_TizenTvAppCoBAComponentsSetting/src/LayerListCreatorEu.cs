@@ -9,10 +9,10 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         /// and color space; auto motion and PIP appear only when their config allows. There is no
         /// caption tile.
         /// </summary>
-        public override System.Collections.Generic.List<string> ComponentList()
+        public override global::System.Collections.Generic.List<string> ComponentList()
         {
             FSLogger.Debug("LayerListCreatorEu start");
-            System.Collections.Generic.List<string> componentList = new System.Collections.Generic.List<string>();
+            global::System.Collections.Generic.List<string> componentList = new global::System.Collections.Generic.List<string>();
 
             AddTvCommonComponent(componentList);
             componentList.Add(CompSettingSubtitle.CLASS_ID);
@@ -20,10 +20,10 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             AddPip(componentList);
             componentList.Add(CompSettingNetwork.CLASS_ID);
             componentList.Add(CompSettingPictureSize.CLASS_ID);
-            componentList.Add(CompSettingColorTone.CLASS_ID);
+            componentList.Add("s/setting.layer.colortone");
             AddAutoMotion(componentList);
-            componentList.Add(CompSettingContrastEnhancer.CLASS_ID);
-            componentList.Add(CompSettingAudioFormat.CLASS_ID);
+            componentList.Add("s/setting.layer.contrastenhancer");
+            componentList.Add("s/setting.layer.audioformat");
             componentList.Add(CompSettingColorSpace.CLASS_ID);
             componentList.Add(DEVICE_MANAGER_CLASS_ID);
             componentList.Add(CompSettingMore.CLASS_ID);

@@ -7,10 +7,10 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         /// <summary>
         /// Adds picture size, but has no subtitle, caption or audio language tiles.
         /// </summary>
-        public override System.Collections.Generic.List<string> ComponentList()
+        public override global::System.Collections.Generic.List<string> ComponentList()
         {
             FSLogger.Debug("LayerListCreatorKr start");
-            System.Collections.Generic.List<string> componentList = new System.Collections.Generic.List<string>();
+            global::System.Collections.Generic.List<string> componentList = new global::System.Collections.Generic.List<string>();
 
             AddTvCommonComponent(componentList);
             componentList.Add(CompSettingSleepTimer.CLASS_ID);

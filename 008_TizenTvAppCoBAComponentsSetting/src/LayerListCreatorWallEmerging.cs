@@ -8,10 +8,10 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         /// Wall list that carries both subtitle and caption, and ends with store demo before more,
         /// the reverse of the TV lists.
         /// </summary>
-        public override System.Collections.Generic.List<string> ComponentList()
+        public override global::System.Collections.Generic.List<string> ComponentList()
         {
             FSLogger.Debug("LayerListCreatorWallEmerging start");
-            System.Collections.Generic.List<string> componentList = new System.Collections.Generic.List<string>();
+            global::System.Collections.Generic.List<string> componentList = new global::System.Collections.Generic.List<string>();
 
             AddWallCommonComponent(componentList);
             componentList.Add(CompSettingSubtitle.CLASS_ID);

@@ -7,10 +7,10 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         /// <summary>
         /// Wall list with subtitle only; there is no caption or sleep timer tile.
         /// </summary>
-        public override System.Collections.Generic.List<string> ComponentList()
+        public override global::System.Collections.Generic.List<string> ComponentList()
         {
             FSLogger.Debug("LayerListCreatorWallEu start");
-            System.Collections.Generic.List<string> componentList = new System.Collections.Generic.List<string>();
+            global::System.Collections.Generic.List<string> componentList = new global::System.Collections.Generic.List<string>();
 
             AddWallCommonComponent(componentList);
             componentList.Add(CompSettingSubtitle.CLASS_ID);

@@ -7,10 +7,10 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         /// <summary>
         /// Also chosen for Cn on walls. It has no subtitle or caption tile.
         /// </summary>
-        public override System.Collections.Generic.List<string> ComponentList()
+        public override global::System.Collections.Generic.List<string> ComponentList()
         {
             FSLogger.Debug("LayerListCreatorWallKr start");
-            System.Collections.Generic.List<string> componentList = new System.Collections.Generic.List<string>();
+            global::System.Collections.Generic.List<string> componentList = new global::System.Collections.Generic.List<string>();
 
             AddWallCommonComponent(componentList);
             componentList.Add(CompSettingSleepTimer.CLASS_ID);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.System.Avoc;
+using LibavocEnum = Tizen.TV.System.Avoc.LibavocEnum;
 using Tizen.TV.System.Config;
 
 namespace Tizen.Tv.App.CoBA.Components.Setting
@@ -93,10 +94,10 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         {
             var buttons = new List<MessageBox.Button>()
             {
-                new MessageBox.Button(ResourcePictureMode.Text(ResourcePictureMode.TextType.OK), null)
+                new MessageBox.Button(ResourcePictureMode.Text(ResourcePictureMode.TextType.Ok), null)
             };
             // The box always uses the GameMode text as its title, whatever the message.
-            var messageBox = new MessageBox(ResourcePictureMode.Text(ResourcePictureMode.TextType.GameMode), message, buttons, 0, DimType.Dim);
+            var messageBox = new MessageBox(ResourcePictureMode.Text(ResourcePictureMode.TextType.Game), message, buttons, 0, DimType.Dim);
             messageBox.Show();
         }
 
@@ -106,7 +107,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         /// </summary>
         private static bool GetDisableMessage(out string message)
         {
-            message = ResourcePictureMode.Text(ResourcePictureMode.TextType.DisableSetting);
+            message = ResourcePictureMode.Text(ResourcePictureMode.TextType.ChangeMode);
 
             PictureMode pictureMode = CurrentPictureMode();
             switch (pictureMode)
@@ -117,14 +118,14 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                 case PictureMode.PcGameHdr:
                 case PictureMode.GameBoost:
                 case PictureMode.GameBoostHdr:
-                    message = string.Format(message, ResourcePictureMode.Text(ResourcePictureMode.TextType.GameMode), ResourcePictureMode.Text(ResourcePictureMode.TextType.NotAvailableInShopMode), ResourcePictureMode.Text(ResourcePictureMode.TextType.HdrGameMode));
+                    message = string.Format(message, ResourcePictureMode.Text(ResourcePictureMode.TextType.Game), ResourcePictureMode.Text(ResourcePictureMode.TextType.General), ResourcePictureMode.Text(ResourcePictureMode.TextType.ExternalDeviceManager));
                     return true;
                 case PictureMode.SeeColors:
-                    message = string.Format(message, ResourcePictureMode.Text(ResourcePictureMode.TextType.GameMode), ResourcePictureMode.Text(ResourcePictureMode.TextType.SeeColorsMode), ResourcePictureMode.Text(ResourcePictureMode.TextType.SeeColorsMode));
+                    message = string.Format(message, ResourcePictureMode.Text(ResourcePictureMode.TextType.Game), ResourcePictureMode.Text(ResourcePictureMode.TextType.SeeColors), ResourcePictureMode.Text(ResourcePictureMode.TextType.SeeColors));
                     return true;
                 case PictureMode.AdativePicture:
                 case PictureMode.AdativePictureHdr:
-                    message = string.Format(message, ResourcePictureMode.Text(ResourcePictureMode.TextType.GameMode), ResourcePictureMode.Text(ResourcePictureMode.TextType.AdaptivePictureMode), ResourcePictureMode.Text(ResourcePictureMode.TextType.HdrGameMode));
+                    message = string.Format(message, ResourcePictureMode.Text(ResourcePictureMode.TextType.Game), ResourcePictureMode.Text(ResourcePictureMode.TextType.AdaptivePicture), ResourcePictureMode.Text(ResourcePictureMode.TextType.ExternalDeviceManager));
                     return true;
             }
 
@@ -138,7 +139,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             }
             if (flagMenuEnable == false)
             {
-                message = ResourcePictureMode.Text(ResourcePictureMode.TextType.NotAvailableInPictureMode);
+                message = ResourcePictureMode.Text(ResourcePictureMode.TextType.FunctionNotAvailable);
                 return true;
             }
 

@@ -7,6 +7,7 @@ using System.Runtime.Loader;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Core.Util;
 using Tizen.TV.System.Avoc;
+using LibavocEnum = Tizen.TV.System.Avoc.LibavocEnum;
 using Tizen.TV.Broadcast.TVService.Types;
 using Tizen.TV.Broadcast.TVService;
 
@@ -74,9 +75,9 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                         // Auto is shown with the same HDR10 styling as plain HDR10.
                         case LibavocEnum.AvocHDRTypee.AvocHDRTypeauto:
                         case LibavocEnum.AvocHDRTypee.AvocHDRTypehdr10:
-                            return ResourcePictureMode.HdrType.Hdr10;
+                            return ResourcePictureMode.HdrType.HDR;
                         case LibavocEnum.AvocHDRTypee.AvocHDRTypehdr10plus:
-                            return ResourcePictureMode.HdrType.HdrPlus;
+                            return ResourcePictureMode.HdrType.HDR10Plus;
                         default:
                             return ResourcePictureMode.HdrType.None;
                     }
@@ -96,7 +97,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         private ResourcePictureMode.GameType GameType()
         {
             FSLogger.Debug($"uiType: {uiType}");
-            if (uiType != ResourcePictureMode.UIType.Game && uiType != ResourcePictureMode.UIType.Game_GSync)
+            if (uiType != ResourcePictureMode.UIType.Game && uiType != ResourcePictureMode.UIType.GameHdr)
                 return ResourcePictureMode.GameType.None;
 
             try
@@ -134,7 +135,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                 // Bit 0x8 is checked before 0x4, so a value with both set, e.g. 12, reports GSync.
                 // A value with neither bit, e.g. 3, falls through to None.
                 if ((gameMode & 0x0008) >= 0x8)
-                    return ResourcePictureMode.GameType.GSync;
+                    return ResourcePictureMode.GameType.Vrr;
                 else if ((gameMode & 0x0004) >= 0x4)
                     return ResourcePictureMode.GameType.FreeSync;
             }

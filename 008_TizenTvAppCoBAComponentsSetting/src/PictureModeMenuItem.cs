@@ -46,7 +46,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting {
 
         public override void Update()
         {
-            Title = ResourcePictureMode.Text(ResourcePictureMode.TextType.PictureSettings);
+            Title = ResourcePictureMode.Text(ResourcePictureMode.TextType.PictureSetup);
         }
 
         public override string VoiceMenuCommandSid()
@@ -66,7 +66,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting {
             }
             else
             {
-                var message = ResourcePictureMode.Text(ResourcePictureMode.TextType.NotAvailableInPictureMode);
+                var message = ResourcePictureMode.Text(ResourcePictureMode.TextType.FunctionNotAvailable);
                 PictureModeCommon.ShowDisableInfomation(message);
             }
         }

@@ -1,11 +1,8 @@
 using Tizen.TV.System.Framework;
-using Tizen.Tv.CoBA.Resource.Setting;
-using Tizen.Tv.FS.FileIO;
 
 //tizen
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.BPI;
-using Tizen.TV.Service.CoBA.Base;
 using Tizen.TV.Service.CoBA.Common;
 
 using Tizen.TV.Service.Settings;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.CoBA.BPI.MessageBox;
+using static Tizen.TV.Service.CoBA.BPI.MessageBox;
 
 namespace Tizen.Tv.App.CoBA.Components.Setting
 {
@@ -29,9 +29,9 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 				return false;
 			}
 
-			List<Button> buttons = new List<Button>() { new Button(ResourcePip.Text(ResourcePip.TextType.DISABLE_BUTTON), null) };
-			string title = ResourcePip.Text(ResourcePip.TextType.NOT_AVAILABLE_MSG);
-			string message = ResourcePip.Text(ResourcePip.TextType.DISABLE_DETAIL);
+			List<Button> buttons = new List<Button>() { new Button(ResourcePip.Text(ResourcePip.TextType.Ok), null) };
+			string title = ResourcePip.Text(ResourcePip.TextType.Pip);
+			string message = ResourcePip.Text(ResourcePip.TextType.PipIsNotAvaliable);
 
 			// Single button, focused by index 0.
 			var pipDisableMsgBox = new MessageBox(title, message, buttons, 0, DimType.Transparent);

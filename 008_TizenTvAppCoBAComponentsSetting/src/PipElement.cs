@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using Tizen.TV.Base;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.CRF;
-using Tizen.Tv.CoBA.Resource.Setting;
 
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Core;

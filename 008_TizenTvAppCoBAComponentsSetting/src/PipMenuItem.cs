@@ -1,5 +1,4 @@
 using Tizen.TV.Service.CoBA.BPI;
-using Tizen.Tv.CoBA.Resource.Setting;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.Settings;
 
@@ -20,7 +19,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
         public override void Update()
         {
-            Title = ResourcePip.Text(ResourcePip.TextType.Title);
+            Title = ResourcePip.Text(ResourcePip.TextType.PipSetup);
         }
 
         public override string VoiceMenuCommandSid()

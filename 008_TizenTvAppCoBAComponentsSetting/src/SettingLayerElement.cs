@@ -24,13 +24,13 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         protected readonly string AITECH_CLASS_ID = "s/setting.layer.aitech";
         protected readonly string DEVICE_MANAGER_CLASS_ID = "s/setting.layer.devicemanager";
 
-        public abstract System.Collections.Generic.List<string> ComponentList();
+        public abstract global::System.Collections.Generic.List<string> ComponentList();
 
         /// <summary>
         /// TV order: e-manual, projector, aitech, picture mode, sound mode, sound output, game
         /// mode. E-manual, projector and picture mode are added only when supported.
         /// </summary>
-        protected void AddTvCommonComponent(System.Collections.Generic.List<string> componentList)
+        protected void AddTvCommonComponent(global::System.Collections.Generic.List<string> componentList)
         {
             AddEManual(componentList);
             AddProjector(componentList);
@@ -44,7 +44,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         /// <summary>
         /// Wall variant: the same as the TV set, minus e-manual, projector and aitech.
         /// </summary>
-        protected void AddWallCommonComponent(System.Collections.Generic.List<string> componentList)
+        protected void AddWallCommonComponent(global::System.Collections.Generic.List<string> componentList)
         {
             AddPictureMode(componentList);
             componentList.Add(CompSettingSoundMode.CLASS_ID);
@@ -52,15 +52,15 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             componentList.Add(CompSettingGameMode.CLASS_ID);
         }
 
-        protected void AddEManual(System.Collections.Generic.List<string> componentList)
+        protected void AddEManual(global::System.Collections.Generic.List<string> componentList)
         {
             if (IsSupportEManual)
             {
-                componentList.Add(CompSettingEManual.CLASS_ID);
+                componentList.Add("s/setting.layer.emanual");
             }
         }
 
-        protected void AddPictureMode(System.Collections.Generic.List<string> componentList)
+        protected void AddPictureMode(global::System.Collections.Generic.List<string> componentList)
         {
             if (PictureModeCommon.FlagSupportPictureMode())
             {
@@ -68,7 +68,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             }
         }
 
-        protected void AddAutoMotion(System.Collections.Generic.List<string> componentList)
+        protected void AddAutoMotion(global::System.Collections.Generic.List<string> componentList)
         {
             bool flag = false;
             FSConfigAdapter.GetInstance().GetConfigBool(FSConfigAdapter.BoolKey.KEY_AUTO_MOTION_MODE_SUPPORT, out flag);
@@ -83,7 +83,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         /// Adds the PIP tile whenever PIP_MAX_NUMBER is not 1 and reports whether it was added. A
         /// value of 0 adds it, as does 2.
         /// </summary>
-        protected bool AddPip(System.Collections.Generic.List<string> componentList)
+        protected bool AddPip(global::System.Collections.Generic.List<string> componentList)
         {
             int numberOfDisplay = 1;
             FSConfigAdapter.GetInstance().GetConfigInt(FSConfigAdapter.IntKey.PIP_MAX_NUMBER, out numberOfDisplay);
@@ -97,7 +97,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             return true;
         }
 
-        protected void AddProjector(System.Collections.Generic.List<string> componentList)
+        protected void AddProjector(global::System.Collections.Generic.List<string> componentList)
         {
             if (FSSystemProperty.IsProjector)
             {
@@ -126,7 +126,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
                     return isSupportEManual.Value;
                 }
-                catch (System.Exception e)
+                catch (global::System.Exception e)
                 {
                     FSLogger.Error(e);
                     return false;

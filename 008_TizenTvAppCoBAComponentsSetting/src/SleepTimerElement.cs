@@ -17,7 +17,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             defaultUiType = uiType;
 
             // Setting all about item menu
-            Menu = new System.Collections.Generic.List<MenuItem>();
+            Menu = new global::System.Collections.Generic.List<MenuItem>();
             Menu.Add(new SleepTimerMenuItem(this));
             ChangeMenuVisibility();
         }

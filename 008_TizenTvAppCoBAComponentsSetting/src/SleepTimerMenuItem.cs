@@ -33,16 +33,16 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                         {
                             (parent.Parent as Component).UpdateItem();
                         }
-                        catch (System.Exception e)
+                        catch (global::System.Exception e)
                         {
                             FSLogger.Exception(e);
                         }
                     });
                 }
                 return null;
-            }, trace:false, timeout:5000);
+            }, waitMs:5000);
 
-			Title = ResourceSleepTimer.Text(ResourceSleepTimer.TextType.SLEEP_TIMER);
+			Title = ResourceSleepTimer.Text(ResourceSleepTimer.TextType.SetupSleepTimer);
         }
 
         public override string VoiceMenuCommandSid()

@@ -64,7 +64,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         public static void ShowErrorInfomation(MessageType type)
         {
             List<MessageBox.Button> buttons = new List<MessageBox.Button> {
-                                                                            new MessageBox.Button(ResourceSoundMode.Text(ResourceSoundMode.TextType.OK), null)
+                                                                            new MessageBox.Button(ResourceSoundMode.Text(ResourceSoundMode.TextType.Ok), null)
                                                                           };
             string title;
             switch (type)
@@ -72,7 +72,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                 // Only the Standard-only message uses the sound mode setting title; the others use
                 // the sound mode title.
                 case MessageType.SoundModeUnavailable:
-                    title = ResourceSoundMode.Text(ResourceSoundMode.TextType.SoundModeSetting);
+                    title = ResourceSoundMode.Text(ResourceSoundMode.TextType.SetupSoundMode);
                     break;
                 default:
                     title = ResourceSoundMode.Text(ResourceSoundMode.TextType.SoundMode);
@@ -85,13 +85,13 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         private static bool ShowErrorInfomation()
         {
             //For Game Sound Mode
-            string strContents = ResourcePictureMode.Text(ResourcePictureMode.TextType.ButtonNotAvailableMessage);
+            string strContents = ResourcePictureMode.Text(ResourcePictureMode.TextType.ChangeMode);
             // The format text is filled in with three parts: sound mode, game sound mode name and
             // TV, in that order.
-            strContents = string.Format(strContents, ResourceSoundMode.Text(ResourceSoundMode.TextType.SoundMode), ResourcePictureMode.Text(ResourcePictureMode.TextType.GameSoundModeName), ResourcePictureMode.Text(ResourcePictureMode.TextType.Tv));
+            strContents = string.Format(strContents, ResourceSoundMode.Text(ResourceSoundMode.TextType.SoundMode), ResourcePictureMode.Text(ResourcePictureMode.TextType.Game), ResourcePictureMode.Text(ResourcePictureMode.TextType.Tv));
 
             List<MessageBox.Button> buttons = new List<MessageBox.Button> {
-                                                                            new MessageBox.Button(ResourceSoundMode.Text(ResourceSoundMode.TextType.OK), null)
+                                                                            new MessageBox.Button(ResourceSoundMode.Text(ResourceSoundMode.TextType.Ok), null)
                                                                           };
             string title = ResourceSoundMode.Text(ResourceSoundMode.TextType.SoundMode);
 
@@ -105,11 +105,11 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             switch (type)
             {
                 case MessageType.SoundModeUnavailable:
-                    return ResourceSoundMode.Text(ResourceSoundMode.TextType.SoundModeSettingNotAvailable);
+                    return ResourceSoundMode.Text(ResourceSoundMode.TextType.EqualizerUnavailable);
                 case MessageType.SpearkerUnavailable:
-                    return ResourceSoundMode.Text(ResourceSoundMode.TextType.SoundModeNotAvailable);
+                    return ResourceSoundMode.Text(ResourceSoundMode.TextType.SpeakerUnavailable);
                 case MessageType.FunctionUnavailable:
-                    return ResourceSoundMode.Text(ResourceSoundMode.TextType.IsNotAvailable);
+                    return ResourceSoundMode.Text(ResourceSoundMode.TextType.FunctionUnavailable);
             }
 
             // Reached only for a value outside the enum, which gives an empty body.

@@ -77,7 +77,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                         return true;
                     }
                 }
-                catch (System.Exception e)
+                catch (global::System.Exception e)
                 {
                     FSLogger.Exception(e);
                 }

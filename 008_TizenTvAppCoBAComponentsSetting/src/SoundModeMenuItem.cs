@@ -109,7 +109,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
         public override void Update()
         {
-            Title = ResourceSoundMode.Text(ResourceSoundMode.TextType.SoundModeSetting);
+            Title = ResourceSoundMode.Text(ResourceSoundMode.TextType.SetupSoundMode);
         }
 
         public override string VoiceMenuCommandSid()

@@ -81,7 +81,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
         public static bool CheckReturnFromSpeakerList()
         {
-            var callerAppId = Singleton<Vdb>.GetInstance().Data(Vdb.StringKey.PrvCallerAppId);
+            var callerAppId = Singleton<Vdb>.GetInstance().Data(Vdb.StringKey.CallerAppId);
             FSLogger.Debug("CallerAppId: " + callerAppId);
             // True means the user came back from the speaker list app with no app control data.
             // Null, an empty string and "{}" all count as no data.
@@ -90,7 +90,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                 return false;
             }
 
-            var appControlData = Singleton<Vdb>.GetInstance().Data(Vdb.StringKey.PrvAppControlData);
+            var appControlData = Singleton<Vdb>.GetInstance().Data(Vdb.StringKey.AppControlData);
             FSLogger.Debug("AppControlData: " + appControlData);
             if (appControlData != null && appControlData != "" && appControlData != "{}")
             {
@@ -257,7 +257,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             directPopupId = multiRoomId;
             FSLogger.Debug($"ShowPushDirectPopup directPopupId: {directPopupId}");
 
-            var okText = ResourceSoundOutput.Text(ResourceSoundOutput.TextType.EndForNow);
+            var okText = ResourceSoundOutput.Text(ResourceSoundOutput.TextType.AutoSetting);
             var cancelText = ResourceSoundOutput.Text(ResourceSoundOutput.TextType.Cancel);
             // The cancel button has no handler, so it only closes the popup.
             var buttons = new List<MessageBox.Button>
@@ -265,8 +265,8 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                 new MessageBox.Button(okText, OnAutoSettingButtonSelected),
                 new MessageBox.Button(cancelText, null)
             };
-            var title = ResourceSoundOutput.Text(ResourceSoundOutput.TextType.AudioOutput);
-            var body = ResourceSoundOutput.Text(ResourceSoundOutput.TextType.AudioOutputRestartText);
+            var title = ResourceSoundOutput.Text(ResourceSoundOutput.TextType.AudioOut);
+            var body = ResourceSoundOutput.Text(ResourceSoundOutput.TextType.PushDirectMessage);
             var msgBox = new MessageBox(title, body, buttons, (int)MessageBox.Type.Normal, DimType.FullScreen);
             msgBox.Show();
         }

@@ -22,11 +22,11 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             switch (soundOutputElementData.soundOutputType)
             {
                 case SoundOutputElementCommon.SoundOutput.TvSpeaker:
-                    return ResourceSoundOutput.UIType.TvSpeaker;
+                    return ResourceSoundOutput.UIType.Tv;
                 case SoundOutputElementCommon.SoundOutput.TvDualReceiver:
-                    return ResourceSoundOutput.UIType.TvDual;
+                    return ResourceSoundOutput.UIType.TvDualReceiver;
                 case SoundOutputElementCommon.SoundOutput.TvDualMultiRoom:
-                    return ResourceSoundOutput.UIType.TvDualMr;
+                    return ResourceSoundOutput.UIType.TvDualMultiRoom;
                 case SoundOutputElementCommon.SoundOutput.ExternalSpeaker:
                 case SoundOutputElementCommon.SoundOutput.TvDualExternal:
                     FSConfigAdapter.GetInstance().GetConfigInt(FSConfigAdapter.IntKey.CONFIG_INT_HP_LINE_OUT, out int hpLineConfig);
@@ -37,14 +37,14 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                     // the plain variants.
                     if (hpLineConfig != 2 || !supportOptical)
                     {
-                        return soundOutputElementData.soundOutputType == SoundOutputElementCommon.SoundOutput.ExternalSpeaker ? ResourceSoundOutput.UIType.ExternalSpeaker : ResourceSoundOutput.UIType.TvDualExternal;
+                        return soundOutputElementData.soundOutputType == SoundOutputElementCommon.SoundOutput.ExternalSpeaker ? ResourceSoundOutput.UIType.OnlyOptical : ResourceSoundOutput.UIType.TvDualOnlyOptical;
                     }
 
-                    return soundOutputElementData.soundOutputType == SoundOutputElementCommon.SoundOutput.ExternalSpeaker ? ResourceSoundOutput.UIType.ExternalSpeaker2 : ResourceSoundOutput.UIType.TvDual2External;
+                    return soundOutputElementData.soundOutputType == SoundOutputElementCommon.SoundOutput.ExternalSpeaker ? ResourceSoundOutput.UIType.AuidoOutOptical : ResourceSoundOutput.UIType.TvDualAudioOutOptical;
                 case SoundOutputElementCommon.SoundOutput.WallCenterModeExternalSpeaker:
-                    return ResourceSoundOutput.UIType.WCM;
+                    return ResourceSoundOutput.UIType.WallCenterModeOptical;
                 case SoundOutputElementCommon.SoundOutput.WallCenterModeReceiver:
-                    return ResourceSoundOutput.UIType.WCM2;
+                    return ResourceSoundOutput.UIType.WallCenterModeReceiver;
                 default:
                     {
                         // A device name that matches here wins over the model name, so a
@@ -55,13 +55,13 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                         switch (soundOutputElementData.deviceName)
                         {
                             case "BT Audio Devices":
-                                return ResourceSoundOutput.UIType.BT;
+                                return ResourceSoundOutput.UIType.BtAudioDevice;
 
                             case "BT Headphone":
-                                return ResourceSoundOutput.UIType.BTHeadphone;
+                                return ResourceSoundOutput.UIType.Headphone;
 
                             case "BT SoundShare":
-                                return ResourceSoundOutput.UIType.Watch;
+                                return ResourceSoundOutput.UIType.BtAudioSpeaker;
 
                             case "Receiver":
                                 return ResourceSoundOutput.UIType.Receiver;
@@ -70,10 +70,10 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                                 return ResourceSoundOutput.UIType.Ambient360;
 
                             case "Multiroom":
-                                return ResourceSoundOutput.UIType.Multiroom;
+                                return ResourceSoundOutput.UIType.Speaker;
 
                             case "Soundbar":
-                                return ResourceSoundOutput.UIType.Soundbar;
+                                return ResourceSoundOutput.UIType.SoundBar;
 
                             default:
                                 break;
@@ -86,28 +86,28 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                         {
                             case "SD":
                             case "SA":
-                                return ResourceSoundOutput.UIType.Soundbar;
+                                return ResourceSoundOutput.UIType.SoundBar;
                             case "MA":
                                 return ResourceSoundOutput.UIType.Ambient360;
                             case "MR":
-                                return ResourceSoundOutput.UIType.MultiroomReceiver;
+                                return ResourceSoundOutput.UIType.Receiver;
                             case "MD":
                             case "MM":
-                                return ResourceSoundOutput.UIType.SoundSharePaired;
+                                return ResourceSoundOutput.UIType.BtAudioSpeaker;
                             case "M2":
                             case "M3":
                             case "M4":
                             case "M5":
-                                return ResourceSoundOutput.UIType.Multiroom;
+                                return ResourceSoundOutput.UIType.Speaker;
                             case "S2":
-                                return ResourceSoundOutput.UIType.SoundbarMs2;
+                                return ResourceSoundOutput.UIType.SoundBar;
                             case "BA":
-                                return ResourceSoundOutput.UIType.Watch;
+                                return ResourceSoundOutput.UIType.BtAudioSpeaker;
                             case "VL":
-                                return ResourceSoundOutput.UIType.Link;
+                                return ResourceSoundOutput.UIType.VL;
                             default:
                                 FSLogger.Error("Cannot Set UI Type");
-                                return ResourceSoundOutput.UIType.SoundSharePaired;
+                                return ResourceSoundOutput.UIType.BtAudioSpeaker;
                         }
                     }
             }
@@ -123,13 +123,13 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             switch (soundOutputElementData.soundOutputType)
             {
                 case SoundOutputElementCommon.SoundOutput.TvSpeaker:
-                    return ResourceSoundOutput.Text(ResourceSoundOutput.TextType.TVSpeaker);
+                    return ResourceSoundOutput.Text(ResourceSoundOutput.TextType.TvSpeaker);
 
                 case SoundOutputElementCommon.SoundOutput.ExternalSpeaker:
                     return ExternalSpeakerTitle();
 
                 case SoundOutputElementCommon.SoundOutput.WallCenterModeExternalSpeaker:
-                    return ResourceSoundOutput.Text(ResourceSoundOutput.TextType.CenterSpeaker);
+                    return ResourceSoundOutput.Text(ResourceSoundOutput.TextType.CenterModeOptical);
 
                 default:
                     break;
@@ -139,7 +139,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             // device name.
             if (soundOutputElementData.deviceName == "BT Audio Devices")
             {
-                return ResourceSoundOutput.Text(ResourceSoundOutput.TextType.BluetoothHeadset);
+                return ResourceSoundOutput.Text(ResourceSoundOutput.TextType.BtAudioDevices);
             }
 
             return soundOutputElementData.deviceName;
@@ -152,7 +152,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         private static string ExternalSpeakerTitle()
         {
             string opticalName = Singleton<MbrManager>.GetInstance().GetOpticalSourceName();
-            ResourceSoundOutput.TextType textType = ResourceSoundOutput.TextType.ExternalSpeaker;
+            ResourceSoundOutput.TextType textType = ResourceSoundOutput.TextType.Optical;
             if (!string.IsNullOrEmpty(opticalName))
             {
                 FSLogger.Debug("opticalName: " + opticalName);
@@ -185,14 +185,14 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             {
                 if (!supportOpticalTV)
                 {
-                    textType = ResourceSoundOutput.TextType.ExternalSpeaker2;
+                    textType = ResourceSoundOutput.TextType.AudioOutOptical;
                 }
             }
             else
             {
                 if (supportOpticalTV)
                 {
-                    textType = ResourceSoundOutput.TextType.OpticalSoundFromTVSpeaker;
+                    textType = ResourceSoundOutput.TextType.AudioOut;
                 }
             }
 

@@ -44,6 +44,10 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             HE_ACC_INDICATOR_ACC,
             AC4,
             Unknown,
+            PCM,
+            FLAC,
+            OPUS,
+            VORBIS,
         };
 
         /// <summary>
@@ -127,6 +131,14 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                     return ResourceSettingHelper.Text("TV_SID_NON_DOLBY_AUDIO_AC_4_ABBR");
                 case TextType.Unknown:
                     return ResourceSettingHelper.Text("SID_UNKNOWN");
+                case TextType.PCM:
+                    return "PCM";
+                case TextType.FLAC:
+                    return "FLAC";
+                case TextType.OPUS:
+                    return "Opus";
+                case TextType.VORBIS:
+                    return "Vorbis";
                 // Unlisted values log and return an empty string, which callers would show as an
                 // empty label.
                 default:

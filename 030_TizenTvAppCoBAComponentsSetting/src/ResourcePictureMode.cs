@@ -44,7 +44,8 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             AiMode,
             Information,
             EnergyRegulation,
-            Dynamic
+            Dynamic,
+            Tv
         }
 
         public enum UIType
@@ -129,6 +130,8 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                     return ResourceSettingHelper.Text("TV_SID_SETTINGS_ADAPTIVE_PIC");
                 case TextType.AiMode:
                     return ResourceSettingHelper.Text("TV_SID_SETTINGS_INTELLIGNET_MODE");
+                case TextType.Tv:
+                    return ResourceSettingHelper.Text("SID_TV");
                 default:
                     FSLogger.Debug("Wrong type !!! : " + type.ToString());
                     return "";

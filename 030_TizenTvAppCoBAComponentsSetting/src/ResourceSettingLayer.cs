@@ -23,6 +23,20 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             On,
             QuickSetting,
             ToastMessage,
+            OpenSettings,
+            ChangePictureMode,
+            ChangeSoundMode,
+            ChangeSource,
+            ComparePictureMode,
+            SmartHub,
+            SleepTimer,
+            ConnectMobileDevice,
+            EditSource,
+            GameModeSettings,
+            StartApps,
+            ConnectDevice,
+            AllSettings,
+            VoiceGuide,
         }
 
         /// <summary>
@@ -82,6 +96,48 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
                 case VoiceId.ToastMessage:
                     return "TV_SID_FIRST_SCREEN_SET_MENU_NAME_CHANGE_SETTING_PICTURE_MODE";
+
+                case VoiceId.OpenSettings:
+                    return "TV_SID_VOICE_OPEN_SETTINGS";
+
+                case VoiceId.ChangePictureMode:
+                    return "TV_SID_VOICE_CHANGE_PICTURE_MODE";
+
+                case VoiceId.ChangeSoundMode:
+                    return "TV_SID_VOICE_CHANGE_SOUND_MODE";
+
+                case VoiceId.ChangeSource:
+                    return "TV_SID_VOICE_CHANGE_SOURCE";
+
+                case VoiceId.ComparePictureMode:
+                    return "TV_SID_VOICE_COMPARE_PICTURE_MODE";
+
+                case VoiceId.SmartHub:
+                    return "TV_SID_VOICE_SMART_HUB";
+
+                case VoiceId.SleepTimer:
+                    return "TV_SID_VOICE_SLEEP_TIMER";
+
+                case VoiceId.ConnectMobileDevice:
+                    return "TV_SID_VOICE_CONNECT_MOBILE_DEVICE";
+
+                case VoiceId.EditSource:
+                    return "TV_SID_VOICE_EDIT_SOURCE";
+
+                case VoiceId.GameModeSettings:
+                    return "TV_SID_VOICE_GAME_MODE_SETTINGS";
+
+                case VoiceId.StartApps:
+                    return "TV_SID_VOICE_START_APPS";
+
+                case VoiceId.ConnectDevice:
+                    return "TV_SID_VOICE_CONNECT_DEVICE";
+
+                case VoiceId.AllSettings:
+                    return "TV_SID_VOICE_ALL_SETTINGS";
+
+                case VoiceId.VoiceGuide:
+                    return "TV_SID_VOICE_VOICE_GUIDE";
 
                 default:
                     FSLogger.Error("Wrong type !!! : " + voiceId.ToString());

@@ -375,7 +375,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                 {
                     if (!isSymphonyLite.HasValue)
                     {
-                        int symphonySupport = Config.system_info.GetInt(Config.SystemInfoKeye.SYMPHONY_SUPPORT);
+                        int symphonySupport = Tizen.TV.System.Config.system_info.GetInt(Tizen.TV.System.Config.SystemInfoKeye.SYMPHONY_SUPPORT);
                         Tizen.TV.Service.CoBA.Common.FSLogger.Error(string.Format("symphonySupport?: {0}", symphonySupport));
                         if (symphonySupport == 2)
                         {

@@ -55,6 +55,14 @@ namespace Tizen.TV.Service.CoBA.BPI
         }
 
         /**
+		@brief The focus of a message box: Normal puts it on the first button.
+		*/
+        public enum Type
+        {
+            Normal = 0,
+        }
+
+        /**
 		@brief Constructor method
 		@param listButtons The list of text on buttons
 		@param focusButtonIndex The index of the currently focused button.

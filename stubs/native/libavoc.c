@@ -173,6 +173,8 @@ int avoc_get_hdr_status(int *on_off) { return get("hdr_status", on_off); }
 int avoc_get_ai_audio_scene_based(int *on_off) { return get("ai_audio_scene_based", on_off); }
 int avoc_set_auto_motion_plus(int desktop_id, int motion, int save_type) { return set("auto_motion_plus", motion); }
 int avoc_set_color_space(int desktop_id, int space, int save_type) { return set("color_space", space); }
+int avoc_get_auto_motion_plus(int desktop_id, int *motion, int save_type) { return get("auto_motion_plus", motion); }
+int avoc_get_color_space(int desktop_id, int *space, int save_type) { return get("color_space", space); }
 
 /* Registers the callback for the signal; its id (above 0), or 0 when it cannot be registered. */
 long avoc_register_callback_id(const char *signal, avoc_cb cb, void *data)

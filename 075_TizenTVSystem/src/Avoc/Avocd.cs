@@ -90,6 +90,22 @@ namespace Tizen.TV.System.Avoc
             return (AvocErrTypee)global::Interop.Avocd.avoc_set_color_space(MainDesktop, (AvocColorSpaceTypee)space, saveType);
         }
 
+        /// <summary>The auto motion plus setting's number (0 when avoc answers nothing).</summary>
+        public static int AvocGetAutoMotionPlus(out int motion, AvocSaveTypee saveType)
+        {
+            int ret = global::Interop.Avocd.avoc_get_auto_motion_plus(MainDesktop, out AvocAutoMotionPluse value, (avoc_save_type_e)saveType);
+            motion = (int)value;
+            return ret;
+        }
+
+        /// <summary>The colour space setting's number (0 when avoc answers nothing).</summary>
+        public static AvocErrTypee AvocGetColorSpace(out int space, AvocSaveTypee saveType)
+        {
+            var ret = (AvocErrTypee)global::Interop.Avocd.avoc_get_color_space(MainDesktop, out AvocColorSpaceTypee value, saveType);
+            space = (int)value;
+            return ret;
+        }
+
         private static readonly Signal<AvocPictureModeChangedEventArgs> pictureMode = new Signal<AvocPictureModeChangedEventArgs>("picture_mode");
         private static readonly Signal<AvocSoundModeChangedEventArgs> soundMode = new Signal<AvocSoundModeChangedEventArgs>("sound_mode");
         private static readonly Signal<AvocGameItemChangedEventArgs> gameItem = new Signal<AvocGameItemChangedEventArgs>("game_mode");
