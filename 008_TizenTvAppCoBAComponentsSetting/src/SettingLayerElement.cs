@@ -80,15 +80,14 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         }
 
         /// <summary>
-        /// Adds the PIP tile whenever PIP_MAX_NUMBER is not 1 and reports whether it was added. A
-        /// value of 0 adds it, as does 2.
+        /// Adds the PIP tile only when PIP_MAX_NUMBER is above 1 and reports whether it was added.
         /// </summary>
         protected bool AddPip(global::System.Collections.Generic.List<string> componentList)
         {
             int numberOfDisplay = 1;
             FSConfigAdapter.GetInstance().GetConfigInt(FSConfigAdapter.IntKey.PIP_MAX_NUMBER, out numberOfDisplay);
             FSLogger.Debug("numberOfDisplay: " + numberOfDisplay);
-            if (numberOfDisplay == 1)
+            if (numberOfDisplay <= 1)
             {
                 FSLogger.Debug("PIP func does not supported");
                 return false;
