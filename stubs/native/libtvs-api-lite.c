@@ -3,7 +3,7 @@
    connection that carries a call (an interface name, a function code and the arguments coded as the
    API's Serializer codes them) and the signals, and the daemon's work behind the calls the home
    screen makes: the TV mode, the current service and the service lists, the current source, the
-   picture size and the caption mode. The data come from tvservice.h's files; a signal goes from a
+   picture size, the caption mode and the audio tracks of a service (which of them plays). The data come from tvservice.h's files; a signal goes from a
    thread of the daemon to each connection whose match rule names it, as the TV's would.
 
    The coding: a node is a 2-byte header (tag in bits 0-9, node type in bits 10-15: 1 a leaf,
@@ -717,6 +717,80 @@ static void get_caption_mode(reader *args, msgbuf *out, int profile, int sub)
     free(s);
 }
 
+/* The index-th audio track of a service, or NULL. */
+static const tv_audio *audio_track(const tv_settings *s, unsigned long long service, int index)
+{
+    for (int i = 0; i < s->naudio; i++)
+        if (s->audio[i].service == service && index-- == 0)
+            return &s->audio[i];
+    return NULL;
+}
+
+/* IServiceDataAux.SizeOfAudio: the number of a service's audio tracks. */
+static void size_of_audio(reader *args, msgbuf *out, int profile, int sub)
+{
+    tv_settings *s = malloc(sizeof *s);
+    unsigned long long service = rd_u64(args);
+    int ok = !args->bad && tv_settings_load(s) == 0;
+    uint32_t n = 0;
+    while (ok && audio_track(s, service, (int)n))
+        n++;
+    wr_int(out, 0, ok ? 0 : -1);
+    wr_leaf(out, 0, &n, 4);
+    free(s);
+}
+
+/* IServiceDataAux.GetAudio: a service's audio track as the API's AudioInformation reads it, one leaf a
+   field tagged as the field is (language, encoding, name, presentation name and three flags). */
+static void get_audio(reader *args, msgbuf *out, int profile, int sub)
+{
+    tv_settings *s = malloc(sizeof *s);
+    unsigned long long service = rd_u64(args);
+    int index = rd_int(args);
+    const tv_audio *a = !args->bad && tv_settings_load(s) == 0 ? audio_track(s, service, index) : NULL;
+    wr_int(out, 0, a ? 0 : -1);
+    unsigned start = wr_open(out, 0);
+    wr_int(out, 1, a ? a->language : 0);
+    wr_int(out, 2, a ? a->encode : 0);
+    wr_leaf(out, 3, "", 0);
+    wr_leaf(out, 4, "", 0);
+    for (int tag = 5; tag <= 7; tag++)
+        wr_int(out, tag, 0);
+    wr_close(out, start);
+    free(s);
+}
+
+/* IAVControl.GetCurrentAudioInfo: the language and index of the audio track the current service plays. */
+static void get_current_audio(reader *args, msgbuf *out, int profile, int sub)
+{
+    char key[64];
+    tv_settings *s = malloc(sizeof *s);
+    int ok = tv_settings_load(s) == 0;
+    unsigned long long service = ok ? current_service(s) : 0;
+    snprintf(key, sizeof key, "audio.%llu", service);
+    int index = (int)tv_state_get(key, 0);
+    const tv_audio *a = ok ? audio_track(s, service, index) : NULL;
+    wr_int(out, 0, a ? 0 : -1);
+    wr_int(out, 0, a ? a->language : 0);
+    wr_int(out, 0, a ? index : 0);
+    free(s);
+}
+
+/* IAVControl.SetCurrentAudioByIndex: the current service plays its index-th audio track (0, or -1 when it
+   has none such). */
+static void set_current_audio(reader *args, msgbuf *out, int profile, int sub)
+{
+    char key[64];
+    tv_settings *s = malloc(sizeof *s);
+    int index = rd_int(args), result = -1;
+    if (!args->bad && tv_settings_load(s) == 0 && audio_track(s, current_service(s), index)) {
+        snprintf(key, sizeof key, "audio.%llu", current_service(s));
+        result = tv_state_set(key, index);
+    }
+    wr_int(out, 0, result);
+    free(s);
+}
+
 static const struct {
     const char *interface;
     int code;
@@ -731,6 +805,10 @@ static const struct {
     { "com.quavilor.IVideoControl", 25, set_picture_size },
     { "com.quavilor.IVideoControl", 27, get_picture_size },
     { "com.quavilor.IDataControl", 0, get_caption_mode },
+    { "com.quavilor.IServiceDataAux", 0, size_of_audio },
+    { "com.quavilor.IServiceDataAux", 1, get_audio },
+    { "com.quavilor.IAVControl", 0, get_current_audio },
+    { "com.quavilor.IAVControl", 1, set_current_audio },
 };
 
 int TCIPCConnection_WaitForCreateInterface(void *handle, const char *interface)

@@ -2,7 +2,7 @@
    context-aware service (libcontextaware): the TV's services (channels) and the state it is in.
    Settings: <TvRoot>/device/tv/tvservice.conf (see its first lines). State: <TvRoot>/device/tv/state,
    one "key=value" a line (service = the current service, picture_size.<source> = a saved picture
-   size). The inputs and the current source are the source service's: device/source/sources and
+   size, audio.<service> = the audio track a service plays). The inputs and the current source are the source service's: device/source/sources and
    device/source/current (libsource-api). */
 #ifndef TVSERVICE_H
 #define TVSERVICE_H
@@ -11,6 +11,7 @@
 
 #define TV_MAX_SERVICES 256
 #define TV_MAX_SOURCES 64
+#define TV_MAX_AUDIO 64
 
 typedef struct {
     unsigned long long id;
@@ -22,6 +23,13 @@ typedef struct {
     int source, nsizes, sizes[16];
 } tv_sizes;
 
+/* An audio track of a service: its language (the ISO 639-2 letters in one number, first letter
+   highest) and its encoding (an AudioEncodeType number). */
+typedef struct {
+    unsigned long long service;
+    int language, encode;
+} tv_audio;
+
 typedef struct {
     tv_service svc[TV_MAX_SERVICES];
     int nsvc;
@@ -30,6 +38,8 @@ typedef struct {
     int antenna, service_mode;
     unsigned long long current_service;
     int picture_size;
+    tv_audio audio[TV_MAX_AUDIO];
+    int naudio;
 } tv_settings;
 
 /* Reads the settings into s (zeroed first); 0, or -1 when the file is missing. */
@@ -64,6 +74,13 @@ static inline int tv_settings_load(tv_settings *s)
             s->current_service = strtoull(line + 16, NULL, 10);
         } else if (!strncmp(line, "picture_size ", 13)) {
             s->picture_size = atoi(line + 13);
+        } else if (!strncmp(line, "audio ", 6) && s->naudio < TV_MAX_AUDIO) {
+            tv_audio *a = &s->audio[s->naudio];
+            char lang[4];
+            if (sscanf(line + 6, "%llu %3s %d", &a->service, lang, &a->encode) == 3 && strlen(lang) == 3) {
+                a->language = (lang[0] << 16) | (lang[1] << 8) | lang[2];
+                s->naudio++;
+            }
         }
     }
     free(text);

@@ -1,0 +1,242 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+using Tizen.Applications;
+using Tizen.TV.Service.Settings;
+using Xunit;
+
+namespace FrontEnd.Tests
+{
+    /// <summary>
+    /// The quick settings panel (008/030, the package com.quavilor.tv.coba.setting), run in the first
+    /// screen (013) as the TV starts it, in ambient mode. The tiles' settings are the device's (the
+    /// stand-ins' files); each test puts back what it and the run changed.
+    /// </summary>
+    public class QuickSettingsTests : IDisposable
+    {
+        private const string AppId = "com.quavilor.tv.daldatra";
+        private const string TestApp = "org.tizen.frontend.tests";
+
+        /// <summary>The device's files that the tests set or the runs change.</summary>
+        private static readonly string[] Kept =
+        {
+            "deviced/power", "system-info/model.conf", "avoc/settings", "audio/settings", "soundbar/settings",
+            "hdmicec/state", "tv/state", "settings/disabled-items",
+            "vconf/memory/menu/system/time/sleeptimer/savetime", "vconf/db/menu/system/time/sleeptimer/time_t",
+            "vconf/db/menu/caption/caption", "vconf/db/menu/picture/pip/onoff", "vconf/db/menu/subtitle/subtitle",
+            "vconf/db/menu/support/use_mode",
+        };
+
+        private readonly Dictionary<string, string> kept = new Dictionary<string, string>();
+
+        public QuickSettingsTests()
+        {
+            foreach (string file in Kept)
+                kept[file] = File.Exists(Device(file)) ? File.ReadAllText(Device(file)) : null;
+            Edit("deviced/power", "ambient_mode", "1");
+            Edit("avoc/settings", "picture_mode", "65537");
+            Edit("avoc/settings", "sound_mode", "1");
+            Edit("avoc/settings", "game_mode", "0");
+            Edit("avoc/settings", "auto_motion_plus", "0");
+            Edit("avoc/settings", "color_space", "0");
+            Edit("audio/settings", "speaker_selection", "0");
+            Edit("soundbar/settings", "mode", "100");
+        }
+
+        public void Dispose()
+        {
+            Settings.RemoveDisabledItemsByAppname(TestApp);
+            foreach (var file in kept)
+            {
+                if (file.Value == null)
+                    File.Delete(Device(file.Key));
+                else
+                    File.WriteAllText(Device(file.Key), file.Value);
+            }
+        }
+
+        private static string Device(string file) => Path.Combine(AppHost.DeviceRoot, file);
+
+        /// <summary>Sets "name=value" in a device file of such lines.</summary>
+        private static void Edit(string file, string name, string value)
+        {
+            var lines = File.ReadAllLines(Device(file)).Where(l => !l.StartsWith(name + "=")).ToList();
+            lines.Add(name + "=" + value);
+            File.WriteAllLines(Device(file), lines);
+        }
+
+        private static string Setting(string file, string name) =>
+            File.ReadAllLines(Device(file)).Last(l => l.StartsWith(name + "=")).Substring(name.Length + 1);
+
+        private static string Vconf(string key) => File.ReadAllText(Device("vconf/" + key));
+
+        /// <summary>The first screen, on a TV whose system info selects the quick settings list of the region.</summary>
+        private static ProgramRun Start(int region)
+        {
+            Edit("system-info/model.conf", "com.quavilor/featureconf/eden_quick_setting", region.ToString());
+            var run = new ProgramRun(AppId, "Tizen.Tv.App.FirstScreen.dll");
+            run.Send("wait 4000");
+            return run;
+        }
+
+        /// <summary>
+        /// Back, the platform's pause, then an app control that asks for the tile: the screen shows with
+        /// the focus on it; its dump.
+        /// </summary>
+        private static List<string> Focus(ProgramRun run, string componentId)
+        {
+            run.Send("key XF86Back");
+            run.Send("pause");
+            run.Send("appcontrol http://tizen.org/appcontrol/operation/default __COBA_REQUEST_FOCUS_ON__=" + componentId);
+            run.Send("wait 3000");
+            return Dump(run);
+        }
+
+        /// <summary>A key, then the dump of the screen once the program has taken it in.</summary>
+        private static List<string> Press(ProgramRun run, string key, int waitMs = 1500)
+        {
+            run.Send("key " + key);
+            run.Send("wait " + waitMs);
+            return Dump(run);
+        }
+
+        private static List<string> Dump(ProgramRun run)
+        {
+            run.Send("dump");
+            var lines = new List<string> { run.Expect("Window ") };
+            while (run.TryReadLine(out var line, 2000))
+                lines.Add(line);
+            return lines;
+        }
+
+        /// <summary>The views of the panel's tiles that the dump shows.</summary>
+        private static List<string> PanelTiles(List<string> dump)
+        {
+            int at = dump.FindIndex(l => l.TrimStart().StartsWith("ListH 'AcceleratorPageView[0].List'"));
+            Assert.True(at >= 0, "the panel is not in the view tree");
+            int depth = dump[at].Length - dump[at].TrimStart().Length;
+            var page = dump.Skip(at).TakeWhile((l, i) => i == 0 || l.Length - l.TrimStart().Length > depth).ToList();
+            Assert.Contains(page, l => l.EndsWith("text=\"Quick Settings\""));
+            return page.Where(l => l.Contains(" 'ItemView0-") && l.Contains(" shown")).ToList();
+        }
+
+        /// <summary>The components that the panel's layer was given, in its order.</summary>
+        private static List<string> PanelComponents(ProgramRun run) =>
+            run.Log.Select(l => Regex.Match(l, @"ImplNUI\.AddItem entity=s/setting\.layer\.(\S+) to parent=s/setting\.layer$"))
+                .Where(m => m.Success).Select(m => m.Groups[1].Value).Distinct().ToList();
+
+        /// <summary>The last UI data of the tile with the title (or, with no title, that subtitle) that the presentation read.</summary>
+        private static JObject Tile(ProgramRun run, string title)
+        {
+            string line = run.Log.LastOrDefault(l => l.Contains(" Parse: {") &&
+                (l.Contains("\"title\":\"" + title + "\"") || l.Contains("\"title\":null,\"subtitle\":\"" + title + "\"")));
+            Assert.True(line != null, "no tile \"" + title + "\" was shown");
+            return JObject.Parse(line.Substring(line.IndexOf(" Parse: ") + 8));
+        }
+
+        [Fact]
+        public void PanelShowsTheRegionsTilesAndADisabledTileFollowsTheSettingsService()
+        {
+            // An app has disabled the picture mode menu; the TV has one display.
+            Settings.DisableItemsByList(new[] { "picture-mode" }, 1, TestApp);
+            Edit("system-info/model.conf", "NUMBEROFDISPLAY_COUNT_KEY", "1");
+            using (var run = Start(3))
+            {
+                var tiles = PanelTiles(Focus(run, "s/setting"));
+
+                // The emerging regions' list: the TV's common tiles, subtitle, caption, sleep timer,
+                // network, more and store demo; no PIP with one display, no audio language in an ATSC
+                // region. The tiles of packages that are not installed (e-manual, AI, device manager)
+                // are not shown, nor are the subtitle (captions in this region) and the store demo
+                // (no retail mode).
+                Assert.Equal(new[] { "picturemode", "soundmode", "soundoutput", "gamemode", "subtitle", "caption", "sleeptimer", "network", "more", "storedemo" },
+                    PanelComponents(run).Where(id => !new[] { "emanual", "aitech", "devicemanager" }.Contains(id)));
+                Assert.Equal(8, tiles.Count);
+                Assert.True((bool)Tile(run, "Picture Mode")["extension"]["dim"]);
+                Assert.False((bool)Tile(run, "Sound Mode")["extension"]["dim"]);
+
+                // The app gives the menu back: the panel refreshes its tiles' states as the screen
+                // hides, so the tile shows undimmed when it comes back.
+                Settings.RemoveDisabledItemsByAppname(TestApp);
+                Focus(run, "s/setting");
+                Assert.False((bool)Tile(run, "Picture Mode")["extension"]["dim"]);
+            }
+        }
+
+        [Fact]
+        public void PictureTilesCycleThroughAvocAndTheTvServiceWithTheEnergyConfirmation()
+        {
+            Edit("system-info/model.conf", "com.quavilor/featureconf/setting.eu_energy_regulation", "true");
+            using (var run = Start(1))
+            {
+                // Standard goes to Natural, which asks first (energy regulation); OK sets it.
+                Focus(run, "s/setting.layer.picturemode");
+                var popup = Press(run, "Return");
+                Assert.Contains(popup, l => l.TrimStart().StartsWith("PopupBottom 'EdenMessage'") && l.Contains(" shown"));
+                Assert.Equal("65537", Setting("avoc/settings", "picture_mode"));
+                Press(run, "Return");
+                Assert.Equal("65542", Setting("avoc/settings", "picture_mode"));
+                Assert.Equal("Natural", (string)Tile(run, "Picture Mode")["subtitle"]);
+
+                // Game mode Off goes to On after its confirmation too.
+                Focus(run, "s/setting.layer.gamemode");
+                Press(run, "Return");
+                Press(run, "Return");
+                Assert.Equal("1", Setting("avoc/settings", "game_mode"));
+
+                // Auto motion plus Off goes to Auto, the colour space Auto to Native.
+                Focus(run, "s/setting.layer.automotion");
+                Press(run, "Return");
+                Assert.Equal("2", Setting("avoc/settings", "auto_motion_plus"));
+                Focus(run, "s/setting.layer.colorspace");
+                Press(run, "Return");
+                Assert.Equal("1", Setting("avoc/settings", "color_space"));
+
+                // Picture size 16:9 goes to Custom through the TV service's video control, saved for
+                // the current input.
+                Focus(run, "s/setting.layer.picturesize");
+                Press(run, "Return");
+                string source = File.ReadAllText(Device("source/current")).Split('\t')[0];
+                Assert.Equal("2", Setting("tv/state", "picture_size." + source));
+                Assert.Equal("Custom", (string)Tile(run, "Picture Size")["subtitle"]);
+            }
+        }
+
+        [Fact]
+        public void SoundTilesSwitchTheModeAndTheSpeakerAndTheSpeakerListLaunches()
+        {
+            using (var run = Start(0))
+            {
+                // The TV speaker's modes go through avoc: Standard to Amplify.
+                Focus(run, "s/setting.layer.soundmode");
+                Press(run, "Return");
+                Assert.Equal("5", Setting("avoc/settings", "sound_mode"));
+
+                // The sound output steps from the TV speaker to the receiver (switched on over CEC),
+                // then to the Bluetooth soundbar (an audio-video device: headphones' route), each
+                // applied once the presses stop.
+                Focus(run, "s/setting.layer.soundoutput");
+                Press(run, "Return", 2500);
+                Assert.Equal("2", Setting("audio/settings", "speaker_selection"));
+                Assert.Contains("receiver on", File.ReadAllLines(Device("hdmicec/state")));
+                Press(run, "Return", 2500);
+                Assert.Equal("5", Setting("audio/settings", "speaker_selection"));
+
+                // With the soundbar playing, the sound mode goes through the soundbar's bridge.
+                Focus(run, "s/setting.layer.soundmode");
+                Press(run, "Return");
+                Assert.Equal("101", Setting("soundbar/settings", "mode"));
+                Assert.Equal("5", Setting("avoc/settings", "sound_mode"));
+
+                // The output's menu opens the speaker list.
+                Focus(run, "s/setting.layer.soundoutput");
+                Press(run, "Up");
+                Press(run, "Return");
+                Assert.Contains(run.Seen, l => l.StartsWith("launch request: ") && l.Contains(" app=org.tizen.btaudiolist"));
+            }
+        }
+    }
+}
