@@ -3,8 +3,9 @@
    connection that carries a call (an interface name, a function code and the arguments coded as the
    API's Serializer codes them) and the signals, and the daemon's work behind the calls the home
    screen makes: the TV mode, the current service and the service lists, the current source, the
-   picture size, the caption mode and the audio tracks of a service (which of them plays). The data come from tvservice.h's files; a signal goes from a
-   thread of the daemon to each connection whose match rule names it, as the TV's would.
+   picture size, the caption mode, the audio tracks of a service (which of them plays) and its
+   subtitle tracks. The data come from tvservice.h's files; a signal goes from a thread of the
+   daemon to each connection whose match rule names it, as the TV's would.
 
    The coding: a node is a 2-byte header (tag in bits 0-9, node type in bits 10-15: 1 a leaf,
    2 a list) and a 4-byte length, then the bytes (a leaf's value) or the nodes (a list's). A call's
@@ -791,6 +792,46 @@ static void set_current_audio(reader *args, msgbuf *out, int profile, int sub)
     free(s);
 }
 
+/* The index-th subtitle track of a service, or NULL. */
+static const tv_subtitle *subtitle_track(const tv_settings *s, unsigned long long service, int index)
+{
+    for (int i = 0; i < s->nsubtitle; i++)
+        if (s->subtitle[i].service == service && index-- == 0)
+            return &s->subtitle[i];
+    return NULL;
+}
+
+/* IServiceDataAux.SizeOfHybridSBT: the number of a service's subtitle tracks. */
+static void size_of_subtitles(reader *args, msgbuf *out, int profile, int sub)
+{
+    tv_settings *s = malloc(sizeof *s);
+    unsigned long long service = rd_u64(args);
+    int ok = !args->bad && tv_settings_load(s) == 0;
+    uint32_t n = 0;
+    while (ok && subtitle_track(s, service, (int)n))
+        n++;
+    wr_int(out, 0, ok ? 0 : -1);
+    wr_leaf(out, 0, &n, 4);
+    free(s);
+}
+
+/* IServiceDataAux.GetHybridSBT: a service's subtitle track: its language, then the track as the API's
+   HybridSBT reads it (language, mode). */
+static void get_subtitle(reader *args, msgbuf *out, int profile, int sub)
+{
+    tv_settings *s = malloc(sizeof *s);
+    unsigned long long service = rd_u64(args);
+    int index = rd_int(args);
+    const tv_subtitle *t = !args->bad && tv_settings_load(s) == 0 ? subtitle_track(s, service, index) : NULL;
+    wr_int(out, 0, t ? 0 : -1);
+    wr_int(out, 0, t ? t->language : 0);
+    unsigned start = wr_open(out, 0);
+    wr_int(out, 1, t ? t->language : 0);
+    wr_int(out, 2, t ? t->mode : 0);
+    wr_close(out, start);
+    free(s);
+}
+
 static const struct {
     const char *interface;
     int code;
@@ -807,6 +848,8 @@ static const struct {
     { "com.quavilor.IDataControl", 0, get_caption_mode },
     { "com.quavilor.IServiceDataAux", 0, size_of_audio },
     { "com.quavilor.IServiceDataAux", 1, get_audio },
+    { "com.quavilor.IServiceDataAux", 6, size_of_subtitles },
+    { "com.quavilor.IServiceDataAux", 7, get_subtitle },
     { "com.quavilor.IAVControl", 0, get_current_audio },
     { "com.quavilor.IAVControl", 1, set_current_audio },
 };

@@ -2,8 +2,8 @@
    context-aware service (libcontextaware): the TV's services (channels) and the state it is in.
    Settings: <TvRoot>/device/tv/tvservice.conf (see its first lines). State: <TvRoot>/device/tv/state,
    one "key=value" a line (service = the current service, picture_size.<source> = a saved picture
-   size, audio.<service> = the audio track a service plays). The inputs and the current source are the source service's: device/source/sources and
-   device/source/current (libsource-api). */
+   size, audio.<service> = the audio track a service plays). The inputs and the current source are
+   the source service's: device/source/sources and device/source/current (libsource-api). */
 #ifndef TVSERVICE_H
 #define TVSERVICE_H
 #include "tvstub.h"
@@ -12,6 +12,7 @@
 #define TV_MAX_SERVICES 256
 #define TV_MAX_SOURCES 64
 #define TV_MAX_AUDIO 64
+#define TV_MAX_SUBTITLES 64
 
 typedef struct {
     unsigned long long id;
@@ -30,6 +31,13 @@ typedef struct {
     int language, encode;
 } tv_audio;
 
+/* A subtitle track of a service: its language (as an audio track's) and its mode (0 normal, 1 for the
+   hard of hearing). */
+typedef struct {
+    unsigned long long service;
+    int language, mode;
+} tv_subtitle;
+
 typedef struct {
     tv_service svc[TV_MAX_SERVICES];
     int nsvc;
@@ -40,6 +48,8 @@ typedef struct {
     int picture_size;
     tv_audio audio[TV_MAX_AUDIO];
     int naudio;
+    tv_subtitle subtitle[TV_MAX_SUBTITLES];
+    int nsubtitle;
 } tv_settings;
 
 /* Reads the settings into s (zeroed first); 0, or -1 when the file is missing. */
@@ -80,6 +90,13 @@ static inline int tv_settings_load(tv_settings *s)
             if (sscanf(line + 6, "%llu %3s %d", &a->service, lang, &a->encode) == 3 && strlen(lang) == 3) {
                 a->language = (lang[0] << 16) | (lang[1] << 8) | lang[2];
                 s->naudio++;
+            }
+        } else if (!strncmp(line, "subtitle ", 9) && s->nsubtitle < TV_MAX_SUBTITLES) {
+            tv_subtitle *t = &s->subtitle[s->nsubtitle];
+            char lang[4];
+            if (sscanf(line + 9, "%llu %3s %d", &t->service, lang, &t->mode) == 3 && strlen(lang) == 3) {
+                t->language = (lang[0] << 16) | (lang[1] << 8) | lang[2];
+                s->nsubtitle++;
             }
         }
     }

@@ -27,6 +27,7 @@ namespace FrontEnd.Tests
             "hdmicec/state", "tv/state", "settings/disabled-items",
             "vconf/memory/menu/system/time/sleeptimer/savetime", "vconf/db/menu/system/time/sleeptimer/time_t",
             "vconf/db/menu/caption/caption", "vconf/db/menu/picture/pip/onoff", "vconf/db/menu/subtitle/subtitle",
+            "vconf/db/menu/subtitle/subtitlelanguage", "vconf/db/menu/subtitle/subtitlemode",
             "vconf/db/menu/support/use_mode",
         };
 
@@ -236,6 +237,143 @@ namespace FrontEnd.Tests
                 Press(run, "Up");
                 Press(run, "Return");
                 Assert.Contains(run.Seen, l => l.StartsWith("launch request: ") && l.Contains(" app=org.tizen.btaudiolist"));
+            }
+        }
+
+        [Fact]
+        public void AudioLanguageSubtitleAndCaptionTilesSwitchTheirSettings()
+        {
+            // An ISDB region (Brazil) has both subtitles and captions; the TV shows service 1001.
+            Edit("system-info/model.conf", "REGION_INFO_REGION_KIND_KEY", "4");
+            Edit("tv/state", "service", "1001");
+            Edit("tv/state", "audio.1001", "0");
+            File.WriteAllText(Device("vconf/db/menu/subtitle/subtitle"), "i:0");
+            File.WriteAllText(Device("vconf/db/menu/subtitle/subtitlelanguage"), "i:0");
+            File.WriteAllText(Device("vconf/db/menu/subtitle/subtitlemode"), "i:0");
+            File.WriteAllText(Device("vconf/db/menu/caption/caption"), "i:0");
+            using (var run = Start(3))
+            {
+                // The current service's audio tracks come from the TV service: English, then French.
+                Focus(run, "s/setting.layer.audiolang");
+                Assert.Equal("English (Dolby Digital 2.0)", (string)Tile(run, "Audio Language")["subtitle"]);
+                Press(run, "Return");
+                Assert.Equal("1", Setting("tv/state", "audio.1001"));
+                Assert.Equal("French (MPEG)", (string)Tile(run, "Audio Language")["subtitle"]);
+
+                // Its subtitle tracks too: Off, English, Portuguese (for the hard of hearing), then Off again.
+                Focus(run, "s/setting.layer.subtitle");
+                Assert.Equal("Off", (string)Tile(run, "Subtitle")["subtitle"]);
+                Press(run, "Return");
+                Assert.Equal("i:1", Vconf("db/menu/subtitle/subtitle"));
+                Assert.Equal("i:0", Vconf("db/menu/subtitle/subtitlelanguage"));
+                Assert.Equal("i:0", Vconf("db/menu/subtitle/subtitlemode"));
+                Assert.Equal("English", (string)Tile(run, "Subtitle")["subtitle"]);
+                Press(run, "Return");
+                Assert.Equal("i:1", Vconf("db/menu/subtitle/subtitlelanguage"));
+                Assert.Equal("i:1", Vconf("db/menu/subtitle/subtitlemode"));
+                Assert.Equal("Portuguese(Hearing Impaired)", (string)Tile(run, "Subtitle")["subtitle"]);
+                Press(run, "Return");
+                Assert.Equal("i:0", Vconf("db/menu/subtitle/subtitle"));
+                Assert.Equal("i:1", Vconf("db/menu/subtitle/subtitlelanguage"));
+
+                Focus(run, "s/setting.layer.caption");
+                Press(run, "Return");
+                Assert.Equal("i:1", Vconf("db/menu/caption/caption"));
+                Assert.Equal("On", (string)Tile(run, "Caption")["subtitle"]);
+            }
+        }
+
+        [Fact]
+        public void SleepTimerStepsThroughItsTimesAndPipShowsWithTwoDisplays()
+        {
+            File.WriteAllText(Device("vconf/memory/menu/system/time/sleeptimer/savetime"), "i:0");
+            File.WriteAllText(Device("vconf/db/menu/system/time/sleeptimer/time_t"), "s:0");
+            File.WriteAllText(Device("vconf/db/menu/picture/pip/onoff"), "i:0");
+            Edit("system-info/model.conf", "NUMBEROFDISPLAY_COUNT_KEY", "2");
+            using (var run = Start(3))
+            {
+                // Off, 30, 60, 120, 180 minutes and back to off; each step sets the saved time and
+                // the remaining minutes.
+                Focus(run, "s/setting.layer.sleeptimer");
+                foreach (var (saved, minutes) in new[] { (1, 30), (2, 60), (3, 120), (4, 180), (0, 0) })
+                {
+                    Press(run, "Return");
+                    Assert.Equal("i:" + saved, Vconf("memory/menu/system/time/sleeptimer/savetime"));
+                    Assert.Equal("s:" + minutes, Vconf("db/menu/system/time/sleeptimer/time_t"));
+                }
+
+                // Two displays: the PIP tile is in the list, and it turns PIP on.
+                Assert.Contains("pip", PanelComponents(run));
+                Focus(run, "s/setting.layer.pip");
+                Press(run, "Return");
+                Assert.Equal("i:1", Vconf("db/menu/picture/pip/onoff"));
+            }
+        }
+
+        [Fact]
+        public void NetworkTileShowsTheWiredConnectionAndItsMenuLaunchesNetworkSettings()
+        {
+            using (var run = Start(0))
+            {
+                // This machine's connection is wired: the LAN icon.
+                Focus(run, "s/setting.layer.network");
+                Assert.Contains("_lan_", (string)Tile(run, "Network")["focused_icon"]);
+
+                // The menu opens upwards at its last item, Network Settings.
+                Assert.Contains(Press(run, "Up"), l => l.Contains("'Item0-1'") && l.EndsWith(" focused"));
+                Press(run, "Return");
+                Assert.Contains(run.Seen, l => l.StartsWith("launch request: ") && l.Contains(" app=org.tizen.NetworkSetting-Tizen"));
+            }
+        }
+
+        [Fact]
+        public void ProjectorStoreDemoMoreAndThePanelLaunchTheirApps()
+        {
+            // A projector in retail mode.
+            Edit("system-info/model.conf", "com.quavilor/featureconf/projector_feature_support", "true");
+            File.WriteAllText(Device("vconf/db/menu/support/use_mode"), "i:1");
+            using (var run = Start(0))
+            {
+                foreach (var (tile, launch) in new[]
+                {
+                    ("s/setting.layer.projector", " app=com.quavilor.tv.projectorsetting"),
+                    ("s/setting.layer.storedemo", " app=org.tizen.menu type=tools"),
+                    ("s/setting.layer.more", " app=org.tizen.menu"),
+                    ("s/setting", " app=org.tizen.menu"),
+                })
+                {
+                    Focus(run, tile);
+                    int before = run.Seen.Count;
+                    Press(run, "Return");
+                    Assert.Contains(run.Seen.Skip(before), l => l.StartsWith("launch request: ") && l.Contains(launch));
+                }
+            }
+        }
+
+        [Fact(Skip = "Waits for the first screen's job 9 (the voice assistant's app control loads the voice library), not yet on main")]
+        public void VoiceOpensAndClosesThePanelAndRegistersTheTilesCommands()
+        {
+            using (var run = Start(0))
+            {
+                Focus(run, "s/setting");
+                // The voice assistant's app control has the first screen load its voice library.
+                run.Send("appcontrol http://tizen.org/appcontrol/operation/default caller=org.tizen.voice-client");
+                run.Send("wait 4000");
+
+                run.Send("bixby tvLauncher.Close actionId=tvLauncher.Close item=QuickSettings action=close");
+                run.Send("wait 1500");
+                Assert.Equal("Window lowered", Dump(run)[0]);
+
+                run.Send("bixby tvLauncher.Open actionId=tvLauncher.Open item=QuickSettings action=open");
+                run.Send("wait 3000");
+                var dump = Dump(run);
+                Assert.Equal("Window shown", dump[0]);
+                Assert.Contains(dump, l => l.TrimStart().StartsWith("FluxCompositeView 'CompositeTileView'") && l.EndsWith(" focused"));
+                PanelTiles(dump);
+
+                // With the panel's tile focused, each tile's voice command focuses it.
+                Assert.True(run.Logged("Register SID_SOUND_MODE, action CompSetFocus, applyNow True"));
+                Assert.True(run.Logged("Register SID_SLEEP_TIMER, action CompSetFocus, applyNow True"));
             }
         }
     }
