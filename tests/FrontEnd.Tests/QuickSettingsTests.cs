@@ -116,12 +116,19 @@ namespace FrontEnd.Tests
         /// <summary>The views of the panel's tiles that the dump shows.</summary>
         private static List<string> PanelTiles(List<string> dump)
         {
-            int at = dump.FindIndex(l => l.TrimStart().StartsWith("ListH 'AcceleratorPageView[0].List'"));
-            Assert.True(at >= 0, "the panel is not in the view tree");
-            int depth = dump[at].Length - dump[at].TrimStart().Length;
-            var page = dump.Skip(at).TakeWhile((l, i) => i == 0 || l.Length - l.TrimStart().Length > depth).ToList();
-            Assert.Contains(page, l => l.EndsWith("text=\"Quick Settings\""));
-            return page.Where(l => l.Contains(" 'ItemView0-") && l.Contains(" shown")).ToList();
+            // Each launcher tile with a panel has its accelerator page (the sources' one, this one);
+            // the panel is the page titled Quick Settings.
+            for (int at = 0; at < dump.Count; at++)
+            {
+                if (!dump[at].TrimStart().StartsWith("ListH 'AcceleratorPageView["))
+                    continue;
+                int depth = dump[at].Length - dump[at].TrimStart().Length;
+                var page = dump.Skip(at).TakeWhile((l, i) => i == 0 || l.Length - l.TrimStart().Length > depth).ToList();
+                if (page.Any(l => l.EndsWith("text=\"Quick Settings\"")))
+                    return page.Where(l => l.Contains(" 'ItemView0-") && l.Contains(" shown")).ToList();
+            }
+            Assert.Fail("the panel is not in the view tree");
+            return null;
         }
 
         /// <summary>The components that the panel's layer was given, in its order.</summary>
