@@ -23,7 +23,7 @@ namespace Tizen.Tv.App.CoBA.Components.Apps
 
         public override void Update()
         {
-            Title = ResourceApps.Text(ResourceApps.TextType.ADD_TO_HOME);
+            Title = ResourceApps.Text(ResourceApps.TextType.AddToHome);
         }
 
         public override void OnSelected()

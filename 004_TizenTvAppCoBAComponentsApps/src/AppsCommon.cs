@@ -390,7 +390,7 @@ namespace Tizen.Tv.App.CoBA.Components.Apps
 					FSLogger.Debug(string.Format("IsHidden:{0}", appInfo.IsHidden));
 					FSLogger.Debug("IsLocked:" + appInfo.IsLocked);
 
-					if(appInfo.Featured == Tizen.TV.DownloadableApplications.DownloadableApp.AppsFeature.Recommended)
+					if(appInfo.Featured == Tizen.TV.DownloadableApplications.DownloadableApp.AppsFeature.APP_INFO_FEATURED_RECOMMONDED)
 					{
 						isRecommendedApp = true;
 					}

@@ -16,7 +16,6 @@ using Common = Tizen.TV.Service.CoBA.Common;
 using FSLogger = Tizen.TV.Service.CoBA.Common.FSLogger;
 using FSFile = Tizen.TV.Service.CoBA.Common.FSFile;
 using FSConfigAdapter = Tizen.TV.Service.CoBA.Common.FSConfigAdapter;
-using FSStorage = Tizen.TV.Service.CoBA.Common.FSStorage;
 using FSEventManager = Tizen.TV.Service.CoBA.Common.FSEventManager;
 using DB = Tizen.TV.Service.CoBA.Common.DB;
 
@@ -34,7 +33,7 @@ namespace Tizen.Tv.App.CoBA.Components.Apps
 
         static private int recommend_max = 0;
 
-        class IconResult : FileDownloader.Result
+        class IconResult : FSFileDownloader.FSResult
         {
             public void SetListner(IHttpRequestListener listner)
             {
@@ -45,10 +44,10 @@ namespace Tizen.Tv.App.CoBA.Components.Apps
             /// Runs the base download handling before notifying, so the listener sees the file only
             /// after the base class has processed it.
             /// </summary>
-            public override void OnResult(Common.DLResult result, DownloadManager.Url url)
+            public override void OnFSResult(Common.FSDLResult result, FSDownloadManager.FSUrl url)
             {
                 FSLogger.Debug(string.Format("OnResult {0}, {1}, {2}", url.srcUrl, url.fullfilename, result));
-                base.OnResult(result, url);
+                base.OnFSResult(result, url);
                 listner?.OnUpdatePreview(url.fullfilename);
             }
 
@@ -162,7 +161,7 @@ namespace Tizen.Tv.App.CoBA.Components.Apps
                 {
                     Common.HttpRequest.HttpRequest httpRequest = new Common.HttpRequest.HttpRequest();
                     jsonData = await httpRequest.RequestData(inputData,
-                        Common.HttpRequest.RequestMethodType.GET_METHOD, inputData.API + "/firstscreen/cachekey");
+                        Common.HttpRequest.RequestMethodType.GET, inputData.API + "/firstscreen/cachekey");
                 }
 
                 if (!string.IsNullOrEmpty(jsonData))

@@ -17,7 +17,7 @@ namespace Tizen.Tv.App.CoBA.Components.Apps
 
         public override void Update()
         {
-            Title = ResourceApps.Text(ResourceApps.TextType.CLEAR_ALL);
+            Title = ResourceApps.Text(ResourceApps.TextType.RemoveAllTitle);
         }
 
         public override void OnSelected()
@@ -28,16 +28,16 @@ namespace Tizen.Tv.App.CoBA.Components.Apps
 
         private void ShowConfirmMessageBox()
         {
-            string okMessage = ResourceApps.Text(ResourceApps.TextType.CLEAR_ALL);
-            string cancelMessage = ResourceApps.Text(ResourceApps.TextType.NO);
+            string okMessage = ResourceApps.Text(ResourceApps.TextType.RemoveAllTitle);
+            string cancelMessage = ResourceApps.Text(ResourceApps.TextType.Cancel);
             var buttons = new List<MessageBox.Button>
             {
                 new MessageBox.Button(okMessage, OnConfirmButtonSelected),
                 new MessageBox.Button(cancelMessage, null)
             };
 
-            string title = ResourceApps.Text(ResourceApps.TextType.CLEAR_ALL);
-            string contents = ResourceApps.Text(ResourceApps.TextType.CLEAR_ALL_DESCRIPTOIN);
+            string title = ResourceApps.Text(ResourceApps.TextType.RemoveAllTitle);
+            string contents = ResourceApps.Text(ResourceApps.TextType.RemoveAllMessage);
 
             // The last argument of 1 is passed through to MessageBox unchanged.
             MessageBox messageBox = new MessageBox(title, contents, buttons, 1);

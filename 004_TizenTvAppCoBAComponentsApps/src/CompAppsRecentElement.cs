@@ -111,7 +111,7 @@ namespace Tizen.Tv.App.CoBA.Components.Apps
             uiData.title = appsRecentData.title;
             uiData.focused_icon = appsRecentData.acceleratorIcon;
             uiData.type = "ImagePreview";
-            return ResourceApps.Data(ResourceApps.UIType.ACCELERATOR, uiData);
+            return ResourceApps.Data(ResourceApps.UIType.PREVIEW, uiData);
         }
 
         public string CompAppsRecentTitle()

@@ -150,7 +150,7 @@ namespace Tizen.Tv.App.CoBA.Components.Apps
 
 		private string UIData()
 		{
-			return ResourceApps.Data(ResourceApps.UIType.AppsRecommendLayer, 0);
+			return ResourceApps.Data(ResourceApps.UIType.RECOMMEND_LAYER, 0);
 		}
 	}
 }

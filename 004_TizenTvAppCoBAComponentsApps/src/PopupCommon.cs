@@ -39,7 +39,7 @@ namespace Tizen.Tv.App.CoBA.Components.Apps
             {
                 var title = textInfo.title;
                 var okStr = textInfo.confirmButton;
-                var cancelStr = ResourceApps.Text(ResourceApps.TextType.TEXT_CANCEL);
+                var cancelStr = ResourceApps.Text(ResourceApps.TextType.Cancel);
                 var str = textInfo.contents;
 
                 // Without an instance id the message is shown as given, with no name filled in.

@@ -17,15 +17,15 @@ namespace Tizen.Tv.App.CoBA.Components.Apps
         {
             try
             {
-                string okMessage = ResourceApps.Text(ResourceApps.TextType.CH_LIST_DELETE);
-                string cancelMessage = ResourceApps.Text(ResourceApps.TextType.NO);
+                string okMessage = ResourceApps.Text(ResourceApps.TextType.PopupRemove);
+                string cancelMessage = ResourceApps.Text(ResourceApps.TextType.Cancel);
                 var buttons = new List<MessageBox.Button>
                 {
                     new MessageBox.Button(okMessage, handler),
                     new MessageBox.Button(cancelMessage, null)
                 };
 
-                string title = ResourceApps.Text(ResourceApps.TextType.CH_LIST_DELETE);
+                string title = ResourceApps.Text(ResourceApps.TextType.PopupRemove);
                 string contents = ContentsText(instanceId);
 
                 MessageBox messageBox = new MessageBox(title, contents, buttons, 1);
@@ -43,7 +43,7 @@ namespace Tizen.Tv.App.CoBA.Components.Apps
         /// </summary>
         private static string ContentsText(string instanceId)
         {
-            string contents = ResourceApps.Text(ResourceApps.TextType.REMOVE_DESCRIPTOIN);
+            string contents = ResourceApps.Text(ResourceApps.TextType.RemoveMessage);
             AppsData targetData = Singleton<AppsRecentManager>.GetInstance().AppsDataById(instanceId);
             string title = "";
             if (targetData != null)
@@ -70,7 +70,7 @@ namespace Tizen.Tv.App.CoBA.Components.Apps
 
         public override void Update()
         {
-            Title = ResourceApps.Text(ResourceApps.TextType.REMOVE);
+            Title = ResourceApps.Text(ResourceApps.TextType.Remove);
         }
 
         public override void OnSelected()

@@ -19,7 +19,7 @@ namespace Tizen.Tv.App.CoBA.Components.Apps
 
         public override void Update()
         {
-            Title = ResourceApps.Text(ResourceApps.TextType.UNINSTALL);
+            Title = ResourceApps.Text(ResourceApps.TextType.Delete);
         }
 
         public override void OnSelected()

@@ -67,7 +67,7 @@ namespace Tizen.Tv.App.CoBA.Components
                 // supply.
                 LoadResource();
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 FSLogger.Error("Exception: " + ex.Message);
             }
@@ -81,7 +81,7 @@ namespace Tizen.Tv.App.CoBA.Components
                 // flagLoadResource stays set.
                 ResourceHome.Prepare();
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 FSLogger.Error("Exception: " + ex.Message);
             }

@@ -10,7 +10,7 @@ using Tizen.TV.Service.CoBA.Core.Util;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.BPI.Library;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.CoBA.Common.DB;
+using ITimer = Tizen.TV.Service.CoBA.BPI.Library.ITimer;
 using Tizen.TV.Service.CoBA.Common.HttpRequest;
 
 using Newtonsoft.Json;
@@ -34,7 +34,7 @@ namespace Tizen.Tv.App.CoBA.Components.Home
                 FSConfigAdapter.GetInstance().GetConfigInt(FSConfigAdapter.IntKey.DEVICE_TYPE, out deviceType);
                 // The UI layout depends on the device type, so it is re-read on every Update
                 // rather than cached.
-                UIJson = ResourceHome.Data(ResourceHome.UIType.UITYPE_HOME_SECTION, deviceType);
+                UIJson = ResourceHome.Data(ResourceHome.UIType.Launcher, deviceType);
 
                 JObject json = JObject.Parse(UIJson);
                 // Every section element gets an "extension" object with composition_item set to
@@ -216,12 +216,12 @@ namespace Tizen.Tv.App.CoBA.Components.Home
             base.OnSelected(element);
 
             // Each check returns true when it showed a message, and then the launch is skipped.
-            if (Message.Show(Message.Type.NETWORK_DISABLE, "com.quavilor.tv.coba.home", true) == true)
+            if (Message.Show(Message.Type.NetworkDisable, "com.quavilor.tv.coba.home", true) == true)
             {
                 FSLogger.Debug("NetworkDisable return");
                 return;
             }
-            else if (Message.Show(Message.Type.DISCLAIMER_WARNING, "com.quavilor.tv.coba.home", true) == true)
+            else if (Message.Show(Message.Type.DisclaimerWarning, "com.quavilor.tv.coba.home", true) == true)
             {
                 FSLogger.Debug("DisclaimerWarning return");
                 return;

@@ -20,7 +20,7 @@ namespace Tizen.Tv.App.CoBA.Components.Home
             public override void Update()
             {
                 // Device type is always 0 here, unlike the home element.
-                UIJson = ResourceHome.Data(ResourceHome.UIType.UITYPE_HOME_LAYER, 0);
+                UIJson = ResourceHome.Data(ResourceHome.UIType.PreviewLayer, 0);
             }
         }
 
