@@ -11,7 +11,9 @@
    - the app DB: <TvRoot>/device/was/apps.db, one app a line (store id, app id, package, title, version,
      installed path, icon path, install date, tab-separated); the sync state in <TvRoot>/device/was/sync_status;
    - launching: the web runtime is not here; a launch marks the app running (<TvRoot>/device/was/running,
-     one store id a line) and reports it started and shown, a terminate marks it stopped.
+     one store id a line) and reports it started and shown, a terminate marks it stopped; each launch is
+     also told to the home screen as the most recent app (vconf memory/eden/apps/apps_recent_changed,
+     {"app_id":"<app id>"}).
    Each request is answered at once (0: taken) and worked on a thread of its own, which reports progress and
    the result through the request's callback, one request at a time. */
 #define _GNU_SOURCE /* nftw */
@@ -594,6 +596,17 @@ static void set_running(const char *store_id, int running)
     free(all);
 }
 
+/* The launch history that the home screen's Apps row reads: the last launched app, in vconf. */
+static void set_recent(const char *app_id)
+{
+    void *lib = dlopen("libvconf.so.0", RTLD_NOW);
+    int (*set_str)(const char *, const char *) = lib ? (int (*)(const char *, const char *))dlsym(lib, "vconf_set_str") : NULL;
+    char value[512];
+    snprintf(value, sizeof value, "{\"app_id\":\"%s\"}", app_id);
+    if (set_str)
+        set_str("memory/eden/apps/apps_recent_changed", value);
+}
+
 static void launch(const struct request *r)
 {
     int n;
@@ -601,6 +614,7 @@ static void launch(const struct request *r)
     struct entry *e = db_load(&n);
     int at = db_find(e, n, r->id);
     char *store_id = at >= 0 ? strdup(e[at].f[F_STORE_ID]) : NULL;
+    char *app_id = at >= 0 ? strdup(e[at].f[F_APP_ID]) : NULL;
     entries_free(e, n);
     if (!store_id) {
         pthread_mutex_unlock(&db_lock);
@@ -618,7 +632,9 @@ static void launch(const struct request *r)
         notify(r, store_id, EV_LAUNCHED, 0, ERR_NONE);
         notify(r, store_id, EV_SHOWED, 0, ERR_NONE);
     }
+    set_recent(app_id);
     free(store_id);
+    free(app_id);
 }
 
 static void *work(void *arg)

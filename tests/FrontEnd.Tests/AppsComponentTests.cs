@@ -33,6 +33,7 @@ namespace FrontEnd.Tests
                     started = true;
                     Call("PreStart");
                     Call("Start");
+                    Call("Sync");
                 }
             }
             Component comp = null;
