@@ -23,7 +23,7 @@ namespace FrontEnd.Tests
                 .Invoke(Singleton<ComponentManager>.GetInstance(), args);
 
         /// <summary>A component made by the loaded factories, once the loading is over.</summary>
-        public static Component Instance(string id)
+        public static Component Instance(string id, Component parent = null)
         {
             CoBAHost.Start();
             lock (gate)
@@ -37,7 +37,7 @@ namespace FrontEnd.Tests
                 }
             }
             Component comp = null;
-            CoBAHost.WaitFor(() => (comp = (Component)Call("Instance", id, null)) != null, 30000);
+            CoBAHost.WaitFor(() => (comp = (Component)Call("Instance", id, parent)) != null, 30000);
             return comp;
         }
 
