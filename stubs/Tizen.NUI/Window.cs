@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Tizen.NUI.BaseComponents;
+using Tizen.Applications;
 
 namespace Tizen.NUI
 {
@@ -72,14 +73,6 @@ namespace Tizen.NUI
         /// <summary>Raised when the window's size is set to another size.</summary>
         public event EventHandler<ResizedEventArgs> Resized;
 
-        public class FocusChangedEventArgs : EventArgs
-        {
-            public bool FocusGained { get; set; }
-        }
-
-        /// <summary>The window's focus: the program's one window keeps it, so this is not raised.</summary>
-        public event EventHandler<FocusChangedEventArgs> FocusChanged;
-
         /// <summary>The key repeat the window asks of the input: repeats a second (rate) and the delay before the first.</summary>
         public float KeyboardRepeatRate { get; private set; }
         public float KeyboardRepeatDelay { get; private set; }
@@ -110,6 +103,20 @@ namespace Tizen.NUI
 
         public string GetAuxiliaryHintValue(uint id) => id < auxiliaryHints.Count ? auxiliaryHints[(int)id].Value : "";
 
+        /// <summary>The id of a hint added before, or 0 when there is none by that name.</summary>
+        public uint GetAuxiliaryHintId(string hint)
+        {
+            int id = auxiliaryHints.FindIndex(h => h.Key == hint);
+            return id < 0 ? 0 : (uint)id;
+        }
+
+        /// <summary>Whether the window tells the compositor that it covers what is below it, and whether it is see-through.</summary>
+        public bool IsOpaqueState() => opaque;
+        public void SetOpaqueState(bool opaque) => this.opaque = opaque;
+        private bool opaque;
+        public bool Transparency { get; private set; }
+        public void SetTransparency(bool transparent) => Transparency = transparent;
+
         public bool AcceptsFocus { get; private set; } = true;
         public void SetAcceptFocus(bool accept) => AcceptsFocus = accept;
 
@@ -135,9 +142,38 @@ namespace Tizen.NUI
             }
         }
 
-        public void Show() => Visible = true;
-        public void Hide() => Visible = false;
+        public void Show()
+        {
+            Visible = true;
+            lowered = false;
+            SetFocused(true);
+            AppHost.OnWindowShown();
+        }
+
+        public void Hide()
+        {
+            Visible = false;
+            SetFocused(false);
+        }
+
         public bool IsVisible() => Visible;
+
+        // ---- the window manager's input focus: a shown window has it, a hidden or lowered one loses it ----
+        public class FocusChangedEventArgs : EventArgs
+        {
+            public bool FocusGained { get; set; }
+        }
+
+        public event EventHandler<FocusChangedEventArgs> FocusChanged;
+        private bool focused;
+
+        private void SetFocused(bool gained)
+        {
+            if (focused == gained)
+                return;
+            focused = gained;
+            AppHost.Post(() => FocusChanged?.Invoke(this, new FocusChangedEventArgs { FocusGained = gained }));
+        }
 
         /// <summary>The screen's orientations, in degrees of rotation.</summary>
         public enum WindowOrientation
@@ -153,8 +189,21 @@ namespace Tizen.NUI
 
         public void SetPreferredOrientation(WindowOrientation orientation) => PreferredOrientation = orientation;
 
-        public void Raise() { }
-        public void Lower() { }
+        public void Raise()
+        {
+            lowered = false;
+            if (Visible)
+                SetFocused(true);
+        }
+
+        /// <summary>Sends the window behind the others (the TV picture): it is not seen, and loses the focus.</summary>
+        public void Lower()
+        {
+            lowered = true;
+            SetFocused(false);
+        }
+
+        private bool lowered;
         public void Activate() { }
 
         // ---- layers ----
@@ -230,9 +279,13 @@ namespace Tizen.NUI
         internal bool IsKeyGrabbed(string keyName) => grabbedKeys.Contains(keyName);
 
         // ---- the view tree as text (the app host's "dump" command) ----
-        /// <summary>One line a view, indented by depth: type, Name, position, size, visibility, and its text or image.</summary>
+        /// <summary>
+        /// The window (shown or hidden), then one line a view, indented by depth: type, Name, position,
+        /// size, visibility, "focused" for the view that has the focus, and its text or image.
+        /// </summary>
         internal IEnumerable<string> DumpTree()
         {
+            yield return "Window " + (!Visible ? "hidden" : lowered ? "lowered" : "shown");
             foreach (var layer in layers)
             {
                 yield return "Layer '" + layer.Name + "'";
@@ -246,7 +299,8 @@ namespace Tizen.NUI
         {
             string line = new string(' ', depth * 2) + view.GetType().Name + " '" + view.Name + "'" +
                 " pos=" + view.PositionX + "," + view.PositionY + " size=" + view.SizeWidth + "x" + view.SizeHeight +
-                (view.Visibility ? " shown" : " hidden");
+                (view.Visibility ? " shown" : " hidden") +
+                (FocusManager.Instance.GetCurrentFocusView() == view ? " focused" : "");
             if (view is TextLabel label && !string.IsNullOrEmpty(label.Text))
                 line += " text=\"" + label.Text + "\"";
             else if (view is ImageView image && !string.IsNullOrEmpty(image.ResourceUrl))
