@@ -102,7 +102,7 @@ namespace FrontEnd.Tests
         private static ProgramRun Start() => new ProgramRun(AppId, "Tizen.Tv.App.FirstScreen.dll");
 
         /// <summary>The lines of one "dump".</summary>
-        private static List<string> Dump(ProgramRun run)
+        internal static List<string> Dump(ProgramRun run)
         {
             run.Send("dump");
             var lines = new List<string> { run.Expect("Window ") };
