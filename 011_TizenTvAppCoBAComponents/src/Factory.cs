@@ -38,6 +38,9 @@ namespace Tizen.Tv.App.CoBA.Components
             if (!cvm.Add(CompSearchRecent.CLASS_ID, new ComponentAgent(new DelegateFork(CompSearchRecent.Alloc), 2)))
                 FSLogger.Error("Add Search.CompSearchRecent failed");
 
+            if (!cvm.Add(CompSearchEmpty.CLASS_ID, new ComponentAgent(new DelegateFork(CompSearchEmpty.Alloc), 2)))
+                FSLogger.Error("Add Search.CompSearchEmpty failed");
+
             // Runs after registration, so components are registered even if loading the libraries
             // throws.
             LoadResources();

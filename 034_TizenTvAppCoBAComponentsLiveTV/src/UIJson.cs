@@ -496,6 +496,31 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
             Information,
             Ok,
             UpdateingTryAgain,
+
+            CATE_BUTTON_CABOX,
+            DIRECTV,
+            DISH_NETWORK,
+            TOPFIELD,
+            CANALSAT,
+            OI_OLAN,
+            TV_TONGA,
+            TELELIBERTY_DIRECTV,
+            ONECABLE,
+            MATV,
+            ALT_BOX_FR,
+            SERVICE_MODE_MEXICO,
+            SERVICE_MODE_ARGENTINA,
+            TURKSAT,
+            CNS,
+            CNS_QUAVILORTV,
+            SKYITALIA,
+            TNTSAT,
+            MOVISTAR,
+            SKY_DEUTSCHLAND,
+            ORANGE,
+            SKY_UK,
+            SKY_MEXICO,
+            TEXT_INFO_INSTALL_STORE_APP,
         }
 
         /// <summary>
@@ -627,6 +652,54 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                     return ResourceHelper.Text("TV_SID_EDEN_INFORMATION"); // Information
                 case TextType.UpdateingTryAgain:
                     return ResourceHelper.Text("COM_TV_SID_SMART_HUB_UPDATED_TRY_AGAIN_LATER_KR_SMARTHUB");
+                case TextType.CATE_BUTTON_CABOX:
+                    return ResourceHelper.Text("TV_SID_CABLE_BOX"); // Cable Box
+                case TextType.DIRECTV:
+                    return ResourceHelper.Text("TV_SID_DIRECTV"); // DIRECTV
+                case TextType.DISH_NETWORK:
+                    return ResourceHelper.Text("TV_SID_DISH_NETWORK"); // DISH Network
+                case TextType.TOPFIELD:
+                    return ResourceHelper.Text("TV_SID_TOPFIELD"); // Topfield
+                case TextType.CANALSAT:
+                    return ResourceHelper.Text("TV_SID_CANALSAT"); // CanalSat
+                case TextType.OI_OLAN:
+                    return ResourceHelper.Text("TV_SID_OI_OLAN"); // Oi
+                case TextType.TV_TONGA:
+                    return ResourceHelper.Text("TV_SID_TV_TONGA"); // TV Tonga
+                case TextType.TELELIBERTY_DIRECTV:
+                    return ResourceHelper.Text("TV_SID_TELELIBERTY_DIRECTV"); // Teleliberty DIRECTV
+                case TextType.ONECABLE:
+                    return ResourceHelper.Text("TV_SID_ONECABLE"); // OneCable
+                case TextType.MATV:
+                    return ResourceHelper.Text("TV_SID_MATV"); // MATV
+                case TextType.ALT_BOX_FR:
+                    return ResourceHelper.Text("TV_SID_ALT_BOX_FR"); // Alt Box
+                case TextType.SERVICE_MODE_MEXICO:
+                    return ResourceHelper.Text("TV_SID_SERVICE_MODE_MEXICO"); // Mexico
+                case TextType.SERVICE_MODE_ARGENTINA:
+                    return ResourceHelper.Text("TV_SID_SERVICE_MODE_ARGENTINA"); // Argentina
+                case TextType.TURKSAT:
+                    return ResourceHelper.Text("TV_SID_TURKSAT"); // Turksat
+                case TextType.CNS:
+                    return ResourceHelper.Text("TV_SID_CNS"); // CNS
+                case TextType.CNS_QUAVILORTV:
+                    return ResourceHelper.Text("TV_SID_CNS_QUAVILORTV"); // CNS Quavilor TV
+                case TextType.SKYITALIA:
+                    return ResourceHelper.Text("TV_SID_SKYITALIA"); // Sky Italia
+                case TextType.TNTSAT:
+                    return ResourceHelper.Text("TV_SID_TNTSAT"); // TNTSAT
+                case TextType.MOVISTAR:
+                    return ResourceHelper.Text("TV_SID_MOVISTAR"); // Movistar
+                case TextType.SKY_DEUTSCHLAND:
+                    return ResourceHelper.Text("TV_SID_SKY_DEUTSCHLAND"); // Sky Deutschland
+                case TextType.ORANGE:
+                    return ResourceHelper.Text("TV_SID_ORANGE"); // Orange
+                case TextType.SKY_UK:
+                    return ResourceHelper.Text("TV_SID_SKY_UK"); // Sky UK
+                case TextType.SKY_MEXICO:
+                    return ResourceHelper.Text("TV_SID_SKY_MEXICO"); // Sky Mexico
+                case TextType.TEXT_INFO_INSTALL_STORE_APP:
+                    return ResourceHelper.Text("TV_SID_INSTALL_STORE_APP"); // Install the app from the store first.
                 // Values not listed here, such as casts of out-of-range integers, give an empty
                 // string.
                 default:

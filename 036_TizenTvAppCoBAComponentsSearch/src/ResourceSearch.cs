@@ -85,6 +85,18 @@ namespace Tizen.Tv.App.CoBA.Components.Search
             Launcher,
             RecentPreviewLayer,
             RecentPreview,
+            Layer,
+        }
+
+        /// <summary>
+        /// The notices the search row shows in place of recent searches.
+        /// </summary>
+        public enum EmptyType
+        {
+            NO_RESULT,
+            UAVA_DISCONTINUING,
+            UAVA_BEGINNING,
+            NET_ERROR,
         }
 
         private sealed class UIData
@@ -125,6 +137,8 @@ namespace Tizen.Tv.App.CoBA.Components.Search
                     return LauncherData(highContrast);
                 case UIType.RecentPreviewLayer:
                     return RecentPreviewLayerData();
+                case UIType.Layer:
+                    return JsonConvert.SerializeObject(new UIData() { type = "Layer" });
                 default:
                     FSLogger.Debug("Wrong type !!! : " + type.ToString());
                     return "";
@@ -141,6 +155,15 @@ namespace Tizen.Tv.App.CoBA.Components.Search
                     FSLogger.Debug("Wrong type !!! : " + type.ToString());
                     return "";
             }
+        }
+
+        /// <summary>
+        /// A notice tile that takes no focus.
+        /// </summary>
+        public static string Data(EmptyType type)
+        {
+            string[] textIds = { "COM_TV_SID_NO_SEARCH_RESULTS", "TV_SID_SEARCH_SERVICE_DISCONTINUING", "TV_SID_SEARCH_SERVICE_BEGINNING", "COM_TV_SID_NETWORK_NOT_CONNECTED" };
+            return JsonConvert.SerializeObject(new UIData() { type = "SearchEmptyPreview", title = ResourceHelper.Text(textIds[(int)type]), focusable = false });
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
-using Tizen.TV.Service.CoBA.BPI.MessageBox;
+using Tizen.TV.Service.CoBA.BPI;
+using static Tizen.TV.Service.CoBA.BPI.MessageBox;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
 

@@ -1,7 +1,7 @@
 using Tizen.Tv.App.CoBA.Components.Search;
 using static Tizen.TV.Service.CoBA.BPI.MenuItem;
 using Tizen.TV.Service.CoBA.Core;
-using Tizen.TV.Service.CoBA.Core.Mask;
+using static Tizen.TV.Service.CoBA.Core.Mask;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using System.Collections.Generic;
@@ -130,6 +130,7 @@ namespace Tizen.Tv.App.CoBA.Components.Favorite
     {
         public static readonly string CLASS_ID = "s/favorite.layer";
         private CompFavoriteLayerCache cache = null;
+        private object favoriteCommand = null;
 
         /// <summary>
         /// Constructor
@@ -142,7 +143,7 @@ namespace Tizen.Tv.App.CoBA.Components.Favorite
             m_control = new ComponentControl(this, cache);
             // Receives the "favorite" commands sent by the menu items. OnExit unregisters it, so
             // commands after exit no longer reach this layer.
-            Singleton<ServiceManager>.GetInstance().RegisterCommand("favorite", "", (IHandleService)this);
+            favoriteCommand = Singleton<ServiceManager>.GetInstance().RegisterCommand("favorite", "", (IHandleService)this);
         } // CompFavoriteLayer(Component parent, string instanceId)
     
         /// <summary>
@@ -159,7 +160,7 @@ namespace Tizen.Tv.App.CoBA.Components.Favorite
             FSLogger.Debug("CompFavoriteLayer OnExit");
             base.OnExit();
 
-            Singleton<ServiceManager>.GetInstance().UnregisterCommand("favorite");
+            Singleton<ServiceManager>.GetInstance().UnregisterCommand(favoriteCommand);
         }
 
         /// <summary>
@@ -432,7 +433,7 @@ private readonly uint mask = EventType.InsertItem | EventType.AddItem | EventTyp
             FSLogger.Debug(string.Format("eventType: {0}", eventType));
             switch (eventType)
             {
-                case CompEventType.SetFocus:
+                case CompEventType.Focused:
                 case CompEventType.UpdateItem:
                 case CompEventType.AddItem:
                 // A non-Component object becomes null here, and InsertMenu then does nothing

@@ -33,7 +33,7 @@ namespace Tizen.Tv.App.CoBA.Components.Search
         void ShowConfirmMessageBox()
         {
             string textConfirmButton = ResourceSearch.Text(ResourceSearch.TextType.ClearAll);
-            string textCancelButton = ResourceSearch.Text(ResourceSearch.TextType.CancelButton);
+            string textCancelButton = ResourceSearch.Text(ResourceSearch.TextType.Cancel);
             // The cancel button has no callback, so cancelling only closes the dialog and leaves
             // the data untouched.
             List<MessageBox.Button> btnList = new List<MessageBox.Button>
@@ -43,7 +43,7 @@ namespace Tizen.Tv.App.CoBA.Components.Search
             };
 
             string textTitle = ResourceSearch.Text(ResourceSearch.TextType.ClearAll);
-            string textMessage = ResourceSearch.Text(ResourceSearch.TextType.ClearAllMsg);
+            string textMessage = ResourceSearch.Text(ResourceSearch.TextType.ClearAllMessage);
             MessageBox messageBox = new MessageBox(textTitle, textMessage, btnList, 1, DimType.MessageBox);
             messageBox.Show();
         }

@@ -6,9 +6,9 @@ using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Core.Util;
 using Tizen.TV.Application;
-using Resource = ResourceSearch;
+using Resource = Tizen.Tv.App.CoBA.Components.Search.ResourceSearch;
 using Tizen.TV.Service.CoBA.BPI.Library;
-using Tizen.TV.Service.CoBA.BPI.MessageBox;
+using static Tizen.TV.Service.CoBA.BPI.MessageBox;
 
 namespace Tizen.Tv.App.CoBA.Components.Search
 {
@@ -20,7 +20,7 @@ namespace Tizen.Tv.App.CoBA.Components.Search
     public class CompSearch : Component, ITimer, IConfigIntListener, IConfigStrListener, IChangeValue, IDisclaimerChangedListener
     {
         public static readonly string CLASS_ID = "s/search";
-        private Library.CSTimer timer;
+        private CSTimer timer;
         private static readonly uint TIMER_DELAY = 300;
 
         public CompSearch(Component parent, string instanceId) : base(parent, CLASS_ID, instanceId)
@@ -39,8 +39,8 @@ namespace Tizen.Tv.App.CoBA.Components.Search
                 Singleton<Disclaimer>.GetInstance().RegisterEventHandler(this);
                 FSConfigAdapter.GetInstance().RegisterConfigStrChanged(FSConfigAdapter.StrKey.PNPMODE, this);
                 FSConfigAdapter.GetInstance().RegisterConfigIntChanged(FSConfigAdapter.IntKey.FIRST_SCREEN_STATUS, this);
-                Singleton<Vdb>.GetInstance().RegisterListener(Vdb.StringKey.APP_DATA, this);
-                Singleton<Vdb>.GetInstance().RegisterListener(Vdb.IntegerKey.TRIGGER_SMARTHUB_RESET, this);
+                Singleton<Vdb>.GetInstance().RegisterListener(Vdb.StringKey.AppControlData, this);
+                Singleton<Vdb>.GetInstance().RegisterListener(Vdb.IntegerKey.TriggerSmartHubReset, this);
             }, null, FSEventManager.Priority.NORMAL);
         }
 
@@ -61,8 +61,8 @@ namespace Tizen.Tv.App.CoBA.Components.Search
             Singleton<Disclaimer>.GetInstance().UnregisterEventHandler(this);
             FSConfigAdapter.GetInstance().UnregisterConfigStrChanged(FSConfigAdapter.StrKey.PNPMODE, this);
             FSConfigAdapter.GetInstance().UnregisterConfigIntChanged(FSConfigAdapter.IntKey.FIRST_SCREEN_STATUS, this);
-            Singleton<Vdb>.GetInstance().UnregisterListener(Vdb.StringKey.APP_DATA, this);
-            Singleton<Vdb>.GetInstance().UnregisterListener(Vdb.IntegerKey.TRIGGER_SMARTHUB_RESET, this);
+            Singleton<Vdb>.GetInstance().UnregisterListener(Vdb.StringKey.AppControlData, this);
+            Singleton<Vdb>.GetInstance().UnregisterListener(Vdb.IntegerKey.TriggerSmartHubReset, this);
         }
 
         public override void Run(int syncCount = 0)
@@ -84,7 +84,7 @@ namespace Tizen.Tv.App.CoBA.Components.Search
                     OnFirstScreenReset(key, changedValue);
                     break;
                 default:
-                    throw new System.Exception(string.Format("Unknown key:{0}", key));
+                    throw new global::System.Exception(string.Format("Unknown key:{0}", key));
             }
         }
 
@@ -99,7 +99,7 @@ namespace Tizen.Tv.App.CoBA.Components.Search
                     OnPnpModeChanged(key, changedValue);
                     break;
                 default:
-                    throw new System.Exception(string.Format("Unknown key:{0}", key));
+                    throw new global::System.Exception(string.Format("Unknown key:{0}", key));
             }
         }
 
@@ -121,7 +121,7 @@ namespace Tizen.Tv.App.CoBA.Components.Search
         {
             base.OnSelected(element);
 
-            if(Util.Valsalin.ShowPopup() == true)
+            if(Valsalin.ShowPopup() == true)
             {
                 return;
             }
@@ -130,7 +130,7 @@ namespace Tizen.Tv.App.CoBA.Components.Search
                 KPIManager.SendSelect(this);
 
                 Dictionary<string, string> args = new Dictionary<string, string>();
-                args.Add("Title", Resource.Text(Resource.TextType.RECENTLY_APP_NAME));
+                args.Add("Title", Resource.Text(Resource.TextType.Title));
                 args.Add("enter_point", "firstscreen");
                 args.Add("launcherType", "Volt");
                 args.Add("__K_SPLASH_SCREEN", "LA_UI_DEFAULT");
@@ -150,9 +150,9 @@ namespace Tizen.Tv.App.CoBA.Components.Search
         {
             List<Button> buttons = new List<Button>()
             {
-                new Button(Resource.Text(Resource.TextType.BUTTON_DETAILS_OK), null),
+                new Button(Resource.Text(Resource.TextType.OK), null),
             };
-            MessageBox messageBox = new MessageBox(Resource.Text(Resource.TextType.MSG_SOURCE_SERVICE_NOT_READY_TITLE), Resource.Text(Resource.TextType.MSG_SOURCE_SERVICE_NOT_READY_DESCRIPTION), buttons, 0, DimType.FULLSCREEN);
+            MessageBox messageBox = new MessageBox(Resource.Text(Resource.TextType.Information), Resource.Text(Resource.TextType.UpdatingTryAgain), buttons, 0, DimType.FULLSCREEN);
             messageBox.Show();
         }
 
@@ -249,7 +249,7 @@ namespace Tizen.Tv.App.CoBA.Components.Search
         {
             switch (key)
             {
-                case Vdb.IntegerKey.TRIGGER_SMARTHUB_RESET:
+                case Vdb.IntegerKey.TriggerSmartHubReset:
                     OnTriggerSmartHubReset(key, value);
                     break;
             }
@@ -259,7 +259,7 @@ namespace Tizen.Tv.App.CoBA.Components.Search
         {
             switch (key)
             {
-                case Vdb.StringKey.APP_DATA:
+                case Vdb.StringKey.AppControlData:
                     OnAppControlDataChanged(value);
                     break;
             }
@@ -360,7 +360,7 @@ namespace Tizen.Tv.App.CoBA.Components.Search
         {
             int firstScreenStatus;
             FSConfigAdapter.GetInstance().GetConfigInt(FSConfigAdapter.IntKey.FIRST_SCREEN_MODE, out firstScreenStatus);
-            UIJson = Resource.Data(Resource.UIType.SearchLauncherState, firstScreenStatus);
+            UIJson = Resource.Data(Resource.UIType.Launcher, firstScreenStatus);
 
             // Marks the tile as a composition item by adding a flag into the template's
             // "extension" object. If the template has no extension, the problem is logged and the
@@ -369,7 +369,7 @@ namespace Tizen.Tv.App.CoBA.Components.Search
             var extension = json["extension"] as Newtonsoft.Json.Linq.JObject;
             if (extension == null)
             {
-                FSLogger.Exception(new System.Exception("extension should not be null"));
+                FSLogger.Exception(new global::System.Exception("extension should not be null"));
             }
             else
             {

@@ -1,5 +1,6 @@
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.BPI;
+using Common = Tizen.TV.Service.CoBA.Common;
 
 namespace Tizen.Tv.App.CoBA.Components.Search
 {
@@ -90,7 +91,7 @@ namespace Tizen.Tv.App.CoBA.Components.Search
 
         public override void Update()
         {
-            UIJson = ResourceSearch.Data(ResourceSearch.UIType.SEARCH_EMPTY_TEXT_EX, 0);
+            UIJson = ResourceSearch.Data(ResourceSearch.UIType.RecentPreviewLayer, 0);
         }
     }
 }

@@ -1,7 +1,7 @@
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
-using Resource = ResourceSearch;
+using Resource = Tizen.Tv.App.CoBA.Components.Search.ResourceSearch;
 using Tizen.TV.System;
 
 namespace Tizen.Tv.App.CoBA.Components.Search
@@ -118,7 +118,7 @@ namespace Tizen.Tv.App.CoBA.Components.Search
         {
             items = null;
 
-            System.Collections.Generic.List<SearchData> searchDataList = SearchManager.GetInstance().SearchDataList();
+            global::System.Collections.Generic.List<SearchData> searchDataList = SearchManager.GetInstance().SearchDataList();
 
             if (searchDataList != null && searchDataList.Count > 0)
             {
@@ -147,7 +147,7 @@ namespace Tizen.Tv.App.CoBA.Components.Search
 
         public override void Update()
         {
-            UIJson = Resource.Data(Resource.UIType.TrayState, 0);
+            UIJson = Resource.Data(Resource.UIType.RecentPreviewLayer, 0);
         }
     }
 }

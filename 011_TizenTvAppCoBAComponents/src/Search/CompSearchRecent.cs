@@ -210,7 +210,7 @@ namespace Tizen.Tv.App.CoBA.Components.Search
             FSLogger.Debug($"contentRating: {searchData.contentRating}");
             FSLogger.Debug($"poster: {searchData.poster}");
 
-            return ResourceSearch.Data(ResourceSearch.UIType.Copyright1, data);
+            return ResourceSearch.Data(ResourceSearch.UIType.RecentPreview, data);
         }
 
         /// <summary>
@@ -248,7 +248,7 @@ namespace Tizen.Tv.App.CoBA.Components.Search
                 }
                 // This throws on non-numeric text. A negative value means no rating and is never
                 // flagged.
-                var intRating = int.Parse(data.contentRating, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture);
+                var intRating = int.Parse(data.contentRating, global::System.Globalization.NumberStyles.Any, global::System.Globalization.CultureInfo.InvariantCulture);
                 if (intRating < 0) {
                     return false;
                 }
@@ -353,7 +353,7 @@ namespace Tizen.Tv.App.CoBA.Components.Search
 
         public static string RemoveSpecialCharacters(string str)
         {
-            return System.Text.RegularExpressions.Regex.Replace(str, "[^a-zA-Z0-9]+", "", System.Text.RegularExpressions.RegexOptions.Compiled);
+            return global::System.Text.RegularExpressions.Regex.Replace(str, "[^a-zA-Z0-9]+", "", global::System.Text.RegularExpressions.RegexOptions.Compiled);
         }
     }
 }

@@ -34,15 +34,15 @@ namespace Tizen.Tv.App.CoBA.Components.Search
 
         void ShowConfirmMessageBox()
         {
-            string textConfirmButton = ResourceSearch.Text(ResourceSearch.TextType.Delete);
-            string textCancelButton = ResourceSearch.Text(ResourceSearch.TextType.CancelButton);
+            string textConfirmButton = ResourceSearch.Text(ResourceSearch.TextType.PopupRemove);
+            string textCancelButton = ResourceSearch.Text(ResourceSearch.TextType.Cancel);
             List<MessageBox.Button> btnList = new List<MessageBox.Button>
             {
                 new MessageBox.Button(textConfirmButton, OnConfirmButtonSelected),
                 new MessageBox.Button(textCancelButton, null)
             };
 
-            string textTitle = ResourceSearch.Text(ResourceSearch.TextType.Delete);
+            string textTitle = ResourceSearch.Text(ResourceSearch.TextType.PopupRemove);
             MessageBox messageBox = new MessageBox(textTitle, ContentsText(), btnList, 1, DimType.MessageBox);
             messageBox.Show();
         }
@@ -53,7 +53,7 @@ namespace Tizen.Tv.App.CoBA.Components.Search
         /// </summary>
         private string ContentsText()
         {
-            string text = ResourceSearch.Text(ResourceSearch.TextType.RemoveMsg);
+            string text = ResourceSearch.Text(ResourceSearch.TextType.RemoveMessage);
             SearchData searchData = SearchManager.GetInstance().SearchDataById(id);
             FSLogger.Debug($"Name: {searchData?.name} /Title: {searchData?.title}");
             string name = searchData?.name;
