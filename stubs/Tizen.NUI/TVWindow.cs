@@ -10,6 +10,8 @@ namespace Tizen.NUI
     {
         TopPosition = 1 << 0,
         TopmostPosition = 1 << 1,
+        Topmost = TopmostPosition,
+        Exclusive = 1 << 3,
     }
 
     public static class TVWindow
@@ -36,6 +38,11 @@ namespace Tizen.NUI
             window.GrabKey(keyName);
             return true;
         }
+
+        /// <summary>The window stops getting keys until ReceiveKeyEvent.</summary>
+        public static void IgnoreKeyEvent(Window window) => window.ReceivesKeys = false;
+
+        public static void ReceiveKeyEvent(Window window) => window.ReceivesKeys = true;
 
         public static bool UnGrabKey(Window window, string keyName, TVKeyGrabModes mode)
         {
