@@ -124,11 +124,11 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
             {
                 case ParamSource.AV:
                     // ASYNC_API (getSupportedKeyMap)
-                    supportedKeyMap = Singleton<MbrManager>.GetInstance().GetSupportedKeyMap(SourceType.VIDEO0, comp.Param.MbrIndex);
+                    supportedKeyMap = Singleton<MbrManager>.GetInstance().GetSupportedKeyMap(SourceType.AV1, comp.Param.MbrIndex);
                     break;
                 case ParamSource.COMP:
                     // ASYNC_API (getSupportedKeyMap)
-                    supportedKeyMap = Singleton<MbrManager>.GetInstance().GetSupportedKeyMap(SourceType.COMP0, comp.Param.MbrIndex);
+                    supportedKeyMap = Singleton<MbrManager>.GetInstance().GetSupportedKeyMap(SourceType.COMP1, comp.Param.MbrIndex);
                     break;
                 case ParamSource.HDMI:
                     // ASYNC_API (getSupportedKeyMap)
@@ -191,7 +191,8 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                     break;
                 }
 
-                if (supportedKeyMap[(int)keyIndex])
+                // Only the keys that have a function card (MbrFunctionKeyList) get one.
+                if (supportedKeyMap[(int)keyIndex] && LiveTVFunctions.MbrFunctionKeyList.ContainsKey(keyIndex))
                 {
                     funcIDs.Add(Component.ComponentID(LiveTVComponents.ID_LIVETV_FUNC_MBR, instanceID + "." + LiveTVFunctions.MbrFunctionKeyList[keyIndex]));
                     FSLogger.Debug("[Child ID] " + LiveTVFunctions.MbrFunctionKeyList[keyIndex]);

@@ -37,7 +37,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                 temp.Add(Component.ComponentID(TV_KEY_FUNC_CLASS_ID, string.Format("{0}.{1}", m_component.InstanceID, ParamFunction.Home)));
             }
 
-            if (Singleton<TVKeyManager>.GetInstance().CheckTVKeyAppSupport(TVKeyManager.TVKeyApp.EPG))
+            if (Singleton<TVKeyManager>.GetInstance().CheckTVKeyAppSupport(TVKeyManager.TVKeyApp.Guide))
             {
                 temp.Add(Component.ComponentID(TV_KEY_FUNC_CLASS_ID, string.Format("{0}.{1}", m_component.InstanceID, ParamFunction.EPG)));
             }

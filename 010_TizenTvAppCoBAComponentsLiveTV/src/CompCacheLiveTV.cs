@@ -262,7 +262,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                         string sectionPositionKey = string.Format("{0:D5}", position) + "," + section;
                         positionMap.Add(sectionPositionKey, section);
                     }
-                    catch (System.Exception e)
+                    catch (global::System.Exception e)
                     {
                         FSLogger.Error("Can't add preview section. " + e.Message);
                     }

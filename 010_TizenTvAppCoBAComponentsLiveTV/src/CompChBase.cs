@@ -1,6 +1,5 @@
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
-using Tizen.Tv.App.CoBA.Components.LiveTV.V2;
 using Tizen.TV.Service.CoBA.BPI;
 
 namespace Tizen.Tv.App.CoBA.Components.LiveTV

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Tizen.TV.Broadcast.Hybridcast;
 using Tizen.TV.ContextAware;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
@@ -94,7 +95,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                 ReloadTimer = BPIFactory.GetInstance().GetLibrary().GetTimer(TIMER_DELAY);
                 ReloadTimer.SetHandler(this);
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 FSLogger.Error("Can't create timer " + e.Message);
             }
@@ -170,7 +171,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
         {
             FSLogger.Debug(string.Format("[{0}] EventName {1}", InstanceID, eventArgs.EventName));
 
-            if (eventArgs.EventName == SLiveEventTriggerType.SLIVE_DATA_CHANGED)
+            if (eventArgs.EventName == HybridcastEvent.EVENT_PRESENT_MSO_DATA_UPDATED)
             {
                 // Unlike OnServiceListChanged, m_control is not checked here.
                 foreach (Component component in m_control.listComponent)
@@ -253,11 +254,11 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
             }
             else if(Singleton<Disclaimer>.GetInstance().IsDisclaimerAgreeViewing())
             {
-                chLayerEle.TitleText = ResourcePreviewLayer.Text(ResourcePreviewLayer.TextType.LIVE_TV_LAYER_TITLE_MOST_WATCHED);
+                chLayerEle.TitleText = ResourcePreviewLayer.Text(ResourcePreviewLayer.TextType.MostWatched);
             }
             else
             {
-                chLayerEle.TitleText = ResourcePreviewLayer.Text(ResourcePreviewLayer.TextType.LIVE_TV_LAYER_TITLE_RECENT);
+                chLayerEle.TitleText = ResourcePreviewLayer.Text(ResourcePreviewLayer.TextType.Recent);
             }
 
             FSLogger.Debug("Current Title Text: [" + ID + "] -> '" + chLayerEle.TitleText + "'");

@@ -197,7 +197,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
             // Registers only for TV or HDMI sources that have a section; the flag keeps the
             // listener from being registered twice.
             if (IsContentStatusRegistered == false && 
-                (Param.Source == ParamSource.TV || Param.Source == ParamSource.HDMI) && 
+                (Param.Source == ParamSource.RF || Param.Source == ParamSource.HDMI) && 
                 !string.IsNullOrEmpty(Param.SectionID))
             {
                 PreviewManager manager = new PreviewManager();
@@ -212,7 +212,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
             // The same conditions as registration must hold, so a Source or SectionID that changed
             // after registering leaves the listener registered.
             if (IsContentStatusRegistered == true && 
-                (Param.Source == ParamSource.TV || Param.Source == ParamSource.HDMI) && 
+                (Param.Source == ParamSource.RF || Param.Source == ParamSource.HDMI) && 
                 !string.IsNullOrEmpty(Param.SectionID))
             {
                 PreviewManager manager = new PreviewManager();

@@ -199,7 +199,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
             SLiveManager sLiveManager = Singleton<SLiveManager>.GetInstance();
             // RF logos are keyed by service ID. Every other source type is keyed by "major-minor",
             // such as "7-2".
-            if (Param.SourceType == SourceType.SOURCE_UI_RF)
+            if (Param.SourceType == SourceType.TV)
             {
                 // A logo that is not ready yet is expected to arrive later through the download
                 // event, matched by logoDownloadID.

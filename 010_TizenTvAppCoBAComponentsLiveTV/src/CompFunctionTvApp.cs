@@ -240,10 +240,10 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
             {
                 // Sends nothing when no virtual key device was created, which happens for every
                 // function except Data Service List.
-                virtualKey?.Send(KeyCode.KeyApps, ActionType.KeyDown);
+                virtualKey?.Send(KeyCode.KeyApps, Tizen.TV.Application.Window.ActionType.Press);
                 FSLogger.Error(string.Format("SendDataServiceListKey Done, virtualKey {0}", this.virtualKey != null));
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 FSLogger.Error("Can't send virtual key " + e.Message);
             }

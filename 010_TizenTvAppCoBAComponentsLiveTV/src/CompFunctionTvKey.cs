@@ -28,13 +28,13 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
             switch (this.Param.Function)
             {
                 case ParamFunction.Home:
-                    Singleton<TVKeyManager>.GetInstance().LaunchTVKeyApplication(TVKeyManager.TVKeyApp.HOME);
+                    Singleton<TVKeyManager>.GetInstance().LaunchTVKeyApplication(TVKeyManager.TVKeyApp.Home);
                     break;
                 case ParamFunction.EPG:
-                    Singleton<TVKeyManager>.GetInstance().LaunchTVKeyApplication(TVKeyManager.TVKeyApp.EPG);
+                    Singleton<TVKeyManager>.GetInstance().LaunchTVKeyApplication(TVKeyManager.TVKeyApp.Guide);
                     break;
                 case ParamFunction.ChannelList:
-                    Singleton<TVKeyManager>.GetInstance().LaunchTVKeyApplication(TVKeyManager.TVKeyApp.CHLIST);
+                    Singleton<TVKeyManager>.GetInstance().LaunchTVKeyApplication(TVKeyManager.TVKeyApp.ChannelList);
                     break;
                 default:
                     FSLogger.Error("Unknown TVKey function name.");

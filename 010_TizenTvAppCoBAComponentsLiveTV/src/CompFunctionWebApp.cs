@@ -52,7 +52,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                 default:
                     // Only the TV Plus store is supported; any other function makes construction
                     // fail.
-                    throw new System.Exception("Not Supported Function.");
+                    throw new global::System.Exception("Not Supported Function.");
             }
 
             // The initial enabled state comes from the install check; later changes arrive through

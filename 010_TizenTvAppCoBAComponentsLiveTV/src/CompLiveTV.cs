@@ -5,15 +5,12 @@ using System.Runtime.InteropServices;
 
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
-using Tizen.TV.Service.CoBA.Core.Broadcast.Diagnostics;
 using Tizen.TV.Service.CoBA.Core.Manager;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Core.Util;
 using Tizen.TV.Service.CoBA.BPI.Library;
 using Tizen.TV.Broadcast.TVService;
 using Tizen.TV.Broadcast.TVService.Types;
-using Tizen.TV.Broadcast.TVService.Response;
-using Tizen.TV.Broadcast.TVService.Request;
 using Tizen.TV.Broadcast.Hybridcast;
 using Tizen.TV.Application.Window;
 
@@ -341,8 +338,8 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
         {
             FSLogger.Debug(string.Format("[{0}] {1} {2} {3}", InstanceID, eventArgs.EventType, eventArgs.Source, eventArgs.OldSource));
             // Only the Idle and Activate MBR events reload; other event types are logged only.
-            if (eventArgs.EventType == MbrStateEvent.Idle
-               || eventArgs.EventType == MbrStateEvent.Activate)
+            if (eventArgs.EventType == MbrStateEvent.DELETE
+               || eventArgs.EventType == MbrStateEvent.ADD)
             {
                 FSEventManager.Send<FSEventManager.Object>(OnReloadLayers);
             }

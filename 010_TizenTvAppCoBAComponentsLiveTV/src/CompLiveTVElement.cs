@@ -1,13 +1,14 @@
+using System;
+using System.Threading.Tasks;
 namespace Tizen.Tv.App.CoBA.Components.LiveTV
 {
-    using System;
-    using System.Threading.Tasks;
     using Newtonsoft.Json.Linq;
     using Tizen.TV.Service.CoBA.BPI;
     using Tizen.TV.Service.CoBA.Common;
     using Tizen.TV.Service.CoBA.Core;
     using Tizen.TV.Service.CoBA.Core.Manager;
     using Tizen.TV.Broadcast.TVService.Types;
+    using Tizen.TV.System.Config;
 
     /// <summary>
     /// LiveTV Element class for component caching
@@ -98,7 +99,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
         /// </summary>
         private bool IsMovableState()
         {
-            if (this.ParentComp.GetStatus() == Component.Status.Moving)
+            if (this.ParentComp.GetStatus() == Component.Status.WaitingForUserResponse)
             {
                 FSLogger.Debug(this.ParentComp.ID + " is MovableState.");
                 return true;
@@ -137,8 +138,8 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                     else
                     {
                         // removed duplicated normal brand logo
-                        if ((sourceInfo.Conditions.HasFlag(SourceCondition.Normal) == false) ||
-                            (sourceInfo.Conditions.HasFlag(SourceCondition.Visited) == true))
+                        if ((sourceInfo.Conditions.HasFlag(SourceCondition.BrandLogo) == false) ||
+                            (sourceInfo.Conditions.HasFlag(SourceCondition.Edited) == true))
                         {
                             return null;
                         }
@@ -246,7 +247,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
 
                 // A subtitle is shown for every country except KOR; for KOR it appears only when
                 // more than one antenna is reported.
-                if (digitalCountryCode != (int)ParamDigitalCountry.COUNTRY_KOR || (digitalCountryCode == (int)ParamDigitalCountry.COUNTRY_KOR && antennaCount > 1))
+                if (digitalCountryCode != (int)SystemInfoCountryE.KOREA || (digitalCountryCode == (int)SystemInfoCountryE.KOREA && antennaCount > 1))
                 {
                     // GetSubtitle takes a boxed pair so it can run as a task callback: index 0 is
                     // the country code, index 1 the lazy-update flag.
@@ -296,27 +297,27 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                     // shows the business label.
                     switch (digitalCountryCode)
                     {
-                        case (int)ParamDigitalCountry.COUNTRY_DZA:
-                        case (int)ParamDigitalCountry.COUNTRY_BHR:
-                        case (int)ParamDigitalCountry.COUNTRY_EGY:
-                        case (int)ParamDigitalCountry.COUNTRY_ISR:
-                        case (int)ParamDigitalCountry.COUNTRY_KOR:
-                        case (int)ParamDigitalCountry.COUNTRY_SVK:
-                        case (int)ParamDigitalCountry.COUNTRY_YEM:
-                        case (int)ParamDigitalCountry.COUNTRY_LKA:
-                        case (int)ParamDigitalCountry.COUNTRY_ARG:
-                        case (int)ParamDigitalCountry.COUNTRY_BRA:
-                        case (int)ParamDigitalCountry.COUNTRY_CHL:
-                        case (int)ParamDigitalCountry.COUNTRY_COL:
-                        case (int)ParamDigitalCountry.COUNTRY_DOM:
-                        case (int)ParamDigitalCountry.COUNTRY_JAM:
-                        case (int)ParamDigitalCountry.COUNTRY_PER:
-                        case (int)ParamDigitalCountry.COUNTRY_USA:
-                        case (int)ParamDigitalCountry.COUNTRY_URY:
-                            subtitle = ResourceLiveTV.Text(ResourceLiveTV.TextType.CATE_BUTTON_TV);  // Air
+                        case (int)SystemInfoCountryE.ALGERIA:
+                        case (int)SystemInfoCountryE.BAHRAIN:
+                        case (int)SystemInfoCountryE.EGYPT:
+                        case (int)SystemInfoCountryE.ISRAEL:
+                        case (int)SystemInfoCountryE.KOREA:
+                        case (int)SystemInfoCountryE.SLOVAKIA:
+                        case (int)SystemInfoCountryE.YEMEN:
+                        case (int)SystemInfoCountryE.SRI_LANKA:
+                        case (int)SystemInfoCountryE.ARGENTINA:
+                        case (int)SystemInfoCountryE.BRAZIL:
+                        case (int)SystemInfoCountryE.CHILE:
+                        case (int)SystemInfoCountryE.COLOMBIA:
+                        case (int)SystemInfoCountryE.DOMINICAN_REPUBLIC:
+                        case (int)SystemInfoCountryE.JAMAICA:
+                        case (int)SystemInfoCountryE.PERU:
+                        case (int)SystemInfoCountryE.US:
+                        case (int)SystemInfoCountryE.URUGUAY:
+                            subtitle = ResourceLiveTV.Text(ResourceLiveTV.TextType.Air);  // Air
                             break;
                         default:
-                            subtitle = ResourceLiveTV.Text(ResourceLiveTV.TextType.BUSINESS);        // Cable, Website User Guide indicated as Business at off-country
+                            subtitle = ResourceLiveTV.Text(ResourceLiveTV.TextType.Cable);        // Cable, Website User Guide indicated as Business at off-country
                             break;
                     }
                     break;
@@ -360,7 +361,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                 case ServiceMode.SERVICE_MODE_DVBS2:
                 case ServiceMode.SERVICE_MODE_DVBSS:
                 case ServiceMode.SERVICE_MODE_RCT:
-                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.CATE_BUTTON_SAT);
+                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.Satellite);
                     break;
                 case ServiceMode.SERVICE_MODE_CDIGITALMODE:
                 case ServiceMode.SERVICE_MODE_DIRECTV:
@@ -375,17 +376,17 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                 case ServiceMode.SERVICE_MODE_ARIB_DVBS:
                     // This mode's label depends on the country: FRA and ITA each have their own
                     // label and every other country shares a third.
-                    if (digitalCountryCode == (int)ParamDigitalCountry.COUNTRY_FRA)
+                    if (digitalCountryCode == (int)SystemInfoCountryE.FRANCE)
                     {
                         str = ResourceLiveTV.Text(ResourceLiveTV.TextType.CANALSAT);
                     }
-                    else if (digitalCountryCode == (int)ParamDigitalCountry.COUNTRY_ITA)
+                    else if (digitalCountryCode == (int)SystemInfoCountryE.ITALY)
                     {
-                        str = ResourceLiveTV.Text(ResourceLiveTV.TextType.TIVUSAT);
+                        str = ResourceLiveTV.Text(ResourceLiveTV.TextType.SID_TIVU);
                     }
                     else
                     {
-                        str = ResourceLiveTV.Text(ResourceLiveTV.TextType.CANALDIGITAL);
+                        str = ResourceLiveTV.Text(ResourceLiveTV.TextType.SID_CANAL_DIGITAL_SAT);
                     }
                     break;
                 case ServiceMode.SERVICE_MODE_OI_OLAN:
@@ -427,55 +428,55 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                 case ServiceMode.SERVICE_MODE_FREESAT:
                 case ServiceMode.SERVICE_MODE_ASTRA:
                 case ServiceMode.SERVICE_MODE_HOTBIRD:
-                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.CATE_BUTTON_SAT);
+                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.Satellite);
                     break;
                 case ServiceMode.SERVICE_MODE_DIGITURK:
-                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.DIGITURK);
+                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_SID_DIGITURK);
                     break;
                 case ServiceMode.SERVICE_MODE_DSMART:
-                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.DSMART);
+                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_SID_DSMART);
                     break;
                 case ServiceMode.SERVICE_MODE_NTVPLUS:
-                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.NTVPLUS);
+                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_SID_NTV_PLUS);
                     break;
                 case ServiceMode.SERVICE_MODE_TRICOLOR:
-                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.TRICOLOR);
+                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_SID_TRICOLOR_TV);
                     break;
                 case ServiceMode.SERVICE_MODE_CYFROWY_POLSAT:
-                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.CYFROWY_POLSAT);
+                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_SID_CYFROWY_POLSAT);
                     break;
                 case ServiceMode.SERVICE_MODE_NC_PLUS:
-                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.NC_PLUS);
+                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_SID_NNK);
                     break;
                 case ServiceMode.SERVICE_MODE_SKYLINK:
-                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.SKYLINK);
+                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_SID_DNT_SKYLINK);
                     break;
                 case ServiceMode.SERVICE_MODE_FRANSAT:
-                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.FRANSAT);
+                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_SID_FRANSAT);
                     break;
                 case ServiceMode.SERVICE_MODE_EUTELSAT:
                 case ServiceMode.SERVICE_MODE_HISPASAT:
                 case ServiceMode.SERVICE_MODE_AMOS:
                 case ServiceMode.SERVICE_MODE_NILESAT:
-                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.CATE_BUTTON_SAT);
+                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.Satellite);
                     break;
                 case ServiceMode.SERVICE_MODE_TNTSAT:
                     str = ResourceLiveTV.Text(ResourceLiveTV.TextType.TNTSAT);
                     break;
                 case ServiceMode.SERVICE_MODE_HD_PLUS:
-                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.HD_PLUS);
+                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.SID_ASTRA_HD_PLUS);
                     break;
                 case ServiceMode.SERVICE_MODE_TV_VLAANDEREN:
-                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_VLAANDEREN);
+                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_SID_NON_TV_VLAANDEREN);
                     break;
                 case ServiceMode.SERVICE_MODE_CANALDIGITAAL:
-                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.CANALDIGITAAL);
+                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_SID_NON_CANALDIGITAAL);
                     break;
                 case ServiceMode.SERVICE_MODE_FOCUS_SAT:
-                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.FOCUS_SAT);
+                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_SID_COUNTRY_CAJUL_FOCUS_SAT);
                     break;
                 case ServiceMode.SERVICE_MODE_DIGI_TV:
-                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.DIGI_TV);
+                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_SID_CAAPR_DIGI_SLOVAKIA);
                     break;
                 case ServiceMode.SERVICE_MODE_MOVISTAR:
                     str = ResourceLiveTV.Text(ResourceLiveTV.TextType.MOVISTAR);
@@ -487,10 +488,10 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                     str = ResourceLiveTV.Text(ResourceLiveTV.TextType.ORANGE);
                     break;
                 case ServiceMode.SERVICE_MODE_UPC_DIRECT:
-                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.UPC_DIRECT);
+                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_SID_COUNTRY_CAJUL_UPC_DIRECT);
                     break;
                 case ServiceMode.SERVICE_MODE_TELEKOM:
-                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.TELEKOM);
+                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_SID_CAAPR_SLOVAK_TELEKOM);
                     break;
                 case ServiceMode.SERVICE_MODE_SKY_UK:
                     str = ResourceLiveTV.Text(ResourceLiveTV.TextType.SKY_UK);
@@ -499,7 +500,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                     str = ResourceLiveTV.Text(ResourceLiveTV.TextType.SKY_MEXICO);
                     break;
                 default:
-                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.CATE_BUTTON_SAT);
+                    str = ResourceLiveTV.Text(ResourceLiveTV.TextType.Satellite);
                     break;
             }
             return str;

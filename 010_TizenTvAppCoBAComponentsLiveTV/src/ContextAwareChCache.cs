@@ -15,7 +15,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
     {
         const string CACHE_FILE_PREFIX = ".contextAwareCache.";
 
-        private SourceType Source = SourceType.UNKNOWN;
+        private SourceType Source = SourceType.Undefined;
         private string CacheFileName = null;
         private object cacheLock = new object();
         private List<ContextAwareChannel> Cache = null;

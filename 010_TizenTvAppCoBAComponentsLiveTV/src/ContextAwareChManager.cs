@@ -14,7 +14,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
     public sealed class ContextAwareChManager : Singleton<ContextAwareChManager>, ITvsSignalListener
     {
         private static readonly Object AutoLock = new Object();
-        private Dictionary<SourceType, List<System.WeakReference<IContextAwareEventListener>>> listContextAwareEventNotify = new Dictionary<SourceType, List<System.WeakReference<IContextAwareEventListener>>>();
+        private Dictionary<SourceType, List<global::System.WeakReference<IContextAwareEventListener>>> listContextAwareEventNotify = new Dictionary<SourceType, List<global::System.WeakReference<IContextAwareEventListener>>>();
 
         private Dictionary<SourceType, ContextAwareChCache> Caches = new Dictionary<SourceType, ContextAwareChCache>();
 
@@ -80,9 +80,9 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
             {
                 if (!listContextAwareEventNotify.ContainsKey(source))
                 {
-                    listContextAwareEventNotify.Add(source, new List<System.WeakReference<IContextAwareEventListener>>());
+                    listContextAwareEventNotify.Add(source, new List<global::System.WeakReference<IContextAwareEventListener>>());
                 }
-                listContextAwareEventNotify[source].Add(new System.WeakReference<IContextAwareEventListener>(handler));
+                listContextAwareEventNotify[source].Add(new global::System.WeakReference<IContextAwareEventListener>(handler));
 
                 FSLogger.Debug(string.Format("RegisterEventHandler {0} Total : {1}", handler, listContextAwareEventNotify.Count));
             }
@@ -133,7 +133,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                         continue;
                     }
 
-                    foreach (System.WeakReference<IContextAwareEventListener> item in listContextAwareEventNotify[source])
+                    foreach (global::System.WeakReference<IContextAwareEventListener> item in listContextAwareEventNotify[source])
                     {
                         IContextAwareEventListener refHandler;
                         item.TryGetTarget(out refHandler);

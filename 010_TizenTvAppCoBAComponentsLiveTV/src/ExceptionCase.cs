@@ -138,7 +138,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                         FSLogger.Debug("GetServiceData returned null. " + serviceID + " ");
 
                         Tizen.TV.Broadcast.TVService.Types.TvMode tvMode;
-                        if (Singleton<TVServiceManager>.GetInstance().GetTvModeForSourceChange(TVSourceType.TV, out tvMode))
+                        if (Singleton<TVServiceManager>.GetInstance().GetTvModeForSourceChange(TVSourceType.RF, out tvMode))
                         {
                             Singleton<TVServiceManager>.GetInstance().SetTvMode(tvMode);
                         }
@@ -155,9 +155,9 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
 
         private static void ShowMsgRecordingNotSupported()
         {
-            new MessageBox(ResourceLiveTV.Text(ResourceLiveTV.TextType.RECORDING_NOT_SUPPORTED),
-                ResourceLiveTV.Text(ResourceLiveTV.TextType.MSG_THIS_DEVICE_IS_NOT_SUPPORT)
-                , new List<Button>() { new Button(ResourceLiveTV.Text(ResourceLiveTV.TextType.OK)) },
+            new MessageBox(ResourceLiveTV.Text(ResourceLiveTV.TextType.COM_SID_NO_CONNECTED_DEVICE),
+                ResourceLiveTV.Text(ResourceLiveTV.TextType.COM_SID_WATCH_RECORDED_TV_SHOWS_TV_TRY_AGAIN)
+                , new List<Button>() { new Button(ResourceLiveTV.Text(ResourceLiveTV.TextType.COM_SID_OK)) },
                 0, DimType.DIM_BG).Show();
         }
 
@@ -165,7 +165,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
         {
             try
             {
-                string smartRemote = ResourceLiveTV.Text(ResourceLiveTV.TextType.SMART_REMOTE);
+                string smartRemote = ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_SID_QUAVILOR_SMART_REMOTE);
                 // Nothing is shown if this string is missing, since it is formatted into the body
                 // text.
                 if (null == smartRemote)
@@ -174,13 +174,13 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                     return;
                 }
 
-                string msgBox = ResourceLiveTV.Text(ResourceLiveTV.TextType.MBR_POPUP);
-                String alert_msg = ResourceLiveTV.Text(ResourceLiveTV.TextType.MBR_POPUP_MSG);
+                string msgBox = ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_SID_INCORRECT_REMOTE_CONTROL);
+                String alert_msg = ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_SID_EDEN_MIX_FUNCTION_NOT_AVAIL_USE);
                 // The popup text template is expected to hold a {0} placeholder; a bad template
                 // throws and is caught below.
                 alert_msg = String.Format(alert_msg, smartRemote);
                 new MessageBox(msgBox, alert_msg
-                    , new List<Button>() { new Button(ResourceLiveTV.Text(ResourceLiveTV.TextType.OK)) },
+                    , new List<Button>() { new Button(ResourceLiveTV.Text(ResourceLiveTV.TextType.COM_SID_OK)) },
                     0, DimType.DIM_BG).Show();
             }
             catch (Exception e)
@@ -191,20 +191,20 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
 
         private static void ShowToastNotAvailable()
         {
-            new ToastPopup(ResourceLiveTV.Text(ResourceLiveTV.TextType.NOT_AVAILABLE)).Show();
+            new ToastPopup(ResourceLiveTV.Text(ResourceLiveTV.TextType.COM_SID_NOT_AVAILABLE)).Show();
         }
 
         private static void ShowToastValsalinNotAvailable()
         {
-            new ToastPopup(ResourceLiveTV.Text(ResourceLiveTV.TextType.OPTION_NOT_SUPPORTED_WHILE_WATCHING)).Show();
+            new ToastPopup(ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_SID_EDEN_FUNCTION_NOT_AVAIL_VALSALIN_VOD)).Show();
         }
 
         public static void ShowMsgSourceServiceNotReady()
         {
             List<Button> btns = new List<Button>();
-            btns.Add(new Button(ResourceLiveTV.Text(ResourceLiveTV.TextType.CLOSE)));
-            String title = ResourceLiveTV.Text(ResourceLiveTV.TextType.SOURCE_SERVICE_NOT_READY);
-            String body = ResourceLiveTV.Text(ResourceLiveTV.TextType.PLEASE_TRY_WATCH_TV);
+            btns.Add(new Button(ResourceLiveTV.Text(ResourceLiveTV.TextType.Ok)));
+            String title = ResourceLiveTV.Text(ResourceLiveTV.TextType.Information);
+            String body = ResourceLiveTV.Text(ResourceLiveTV.TextType.UpdateingTryAgain);
             var messageBox = new MessageBox(title, body, btns, 0, DimType.DIM_BG);
             messageBox.Show();
         }

@@ -22,7 +22,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
             // preview data.
             if (Parent is CompFuncLayerDataService)
             {
-                previewLayerData.titleText = ResourcePreviewLayer.Text(ResourcePreviewLayer.TextType.DATA_SERVICE_TITLE);
+                previewLayerData.titleText = ResourcePreviewLayer.Text(ResourcePreviewLayer.TextType.DataService);
             }
 
             UIJson = ResourcePreviewLayer.GeneratePreviewLayer(previewLayerData);

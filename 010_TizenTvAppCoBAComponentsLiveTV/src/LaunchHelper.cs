@@ -34,7 +34,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                     pageParam.Add("change_source", ((int)SourceType.TV).ToString());
                     pageParam.Add("sourceName", srcResouce.Item1);
                     pageParam.Add("sourceIcon", srcResouce.Item2);
-                    pageParam.Add("mbrIndex", Convert.ToInt32(SourceMbrActivityIndex.None).ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    pageParam.Add("mbrIndex", Convert.ToInt32(SourceMbrActivityIndex.Invalid).ToString(global::System.Globalization.CultureInfo.InvariantCulture));
                     // The key is added only when the option is set. When it is not set the key is
                     // left out, not given another value.
                     if (noChannelBannerOption == true) pageParam.Add("noChannelBanner", "1");
@@ -47,7 +47,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                     {
                         FSLogger.Debug("GetServiceData returned null. " + serviceID + " ");
                         // try to change tv mode
-                        if (Singleton<TVServiceManager>.GetInstance().GetTvModeForSourceChange(TVSourceType.TVPLUS, out var mode))
+                        if (Singleton<TVServiceManager>.GetInstance().GetTvModeForSourceChange(TVSourceType.TVPlus, out var mode))
                         {
                             Singleton<TVServiceManager>.GetInstance().SetTvMode(mode);
                         }
@@ -57,16 +57,16 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                     pageParam.Add("change_source", ((int)SourceType.TV).ToString());
                     pageParam.Add("sourceName", srcResouce.Item1);
                     pageParam.Add("sourceIcon", srcResouce.Item2);
-                    pageParam.Add("mbrIndex", Convert.ToInt32(SourceMbrActivityIndex.None).ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    pageParam.Add("mbrIndex", Convert.ToInt32(SourceMbrActivityIndex.Invalid).ToString(global::System.Globalization.CultureInfo.InvariantCulture));
                     if (noChannelBannerOption == true) pageParam.Add("noChannelBanner", "1");
                     break;
                 case ParamSource.AV:
                     isExternalSource = true;
-                    pageParam.Add("change_source", ((int)SourceType.AV).ToString());
+                    pageParam.Add("change_source", ((int)SourceType.AV1).ToString());
                     break;
                 case ParamSource.COMP:
                     isExternalSource = true;
-                    pageParam.Add("change_source", ((int)SourceType.COMPONENT).ToString());
+                    pageParam.Add("change_source", ((int)SourceType.COMP1).ToString());
                     break;
                 case ParamSource.HDMI:
                     isExternalSource = true;
@@ -104,7 +104,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                         // Power sync is skipped only for a "Power" action on a box whose power
                         // state is LINK_OFF. Any other action always syncs an HDMI source that has
                         // an activity index.
-                        issyncByButton = action != "Power" || srcInfo.PowerState != SourcePowerState.LINK_OFF;
+                        issyncByButton = action != "Power" || srcInfo.PowerState != SourcePowerState.Off;
 
                         if (issyncByButton)
                         {
@@ -117,7 +117,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
 
                     // Added only when source info was found. When the lookup fails, an external
                     // source is launched without mbrIndex, sourceName or sourceIcon.
-                    pageParam.Add("mbrIndex", Convert.ToInt32(srcInfo.MbrActivityIndex).ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    pageParam.Add("mbrIndex", Convert.ToInt32(srcInfo.MbrActivityIndex).ToString(global::System.Globalization.CultureInfo.InvariantCulture));
                 }
                 else
                 {
@@ -215,12 +215,12 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
 					// Sleeps for what is left of a one second period after the source check. If
 					// the check took 300000 us, the wait is (1000000-300000)/1000 = 700 ms. A
 					// check of a full second or more still waits 50 ms so the loop never spins.
-					System.Threading.Thread.Sleep(calculatingTime >= 1000000 ? 50 : (int)(1000000-calculatingTime)/1000);
+					global::System.Threading.Thread.Sleep(calculatingTime >= 1000000 ? 50 : (int)(1000000-calculatingTime)/1000);
 				}
 
                 // After the source reports as current, the on-screen layer is still updating, so
                 // the action waits before it runs.
-                System.Threading.Thread.Sleep(500); // Still long. OSD layer will update asynchronously
+                global::System.Threading.Thread.Sleep(500); // Still long. OSD layer will update asynchronously
 
 				FSLogger.Info("Changing Source is completed.");
 
@@ -420,7 +420,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                     dt.Add("change_source", ((int)SourceType.TV).ToString());
                     dt.Add("sourceName", srcResource.Item1);
                     dt.Add("sourceIcon", srcResource.Item2);
-					dt.Add("mbrIndex", Convert.ToInt32(SourceMbrActivityIndex.None).ToString(System.Globalization.CultureInfo.InvariantCulture));
+					dt.Add("mbrIndex", Convert.ToInt32(SourceMbrActivityIndex.Invalid).ToString(global::System.Globalization.CultureInfo.InvariantCulture));
                     dt.Add("change_source_with_svcid", action);
                     break;
                 case ParamSource.HDMI:
@@ -443,14 +443,14 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
 
                     // Unlike the viewer launch, the mbrIndex given by the caller is used here, not
                     // the one from the source info.
-                    dt.Add("mbrIndex", Convert.ToInt32(mbrIndex).ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    dt.Add("mbrIndex", Convert.ToInt32(mbrIndex).ToString(global::System.Globalization.CultureInfo.InvariantCulture));
 
                     // For HDMI the action holds a channel string that is split into major and
                     // minor numbers. For RF and TVPlus the action is passed on as the service ID.
                     LiveTVUtil.DecodeChToMajorMinor(action, out int majorNumber, out int minorNumber);
 
-                    dt.Add("major", Convert.ToInt32(majorNumber).ToString(System.Globalization.CultureInfo.InvariantCulture));
-					dt.Add("minor", Convert.ToInt32(minorNumber).ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    dt.Add("major", Convert.ToInt32(majorNumber).ToString(global::System.Globalization.CultureInfo.InvariantCulture));
+					dt.Add("minor", Convert.ToInt32(minorNumber).ToString(global::System.Globalization.CultureInfo.InvariantCulture));
 
 					break;
             }

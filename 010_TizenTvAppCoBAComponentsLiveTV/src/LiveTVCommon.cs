@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core.Manager;
-using Tizen.Tv.App.CoBA.Components.LiveTV.Model;
 using Tizen.TV.System.Mbr;
 
 namespace Tizen.Tv.App.CoBA.Components.LiveTV

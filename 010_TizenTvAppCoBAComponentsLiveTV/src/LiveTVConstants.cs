@@ -60,6 +60,20 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
     }
 
     /// <summary>
+    /// Class IDs of the LiveTV layers and functions that the set-top box cards use.
+    /// </summary>
+    public static class LiveTVComponents
+    {
+        public const string ID_LIVETV_FUNC_LAYER_DATA_SERVICE = "s/livetv.func_layer.data_service";
+        public const string ID_LIVETV_FUNC_LAYER_MBR = "s/livetv.func_layer.mbr";
+        public const string ID_LIVETV_FUNC_LAYER_HTTP = "s/livetv.func_layer.http";
+        public const string ID_LIVETV_FUNC_LAYER_RVU = "s/livetv.func_layer.rvu";
+        public const string ID_LIVETV_FUNC_MBR = "s/livetv.func.mbr";
+        public const string ID_LIVETV_FUNC_HTTP = "s/livetv.func.http";
+        public const string ID_LIVETV_FUNC_RVU = "s/livetv.func.rvu";
+    }
+
+    /// <summary>
     /// LiveTV Control type by current selected input source
     /// </summary>
     public static class IPControlType

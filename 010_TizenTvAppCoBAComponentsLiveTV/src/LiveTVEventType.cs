@@ -1,6 +1,6 @@
+using System.Collections.Generic;
 namespace Tizen.Tv.App.CoBA.Components.LiveTV
 {
-    using System.Collections.Generic;
 
 
     public interface ISLiveEventListener

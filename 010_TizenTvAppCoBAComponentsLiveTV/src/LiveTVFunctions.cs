@@ -25,6 +25,9 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
 
     public static class LiveTVFunctions
     {
+        public const string ID_LIVETV_FUNC_TV_APP = "s/livetv.func.tv_app";
+        public const string ID_LIVETV_FUNC_WEB_APP = "s/livetv.func.web_app";
+
         /// <summary>
         /// Maps remote keys to function names; the key does not always match the name it maps to,
         /// for example VIDEO maps to EPG.

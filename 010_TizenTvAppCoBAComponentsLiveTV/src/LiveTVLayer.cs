@@ -6,32 +6,6 @@ using Tizen.TV.System.Config;
 
 namespace Tizen.Tv.App.CoBA.Components.LiveTV
 {
-    /// <summary>
-    /// Functions Service
-    /// </summary>
-    public enum FuncService
-    {
-        None,
-        Unknown,
-        TvApp,
-        Http,
-        Mbr,
-        TvKey
-    }
-
-    /// <summary>
-    /// Channel Service
-    /// </summary>
-    public enum ChannelService
-    {
-        None,
-        Unknown,
-        ContextAware,
-        PdbLiveTV,
-        PdbTVPlus,
-        WebAppAndPdbTVPlus
-    }
-
     public static class LiveTVLayer
     {
         /// <summary>
@@ -108,7 +82,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
 
             // All four conditions must hold to use the live-channel pdb; otherwise channels fall
             // back to ContextAware while functions stay on TvApp.
-            if (msoSource == SourceType.SOURCE_TYPE_TUNER && defaultDisclaimer && ipControl == "RF" &&
+            if (msoSource == SourceType.TV && defaultDisclaimer && ipControl == "RF" &&
                 selectedMVPD == "livetv_antenna")
             {
                 chService = ChannelService.PdbLiveTV;

@@ -30,19 +30,19 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                 switch (Source)
                 {
                     case ParamSource.RF:
-                        return SourceType.SOURCE_TYPE_TUNER;
+                        return SourceType.TV;
                     case ParamSource.AV:
-                        return SourceType.SOURCE_TYPE_AV;
+                        return SourceType.AV1;
                     case ParamSource.COMP:
-                        return SourceType.SOURCE_TYPE_COMPONENT;
+                        return SourceType.COMP1;
                     case ParamSource.HDMI:
                         // HDMI maps through the port number, so HdmiPort must already be parsed
                         // for this to give the right source type.
                         return SourceTypeConverter.GetHdmiSourceType(HdmiPort);
                     case ParamSource.RVU:
-                        return SourceType.SOURCE_TYPE_RVU;
+                        return SourceType.RVU;
                     default:
-                        return SourceType.SOURCE_TYPE_UNINIT;
+                        return SourceType.Undefined;
                 }
             }
         }

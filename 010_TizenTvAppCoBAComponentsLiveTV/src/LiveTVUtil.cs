@@ -7,12 +7,11 @@ using Tizen.TV.ContextAware;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core.Manager;
 using Tizen.TV.System;
-using Tizen.TV.System.MBR.MbrService;
+using Tizen.TV.System.Mbr;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using Tizen.TV.System.MBR.MbrService.MbrInfo;
 
 namespace Tizen.Tv.App.CoBA.Components.LiveTV
 {
@@ -136,7 +135,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                 SourceManager.GetInstance().GetSourceInfo(sourceID, out srcInfo);
                 // srcInfo is used without a null check, so GetSourceInfo must fill it for every ID
                 // in the current list.
-                if (srcInfo.MbrActivityMode == SourceMbrActivityMode.NONE || srcInfo.MbrActivityMode == SourceMbrActivityMode.INDEPENDENT)
+                if (srcInfo.MbrActivityMode == SourceMbrActivityMode.None || srcInfo.MbrActivityMode == SourceMbrActivityMode.STB)
                 {
                     IndependentActivityCnt++;
                 }
@@ -179,7 +178,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                 {
                    // Counting services on both antenna modes can block, so it runs on its own
                    // thread instead of inside the event-queue callback.
-                   new System.Threading.Thread(AntennaCountThreadFunc).Start();
+                   new global::System.Threading.Thread(AntennaCountThreadFunc).Start();
                 }),
                 new FSEventManager.Object(), FSEventManager.Priority.NORMAL);
 
@@ -250,7 +249,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                 {
                     string dataCount = fsSrReader.ReadLine();
                     int tempInt;
-                    if (System.Int32.TryParse(dataCount, out tempInt) == false)
+                    if (global::System.Int32.TryParse(dataCount, out tempInt) == false)
                     {
                         FSLogger.Debug("Cannot parse DATA Count ---> return!!!");
                         lastAntennaCnt = 0;
@@ -313,7 +312,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
         /// </summary>
         public static bool IsTVSource()
         {
-            Source LiveTvSource = Source.None;
+            Source LiveTvSource = Source.NONE;
             int LiveTvSourceReferenceCount = 0;
 
             // Both service calls are wrapped in CheckDeadlock so a stalled call can be reported
@@ -443,9 +442,9 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
             switch (source)
             {
                 case ParamSource.RF:
-                    return ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_LIVE_TV);
+                    return ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_SID_EDEN_LIVE_TV);
                 case ParamSource.TVPlus:
-                    return ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_QUAVILOR_TV_PLUS);
+                    return ResourceLiveTV.Text(ResourceLiveTV.TextType.TV_SID_QUAVILOR_TV_PLUS);
                 case ParamSource.HDMI:
                 case ParamSource.AV:
                 case ParamSource.COMP:
@@ -567,7 +566,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                 case ParamSource.RVU:
                     return SourceType.RVU;
                 default:
-                    return SourceType.Unknown;
+                    return SourceType.Undefined;
             }
         }
 
@@ -579,8 +578,8 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
         {
             try
             {
-                int divChIndex = chNumber.IndexOf("-", System.StringComparison.InvariantCulture);
-                int divChIndex2 = chNumber.IndexOf(".", System.StringComparison.InvariantCulture);
+                int divChIndex = chNumber.IndexOf("-", global::System.StringComparison.InvariantCulture);
+                int divChIndex2 = chNumber.IndexOf(".", global::System.StringComparison.InvariantCulture);
 
                 // An index of 0 means the separator is first, so such input falls to the
                 // plain-number branch and fails to parse.

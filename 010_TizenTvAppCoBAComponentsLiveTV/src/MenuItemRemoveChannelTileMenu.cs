@@ -56,10 +56,10 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
 
             List<Button> buttons = new List<Button>();
             buttons.Add(new Button(
-                ResourceDefaultCh.Text(ResourceDefaultCh.TextType.REMOVECHANNELLABEL_MSG)
+                ResourceDefaultCh.Text(ResourceDefaultCh.TextType.Remove)
                 , OnBtnOk));
             buttons.Add(new Button(
-                ResourceDefaultCh.Text(ResourceDefaultCh.TextType.CANCELLABEL_MSG)
+                ResourceDefaultCh.Text(ResourceDefaultCh.TextType.Cancel)
                 , OnBtnCancel));
 
             // -1 marks the channel type as invalid when the service lookup fails; the number
@@ -88,8 +88,8 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
             // The guide text gets the formatted channel number; its format string must contain a
             // {0} placeholder.
             MessageBox msgui = new MessageBox(
-                ResourceDefaultCh.Text(ResourceDefaultCh.TextType.REMOVECHANNELLABEL_MSG)
-                , string.Format(ResourceDefaultCh.Text(ResourceDefaultCh.TextType.REMOVEGUIDE_MSG), ch_number)
+                ResourceDefaultCh.Text(ResourceDefaultCh.TextType.Remove)
+                , string.Format(ResourceDefaultCh.Text(ResourceDefaultCh.TextType.WantToRemoveChannel), ch_number)
                 , buttons
                 , 1
                 , DimType.Dim);
@@ -98,7 +98,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
 
         public override void Update()
         {
-            Title = ResourceDefaultCh.Text(ResourceDefaultCh.TextType.REMOVECHANNELCMENU_TITLE);
+            Title = ResourceDefaultCh.Text(ResourceDefaultCh.TextType.RemoveItemInList);
         }
     }
 }

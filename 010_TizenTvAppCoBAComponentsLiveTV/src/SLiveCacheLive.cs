@@ -189,7 +189,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                                 // For DTV the key is the service ID from TVService, and
                                 // major/minor are taken from the service data rather than from the
                                 // Hybridcast attribute.
-                                if (newCache.MSOSource == SourceType.DTV) // To get major number from SID case
+                                if (newCache.MSOSource == SourceType.TV) // To get major number from SID case
                                 {
                                     if (apiServ != null)
                                     {

@@ -19,7 +19,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
     /// </summary>
     public class SLiveChannelCache
     {
-        public SourceType MSOSource = SourceType.UNKNOWN;
+        public SourceType MSOSource = SourceType.Undefined;
         public Dictionary<string, SLiveChannelInfo> Entry = new Dictionary<string, SLiveChannelInfo>();
     }
 }

@@ -106,7 +106,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
             if (hcMsoCfg != null)
             {
                 FSLogger.Debug($"MSO IS SET to {hcMsoCfg.SourceType}.");
-                return hcMsoCfg.SourceType;
+                return (SourceType)hcMsoCfg.SourceType;
             }
             else
             {              

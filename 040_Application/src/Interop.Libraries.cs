@@ -10,5 +10,7 @@ internal static partial class Interop
         public const string Aul = "libaul.so.0";
         public const string AppControl = "libcapi-appfw-app-control.so.0";
         public const string Screensaver = "libscreensaver.so.0";
+        public const string VirtualKey = "libvirtual-key.so";
+        public const string ScreenController = "libscreen-controller.so";
     }
 }

@@ -248,6 +248,22 @@ namespace Tizen.TV.System.Config
         NZ,
         PR,
         SE,
+        ALGERIA,
+        BAHRAIN,
+        EGYPT,
+        ISRAEL,
+        SLOVAKIA,
+        YEMEN,
+        SRI_LANKA,
+        ARGENTINA,
+        CHILE,
+        COLOMBIA,
+        DOMINICAN_REPUBLIC,
+        JAMAICA,
+        PERU,
+        URUGUAY,
+        FRANCE,
+        ITALY,
     }
 
     /// <summary>An integer array value as the library hands it out. Nothing reads one.</summary>
