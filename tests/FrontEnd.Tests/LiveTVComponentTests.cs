@@ -1,18 +1,202 @@
 using System;
-using Tizen.TV.Service.CoBA.Core;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Tizen.Applications;
+using Tizen.TV.Service.CoBA.Common;
 using Xunit;
 
 namespace FrontEnd.Tests
 {
-    public class LiveTVComponentTests : IDisposable
+    /// <summary>
+    /// The first screen (013) as the TV starts it, with the component packages installed (the build lays
+    /// them out): the TV is in ambient mode, where the home screen shows, the viewer agreed to the terms,
+    /// and the home layout's app row (.appLayerCache) holds the tiles a test asks for.
+    /// </summary>
+    internal sealed class HomeScreen : IDisposable
     {
-        public void Dispose() => CoBAHost.Stop();
+        private const string AppId = "com.quavilor.tv.daldatra";
+        public const string Data = "/home/owner/apps_rw/" + AppId + "/data/";
+        private static readonly string PowerFile = Path.Combine(AppHost.DeviceRoot, "deviced", "power");
+        private readonly string power = File.ReadAllText(PowerFile);
+        private readonly Dictionary<FSConfigAdapter.StrKey, string> settings = new Dictionary<FSConfigAdapter.StrKey, string>();
+        public ProgramRun Run { get; private set; }
+
+        public HomeScreen(params string[] appRow)
+        {
+            File.WriteAllText(PowerFile, power.Replace("ambient_mode=0", "ambient_mode=1"));
+            Set(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, "{\"tnc\":\"true\",\"pp\":\"true\"}");
+            Directory.CreateDirectory(Data);
+            using (var cache = new FSStreamWriter(Data + ".appLayerCache"))
+                foreach (string id in appRow)
+                    cache.WriteLine(id);
+        }
+
+        /// <summary>A setting of the TV, put back when the test ends.</summary>
+        public void Set(FSConfigAdapter.StrKey key, string value)
+        {
+            FSConfigAdapter.GetInstance().GetConfigStr(key, out string old);
+            settings.TryAdd(key, old ?? "");
+            FSConfigAdapter.GetInstance().SetConfigStr(key, value);
+        }
+
+        /// <summary>Starts the first screen and lets it build the home screen.</summary>
+        public ProgramRun Start()
+        {
+            Run = new ProgramRun(AppId, "Tizen.Tv.App.FirstScreen.dll");
+            Run.Send("wait 8000");
+            return Run;
+        }
+
+        /// <summary>Back, the platform's pause, then an app control that asks for the tile: the screen
+        /// shows again with the focus on it.</summary>
+        public void Focus(string componentId)
+        {
+            File.WriteAllText(PowerFile, power.Replace("ambient_mode=0", "ambient_mode=1"));
+            Run.Send("key XF86Back");
+            Run.Send("pause");
+            Run.Send("appcontrol http://tizen.org/appcontrol/operation/default __COBA_REQUEST_FOCUS_ON__=" + componentId);
+            Run.Send("wait 3000");
+        }
+
+        /// <summary>Return on the focused tile, once the TV has left ambient mode (where no app launches).</summary>
+        public void Select()
+        {
+            Dump();
+            File.WriteAllText(PowerFile, power);
+            Run.Send("key Return");
+        }
+
+        /// <summary>The lines of one "dump".</summary>
+        public List<string> Dump()
+        {
+            Run.Send("dump");
+            var lines = new List<string> { Run.Expect("Window ") };
+            while (Run.TryReadLine(out var line, 2000))
+                lines.Add(line);
+            return lines;
+        }
+
+        /// <summary>The id of the component that the presentation added under the parent, whose id matches.</summary>
+        public string Added(string pattern)
+        {
+            Dump();
+            var regex = new Regex("ImplNUI.AddItem entity=(" + pattern + ") to parent=");
+            return Run.Log.Select(l => regex.Match(l)).First(m => m.Success).Groups[1].Value;
+        }
+
+        /// <summary>The texts the dump shows, in its order.</summary>
+        public static List<string> Texts(List<string> dump) =>
+            dump.Where(l => l.Contains(" text=\"")).Select(l => l.Substring(l.IndexOf(" text=\"") + 7).TrimEnd('"')).ToList();
+
+        public void Dispose()
+        {
+            Run?.Dispose();
+            File.WriteAllText(PowerFile, power);
+            foreach (var setting in settings)
+                FSConfigAdapter.GetInstance().SetConfigStr(setting.Key, setting.Value);
+        }
+    }
+
+    /// <summary>The live TV tile (010 with its resources 034) on the running first screen.</summary>
+    public class LiveTVComponentTests
+    {
+        [Fact]
+        public void TileShowsTitleIconAndTheAntennaOfTheTVService()
+        {
+            using (var home = new HomeScreen("s/livetv@RF"))
+            {
+                home.Start();
+                var dump = home.Dump();
+                int tile = dump.FindIndex(l => l.TrimStart().StartsWith("IconTitleLauncherView 'ItemView0-0'"));
+                Assert.True(tile >= 0, "the live TV tile is not in the app row");
+                var view = dump.Skip(tile).Take(16).ToList();
+                Assert.Equal(new[] { "Live TV", "Air" }, HomeScreen.Texts(view));
+                Assert.Contains(view, l => l.EndsWith("/com.quavilor.tv.coba.livetv/res/images/EDEN_HOME/eden_i_icon_livetv.svg"));
+            }
+        }
 
         [Fact]
-        public void PackageLoadsAndTheLiveTVTileShowsItsTitle()
+        public void SelectingTheTileLaunchesTheTVViewerOnTheTVInput()
         {
-            Component tile = ComponentPackages.Create("s/livetv@RF");
-            Assert.Equal("Live TV", (string)ComponentPackages.UI(tile)["title"]);
+            using (var home = new HomeScreen("s/livetv@RF"))
+            {
+                home.Start();
+                home.Focus("s/livetv@RF");
+                home.Select();
+                string launch = home.Run.Expect("launch request: ");
+                Assert.Contains("app=org.tizen.tv-viewer change_source=0 sourceName=TV", launch);
+            }
+        }
+
+        [Fact]
+        public void FunctionCardsLaunchTheirAppOrSendTheSetTopBoxKey()
+        {
+            using (var home = new HomeScreen("s/livetv@RF", "s/livetv@HDMI1/0"))
+            using (var box = new HttpListener())
+            {
+                // The cable box on HDMI 1 is the operator's (Dish), which takes its keys over IP: the
+                // local service that the code names (localhost:4000).
+                home.Set(FSConfigAdapter.StrKey.MsoConfig, "{\"config\":{\"str_additional_info_with_json_format\":\"{\\\"strLineUpID\\\":\\\"DISH1\\\",\\\"strTvSource\\\":\\\"HDMI1\\\"}\"}}");
+                home.Set(FSConfigAdapter.StrKey.SelectedMvpd, "livetv_dish");
+                home.Set(FSConfigAdapter.StrKey.IpControl, "IP");
+                box.Prefixes.Add("http://localhost:4000/api/v1/");
+                box.Start();
+                Task<HttpListenerContext> request = box.GetContextAsync();
+                home.Start();
+
+                home.Focus("s/livetv.func.tv_app@RF.SchedManager");
+                home.Select();
+                Assert.Contains("app=org.tizen.schedule-manager", home.Run.Expect("launch request: "));
+
+                home.Focus("s/livetv.func.http@HDMI1/0.EPG");
+                home.Select();
+                Assert.True(request.Wait(20000), "the box's service got no key");
+                Assert.Equal("/api/v1/dish/remotekeycommand/Guide", request.Result.Request.Url.AbsolutePath);
+                request.Result.Response.Close();
+            }
+        }
+
+        [Fact]
+        public void SuggestedChannelsComeFromTheContextAwareListTuneAndCanBeRemoved()
+        {
+            string learnt = Path.Combine(AppHost.DeviceRoot, "contextaware");
+            var kept = Directory.GetFiles(learnt).ToDictionary(f => f, File.ReadAllText);
+            try
+            {
+                using (var home = new HomeScreen("s/livetv@RF"))
+                {
+                    home.Start();
+                    // The channels the TV learnt (Nine Sports, 1002, first) make the suggested row.
+                    string channel = home.Added(@"s/livetv\.default_ch@RF\.\w+\.[0-9-]+\.1002");
+                    home.Focus(channel);
+                    Assert.Contains("Recent Channels", HomeScreen.Texts(home.Dump()));
+                    home.Select();
+                    Assert.Contains("app=org.tizen.tv-viewer change_source=0", home.Run.Expect("change_source_with_svcid=1002"));
+
+                    // Its menu's Remove, confirmed (the box's first button): the TV forgets the channel
+                    // and the row loses its tile.
+                    home.Focus(channel);
+                    home.Run.Send("key Up");
+                    home.Run.Send("wait 1500");
+                    home.Run.Send("key Return");
+                    home.Run.Send("wait 1500");
+                    home.Run.Send("key Left");
+                    home.Run.Send("key Return");
+                    home.Run.Send("wait 2000");
+                    home.Dump();
+                    Assert.True(home.Run.Logged("ImplNUI.RemoveItem ID=" + channel));
+                    Assert.DoesNotContain("1002", Directory.GetFiles(learnt).SelectMany(File.ReadAllLines));
+                }
+            }
+            finally
+            {
+                foreach (var file in kept)
+                    File.WriteAllText(file.Key, file.Value);
+            }
         }
     }
 }
