@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Tizen.Applications;
 using Tizen.TV.Service.CoBA.Common;
+using Tizen.TV.Service.ContentService;
 using Xunit;
 
 namespace FrontEnd.Tests
@@ -196,6 +197,59 @@ namespace FrontEnd.Tests
             {
                 foreach (var file in kept)
                     File.WriteAllText(file.Key, file.Value);
+            }
+        }
+
+        [Fact]
+        public void PreviewChannelsComeFromThePreviewDataAndTune()
+        {
+            // The antenna's "On now" previews, as the TV's broadcast service publishes them in the
+            // content DB: one channel now on air (Eleven Kids, 1003).
+            string onNow = "{\"app_pkg_name\":\"livetv_antenna\",\"enabled\":1,\"sections\":[{\"_id\":71,\"title\":\"On now\",\"position\":0," +
+                "\"tiles\":[{\"_id\":7101,\"title\":\"Cartoon Hour\",\"subtitle\":\"11-2 Eleven Kids\",\"action_type\":\"TUNER_REQUEST\"," +
+                "\"action_play_url\":\"{\\\"serviceId\\\":\\\"1003\\\"}\"}]}]}";
+            Assert.True(ContentDBAPI.SetPreviewMetadata(onNow, "livetv_antenna"));
+            try
+            {
+                using (var home = new HomeScreen("s/livetv@RF"))
+                {
+                    // The TV's channels come from its own antenna: the previews are its "On now".
+                    home.Set(FSConfigAdapter.StrKey.MsoConfig, "{\"config\":{\"str_additional_info_with_json_format\":\"{\\\"strLineUpID\\\":\\\"AIR1\\\",\\\"strTvSource\\\":\\\"TV\\\"}\"}}");
+                    home.Set(FSConfigAdapter.StrKey.SelectedMvpd, "livetv_antenna");
+                    home.Set(FSConfigAdapter.StrKey.IpControl, "RF");
+                    home.Start();
+                    string channel = home.Added(@"s/livetv\.preview_ch\.livetv@[^ ]*tile@7101[^ ]*");
+                    home.Focus(channel);
+                    Assert.Contains("On now", HomeScreen.Texts(home.Dump()));
+                    home.Select();
+                    Assert.Contains("app=org.tizen.tv-viewer change_source=0", home.Run.Expect("change_source_with_svcid=1003"));
+                }
+            }
+            finally
+            {
+                File.Delete(Path.Combine(AppHost.DeviceRoot, "contentdb", "livetv_antenna.json"));
+            }
+        }
+
+        [Fact]
+        public void AnOperatorChangeRebuildsTheLayersOnceAfterTheDebounce()
+        {
+            using (var home = new HomeScreen("s/livetv@RF"))
+            {
+                home.Set(FSConfigAdapter.StrKey.MsoConfig, "{\"config\":{\"str_additional_info_with_json_format\":\"{\\\"strLineUpID\\\":\\\"AIR1\\\",\\\"strTvSource\\\":\\\"TV\\\"}\"}}");
+                home.Set(FSConfigAdapter.StrKey.IpControl, "RF");
+                home.Set(FSConfigAdapter.StrKey.SelectedMvpd, "");
+                home.Start();
+                Assert.Equal("s/livetv.ch_layer.context_aware@RF", home.Added(@"s/livetv\.ch_layer\.[a-z_]+@RF"));
+
+                // The operator is chosen twice within the debounce: one rebuild, which binds the
+                // channels to the antenna's previews in place of the learnt channels.
+                home.Set(FSConfigAdapter.StrKey.SelectedMvpd, "livetv_cable");
+                home.Set(FSConfigAdapter.StrKey.SelectedMvpd, "livetv_antenna");
+                home.Run.Send("wait 2000");
+                home.Dump();
+                Assert.Single(home.Run.Log, l => l.Contains("CheckTime BEGIN: Reload child layers:s/livetv@RF"));
+                Assert.True(home.Run.Logged("ImplNUI.RemoveItem ID=s/livetv.ch_layer.context_aware@RF"));
             }
         }
     }
