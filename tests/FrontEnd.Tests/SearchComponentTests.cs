@@ -1,53 +1,139 @@
 using System;
-using System.Reflection;
-using Newtonsoft.Json.Linq;
+using System.IO;
+using System.Linq;
+using Tizen.Applications;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.CoBA.Core;
 using Xunit;
 
 namespace FrontEnd.Tests
 {
-    /// <summary>
-    /// The installed component packages as 060's ComponentManager loads them at the first screen's start
-    /// (PreStart, then Start): each package's Factory registers its components, which it then creates.
-    /// </summary>
-    internal static class ComponentPackages
+    /// <summary>The search tile and its recent searches, and the favorites (011 with its resources 036), on
+    /// the running first screen.</summary>
+    public class SearchComponentTests
     {
-        private static readonly Lazy<ComponentManager> manager = new Lazy<ComponentManager>(() =>
-        {
-            CoBAHost.Start();
-            var cm = Singleton<ComponentManager>.GetInstance();
-            Invoke(cm, "PreStart");
-            Invoke(cm, "Start");
-            return cm;
-        });
+        private const string SearchApp = "com.quavilor.tv.searchall";
+        private static readonly string Cache = HomeScreen.Data + ".searchCache";
 
-        private static object Invoke(ComponentManager cm, string name, params object[] args) =>
-            typeof(ComponentManager).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cm, args);
-
-        public static Component Create(string id)
+        /// <summary>Installs the search app: its package in the apps folder, as the TV's installer lays it out.</summary>
+        private static void InstallSearchApp()
         {
-            Component comp = null;
-            CoBAHost.WaitFor(() => (comp = (Component)Invoke(manager.Value, "Instance", id, null)) != null, 30000);
-            return comp;
+            string root = AppHost.PackageRoot(SearchApp);
+            Directory.CreateDirectory(root);
+            File.WriteAllText(Path.Combine(root, "tizen-manifest.xml"), "<manifest package=\"" + SearchApp + "\" version=\"1.0.0\">" +
+                "<ui-application appid=\"" + SearchApp + "\" exec=\"searchall\" type=\"dotnet\"/></manifest>");
         }
-
-        public static JObject UI(Component comp)
-        {
-            comp.UpdateElements();
-            return JObject.Parse(comp.CurrentElement.UIJson);
-        }
-    }
-
-    public class SearchComponentTests : IDisposable
-    {
-        public void Dispose() => CoBAHost.Stop();
 
         [Fact]
-        public void PackageLoadsAndTheSearchTileShowsItsTitle()
+        public void SearchTileLaunchesTheSearchAppOrTellsItIsNotReady()
         {
-            Component tile = ComponentPackages.Create("s/search");
-            Assert.Equal("Search", (string)ComponentPackages.UI(tile)["title"]);
+            if (Directory.Exists(AppHost.PackageRoot(SearchApp)))
+                Directory.Delete(AppHost.PackageRoot(SearchApp), true);
+            using (var home = new HomeScreen())
+            {
+                home.Start();
+                home.Focus("s/search");
+                Assert.Contains("Search", HomeScreen.Texts(home.Dump()));
+                home.Select();
+                home.Run.Send("wait 1500");
+                Assert.Contains(HomeScreen.Texts(home.Dump()), t => t.EndsWith("Smart Hub is being updated. Try again later."));
+                home.Run.Send("key Return");
+
+                InstallSearchApp();
+                home.Focus("s/search");
+                home.Select();
+                Assert.Contains("app=" + SearchApp + " Title=Search enter_point=firstscreen", home.Run.Expect("launch request: "));
+            }
+            Directory.Delete(AppHost.PackageRoot(SearchApp), true);
+        }
+
+        private static string CachedSearches()
+        {
+            using (var reader = new FSStreamReader(Cache))
+                return reader.ReadToEnd();
+        }
+
+        /// <summary>A recent search's menu (opened with Up, on its last item, Remove; Clear All above it):
+        /// the item, confirmed.</summary>
+        private static void Confirm(HomeScreen home, string tile, bool clearAll)
+        {
+            home.Focus(tile);
+            home.Run.Send("key Up");
+            home.Run.Send("wait 1500");
+            if (clearAll)
+                home.Run.Send("key Up");
+            home.Run.Send("key Return");
+            home.Run.Send("wait 1500");
+            home.Run.Send("key Left");
+            home.Run.Send("key Return");
+            home.Run.Send("wait 2000");
+            home.Dump();
+        }
+
+        [Fact]
+        public void RecentSearchesFromTheSearchAppAreKeptShownReopenedAndRemoved()
+        {
+            using (new FSStreamWriter(Cache))
+            {
+            }
+            using (var home = new HomeScreen())
+            {
+                home.Start();
+                // The search app tells the first screen of two searches on its port.
+                home.Run.Send("message firstscreenPort type_new=tv keyword=news name=News title=News");
+                home.Run.Send("message firstscreenPort type_new=app keyword=weather name=Weather title=Weather");
+                home.Run.Send("wait 2000");
+                home.Focus("s/search.layer.recent@tvNewsNews");
+                Assert.Contains("Recent Searches", HomeScreen.Texts(home.Dump()));
+                Assert.Contains("\"keyword\":\"news\"", CachedSearches());
+                Assert.True(home.Run.Logged("ImplNUI.AddItem entity=s/search.layer.recent@appWeatherWeather to parent=s/search.layer"));
+
+                home.Select();
+                Assert.Contains("keywords=news", home.Run.Expect("app=" + SearchApp));
+
+                Confirm(home, "s/search.layer.recent@tvNewsNews", false);
+                Assert.True(home.Run.Logged("ImplNUI.RemoveItem ID=s/search.layer.recent@tvNewsNews"));
+                Assert.DoesNotContain("news", CachedSearches());
+                Assert.Contains("weather", CachedSearches());
+
+                Confirm(home, "s/search.layer.recent@appWeatherWeather", true);
+                Assert.True(home.Run.Logged("ImplNUI.RemoveItem ID=s/search.layer.recent@appWeatherWeather"));
+                Assert.Equal("", CachedSearches().Trim());
+            }
+        }
+
+        [Fact]
+        public void FavoriteMenusAddAnItemToTheFavoritesAndRemoveIt()
+        {
+            using (var home = new HomeScreen("s/favorite", "s/livetv@RF"))
+            {
+                home.Start();
+                // The favorites' menu on an item of the home screen (its last item): Add To Favorite,
+                // confirmed (the box's first button).
+                home.Focus("s/livetv.func.tv_app@RF.EPG");
+                home.Run.Send("key Up");
+                home.Run.Send("wait 1500");
+                Assert.Contains("Add To Favorite", HomeScreen.Texts(home.Dump()));
+                home.Run.Send("key Return");
+                home.Run.Send("wait 1500");
+                home.Run.Send("key Left");
+                home.Run.Send("key Return");
+                home.Run.Send("wait 3000");
+                home.Dump();
+                Assert.True(home.Run.Logged("ImplNUI.AddItem entity=s/livetv.func.tv_app@RF.EPG to parent=s/favorite.layer"));
+
+                // In the favorites, the item's menu has Remove Favorite, which takes it out.
+                home.Focus("s/livetv.func.tv_app@RF.EPG");
+                home.Run.Send("key Up");
+                home.Run.Send("wait 1500");
+                Assert.Contains("Remove Favorite", HomeScreen.Texts(home.Dump()));
+                home.Run.Send("key Return");
+                home.Run.Send("wait 1500");
+                home.Run.Send("key Left");
+                home.Run.Send("key Return");
+                home.Run.Send("wait 3000");
+                home.Dump();
+                Assert.True(home.Run.Logged("ImplNUI.RemoveItem ID=s/livetv.func.tv_app@RF.EPG"));
+            }
         }
     }
 }

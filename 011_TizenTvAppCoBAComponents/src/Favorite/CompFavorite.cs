@@ -269,11 +269,10 @@ namespace Tizen.Tv.App.CoBA.Components.Favorite
                 UIJson = ResourceSearch.Data(0, focused);
                 var uiJson = Newtonsoft.Json.Linq.JObject.Parse(UIJson); 
 var extension =new Newtonsoft.Json.Linq.JObject(); 
-// Marks the launcher UI as a composition item. Add throws if the resource JSON already has an
-// "extension" property.
+// Marks the launcher UI as a composition item, in place of the resource JSON's own extension.
 extension.Add("composition_item",true); 
 
-uiJson.Add("extension",(Newtonsoft.Json.Linq.JToken)extension); 
+uiJson["extension"] = extension; 
 UIJson = uiJson.ToString();
             }
         } // internal class FavoriteLauncherElement : Element
