@@ -477,6 +477,10 @@ static void emit(int signal)
 void *TCIPCConnection_Create(const char *signal_interface, const char *signal_object, int setup_with_main_loop)
 {
     connection *c = calloc(1, sizeof *c);
+    /* The daemon answers from here on: its ready mark, which its clients wait for. */
+    FILE *ready = fopen("/run/tvs_ready", "a");
+    if (ready)
+        fclose(ready);
     pthread_mutex_lock(&lock);
     c->next = connections;
     connections = c;

@@ -71,6 +71,28 @@ namespace FrontEnd.Tests
             Run.Send("key Return");
         }
 
+        /// <summary>The tile's menu (Up opens it on its last item; the keys move to another item): its texts.</summary>
+        public List<string> OpenMenu(string componentId, params string[] keys)
+        {
+            Focus(componentId);
+            Run.Send("key Up");
+            Run.Send("wait 1500");
+            foreach (string key in keys)
+                Run.Send("key " + key);
+            return Texts(Dump());
+        }
+
+        /// <summary>Return on the menu's item, and the box that then asks is confirmed (its first button).</summary>
+        public void ConfirmMenuItem()
+        {
+            Run.Send("key Return");
+            Run.Send("wait 1500");
+            Run.Send("key Left");
+            Run.Send("key Return");
+            Run.Send("wait 3000");
+            Dump();
+        }
+
         /// <summary>The lines of one "dump".</summary>
         public List<string> Dump()
         {
@@ -84,9 +106,16 @@ namespace FrontEnd.Tests
         /// <summary>The id of the component that the presentation added under the parent, whose id matches.</summary>
         public string Added(string pattern)
         {
-            Dump();
             var regex = new Regex("ImplNUI.AddItem entity=(" + pattern + ") to parent=");
-            return Run.Log.Select(l => regex.Match(l)).First(m => m.Success).Groups[1].Value;
+            for (int i = 0; i < 10; i++)
+            {
+                Dump();
+                Match added = Run.Log.Select(l => regex.Match(l)).FirstOrDefault(m => m.Success);
+                if (added != null)
+                    return added.Groups[1].Value;
+                Run.Send("wait 2000");
+            }
+            throw new Xunit.Sdk.XunitException("nothing matching " + pattern + " was added");
         }
 
         /// <summary>The texts the dump shows, in its order.</summary>
@@ -180,15 +209,8 @@ namespace FrontEnd.Tests
 
                     // Its menu's Remove, confirmed (the box's first button): the TV forgets the channel
                     // and the row loses its tile.
-                    home.Focus(channel);
-                    home.Run.Send("key Up");
-                    home.Run.Send("wait 1500");
-                    home.Run.Send("key Return");
-                    home.Run.Send("wait 1500");
-                    home.Run.Send("key Left");
-                    home.Run.Send("key Return");
-                    home.Run.Send("wait 2000");
-                    home.Dump();
+                    Assert.Contains("Remove from List", home.OpenMenu(channel));
+                    home.ConfirmMenuItem();
                     Assert.True(home.Run.Logged("ImplNUI.RemoveItem ID=" + channel));
                     Assert.DoesNotContain("1002", Directory.GetFiles(learnt).SelectMany(File.ReadAllLines));
                 }
@@ -242,13 +264,18 @@ namespace FrontEnd.Tests
                 home.Start();
                 Assert.Equal("s/livetv.ch_layer.context_aware@RF", home.Added(@"s/livetv\.ch_layer\.[a-z_]+@RF"));
 
-                // The operator is chosen twice within the debounce: one rebuild, which binds the
-                // channels to the antenna's previews in place of the learnt channels.
+                // Once the start's own rebuilds (the TV's service list) are over, the operator is
+                // chosen twice within the debounce: one rebuild, which binds the channels to the
+                // antenna's previews in place of the learnt channels.
+                Func<int> rebuilds = () => home.Run.Log.Count(l => l.Contains("CheckTime BEGIN: Reload child layers:s/livetv@RF"));
+                home.Run.Send("wait 6000");
+                home.Dump();
+                int before = rebuilds();
                 home.Set(FSConfigAdapter.StrKey.SelectedMvpd, "livetv_cable");
                 home.Set(FSConfigAdapter.StrKey.SelectedMvpd, "livetv_antenna");
                 home.Run.Send("wait 2000");
                 home.Dump();
-                Assert.Single(home.Run.Log, l => l.Contains("CheckTime BEGIN: Reload child layers:s/livetv@RF"));
+                Assert.Equal(before + 1, rebuilds());
                 Assert.True(home.Run.Logged("ImplNUI.RemoveItem ID=s/livetv.ch_layer.context_aware@RF"));
             }
         }

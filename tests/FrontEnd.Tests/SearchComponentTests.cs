@@ -52,23 +52,6 @@ namespace FrontEnd.Tests
                 return reader.ReadToEnd();
         }
 
-        /// <summary>A recent search's menu (opened with Up, on its last item, Remove; Clear All above it):
-        /// the item, confirmed.</summary>
-        private static void Confirm(HomeScreen home, string tile, bool clearAll)
-        {
-            home.Focus(tile);
-            home.Run.Send("key Up");
-            home.Run.Send("wait 1500");
-            if (clearAll)
-                home.Run.Send("key Up");
-            home.Run.Send("key Return");
-            home.Run.Send("wait 1500");
-            home.Run.Send("key Left");
-            home.Run.Send("key Return");
-            home.Run.Send("wait 2000");
-            home.Dump();
-        }
-
         [Fact]
         public void RecentSearchesFromTheSearchAppAreKeptShownReopenedAndRemoved()
         {
@@ -90,12 +73,15 @@ namespace FrontEnd.Tests
                 home.Select();
                 Assert.Contains("keywords=news", home.Run.Expect("app=" + SearchApp));
 
-                Confirm(home, "s/search.layer.recent@tvNewsNews", false);
+                // The tile's menu: Remove (its last item), then Clear All (above it), each confirmed.
+                Assert.Contains("Remove from List", home.OpenMenu("s/search.layer.recent@tvNewsNews"));
+                home.ConfirmMenuItem();
                 Assert.True(home.Run.Logged("ImplNUI.RemoveItem ID=s/search.layer.recent@tvNewsNews"));
                 Assert.DoesNotContain("news", CachedSearches());
                 Assert.Contains("weather", CachedSearches());
 
-                Confirm(home, "s/search.layer.recent@appWeatherWeather", true);
+                Assert.Contains("Delete All", home.OpenMenu("s/search.layer.recent@appWeatherWeather", "Up"));
+                home.ConfirmMenuItem();
                 Assert.True(home.Run.Logged("ImplNUI.RemoveItem ID=s/search.layer.recent@appWeatherWeather"));
                 Assert.Equal("", CachedSearches().Trim());
             }
@@ -109,29 +95,13 @@ namespace FrontEnd.Tests
                 home.Start();
                 // The favorites' menu on an item of the home screen (its last item): Add To Favorite,
                 // confirmed (the box's first button).
-                home.Focus("s/livetv.func.tv_app@RF.EPG");
-                home.Run.Send("key Up");
-                home.Run.Send("wait 1500");
-                Assert.Contains("Add To Favorite", HomeScreen.Texts(home.Dump()));
-                home.Run.Send("key Return");
-                home.Run.Send("wait 1500");
-                home.Run.Send("key Left");
-                home.Run.Send("key Return");
-                home.Run.Send("wait 3000");
-                home.Dump();
+                Assert.Contains("Add To Favorite", home.OpenMenu("s/livetv.func.tv_app@RF.EPG"));
+                home.ConfirmMenuItem();
                 Assert.True(home.Run.Logged("ImplNUI.AddItem entity=s/livetv.func.tv_app@RF.EPG to parent=s/favorite.layer"));
 
                 // In the favorites, the item's menu has Remove Favorite, which takes it out.
-                home.Focus("s/livetv.func.tv_app@RF.EPG");
-                home.Run.Send("key Up");
-                home.Run.Send("wait 1500");
-                Assert.Contains("Remove Favorite", HomeScreen.Texts(home.Dump()));
-                home.Run.Send("key Return");
-                home.Run.Send("wait 1500");
-                home.Run.Send("key Left");
-                home.Run.Send("key Return");
-                home.Run.Send("wait 3000");
-                home.Dump();
+                Assert.Contains("Remove Favorite", home.OpenMenu("s/livetv.func.tv_app@RF.EPG"));
+                home.ConfirmMenuItem();
                 Assert.True(home.Run.Logged("ImplNUI.RemoveItem ID=s/livetv.func.tv_app@RF.EPG"));
             }
         }
