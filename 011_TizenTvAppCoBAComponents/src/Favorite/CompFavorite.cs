@@ -1,7 +1,7 @@
 using Tizen.Tv.App.CoBA.Components.Search;
 using static Tizen.TV.Service.CoBA.BPI.MenuItem;
 using Tizen.TV.Service.CoBA.Core;
-using Tizen.TV.Service.CoBA.Core.Mask;
+using static Tizen.TV.Service.CoBA.Core.Mask;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using System.Collections.Generic;
@@ -130,6 +130,7 @@ namespace Tizen.Tv.App.CoBA.Components.Favorite
     {
         public static readonly string CLASS_ID = "s/favorite.layer";
         private CompFavoriteLayerCache cache = null;
+        private object favoriteCommand = null;
 
         /// <summary>
         /// Constructor
@@ -142,7 +143,7 @@ namespace Tizen.Tv.App.CoBA.Components.Favorite
             m_control = new ComponentControl(this, cache);
             // Receives the "favorite" commands sent by the menu items. OnExit unregisters it, so
             // commands after exit no longer reach this layer.
-            Singleton<ServiceManager>.GetInstance().RegisterCommand("favorite", "", (IHandleService)this);
+            favoriteCommand = Singleton<ServiceManager>.GetInstance().RegisterCommand("favorite", "", (IHandleService)this);
         } // CompFavoriteLayer(Component parent, string instanceId)
     
         /// <summary>
@@ -159,7 +160,7 @@ namespace Tizen.Tv.App.CoBA.Components.Favorite
             FSLogger.Debug("CompFavoriteLayer OnExit");
             base.OnExit();
 
-            Singleton<ServiceManager>.GetInstance().UnregisterCommand("favorite");
+            Singleton<ServiceManager>.GetInstance().UnregisterCommand(favoriteCommand);
         }
 
         /// <summary>
@@ -268,11 +269,10 @@ namespace Tizen.Tv.App.CoBA.Components.Favorite
                 UIJson = ResourceSearch.Data(0, focused);
                 var uiJson = Newtonsoft.Json.Linq.JObject.Parse(UIJson); 
 var extension =new Newtonsoft.Json.Linq.JObject(); 
-// Marks the launcher UI as a composition item. Add throws if the resource JSON already has an
-// "extension" property.
+// Marks the launcher UI as a composition item, in place of the resource JSON's own extension.
 extension.Add("composition_item",true); 
 
-uiJson.Add("extension",(Newtonsoft.Json.Linq.JToken)extension); 
+uiJson["extension"] = extension; 
 UIJson = uiJson.ToString();
             }
         } // internal class FavoriteLauncherElement : Element
@@ -432,7 +432,7 @@ private readonly uint mask = EventType.InsertItem | EventType.AddItem | EventTyp
             FSLogger.Debug(string.Format("eventType: {0}", eventType));
             switch (eventType)
             {
-                case CompEventType.SetFocus:
+                case CompEventType.Focused:
                 case CompEventType.UpdateItem:
                 case CompEventType.AddItem:
                 // A non-Component object becomes null here, and InsertMenu then does nothing
