@@ -203,14 +203,15 @@ namespace FrontEnd.Tests
         [Fact]
         public void OnTheRotatingModelTurningToPortraitClosesTheViewsAndTheAppExits()
         {
-            string model = Path.Combine(AppHost.DeviceRoot, "system-info", "model.conf"), saved = File.ReadAllText(model);
+            string model = Path.Combine(AppHost.DeviceRoot, "system-info", "model.conf");
+            Action<string, string> setRotator = (from, to) => File.WriteAllText(model, File.ReadAllText(model).Replace("display_rotator_supported=" + from, "display_rotator_supported=" + to));
             // The home screen reads the same model key: its tests wait meanwhile.
             using (FirstScreenTests.HoldData())
             {
                 try
                 {
                     new DisplayRotator().Orientation = DisplayRotatorOrientation.Landscape;
-                    File.WriteAllText(model, saved.Replace("display_rotator_supported=false", "display_rotator_supported=true"));
+                    setRotator("false", "true");
                     using (var run = StartApp())
                     {
                         run.Send(AppControlLine("view=center"));
@@ -226,7 +227,8 @@ namespace FrontEnd.Tests
                 }
                 finally
                 {
-                    File.WriteAllText(model, saved);
+                    // Only the key is put back: other tests may change the model's other keys meanwhile.
+                    setRotator("true", "false");
                     new DisplayRotator().Orientation = DisplayRotatorOrientation.Landscape;
                 }
             }
