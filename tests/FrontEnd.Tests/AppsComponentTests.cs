@@ -48,6 +48,7 @@ namespace FrontEnd.Tests
 
         private static void ClearCaches()
         {
+            Directory.CreateDirectory(Data);
             foreach (string cache in Caches)
                 foreach (string copy in new[] { "", ".1", ".2" })
                     File.Delete(Data + cache + copy);
@@ -212,11 +213,15 @@ namespace FrontEnd.Tests
                 // The launch history: four apps used, the last three of them shown, the latest first.
                 foreach (string app in apps)
                     ComponentScreen.Use(app);
+                // The store's first ten apps make the recommended row.
+                Assert.True(CoBAHost.WaitFor(() => Recommended.Take(10).All(id => run.Logged("ImplNUI.AddItem entity=s/apps.layer.recommend@" + id + " to"))));
+                Assert.False(run.Logged("ImplNUI.AddItem entity=s/apps.layer.recommend@" + Recommended[10]));
                 ComponentScreen.Focus(run, "s/apps");
                 var dump = FirstScreenTests.Dump(run);
                 Assert.Equal("s/apps", ComponentScreen.Focused(dump));
                 Assert.Equal(3, ComponentScreen.Row(dump, "Recent").Count);
-                Assert.Equal(10, ComponentScreen.Row(dump, "Recommended Apps").Count);
+                // The row's list lays out the tiles that fit on the screen.
+                Assert.NotEmpty(ComponentScreen.Row(dump, "Recommended Apps"));
                 Assert.Contains("/store/firstscreen/v2/accelerator/APPS", screen.Asked);
                 Assert.True(ComponentScreen.Logged(run, "ImplNUI.RemoveItem ID=s/apps.layer.recent@" + apps[0]));
                 Assert.True(CoBAHost.WaitFor(() => ComponentScreen.Cached(".appsRecommendCache").Contains(Recommended[11])));
