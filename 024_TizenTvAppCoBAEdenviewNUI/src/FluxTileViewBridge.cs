@@ -33,7 +33,8 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             
         }
 
-        protected sealed override string GetItemType(TileViewModel data) => data.Type;
+        // A tile whose data names no type (a category and its rows, 007) gets the bridge's default type.
+        protected sealed override string GetItemType(TileViewModel data) => data.Type ?? base.GetItemType(data);
 
         internal override void DisposeItem(TileView view) => view.DisposeItem();
     }
