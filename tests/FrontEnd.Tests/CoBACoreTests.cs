@@ -238,9 +238,7 @@ namespace FrontEnd.Tests
         {
             CoBAHost.Start();
             TestPresentation.Load();
-            // The content service is up (its ready mark), and the previews follow the content DB.
-            Directory.CreateDirectory("/run/user/5001");
-            File.WriteAllText("/run/user/5001/.contentservice_ready", "");
+            // The previews follow the content DB.
             PreviewManager.EnableSync();
 
             // The content DB numbers sections and tiles across all packages.

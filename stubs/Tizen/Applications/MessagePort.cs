@@ -195,6 +195,9 @@ namespace Tizen.Applications.Messages
             port = new MessagePort(AppId, PortName, false);
             port.MessageReceived += OnRequest;
             port.Listen();
+            // Up: the content service's ready mark, which the home screen's previews wait for.
+            Directory.CreateDirectory("/run/user/5001");
+            File.WriteAllText("/run/user/5001/.contentservice_ready", "");
         }
 
         private static string Folder => Path.Combine(AppHost.DeviceRoot, "contentdb");
