@@ -42,7 +42,7 @@ namespace FrontEnd.Tests
             string app = screen.Install("Movies");
             using (var run = ComponentScreen.Start())
             {
-                // The first screen listens to the content DB once the content service is ready (30 s without its mark).
+                // The first screen listens to the content DB once the content service is ready.
                 Assert.True(CoBAHost.WaitFor(() => run.Logged("Success Listen function"), 60000));
 
                 // The provider publishes its preview in the content DB: one row with a tile always shown, one
