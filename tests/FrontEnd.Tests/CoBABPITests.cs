@@ -26,13 +26,15 @@ namespace FrontEnd.Tests
         public void AllocInstanceFailsWithItsOwnMessageWhenThePackageLacksThePresentation()
         {
             CoBAHost.Start();
+            // (A presentation that the process loaded before stays the factory's instance.)
+            BPIBase before = BPIFactory.GetInstance();
 
             // No presentation DLL in the package: loading it by path fails, naming the file looked for.
             string root = InstallPresentation("org.tizen.frontend.tests.nopresentation");
             BPIFactory.SetPackageName("org.tizen.frontend.tests.nopresentation");
             var missing = Assert.Throws<FileNotFoundException>(() => BPIFactory.AllocInstance());
             Assert.Contains(root + "/shared/res/ImplNUI.dll", missing.Message);
-            Assert.Null(BPIFactory.GetInstance());
+            Assert.Same(before, BPIFactory.GetInstance());
 
             // A DLL by that name that holds no BPIBase with Alloc: the factory's own message.
             string common = typeof(Tizen.TV.Service.CoBA.Common.FSLogger).Assembly.Location;
@@ -40,7 +42,7 @@ namespace FrontEnd.Tests
             BPIFactory.SetPackageName("org.tizen.frontend.tests.wrongpresentation");
             var wrong = Assert.Throws<Exception>(() => BPIFactory.AllocInstance("ImplAodNUI.dll"));
             Assert.Equal("Could not load type Tizen.TV.Service.CoBA.BPI.BPIBase from assembly ImplAodNUI.dll", wrong.Message);
-            Assert.Null(BPIFactory.GetInstance());
+            Assert.Same(before, BPIFactory.GetInstance());
         }
     }
 }

@@ -6,145 +6,45 @@ using System.Linq;
 using System.Threading;
 using Tizen.Applications;
 using Tizen.TV.Service.CoBA.BPI;
-using Tizen.TV.Service.CoBA.BPI.Library;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Core.Manager;
-using Tizen.TV.Service.CoBA.Core.Util;
+using Tizen.TV.DownloadableApplications;
 using Tizen.TV.Service.ContentService;
 using Xunit;
-using ITimer = Tizen.TV.Service.CoBA.BPI.Library.ITimer;
 using SourceListApi = Tizen.TV.Service.SourceList.SourceList;
 using SourceType = Tizen.TV.Service.CoBA.Core.Manager.SourceType;
 
 namespace FrontEnd.Tests
 {
-    /// <summary>
-    /// The presentation layer that the framework's program hands in (BPIFactory loads it from the
-    /// presentation package by its static Alloc): it shows nothing and keeps the message boxes it is
-    /// asked to show. The home screen's own presentation (024) comes with the programs.
-    /// </summary>
-    public class TestPresentation : BPIBase
-    {
-        public const string PackageId = "org.tizen.frontend.tests.presentation";
-        public static readonly ConcurrentQueue<MessageBox> MessageBoxes = new ConcurrentQueue<MessageBox>();
-
-        /// <summary>While false, the package gives no presentation (Alloc answers null).</summary>
-        private static bool available;
-
-        public static BPIBase Alloc() => available ? new TestPresentation() : null;
-
-        /// <summary>Installs the presentation package (this test assembly in its shared/res) and loads it.</summary>
-        public static BPIBase Load()
-        {
-            if (BPIFactory.GetInstance() is TestPresentation)
-                return BPIFactory.GetInstance();
-            string root = AppHost.PackageRoot(PackageId);
-            Directory.CreateDirectory(Path.Combine(root, "shared", "res"));
-            File.WriteAllText(Path.Combine(root, "tizen-manifest.xml"),
-                "<manifest package=\"" + PackageId + "\"><ui-application appid=\"" + PackageId + "\"/></manifest>");
-            File.Copy(typeof(TestPresentation).Assembly.Location, Path.Combine(root, "shared", "res", "TestPresentation.dll"), true);
-            BPIFactory.SetPackageName(PackageId);
-            available = true;
-            return BPIFactory.AllocInstance("TestPresentation.dll");
-        }
-
-        /// <summary>Leaves the factory as it was before: no presentation loaded.</summary>
-        public static void Unload()
-        {
-            if (!(BPIFactory.GetInstance() is TestPresentation))
-                return;
-            available = false;
-            BPIFactory.SetPackageName(PackageId);
-            BPIFactory.AllocInstance("TestPresentation.dll");
-        }
-
-        private class Timer : CSTimer
-        {
-            private readonly uint ms;
-            private ITimer handler;
-            private int id = -1;
-
-            public Timer(uint ms) => this.ms = ms;
-            public override void Start(string memberName = "", string sourceFilePath = "", int sourceLineNumber = 0)
-            {
-                Stop();
-                id = AppHost.AddTimer((int)ms, () =>
-                {
-                    id = -1;
-                    if (handler != null && handler.OnTimer())
-                        Start();
-                });
-            }
-            public override void Stop(bool sync = true)
-            {
-                if (id >= 0)
-                    AppHost.CancelTimer(id);
-                id = -1;
-            }
-            public override void SetHandler(ITimer timer) => handler = timer;
-            public override void Delete() => Stop();
-        }
-
-        private class Library : LibraryBase
-        {
-            public override CSTimer GetTimer(uint ms) => new Timer(ms);
-        }
-
-        public void RegisterEvent(OnBPIListener listener) { }
-        public void UnregisterEvent(OnBPIListener listener) { }
-        public object AddItem(object parent, Entity entity) => entity;
-        public object InsertItem(object parent, object previous, Entity entity) => entity;
-        public bool UpdateItem(object curr, Entity entity) => true;
-        public bool RemoveItem(object curr) => true;
-        public bool MoveItem(object parentObj, object previous, object curr) => true;
-        public bool RequestMove(object obj, bool timeout = false) => false;
-        public bool SetFocus(object curr) => true;
-        public bool IsOnScreen(object curr) => false;
-        public bool IsVisible(object curr) => false;
-        public bool ShowMenu() => false;
-        public Entity FocusedEntity() => null;
-        public void Create() { }
-        public void Destroy() { }
-        public void Start() { }
-        public void Stop() { }
-        public void Pause() { }
-        public void SetWindowVisible(bool visible, bool keepVisible = false) { }
-        public Tizen.Applications.DirectoryInfo DirInfo() => Application.Current.DirectoryInfo;
-        public ApplicationInfo AppInfo() => null;
-        public void SetResourceRootDir(string dir) { }
-        public void SetGetURLHandler(GetPathHandler handler) { }
-        public void SetCheckShowStatusHandler(CheckShowStatusHandler handler) { }
-        public void SetUseDoneImageHandler(UseDoneImageHandler handler) { }
-        public void NotifyDownloadDone(string url) { }
-        public void RegisterApp(BPIMain app) { }
-        public void RunApplication(string[] args) { }
-        public void ShowMessageBox(MessageBox msgBox) => MessageBoxes.Enqueue(msgBox);
-        public void ShowToastPopup(ToastPopup toastPopup) { }
-        public void ShowToastDebugPopup(ToastPopup toastPopup) { }
-        public void RegisterWidget(ExternalWidget widget) { }
-        public void UnregisterWidget(ExternalWidget widget) { }
-        public void VisibleChange(bool visible, bool ani = true, DimType type = DimType.Gray, bool keepVisible = false) { }
-        public bool IsMenuVisible() => false;
-        public bool IsMessageBoxVisible() => false;
-        public bool IsMovingMode() => false;
-        public bool RegisterViewFactory(object viewFactory) => false;
-        public bool UnregisterViewFactory(object viewFactory) => false;
-        public IDisposable NewBulkOperation() => new MemoryStream();
-        public RemoteType RemoteType() => default(RemoteType);
-        public int MainThreadID() => CoBAHost.LoopThreadId;
-        public LibraryBase GetLibrary() => new Library();
-        public void Show(VisibleType type) { }
-        public void Hide(VisibleType type) { }
-        public int WindowID() => 0;
-    }
-
     public class CoBACoreTests : IDisposable
     {
-        public void Dispose()
+        public void Dispose() => CoBAHost.Stop();
+
+        /// <summary>
+        /// Loads the home screen's presentation (024's ImplNUI) from its package on the main loop, as the
+        /// first screen's CoBA.Initialize does; once a process.
+        /// </summary>
+        private static void LoadPresentation()
         {
-            TestPresentation.Unload();
-            CoBAHost.Stop();
+            if (BPIFactory.GetInstance()?.GetType().Name == "ImplNUI")
+                return;
+            var loaded = new BlockingCollection<Exception>();
+            AppHost.Post(() =>
+            {
+                try
+                {
+                    BPIFactory.SetPackageName("com.quavilor.tv.coba.edenview");
+                    BPIFactory.AllocInstance("ImplNUI.dll", "com.quavilor.tv.coba.edenview");
+                    loaded.Add(null);
+                }
+                catch (Exception e)
+                {
+                    loaded.Add(e);
+                }
+            });
+            Assert.True(loaded.TryTake(out Exception error, 10000));
+            Assert.Null(error);
         }
 
         private class Service : IHandleService, IServiceReady
@@ -195,35 +95,59 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
-        public void AppIsLaunchedThroughAppControlAndRefusedWithItsMessageWithoutTheDisclaimer()
+        public void AppLaunchIsRefusedWithoutTheDisclaimerAndItsMessageBoxSetupButtonLaunchesTheSetup()
         {
-            CoBAHost.Start();
-            TestPresentation.Load();
-            // The terms are not agreed (as the setting was before the disclaimer was first read).
-            FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, "{\"tnc\":\"false\",\"pp\":\"false\"}");
-            var requests = new BlockingCollection<AppControl>();
-            Action<AppControl> onLaunch = request => requests.Add(request);
-            AppControl.LaunchRequested += onLaunch;
-            try
+            // The first screen with its home layout (two web apps in the app row); the first web app is
+            // no longer installed, and the TV has its app store.
+            using (var screen = new FirstScreenTests())
             {
-                // An app that needs no agreement is launched with the payload.
-                AppLauncher.LaunchApp("org.tizen.frontend.tests.target", new Dictionary<string, string> { { "caller_id", "home" } });
-                Assert.True(requests.TryTake(out AppControl launched, 5000));
-                Assert.Equal("org.tizen.frontend.tests.target", launched.ApplicationId);
-                Assert.Equal("home", launched.ExtraData.Get<string>("caller_id"));
-
-                // One that does is refused, and the terms' message is shown instead.
-                while (TestPresentation.MessageBoxes.TryDequeue(out _)) { }
-                AppLauncher.LaunchApp("org.tizen.ambientapp");
-                Assert.False(requests.TryTake(out _, 500));
-                Assert.True(TestPresentation.MessageBoxes.TryDequeue(out MessageBox shown));
-                Assert.Equal("Terms and Conditions", shown.Title());
-                Assert.Equal("Agree to the terms and conditions to use this feature now.", shown.Contents());
-                Assert.Equal(new[] { "Setup", "Cancel" }, shown.ListButtons().Select(b => b.Text()).ToArray());
-            }
-            finally
-            {
-                AppControl.LaunchRequested -= onLaunch;
+                string storeId = screen.storeIds[0];
+                using (var uninstalled = new ManualResetEventSlim())
+                {
+                    new AppManager().Uninstall(new InstallControl(storeId), (id, type, progress, error, userData) =>
+                    {
+                        if (type == AppManager.CallBackEventType.WAS_EVENT_UNINSTALL_SUCCESS)
+                            uninstalled.Set();
+                    });
+                    Assert.True(uninstalled.Wait(10000));
+                }
+                string store = AppHost.PackageRoot("com.quavilor.tv.store");
+                Directory.CreateDirectory(store);
+                File.WriteAllText(Path.Combine(store, "tizen-manifest.xml"),
+                    "<manifest package=\"com.quavilor.tv.store\"><ui-application appid=\"com.quavilor.tv.store\"/></manifest>");
+                // The terms are not agreed (as the setting was before the disclaimer was first read).
+                FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, "{\"tnc\":\"false\",\"pp\":\"false\"}");
+                try
+                {
+                    using (var run = FirstScreenTests.Start())
+                    {
+                        run.Send("wait 4000");
+                        FirstScreenTests.FocusTile(run, "d/webapp@" + storeId);
+                        // Return on the tile of the app that is not installed launches the store at its
+                        // page, which needs the terms: the launch is refused, and the presentation's
+                        // message box asks for them instead.
+                        run.Send("key Return");
+                        run.Send("wait 1000");
+                        var box = FirstScreenTests.Subtree(FirstScreenTests.Dump(run), "PopupBottom 'EdenMessage'");
+                        Assert.EndsWith("shown", box[0]);
+                        Assert.Contains(box, l => l.EndsWith("text=\"Terms and Conditions\""));
+                        Assert.Contains(box, l => l.EndsWith("text=\"Agree to the terms and conditions to use this feature now.\""));
+                        // Its buttons, Setup (focused) and Cancel.
+                        var setup = FirstScreenTests.Subtree(box, "ButtonBasicText '1-2-4-1'");
+                        Assert.EndsWith(" focused", setup[0]);
+                        Assert.EndsWith("text=\"Setup\"", setup.Last());
+                        Assert.EndsWith("text=\"Cancel\"", FirstScreenTests.Subtree(box, "ButtonBasicText '1-2-4-2'").Last());
+                        Assert.DoesNotContain(run.Seen, l => l.Contains("launch request: ") && l.Contains(" app=com.quavilor.tv.store"));
+                        // Return: Setup launches the setup at its terms page (an app that needs no
+                        // agreement), with its payload.
+                        run.Send("key Return");
+                        run.Expect("launch request: operation= app=org.tizen.wizard type=SMARTHUB_SETUP start_page=wizard-terms __K_RELOCATE_BELOW=com.quavilor.tv.daldatra");
+                    }
+                }
+                finally
+                {
+                    Directory.Delete(store, true);
+                }
             }
         }
 
@@ -237,7 +161,7 @@ namespace FrontEnd.Tests
         public void PreviewFromAContentDBChangeIsHandedToItsListeners()
         {
             CoBAHost.Start();
-            TestPresentation.Load();
+            LoadPresentation();
             // The previews follow the content DB.
             PreviewManager.EnableSync();
 
@@ -251,10 +175,11 @@ namespace FrontEnd.Tests
             var listener = new ContentListener();
             pm.RegisterContentStatusListener(listener, package);
 
-            // The preview manager starts listening once the content service and the presentation are
-            // up: the package's previews change again until the manager has taken a change.
+            // The preview manager starts listening once the content service (whose ready mark it waits
+            // for 30 s at most) and the presentation are up: the package's previews change again until
+            // the manager has taken a change.
             string updated = null;
-            for (int i = 0; i < 20 && updated == null; i++)
+            for (int i = 0; i < 40 && updated == null; i++)
             {
                 Assert.True(ContentDBAPI.SetPreviewMetadata(metadata(i), package));
                 listener.Updates.TryTake(out updated, 1000);
