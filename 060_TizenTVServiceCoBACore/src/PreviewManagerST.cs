@@ -66,6 +66,7 @@ namespace Tizen.TV.Service.CoBA.Core
             public long display_until;
             public string extra;
             public string public_extra;
+            public string on_hover;
 
             // Make json
             public string MakeJson(string storedId, Sections section)
@@ -93,6 +94,7 @@ namespace Tizen.TV.Service.CoBA.Core
                 d.extension.source_icon_url = this.source_icon_url;
                 d.extension.title_display_mode = section.title_display_mode;
                 d.extension.subtitle_display_mode = section.subtitle_display_mode;
+                d.extension.on_hover = this.on_hover;
 
                 // Both keys are required. A missing key throws inside the try, and public_extra is
                 // then left out of the json entirely.
@@ -104,6 +106,7 @@ namespace Tizen.TV.Service.CoBA.Core
                         d.public_extra = new JsonData.PublicExtra();
                         d.public_extra.video_url = parseJson["video_url"].ToString();
                         d.public_extra.is_resumable = parseJson["is_resumable"].ToString();
+                        d.extension.videoUrl = d.public_extra.video_url;
                     }
                     catch
                     {
@@ -142,6 +145,8 @@ namespace Tizen.TV.Service.CoBA.Core
                     public string source_icon_url = null;
                     public string title_display_mode = null;
                     public string subtitle_display_mode = null;
+                    public string videoUrl = null;
+                    public string on_hover = null;
                 }
 
                 public class PublicExtra

@@ -1,5 +1,5 @@
 // Stand-in for Tizen.Multimedia.Player: the player's state machine (Idle, Ready, Playing, Paused)
-// and its source; nothing is decoded or shown. Each player has a native handle that the TV's player
+// and its source; nothing is decoded or shown (a streamed source is fully buffered once prepared). Each player has a native handle that the TV's player
 // library (libcapi-media-player.so.0, stubs/native) takes for its extensions.
 using System;
 using System.IO;
@@ -143,7 +143,8 @@ namespace Tizen.Multimedia
         /// <summary>Whether the playing starts again at the end.</summary>
         public bool IsLooping { get; set; }
         public bool Muted { get; set; }
-        /// <summary>Raised while a streamed source buffers (nothing is fetched here, so none is raised).</summary>
+        /// <summary>Raised while a streamed source buffers: nothing is fetched here, so a streamed source
+        /// is buffered in full (100) once it is prepared.</summary>
         public event EventHandler<BufferingProgressChangedEventArgs> BufferingProgressChanged;
 
         private float volume = 1;
@@ -242,11 +243,15 @@ namespace Tizen.Multimedia
             OnPreparing();
             return Task.Run(() =>
             {
+                MediaSource prepared;
                 lock (stateLock)
                 {
                     ValidateState(PlayerState.Idle);
                     state = PlayerState.Ready;
+                    prepared = source;
                 }
+                if (prepared is MediaUriSource uri && uri.Uri.Contains("://") && !uri.Uri.StartsWith("file:"))
+                    BufferingProgressChanged?.Invoke(this, new BufferingProgressChangedEventArgs(100));
             });
         }
 
