@@ -42,6 +42,9 @@ namespace Tizen.Applications.Messages
         private static string OwnAppId =>
             AppHost.Current?.ApplicationIds.FirstOrDefault() ?? AppHost.Current?.PackageId ?? AppDomain.CurrentDomain.FriendlyName;
 
+        // The content tiles provider is a device daemon, up (with its ready mark) from the device's start.
+        static MessagePort() => ContentTilesProvider.EnsureStarted();
+
         [ModuleInitializer]
         internal static void AddHostCommand()
         {
