@@ -15,8 +15,6 @@ using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.UIFW.UIConfig;
 using Window = Tizen.NUI.Window;
 using ToastPopup = Tizen.TV.Service.CoBA.BPI.ToastPopup;
-using SystemProperty = Tizen.TV.FLUX.SystemProperty;
-using UIDirection = Tizen.TV.FLUX.UIDirection;
 using Utility = Tizen.TV.FLUX.Component.Utility;
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI

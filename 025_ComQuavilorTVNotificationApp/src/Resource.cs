@@ -19,9 +19,9 @@ namespace Com.Quavilor.TV.NotificationApp
         /// Picks the high-contrast nine-patch when high-contrast mode is on, and it is resolved
         /// again on every read so a setting change is picked up.
         /// </summary>
-        public static string BannerBG => ResourceUtility.GetResourcePath(AppID, Tizen.TV.FLUX.SystemProperty.Instance.HighContrast == true ? bannerBgHighContrastResourceName : bannerBgNormalResourceName);
+        public static string BannerBG => ResourceUtility.GetResourcePath(AppID, Tizen.TV.NUI.SystemProperty.Instance.HighContrast == true ? bannerBgHighContrastResourceName : bannerBgNormalResourceName);
 
-        public static string NotiCenterHeaderBG => ResourceUtility.GetResourcePath(AppID, Tizen.TV.FLUX.SystemProperty.Instance.HighContrast == true ? "noti_header_bg_highcontrast.9.png" : "noti_header_bg.9.png");
+        public static string NotiCenterHeaderBG => ResourceUtility.GetResourcePath(AppID, Tizen.TV.NUI.SystemProperty.Instance.HighContrast == true ? "noti_header_bg_highcontrast.9.png" : "noti_header_bg.9.png");
 
         public static string IconDefaultNotification => ResourceUtility.GetResourcePath(AppID, "notification_icon_default.svg");
         public static string IconSetting => ResourceUtility.GetCommonResourcePath("i_icon_function_settings");

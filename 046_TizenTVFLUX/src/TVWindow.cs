@@ -21,13 +21,11 @@ namespace Tizen.TV.FLUX
 
     /// <summary>
     /// The TV's window extras: key grabs, whether the window takes keys at all, its resource id and its
-    /// size in layout units. A grab is the platform's (the window keeps the keys it grabbed, whatever the
-    /// mode), and IgnoreKeyEvent/ReceiveKeyEvent keep whether it takes keys.
+    /// size in layout units. The grabs, the key switch and the resource id are the toolkit's own
+    /// (Tizen.NUI.TVWindow: the window keeps the keys it grabbed, whatever the mode).
     /// </summary>
     public static class TVWindow
     {
-        private static readonly HashSet<Window> ignoring = new HashSet<Window>();
-
         public static bool GrabKey(Window window, string keyName, TVKeyGrabModes mode) =>
             global::Tizen.NUI.TVWindow.GrabKey(window, keyName, default);
 
@@ -51,20 +49,11 @@ namespace Tizen.TV.FLUX
         }
 
         /// <summary>The window stops taking key events until ReceiveKeyEvent.</summary>
-        public static void IgnoreKeyEvent(Window window)
-        {
-            if (window != null)
-                ignoring.Add(window);
-        }
+        public static void IgnoreKeyEvent(Window window) => global::Tizen.NUI.TVWindow.IgnoreKeyEvent(window);
 
-        public static void ReceiveKeyEvent(Window window)
-        {
-            if (window != null)
-                ignoring.Remove(window);
-        }
+        public static void ReceiveKeyEvent(Window window) => global::Tizen.NUI.TVWindow.ReceiveKeyEvent(window);
 
-        /// <summary>The window's resource id: the program's one window is resource 1.</summary>
-        public static int GetResourceID(Window window) => window == null ? 0 : 1;
+        public static int GetResourceID(Window window) => global::Tizen.NUI.TVWindow.GetResourceID(window);
 
         /// <summary>The window's size in layout units.</summary>
         public static UnitSize GetWindowUnitSize(Window window)

@@ -1,13 +1,20 @@
+extern alias TVNUI;
+// The system's UI settings that this library follows are 054's.
+global using SystemProperty = TVNUI::Tizen.TV.NUI.SystemProperty;
+global using UIDirection = TVNUI::Tizen.TV.NUI.UIDirection;
+// The files that import Constant's members (using static) take those it shares with 054 from here.
+global using static TVNUI::Tizen.TV.NUI.Constants;
 using Tizen.NUI;
 
 namespace Tizen.TV.FLUX.Component
 {
     /// <summary>
     /// The toolkit's fixed values: text sizes (T*, points), gaps (G*, units), motion times (DURATION_*,
-    /// milliseconds), scales and opacities, motion curves (the two control points of each), key repeat
-    /// timing, and the names of common presets, colour chips and elements.
+    /// milliseconds), scales and opacities, motion curves (the two control points of each), and the
+    /// names of common presets, colour chips and elements. The motion times, scales, opacities, curves
+    /// and key repeat timing that 054's controls share are 054's Constants, which this class extends.
     /// </summary>
-    public static class Constant
+    public class Constant : TVNUI::Tizen.TV.NUI.Constants
     {
         // Text sizes, in points.
         public const int T16 = 16;
@@ -41,48 +48,18 @@ namespace Tizen.TV.FLUX.Component
         public const int G49 = 49;
 
         // Motion times, in milliseconds.
-        public static readonly int DURATION_20FRAME = 334;
         public static readonly int DURATION_BASIC_01 = DURATION_20FRAME;
-        public static readonly int DURATION_FOCUS_IN = 600;
-        public static readonly int DURATION_FOCUS_OUT = 850;
-        public static readonly int DURATION_DIM_IN = DURATION_20FRAME;
-        public static readonly int DURATION_SELECT_IN = 850;
-        public static readonly int DURATION_SELECT_OUT = 1100;
-        public static readonly int DURATION_PRESS = 167;
-        public static readonly int DURATION_RELEASE = 417;
-        public static readonly int DURATION_HIDE = DURATION_20FRAME;
-        public static readonly int DURATION_APPEAR_SCALE = 700;
-        public static readonly int DURATION_APPEAR_OPACITY = DURATION_20FRAME;
         public static readonly int DURATION_APPEAR_01 = DURATION_APPEAR_SCALE;
         public static readonly int DURATION_APPEAR_02 = DURATION_APPEAR_SCALE;
-        public static readonly int DURATION_DISAPPEAR = 200;
         public static readonly int DURATION_DISAPPEAR_01 = DURATION_DISAPPEAR;
         public static readonly int DURATION_DISAPPEAR_02 = DURATION_DISAPPEAR;
         public static readonly int DURATION_FADE_IN_02 = DURATION_20FRAME;
         public static readonly int DURATION_FADE_OUT_02 = DURATION_DISAPPEAR;
 
-        // Scrolling and key repeat.
-        public static readonly float SCROLL_SPEED = 1.6f;
-        public static readonly int SCROLL_MIN_REPEAT_DURATION = 50;
-        public static readonly int SCROLL_MAX_REPEAT_DURATION = 70;
-        /// <summary>The first repeat of a held key comes after this (seconds).</summary>
-        public static readonly float REPEAT_KEY_DELAY = 0.35f;
-        /// <summary>A held key repeats this often (seconds).</summary>
-        public static readonly float REPEAT_KEY_INTERVAL = SCROLL_MAX_REPEAT_DURATION * 0.001f;
-
         // Scales and opacities.
-        public static readonly float SCALE_ORIGINAL = 1.0f;
-        public static readonly float SCALE_APPEAR = 0.925f;
         public static readonly float SCALE_APPEAR_01 = SCALE_APPEAR;
         public static readonly float SCALE_DISAPPEAR_01 = SCALE_APPEAR;
-        public static readonly float SCALE_ENLARGE = 1.20f;
-        public static readonly float SCALE_FOCUS_IN = 1.08f;
         public static readonly float SCALE_SELECT = SCALE_ORIGINAL;
-        public static readonly float SCALE_PRESS = SCALE_ORIGINAL;
-        public static readonly float SCALE_RELEASE = SCALE_FOCUS_IN;
-        public static readonly float OPACITY_ORIGINAL = 1.0f;
-        public static readonly float OPACITY_HIDE = 0.0f;
-        public static readonly float OPACITY_DIM = 0.4f;
 
         // Popups' scale on the screen (and under the magnifier).
         public static readonly float NORMAL_POPUP_SCALE_VALUE_LANDSCAPE = 1.0f;
@@ -91,26 +68,8 @@ namespace Tizen.TV.FLUX.Component
         public static readonly float ENLARGE_POPUP_SCALE_VALUE_PORTRAIT = SCALE_ENLARGE;
 
         // Motion curves: the two control points of each.
-        public static readonly Vector2 CURVE_ELASTIC_V1 = new Vector2(0.21f, 2.0f);
-        public static readonly Vector2 CURVE_ELASTIC_V2 = new Vector2(0.54f, 1.0f);
-        public static readonly Vector2 CURVE_OUT_V1 = new Vector2(0.19f, 1.0f);
-        public static readonly Vector2 CURVE_OUT_V2 = new Vector2(0.22f, 1.0f);
-        public static readonly Vector2 CURVE_BASIC_V1 = new Vector2(0.3f, 0.0f);
-        public static readonly Vector2 CURVE_BASIC_V2 = new Vector2(0.15f, 1.0f);
-        public static readonly Vector2 CURVE_APPEARS_V1 = new Vector2(0.37f, 1.32f);
-        public static readonly Vector2 CURVE_APPEARS_V2 = new Vector2(0.06f, 1.01f);
-        public static readonly Vector2 CURVE_APPEAR_V1 = new Vector2(0.37f, 1.32f);
-        public static readonly Vector2 CURVE_APPEAR_V2 = new Vector2(0.06f, 1.01f);
-        public static readonly Vector2 CURVE_BREATH_IN_V1 = new Vector2(0.5f, 0.0f);
-        public static readonly Vector2 CURVE_BREATH_IN_V2 = new Vector2(0.7f, 1.0f);
-        public static readonly Vector2 CURVE_BREATH_OUT_V1 = new Vector2(0.3f, 0.0f);
-        public static readonly Vector2 CURVE_BREATH_OUT_V2 = new Vector2(0.4f, 1.0f);
-        public static readonly Vector2 CURVE_SININOUT_V1 = new Vector2(0.3f, 0.0f);
-        public static readonly Vector2 CURVE_SININOUT_V2 = new Vector2(0.3f, 1.0f);
-        public static readonly Vector2 CURVE_AIRY_V1 = new Vector2(0.3f, 0.0f);
-        public static readonly Vector2 CURVE_AIRY_V2 = new Vector2(0.7f, 1.0f);
-        public static readonly Vector2 CURVE_EASEINOUT_V1 = new Vector2(0.5f, 0.1f);
-        public static readonly Vector2 CURVE_EASEINOUT_V2 = new Vector2(0.3f, 1.0f);
+        public static readonly Vector2 CURVE_APPEAR_V1 = CURVE_APPEARS_V1;
+        public static readonly Vector2 CURVE_APPEAR_V2 = CURVE_APPEARS_V2;
 
         /// <summary>The outline width of outlined text, in pixels.</summary>
         public static readonly int OutStrokeWidth = 1;

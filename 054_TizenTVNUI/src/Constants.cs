@@ -2,7 +2,7 @@ using Tizen.NUI;
 
 namespace Tizen.TV.NUI
 {		
-	internal static class Constants
+	public class Constants
 	{
 		public const float EPSILON = 0.000001f;
 

@@ -17,6 +17,7 @@ namespace Tizen.TV.NUI
         Rtl = RTL,
         LeftToRight = LTR,
         RightToLeft = RTL,
+        Grill = RTL,
     }
 
     /// <summary>

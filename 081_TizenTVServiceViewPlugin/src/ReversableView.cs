@@ -5,8 +5,6 @@ using Tizen.TV.FLUX;
 using Tizen.TV.NUI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.UIFW;
-using SystemProperty = Tizen.TV.FLUX.SystemProperty;
-using UIDirection = Tizen.TV.FLUX.UIDirection;
 
 namespace Tizen.TV.Service.ViewPlugin
 {
