@@ -1,6 +1,7 @@
 // Stand-in for Tizen.TV.Service.Settings.Settings, the TV's settings menu as apps reach it: an app disables
 // menu items while it runs and gives them back. The disabled items are kept in
-// <TvRoot>/device/settings/disabled-items, one "<app name><TAB><item>" line each.
+// <TvRoot>/device/settings/disabled-items, one "<app name><TAB><item>" line each; the settings service is
+// ready when that file is there, and a menu item is enabled while no app has disabled it.
 using System.IO;
 using System.Linq;
 using Tizen.Applications;
@@ -20,6 +21,15 @@ namespace Tizen.TV.Service.Settings
             var added = items.Take(count).Select(item => appName + "\t" + item);
             File.WriteAllLines(FilePath, Lines().Union(added));
             return 0;
+        }
+
+        public static bool FlagServiceReady() => File.Exists(FilePath);
+
+        /// <summary>Whether no app has disabled the menu item; false when the service is not ready.</summary>
+        public static bool GetMenuEnable(string item, out bool enable)
+        {
+            enable = !Lines().Any(line => line.Split('\t').ElementAtOrDefault(1) == item);
+            return FlagServiceReady();
         }
 
         /// <summary>Gives back every item that the app disabled; 0.</summary>

@@ -1,0 +1,283 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Tizen.Applications;
+using Tizen.TV.Service.CoBA.Common;
+using Tizen.TV.Service.ContentService;
+using Xunit;
+
+namespace FrontEnd.Tests
+{
+    /// <summary>
+    /// The first screen (013) as the TV starts it, with the component packages installed (the build lays
+    /// them out): the TV is in ambient mode, where the home screen shows, the viewer agreed to the terms,
+    /// and the home layout's app row (.appLayerCache) holds the tiles a test asks for.
+    /// </summary>
+    internal sealed class HomeScreen : IDisposable
+    {
+        private const string AppId = "com.quavilor.tv.daldatra";
+        public const string Data = "/home/owner/apps_rw/" + AppId + "/data/";
+        private static readonly string PowerFile = Path.Combine(AppHost.DeviceRoot, "deviced", "power");
+        private readonly string power = File.ReadAllText(PowerFile);
+        private readonly Dictionary<FSConfigAdapter.StrKey, string> settings = new Dictionary<FSConfigAdapter.StrKey, string>();
+        public ProgramRun Run { get; private set; }
+
+        public HomeScreen(params string[] appRow)
+        {
+            File.WriteAllText(PowerFile, power.Replace("ambient_mode=0", "ambient_mode=1"));
+            Set(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, "{\"tnc\":\"true\",\"pp\":\"true\"}");
+            Directory.CreateDirectory(Data);
+            using (var cache = new FSStreamWriter(Data + ".appLayerCache"))
+                foreach (string id in appRow)
+                    cache.WriteLine(id);
+        }
+
+        /// <summary>A setting of the TV, put back when the test ends.</summary>
+        public void Set(FSConfigAdapter.StrKey key, string value)
+        {
+            FSConfigAdapter.GetInstance().GetConfigStr(key, out string old);
+            settings.TryAdd(key, old ?? "");
+            FSConfigAdapter.GetInstance().SetConfigStr(key, value);
+        }
+
+        /// <summary>Starts the first screen and lets it build the home screen.</summary>
+        public ProgramRun Start()
+        {
+            Run = new ProgramRun(AppId, "Tizen.Tv.App.FirstScreen.dll");
+            Run.Send("wait 8000");
+            return Run;
+        }
+
+        /// <summary>Back, the platform's pause, then an app control that asks for the tile: the screen
+        /// shows again with the focus on it.</summary>
+        public void Focus(string componentId)
+        {
+            File.WriteAllText(PowerFile, power.Replace("ambient_mode=0", "ambient_mode=1"));
+            Run.Send("key XF86Back");
+            Run.Send("pause");
+            Run.Send("appcontrol http://tizen.org/appcontrol/operation/default __COBA_REQUEST_FOCUS_ON__=" + componentId);
+            Run.Send("wait 3000");
+        }
+
+        /// <summary>Return on the focused tile, once the TV has left ambient mode (where no app launches).</summary>
+        public void Select()
+        {
+            Dump();
+            File.WriteAllText(PowerFile, power);
+            Run.Send("key Return");
+        }
+
+        /// <summary>The tile's menu (Up opens it on its last item; the keys move to another item): its texts.</summary>
+        public List<string> OpenMenu(string componentId, params string[] keys)
+        {
+            Focus(componentId);
+            Run.Send("key Up");
+            Run.Send("wait 1500");
+            foreach (string key in keys)
+                Run.Send("key " + key);
+            return Texts(Dump());
+        }
+
+        /// <summary>Return on the menu's item, and the box that then asks is confirmed (its first button).</summary>
+        public void ConfirmMenuItem()
+        {
+            Run.Send("key Return");
+            Run.Send("wait 1500");
+            Run.Send("key Left");
+            Run.Send("key Return");
+            Run.Send("wait 3000");
+            Dump();
+        }
+
+        /// <summary>The lines of one "dump".</summary>
+        public List<string> Dump()
+        {
+            Run.Send("dump");
+            var lines = new List<string> { Run.Expect("Window ") };
+            while (Run.TryReadLine(out var line, 2000))
+                lines.Add(line);
+            return lines;
+        }
+
+        /// <summary>The id of the component that the presentation added under the parent, whose id matches.</summary>
+        public string Added(string pattern)
+        {
+            var regex = new Regex("ImplNUI.AddItem entity=(" + pattern + ") to parent=");
+            for (int i = 0; i < 10; i++)
+            {
+                Dump();
+                Match added = Run.Log.Select(l => regex.Match(l)).FirstOrDefault(m => m.Success);
+                if (added != null)
+                    return added.Groups[1].Value;
+                Run.Send("wait 2000");
+            }
+            throw new Xunit.Sdk.XunitException("nothing matching " + pattern + " was added");
+        }
+
+        /// <summary>The texts the dump shows, in its order.</summary>
+        public static List<string> Texts(List<string> dump) =>
+            dump.Where(l => l.Contains(" text=\"")).Select(l => l.Substring(l.IndexOf(" text=\"") + 7).TrimEnd('"')).ToList();
+
+        public void Dispose()
+        {
+            Run?.Dispose();
+            File.WriteAllText(PowerFile, power);
+            foreach (var setting in settings)
+                FSConfigAdapter.GetInstance().SetConfigStr(setting.Key, setting.Value);
+        }
+    }
+
+    /// <summary>The live TV tile (010 with its resources 034) on the running first screen.</summary>
+    public class LiveTVComponentTests
+    {
+        [Fact]
+        public void TileShowsTitleIconAndTheAntennaOfTheTVService()
+        {
+            using (var home = new HomeScreen("s/livetv@RF"))
+            {
+                home.Start();
+                var dump = home.Dump();
+                int tile = dump.FindIndex(l => l.TrimStart().StartsWith("IconTitleLauncherView 'ItemView0-0'"));
+                Assert.True(tile >= 0, "the live TV tile is not in the app row");
+                var view = dump.Skip(tile).Take(16).ToList();
+                Assert.Equal(new[] { "Live TV", "Air" }, HomeScreen.Texts(view));
+                Assert.Contains(view, l => l.EndsWith("/com.quavilor.tv.coba.livetv/res/images/EDEN_HOME/eden_i_icon_livetv.svg"));
+            }
+        }
+
+        [Fact]
+        public void SelectingTheTileLaunchesTheTVViewerOnTheTVInput()
+        {
+            using (var home = new HomeScreen("s/livetv@RF"))
+            {
+                home.Start();
+                home.Focus("s/livetv@RF");
+                home.Select();
+                string launch = home.Run.Expect("launch request: ");
+                Assert.Contains("app=org.tizen.tv-viewer change_source=0 sourceName=TV", launch);
+            }
+        }
+
+        [Fact]
+        public void FunctionCardsLaunchTheirAppOrSendTheSetTopBoxKey()
+        {
+            using (var home = new HomeScreen("s/livetv@RF", "s/livetv@HDMI1/0"))
+            using (var box = new HttpListener())
+            {
+                // The cable box on HDMI 1 is the operator's (Dish), which takes its keys over IP: the
+                // local service that the code names (localhost:4000).
+                home.Set(FSConfigAdapter.StrKey.MsoConfig, "{\"config\":{\"str_additional_info_with_json_format\":\"{\\\"strLineUpID\\\":\\\"DISH1\\\",\\\"strTvSource\\\":\\\"HDMI1\\\"}\"}}");
+                home.Set(FSConfigAdapter.StrKey.SelectedMvpd, "livetv_dish");
+                home.Set(FSConfigAdapter.StrKey.IpControl, "IP");
+                box.Prefixes.Add("http://localhost:4000/api/v1/");
+                box.Start();
+                Task<HttpListenerContext> request = box.GetContextAsync();
+                home.Start();
+
+                home.Focus("s/livetv.func.tv_app@RF.SchedManager");
+                home.Select();
+                Assert.Contains("app=org.tizen.schedule-manager", home.Run.Expect("launch request: "));
+
+                home.Focus("s/livetv.func.http@HDMI1/0.EPG");
+                home.Select();
+                Assert.True(request.Wait(20000), "the box's service got no key");
+                Assert.Equal("/api/v1/dish/remotekeycommand/Guide", request.Result.Request.Url.AbsolutePath);
+                request.Result.Response.Close();
+            }
+        }
+
+        [Fact]
+        public void SuggestedChannelsComeFromTheContextAwareListTuneAndCanBeRemoved()
+        {
+            string learnt = Path.Combine(AppHost.DeviceRoot, "contextaware");
+            var kept = Directory.GetFiles(learnt).ToDictionary(f => f, File.ReadAllText);
+            try
+            {
+                using (var home = new HomeScreen("s/livetv@RF"))
+                {
+                    home.Start();
+                    // The channels the TV learnt (Nine Sports, 1002, first) make the suggested row.
+                    string channel = home.Added(@"s/livetv\.default_ch@RF\.\w+\.[0-9-]+\.1002");
+                    home.Focus(channel);
+                    Assert.Contains("Recent Channels", HomeScreen.Texts(home.Dump()));
+                    home.Select();
+                    Assert.Contains("app=org.tizen.tv-viewer change_source=0", home.Run.Expect("change_source_with_svcid=1002"));
+
+                    // Its menu's Remove, confirmed (the box's first button): the TV forgets the channel
+                    // and the row loses its tile.
+                    Assert.Contains("Remove from List", home.OpenMenu(channel));
+                    home.ConfirmMenuItem();
+                    Assert.True(home.Run.Logged("ImplNUI.RemoveItem ID=" + channel));
+                    Assert.DoesNotContain("1002", Directory.GetFiles(learnt).SelectMany(File.ReadAllLines));
+                }
+            }
+            finally
+            {
+                foreach (var file in kept)
+                    File.WriteAllText(file.Key, file.Value);
+            }
+        }
+
+        [Fact]
+        public void PreviewChannelsComeFromThePreviewDataAndTune()
+        {
+            // The antenna's "On now" previews, as the TV's broadcast service publishes them in the
+            // content DB: one channel now on air (Eleven Kids, 1003).
+            string onNow = "{\"app_pkg_name\":\"livetv_antenna\",\"enabled\":1,\"sections\":[{\"_id\":71,\"title\":\"On now\",\"position\":0," +
+                "\"tiles\":[{\"_id\":7101,\"title\":\"Cartoon Hour\",\"subtitle\":\"11-2 Eleven Kids\",\"action_type\":\"TUNER_REQUEST\"," +
+                "\"action_play_url\":\"{\\\"serviceId\\\":\\\"1003\\\"}\"}]}]}";
+            Assert.True(ContentDBAPI.SetPreviewMetadata(onNow, "livetv_antenna"));
+            try
+            {
+                using (var home = new HomeScreen("s/livetv@RF"))
+                {
+                    // The TV's channels come from its own antenna: the previews are its "On now".
+                    home.Set(FSConfigAdapter.StrKey.MsoConfig, "{\"config\":{\"str_additional_info_with_json_format\":\"{\\\"strLineUpID\\\":\\\"AIR1\\\",\\\"strTvSource\\\":\\\"TV\\\"}\"}}");
+                    home.Set(FSConfigAdapter.StrKey.SelectedMvpd, "livetv_antenna");
+                    home.Set(FSConfigAdapter.StrKey.IpControl, "RF");
+                    home.Start();
+                    string channel = home.Added(@"s/livetv\.preview_ch\.livetv@[^ ]*tile@7101[^ ]*");
+                    home.Focus(channel);
+                    Assert.Contains("On now", HomeScreen.Texts(home.Dump()));
+                    home.Select();
+                    Assert.Contains("app=org.tizen.tv-viewer change_source=0", home.Run.Expect("change_source_with_svcid=1003"));
+                }
+            }
+            finally
+            {
+                File.Delete(Path.Combine(AppHost.DeviceRoot, "contentdb", "livetv_antenna.json"));
+            }
+        }
+
+        [Fact]
+        public void AnOperatorChangeRebuildsTheLayersOnceAfterTheDebounce()
+        {
+            using (var home = new HomeScreen("s/livetv@RF"))
+            {
+                home.Set(FSConfigAdapter.StrKey.MsoConfig, "{\"config\":{\"str_additional_info_with_json_format\":\"{\\\"strLineUpID\\\":\\\"AIR1\\\",\\\"strTvSource\\\":\\\"TV\\\"}\"}}");
+                home.Set(FSConfigAdapter.StrKey.IpControl, "RF");
+                home.Set(FSConfigAdapter.StrKey.SelectedMvpd, "");
+                home.Start();
+                Assert.Equal("s/livetv.ch_layer.context_aware@RF", home.Added(@"s/livetv\.ch_layer\.[a-z_]+@RF"));
+
+                // Once the start's own rebuilds (the TV's service list) are over, the operator is
+                // chosen twice within the debounce: one rebuild, which binds the channels to the
+                // antenna's previews in place of the learnt channels.
+                Func<int> rebuilds = () => home.Run.Log.Count(l => l.Contains("CheckTime BEGIN: Reload child layers:s/livetv@RF"));
+                home.Run.Send("wait 6000");
+                home.Dump();
+                int before = rebuilds();
+                home.Set(FSConfigAdapter.StrKey.SelectedMvpd, "livetv_cable");
+                home.Set(FSConfigAdapter.StrKey.SelectedMvpd, "livetv_antenna");
+                home.Run.Send("wait 2000");
+                home.Dump();
+                Assert.Equal(before + 1, rebuilds());
+                Assert.True(home.Run.Logged("ImplNUI.RemoveItem ID=s/livetv.ch_layer.context_aware@RF"));
+            }
+        }
+    }
+}
