@@ -201,6 +201,9 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 case "XF86Display":
                     bpiEvent = BPIEvent.ACTION_KEY_ASIST_VOICE;
                     break;
+                case "XF86Source":
+                    bpiEvent = BPIEvent.SOURCE_BUTTON_PRESSED;
+                    break;
                 // Keys without a mapping are dropped here, so ACTION_KEY_NONE is never sent to
                 // listeners.
                 default:

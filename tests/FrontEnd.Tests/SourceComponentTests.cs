@@ -112,6 +112,19 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void SourceKeyStepsTheFocusThroughTheSources()
+        {
+            using (var run = Start())
+            {
+                // From the Sources tile, the first press focuses the first source (TV, none is
+                // current) and the next one steps on to HDMI 1, the second tile of the Sources row.
+                Keys(run, "XF86Source", "XF86Source");
+                Assert.Contains(Dump(run), l => l.Contains(" 'ItemView0-1' ") && l.EndsWith(" focused"));
+                Assert.True(CoBAHost.WaitFor(() => run.Logged("SetFocus to s/source.layer.hdmi@HDMI1"), 30000));
+            }
+        }
+
+        [Fact]
         public void MenusAddToHomeAndEditTheSource()
         {
             using (var run = Start())
