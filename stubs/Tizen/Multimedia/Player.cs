@@ -119,6 +119,13 @@ namespace Tizen.Multimedia
         }
     }
 
+    /// <summary>How far a streamed source is buffered, in percent.</summary>
+    public class BufferingProgressChangedEventArgs : EventArgs
+    {
+        public BufferingProgressChangedEventArgs(int percent) { Percent = percent; }
+        public int Percent { get; }
+    }
+
     public class Player : IDisposable
     {
         private readonly object stateLock = new object();
@@ -136,6 +143,8 @@ namespace Tizen.Multimedia
         /// <summary>Whether the playing starts again at the end.</summary>
         public bool IsLooping { get; set; }
         public bool Muted { get; set; }
+        /// <summary>Raised while a streamed source buffers (nothing is fetched here, so none is raised).</summary>
+        public event EventHandler<BufferingProgressChangedEventArgs> BufferingProgressChanged;
 
         private float volume = 1;
 
