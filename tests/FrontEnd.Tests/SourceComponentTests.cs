@@ -113,15 +113,19 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
-        public void SourceKeyStepsTheFocusThroughTheSources()
+        public void SourceKeyStepsThroughTheSourcesAndSwitchesAfterTheTimer()
         {
             using (var run = Start())
             {
                 // From the Sources tile, the first press focuses the first source (TV, none is
-                // current) and the next one steps on to HDMI 1, the second tile of the Sources row.
+                // current), the next steps on to HDMI 1, which is switched to once the focus has
+                // rested there for the timer's two seconds.
                 Keys(run, "XF86Source", "XF86Source");
-                Assert.Contains(Dump(run), l => l.Contains(" 'ItemView0-1' ") && l.EndsWith(" focused"));
-                Assert.True(CoBAHost.WaitFor(() => run.Logged("SetFocus to s/source.layer.hdmi@HDMI1"), 30000));
+                Assert.Contains("app=org.tizen.tv-viewer change_source=13 ", run.Expect("launch request:"));
+                var dump = Dump(run);
+                int focused = dump.FindIndex(l => l.TrimStart().StartsWith("AcceleratorTileWrapper ") && l.EndsWith(" focused"));
+                Assert.True(focused >= 0, "no source tile is focused");
+                Assert.Contains(dump.Skip(focused + 1).TakeWhile(l => !l.TrimStart().StartsWith("AcceleratorTileWrapper ")), l => l.EndsWith("text=\"HDMI 1\""));
             }
         }
 
