@@ -23,6 +23,7 @@ namespace FrontEnd.Tests
         private static readonly string MbrSent = Path.Combine(AppHost.DeviceRoot, "mbr", "sent.log");
         private static readonly string DetectionState = Path.Combine(AppHost.DeviceRoot, "vconf", "db", "source-service", "detection_state_HDMI1");
         private static readonly string ProviderSetting = Path.Combine(AppHost.DeviceRoot, "vconf", "db", "mw", "autoadaptive_care_info");
+        private static readonly string Power = Path.Combine(AppHost.DeviceRoot, "deviced", "power");
 
         private readonly Dictionary<string, string> saved = new Dictionary<string, string>();
         // The first screen's data folder is the machine's: held for the test's length.
@@ -32,8 +33,9 @@ namespace FrontEnd.Tests
         {
             // The TV's inputs as the device has them (given back after the test), and a home screen
             // without its caches (the app row, the sources and the remote's activities, two copies each).
-            foreach (string file in new[] { Sources, Activities, Model, DetectionState, ProviderSetting })
+            foreach (string file in new[] { Sources, Activities, Model, DetectionState, ProviderSetting, Power })
                 saved[file] = File.Exists(file) ? File.ReadAllText(file) : null;
+            Directory.CreateDirectory(Data);
             foreach (string cache in new[] { ".appLayerCache.1", ".appLayerCache.2", ".sourceCache", ".sourceSortedItemListCache", ".mbrCache.1", ".mbrCache.2" })
                 File.Delete(Data + cache);
         }
@@ -50,10 +52,18 @@ namespace FrontEnd.Tests
             data.Dispose();
         }
 
-        private static ProgramRun Start()
+        /// <summary>
+        /// Starts the first screen, which shows over the ambient mode, with the focus on the Sources
+        /// tile; then the TV leaves the ambient mode (where no source is switched to).
+        /// </summary>
+        private ProgramRun Start()
         {
+            File.WriteAllText(Power, saved[Power].Replace("ambient_mode=0", "ambient_mode=1"));
             var run = new ProgramRun(AppId, "Tizen.Tv.App.FirstScreen.dll");
             run.Send("wait 8000");
+            FirstScreenTests.FocusTile(run, "s/source");
+            Dump(run);
+            File.WriteAllText(Power, saved[Power]);
             return run;
         }
 
