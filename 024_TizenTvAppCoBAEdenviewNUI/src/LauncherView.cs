@@ -892,17 +892,8 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             UpdateLayout();
         }
 
-        /// <summary>
-        /// A refresh makes new view models: the focused composite's sub-tile is taken again from its
-        /// view, so GetFocusedTile still finds the focused tile.
-        /// </summary>
         private void RestoreFocusedState()
         {
-            launcher.GetFocusedItemIndex(out var groupIndex, out var itemIndex);
-            if (launcher.GetLoadedItemView(groupIndex, itemIndex) is FluxCompositeView compositeView && compositeView.FocusedSubItem >= 0)
-            {
-                SetFocusedCompositeTile(groupIndex, itemIndex, compositeView.FocusedSubItem);
-            }
         }
 
         /// <summary>
