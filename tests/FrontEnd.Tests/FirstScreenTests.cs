@@ -313,13 +313,15 @@ namespace FrontEnd.Tests
                 // The focus stays on the moved tile (its view keeps its name), now the second.
                 var dump = Dump(run);
                 Assert.Equal("ItemView0-0", Focused(dump));
-                Assert.True(run.Logged("FSModelBase.MoveItem done  from:0 to:1"));
-                // The home layout is saved in the new order. (The file is the TV's, under /home/owner,
-                // which first screens run from other checkouts write too: the save is read from the log.)
+                // The home layout is saved in the new order (the live TV tile stands in the app row too).
+                // (The file is the TV's, under /home/owner, which first screens run from other checkouts
+                // write too: the save is read from the log.)
                 var log = run.Log.ToList();
                 var saved = log.Skip(log.FindLastIndex(l => l.Contains("UpdateAppList --- BEGIN"))).TakeWhile(l => !l.Contains("UpdateAppList --- END"))
-                    .Where(l => l.Contains("APP       : ")).Select(l => l.Substring(l.IndexOf("APP       : ") + 12).Trim());
-                Assert.Equal(new[] { "d/webapp@" + storeIds[1], "d/webapp@" + storeIds[0] }, saved);
+                    .Where(l => l.Contains("APP       : ")).Select(l => l.Substring(l.IndexOf("APP       : ") + 12).Trim()).ToList();
+                Assert.Equal(new[] { "d/webapp@" + storeIds[1], "d/webapp@" + storeIds[0] }, saved.Where(a => a.StartsWith("d/webapp@")));
+                int moved = saved.IndexOf("d/webapp@" + storeIds[0]);
+                Assert.True(run.Logged("FSModelBase.MoveItem done  from:" + (moved - 1) + " to:" + moved));
             }
         }
 
