@@ -33,8 +33,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             
         }
 
-        // A tile whose data names no type (a category and its rows, 007) gets the bridge's default type.
-        protected sealed override string GetItemType(TileViewModel data) => data.Type ?? base.GetItemType(data);
+        protected sealed override string GetItemType(TileViewModel data) => data.Type;
 
         internal override void DisposeItem(TileView view) => view.DisposeItem();
     }
