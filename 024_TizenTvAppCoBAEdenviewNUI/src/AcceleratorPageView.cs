@@ -1356,8 +1356,8 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         internal void SpecialTileViewSelectHandler(bool isAfterSelect)
         {
             FSLogger.Debug($"Handle select event of SettingIconView, isAfterSelect = {isAfterSelect}");
-            // After a select only the reminder is re-enabled. Before it, the reminder is turned
-            // off and the click goes to the model for the focused tile.
+            // The reminder is off while the tile's view plug-in selects its component (the
+            // select itself goes through the plug-in, not the model, so it runs once).
             if (isAfterSelect)
             {
                 pagelist.RemindEnabled = true;
@@ -1365,8 +1365,6 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             else
             {
                 pagelist.RemindEnabled = false;
-                pagelist.GetFocusedItemIndex(out int groupIndex, out int itemIndex);
-                vm.OnItemClick(groupIndex, itemIndex);
             }
         }
 

@@ -78,8 +78,9 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         }
         
         /// <summary>
-        /// For SettingPreview tiles, a dimmed tile is still passed to the base handler but reports
-        /// false. All other tile types always report true.
+        /// A SettingPreview tile's view plug-in selects its component itself (a dimmed tile's too,
+        /// which shows why it is disabled), so it reports false: the page does not select it again.
+        /// All other tile types report true.
         /// </summary>
         public override bool OnSelected(TileViewModel tile)
         {
@@ -104,7 +105,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                         TtsWrapper.GetInstance().Play(tile.Tile.CurrentElement.Subtitle,
                             TtsWrapper.ContentPosition.Total);
                     }
-                    return true;
+                    return false;
                 }
                 else
                 {

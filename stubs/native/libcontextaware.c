@@ -177,6 +177,23 @@ int CS_FiniService(void)
     return 1;
 }
 
+/* What the viewer did on the first screen, which the service learns from: the selected component
+   and its UI data, kept as the last action in <TvRoot>/device/contextaware/firstscreen_action
+   ("<component id>\t<UI JSON>"). */
+void CS_SetFirstscreenAction(const char *component_id, const char *json_data)
+{
+    char path[4096];
+    tv_path(path, sizeof path, "device/contextaware/firstscreen_action");
+    tv_mkdirs(path);
+    pthread_mutex_lock(&lock);
+    FILE *f = fopen(path, "w");
+    if (f) {
+        fprintf(f, "%s\t%s\n", component_id ? component_id : "", json_data ? json_data : "");
+        fclose(f);
+    }
+    pthread_mutex_unlock(&lock);
+}
+
 int CS_SetSourceAndModel(int src, int model_type)
 {
     if (src < 0 || src >= SRC_COUNT)

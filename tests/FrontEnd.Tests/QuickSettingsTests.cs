@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Tizen.Applications;
 using Tizen.TV.Service.Settings;
+using Tizen.TV.System;
 using Xunit;
 
 namespace FrontEnd.Tests
@@ -13,30 +14,44 @@ namespace FrontEnd.Tests
     /// <summary>
     /// The quick settings panel (008/030, the package com.quavilor.tv.coba.setting), run in the first
     /// screen (013) as the TV starts it, in ambient mode. The tiles' settings are the device's (the
-    /// stand-ins' files); each test puts back what it and the run changed.
+    /// stand-ins' files); each test puts back what it and the run changed. It runs the first screen, so
+    /// it runs with its tests and holds its data; of the model's settings, which other apps' tests
+    /// change too, it puts back only the keys it set.
     /// </summary>
+    [Collection(FirstScreenTests.Collection)]
     public class QuickSettingsTests : IDisposable
     {
         private const string AppId = "com.quavilor.tv.daldatra";
         private const string TestApp = "org.tizen.frontend.tests";
+        private const string Model = "system-info/model.conf";
+        private const string SleepTime = "db/menu/system/time/sleeptimer/time_t";
 
-        /// <summary>The device's files that the tests set or the runs change.</summary>
-        private static readonly string[] Kept =
+        /// <summary>The TV services' files that the tests set or the runs change, put back whole.</summary>
+        private static readonly string[] Kept = { "deviced/power", "avoc/settings", "audio/settings", "soundbar/settings", "hdmicec/state", "tv/state" };
+
+        /// <summary>The config keys (numbers) that the tests set or the runs change.</summary>
+        private static readonly string[] Keys =
         {
-            "deviced/power", "system-info/model.conf", "avoc/settings", "audio/settings", "soundbar/settings",
-            "hdmicec/state", "tv/state", "settings/disabled-items",
-            "vconf/memory/menu/system/time/sleeptimer/savetime", "vconf/db/menu/system/time/sleeptimer/time_t",
-            "vconf/db/menu/caption/caption", "vconf/db/menu/picture/pip/onoff", "vconf/db/menu/subtitle/subtitle",
-            "vconf/db/menu/subtitle/subtitlelanguage", "vconf/db/menu/subtitle/subtitlemode",
-            "vconf/db/menu/support/use_mode",
+            "memory/menu/system/time/sleeptimer/savetime", "db/menu/caption/caption", "db/menu/picture/pip/onoff",
+            "db/menu/subtitle/subtitle", "db/menu/subtitle/subtitlelanguage", "db/menu/subtitle/subtitlemode", "db/menu/support/use_mode",
         };
 
+        private readonly IDisposable data = FirstScreenTests.HoldData();
         private readonly Dictionary<string, string> kept = new Dictionary<string, string>();
+        private readonly Dictionary<string, int> keys = new Dictionary<string, int>();
+        private readonly string sleepTime = Vconf.GetString(SleepTime) ?? "0";
+        /// <summary>The model's keys that a test set, with the lines they had (null: none); other tests change its other keys.</summary>
+        private readonly Dictionary<string, string> model = new Dictionary<string, string>();
 
         public QuickSettingsTests()
         {
             foreach (string file in Kept)
                 kept[file] = File.Exists(Device(file)) ? File.ReadAllText(Device(file)) : null;
+            foreach (string key in Keys)
+            {
+                Vconf.GetInt(key, out int value);
+                keys[key] = value;
+            }
             Edit("deviced/power", "ambient_mode", "1");
             Edit("avoc/settings", "picture_mode", "65537");
             Edit("avoc/settings", "sound_mode", "1");
@@ -49,35 +64,60 @@ namespace FrontEnd.Tests
 
         public void Dispose()
         {
-            Settings.RemoveDisabledItemsByAppname(TestApp);
-            foreach (var file in kept)
+            try
             {
-                if (file.Value == null)
-                    File.Delete(Device(file.Key));
-                else
-                    File.WriteAllText(Device(file.Key), file.Value);
+                Settings.RemoveDisabledItemsByAppname(TestApp);
+                foreach (var file in kept)
+                {
+                    if (file.Value == null)
+                        File.Delete(Device(file.Key));
+                    else
+                        File.WriteAllText(Device(file.Key), file.Value);
+                }
+                foreach (var key in keys)
+                    Vconf.SetInt(key.Key, key.Value);
+                Vconf.SetString(SleepTime, sleepTime);
+                foreach (var line in model)
+                    Edit(Model, line.Key, line.Value?.Substring(line.Key.Length + 1));
+            }
+            finally
+            {
+                data.Dispose();
             }
         }
 
         private static string Device(string file) => Path.Combine(AppHost.DeviceRoot, file);
 
-        /// <summary>Sets "name=value" in a device file of such lines.</summary>
+        /// <summary>Sets "name=value" in a device file of such lines (a null value removes it).</summary>
         private static void Edit(string file, string name, string value)
         {
-            var lines = File.ReadAllLines(Device(file)).Where(l => !l.StartsWith(name + "=")).ToList();
-            lines.Add(name + "=" + value);
+            var lines = File.Exists(Device(file)) ? File.ReadAllLines(Device(file)).Where(l => !l.StartsWith(name + "=")).ToList() : new List<string>();
+            if (value != null)
+                lines.Add(name + "=" + value);
             File.WriteAllLines(Device(file), lines);
+        }
+
+        /// <summary>Sets a key of the system info's model, kept to be put back.</summary>
+        private void SetModel(string name, string value)
+        {
+            if (!model.ContainsKey(name))
+                model[name] = File.ReadAllLines(Device(Model)).LastOrDefault(l => l.StartsWith(name + "="));
+            Edit(Model, name, value);
         }
 
         private static string Setting(string file, string name) =>
             File.ReadAllLines(Device(file)).Last(l => l.StartsWith(name + "=")).Substring(name.Length + 1);
 
-        private static string Vconf(string key) => File.ReadAllText(Device("vconf/" + key));
+        private static int Key(string key)
+        {
+            Vconf.GetInt(key, out int value);
+            return value;
+        }
 
         /// <summary>The first screen, on a TV whose system info selects the quick settings list of the region.</summary>
-        private static ProgramRun Start(int region)
+        private ProgramRun Start(int region)
         {
-            Edit("system-info/model.conf", "com.quavilor/featureconf/eden_quick_setting", region.ToString());
+            SetModel("com.quavilor/featureconf/eden_quick_setting", region.ToString());
             var run = new ProgramRun(AppId, "Tizen.Tv.App.FirstScreen.dll");
             run.Send("wait 4000");
             return run;
@@ -150,7 +190,7 @@ namespace FrontEnd.Tests
         {
             // An app has disabled the picture mode menu; the TV has one display.
             Settings.DisableItemsByList(new[] { "picture-mode" }, 1, TestApp);
-            Edit("system-info/model.conf", "NUMBEROFDISPLAY_COUNT_KEY", "1");
+            SetModel("NUMBEROFDISPLAY_COUNT_KEY", "1");
             using (var run = Start(3))
             {
                 var tiles = PanelTiles(Focus(run, "s/setting"));
@@ -177,7 +217,7 @@ namespace FrontEnd.Tests
         [Fact]
         public void PictureTilesCycleThroughAvocAndTheTvServiceWithTheEnergyConfirmation()
         {
-            Edit("system-info/model.conf", "com.quavilor/featureconf/setting.eu_energy_regulation", "true");
+            SetModel("com.quavilor/featureconf/setting.eu_energy_regulation", "true");
             using (var run = Start(1))
             {
                 // Standard goes to Natural, which asks first (energy regulation); OK sets it.
@@ -251,13 +291,13 @@ namespace FrontEnd.Tests
         public void AudioLanguageSubtitleAndCaptionTilesSwitchTheirSettings()
         {
             // An ISDB region (Brazil) has both subtitles and captions; the TV shows service 1001.
-            Edit("system-info/model.conf", "REGION_INFO_REGION_KIND_KEY", "4");
+            SetModel("REGION_INFO_REGION_KIND_KEY", "4");
             Edit("tv/state", "service", "1001");
             Edit("tv/state", "audio.1001", "0");
-            File.WriteAllText(Device("vconf/db/menu/subtitle/subtitle"), "i:0");
-            File.WriteAllText(Device("vconf/db/menu/subtitle/subtitlelanguage"), "i:0");
-            File.WriteAllText(Device("vconf/db/menu/subtitle/subtitlemode"), "i:0");
-            File.WriteAllText(Device("vconf/db/menu/caption/caption"), "i:0");
+            Vconf.SetInt("db/menu/subtitle/subtitle", 0);
+            Vconf.SetInt("db/menu/subtitle/subtitlelanguage", 0);
+            Vconf.SetInt("db/menu/subtitle/subtitlemode", 0);
+            Vconf.SetInt("db/menu/caption/caption", 0);
             using (var run = Start(3))
             {
                 // The current service's audio tracks come from the TV service: English, then French.
@@ -271,21 +311,21 @@ namespace FrontEnd.Tests
                 Focus(run, "s/setting.layer.subtitle");
                 Assert.Equal("Off", (string)Tile(run, "Subtitle")["subtitle"]);
                 Press(run, "Return");
-                Assert.Equal("i:1", Vconf("db/menu/subtitle/subtitle"));
-                Assert.Equal("i:0", Vconf("db/menu/subtitle/subtitlelanguage"));
-                Assert.Equal("i:0", Vconf("db/menu/subtitle/subtitlemode"));
+                Assert.Equal(1, Key("db/menu/subtitle/subtitle"));
+                Assert.Equal(0, Key("db/menu/subtitle/subtitlelanguage"));
+                Assert.Equal(0, Key("db/menu/subtitle/subtitlemode"));
                 Assert.Equal("English", (string)Tile(run, "Subtitle")["subtitle"]);
                 Press(run, "Return");
-                Assert.Equal("i:1", Vconf("db/menu/subtitle/subtitlelanguage"));
-                Assert.Equal("i:1", Vconf("db/menu/subtitle/subtitlemode"));
+                Assert.Equal(1, Key("db/menu/subtitle/subtitlelanguage"));
+                Assert.Equal(1, Key("db/menu/subtitle/subtitlemode"));
                 Assert.Equal("Portuguese(Hearing Impaired)", (string)Tile(run, "Subtitle")["subtitle"]);
                 Press(run, "Return");
-                Assert.Equal("i:0", Vconf("db/menu/subtitle/subtitle"));
-                Assert.Equal("i:1", Vconf("db/menu/subtitle/subtitlelanguage"));
+                Assert.Equal(0, Key("db/menu/subtitle/subtitle"));
+                Assert.Equal(1, Key("db/menu/subtitle/subtitlelanguage"));
 
                 Focus(run, "s/setting.layer.caption");
                 Press(run, "Return");
-                Assert.Equal("i:1", Vconf("db/menu/caption/caption"));
+                Assert.Equal(1, Key("db/menu/caption/caption"));
                 Assert.Equal("On", (string)Tile(run, "Caption")["subtitle"]);
             }
         }
@@ -293,10 +333,10 @@ namespace FrontEnd.Tests
         [Fact]
         public void SleepTimerStepsThroughItsTimesAndPipShowsWithTwoDisplays()
         {
-            File.WriteAllText(Device("vconf/memory/menu/system/time/sleeptimer/savetime"), "i:0");
-            File.WriteAllText(Device("vconf/db/menu/system/time/sleeptimer/time_t"), "s:0");
-            File.WriteAllText(Device("vconf/db/menu/picture/pip/onoff"), "i:0");
-            Edit("system-info/model.conf", "NUMBEROFDISPLAY_COUNT_KEY", "2");
+            Vconf.SetInt("memory/menu/system/time/sleeptimer/savetime", 0);
+            Vconf.SetString(SleepTime, "0");
+            Vconf.SetInt("db/menu/picture/pip/onoff", 0);
+            SetModel("NUMBEROFDISPLAY_COUNT_KEY", "2");
             using (var run = Start(3))
             {
                 // Off, 30, 60, 120, 180 minutes and back to off; each step sets the saved time and
@@ -305,15 +345,15 @@ namespace FrontEnd.Tests
                 foreach (var (saved, minutes) in new[] { (1, 30), (2, 60), (3, 120), (4, 180), (0, 0) })
                 {
                     Press(run, "Return");
-                    Assert.Equal("i:" + saved, Vconf("memory/menu/system/time/sleeptimer/savetime"));
-                    Assert.Equal("s:" + minutes, Vconf("db/menu/system/time/sleeptimer/time_t"));
+                    Assert.Equal(saved, Key("memory/menu/system/time/sleeptimer/savetime"));
+                    Assert.Equal(minutes.ToString(), Vconf.GetString(SleepTime));
                 }
 
                 // Two displays: the PIP tile is in the list, and it turns PIP on.
                 Assert.Contains("pip", PanelComponents(run));
                 Focus(run, "s/setting.layer.pip");
                 Press(run, "Return");
-                Assert.Equal("i:1", Vconf("db/menu/picture/pip/onoff"));
+                Assert.Equal(1, Key("db/menu/picture/pip/onoff"));
             }
         }
 
@@ -337,8 +377,8 @@ namespace FrontEnd.Tests
         public void ProjectorStoreDemoMoreAndThePanelLaunchTheirApps()
         {
             // A projector in retail mode.
-            Edit("system-info/model.conf", "com.quavilor/featureconf/projector_feature_support", "true");
-            File.WriteAllText(Device("vconf/db/menu/support/use_mode"), "i:1");
+            SetModel("com.quavilor/featureconf/projector_feature_support", "true");
+            Vconf.SetInt("db/menu/support/use_mode", 1);
             using (var run = Start(0))
             {
                 foreach (var (tile, launch) in new[]
@@ -357,7 +397,7 @@ namespace FrontEnd.Tests
             }
         }
 
-        [Fact(Skip = "Waits for the first screen's job 9 (the voice assistant's app control loads the voice library), not yet on main")]
+        [Fact]
         public void VoiceOpensAndClosesThePanelAndRegistersTheTilesCommands()
         {
             using (var run = Start(0))
@@ -370,6 +410,8 @@ namespace FrontEnd.Tests
                 run.Send("bixby tvLauncher.Close actionId=tvLauncher.Close item=QuickSettings action=close");
                 run.Send("wait 1500");
                 Assert.Equal("Window lowered", Dump(run)[0]);
+                // The platform pauses the app whose window went down; it resumes once the window shows.
+                run.Send("pause");
 
                 run.Send("bixby tvLauncher.Open actionId=tvLauncher.Open item=QuickSettings action=open");
                 run.Send("wait 3000");
