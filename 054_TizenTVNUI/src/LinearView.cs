@@ -580,7 +580,8 @@ namespace Tizen.TV.NUI
             for (int k = 0; k < items.Count; k++)
             {
                 Rect r = items[k].rect;
-                if (r.X + r.W > area.X && r.X < area.X + area.W)
+                // An item of no width (a list whose bridge sizes its items 0) meets the area where it lies in it.
+                if ((r.X + r.W > area.X || (r.W == 0 && r.X >= area.X)) && r.X < area.X + area.W)
                 {
                     if (first < 0)
                     {

@@ -24,14 +24,23 @@ namespace FrontEnd.Tests
     {
         private const string AppId = "com.quavilor.tv.aod";
         private const string Program = "Com.Quavilor.TV.Aod.dll";
+        private const string Data = "/home/owner/apps_rw/" + AppId + "/data";
 
         /// <summary>
         /// The program as a newly installed app starts it: no status JSON of an earlier run (whose last focus
-        /// would be put back; the device's status key is shared with other tests).
+        /// would be put back; the device's status key is shared with other tests) and an empty data folder
+        /// (an earlier run's clock faces, caches and package paths, which may be another checkout's, stay out).
         /// </summary>
         private static ProgramRun StartFresh(DisplayRotatorOrientation orientation = DisplayRotatorOrientation.Landscape)
         {
             Vconf.SetString("db/portland/status", "");
+            foreach (string entry in Directory.Exists(Data) ? Directory.GetFileSystemEntries(Data) : new string[0])
+            {
+                if (Directory.Exists(entry))
+                    Directory.Delete(entry, true);
+                else
+                    File.Delete(entry);
+            }
             Rotate(orientation);
             return new ProgramRun(AppId, Program);
         }
@@ -122,7 +131,7 @@ namespace FrontEnd.Tests
         /// <summary>Whether the settings cache (.AodSettingCache, kept in two files in turn) holds the text.</summary>
         private static bool SettingsCacheHolds(string text)
         {
-            foreach (string file in Directory.GetFiles(Path.Combine("/home/owner/apps_rw", AppId, "data"), ".AodSettingCache*"))
+            foreach (string file in Directory.GetFiles(Data, ".AodSettingCache*"))
             {
                 try
                 {
@@ -458,7 +467,7 @@ namespace FrontEnd.Tests
                 // The privacy reset (its counter set to 0 by the settings) wipes the app's data.
                 Vconf.SetInt("db/smarthub/reset/privacy_counter", 0);
                 Assert.True(SpinWait.SpinUntil(() => Vconf.GetInt("db/smarthub/reset/privacy_counter", out int counter) == 0 && counter == 1, 20000), "no reset");
-                Assert.Empty(Directory.GetFileSystemEntries(Path.Combine("/home/owner/apps_rw", AppId, "data")));
+                Assert.Empty(Directory.GetFileSystemEntries(Data));
             }
         }
     }

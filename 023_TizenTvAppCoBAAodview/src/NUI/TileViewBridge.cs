@@ -94,13 +94,16 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
             }
         }
 
+        /// <summary>
+        /// The view is told first: it reads the removed item's size and type while it deletes it.
+        /// </summary>
         public void Remove(int itemIndex, int groupIndex, bool animate, bool notify)
         {
-            objects[groupIndex].RemoveAt(itemIndex);
             if (notify)
             {
                 NotifyDataChange(DataChangeEventType.Remove, groupIndex, itemIndex, 1, animate ? 1 : 0);
             }
+            objects[groupIndex].RemoveAt(itemIndex);
         }
 
         protected bool GetFirstFocusOnGroup(int groupIndex) => firstFocusOnGroup[groupIndex];
