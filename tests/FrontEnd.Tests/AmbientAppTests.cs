@@ -291,7 +291,7 @@ namespace FrontEnd.Tests
         [Fact]
         public void SettingsAreKeptInTheirCacheMirroredToTheStatusAndSyncedWithTheServer()
         {
-            // The ambient server: it supports the portrait mode and takes the settings posted to it.
+            // The ambient server: it supports the portrait mode, takes the settings posted to it and places no clock faces.
             var posted = new System.Collections.Concurrent.ConcurrentQueue<string>();
             using (var server = new LocalServer(context =>
             {
@@ -299,7 +299,7 @@ namespace FrontEnd.Tests
                 if (context.Request.Url.AbsolutePath == "/ciel/ambient/v3/config/ambientsetting")
                     posted.Enqueue(body);
                 byte[] reply = System.Text.Encoding.UTF8.GetBytes(context.Request.Url.AbsolutePath == "/ciel/ambient/v3/config" ?
-                    "{\"rsp\":{\"stat\":\"ok\",\"mode\":[\"aod\"]}}" : "{\"rsp\":{\"stat\":\"ok\"}}");
+                    "{\"rsp\":{\"stat\":\"ok\",\"mode\":[\"aod\"]}}" : "{\"rsp\":{\"stat\":\"ok\",\"items\":[]}}");
                 context.Response.OutputStream.Write(reply, 0, reply.Length);
             }))
             {
