@@ -163,6 +163,12 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
             {
                 Notify(new FSModelEventArgs(FSEventArgs.FSEventType.ModelDataChanged, null, null, null, null, tile, -1, -1));
             }
+
+            // The view models have made their diffs: the accelerator view loads its page again.
+            if (tiles.Length > 0)
+            {
+                Notify(new FSModelEventArgs(FSEventArgs.FSEventType.ModelDiffFinished));
+            }
         }
 
         private void NotifyUpdateToShowItem(Tile curr, Tile parent)
