@@ -297,15 +297,24 @@ namespace FrontEnd.Tests
             var hdmi1 = list.Single(s => s.Value.SourceType == SourceType.HDMI1);
             Assert.Equal("Game Console", hdmi1.Value.DetectedName);
 
-            // The user names HDMI 1: the service reports the change, and the manager hands it on.
+            // The user names HDMI 1: the service reports the change, and the manager hands it on. (The
+            // name it had is given back after the test: later tests find the source list as the device has it.)
             string name = "Console " + Guid.NewGuid().ToString("N").Substring(0, 4);
-            SourceListApi.SetSourceEditName((int)SourceType.HDMI1, name, -1);
-            SourceListChangedEventArgs change = null;
-            Assert.True(CoBAHost.WaitFor(() => changes.TryTake(out change) && change.modifiedList.Contains(hdmi1.Key) &&
-                change.sourceInfoList[hdmi1.Key].EditName == name));
-            Assert.Empty(change.addedList);
-            Assert.True(sources.GetSourceInfo(hdmi1.Key, out SourceInfo info));
-            Assert.Equal(name, info.EditName);
+            SourceListApi.GetSourceEditName((int)SourceType.HDMI1, out string before, -1);
+            try
+            {
+                SourceListApi.SetSourceEditName((int)SourceType.HDMI1, name, -1);
+                SourceListChangedEventArgs change = null;
+                Assert.True(CoBAHost.WaitFor(() => changes.TryTake(out change) && change.modifiedList.Contains(hdmi1.Key) &&
+                    change.sourceInfoList[hdmi1.Key].EditName == name));
+                Assert.Empty(change.addedList);
+                Assert.True(sources.GetSourceInfo(hdmi1.Key, out SourceInfo info));
+                Assert.Equal(name, info.EditName);
+            }
+            finally
+            {
+                SourceListApi.SetSourceEditName((int)SourceType.HDMI1, before, -1);
+            }
             GC.KeepAlive(handler);
         }
     }

@@ -13,8 +13,9 @@ namespace FrontEnd.Tests
 {
     /// <summary>
     /// The first screen (013 with its presentation 024/031 on the CoBA core), run as the TV starts it. The
-    /// TV it runs on is in ambient mode (the home screen shows only then) and has a web app installed that
-    /// the home layout (the app row's cache) holds.
+    /// TV it runs on is in ambient mode (the home screen shows only then), has shown its first screen
+    /// before (at its first start after a Smart Hub reset the screen drops the web apps of the layout)
+    /// and has a web app installed that the home layout (the app row's cache) holds.
     /// </summary>
     public class FirstScreenTests : IDisposable
     {
@@ -22,12 +23,14 @@ namespace FrontEnd.Tests
         private const string Data = "/home/owner/apps_rw/" + AppId + "/data/";
         private static readonly string Was = Path.Combine(AppHost.DeviceRoot, "was");
         private static readonly string Power = Path.Combine(AppHost.DeviceRoot, "deviced", "power");
+        private const string ResetCount = "db/smarthub/reset/count";
 
         /// <summary>The two web apps of the home layout, in the app row's order.</summary>
         private readonly string[] storeIds = { NewStoreId(), NewStoreId() };
         private readonly string[] titles = { "Weather", "News" };
         private readonly string power;
         private readonly string terms;
+        private readonly int resetCount;
         private readonly AppManager manager = new AppManager();
         private readonly IDisposable data = HoldData();
 
@@ -44,6 +47,9 @@ namespace FrontEnd.Tests
             // The viewer has agreed to the terms (the apps that need them are launched).
             FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, out terms);
             FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, "{\"tnc\":\"true\",\"pp\":\"true\"}");
+            // The Smart Hub reset count that the first start sets (0 on a fresh device).
+            Tizen.TV.System.Vconf.GetInt(ResetCount, out resetCount);
+            Tizen.TV.System.Vconf.SetInt(ResetCount, 1);
 
             // The home layout the TV keeps: the app row holds the web apps, with their previews (icons, title).
             Directory.CreateDirectory(Data);
@@ -98,6 +104,7 @@ namespace FrontEnd.Tests
             }
             File.WriteAllText(Power, power);
             FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, terms ?? "");
+            Tizen.TV.System.Vconf.SetInt(ResetCount, resetCount);
             data.Dispose();
         }
 
@@ -134,6 +141,20 @@ namespace FrontEnd.Tests
                 lines.Add(line);
             return lines;
         }
+
+        /// <summary>Dumps the view tree until the condition holds of it (at most the given time); the last dump.</summary>
+        private static List<string> DumpUntil(ProgramRun run, Func<List<string>, bool> condition, int timeoutMs = 60000)
+        {
+            var until = DateTime.UtcNow.AddMilliseconds(timeoutMs);
+            var dump = Dump(run);
+            while (!condition(dump) && DateTime.UtcNow < until)
+                dump = Dump(run);
+            return dump;
+        }
+
+        /// <summary>Whether the view with the type and name is in the tree and shown.</summary>
+        private static bool Showing(List<string> dump, string typeAndName) =>
+            dump.Any(l => l.TrimStart().StartsWith(typeAndName + " ") && l.Contains(" shown"));
 
         /// <summary>
         /// The dump's lines from the view with the name to the end of its subtree (the further lines of
@@ -198,7 +219,7 @@ namespace FrontEnd.Tests
             run.Send("key XF86Back");
             run.Send("pause");
             run.Send("appcontrol http://tizen.org/appcontrol/operation/default __COBA_REQUEST_FOCUS_ON__=" + componentId);
-            run.Send("wait 3000");
+            DumpUntil(run, d => d[0] == "Window shown" && d.Any(l => l.TrimStart().StartsWith("ContentItemView ") && l.EndsWith(" focused")));
         }
 
         private static void WaitFor(Func<bool> condition, int timeoutMs)
@@ -331,11 +352,10 @@ namespace FrontEnd.Tests
                 // MessageBox.Show), whose first button (Remove) answers it; the tile goes and a toast
                 // (BPI ToastPopup.Show) tells of it.
                 run.Send("key Down");
-                run.Send("wait 1000");
+                DumpUntil(run, d => Showing(d, "ListOption 'buttonListOption'"));
                 run.Send("key Down");
                 run.Send("key Return");
-                run.Send("wait 1000");
-                var box = Subtree(Dump(run), "PopupBottom 'EdenMessage'");
+                var box = Subtree(DumpUntil(run, d => Showing(d, "PopupBottom 'EdenMessage'")), "PopupBottom 'EdenMessage'");
                 Assert.EndsWith("shown", box[0]);
                 Assert.Contains(box, l => l.EndsWith("text=\"Remove from the Home Screen?"));
                 Assert.Equal(new[] { "Remove", "Cancel" }, Subtree(box, "Layout '1-2-4'").Where(l => l.Contains("TextLabel ") && l.EndsWith("shown text=" + l.Split("text=")[1]))
@@ -343,7 +363,8 @@ namespace FrontEnd.Tests
                 // The focus starts on Cancel; Left, Return: Remove.
                 run.Send("key Left");
                 run.Send("key Return");
-                run.Send("wait 2000");
+                // The toast shows for three seconds once the removal is done.
+                WaitLogged(run, "message=Removed successfully.", 60000);
                 var dump = Dump(run);
                 Assert.EndsWith("hidden", Subtree(dump, "PopupBottom 'EdenMessage'")[0]);
                 var toast = Subtree(dump, "PopupToast 'EdenToast'");

@@ -35,6 +35,8 @@ namespace FrontEnd.Tests
             var changed = new ManualResetEventSlim();
             SourceChangedEventType reported = SourceChangedEventType.invalid;
             SourceListChanged callback = (type, userData) => { reported = type; changed.Set(); };
+            // The name HDMI 1 has, given back after the test (later tests find the source list as the device has it).
+            SourceList.GetSourceEditName(13, out string before);
             SourceList.NotifySourceListChanged(callback);
             try
             {
@@ -47,6 +49,7 @@ namespace FrontEnd.Tests
             }
             finally
             {
+                SourceList.SetSourceEditName(13, before);
                 SourceList.IgnoreSourceListChanged(callback);
             }
         }
