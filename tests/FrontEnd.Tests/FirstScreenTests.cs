@@ -174,8 +174,7 @@ namespace FrontEnd.Tests
         {
             using (var run = Start())
             {
-                run.Send("wait 6000");
-                var dump = Dump(run);
+                var dump = DumpUntil(run, d => d.Count(l => l.TrimStart().StartsWith("ContentItemView 'ItemView0-") && l.EndsWith("shown")) == 2);
 
                 // The launch AppControl shows the window: the background, the launcher bar with the
                 // system row (no component package is installed: empty) and the app row, which holds
@@ -199,15 +198,13 @@ namespace FrontEnd.Tests
                 // Back: WindowHider lowers the window, the listeners hear of the hide, and the show
                 // status is written; the platform then pauses the hidden app.
                 run.Send("key XF86Back");
-                run.Send("wait 1000");
-                Assert.Equal("Window lowered", Dump(run)[0]);
+                Assert.Equal("Window lowered", DumpUntil(run, d => d[0] == "Window lowered")[0]);
                 Assert.Equal("none", Tizen.TV.System.Vconf.GetString("memory/eden/show_status"));
                 run.Send("pause");
 
                 // An app control that asks for the web app's tile resumes the screen with the focus there.
                 run.Send("appcontrol http://tizen.org/appcontrol/operation/default __COBA_REQUEST_FOCUS_ON__=d/webapp@" + storeId);
-                run.Send("wait 3000");
-                var dump = Dump(run);
+                var dump = DumpUntil(run, d => d[0] == "Window shown" && d.Any(l => l.TrimStart().StartsWith("ContentItemView 'ItemView0-0'") && l.EndsWith(" focused")));
                 Assert.Equal("Window shown", dump[0]);
                 Assert.Single(Subtree(dump, "ListH 'LauncherApps'"), l => l.TrimStart().StartsWith("ContentItemView 'ItemView0-0'") && l.EndsWith(" focused"));
             }
@@ -254,10 +251,9 @@ namespace FrontEnd.Tests
                 // Return: the tile's component (the web app) is selected, and the TV's web app service
                 // launches the app.
                 run.Send("key Return");
-                run.Send("wait 2000");
-                Dump(run);
-                Assert.True(run.Logged("OnSelected ID:d/webapp@" + storeIds[0]));
-                Assert.Contains(storeIds[0], File.ReadAllLines(Path.Combine(Was, "running")));
+                WaitLogged(run, "OnSelected ID:d/webapp@" + storeIds[0]);
+                string running = Path.Combine(Was, "running");
+                WaitFor(() => File.Exists(running) && File.ReadAllLines(running).Contains(storeIds[0]), 30000);
             }
         }
 
@@ -317,8 +313,7 @@ namespace FrontEnd.Tests
                 // Down on a launcher tile opens its option menu (Move, Remove); Return on Move starts
                 // the move mode, Right moves the tile past its neighbour and Return ends the move.
                 run.Send("key Down");
-                run.Send("wait 1000");
-                var menu = Subtree(Dump(run), "ListOption 'buttonListOption'");
+                var menu = Subtree(DumpUntil(run, d => Showing(d, "ListOption 'buttonListOption'")), "ListOption 'buttonListOption'");
                 Assert.Contains(menu, l => l.EndsWith("text=\"Move\""));
                 Assert.Contains(menu, l => l.EndsWith("text=\"Remove\""));
                 run.Send("key Return");
@@ -327,11 +322,16 @@ namespace FrontEnd.Tests
                 run.Send("key Right");
                 run.Send("wait 1000");
                 run.Send("key Return");
-                run.Send("wait 2000");
+                // The move is done and the home layout saved after it.
+                WaitFor(() =>
+                {
+                    var lines = run.Log.ToList();
+                    int moved = lines.FindIndex(l => l.Contains("FSModelBase.MoveItem done  from:0 to:1"));
+                    return moved >= 0 && lines.FindIndex(moved, l => l.Contains("UpdateAppList --- END")) >= 0;
+                }, 60000);
                 // The focus stays on the moved tile (its view keeps its name), now the second.
                 var dump = Dump(run);
                 Assert.Equal("ItemView0-0", Focused(dump));
-                Assert.True(run.Logged("FSModelBase.MoveItem done  from:0 to:1"));
                 // The home layout is saved in the new order. (The file is the TV's, under /home/owner,
                 // which first screens run from other checkouts write too: the save is read from the log.)
                 var log = run.Log.ToList();
@@ -422,14 +422,12 @@ namespace FrontEnd.Tests
                 Assert.Equal("Window shown", Dump(run)[0]);
                 // "Close the home screen": the screen goes (the app pauses).
                 run.Send("bixby tvLauncher.Close actionId=tvLauncher.Close item=" + AppId + " action=close");
-                run.Send("wait 1000");
-                Assert.NotEqual("Window shown", Dump(run)[0]);
-                Assert.True(run.Logged("bixby result: 1 {"));
+                Assert.NotEqual("Window shown", DumpUntil(run, d => d[0] != "Window shown")[0]);
+                WaitLogged(run, "bixby result: 1 {");
                 // "Open the home screen": it shows again.
                 run.Send("bixby tvLauncher.Open actionId=tvLauncher.Open item=" + AppId + " action=open");
-                run.Send("wait 2000");
-                Assert.Equal("Window shown", Dump(run)[0]);
-                Assert.True(run.Logged("bixby result: 2 {"));
+                Assert.Equal("Window shown", DumpUntil(run, d => d[0] == "Window shown")[0]);
+                WaitLogged(run, "bixby result: 2 {");
             }
         }
 
@@ -453,10 +451,8 @@ namespace FrontEnd.Tests
                         Assert.Contains(" " + key, grabbed);
                     FocusTile(run, "d/webapp@" + storeIds[0]);
                     run.Send("key Right");
-                    run.Send("wait 1000");
-                    Dump(run);
                     // The tile the focus moved to is spoken.
-                    Assert.Contains(run.Log, l => l.StartsWith("tts: ") && l.Contains(titles[1]));
+                    WaitFor(() => run.Log.Any(l => l.StartsWith("tts: ") && l.Contains(titles[1])), 30000);
                 }
             }
             finally

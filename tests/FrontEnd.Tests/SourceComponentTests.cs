@@ -33,6 +33,7 @@ namespace FrontEnd.Tests
             // without its caches (the app row, the sources and the remote's activities, two copies each).
             foreach (string file in new[] { Sources, Activities, Model, DetectionState, ProviderSetting })
                 saved[file] = File.Exists(file) ? File.ReadAllText(file) : null;
+            Directory.CreateDirectory(Data);
             foreach (string cache in new[] { ".appLayerCache.1", ".appLayerCache.2", ".sourceCache", ".sourceSortedItemListCache", ".mbrCache.1", ".mbrCache.2" })
                 File.Delete(Data + cache);
         }
