@@ -48,6 +48,7 @@ namespace FrontEnd.Tests
 
         private static void ClearCaches()
         {
+            Directory.CreateDirectory(Data);
             foreach (string cache in Caches)
                 foreach (string copy in new[] { "", ".1", ".2" })
                     File.Delete(Data + cache + copy);

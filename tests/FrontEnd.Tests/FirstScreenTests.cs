@@ -33,7 +33,6 @@ namespace FrontEnd.Tests
         private readonly string[] titles = { "Weather", "News" };
         private readonly string power;
         private readonly string terms;
-        private readonly int resetCount;
         private readonly AppManager manager = new AppManager();
         private readonly IDisposable data = HoldData();
 
@@ -50,8 +49,7 @@ namespace FrontEnd.Tests
             // The viewer has agreed to the terms (the apps that need them are launched).
             FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, out terms);
             FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, "{\"tnc\":\"true\",\"pp\":\"true\"}");
-            // The Smart Hub reset count that the first start sets (0 on a fresh device).
-            Tizen.TV.System.Vconf.GetInt(ResetCount, out resetCount);
+            // The Smart Hub reset count that the first start sets (0 on a fresh device); it stays set.
             Tizen.TV.System.Vconf.SetInt(ResetCount, 1);
 
             // The home layout the TV keeps: the app row holds the web apps, with their previews (icons, title).
@@ -107,7 +105,6 @@ namespace FrontEnd.Tests
             }
             File.WriteAllText(Power, power);
             FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, terms ?? "");
-            Tizen.TV.System.Vconf.SetInt(ResetCount, resetCount);
             data.Dispose();
         }
 
