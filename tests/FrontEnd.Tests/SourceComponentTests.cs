@@ -43,10 +43,10 @@ namespace FrontEnd.Tests
         {
             foreach (var file in saved)
             {
-                if (file.Value == null)
-                    File.Delete(file.Key);
-                else
+                if (file.Value != null)
                     File.WriteAllText(file.Key, file.Value);
+                else if (File.Exists(file.Key))
+                    File.Delete(file.Key);
             }
             data.Dispose();
         }
