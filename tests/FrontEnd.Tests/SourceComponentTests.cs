@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Tizen.Applications;
+using Tizen.TV.Service.CoBA.Common;
 using Xunit;
 
 namespace FrontEnd.Tests
@@ -25,6 +26,7 @@ namespace FrontEnd.Tests
         private static readonly string ProviderSetting = Path.Combine(AppHost.DeviceRoot, "vconf", "db", "mw", "autoadaptive_care_info");
 
         private readonly Dictionary<string, string> saved = new Dictionary<string, string>();
+        private readonly string terms;
         // The first screen's data folder is the machine's: held for the test's length.
         private readonly IDisposable data = FirstScreenTests.HoldData();
 
@@ -34,6 +36,9 @@ namespace FrontEnd.Tests
             // without its caches (the app row, the sources and the remote's activities, two copies each).
             foreach (string file in new[] { Sources, Activities, Model, DetectionState, ProviderSetting })
                 saved[file] = File.Exists(file) ? File.ReadAllText(file) : null;
+            // The viewer has agreed to the terms (else the home screen starts with the terms' setup tile).
+            FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, out terms);
+            FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, "{\"tnc\":\"true\",\"pp\":\"true\"}");
             Directory.CreateDirectory(Data);
             foreach (string cache in new[] { ".appLayerCache.1", ".appLayerCache.2", ".sourceCache", ".sourceSortedItemListCache", ".mbrCache.1", ".mbrCache.2" })
                 File.Delete(Data + cache);
@@ -48,6 +53,7 @@ namespace FrontEnd.Tests
                 else if (File.Exists(file.Key))
                     File.Delete(file.Key);
             }
+            FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, terms ?? "");
             data.Dispose();
         }
 
