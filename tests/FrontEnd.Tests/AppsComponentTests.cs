@@ -43,6 +43,7 @@ namespace FrontEnd.Tests
             File.WriteAllText(Power, power.Replace("ambient_mode=0", "ambient_mode=1"));
             FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, agreed ? "{\"tnc\":\"true\",\"pp\":\"true\"}" : "");
             FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, agreed ? 1 : 0);
+            FirstScreenTests.StartedBefore();
             ClearCaches();
         }
 

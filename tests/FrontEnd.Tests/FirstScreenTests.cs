@@ -26,7 +26,6 @@ namespace FrontEnd.Tests
         internal const string Data = "/home/owner/apps_rw/" + AppId + "/data/";
         private static readonly string Was = Path.Combine(AppHost.DeviceRoot, "was");
         private static readonly string Power = Path.Combine(AppHost.DeviceRoot, "deviced", "power");
-        private const string ResetCount = "db/smarthub/reset/count";
 
         /// <summary>The two web apps of the home layout, in the app row's order.</summary>
         internal readonly string[] storeIds = { NewStoreId(), NewStoreId() };
@@ -49,8 +48,7 @@ namespace FrontEnd.Tests
             // The viewer has agreed to the terms (the apps that need them are launched).
             FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, out terms);
             FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, "{\"tnc\":\"true\",\"pp\":\"true\"}");
-            // The Smart Hub reset count that the first start sets (0 on a fresh device); it stays set.
-            Tizen.TV.System.Vconf.SetInt(ResetCount, 1);
+            StartedBefore();
 
             // The home layout the TV keeps: the app row holds the web apps, with their previews (icons, title).
             Directory.CreateDirectory(Data);
@@ -129,6 +127,13 @@ namespace FrontEnd.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// The TV has shown its first screen before: the Smart Hub reset count that the first start sets
+        /// (0 on a fresh device, where the first start drops the web apps of the home layout and puts
+        /// Live TV into it).
+        /// </summary>
+        internal static void StartedBefore() => Tizen.TV.System.Vconf.SetInt("db/smarthub/reset/count", 1);
 
         internal static ProgramRun Start(params string[] extraData) => new ProgramRun(AppId, "Tizen.Tv.App.FirstScreen.dll", extraData);
 

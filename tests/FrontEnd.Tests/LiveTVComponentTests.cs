@@ -30,6 +30,7 @@ namespace FrontEnd.Tests
         {
             File.WriteAllText(PowerFile, power.Replace("ambient_mode=0", "ambient_mode=1"));
             Set(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, "{\"tnc\":\"true\",\"pp\":\"true\"}");
+            FirstScreenTests.StartedBefore();
             Directory.CreateDirectory(Data);
             using (var cache = new FSStreamWriter(Data + ".appLayerCache"))
                 foreach (string id in appRow)

@@ -39,6 +39,7 @@ namespace FrontEnd.Tests
             // The viewer has agreed to the terms (else the home screen starts with the terms' setup tile).
             FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, out terms);
             FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, "{\"tnc\":\"true\",\"pp\":\"true\"}");
+            FirstScreenTests.StartedBefore();
             Directory.CreateDirectory(Data);
             foreach (string cache in new[] { ".appLayerCache.1", ".appLayerCache.2", ".sourceCache", ".sourceSortedItemListCache", ".mbrCache.1", ".mbrCache.2" })
                 File.Delete(Data + cache);
