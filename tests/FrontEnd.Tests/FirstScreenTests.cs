@@ -220,8 +220,13 @@ namespace FrontEnd.Tests
         {
             run.Send("key XF86Back");
             run.Send("pause");
+            // Once the screen has taken the request in (it names the tile that it focuses), and shows.
+            string target = "] Target:[" + componentId + "]";
+            int asked = run.Log.Count(l => l.Contains(target));
             run.Send("appcontrol http://tizen.org/appcontrol/operation/default __COBA_REQUEST_FOCUS_ON__=" + componentId);
-            DumpUntil(run, d => d[0] == "Window shown" && d.Any(l => l.TrimStart().StartsWith("ContentItemView ") && l.EndsWith(" focused")));
+            for (int i = 0; i < 600 && run.Log.Count(l => l.Contains(target)) == asked; i++)
+                Thread.Sleep(100);
+            DumpUntil(run, d => d[0] == "Window shown");
         }
 
         private static void WaitFor(Func<bool> condition, int timeoutMs)

@@ -24,6 +24,7 @@ namespace FrontEnd.Tests
         private static readonly string MbrSent = Path.Combine(AppHost.DeviceRoot, "mbr", "sent.log");
         private static readonly string DetectionState = Path.Combine(AppHost.DeviceRoot, "vconf", "db", "source-service", "detection_state_HDMI1");
         private static readonly string ProviderSetting = Path.Combine(AppHost.DeviceRoot, "vconf", "db", "mw", "autoadaptive_care_info");
+        private static readonly string Power = Path.Combine(AppHost.DeviceRoot, "deviced", "power");
 
         private readonly Dictionary<string, string> saved = new Dictionary<string, string>();
         private readonly string terms;
@@ -34,7 +35,7 @@ namespace FrontEnd.Tests
         {
             // The TV's inputs as the device has them (given back after the test), and a home screen
             // without its caches (the app row, the sources and the remote's activities, two copies each).
-            foreach (string file in new[] { Sources, Activities, Model, DetectionState, ProviderSetting })
+            foreach (string file in new[] { Sources, Activities, Model, DetectionState, ProviderSetting, Power })
                 saved[file] = File.Exists(file) ? File.ReadAllText(file) : null;
             // The viewer has agreed to the terms (else the home screen starts with the terms' setup tile).
             FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, out terms);
@@ -58,10 +59,18 @@ namespace FrontEnd.Tests
             data.Dispose();
         }
 
-        private static ProgramRun Start()
+        /// <summary>
+        /// Starts the first screen, which shows over the ambient mode, with the focus on the Sources
+        /// tile; then the TV leaves the ambient mode (where no source is switched to).
+        /// </summary>
+        private ProgramRun Start()
         {
+            File.WriteAllText(Power, saved[Power].Replace("ambient_mode=0", "ambient_mode=1"));
             var run = new ProgramRun(AppId, "Tizen.Tv.App.FirstScreen.dll");
             run.Send("wait 8000");
+            FirstScreenTests.FocusTile(run, "s/source");
+            Dump(run);
+            File.WriteAllText(Power, saved[Power]);
             return run;
         }
 
@@ -117,6 +126,23 @@ namespace FrontEnd.Tests
                 string request = run.Expect("launch request:");
                 Assert.Contains("app=com.quavilor.tv.mycontents", request);
                 Assert.Contains("device_path=/opt/media/USBDriveA1", request);
+            }
+        }
+
+        [Fact]
+        public void SourceKeyStepsThroughTheSourcesAndSwitchesAfterTheTimer()
+        {
+            using (var run = Start())
+            {
+                // From the Sources tile, the first press focuses the first source (TV, none is
+                // current), the next steps on to HDMI 1, which is switched to once the focus has
+                // rested there for the timer's two seconds.
+                Keys(run, "XF86Source", "XF86Source");
+                Assert.Contains("app=org.tizen.tv-viewer change_source=13 ", run.Expect("launch request:"));
+                var dump = Dump(run);
+                int focused = dump.FindIndex(l => l.TrimStart().StartsWith("AcceleratorTileWrapper ") && l.EndsWith(" focused"));
+                Assert.True(focused >= 0, "no source tile is focused");
+                Assert.Contains(dump.Skip(focused + 1).TakeWhile(l => !l.TrimStart().StartsWith("AcceleratorTileWrapper ")), l => l.EndsWith("text=\"HDMI 1\""));
             }
         }
 
