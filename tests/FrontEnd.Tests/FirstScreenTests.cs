@@ -13,8 +13,9 @@ namespace FrontEnd.Tests
 {
     /// <summary>
     /// The first screen (013 with its presentation 024/031 on the CoBA core), run as the TV starts it. The
-    /// TV it runs on is in ambient mode (the home screen shows only then) and has a web app installed that
-    /// the home layout (the app row's cache) holds.
+    /// TV it runs on is in ambient mode (the home screen shows only then), has shown its first screen
+    /// before (at its first start after a Smart Hub reset the screen drops the web apps of the layout)
+    /// and has a web app installed that the home layout (the app row's cache) holds.
     /// </summary>
     [Collection(Collection)]
     public class FirstScreenTests : IDisposable
@@ -47,6 +48,7 @@ namespace FrontEnd.Tests
             // The viewer has agreed to the terms (the apps that need them are launched).
             FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, out terms);
             FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, "{\"tnc\":\"true\",\"pp\":\"true\"}");
+            StartedBefore();
 
             // The home layout the TV keeps: the app row holds the web apps, with their previews (icons, title).
             Directory.CreateDirectory(Data);
@@ -126,6 +128,13 @@ namespace FrontEnd.Tests
             }
         }
 
+        /// <summary>
+        /// The TV has shown its first screen before: the Smart Hub reset count that the first start sets
+        /// (0 on a fresh device, where the first start drops the web apps of the home layout and puts
+        /// Live TV into it).
+        /// </summary>
+        internal static void StartedBefore() => Tizen.TV.System.Vconf.SetInt("db/smarthub/reset/count", 1);
+
         internal static ProgramRun Start(params string[] extraData) => new ProgramRun(AppId, "Tizen.Tv.App.FirstScreen.dll", extraData);
 
         /// <summary>The lines of one "dump".</summary>
@@ -137,6 +146,20 @@ namespace FrontEnd.Tests
                 lines.Add(line);
             return lines;
         }
+
+        /// <summary>Dumps the view tree until the condition holds of it (at most the given time); the last dump.</summary>
+        private static List<string> DumpUntil(ProgramRun run, Func<List<string>, bool> condition, int timeoutMs = 60000)
+        {
+            var until = DateTime.UtcNow.AddMilliseconds(timeoutMs);
+            var dump = Dump(run);
+            while (!condition(dump) && DateTime.UtcNow < until)
+                dump = Dump(run);
+            return dump;
+        }
+
+        /// <summary>Whether the view with the type and name is in the tree and shown.</summary>
+        private static bool Showing(List<string> dump, string typeAndName) =>
+            dump.Any(l => l.TrimStart().StartsWith(typeAndName + " ") && l.Contains(" shown"));
 
         /// <summary>
         /// The dump's lines from the view with the name to the end of its subtree (the further lines of
@@ -156,8 +179,7 @@ namespace FrontEnd.Tests
         {
             using (var run = Start())
             {
-                run.Send("wait 6000");
-                var dump = Dump(run);
+                var dump = DumpUntil(run, d => d.Count(l => l.TrimStart().StartsWith("ContentItemView 'ItemView0-") && l.EndsWith("shown")) == 2);
 
                 // The launch AppControl shows the window: the background, the launcher bar with the
                 // system row (no component package is installed: empty) and the app row, which holds
@@ -181,15 +203,13 @@ namespace FrontEnd.Tests
                 // Back: WindowHider lowers the window, the listeners hear of the hide, and the show
                 // status is written; the platform then pauses the hidden app.
                 run.Send("key XF86Back");
-                run.Send("wait 1000");
-                Assert.Equal("Window lowered", Dump(run)[0]);
+                Assert.Equal("Window lowered", DumpUntil(run, d => d[0] == "Window lowered")[0]);
                 Assert.Equal("none", Tizen.TV.System.Vconf.GetString("memory/eden/show_status"));
                 run.Send("pause");
 
                 // An app control that asks for the web app's tile resumes the screen with the focus there.
                 run.Send("appcontrol http://tizen.org/appcontrol/operation/default __COBA_REQUEST_FOCUS_ON__=d/webapp@" + storeId);
-                run.Send("wait 3000");
-                var dump = Dump(run);
+                var dump = DumpUntil(run, d => d[0] == "Window shown" && d.Any(l => l.TrimStart().StartsWith("ContentItemView 'ItemView0-0'") && l.EndsWith(" focused")));
                 Assert.Equal("Window shown", dump[0]);
                 Assert.Single(Subtree(dump, "ListH 'LauncherApps'"), l => l.TrimStart().StartsWith("ContentItemView 'ItemView0-0'") && l.EndsWith(" focused"));
             }
@@ -200,8 +220,13 @@ namespace FrontEnd.Tests
         {
             run.Send("key XF86Back");
             run.Send("pause");
+            // Once the screen has taken the request in (it names the tile that it focuses), and shows.
+            string target = "] Target:[" + componentId + "]";
+            int asked = run.Log.Count(l => l.Contains(target));
             run.Send("appcontrol http://tizen.org/appcontrol/operation/default __COBA_REQUEST_FOCUS_ON__=" + componentId);
-            run.Send("wait 3000");
+            for (int i = 0; i < 600 && run.Log.Count(l => l.Contains(target)) == asked; i++)
+                Thread.Sleep(100);
+            DumpUntil(run, d => d[0] == "Window shown");
         }
 
         private static void WaitFor(Func<bool> condition, int timeoutMs)
@@ -236,10 +261,9 @@ namespace FrontEnd.Tests
                 // Return: the tile's component (the web app) is selected, and the TV's web app service
                 // launches the app.
                 run.Send("key Return");
-                run.Send("wait 2000");
-                Dump(run);
-                Assert.True(run.Logged("OnSelected ID:d/webapp@" + storeIds[0]));
-                Assert.Contains(storeIds[0], File.ReadAllLines(Path.Combine(Was, "running")));
+                WaitLogged(run, "OnSelected ID:d/webapp@" + storeIds[0]);
+                string running = Path.Combine(Was, "running");
+                WaitFor(() => File.Exists(running) && File.ReadAllLines(running).Contains(storeIds[0]), 30000);
             }
         }
 
@@ -299,8 +323,7 @@ namespace FrontEnd.Tests
                 // Down on a launcher tile opens its option menu (Move, Remove); Return on Move starts
                 // the move mode, Right moves the tile past its neighbour and Return ends the move.
                 run.Send("key Down");
-                run.Send("wait 1000");
-                var menu = Subtree(Dump(run), "ListOption 'buttonListOption'");
+                var menu = Subtree(DumpUntil(run, d => Showing(d, "ListOption 'buttonListOption'")), "ListOption 'buttonListOption'");
                 Assert.Contains(menu, l => l.EndsWith("text=\"Move\""));
                 Assert.Contains(menu, l => l.EndsWith("text=\"Remove\""));
                 run.Send("key Return");
@@ -309,7 +332,13 @@ namespace FrontEnd.Tests
                 run.Send("key Right");
                 run.Send("wait 1000");
                 run.Send("key Return");
-                run.Send("wait 2000");
+                // The move is done and the home layout saved after it.
+                WaitFor(() =>
+                {
+                    var lines = run.Log.ToList();
+                    int moved = lines.FindIndex(l => l.Contains("FSModelBase.MoveItem done  from:0 to:1"));
+                    return moved >= 0 && lines.FindIndex(moved, l => l.Contains("UpdateAppList --- END")) >= 0;
+                }, 60000);
                 // The focus stays on the moved tile (its view keeps its name), now the second.
                 var dump = Dump(run);
                 Assert.Equal("ItemView0-0", Focused(dump));
@@ -336,11 +365,10 @@ namespace FrontEnd.Tests
                 // MessageBox.Show), whose first button (Remove) answers it; the tile goes and a toast
                 // (BPI ToastPopup.Show) tells of it.
                 run.Send("key Down");
-                run.Send("wait 1000");
+                DumpUntil(run, d => Showing(d, "ListOption 'buttonListOption'"));
                 run.Send("key Down");
                 run.Send("key Return");
-                run.Send("wait 1000");
-                var box = Subtree(Dump(run), "PopupBottom 'EdenMessage'");
+                var box = Subtree(DumpUntil(run, d => Showing(d, "PopupBottom 'EdenMessage'")), "PopupBottom 'EdenMessage'");
                 Assert.EndsWith("shown", box[0]);
                 Assert.Contains(box, l => l.EndsWith("text=\"Remove from the Home Screen?"));
                 Assert.Equal(new[] { "Remove", "Cancel" }, Subtree(box, "Layout '1-2-4'").Where(l => l.Contains("TextLabel ") && l.EndsWith("shown text=" + l.Split("text=")[1]))
@@ -348,7 +376,8 @@ namespace FrontEnd.Tests
                 // The focus starts on Cancel; Left, Return: Remove.
                 run.Send("key Left");
                 run.Send("key Return");
-                run.Send("wait 2000");
+                // The toast shows for three seconds once the removal is done.
+                WaitLogged(run, "message=Removed successfully.", 60000);
                 var dump = Dump(run);
                 Assert.EndsWith("hidden", Subtree(dump, "PopupBottom 'EdenMessage'")[0]);
                 var toast = Subtree(dump, "PopupToast 'EdenToast'");
@@ -406,14 +435,12 @@ namespace FrontEnd.Tests
                 Assert.Equal("Window shown", Dump(run)[0]);
                 // "Close the home screen": the screen goes (the app pauses).
                 run.Send("bixby tvLauncher.Close actionId=tvLauncher.Close item=" + AppId + " action=close");
-                run.Send("wait 1000");
-                Assert.NotEqual("Window shown", Dump(run)[0]);
-                Assert.True(run.Logged("bixby result: 1 {"));
+                Assert.NotEqual("Window shown", DumpUntil(run, d => d[0] != "Window shown")[0]);
+                WaitLogged(run, "bixby result: 1 {");
                 // "Open the home screen": it shows again.
                 run.Send("bixby tvLauncher.Open actionId=tvLauncher.Open item=" + AppId + " action=open");
-                run.Send("wait 2000");
-                Assert.Equal("Window shown", Dump(run)[0]);
-                Assert.True(run.Logged("bixby result: 2 {"));
+                Assert.Equal("Window shown", DumpUntil(run, d => d[0] == "Window shown")[0]);
+                WaitLogged(run, "bixby result: 2 {");
             }
         }
 
@@ -437,10 +464,8 @@ namespace FrontEnd.Tests
                         Assert.Contains(" " + key, grabbed);
                     FocusTile(run, "d/webapp@" + storeIds[0]);
                     run.Send("key Right");
-                    run.Send("wait 1000");
-                    Dump(run);
                     // The tile the focus moved to is spoken.
-                    Assert.Contains(run.Log, l => l.StartsWith("tts: ") && l.Contains(titles[1]));
+                    WaitFor(() => run.Log.Any(l => l.StartsWith("tts: ") && l.Contains(titles[1])), 30000);
                 }
             }
             finally
