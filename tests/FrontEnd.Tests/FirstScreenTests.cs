@@ -336,7 +336,7 @@ namespace FrontEnd.Tests
                 WaitFor(() =>
                 {
                     var lines = run.Log.ToList();
-                    int moved = lines.FindIndex(l => l.Contains("FSModelBase.MoveItem done  from:0 to:1"));
+                    int moved = lines.FindIndex(l => l.Contains("FSEdenModel.MoveItem id = d/webapp@" + storeIds[0]));
                     return moved >= 0 && lines.FindIndex(moved, l => l.Contains("UpdateAppList --- END")) >= 0;
                 }, 60000);
                 // The focus stays on the moved tile (its view keeps its name), now the second.
