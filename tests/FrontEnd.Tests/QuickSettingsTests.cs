@@ -52,6 +52,7 @@ namespace FrontEnd.Tests
                 Vconf.GetInt(key, out int value);
                 keys[key] = value;
             }
+            FirstScreenTests.StartedBefore();
             Edit("deviced/power", "ambient_mode", "1");
             Edit("avoc/settings", "picture_mode", "65537");
             Edit("avoc/settings", "sound_mode", "1");
