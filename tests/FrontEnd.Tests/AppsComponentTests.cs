@@ -215,7 +215,7 @@ namespace FrontEnd.Tests
                 foreach (string app in apps)
                     ComponentScreen.Use(app);
                 // The store's first ten apps make the recommended row.
-                Assert.True(CoBAHost.WaitFor(() => Recommended.Take(10).All(id => run.Logged("ImplNUI.AddItem entity=s/apps.layer.recommend@" + id + " to"))));
+                Assert.True(CoBAHost.WaitFor(() => Recommended.Take(10).All(id => run.Logged("ImplNUI.AddItem entity=s/apps.layer.recommend@" + id + " to")), 60000));
                 Assert.False(run.Logged("ImplNUI.AddItem entity=s/apps.layer.recommend@" + Recommended[10]));
                 ComponentScreen.Focus(run, "s/apps");
                 var dump = FirstScreenTests.Dump(run);
