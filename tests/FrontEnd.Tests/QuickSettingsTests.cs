@@ -52,10 +52,10 @@ namespace FrontEnd.Tests
             Settings.RemoveDisabledItemsByAppname(TestApp);
             foreach (var file in kept)
             {
-                if (file.Value == null)
-                    File.Delete(Device(file.Key));
-                else
+                if (file.Value != null)
                     File.WriteAllText(Device(file.Key), file.Value);
+                else if (File.Exists(Device(file.Key)))
+                    File.Delete(Device(file.Key));
             }
         }
 
