@@ -20,10 +20,11 @@ for c in "$here"/*.c; do
   mv -f "$dest.tmp.$$" "$dest"
 done
 # The machine's own libraries that the code loads by the path the TV keeps them at (FSThread:
-# /usr/lib/libpthread.so.0) are linked there, where the machine has them elsewhere.
+# /usr/lib/libpthread.so.0) are linked there, where the machine has them elsewhere: the machine's own, of
+# its own architecture, where its compiler finds it.
 for lib in libpthread.so.0; do
-  real=$(ldconfig -p | awk -v l="$lib" '$1 == l && /x86-64/ { print $NF; exit }')
-  if [ -n "$real" ] && [ ! -e "/usr/lib/$lib" ]; then
+  real=$(readlink -f "$(gcc -print-file-name="$lib")")
+  if [ -e "$real" ] && [ ! -e "/usr/lib/$lib" ]; then
     ln -s "$real" "/usr/lib/$lib"
   fi
 done

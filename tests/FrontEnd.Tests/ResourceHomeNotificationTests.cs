@@ -1,3 +1,4 @@
+using System.IO;
 using Newtonsoft.Json.Linq;
 using Tizen.Applications;
 using Tizen.Tv.App.CoBA.Components.HomeNotification;
@@ -12,14 +13,13 @@ namespace FrontEnd.Tests
         [Fact]
         public void NotificationTileCarriesTheCountAsItsBadge()
         {
-            const string package = "com.quavilor.tv.coba.home-notification";
-            string json = null;
-            TestHost.AsPackage(package, new string[0], () => json = ResourceHomeNotification.CreateNotificationUIJsonData(7));
-
-            JObject tile = JObject.Parse(json);
+            JObject tile = JObject.Parse(ResourceHomeNotification.CreateNotificationUIJsonData(7));
             Assert.Equal("SourcePreview", (string)tile["type"]);
             Assert.Equal("Notification", (string)tile["title"]);
-            Assert.Equal(AppHost.PackageRoot(package) + "/shared/res/Resource/mask_profile_f.png", (string)tile["focused_bg_icon"]);
+            // The package as the build lays it out holds the images.
+            Assert.Equal(AppHost.PackageRoot("com.quavilor.tv.coba.home-notification") + "/shared/res/Resource/mask_profile_f.png", (string)tile["focused_bg_icon"]);
+            Assert.True(File.Exists((string)tile["focused_bg_icon"]));
+            Assert.True(File.Exists((string)tile["focused_icon"]));
             Assert.Equal(7, (int)tile["extension"]["badge_number"]);
         }
     }
