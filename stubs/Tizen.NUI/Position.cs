@@ -70,8 +70,10 @@ namespace Tizen.NUI
     }
 
     /// <summary>Where in its parent a view's position starts from (0..1 of the parent's size).</summary>
-    public static class ParentOrigin
+    public class ParentOrigin
     {
+        protected ParentOrigin() { }
+
         public static float Top => 0.0f;
         public static float Bottom => 1.0f;
         public static float Left => 0.0f;
@@ -88,23 +90,9 @@ namespace Tizen.NUI
         public static Position BottomRight => new Position(1.0f, 1.0f, 0.5f);
     }
 
-    /// <summary>The point of a view (0..1 of its own size) that its position places.</summary>
-    public static class PivotPoint
+    /// <summary>The point of a view (0..1 of its own size) that its position places: the same points.</summary>
+    public sealed class PivotPoint : ParentOrigin
     {
-        public static float Top => 0.0f;
-        public static float Bottom => 1.0f;
-        public static float Left => 0.0f;
-        public static float Right => 1.0f;
-        public static float Middle => 0.5f;
-        public static Position TopLeft => new Position(0.0f, 0.0f, 0.5f);
-        public static Position TopCenter => new Position(0.5f, 0.0f, 0.5f);
-        public static Position TopRight => new Position(1.0f, 0.0f, 0.5f);
-        public static Position CenterLeft => new Position(0.0f, 0.5f, 0.5f);
-        public static Position Center => new Position(0.5f, 0.5f, 0.5f);
-        public static Position CenterRight => new Position(1.0f, 0.5f, 0.5f);
-        public static Position BottomLeft => new Position(0.0f, 1.0f, 0.5f);
-        public static Position BottomCenter => new Position(0.5f, 1.0f, 0.5f);
-        public static Position BottomRight => new Position(1.0f, 1.0f, 0.5f);
     }
 
     /// <summary>The pivot points under their older name (View.AnchorPoint is View.PivotPoint).</summary>

@@ -7,9 +7,6 @@
    orientation. Those of this process at once, those of other processes from a watcher thread
    (inotify on the state's folder), started with the first listener. */
 #include "tvstub.h"
-#include <pthread.h>
-#include <sys/inotify.h>
-#include <unistd.h>
 
 #define DISPLAY_ROTATOR_ERROR_NONE 0
 #define DISPLAY_ROTATOR_ERROR_OPERATION_FAILED -1
@@ -95,22 +92,15 @@ static void report_rotation(int from, int orientation)
 }
 
 /* Another process turned the screen: the state file changed to an orientation not told yet. */
-static void *watch(void *folder)
+static void state_written(const char *name)
 {
-    int fd = inotify_init1(IN_CLOEXEC);
-    if (fd < 0 || inotify_add_watch(fd, folder, IN_CLOSE_WRITE | IN_MOVED_TO) < 0)
-        return NULL;
-    char buf[4096] __attribute__((aligned(__alignof__(struct inotify_event))));
-    while (read(fd, buf, sizeof buf) > 0) {
-        int orientation = load_orientation();
-        pthread_mutex_lock(&lock);
-        int from = known;
-        known = orientation;
-        pthread_mutex_unlock(&lock);
-        if (from != orientation && orientation >= 0 && orientation <= ORIENTATION_LAST)
-            report_rotation(from, orientation);
-    }
-    return NULL;
+    int orientation = load_orientation();
+    pthread_mutex_lock(&lock);
+    int from = known;
+    known = orientation;
+    pthread_mutex_unlock(&lock);
+    if (from != orientation && orientation >= 0 && orientation <= ORIENTATION_LAST)
+        report_rotation(from, orientation);
 }
 
 int display_rotator_set_orientation(int orientation)
@@ -163,14 +153,8 @@ int display_rotator_add_cb(display_rotator_cb cb, void *data)
         known = load_orientation();
     }
     pthread_mutex_unlock(&lock);
-    if (start) {
-        static char folder[4096];
-        tv_path(folder, sizeof folder, "device/display-rotator/");
-        tv_mkdirs(folder);
-        pthread_t th;
-        if (pthread_create(&th, NULL, watch, folder) == 0)
-            pthread_detach(th);
-    }
+    if (start)
+        tv_watch("device/display-rotator/", state_written);
     return ret;
 }
 

@@ -5,6 +5,7 @@
    and every CEC frame the TV sends is appended to <TvRoot>/device/hdmicec/bus.log as
    "<from>-><to> <opcode> [operands]" in hex (the TV is logical address 0). */
 #include "tvstub.h"
+#include <stddef.h>
 
 #define MAX_DEVICES 15
 #define TV_ADDRESS 0
@@ -165,34 +166,33 @@ int cec_get_device_count(int is_receiver_included, int *device_count)
     return 0;
 }
 
-int cec_get_device_name(int device_index, char **device_name)
+/* The field at the offset of the device's record: a copy of its text (name, type) or its number (port). */
+static int device_field(int device_index, size_t offset, int text, void *value)
 {
     struct device dev[MAX_DEVICES];
     const struct device *d = device_at(dev, load_devices(dev), device_index);
-    if (!d || !device_name)
+    if (!d || !value)
         return -1;
-    *device_name = strdup(d->name);
+    if (text)
+        *(char **)value = strdup((const char *)d + offset);
+    else
+        *(int *)value = *(const int *)((const char *)d + offset);
     return 0;
+}
+
+int cec_get_device_name(int device_index, char **device_name)
+{
+    return device_field(device_index, offsetof(struct device, name), 1, device_name);
 }
 
 int cec_get_device_port_num(int device_index, int *device_port_num)
 {
-    struct device dev[MAX_DEVICES];
-    const struct device *d = device_at(dev, load_devices(dev), device_index);
-    if (!d || !device_port_num)
-        return -1;
-    *device_port_num = d->port;
-    return 0;
+    return device_field(device_index, offsetof(struct device, port), 0, device_port_num);
 }
 
 int cec_get_device_type(int device_index, char **device_type)
 {
-    struct device dev[MAX_DEVICES];
-    const struct device *d = device_at(dev, load_devices(dev), device_index);
-    if (!d || !device_type)
-        return -1;
-    *device_type = strdup(d->type);
-    return 0;
+    return device_field(device_index, offsetof(struct device, type), 1, device_type);
 }
 
 int cec_is_receiver_available(void)
@@ -249,14 +249,21 @@ int cec_is_volume_control_enable(void)
     return cec_get_receiver_power_status() == POWER_ON ? 1 : 0;
 }
 
+/* The receiver, where CEC is on and so is the receiver, else NULL; the state in *s. */
+static const struct device *receiver_on(struct device *dev, struct state *s)
+{
+    const struct device *r = receiver(dev, load_devices(dev));
+    load_state(s);
+    return r && s->enable && s->receiver_on ? r : NULL;
+}
+
 /* A remote key passed to the receiver (volume up, down, mute): a <User Control Pressed>. */
 int cec_send_key_to_hdmicec(int key)
 {
     struct device dev[MAX_DEVICES];
     struct state s;
-    const struct device *r = receiver(dev, load_devices(dev));
-    load_state(&s);
-    if (!r || !s.enable || !s.receiver_on)
+    const struct device *r = receiver_on(dev, &s);
+    if (!r)
         return -1;
     if (key != UI_VOLUME_UP && key != UI_VOLUME_DOWN && key != UI_MUTE)
         return -1;
@@ -275,9 +282,8 @@ int cec_release_key_to_hdmicec(int key)
 {
     struct device dev[MAX_DEVICES];
     struct state s;
-    const struct device *r = receiver(dev, load_devices(dev));
-    load_state(&s);
-    if (!r || !s.enable || !s.receiver_on)
+    const struct device *r = receiver_on(dev, &s);
+    if (!r)
         return -1;
     send_frame(r->address, OP_USER_CONTROL_RELEASED, -1);
     return 0;

@@ -7,9 +7,6 @@
    <TvRoot>/device/screen-manager/mobile_detection; a watcher thread (inotify on the folder, started
    with the first listener) calls the listeners of every process with it. */
 #include "tvstub.h"
-#include <pthread.h>
-#include <sys/inotify.h>
-#include <unistd.h>
 
 #define SCREEN_MANAGER_ERROR_NONE 0
 #define SCREEN_MANAGER_ERROR_IO_ERROR -5
@@ -70,32 +67,21 @@ int screen_manager_set_ambient_picture_setting_value(int app_type, int setting, 
 }
 
 /* Each write of the detection file is one detection, told to the listeners. */
-static void *watch_detection(void *folder)
+static void detection_written(const char *name)
 {
-    int fd = inotify_init1(IN_CLOEXEC);
-    if (fd < 0 || inotify_add_watch(fd, folder, IN_CLOSE_WRITE | IN_MOVED_TO) < 0)
-        return NULL;
-    char buf[4096] __attribute__((aligned(__alignof__(struct inotify_event))));
-    ssize_t len;
-    while ((len = read(fd, buf, sizeof buf)) > 0) {
-        for (char *p = buf; p < buf + len; p += sizeof(struct inotify_event) + ((struct inotify_event *)p)->len) {
-            struct inotify_event *ev = (struct inotify_event *)p;
-            if (!ev->len || strcmp(ev->name, "mobile_detection"))
-                continue;
-            char path[4096];
-            char *text = tv_read_file(tv_path(path, sizeof path, "device/screen-manager/mobile_detection"), NULL);
-            int state = text ? atoi(text) : 0;
-            free(text);
-            typeof(listeners) copy;
-            pthread_mutex_lock(&lock);
-            int n = nlisteners;
-            memcpy(copy, listeners, sizeof copy);
-            pthread_mutex_unlock(&lock);
-            for (int i = 0; i < n; i++)
-                copy[i].cb(state, copy[i].data);
-        }
-    }
-    return NULL;
+    if (strcmp(name, "mobile_detection"))
+        return;
+    char path[4096];
+    char *text = tv_read_file(tv_path(path, sizeof path, "device/screen-manager/mobile_detection"), NULL);
+    int state = text ? atoi(text) : 0;
+    free(text);
+    typeof(listeners) copy;
+    pthread_mutex_lock(&lock);
+    int n = nlisteners;
+    memcpy(copy, listeners, sizeof copy);
+    pthread_mutex_unlock(&lock);
+    for (int i = 0; i < n; i++)
+        copy[i].cb(state, copy[i].data);
 }
 
 /* The Bluetooth scanner reports a phone's detection state (0: a phone came near). */
@@ -127,14 +113,8 @@ int screen_manager_subscribe_mobile_detection_state_changed(mobile_detection_cb 
     int start = ret == SCREEN_MANAGER_ERROR_NONE && !watching;
     watching |= start;
     pthread_mutex_unlock(&lock);
-    if (start) {
-        static char folder[4096];
-        tv_path(folder, sizeof folder, "device/screen-manager/");
-        tv_mkdirs(folder);
-        pthread_t th;
-        if (pthread_create(&th, NULL, watch_detection, folder) == 0)
-            pthread_detach(th);
-    }
+    if (start)
+        tv_watch("device/screen-manager/", detection_written);
     return ret;
 }
 

@@ -1,4 +1,4 @@
-/* Shared by the stand-ins for the TV's native libraries: where the device's data lives, small file helpers. */
+/* Shared by the stand-ins for the TV's native libraries: where the device's data lives, small file helpers, the folder watcher. */
 #ifndef TVSTUB_H
 #define TVSTUB_H
 #include <stdio.h>
@@ -7,7 +7,10 @@
 #include <sys/stat.h>
 #include <sys/types.h>
 #include <errno.h>
+#include <pthread.h>
+#include <sys/inotify.h>
 pid_t getpid(void);
+ssize_t read(int fd, void *buf, size_t n);
 
 __attribute__((used)) static const char tvstub_marker[] = "TVSTUB-STANDIN";
 
@@ -100,6 +103,39 @@ static inline int tv_conf_set(const char *rel, const char *key, const char *valu
     }
     free(text);
     return ret;
+}
+
+typedef void (*tv_changed_cb)(const char *name);
+struct tv_watch_arg {
+    char folder[4096];
+    tv_changed_cb changed;
+};
+
+static inline void *tv_watch_thread(void *arg)
+{
+    struct tv_watch_arg *w = arg;
+    int fd = inotify_init1(IN_CLOEXEC);
+    if (fd < 0 || inotify_add_watch(fd, w->folder, IN_CLOSE_WRITE | IN_MOVED_TO) < 0)
+        return NULL;
+    char buf[4096] __attribute__((aligned(__alignof__(struct inotify_event))));
+    ssize_t len;
+    while ((len = read(fd, buf, sizeof buf)) > 0)
+        for (char *p = buf; p < buf + len; p += sizeof(struct inotify_event) + ((struct inotify_event *)p)->len)
+            w->changed(((struct inotify_event *)p)->len ? ((struct inotify_event *)p)->name : "");
+    return NULL;
+}
+
+/* Calls changed(name of the file) from a watcher thread of its own for each file written or moved into
+   the folder <TvRoot>/<sub> (made if missing): how the listeners of every process hear of a change. */
+static inline void tv_watch(const char *sub, tv_changed_cb changed)
+{
+    struct tv_watch_arg *w = malloc(sizeof *w);
+    tv_path(w->folder, sizeof w->folder, sub);
+    tv_mkdirs(w->folder);
+    w->changed = changed;
+    pthread_t th;
+    if (pthread_create(&th, NULL, tv_watch_thread, w) == 0)
+        pthread_detach(th);
 }
 
 /* The next "|"-separated field of a line (empty fields kept). */

@@ -8,6 +8,7 @@ using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.UIFW.UIConfig;
 using Xunit;
+using static FrontEnd.Tests.NUITests;
 
 namespace FrontEnd.Tests
 {
@@ -34,23 +35,6 @@ namespace FrontEnd.Tests
             Window.Instance.GetDefaultLayer().Add(view);
             shown.Add(view);
             return view;
-        }
-
-        private static void Press(string keyName)
-        {
-            foreach (var state in new[] { Key.StateType.Down, Key.StateType.Up })
-                Window.Instance.FeedKey(new Key { KeyPressedName = keyName, LogicalKey = keyName, State = state });
-        }
-
-        private static void RunLoop(int milliseconds)
-        {
-            var until = DateTime.UtcNow.AddMilliseconds(milliseconds);
-            while (DateTime.UtcNow < until)
-            {
-                int quit = 0;
-                AppHost.RunLoop(() => quit = AppHost.AddTimer((int)Math.Max(0, (until - DateTime.UtcNow).TotalMilliseconds), AppHost.Quit));
-                AppHost.CancelTimer(quit);
-            }
         }
 
         private static Color Chip(string chip) => ColorChipTable.Instance.GetColor(chip);

@@ -34,7 +34,7 @@ namespace FrontEnd.Tests
         }
 
         /// <summary>A press and a release of the key, as the app host's "key" command gives them.</summary>
-        private static void Press(string keyName)
+        internal static void Press(string keyName)
         {
             foreach (var state in new[] { Key.StateType.Down, Key.StateType.Up })
                 Window.Instance.FeedKey(new Key { KeyPressedName = keyName, LogicalKey = keyName, State = state });
@@ -44,7 +44,7 @@ namespace FrontEnd.Tests
         /// Runs the main loop for the time (animations end, timers tick); again if a quit left by an
         /// earlier run ends it sooner. Its own quit is cancelled when it is not needed.
         /// </summary>
-        private static void RunLoop(int milliseconds)
+        internal static void RunLoop(int milliseconds)
         {
             var until = DateTime.UtcNow.AddMilliseconds(milliseconds);
             while (DateTime.UtcNow < until)
