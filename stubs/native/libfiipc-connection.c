@@ -37,27 +37,6 @@ static unsigned char subscribed[MAX_EVENTS];
 
 /* ---- JSON text ---- */
 
-struct text {
-    char *p;
-    size_t len, cap;
-};
-
-static void put(struct text *t, const char *fmt, ...)
-{
-    va_list ap;
-    for (;;) {
-        va_start(ap, fmt);
-        int n = vsnprintf(t->p ? t->p + t->len : NULL, t->p ? t->cap - t->len : 0, fmt, ap);
-        va_end(ap);
-        if (t->p && t->len + n < t->cap) {
-            t->len += n;
-            return;
-        }
-        t->cap = (t->cap + n + 1) * 2;
-        t->p = realloc(t->p, t->cap);
-    }
-}
-
 /* "key":"value", with the value escaped. */
 static void put_string(struct text *t, const char *key, const char *value, int last)
 {

@@ -172,28 +172,7 @@ static void sent(const struct activity *a, const struct device *d, const char *f
     fclose(f);
 }
 
-/* A growing text buffer for the JSON answers (malloc'ed: the caller frees it). */
-struct text {
-    char *p;
-    size_t len, cap;
-};
-
-static void put(struct text *t, const char *fmt, ...)
-{
-    va_list ap;
-    for (;;) {
-        va_start(ap, fmt);
-        int n = vsnprintf(t->p ? t->p + t->len : NULL, t->p ? t->cap - t->len : 0, fmt, ap);
-        va_end(ap);
-        if (t->p && t->len + n < t->cap) {
-            t->len += n;
-            return;
-        }
-        t->cap = (t->cap + n + 1) * 2;
-        t->p = realloc(t->p, t->cap);
-    }
-}
-
+/* The JSON answers are written into a growing text (tvstub.h; the caller frees it). */
 static void put_string(struct text *t, const char *key, const char *value)
 {
     put(t, "\"%s\":\"", key);

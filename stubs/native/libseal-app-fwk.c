@@ -238,27 +238,6 @@ static const char *text_of(const jv *v, const char *key)
 
 /* ---- JSON text ---- */
 
-struct text {
-    char *p;
-    size_t len, cap;
-};
-
-static void put(struct text *t, const char *fmt, ...)
-{
-    for (;;) {
-        va_list ap;
-        va_start(ap, fmt);
-        int n = vsnprintf(t->p ? t->p + t->len : NULL, t->p ? t->cap - t->len : 0, fmt, ap);
-        va_end(ap);
-        if (t->p && t->len + n < t->cap) {
-            t->len += n;
-            return;
-        }
-        t->cap = (t->cap + n + 1) * 2;
-        t->p = realloc(t->p, t->cap);
-    }
-}
-
 static void put_quoted(struct text *t, const char *s)
 {
     put(t, "\"");

@@ -1,6 +1,7 @@
 /* Shared by the stand-ins for the TV's native libraries: where the device's data lives, small file helpers, the folder watcher. */
 #ifndef TVSTUB_H
 #define TVSTUB_H
+#include <stdarg.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -136,6 +137,28 @@ static inline void tv_watch(const char *sub, tv_changed_cb changed)
     pthread_t th;
     if (pthread_create(&th, NULL, tv_watch_thread, w) == 0)
         pthread_detach(th);
+}
+
+/* A growing text (malloc'ed: its user frees p), written to as printf does. */
+struct text {
+    char *p;
+    size_t len, cap;
+};
+
+static inline void put(struct text *t, const char *fmt, ...)
+{
+    for (;;) {
+        va_list ap;
+        va_start(ap, fmt);
+        int n = vsnprintf(t->p ? t->p + t->len : NULL, t->p ? t->cap - t->len : 0, fmt, ap);
+        va_end(ap);
+        if (t->p && t->len + n < t->cap) {
+            t->len += n;
+            return;
+        }
+        t->cap = (t->cap + n + 1) * 2;
+        t->p = realloc(t->p, t->cap);
+    }
 }
 
 /* The next "|"-separated field of a line (empty fields kept). */
