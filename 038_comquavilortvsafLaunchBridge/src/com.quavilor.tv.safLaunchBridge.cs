@@ -324,15 +324,15 @@ namespace com.quavilor.tv.safLaunchBridge
                                                         "previewPayload === " + previewPayload.ToString());
 
                                                 string actionType = string.Empty;
-                                                actionType = previewPayload["DeepLink_Type"]?.ToString() ?? "";
-                                                LastFocusInfo = previewPayload["last_focus_info"]?.ToString() ?? ""; 
+                                                actionType = previewPayload.GetValue("DeepLink_Type")?.ToString() ?? "";
+                                                LastFocusInfo = previewPayload.GetValue("last_focus_info")?.ToString() ?? ""; 
                                                 string contentRating = string.Empty;
-                                                contentRating = previewPayload["content_rating"]?.ToString() ?? "";
+                                                contentRating = previewPayload.GetValue("content_rating")?.ToString() ?? "";
                                                 string isLock = string.Empty;
-                                                isLock = previewPayload["isLock"]?.ToString() ?? "";
+                                                isLock = previewPayload.GetValue("isLock")?.ToString() ?? "";
                                                 string svcid =
                                                         string.Empty; // CHG TVPLUS TUNE
-                                                svcid = previewPayload["svcid"]?.ToString() ?? "";
+                                                svcid = previewPayload.GetValue("svcid")?.ToString() ?? "";
 
                                                 LaunchBridgeLogger.Log("actionType = " + actionType);
                                                 LaunchBridgeLogger.Log("contentRating = " + contentRating);
@@ -348,14 +348,14 @@ namespace com.quavilor.tv.safLaunchBridge
                                                 {
                                                         case "Detail":
                                                                 eActionType = CommonDefines.ActionType.eActionTypeDetail;
-                                                                contentID = previewPayload["PAYLOAD"]?.ToString() ?? "";
+                                                                contentID = previewPayload.GetValue("PAYLOAD")?.ToString() ?? "";
                                                                 LaunchBridgeLogger.Log("contentID = " + contentID);
                                                                 break;
                                                         case "Deeplink":
 
                                                                 eActionType = CommonDefines.ActionType.eActionTypeDeepLink;
-                                                                contentID = previewPayload["content_id"]?.ToString() ?? "";
-                                                                appIDForDeeplink = previewPayload["app_id"]?.ToString() ?? "";
+                                                                contentID = previewPayload.GetValue("content_id")?.ToString() ?? "";
+                                                                appIDForDeeplink = previewPayload.GetValue("app_id")?.ToString() ?? "";
                                                                 LaunchBridgeLogger.Log("contentID = " + contentID);
                                                                 LaunchBridgeLogger.Log("appIDForDeeplink = " + appIDForDeeplink);
                                                                 break;
@@ -644,13 +644,13 @@ namespace com.quavilor.tv.safLaunchBridge
 
                         LaunchBridgeLogger.Log("setTune : " + jsonAll.ToString());
 
-                        string strAction = jsonAll["action"]?.ToString() ?? "";
-                        string strActionType = jsonAll["actionType"]?.ToString() ?? "";
-                        string strChannelNum = jsonAll["channelNum"]?.ToString() ?? "";
-                        string strProgramSourceId = jsonAll["programSourceId"]?.ToString() ?? "";
-                        string strSource = jsonAll["source"]?.ToString() ?? "";
-                        string strCallerid = jsonAll["callerid"]?.ToString() ?? "";
-                        string deepLinkType = jsonAll["DeepLink_Type"]?.ToString() ?? "";
+                        string strAction = jsonAll.GetValue("action")?.ToString() ?? "";
+                        string strActionType = jsonAll.GetValue("actionType")?.ToString() ?? "";
+                        string strChannelNum = jsonAll.GetValue("channelNum")?.ToString() ?? "";
+                        string strProgramSourceId = jsonAll.GetValue("programSourceId")?.ToString() ?? "";
+                        string strSource = jsonAll.GetValue("source")?.ToString() ?? "";
+                        string strCallerid = jsonAll.GetValue("callerid")?.ToString() ?? "";
+                        string deepLinkType = jsonAll.GetValue("DeepLink_Type")?.ToString() ?? "";
 
 
 
@@ -735,10 +735,10 @@ namespace com.quavilor.tv.safLaunchBridge
                         {
                                 LaunchBridgeLogger.Info("It's TVPlus Item!!");
 
-                                string programId = jsonAll["program_id"]?.ToString() ?? "";
-                                string link_type = jsonAll["link_type"]?.ToString() ?? "";
-                                string provider_id = jsonAll["provider_id"]?.ToString() ?? "";
-                                string service_id = jsonAll["service_id"]?.ToString() ?? "";
+                                string programId = jsonAll.GetValue("program_id")?.ToString() ?? "";
+                                string link_type = jsonAll.GetValue("link_type")?.ToString() ?? "";
+                                string provider_id = jsonAll.GetValue("provider_id")?.ToString() ?? "";
+                                string service_id = jsonAll.GetValue("service_id")?.ToString() ?? "";
 
                                 LaunchBridgeLogger.Log("programId : " + programId);
                                 LaunchBridgeLogger.Log("linkType : " + link_type);

@@ -8,6 +8,8 @@
      Vconf        vconf_get_str, vconf_get_int, vconf_set_str: the keys of libvconf
      TUNE         setChannel: the TV service (libtvs-api-lite) tunes the TV input to the service with
                   that major and minor number (device/tv/tvservice.conf)
+     TuneHelper   setChannel: the same, to the service of the channel with that program source id (the
+                  broadcast service's device/hybridcast/channels.conf)
      TVS          setSource: the TV service makes the input the current source
      Slive        getServiceIdFromOnTVProviderAndService: the TV service id of a TV Plus channel (its
                   program source id in the broadcast service's device/hybridcast/channels.conf) of a
@@ -454,6 +456,24 @@ static char *tune_module(const char *id, const char *func, const jv *params)
     return reply(id, ok ? "true" : "false");
 }
 
+/* TuneHelper.setChannel: the TV input, tuned to the service of the channel with that program source id
+   (the broadcast service's device/hybridcast/channels.conf). */
+static char *tune_helper_module(const char *id, const char *func, const jv *params)
+{
+    char path[4096], line[1024], program[256];
+    unsigned long long service;
+    int ok = 0;
+    if (strcmp(func, "setChannel"))
+        return reply_string(id, "error");
+    FILE *f = fopen(tv_path(path, sizeof path, "device/hybridcast/channels.conf"), "r");
+    while (f && !ok && fgets(line, sizeof line, f))
+        if (sscanf(line, "%*[^|]|%llu|%255[^|]", &service, program) == 2 && !strcmp(program, text_of(member(params, "channel"), "programId")))
+            ok = tvs_set_source(0, service, 1, app_name) == 0;
+    if (f)
+        fclose(f);
+    return reply(id, ok ? "true" : "false");
+}
+
 static char *tvs_module(const char *id, const char *func, const jv *params)
 {
     if (strcmp(func, "setSource"))
@@ -578,6 +598,8 @@ static char *middleware(const char *command)
         out = vconf_module(id, func, params);
     else if (!strcmp(module, "TUNE"))
         out = tune_module(id, func, params);
+    else if (!strcmp(module, "TuneHelper"))
+        out = tune_helper_module(id, func, params);
     else if (!strcmp(module, "TVS"))
         out = tvs_module(id, func, params);
     else if (!strcmp(module, "Slive"))

@@ -25,13 +25,13 @@ namespace FrontEnd.Tests
 
         private static ProgramRun StartBridge(params string[] extraData) => new ProgramRun(BridgeId, BridgeId + ".dll", extraData);
 
-        /// <summary>The preview's payload: {"values": "<its keys as JSON text>"}, with the keys every payload carries.</summary>
+        /// <summary>The preview's payload: {"values": "<its keys as JSON text>"}, with the keys every payload carries (a null value leaves one out).</summary>
         private static string PayLoad(params (string key, string value)[] keys)
         {
             var values = new Dictionary<string, string> { { "last_focus_info", "" }, { "content_rating", "" }, { "isLock", "false" }, { "svcid", "" } };
             foreach (var (key, value) in keys)
                 values[key] = value;
-            string text = "{" + string.Join(",", values.Select(kv => "\"" + kv.Key + "\":\"" + kv.Value + "\"")) + "}";
+            string text = "{" + string.Join(",", values.Where(kv => kv.Value != null).Select(kv => "\"" + kv.Key + "\":\"" + kv.Value + "\"")) + "}";
             return "PayLoad={\"values\":\"" + text.Replace("\"", "\\\"") + "\"}";
         }
 
@@ -78,6 +78,33 @@ namespace FrontEnd.Tests
                     Assert.True(run.WaitForExit(30000));
                 }
                 Assert.Equal(1002UL, CurrentService());
+            }
+            finally
+            {
+                Tune(1001);
+            }
+        }
+
+        [Fact]
+        public void PayloadWithoutSvcidAndContentRatingStillLaunchesTheDetail()
+        {
+            using (var run = StartBridge(PayLoad(("DeepLink_Type", "Detail"), ("PAYLOAD", "movie-43"), ("svcid", null), ("content_rating", null))))
+                run.Expect("launch request: operation= app=com.quavilor.tv.ContentsBrowserDetail DeepLink_Type=detail CallerId=" + BridgeId + " PAYLOAD=movie-43");
+        }
+
+        [Fact]
+        public void TuneByProgramSourceIdChangesTheCurrentService()
+        {
+            Tune(1001);
+            try
+            {
+                using (var run = StartBridge(PayLoad(("DeepLink_Type", "Tune"), ("action", "tune"), ("actionType", "TUNER_REQUEST"), ("channelNum", "0"),
+                    ("programSourceId", "PS-11-2"), ("source", ""), ("callerid", "com.example.preview"))))
+                {
+                    run.Expect("launch request: operation= app=org.tizen.tv-viewer");
+                    Assert.True(run.WaitForExit(30000));
+                }
+                Assert.Equal(1003UL, CurrentService());
             }
             finally
             {
