@@ -455,6 +455,30 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void AfterTheFirstBannerIsHandledTheNextNotificationOfTheServiceShows()
+        {
+            NotificationListenerManager.DeleteAll();
+            using (var run = StartAppAndWait())
+            {
+                foreach (string title in new[] { "First", "Second" })
+                {
+                    string id = Guid.NewGuid().ToString("N");
+                    using (var service = new ProgramRun("com.quavilor.tv.notification-serviceapp", "Com.Quavilor.TV.NotificationServiceApp.dll"))
+                    {
+                        service.Send("push {\"x.com.quavilor.data\":{\"x.com.quavilor.tv.message_type\":\"notification\",\"x.com.quavilor.tv.notification\":" +
+                            "{\"message_id\":\"" + id + "\",\"title\":\"" + title + "\",\"message\":\"pushed\"}}}");
+                        service.Expect("notification posted: tag=" + id + " ");
+                    }
+                    run.Send("wait 1000");
+                    run.Send("dump");
+                    run.Expect("text=\"" + title + "\"");
+                    run.Send("key Return");
+                    run.Expect("notification deleted: tag=" + id + " ");
+                }
+            }
+        }
+
+        [Fact]
         public void ShowsTheBannerOfANotificationAnotherAppPosts()
         {
             using (var run = new ProgramRun(AppId, "Com.Quavilor.TV.NotificationApp.dll"))

@@ -1,6 +1,7 @@
 // Stand-in for Tizen.Applications.Notifications (the notification system): a notification that an app
 // posts is kept in the device's notification store, <TvRoot>/device/notification/notifications.json, as
-// the TV's notification daemon keeps them across the apps' runs; Load, Update and Delete act on the
+// the TV's notification daemon keeps them across the apps' runs, each with a number the store never gave
+// before (the last one given is kept in last-id beside it); Load, Update and Delete act on the
 // calling app's own notifications by tag. Each change is printed as one line ("notification posted:
 // tag=... title=... content=... icon=... buttons=[...]"), so a run can see it.
 using System;
@@ -261,7 +262,14 @@ namespace Tizen.Applications.Notifications
             }
         }
 
-        internal static int NextId(List<Record> list) => list.Count == 0 ? 1 : list.Max(r => r.Id) + 1;
+        /// <summary>A new number, as the platform's store gives them: one past the last it gave (kept beside the store), never one used before.</summary>
+        internal static int NextId(List<Record> list)
+        {
+            string last = Path.Combine(Path.GetDirectoryName(FilePath), "last-id");
+            int id = Math.Max(File.Exists(last) ? int.Parse(File.ReadAllText(last)) : 0, list.Count == 0 ? 0 : list.Max(r => r.Id)) + 1;
+            File.WriteAllText(last, id.ToString());
+            return id;
+        }
 
         /// <summary>The app's record with the number, or else with the tag; none is an invalid parameter.</summary>
         internal static int IndexOf(List<Record> list, string appId, int id, string tag)
