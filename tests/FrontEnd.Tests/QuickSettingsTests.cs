@@ -424,6 +424,10 @@ namespace FrontEnd.Tests
                 // With the panel's tile focused, each tile's voice command focuses it.
                 Assert.True(run.Logged("Register SID_SOUND_MODE, action CompSetFocus, applyNow True"));
                 Assert.True(run.Logged("Register SID_SLEEP_TIMER, action CompSetFocus, applyNow True"));
+                // The voice service took them: its record of the first screen's command list.
+                string commands = File.ReadAllText(Device("voice-control/" + AppId));
+                Assert.Contains("Foreground SID_SOUND_MODE\n", commands);
+                Assert.Contains("Foreground SID_SLEEP_TIMER\n", commands);
             }
         }
     }

@@ -1,8 +1,12 @@
-// Stand-in for Tizen.Uix.VoiceControl, the client of the TV's voice-control service. There is no voice
-// service here: the client keeps its state and the command list it is given, Prepare makes it Ready, and no
-// recognition result ever comes.
+// Stand-in for Tizen.Uix.VoiceControl, the client of the TV's voice-control service. There is no speech
+// engine here: Prepare makes the client Ready, the service keeps the last command lists that each app set
+// (<TvRoot>/device/voice-control/<app id>, one "<type> <command>" a line), and no recognition result ever
+// comes.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Tizen.Applications;
 
 namespace Tizen.Uix.VoiceControl
 {
@@ -43,6 +47,8 @@ namespace Tizen.Uix.VoiceControl
     public class VoiceCommandList
     {
         private readonly List<VoiceCommand> commands = new List<VoiceCommand>();
+
+        internal IEnumerable<VoiceCommand> Commands => commands;
 
         public void Add(VoiceCommand command)
         {
@@ -134,12 +140,22 @@ namespace Tizen.Uix.VoiceControl
         {
             CheckReady();
             commandLists[type] = list;
+            Save();
         }
 
         public static void UnsetCommandList(CommandType type)
         {
             CheckReady();
             commandLists.Remove(type);
+            Save();
+        }
+
+        /// <summary>The service's record of the app's command lists.</summary>
+        private static void Save()
+        {
+            string path = Path.Combine(AppHost.DeviceRoot, "voice-control", Caller.ApplicationId);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            DeviceFile.Write(path, string.Concat(commandLists.SelectMany(e => e.Value.Commands.Select(c => e.Key + " " + c.Command + "\n"))));
         }
 
         private static void CheckReady()
