@@ -6,8 +6,9 @@
      the apps the server holds for this TV's account, which a sync installs, are the store ids listed in
      <TvRoot>/device/was/sync.list, one a line;
    - installing: the package's files are downloaded (copied) into the apps folder,
-     <TvRoot>/apps/<package>/res/wgt/, with a tizen-manifest.xml that declares the app, so the platform
-     sees it installed; an update does it again from a newer version, an uninstall removes it;
+     <TvRoot>/apps/<package>/res/wgt/, with a tizen-manifest.xml that declares the app (a UI app), so the
+     platform sees it installed; a TV web app has one id, its package's, which is its app id as well;
+     an update does it again from a newer version, an uninstall removes it;
    - the app DB: <TvRoot>/device/was/apps.db, one app a line (store id, app id, package, title, version,
      installed path, icon path, install date, tab-separated); the sync state in <TvRoot>/device/was/sync_status;
    - launching: the web runtime is not here; a launch marks the app running (<TvRoot>/device/was/running,
@@ -249,15 +250,13 @@ static int package_read(const char *dir, const char *store_id, struct package *p
     p->store_id = strdup(store_id);
     p->dir = strdup(dir);
     p->version = attr(xml, "<widget", "version");
-    p->app_id = attr(xml, "<tizen:application", "id");
     p->package = attr(xml, "<tizen:application", "package");
     p->title = text(xml, "<name");
     p->icon = attr(xml, "<icon", "src");
     free(xml);
-    if (!p->app_id)
-        p->app_id = strdup(store_id);
     if (!p->package)
-        p->package = strdup(p->app_id);
+        p->package = strdup(store_id);
+    p->app_id = strdup(p->package);
     if (!p->version)
         p->version = strdup("1.0.0");
     if (!p->title)
@@ -444,7 +443,7 @@ static int install(const struct request *r, const char *store_id, const char *pk
         package_free(&p);
         return ERR_INVALID_APP_PACKAGE;
     }
-    fprintf(f, "<manifest package=\"%s\" version=\"%s\">\n  <web-application appid=\"%s\" type=\"webapp\" />\n</manifest>\n",
+    fprintf(f, "<manifest package=\"%s\" version=\"%s\">\n  <ui-application appid=\"%s\" type=\"webapp\" />\n</manifest>\n",
             p.package, p.version, p.app_id);
     fclose(f);
     notify(r, store_id, EV_INSTALL_PROGRESS, 50, ERR_NONE);

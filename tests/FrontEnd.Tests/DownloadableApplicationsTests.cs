@@ -75,14 +75,15 @@ namespace FrontEnd.Tests
 
             var db = new AppDB();
             DownloadableApp app = db.GetDownloadableApp(storeId);
-            Assert.Equal((AppId, "Weather", "1.0.0"), (app.AppId, app.Title, app.Version));
+            // A TV web app has one id, its package's: the app's id and the package name the home screen reads.
+            Assert.Equal((package, package, "Weather", "1.0.0"), (app.AppId, app.PackageName, app.Title, app.Version));
             Assert.Contains(db.GetAppList(), a => a.StoreId == storeId);
-            Assert.True(AppManagerExtension.IsApplicationInstalled(AppId));
+            Assert.True(AppManagerExtension.IsApplicationInstalled(package));
 
             var uninstalled = Run(cb => manager.Uninstall(new InstallControl(storeId), cb));
             Assert.Equal(CallBackEventType.WAS_EVENT_UNINSTALL_SUCCESS, uninstalled.Last().type);
             Assert.Throws<DownLoadableAppException>(() => db.GetDownloadableApp(storeId));
-            Assert.False(AppManagerExtension.IsApplicationInstalled(AppId));
+            Assert.False(AppManagerExtension.IsApplicationInstalled(package));
 
             var again = Run(cb => manager.Uninstall(new InstallControl(storeId), cb));
             Assert.Equal((CallBackEventType.WAS_EVENT_UNINSTALL_FAILED, ErrorCodeEnum.ErrAppIsNotInstalled), (again.Last().type, again.Last().error));
@@ -139,7 +140,7 @@ namespace FrontEnd.Tests
             Assert.Equal(SyncResult.SyncSuccess, results.Last().Result);
             new AppDB().GetDBSyncStatus(out WASDBSyncState state);
             Assert.Equal(WASDBSyncState.WAS_TV_SYNC_DONE, state);
-            Assert.Equal(AppId, new AppDB().GetAppId(storeId));
+            Assert.Equal(package, new AppDB().GetAppId(storeId));
         }
 
         [Fact]
