@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Tizen.TV.Service.CoBA.Common;
@@ -38,15 +39,26 @@ namespace FrontEnd.Tests
             {
                 run.Send("wait 6000");
                 Assert.True(ComponentScreen.Logged(run, "ImplNUI.AddItem entity=s/setup.layer@TnCAgree to parent=s/home"));
+                // The installed app is added to home (an app control with its store id): its tile has its title and icons.
+                run.Send("appcontrol http://tizen.org/appcontrol/operation/default appId=" + app);
+                FirstScreenTests.Dump(run);
 
                 // The viewer agrees to the terms: the sections of the home server replace the terms layer.
                 FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, "{\"tnc\":\"true\",\"pp\":\"true\"}");
                 FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, 1);
-                Assert.True(CoBAHost.WaitFor(() => run.Logged("ImplNUI.AddItem entity=d/webapp@" + app + " to parent=s/home.layer@apps"), 30000));
+                Assert.True(CoBAHost.WaitFor(() => ComponentScreen.Cached(".homeCache").Contains("s/home.layer@apps"), 30000));
                 Assert.Contains("/fso/firstscreen/v1/discoveryhome", screen.Asked);
                 Assert.True(ComponentScreen.Logged(run, "ImplNUI.AddItem entity=s/home.layer@later to parent=s/home"));
                 Assert.True(ComponentScreen.Logged(run, "ImplNUI.RemoveItem ID=s/setup.layer@TnCAgree"));
-                Assert.Contains("s/home.layer@apps", ComponentScreen.Cached(".homeCache"));
+
+                // The Home page shows the section with the app's tile; Return on it: the web app service launches the app.
+                ComponentScreen.Focus(run, "s/home");
+                ComponentScreen.Keys(run, "Up");
+                var page = HomePage(FirstScreenTests.Dump(run));
+                Assert.Equal(new[] { "ItemView0-0" }, page.Where(l => l.Contains("'ItemView")).Select(l => l.Split('\'')[1]));
+                Assert.Equal("ItemView0-0", ComponentScreen.Focused(page));
+                ComponentScreen.Keys(run, "Return");
+                Assert.True(CoBAHost.WaitFor(() => ComponentScreen.Running().Contains(app)));
 
                 // Return on the Home tile opens the contents browser.
                 ComponentScreen.Focus(run, "s/home");
@@ -63,6 +75,14 @@ namespace FrontEnd.Tests
                 Assert.True(ComponentScreen.Logged(run, "ImplNUI.AddItem entity=d/webapp@" + app + " to parent=s/home.layer@apps"));
                 Assert.False(run.Logged("ImplNUI.AddItem entity=s/setup.layer@TnCAgree"));
             }
+        }
+
+        /// <summary>The page of the Home tile (the accelerator page that holds the focus): its view lines.</summary>
+        private static List<string> HomePage(List<string> dump)
+        {
+            int focused = dump.FindIndex(l => l.EndsWith(" focused"));
+            string page = dump.Take(focused).Last(l => l.TrimStart().StartsWith("ListH 'AcceleratorPageView["));
+            return FirstScreenTests.Subtree(dump, page.Trim());
         }
     }
 }
