@@ -6,8 +6,10 @@
    Thumbnails are downloaded (http) on a thread of their own into
    <TvRoot>/device/hybridcast/thumbnails/<location>/, listed in .../thumbnails/items
    ("<id> <status> <file> <url>" a line); a finished download raises the subscribed event 2 with the
-   item's id. */
-#include "tvstub.h"
+   item's id. LaunchTVPlusHomeScreen has the TV viewer show the TV Plus channel the TV service tuned
+   last (the first TV Plus channel when it tuned none), printed as a launch request (as the app host
+   prints one). */
+#include "tvservice.h"
 #include <stdarg.h>
 #include <pthread.h>
 #include <netdb.h>
@@ -224,6 +226,24 @@ static void set_tvplus(int on)
         return;
     fprintf(f, "tvplus %s\n", on ? "on" : "off");
     fclose(f);
+}
+
+/* The TV viewer, launched on the last TV Plus channel while TV Plus is on. */
+static char *launch_tvplus_home(void)
+{
+    struct channel ch[MAX_CHANNELS];
+    const struct channel *last = NULL;
+    char current[32];
+    int n = load_channels(ch);
+    snprintf(current, sizeof current, "%lld", tv_state_get("service", 0));
+    for (int i = 0; i < n; i++)
+        if (in_list(&ch[i], "tvplus") && (!last || !strcmp(ch[i].service_id, current)))
+            last = &ch[i];
+    if (!last || !tvplus_on())
+        return NULL;
+    printf("launch request: operation= app=org.tizen.tv-viewer change_source=0 change_source_with_svcid=%s\n", last->service_id);
+    fflush(stdout);
+    return strdup("{\"ret\":0}");
 }
 
 /* ---- thumbnails ---- */
@@ -465,6 +485,8 @@ int FIIPCConnection_Call(const char *method, const char *input, char **output)
         reply = register_item(input);
     else if (!strcmp(method, "GetDownloadedItemById"))
         reply = downloaded_item(input);
+    else if (!strcmp(method, "LaunchTVPlusHomeScreen"))
+        reply = launch_tvplus_home();
     else
         return NO_METHOD;
     if (!reply)

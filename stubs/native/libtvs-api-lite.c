@@ -3,7 +3,7 @@
    connection that carries a call (an interface name, a function code and the arguments coded as the
    API's Serializer codes them) and the signals, and the daemon's work behind the calls the home
    screen makes: the TV mode, the current service and the service lists, the current source, the
-   picture size, the caption mode, the audio tracks of a service (which of them plays) and its
+   reference count of a profile (the clients that hold its picture), the picture size, the caption mode, the audio tracks of a service (which of them plays) and its
    subtitle tracks. The data come from tvservice.h's files; a signal goes from a thread of the
    daemon to each connection whose match rule names it, as the TV's would.
 
@@ -651,12 +651,22 @@ static void set_source_service(reader *args, msgbuf *out, int profile, int sub)
     free(s);
 }
 
-/* ISourceControl.GetCurrentSourceInfo: 1 and the current source. */
+/* ISourceControl.GetCurrentSourceInfo: 1 (ErrorCode.None) and the current source. */
 static void get_current_source(reader *args, msgbuf *out, int profile, int sub)
 {
     int source = tv_current_source();
     wr_int(out, 0, source < 0 ? -1 : 1);
     wr_int(out, 0, source);
+}
+
+/* IReferenceCount.GetReferenceCount: 1 and the number of clients that hold the profile's picture. */
+static void get_reference_count(reader *args, msgbuf *out, int profile, int sub)
+{
+    tv_settings *s = malloc(sizeof *s);
+    int ok = tv_settings_load(s) == 0;
+    wr_int(out, 0, ok ? 1 : -1);
+    wr_int(out, 0, ok && profile == 0 ? s->reference_count : 0);
+    free(s);
 }
 
 /* Whether an input takes a picture size. */
@@ -670,7 +680,7 @@ static int takes_size(const tv_settings *s, int source, int size)
 }
 
 /* IVideoControl.SetPictureSize: the current input's picture size, saved for the input or only
-   applied (until it is set again); -1 when the input does not take it. */
+   applied (until it is set again); 1, or -1 when the input does not take it. */
 static void set_picture_size(reader *args, msgbuf *out, int profile, int sub)
 {
     char key[64];
@@ -698,7 +708,7 @@ static void set_picture_size(reader *args, msgbuf *out, int profile, int sub)
     }
     if (result == 0)
         emit(PICTURE_SIZE_CHANGED);
-    wr_int(out, 0, result);
+    wr_int(out, 0, result == 0 ? 1 : -1);
     free(s);
 }
 
@@ -707,7 +717,7 @@ static void get_picture_size(reader *args, msgbuf *out, int profile, int sub)
 {
     tv_settings *s = malloc(sizeof *s);
     int ok = tv_settings_load(s) == 0;
-    wr_int(out, 0, ok ? 0 : -1);
+    wr_int(out, 0, ok ? 1 : -1);
     wr_int(out, 0, ok ? picture_size(s, tv_current_source()) : 0);
     free(s);
 }
@@ -847,6 +857,7 @@ static const struct {
     { "com.quavilor.ISourceControl", 0, set_source_only },
     { "com.quavilor.ISourceControl", 1, set_source_service },
     { "com.quavilor.ISourceControl", 4, get_current_source },
+    { "com.quavilor.IReferenceCount", 7, get_reference_count },
     { "com.quavilor.IVideoControl", 25, set_picture_size },
     { "com.quavilor.IVideoControl", 27, get_picture_size },
     { "com.quavilor.IDataControl", 0, get_caption_mode },

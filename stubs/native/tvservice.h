@@ -45,7 +45,7 @@ typedef struct {
     int nsizes;
     int antenna, service_mode;
     unsigned long long current_service;
-    int picture_size;
+    int picture_size, reference_count;
     tv_audio audio[TV_MAX_AUDIO];
     int naudio;
     tv_subtitle subtitle[TV_MAX_SUBTITLES];
@@ -82,6 +82,8 @@ static inline int tv_settings_load(tv_settings *s)
             sscanf(line + 8, "%d %d", &s->antenna, &s->service_mode);
         } else if (!strncmp(line, "current_service ", 16)) {
             s->current_service = strtoull(line + 16, NULL, 10);
+        } else if (!strncmp(line, "reference_count ", 16)) {
+            s->reference_count = atoi(line + 16);
         } else if (!strncmp(line, "picture_size ", 13)) {
             s->picture_size = atoi(line + 13);
         } else if (!strncmp(line, "audio ", 6) && s->naudio < TV_MAX_AUDIO) {

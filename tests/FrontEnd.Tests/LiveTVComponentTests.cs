@@ -192,6 +192,47 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void GuideLaunchesItsAppAfterTheSourceChange()
+        {
+            using (var home = new HomeScreen("s/livetv@TVPLUS"))
+            {
+                home.Start();
+                home.Focus("s/livetv.func.tv_app@TVPlus.EPG");
+                home.Select();
+                // The TV viewer is asked for the TV source (the tile's TV Plus); once the TV service
+                // reports it, with the viewer holding its picture, the guide's app is launched.
+                Assert.Contains("app=org.tizen.tv-viewer change_source=0", home.Run.Expect("launch request: "));
+                Assert.Contains("app=http://quavilor.com/tv/appcontrol/operation/epg", home.Run.Expect("launch request: "));
+            }
+        }
+
+        [Fact]
+        public void TheTVPlusTileShowsItsTitleAndLaunches()
+        {
+            // The voice guide is on: the focused tile is spoken by its title.
+            const string tts = "db/setting/accessibility/tts";
+            Tizen.TV.System.Vconf.GetBool(tts, out bool ttsOn);
+            Tizen.TV.System.Vconf.SetBool(tts, true);
+            try
+            {
+                using (var home = new HomeScreen("s/livetv@TVPLUS"))
+                {
+                    home.Start();
+                    home.Focus("s/livetv@TVPLUS");
+                    home.Select();
+                    Assert.Contains(home.Run.Log, l => l.StartsWith("tts: ") && l.Contains("Quavilor TV Plus"));
+                    // The broadcast service has the TV viewer show the last TV Plus channel (none was
+                    // tuned: the first of its list).
+                    Assert.Contains("app=org.tizen.tv-viewer change_source=0 change_source_with_svcid=5001", home.Run.Expect("launch request: "));
+                }
+            }
+            finally
+            {
+                Tizen.TV.System.Vconf.SetBool(tts, ttsOn);
+            }
+        }
+
+        [Fact]
         public void SuggestedChannelsComeFromTheContextAwareListTuneAndCanBeRemoved()
         {
             string learnt = Path.Combine(AppHost.DeviceRoot, "contextaware");

@@ -232,14 +232,15 @@ namespace Tizen.TV.Broadcast.TVService.Types
         Unsupported,
     }
 
-    /// <summary>The result of the video calls.</summary>
+    /// <summary>The result of the video, current source and reference-count calls: 1 is success, as
+    /// the callers of GetCurrentSourceInfo read it.</summary>
     public enum ErrorCode
     {
-        None = 0,
+        None = 1,
         SYSTEM_ERROR = -1,
     }
 
-    /// <summary>The result of the audio, data and reference-count calls.</summary>
+    /// <summary>The result of the audio and data calls.</summary>
     public static class TVSRpcResult
     {
         public const int TVS_SUCCESS = 0;

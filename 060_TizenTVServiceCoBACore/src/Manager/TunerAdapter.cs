@@ -58,7 +58,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
             source = Tizen.TV.Broadcast.TVService.Types.Source.Undefined;
             using (ISourceControl sourceControl = TVServiceAPI.Instance().CreateSourceControl())
             {
-                if (sourceControl == null || sourceControl.GetCurrentSourceInfo(ref source) != 0)
+                if (sourceControl == null || sourceControl.GetCurrentSourceInfo(ref source) != 1)
                 {
                     FSLogger.Error("GetCurrentSourceInfo failed");
                     return FSReturn.FS_ERROR;
