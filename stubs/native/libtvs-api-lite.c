@@ -3,9 +3,10 @@
    connection that carries a call (an interface name, a function code and the arguments coded as the
    API's Serializer codes them) and the signals, and the daemon's work behind the calls the home
    screen makes: the TV mode, the current service and the service lists, the current source, the
-   reference count of a profile (the clients that hold its picture), the picture size, the caption mode, the audio tracks of a service (which of them plays) and its
-   subtitle tracks. The data come from tvservice.h's files; a signal goes from a thread of the
-   daemon to each connection whose match rule names it, as the TV's would.
+   reference count of a profile (the clients that hold its picture), the picture size, the caption
+   mode, the audio tracks of a service (which of them plays) and its subtitle tracks. The data come
+   from tvservice.h's files; a signal goes from a thread of the daemon to each connection whose match
+   rule names it, as the TV's would.
 
    The coding: a node is a 2-byte header (tag in bits 0-9, node type in bits 10-15: 1 a leaf,
    2 a list) and a 4-byte length, then the bytes (a leaf's value) or the nodes (a list's). A call's

@@ -207,7 +207,7 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
-        public void TheTVPlusTileShowsItsTitleAndLaunches()
+        public void TheTVPlusTileIsSpokenByItsTitleAndLaunches()
         {
             // The voice guide is on: the focused tile is spoken by its title.
             const string tts = "db/setting/accessibility/tts";
