@@ -78,9 +78,9 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         }
         
         /// <summary>
-        /// A SettingPreview tile's view plug-in selects its component itself (a dimmed tile's too,
-        /// which shows why it is disabled), so it reports false: the page does not select it again.
-        /// All other tile types report true.
+        /// A tile's view plug-in selects its component itself (a dimmed SettingPreview tile's too,
+        /// which shows why it is disabled), so every tile reports false: the page does not select
+        /// it again.
         /// </summary>
         public override bool OnSelected(TileViewModel tile)
         {
@@ -115,7 +115,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             }
 
             base.OnSelected(tile);
-            return true;
+            return false;
         }
 
         public override void BindData(TileViewModel tile)

@@ -182,12 +182,15 @@ namespace FrontEnd.Tests
                 home.Focus("s/livetv.func.tv_app@RF.SchedManager");
                 home.Select();
                 Assert.Contains("app=org.tizen.schedule-manager", home.Run.Expect("launch request: "));
+                home.Dump();
+                Assert.Single(home.Run.Seen, l => l.Contains("launch request: "));
 
                 home.Focus("s/livetv.func.http@HDMI1/0.EPG");
                 home.Select();
                 Assert.True(request.Wait(20000), "the box's service got no key");
                 Assert.Equal("/api/v1/dish/remotekeycommand/Guide", request.Result.Request.Url.AbsolutePath);
                 request.Result.Response.Close();
+                Assert.False(box.GetContextAsync().Wait(5000), "the box's service got the key twice");
             }
         }
 
@@ -207,6 +210,8 @@ namespace FrontEnd.Tests
                     Assert.Contains("Recent Channels", HomeScreen.Texts(home.Dump()));
                     home.Select();
                     Assert.Contains("app=org.tizen.tv-viewer change_source=0", home.Run.Expect("change_source_with_svcid=1002"));
+                    home.Dump();
+                    Assert.Single(home.Run.Seen, l => l.Contains("launch request: "));
 
                     // Its menu's Remove, confirmed (the box's first button): the TV forgets the channel
                     // and the row loses its tile.
@@ -246,6 +251,8 @@ namespace FrontEnd.Tests
                     Assert.Contains("On now", HomeScreen.Texts(home.Dump()));
                     home.Select();
                     Assert.Contains("app=org.tizen.tv-viewer change_source=0", home.Run.Expect("change_source_with_svcid=1003"));
+                    home.Dump();
+                    Assert.Single(home.Run.Seen, l => l.Contains("launch request: "));
                 }
             }
             finally

@@ -72,6 +72,8 @@ namespace FrontEnd.Tests
 
                 home.Select();
                 Assert.Contains("keywords=news", home.Run.Expect("app=" + SearchApp));
+                home.Dump();
+                Assert.Single(home.Run.Seen, l => l.Contains("launch request: "));
 
                 // The tile's menu: Remove (its last item), then Clear All (above it), each confirmed.
                 Assert.Contains("Remove from List", home.OpenMenu("s/search.layer.recent@tvNewsNews"));

@@ -119,6 +119,8 @@ namespace FrontEnd.Tests
             {
                 Keys(run, "Up", "Return");
                 Assert.Contains("app=org.tizen.tv-viewer change_source=0 ", run.Expect("launch request:"));
+                Dump(run);
+                Assert.Single(run.Seen, l => l.Contains("launch request:"));
             }
             using (var run = Start())
             {
@@ -126,6 +128,8 @@ namespace FrontEnd.Tests
                 string request = run.Expect("launch request:");
                 Assert.Contains("app=com.quavilor.tv.mycontents", request);
                 Assert.Contains("device_path=/opt/media/USBDriveA1", request);
+                Dump(run);
+                Assert.Single(run.Seen, l => l.Contains("launch request:"));
             }
         }
 
@@ -235,6 +239,8 @@ namespace FrontEnd.Tests
                 Assert.True(Shows(Dump(run), "UHD Blu-ray Menu"));
                 Keys(run, "Return");
                 Assert.True(CoBAHost.WaitFor(() => File.Exists(MbrSent) && File.ReadAllText(MbrSent).Contains("brand=Acme codeset=U0079 key=79"), 60000));
+                Dump(run);
+                Assert.Single(File.ReadAllLines(MbrSent), l => l.Contains("key=79"));
             }
         }
     }
