@@ -25,6 +25,8 @@ namespace FrontEnd.Tests
         private static readonly string DetectionState = Path.Combine(AppHost.DeviceRoot, "vconf", "db", "source-service", "detection_state_HDMI1");
         private static readonly string ProviderSetting = Path.Combine(AppHost.DeviceRoot, "vconf", "db", "mw", "autoadaptive_care_info");
         private static readonly string Power = Path.Combine(AppHost.DeviceRoot, "deviced", "power");
+        private static readonly string FullScreenApp = Path.Combine(AppHost.DeviceRoot, "vconf", "memory", "appfw", "current_fullscreen_appid");
+        private static readonly string CurrentSource = Path.Combine(AppHost.DeviceRoot, "vconf", "memory", "eden", "source", "current_source");
 
         private readonly Dictionary<string, string> saved = new Dictionary<string, string>();
         private readonly string terms;
@@ -33,9 +35,9 @@ namespace FrontEnd.Tests
 
         public SourceComponentTests()
         {
-            // The TV's inputs as the device has them (given back after the test), and a home screen
+            // The TV's inputs and the current source as the device has them (given back after the test), and a home screen
             // without its caches (the app row, the sources and the remote's activities, two copies each).
-            foreach (string file in new[] { Sources, Activities, Model, DetectionState, ProviderSetting, Power })
+            foreach (string file in new[] { Sources, Activities, Model, DetectionState, ProviderSetting, Power, FullScreenApp, CurrentSource })
                 saved[file] = File.Exists(file) ? File.ReadAllText(file) : null;
             // The viewer has agreed to the terms (else the home screen starts with the terms' setup tile).
             FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, out terms);
@@ -126,6 +128,39 @@ namespace FrontEnd.Tests
                 string request = run.Expect("launch request:");
                 Assert.Contains("app=com.quavilor.tv.mycontents", request);
                 Assert.Contains("device_path=/opt/media/USBDriveA1", request);
+            }
+        }
+
+        /// <summary>The titles of the source tiles that show the current source's check mark.</summary>
+        private static List<string> Marked(List<string> dump)
+        {
+            var marked = new List<string>();
+            for (int i = 0; i < dump.Count; i++)
+            {
+                if (!dump[i].TrimStart().StartsWith("AcceleratorTileWrapper "))
+                    continue;
+                var tile = dump.Skip(i + 1).TakeWhile(l => !l.TrimStart().StartsWith("AcceleratorTileWrapper ")).ToList();
+                if (tile.Any(l => l.EndsWith("/i_icon_info_check")))
+                    marked.Add(tile.First(l => l.Contains(" text=\"")).Split(" text=\"")[1].TrimEnd('"'));
+            }
+            return marked;
+        }
+
+        [Fact]
+        public void TheMarkFollowsTheSelectedSource()
+        {
+            using (var run = Start())
+            {
+                // Each source is selected on its tile, the screen shown again over the ambient mode for it;
+                // the TV viewer and My Contents tell the switch, the mark follows (TV first).
+                foreach (var source in new[] { ("tv@TV", "TV"), ("hdmi@HDMI1", "HDMI 1"), ("usb@USB//dev/sda1", "USB Drive") })
+                {
+                    File.WriteAllText(Power, saved[Power].Replace("ambient_mode=0", "ambient_mode=1"));
+                    FirstScreenTests.FocusTile(run, "s/source.layer." + source.Item1);
+                    File.WriteAllText(Power, saved[Power]);
+                    Keys(run, "Return");
+                    Assert.True(CoBAHost.WaitFor(() => Marked(Dump(run)).SequenceEqual(new[] { source.Item2 }), 60000), source.Item2);
+                }
             }
         }
 

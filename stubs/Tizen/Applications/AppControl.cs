@@ -1,4 +1,5 @@
 // Stand-in for Tizen.Applications.AppControl, ReceivedAppControl and Bundle: requests and their extra data.
+// A launch also stands for the app framework and the launched TV viewer or My Contents in vconf (Shown).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -72,12 +73,46 @@ namespace Tizen.Applications
                 " " + k + "=" + (launchRequest.ExtraData.IsCollection(k) ? string.Join(",", launchRequest.ExtraData.Get<IEnumerable<string>>(k)) : launchRequest.ExtraData.Get<string>(k))));
             Console.WriteLine("launch request: operation=" + launchRequest.Operation + " app=" + launchRequest.ApplicationId +
                 (launchRequest.Uri != null ? " uri=" + launchRequest.Uri : "") + (launchRequest.Mime != null ? " mime=" + launchRequest.Mime : "") + extra);
+            Shown(launchRequest);
             LaunchRequested?.Invoke(launchRequest);
             replyAfterLaunching?.Invoke(launchRequest, launchRequest, AppControlReplyResult.AppStarted);
         }
 
         /// <summary>Stand-in only: who is told of each launch request (the tests).</summary>
         public static event Action<AppControl> LaunchRequested;
+
+        [global::System.Runtime.InteropServices.DllImport("libvconf.so.0")]
+        private static extern int vconf_set_str(string key, string value);
+
+        /// <summary>The inputs that the TV viewer switches to: the source type names of their numbers.</summary>
+        private static readonly Dictionary<string, string> SourceNames = new Dictionary<string, string>
+        {
+            ["0"] = "TV", ["1"] = "AV1", ["2"] = "AV2", ["3"] = "AV3", ["7"] = "COMP1", ["8"] = "COMP2", ["9"] = "COMP3",
+            ["13"] = "HDMI1", ["14"] = "HDMI2", ["15"] = "HDMI3", ["16"] = "HDMI4", ["38"] = "HDMI5", ["39"] = "HDMI6",
+        };
+
+        /// <summary>
+        /// What the launched app's hosts keep in vconf: the TV viewer the input of change_source, My Contents
+        /// the USB device of device_path (its unique key in the source service's USB list) as the current
+        /// source; the app framework the UI app (one that no installed manifest declares a service) shown
+        /// full screen.
+        /// </summary>
+        private static void Shown(AppControl request)
+        {
+            string app = request.ApplicationId;
+            if (string.IsNullOrEmpty(app) || AppHost.InstalledPackages().Any(m => new Package(m).GetApplications(ApplicationType.Service).Any(a => a.ApplicationId == app)))
+                return;
+            if (app == "org.tizen.tv-viewer" && request.ExtraData.TryGet("change_source", out string number) && SourceNames.TryGetValue(number, out string name))
+                vconf_set_str("memory/eden/source/current_source", global::System.Text.Json.JsonSerializer.Serialize(new { source_type = "tv-service", uuid = "SOURCE_TYPE_" + name }));
+            if (app == "com.quavilor.tv.mycontents" && request.ExtraData.TryGet("device_path", out string path))
+            {
+                var usb = global::System.IO.File.ReadLines(global::System.IO.Path.Combine(AppHost.DeviceRoot, "source", "usb")).Select(l => l.Split('\t'))
+                    .FirstOrDefault(f => f.Length >= 6 && (f[5] == path || f[0] == path));
+                if (usb != null)
+                    vconf_set_str("memory/eden/source/current_source", global::System.Text.Json.JsonSerializer.Serialize(new { source_type = "usb", uuid = usb[0] }));
+            }
+            vconf_set_str("memory/appfw/current_fullscreen_appid", app);
+        }
 
         public class ExtraDataCollection : IEnumerable<KeyValuePair<string, object>>
         {
