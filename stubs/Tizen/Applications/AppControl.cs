@@ -97,7 +97,7 @@ namespace Tizen.Applications
         /// source; the app framework the UI app (one that no installed manifest declares a service) shown
         /// full screen.
         /// </summary>
-        private static void Shown(AppControl request)
+        internal static void Shown(AppControl request)
         {
             string app = request.ApplicationId;
             if (string.IsNullOrEmpty(app) || AppHost.InstalledPackages().Any(m => new Package(m).GetApplications(ApplicationType.Service).Any(a => a.ApplicationId == app)))

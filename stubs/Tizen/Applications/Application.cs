@@ -192,6 +192,13 @@ namespace Tizen.Applications
 
         private bool paused;
 
+        /// <summary>The program's start is its launch: the app framework shows it full screen.</summary>
+        public override void Run(string[] args)
+        {
+            AppControl.Shown(new AppControl { ApplicationId = ApplicationInfo.ApplicationId });
+            base.Run(args);
+        }
+
         /// <summary>
         /// The app is paused by the platform ("pause"); the platform resumes a paused app once its
         /// window is shown again.
