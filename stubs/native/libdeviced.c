@@ -1,7 +1,8 @@
 // install: /usr/lib/libdeviced.so.1
 /* Stand-in for deviced, the TV's power manager. The power state, ambient mode and type, and the
    reason the TV last woke up are kept in <TvRoot>/device/deviced/power ("name=value" lines; power
-   states: 0 normal, 1 picture off, 2 standby, 3 off, 4 suspend). A state change is reported to this
+   states: 0 normal, 1 picture off, 2 standby, 3 off, 4 suspend; ambient modes: 0 active, the TV in
+   normal use, 1 idle, 2 activated, the ambient screen showing). A state change is reported to this
    process's state-changed listeners, and going into standby to its standby listeners first. */
 #include "tvstub.h"
 #include <pthread.h>

@@ -15,7 +15,7 @@ using static Tizen.TV.DownloadableApplications.AppManager;
 namespace FrontEnd.Tests
 {
     /// <summary>
-    /// The TV that the first screen (013) runs on for the component tests: in ambient mode, with the terms
+    /// The TV that the first screen (013) runs on for the component tests: in normal use, with the terms
     /// agreed, its servers' answers from a local server (the setting that names a service's server), the
     /// web apps the test installs through the web app service, and no home layout or component caches.
     /// </summary>
@@ -24,11 +24,9 @@ namespace FrontEnd.Tests
         public const string AppId = "com.quavilor.tv.daldatra";
         public const string Data = "/home/owner/apps_rw/" + AppId + "/data/";
         public static readonly string Was = Path.Combine(AppHost.DeviceRoot, "was");
-        private static readonly string Power = Path.Combine(AppHost.DeviceRoot, "deviced", "power");
         private static readonly string[] Caches = { ".appLayerCache", ".previewCache2", ".appsRecentCache", ".appsRecommendCache",
             ".appsCurrentRecommendCache", ".homeCache", "componentfile.cache", "packagemanager.cache", "components.cache" };
 
-        private readonly string power;
         private readonly List<string> installed = new List<string>();
         private readonly List<string> servers = new List<string>();
         private readonly AppManager manager = new AppManager();
@@ -39,8 +37,6 @@ namespace FrontEnd.Tests
 
         public ComponentScreen(bool agreed = true)
         {
-            power = File.ReadAllText(Power);
-            File.WriteAllText(Power, power.Replace("ambient_mode=0", "ambient_mode=1"));
             FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, agreed ? "{\"tnc\":\"true\",\"pp\":\"true\"}" : "");
             FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, agreed ? 1 : 0);
             FirstScreenTests.StartedBefore();
@@ -175,7 +171,6 @@ namespace FrontEnd.Tests
                 Vconf.SetString("rtc/db/comss/gpmurl/" + service, "");
             server?.Dispose();
             ClearCaches();
-            File.WriteAllText(Power, power);
             FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, "");
             FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, 0);
         }

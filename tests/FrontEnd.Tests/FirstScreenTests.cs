@@ -13,8 +13,7 @@ namespace FrontEnd.Tests
 {
     /// <summary>
     /// The first screen (013 with its presentation 024/031 on the CoBA core), run as the TV starts it. The
-    /// TV it runs on is in ambient mode (the home screen shows only then), has shown its first screen
-    /// before (at its first start after a Smart Hub reset the screen drops the web apps of the layout)
+    /// TV it runs on is in normal use, has shown its first screen before (at its first start after a Smart Hub reset the screen drops the web apps of the layout)
     /// and has a web app installed that the home layout (the app row's cache) holds.
     /// </summary>
     [Collection(Collection)]
@@ -25,12 +24,10 @@ namespace FrontEnd.Tests
         private const string AppId = "com.quavilor.tv.daldatra";
         internal const string Data = "/home/owner/apps_rw/" + AppId + "/data/";
         private static readonly string Was = Path.Combine(AppHost.DeviceRoot, "was");
-        private static readonly string Power = Path.Combine(AppHost.DeviceRoot, "deviced", "power");
 
         /// <summary>The two web apps of the home layout, in the app row's order.</summary>
         internal readonly string[] storeIds = { NewStoreId(), NewStoreId() };
         private readonly string[] titles = { "Weather", "News" };
-        private readonly string power;
         private readonly string terms;
         private readonly AppManager manager = new AppManager();
         private readonly IDisposable data = HoldData();
@@ -43,8 +40,6 @@ namespace FrontEnd.Tests
 
         public FirstScreenTests()
         {
-            power = File.ReadAllText(Power);
-            File.WriteAllText(Power, power.Replace("ambient_mode=0", "ambient_mode=1"));
             // The viewer has agreed to the terms (the apps that need them are launched).
             FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, out terms);
             FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, "{\"tnc\":\"true\",\"pp\":\"true\"}");
@@ -101,7 +96,6 @@ namespace FrontEnd.Tests
                 Request(cb => manager.Uninstall(new InstallControl(id), cb), CallBackEventType.WAS_EVENT_UNINSTALL_SUCCESS, CallBackEventType.WAS_EVENT_UNINSTALL_FAILED);
                 Directory.Delete(Path.Combine(Was, "store", id), true);
             }
-            File.WriteAllText(Power, power);
             FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, terms ?? "");
             data.Dispose();
         }

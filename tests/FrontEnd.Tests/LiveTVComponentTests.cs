@@ -14,21 +14,18 @@ namespace FrontEnd.Tests
 {
     /// <summary>
     /// The first screen (013) as the TV starts it, with the component packages installed (the build lays
-    /// them out): the TV is in ambient mode, where the home screen shows, the viewer agreed to the terms,
-    /// and the home layout's app row (.appLayerCache) holds the tiles a test asks for.
+    /// them out): the TV is in normal use, the viewer agreed to the terms, and the home layout's app row
+    /// (.appLayerCache) holds the tiles a test asks for.
     /// </summary>
     internal sealed class HomeScreen : IDisposable
     {
         private const string AppId = "com.quavilor.tv.daldatra";
         public const string Data = "/home/owner/apps_rw/" + AppId + "/data/";
-        private static readonly string PowerFile = Path.Combine(AppHost.DeviceRoot, "deviced", "power");
-        private readonly string power = File.ReadAllText(PowerFile);
         private readonly Dictionary<FSConfigAdapter.StrKey, string> settings = new Dictionary<FSConfigAdapter.StrKey, string>();
         public ProgramRun Run { get; private set; }
 
         public HomeScreen(params string[] appRow)
         {
-            File.WriteAllText(PowerFile, power.Replace("ambient_mode=0", "ambient_mode=1"));
             Set(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, "{\"tnc\":\"true\",\"pp\":\"true\"}");
             FirstScreenTests.StartedBefore();
             Directory.CreateDirectory(Data);
@@ -57,18 +54,16 @@ namespace FrontEnd.Tests
         /// shows again with the focus on it.</summary>
         public void Focus(string componentId)
         {
-            File.WriteAllText(PowerFile, power.Replace("ambient_mode=0", "ambient_mode=1"));
             Run.Send("key XF86Back");
             Run.Send("pause");
             Run.Send("appcontrol http://tizen.org/appcontrol/operation/default __COBA_REQUEST_FOCUS_ON__=" + componentId);
             Run.Send("wait 3000");
         }
 
-        /// <summary>Return on the focused tile, once the TV has left ambient mode (where no app launches).</summary>
+        /// <summary>Return on the focused tile.</summary>
         public void Select()
         {
             Dump();
-            File.WriteAllText(PowerFile, power);
             Run.Send("key Return");
         }
 
@@ -126,7 +121,6 @@ namespace FrontEnd.Tests
         public void Dispose()
         {
             Run?.Dispose();
-            File.WriteAllText(PowerFile, power);
             foreach (var setting in settings)
                 FSConfigAdapter.GetInstance().SetConfigStr(setting.Key, setting.Value);
         }
@@ -160,6 +154,34 @@ namespace FrontEnd.Tests
                 home.Select();
                 string launch = home.Run.Expect("launch request: ");
                 Assert.Contains("app=org.tizen.tv-viewer change_source=0 sourceName=TV", launch);
+            }
+        }
+
+        [Fact]
+        public void WithTheAmbientScreenShowingTheCardsLaunchNothingAndTheScreenStaysHidden()
+        {
+            string powerFile = Path.Combine(AppHost.DeviceRoot, "deviced", "power");
+            string power = File.ReadAllText(powerFile);
+            try
+            {
+                using (var home = new HomeScreen("s/livetv@RF"))
+                {
+                    home.Start();
+                    home.Focus("s/livetv.func.tv_app@RF.SchedManager");
+                    Assert.Equal("Window shown", home.Dump()[0]);
+                    // The TV shows its ambient screen (deviced's ambient mode 2, activated).
+                    File.WriteAllText(powerFile, power.Replace("ambient_mode=0", "ambient_mode=2"));
+                    home.Select();
+                    home.Focus("s/livetv@RF");
+                    Assert.NotEqual("Window shown", home.Dump()[0]);
+                    Assert.True(home.Run.Logged("Don't launch org.tizen.schedule-manager because of AmbientMode"));
+                    Assert.True(home.Run.Logged("Don't show DALDATRA window because of AmbientMode"));
+                    Assert.DoesNotContain(home.Run.Seen, l => l.StartsWith("launch request: "));
+                }
+            }
+            finally
+            {
+                File.WriteAllText(powerFile, power);
             }
         }
 

@@ -13,7 +13,7 @@ namespace FrontEnd.Tests
 {
     /// <summary>
     /// The quick settings panel (008/030, the package com.quavilor.tv.coba.setting), run in the first
-    /// screen (013) as the TV starts it, in ambient mode. The tiles' settings are the device's (the
+    /// screen (013) as the TV starts it, in normal use. The tiles' settings are the device's (the
     /// stand-ins' files); each test puts back what it and the run changed. It runs the first screen, so
     /// it runs with its tests and holds its data; of the model's settings, which other apps' tests
     /// change too, it puts back only the keys it set.
@@ -27,7 +27,7 @@ namespace FrontEnd.Tests
         private const string SleepTime = "db/menu/system/time/sleeptimer/time_t";
 
         /// <summary>The TV services' files that the tests set or the runs change, put back whole.</summary>
-        private static readonly string[] Kept = { "deviced/power", "avoc/settings", "audio/settings", "soundbar/settings", "hdmicec/state", "tv/state" };
+        private static readonly string[] Kept = { "avoc/settings", "audio/settings", "soundbar/settings", "hdmicec/state", "tv/state" };
 
         /// <summary>The config keys (numbers) that the tests set or the runs change.</summary>
         private static readonly string[] Keys =
@@ -53,7 +53,6 @@ namespace FrontEnd.Tests
                 keys[key] = value;
             }
             FirstScreenTests.StartedBefore();
-            Edit("deviced/power", "ambient_mode", "1");
             Edit("avoc/settings", "picture_mode", "65537");
             Edit("avoc/settings", "sound_mode", "1");
             Edit("avoc/settings", "game_mode", "0");

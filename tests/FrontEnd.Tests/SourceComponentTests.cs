@@ -24,7 +24,6 @@ namespace FrontEnd.Tests
         private static readonly string MbrSent = Path.Combine(AppHost.DeviceRoot, "mbr", "sent.log");
         private static readonly string DetectionState = Path.Combine(AppHost.DeviceRoot, "vconf", "db", "source-service", "detection_state_HDMI1");
         private static readonly string ProviderSetting = Path.Combine(AppHost.DeviceRoot, "vconf", "db", "mw", "autoadaptive_care_info");
-        private static readonly string Power = Path.Combine(AppHost.DeviceRoot, "deviced", "power");
 
         private readonly Dictionary<string, string> saved = new Dictionary<string, string>();
         private readonly string terms;
@@ -35,7 +34,7 @@ namespace FrontEnd.Tests
         {
             // The TV's inputs as the device has them (given back after the test), and a home screen
             // without its caches (the app row, the sources and the remote's activities, two copies each).
-            foreach (string file in new[] { Sources, Activities, Model, DetectionState, ProviderSetting, Power })
+            foreach (string file in new[] { Sources, Activities, Model, DetectionState, ProviderSetting })
                 saved[file] = File.Exists(file) ? File.ReadAllText(file) : null;
             // The viewer has agreed to the terms (else the home screen starts with the terms' setup tile).
             FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, out terms);
@@ -60,17 +59,14 @@ namespace FrontEnd.Tests
         }
 
         /// <summary>
-        /// Starts the first screen, which shows over the ambient mode, with the focus on the Sources
-        /// tile; then the TV leaves the ambient mode (where no source is switched to).
+        /// Starts the first screen with the focus on the Sources tile.
         /// </summary>
         private ProgramRun Start()
         {
-            File.WriteAllText(Power, saved[Power].Replace("ambient_mode=0", "ambient_mode=1"));
             var run = new ProgramRun(AppId, "Tizen.Tv.App.FirstScreen.dll");
             run.Send("wait 8000");
             FirstScreenTests.FocusTile(run, "s/source");
             Dump(run);
-            File.WriteAllText(Power, saved[Power]);
             return run;
         }
 

@@ -118,14 +118,14 @@ namespace Tizen.TV.System.Manager
         }
     }
 
-    /// <summary>The TV's ambient mode: idle, or showing its ambient screen.</summary>
+    /// <summary>The TV's ambient mode, as deviced numbers it: in normal use, idle, or showing its ambient screen.</summary>
     public enum AmbientMode
     {
-        Idle = 0,
-        Active = 1,
-        /// <summary> Other names of Active </summary>
-        Activated = Active,
-        On = Active,
+        Active = 0,
+        Idle = 1,
+        Activated = 2,
+        /// <summary> Another name of Activated </summary>
+        On = Activated,
     }
 
     /// <summary>The kind of ambient mode, as deviced numbers it. Nothing reads one.</summary>
