@@ -24,7 +24,6 @@ namespace FrontEnd.Tests
         private static readonly string MbrSent = Path.Combine(AppHost.DeviceRoot, "mbr", "sent.log");
         private static readonly string DetectionState = Path.Combine(AppHost.DeviceRoot, "vconf", "db", "source-service", "detection_state_HDMI1");
         private static readonly string ProviderSetting = Path.Combine(AppHost.DeviceRoot, "vconf", "db", "mw", "autoadaptive_care_info");
-        private static readonly string Power = Path.Combine(AppHost.DeviceRoot, "deviced", "power");
         private static readonly string FullScreenApp = Path.Combine(AppHost.DeviceRoot, "vconf", "memory", "appfw", "current_fullscreen_appid");
         private static readonly string CurrentSource = Path.Combine(AppHost.DeviceRoot, "vconf", "memory", "eden", "source", "current_source");
 
@@ -37,7 +36,7 @@ namespace FrontEnd.Tests
         {
             // The TV's inputs and the current source as the device has them (given back after the test), and a home screen
             // without its caches (the app row, the sources and the remote's activities, two copies each).
-            foreach (string file in new[] { Sources, Activities, Model, DetectionState, ProviderSetting, Power, FullScreenApp, CurrentSource })
+            foreach (string file in new[] { Sources, Activities, Model, DetectionState, ProviderSetting, FullScreenApp, CurrentSource })
                 saved[file] = File.Exists(file) ? File.ReadAllText(file) : null;
             // The viewer has agreed to the terms (else the home screen starts with the terms' setup tile).
             FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, out terms);
@@ -62,17 +61,14 @@ namespace FrontEnd.Tests
         }
 
         /// <summary>
-        /// Starts the first screen, which shows over the ambient mode, with the focus on the Sources
-        /// tile; then the TV leaves the ambient mode (where no source is switched to).
+        /// Starts the first screen with the focus on the Sources tile.
         /// </summary>
         private ProgramRun Start()
         {
-            File.WriteAllText(Power, saved[Power].Replace("ambient_mode=0", "ambient_mode=1"));
             var run = new ProgramRun(AppId, "Tizen.Tv.App.FirstScreen.dll");
             run.Send("wait 8000");
             FirstScreenTests.FocusTile(run, "s/source");
             Dump(run);
-            File.WriteAllText(Power, saved[Power]);
             return run;
         }
 
@@ -155,13 +151,11 @@ namespace FrontEnd.Tests
         {
             using (var run = Start())
             {
-                // Each source is selected on its tile, the screen shown again over the ambient mode for it;
-                // the TV viewer and My Contents tell the switch, the mark follows (TV first).
+                // Each source is selected on its tile; the TV viewer and My Contents tell the switch, the
+                // mark follows (TV first).
                 foreach (var source in new[] { ("tv@TV", "TV"), ("hdmi@HDMI1", "HDMI 1"), ("usb@USB//dev/sda1", "USB Drive") })
                 {
-                    File.WriteAllText(Power, saved[Power].Replace("ambient_mode=0", "ambient_mode=1"));
                     FirstScreenTests.FocusTile(run, "s/source.layer." + source.Item1);
-                    File.WriteAllText(Power, saved[Power]);
                     Keys(run, "Return");
                     Assert.True(CoBAHost.WaitFor(() => Marked(Dump(run)).SequenceEqual(new[] { source.Item2 }), 60000), source.Item2);
                 }
