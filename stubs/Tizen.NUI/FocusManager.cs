@@ -1,5 +1,5 @@
 // Stand-in for Tizen.NUI.FocusManager: one focused view at a time among the focusable, shown views on the
-// window. Arrow keys that no view takes move the focus: to the neighbour the view names
+// window (shown: visible and not fully transparent, with every parent). Arrow keys that no view takes move the focus: to the neighbour the view names
 // (Left/Right/Up/DownFocusableView), else to what PreFocusChange answers, else to the nearest focusable
 // view on that side outside the focused view (a view moves the focus among its own children itself).
 using System;
@@ -129,9 +129,9 @@ namespace Tizen.NUI
         private static bool IsShown(View view)
         {
             for (var v = view; v != null; v = v.Parent)
-                if (!v.Visibility)
+                if (!v.Visibility || v.Opacity <= 0)
                     return false;
-            return true;
+            return view.IsOnWindow;
         }
 
         /// <summary>

@@ -172,6 +172,10 @@ namespace Tizen.NUI
                 return;
             focused = gained;
             AppHost.Post(() => FocusChanged?.Invoke(this, new FocusChangedEventArgs { FocusGained = gained }));
+            if (gained)
+                AppHost.OnWindowShown();
+            else
+                AppHost.OnWindowHidden();
         }
 
         /// <summary>The screen's orientations, in degrees of rotation.</summary>

@@ -205,21 +205,22 @@ namespace FrontEnd.Tests
                 run.Send("key XF86Back");
                 Assert.Equal("Window lowered", DumpUntil(run, d => d[0] == "Window lowered")[0]);
                 Assert.Equal("none", Tizen.TV.System.Vconf.GetString("memory/eden/show_status"));
-                run.Send("pause");
 
-                // An app control that asks for the web app's tile resumes the screen with the focus there.
+                // An app control that asks for the web app's tile resumes the screen with the focus there,
+                // and the keys move it again.
                 run.Send("appcontrol http://tizen.org/appcontrol/operation/default __COBA_REQUEST_FOCUS_ON__=d/webapp@" + storeId);
                 var dump = DumpUntil(run, d => d[0] == "Window shown" && d.Any(l => l.TrimStart().StartsWith("ContentItemView 'ItemView0-0'") && l.EndsWith(" focused")));
                 Assert.Equal("Window shown", dump[0]);
                 Assert.Single(Subtree(dump, "ListH 'LauncherApps'"), l => l.TrimStart().StartsWith("ContentItemView 'ItemView0-0'") && l.EndsWith(" focused"));
+                run.Send("key Right");
+                Assert.Single(Subtree(Dump(run), "ListH 'LauncherApps'"), l => l.TrimStart().StartsWith("ContentItemView 'ItemView0-1'") && l.EndsWith(" focused"));
             }
         }
 
-        /// <summary>Back, the platform's pause, then an app control that asks for the tile: the screen shows with the focus on it.</summary>
+        /// <summary>Back, then an app control that asks for the tile: the screen shows with the focus on it.</summary>
         internal static void FocusTile(ProgramRun run, string componentId)
         {
             run.Send("key XF86Back");
-            run.Send("pause");
             // Once the screen has taken the request in (it names the tile that it focuses), and shows.
             string target = "] Target:[" + componentId + "]";
             int asked = run.Log.Count(l => l.Contains(target));
@@ -264,6 +265,33 @@ namespace FrontEnd.Tests
                 WaitLogged(run, "OnSelected ID:d/webapp@" + storeIds[0]);
                 string running = Path.Combine(Was, "running");
                 WaitFor(() => File.Exists(running) && File.ReadAllLines(running).Contains(storeIds[0]), 30000);
+            }
+        }
+
+        [Fact]
+        public void RightFromHomeFocusesTheNextLauncherTile()
+        {
+            using (var run = Start())
+            {
+                DumpUntil(run, d => d.Any(l => l.TrimStart().StartsWith("FluxHomeView 's/home'") && l.EndsWith(" focused")));
+                run.Send("key Right");
+                Assert.Single(Subtree(Dump(run), "ListH 'LauncherApps'"), l => l.TrimStart().StartsWith("ContentItemView 'ItemView0-0'") && l.EndsWith(" focused"));
+            }
+        }
+
+        [Fact]
+        public void ReturnOnHomeHandsTheRunningScreenItsContentsBrowserRequest()
+        {
+            using (var run = Start())
+            {
+                DumpUntil(run, d => d.Any(l => l.TrimStart().StartsWith("FluxHomeView 's/home'") && l.EndsWith(" focused")));
+                // The Home tile launches the first screen itself with contentbrowser=1: the running
+                // screen gets it as an app control, shows, and hands it to the core as its request.
+                run.Send("key Return");
+                run.Expect("app=" + AppId + " contentbrowser=1");
+                WaitLogged(run, "OnShow   contentbrowser = 1");
+                WaitLogged(run, "Changed AppControlData: {\"contentbrowser\":\"1\"}");
+                Assert.Equal("Window shown", Dump(run)[0]);
             }
         }
 

@@ -53,13 +53,12 @@ namespace FrontEnd.Tests
             return Run;
         }
 
-        /// <summary>Back, the platform's pause, then an app control that asks for the tile: the screen
-        /// shows again with the focus on it.</summary>
+        /// <summary>Back, then an app control that asks for the tile: the screen shows again with the
+        /// focus on it.</summary>
         public void Focus(string componentId)
         {
             File.WriteAllText(PowerFile, power.Replace("ambient_mode=0", "ambient_mode=1"));
             Run.Send("key XF86Back");
-            Run.Send("pause");
             Run.Send("appcontrol http://tizen.org/appcontrol/operation/default __COBA_REQUEST_FOCUS_ON__=" + componentId);
             Run.Send("wait 3000");
         }

@@ -125,13 +125,12 @@ namespace FrontEnd.Tests
         }
 
         /// <summary>
-        /// Back, the platform's pause, then an app control that asks for the tile: the screen shows with
-        /// the focus on it; its dump.
+        /// Back, then an app control that asks for the tile: the screen shows with the focus on it; its
+        /// dump.
         /// </summary>
         private static List<string> Focus(ProgramRun run, string componentId)
         {
             run.Send("key XF86Back");
-            run.Send("pause");
             run.Send("appcontrol http://tizen.org/appcontrol/operation/default __COBA_REQUEST_FOCUS_ON__=" + componentId);
             run.Send("wait 3000");
             return Dump(run);
@@ -411,8 +410,6 @@ namespace FrontEnd.Tests
                 run.Send("bixby tvLauncher.Close actionId=tvLauncher.Close item=QuickSettings action=close");
                 run.Send("wait 1500");
                 Assert.Equal("Window lowered", Dump(run)[0]);
-                // The platform pauses the app whose window went down; it resumes once the window shows.
-                run.Send("pause");
 
                 run.Send("bixby tvLauncher.Open actionId=tvLauncher.Open item=QuickSettings action=open");
                 run.Send("wait 3000");

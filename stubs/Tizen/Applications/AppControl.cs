@@ -73,6 +73,9 @@ namespace Tizen.Applications
             Console.WriteLine("launch request: operation=" + launchRequest.Operation + " app=" + launchRequest.ApplicationId +
                 (launchRequest.Uri != null ? " uri=" + launchRequest.Uri : "") + (launchRequest.Mime != null ? " mime=" + launchRequest.Mime : "") + extra);
             LaunchRequested?.Invoke(launchRequest);
+            // A launch of the running app reaches it as an app control, on its main loop.
+            if (Application.Current is CoreApplication app && launchRequest.ApplicationId == app.ApplicationInfo.ApplicationId)
+                AppHost.Post(() => app.ReceiveAppControl(launchRequest, launchRequest.ApplicationId));
             replyAfterLaunching?.Invoke(launchRequest, launchRequest, AppControlReplyResult.AppStarted);
         }
 

@@ -148,10 +148,11 @@ namespace Tizen.Applications
         /// <summary>A command of standard input ("name arg ..."), acted on in the main loop.</summary>
         public static void AddCommand(string name, Action<string[]> handler) => commands[name] = handler;
 
-        /// <summary>Raised when the program's window is shown (the UI toolkit's window tells it).</summary>
-        public static event Action WindowShown;
+        /// <summary>Raised when the program's window is shown, or hidden or lowered (the UI toolkit's window tells it).</summary>
+        public static event Action WindowShown, WindowHidden;
 
         public static void OnWindowShown() => WindowShown?.Invoke();
+        public static void OnWindowHidden() => WindowHidden?.Invoke();
 
         public static void Quit() => queue.Add(() => running = false);
 

@@ -1,5 +1,6 @@
 // Stand-in for Tizen.Applications' application classes: Run(args) goes through the app host (AppHost):
-// OnCreate, the launch AppControl to OnAppControlReceived, OnResume (UI apps), the main loop, OnTerminate.
+// OnCreate, the launch AppControl to OnAppControlReceived, OnResume (UI apps: OnPause while the window is
+// hidden or lowered, OnResume when it is shown on top again), the main loop, OnTerminate.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -193,16 +194,13 @@ namespace Tizen.Applications
         private bool paused;
 
         /// <summary>
-        /// The app is paused by the platform ("pause"); the platform resumes a paused app once its
-        /// window is shown again.
+        /// The platform pauses the app when its window is hidden or lowered (or on "pause"), and resumes
+        /// a paused app once its window is shown again.
         /// </summary>
         internal override void OnStarted()
         {
-            AppHost.AddCommand("pause", words =>
-            {
-                paused = true;
-                OnPause();
-            });
+            AppHost.AddCommand("pause", words => Pause());
+            AppHost.WindowHidden += () => AppHost.Post(Pause);
             AppHost.WindowShown += () => AppHost.Post(() =>
             {
                 if (paused)
@@ -212,6 +210,14 @@ namespace Tizen.Applications
                 }
             });
             OnResume();
+        }
+
+        private void Pause()
+        {
+            if (paused)
+                return;
+            paused = true;
+            OnPause();
         }
 
         protected virtual void OnResume()
