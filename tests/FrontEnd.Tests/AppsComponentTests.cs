@@ -126,6 +126,7 @@ namespace FrontEnd.Tests
         public static void Focus(ProgramRun run, string componentId)
         {
             run.Send("key XF86Back");
+            run.Send("pause");
             run.Send("appcontrol http://tizen.org/appcontrol/operation/default __COBA_REQUEST_FOCUS_ON__=" + componentId);
             run.Send("wait 3000");
         }
