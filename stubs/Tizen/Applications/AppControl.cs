@@ -75,6 +75,9 @@ namespace Tizen.Applications
                 (launchRequest.Uri != null ? " uri=" + launchRequest.Uri : "") + (launchRequest.Mime != null ? " mime=" + launchRequest.Mime : "") + extra);
             Shown(launchRequest);
             LaunchRequested?.Invoke(launchRequest);
+            // A launch of the running app reaches it as an app control, on its main loop.
+            if (Application.Current is CoreApplication app && launchRequest.ApplicationId == app.ApplicationInfo.ApplicationId)
+                AppHost.Post(() => app.ReceiveAppControl(launchRequest, launchRequest.ApplicationId));
             replyAfterLaunching?.Invoke(launchRequest, launchRequest, AppControlReplyResult.AppStarted);
         }
 
