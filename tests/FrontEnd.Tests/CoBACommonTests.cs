@@ -198,7 +198,7 @@ namespace FrontEnd.Tests
             Assert.False(config.RegisterConfigBoolChanged(FSConfigAdapter.BoolKey.FrameTv, boolListener));
         }
 
-        [Fact(Skip = "Passes alone; within the whole suite it meets process-wide state an earlier in-process test leaves (not yet found)")]
+        [Fact]
         public void EventsRunOnTheMainLoopByPriority()
         {
             CoBAHost.Start();
@@ -266,7 +266,7 @@ namespace FrontEnd.Tests
             Assert.True((DateTime.UtcNow - started).TotalMilliseconds < 3000);
         }
 
-        [Fact(Skip = "Passes alone; within the whole suite it meets process-wide state an earlier in-process test leaves (not yet found)")]
+        [Fact]
         public void DownloadCacheKeepsAUrlAsAFileAndEvictsPastItsSizeCap()
         {
             CoBAHost.Start();
@@ -280,6 +280,10 @@ namespace FrontEnd.Tests
                 context.Response.OutputStream.Write(body, 0, body.Length);
             });
             string dir = Path.Combine(AppHost.TvRoot, "cobatest", Guid.NewGuid().ToString("N")) + "/";
+            // As in the program, the cache is set up before any download manager is made: an earlier
+            // test's (its table and total size, which Initialize keeps) ends first.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
             // A cap of 2500 bytes: the third 1000-byte image pushes out the least recently used one.
             FSDownloadManager.Initialize(dir + "index/", dir + "image/", 16, 2500, 4000);
             var dm = new FSDownloadManager();

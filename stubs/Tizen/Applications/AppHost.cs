@@ -110,7 +110,7 @@ namespace Tizen.Applications
         private static readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         private static readonly List<(DateTime due, int id, Action act)> timers = new List<(DateTime, int, Action)>();
         private static readonly Dictionary<string, Action<string[]>> commands = new Dictionary<string, Action<string[]>>();
-        private static int timerSeq;
+        private static int timerSeq, loopRun;
         private static volatile bool running;
         private static Thread loopThread;
 
@@ -153,12 +153,18 @@ namespace Tizen.Applications
 
         public static void OnWindowShown() => WindowShown?.Invoke();
 
-        public static void Quit() => queue.Add(() => running = false);
+        /// <summary>Ends the loop that runs when it is asked; one asked of a loop that has ended ends no later loop.</summary>
+        public static void Quit()
+        {
+            int run = loopRun;
+            queue.Add(() => running &= run != loopRun);
+        }
 
         /// <summary>Runs the loop on the calling thread until Quit, reading commands from standard input.</summary>
         public static void RunLoop(Action started)
         {
             loopThread = Thread.CurrentThread;
+            loopRun++;
             SynchronizationContext.SetSynchronizationContext(new HostSynchronizationContext());
             running = true;
             var input = Console.In;
