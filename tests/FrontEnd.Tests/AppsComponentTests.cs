@@ -26,8 +26,9 @@ namespace FrontEnd.Tests
         public static readonly string Was = Path.Combine(AppHost.DeviceRoot, "was");
         private static readonly string Power = Path.Combine(AppHost.DeviceRoot, "deviced", "power");
         private static readonly string[] Caches = { ".appLayerCache", ".previewCache2", ".appsRecentCache", ".appsRecommendCache",
-            ".appsCurrentRecommendCache", ".homeCache", "componentfile.cache", "packagemanager.cache", "components.cache" };
+            ".appsCurrentRecommendCache", ".homeCache", "componentfile.cache", "packagemanager.cache", "components.cache", "cobaorder", ".ETagCacheIndex" };
 
+        private readonly IDisposable data = FirstScreenTests.HoldData();
         private readonly string power;
         private readonly List<string> installed = new List<string>();
         private readonly List<string> servers = new List<string>();
@@ -53,6 +54,10 @@ namespace FrontEnd.Tests
             foreach (string cache in Caches)
                 foreach (string copy in new[] { "", ".1", ".2" })
                     File.Delete(Data + cache + copy);
+            // The server answers (ETag) and the image index (fsdm) that an earlier run kept.
+            foreach (string folder in new[] { "ETagCache", "fsdm" })
+                if (Directory.Exists(Data + folder))
+                    Directory.Delete(Data + folder, true);
         }
 
         /// <summary>The servers of these services (the first segment of their API paths) answer with the handler.</summary>
@@ -178,6 +183,7 @@ namespace FrontEnd.Tests
             File.WriteAllText(Power, power);
             FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, "");
             FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, 0);
+            data.Dispose();
         }
     }
 
@@ -203,7 +209,7 @@ namespace FrontEnd.Tests
                 "\",\"icon\":\"" + screen.Root + "/icon/" + id + ".png\",\"order\":\"" + i + "\"}")) + "]}}"
             : "\u0089PNG";
 
-        [Fact(Skip = "Passes alone; within the whole suite the recommended row stays empty (state an earlier test leaves, not yet found)")]
+        [Fact]
         public void RowsHoldTheRecentAndRecommendedAppsAndReturnLaunchesTheApp()
         {
             screen.Serve(Accelerator, "store");

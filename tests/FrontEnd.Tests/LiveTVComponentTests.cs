@@ -22,6 +22,7 @@ namespace FrontEnd.Tests
         private const string AppId = "com.quavilor.tv.daldatra";
         public const string Data = "/home/owner/apps_rw/" + AppId + "/data/";
         private static readonly string PowerFile = Path.Combine(AppHost.DeviceRoot, "deviced", "power");
+        private readonly IDisposable data = FirstScreenTests.HoldData();
         private readonly string power = File.ReadAllText(PowerFile);
         private readonly Dictionary<FSConfigAdapter.StrKey, string> settings = new Dictionary<FSConfigAdapter.StrKey, string>();
         public ProgramRun Run { get; private set; }
@@ -129,6 +130,7 @@ namespace FrontEnd.Tests
             File.WriteAllText(PowerFile, power);
             foreach (var setting in settings)
                 FSConfigAdapter.GetInstance().SetConfigStr(setting.Key, setting.Value);
+            data.Dispose();
         }
     }
 
