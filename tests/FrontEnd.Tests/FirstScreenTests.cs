@@ -300,12 +300,19 @@ namespace FrontEnd.Tests
             using (var run = Start())
             {
                 run.Send("wait 4000");
-                Dump(run);
+                string focused = Dump(run).Single(l => l.EndsWith(" focused"));
                 // The app control waits for the TV viewer's /tmp/cb_show (its stand-in signals it once
                 // up), so the screen answers at once; the core's waits for the viewer end as well.
                 var asked = DateTime.UtcNow;
                 run.Send("appcontrol http://tizen.org/appcontrol/operation/default contentbrowser=1");
-                Assert.Equal("Window shown", Dump(run)[0]);
+                var dump = Dump(run);
+                Assert.Equal("Window shown", dump[0]);
+                // The contents browser's layer (s/terra.layer) is of a package that is not here, so the
+                // browser never shows: the screen takes the request and the focus stays where the start
+                // put it, on the Home tile.
+                Assert.True(run.Logged("ViewController.FocusToContent"));
+                Assert.StartsWith("FluxHomeView 's/home'", focused.Trim());
+                Assert.Equal(focused, dump.Single(l => l.EndsWith(" focused")));
                 Assert.True(DateTime.UtcNow - asked < TimeSpan.FromSeconds(5));
                 Assert.True(run.Logged("CheckTime END  : Waiting cb_show"));
                 Assert.True(run.Logged("CheckTime END  : Waiting tv-viewer_ready"));
