@@ -21,6 +21,7 @@ namespace FrontEnd.Tests
     {
         private const string AppId = "com.quavilor.tv.daldatra";
         public const string Data = "/home/owner/apps_rw/" + AppId + "/data/";
+        private readonly IDisposable data = FirstScreenTests.HoldData();
         private readonly Dictionary<FSConfigAdapter.StrKey, string> settings = new Dictionary<FSConfigAdapter.StrKey, string>();
         public ProgramRun Run { get; private set; }
 
@@ -122,6 +123,7 @@ namespace FrontEnd.Tests
             Run?.Dispose();
             foreach (var setting in settings)
                 FSConfigAdapter.GetInstance().SetConfigStr(setting.Key, setting.Value);
+            data.Dispose();
         }
     }
 
