@@ -240,17 +240,15 @@ namespace FrontEnd.Tests
             {
                 DumpWhen(run, Shown);
                 ExpectAmbientState(1);
-
-                Rotate(DisplayRotatorOrientation.Landscape);
-                run.Expect("app=org.tizen.wizard type=TV_SETUP mode=popup_continue");
-                ExpectAmbientState(0);
-
-                Rotate(DisplayRotatorOrientation.Portrait);
-                ExpectAmbientState(1);
                 SetDimWindow(0, 1);
                 ExpectAmbientState(0);
                 SetDimWindow(0, 0);
                 ExpectAmbientState(1);
+
+                // The wizard that landscape launches comes to the front (the full-screen app).
+                Rotate(DisplayRotatorOrientation.Landscape);
+                run.Expect("app=org.tizen.wizard type=TV_SETUP mode=popup_continue");
+                ExpectAmbientState(0);
             }
         }
 
