@@ -435,24 +435,6 @@ static char *tune_module(const char *id, const char *func, const jv *params)
     return reply(id, ok ? "true" : "false");
 }
 
-/* TuneHelper.setChannel: the TV input, tuned to the service of the channel with that program source id
-   (the broadcast service's device/hybridcast/channels.conf). */
-static char *tune_helper_module(const char *id, const char *func, const jv *params)
-{
-    char path[4096], line[1024], program[256];
-    unsigned long long service;
-    int ok = 0;
-    if (strcmp(func, "setChannel"))
-        return reply_string(id, "error");
-    FILE *f = fopen(tv_path(path, sizeof path, "device/hybridcast/channels.conf"), "r");
-    while (f && !ok && fgets(line, sizeof line, f))
-        if (sscanf(line, "%*[^|]|%llu|%255[^|]", &service, program) == 2 && !strcmp(program, text_of(member(params, "channel"), "programId")))
-            ok = tvs_set_source(0, service, 1, app_name) == 0;
-    if (f)
-        fclose(f);
-    return reply(id, ok ? "true" : "false");
-}
-
 static char *tvs_module(const char *id, const char *func, const jv *params)
 {
     if (strcmp(func, "setSource"))
@@ -460,20 +442,13 @@ static char *tvs_module(const char *id, const char *func, const jv *params)
     return reply(id, tvs_set_source(atoi(text_of(params, "ESource")), 0, 0, text_of(params, "Appid")) == 0 ? "true" : "false");
 }
 
-/* The TV service id of the provider's TV Plus channel with that program source id, or 0. */
-static unsigned long long tvplus_service(const char *provider, const char *program)
+/* The TV service id of the channel with that program source id in the broadcast service's channels
+   (device/hybridcast/channels.conf) that stands in the list (in any list: NULL), or 0. */
+static unsigned long long channel_service(const char *program, const char *list)
 {
     char path[4096], line[1024];
     unsigned long long service = 0;
-    int receives = 0;
-    FILE *f = fopen(tv_path(path, sizeof path, "device/seal/ontv.conf"), "r");
-    while (f && !receives && fgets(line, sizeof line, f)) {
-        line[strcspn(line, "\r\n")] = 0;
-        receives = !strncmp(line, "provider ", 9) && !strcmp(line + 9, provider);
-    }
-    if (f)
-        fclose(f);
-    f = receives ? fopen(tv_path(path, sizeof path, "device/hybridcast/channels.conf"), "r") : NULL;
+    FILE *f = fopen(tv_path(path, sizeof path, "device/hybridcast/channels.conf"), "r");
     while (f && !service && fgets(line, sizeof line, f)) {
         char *field[3], *p = line;
         if (line[0] == '#')
@@ -485,12 +460,37 @@ static unsigned long long tvplus_service(const char *provider, const char *progr
                 break;
             *p++ = 0;
         }
-        if (p && strstr(field[0], "tvplus") && !strcmp(field[2], program))
+        if (p && (!list || strstr(field[0], list)) && !strcmp(field[2], program))
             service = strtoull(field[1], NULL, 10);
     }
     if (f)
         fclose(f);
     return service;
+}
+
+/* The TV service id of the provider's TV Plus channel with that program source id, or 0. */
+static unsigned long long tvplus_service(const char *provider, const char *program)
+{
+    char path[4096], line[1024];
+    int receives = 0;
+    FILE *f = fopen(tv_path(path, sizeof path, "device/seal/ontv.conf"), "r");
+    while (f && !receives && fgets(line, sizeof line, f)) {
+        line[strcspn(line, "\r\n")] = 0;
+        receives = !strncmp(line, "provider ", 9) && !strcmp(line + 9, provider);
+    }
+    if (f)
+        fclose(f);
+    return receives ? channel_service(program, "tvplus") : 0;
+}
+
+/* TuneHelper.setChannel: the TV input, tuned to the service of the channel with that program source id
+   (the broadcast service's device/hybridcast/channels.conf). */
+static char *tune_helper_module(const char *id, const char *func, const jv *params)
+{
+    if (strcmp(func, "setChannel"))
+        return reply_string(id, "error");
+    unsigned long long service = channel_service(text_of(member(params, "channel"), "programId"), NULL);
+    return reply(id, service && tvs_set_source(0, service, 1, app_name) == 0 ? "true" : "false");
 }
 
 static char *slive_module(const char *id, const char *func, const jv *params)
