@@ -443,29 +443,54 @@ namespace FrontEnd.Tests
         {
             string events = Path.Combine(AppHost.DeviceRoot, "logger", "events.log");
             int recorded = File.Exists(events) ? File.ReadAllLines(events).Length : 0;
-            string focused;
-            using (var run = StartFresh(DisplayRotatorOrientation.Portrait))
+            // Two faces in the clock row, from the placement server: the focus moves to the second.
+            string first = "3201" + Guid.NewGuid().ToString("N").Substring(0, 9), second = "3201" + Guid.NewGuid().ToString("N").Substring(0, 9);
+            string firstPackage = PutClockFaceInStore(first), secondPackage = PutClockFaceInStore(second);
+            string focused = "s/clock.layer.preview@" + second;
+            var requested = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            using (var server = PlacementServer(requested, first, second))
             {
-                DumpWhen(run, Shown);
-                run.Send("key XF86ChannelList");
-                run.Expect("launch request: operation=http://tizen.org/appcontrol/operation/default app=org.tizen.alert-syspopup type=toast text=Not supported in this mode.");
-                Assert.True(SpinWait.SpinUntil(() => Vconf.GetString("db/portland/status").Contains("\"lastPreviewFocus\""), 20000), "no focus kept");
-                focused = (string)Newtonsoft.Json.Linq.JObject.Parse(Vconf.GetString("db/portland/status"))["lastPreviewFocus"];
-            }
-            // The ambient content's KPI records, through the logger (018).
-            Assert.Contains(File.ReadAllLines(events).Skip(recorded), line => line.Contains("_portrait\tCONTENT_IN\t"));
+                Vconf.SetString("rtc/db/comss/gpmurl/ciel", server.Root);
+                FSConfigAdapter.GetInstance().GetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, out int agreed);
+                FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, 1);
+                try
+                {
+                    InstallClockFace(first);
+                    InstallClockFace(second);
+                    using (var run = StartFresh(DisplayRotatorOrientation.Portrait))
+                    {
+                        DumpWhen(run, Shown);
+                        // Once a face of the placement has the focus, the focus goes up to the first face and down to
+                        // the second (in portrait the row runs top to bottom); the focused face is kept.
+                        Assert.True(SpinWait.SpinUntil(() => new[] { first, second }.Any(face => Vconf.GetString("db/portland/status").Contains("@" + face)), 30000), "no face was focused");
+                        run.Send("key Up");
+                        run.Send("key Down");
+                        ExpectStatus("lastPreviewFocus", focused);
+                        run.Send("key XF86ChannelList");
+                        run.Expect("launch request: operation=http://tizen.org/appcontrol/operation/default app=org.tizen.alert-syspopup type=toast text=Not supported in this mode.");
+                    }
+                    // The ambient content's KPI records, through the logger (018).
+                    Assert.Contains(File.ReadAllLines(events).Skip(recorded), line => line.Contains("_portrait\tCONTENT_IN\t"));
 
-            using (var run = new ProgramRun(AppId, Program))
-            {
-                // The focus of the last run is where the next start puts it.
-                DumpWhen(run, Shown);
-                Assert.True(SpinWait.SpinUntil(() => run.Logged("SetInitiailFocusID :s/clock") && run.Logged("lastPreviewFocus:" + focused), 20000), "the last focus was not read");
-                ExpectStatus("lastPreviewFocus", focused);
+                    using (var run = new ProgramRun(AppId, Program))
+                    {
+                        // The next start puts the kept face first in the row, where the focus goes.
+                        DumpWhen(run, Shown);
+                        Assert.True(SpinWait.SpinUntil(() => run.Logged("SetInitiailFocusID :s/clock") && run.Logged(" preview: s/clock.layer.preview@"), 20000), "no face was focused");
+                        Assert.EndsWith(" preview: " + focused, run.Log.First(line => line.Contains(" preview: s/clock.layer.preview@")));
 
-                // The privacy reset (its counter set to 0 by the settings) wipes the app's data.
-                Vconf.SetInt("db/smarthub/reset/privacy_counter", 0);
-                Assert.True(SpinWait.SpinUntil(() => Vconf.GetInt("db/smarthub/reset/privacy_counter", out int counter) == 0 && counter == 1, 20000), "no reset");
-                Assert.Empty(Directory.GetFileSystemEntries(Data));
+                        // The privacy reset (its counter set to 0 by the settings) wipes the app's data.
+                        Vconf.SetInt("db/smarthub/reset/privacy_counter", 0);
+                        Assert.True(SpinWait.SpinUntil(() => Vconf.GetInt("db/smarthub/reset/privacy_counter", out int counter) == 0 && counter == 1, 20000), "no reset");
+                        Assert.Empty(Directory.GetFileSystemEntries(Data));
+                    }
+                }
+                finally
+                {
+                    FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, agreed);
+                    RemoveClockFace(first, firstPackage);
+                    RemoveClockFace(second, secondPackage);
+                }
             }
         }
     }
