@@ -218,6 +218,39 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void AnMbrCardSendsItsKeyOnce()
+        {
+            // The TV has the universal remote (MBR) and shows HDMI 1, the cable box of the remote's
+            // activity 0 (the device's activities).
+            string sent = Path.Combine(AppHost.DeviceRoot, "mbr", "sent.log");
+            var device = new[] { "system-info/model.conf", "source/sources", "source/current" }.Select(f => Path.Combine(AppHost.DeviceRoot, f)).ToArray();
+            var kept = device.ToDictionary(f => f, File.ReadAllText);
+            File.WriteAllText(device[0], kept[device[0]].Replace("mbr_support=false", "mbr_support=true"));
+            File.WriteAllText(device[1], kept[device[1]].Replace("13\tHDMI 1\tGame Console\t\tHDMI1\t1\t1\t-1\t2\t7", "13\tHDMI 1\tCable Box\t\tHDMI1\t1\t1\t0\t2\t3"));
+            Tizen.TV.Service.SourceList.SourceList.ChangeSource(13);
+            File.Delete(sent);
+            try
+            {
+                using (var home = new HomeScreen("s/livetv@HDMI1/0"))
+                {
+                    home.Set(FSConfigAdapter.StrKey.CURRENT_SOURCE_INFO, "{\"source_type\":\"tv-service\",\"uuid\":\"SOURCE_TYPE_HDMI1\"}");
+                    home.Start();
+                    home.Focus("s/livetv.func.mbr@HDMI1/0.Home");
+                    home.Select();
+                    // The box's Home goes out as the remote's home key (8).
+                    Assert.True(CoBAHost.WaitFor(() => File.Exists(sent) && File.ReadAllText(sent).Contains("key=8 "), 30000), "the box got no key");
+                    home.Dump();
+                    Assert.Single(File.ReadAllLines(sent), l => l.Contains("key=8 "));
+                }
+            }
+            finally
+            {
+                foreach (var file in kept)
+                    File.WriteAllText(file.Key, file.Value);
+            }
+        }
+
+        [Fact]
         public void GuideLaunchesItsAppAfterTheSourceChange()
         {
             using (var home = new HomeScreen("s/livetv@TVPLUS"))

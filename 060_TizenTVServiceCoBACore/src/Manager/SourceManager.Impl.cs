@@ -312,10 +312,10 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                             JObject obj = null;
 
                             // With no key_value the source type comes straight from the tuner and
-                            // serviceType stays Unknown, so the switch below reports a wrong
-                            // service type.
+                            // the service type from the stored current-source config value.
                             if (String.IsNullOrEmpty(key_value))
                             {
+                                GetCurrentServiceTypeInfo(null, out serviceType, out obj);
                                 FSTVDefine.FSTVSourceType ss = TunerAdapter.CurrentSourceType;
 
                                 source = (SourceType)SourceTypeConveter((int)ss);

@@ -13,7 +13,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager{
     public sealed partial class SourceManager:IConfigStrListener, FSPowerManager.IListener
     {
         private string previousSourceID = null;
-        private SourceServiceType previousSourceType;
+        private SourceServiceType previousSourceType = Manager.SourceServiceType.Unknown;
         private Tizen.TV.Service.SourceList.SourceListChanged sourceListEventCallback;
 
         /// <summary>
