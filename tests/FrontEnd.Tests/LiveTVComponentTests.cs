@@ -228,12 +228,14 @@ namespace FrontEnd.Tests
             File.WriteAllText(device[0], kept[device[0]].Replace("mbr_support=false", "mbr_support=true"));
             File.WriteAllText(device[1], kept[device[1]].Replace("13\tHDMI 1\tGame Console\t\tHDMI1\t1\t1\t-1\t2\t7", "13\tHDMI 1\tCable Box\t\tHDMI1\t1\t1\t0\t2\t3"));
             Tizen.TV.Service.SourceList.SourceList.ChangeSource(13);
+            var viewer = new AppControl { ApplicationId = "org.tizen.tv-viewer" };
+            viewer.ExtraData.Add("change_source", "13");
+            AppControl.SendLaunchRequest(viewer);
             File.Delete(sent);
             try
             {
                 using (var home = new HomeScreen("s/livetv@HDMI1/0"))
                 {
-                    home.Set(FSConfigAdapter.StrKey.CURRENT_SOURCE_INFO, "{\"source_type\":\"tv-service\",\"uuid\":\"SOURCE_TYPE_HDMI1\"}");
                     home.Start();
                     home.Focus("s/livetv.func.mbr@HDMI1/0.Home");
                     home.Select();
