@@ -1,6 +1,6 @@
 // Stand-in for Tizen.NUI.FocusManager: one focused view at a time among the focusable, shown views on the
 // window (shown: visible and not fully transparent, with every parent). Arrow keys that no view takes move the focus: to the neighbour the view names
-// (Left/Right/Up/DownFocusableView), else to what PreFocusChange answers, else to the nearest focusable
+// (Left/Right/Up/DownFocusableView), else to what PreFocusChange answers, else to the best placed focusable
 // view on that side outside the focused view (a view moves the focus among its own children itself).
 using System;
 using System.Collections.Generic;
@@ -135,38 +135,63 @@ namespace Tizen.NUI
         }
 
         /// <summary>
-        /// The toolkit's search: the closest focusable, shown view whose centre lies on the given side of the
-        /// view's centre, among all the window's views or those under the root.
+        /// The toolkit's search: among all the window's views or those under the root, the focusable, shown
+        /// view on the given side that is best by its edges: one in line with the view (its beam) first,
+        /// then the least weighted distance (13 x the distance along the move squared, plus the centres'
+        /// offset across it squared).
         /// </summary>
         public static View FindNearestFocusableView(View from, View.FocusDirection direction, View root = null)
         {
             if (from == null)
                 return null;
-            var origin = Centre(from);
+            var src = Rect(from, direction);
             View best = null;
-            float bestDistance = float.MaxValue;
+            float[] bestRect = null;
             foreach (var view in root != null ? All(root.Children) : Window.Instance.layers.ToArray().SelectMany(layer => All(layer.children.ToArray())))
             {
                 if (view == from || !view.Focusable || !IsShown(view) || IsInside(view, from))
                     continue;
-                var c = Centre(view);
-                float dx = c.X - origin.X, dy = c.Y - origin.Y;
-                bool onSide = direction switch
-                {
-                    View.FocusDirection.Left => dx < 0 && Math.Abs(dx) >= Math.Abs(dy),
-                    View.FocusDirection.Right => dx > 0 && Math.Abs(dx) >= Math.Abs(dy),
-                    View.FocusDirection.Up => dy < 0 && Math.Abs(dy) >= Math.Abs(dx),
-                    View.FocusDirection.Down => dy > 0 && Math.Abs(dy) >= Math.Abs(dx),
-                    _ => false,
-                };
-                float distance = dx * dx + dy * dy;
-                if (onSide && distance < bestDistance)
+                var r = Rect(view, direction);
+                if (!(src[0] < r[0] || src[2] <= r[0]) || src[2] >= r[2])
+                    continue;
+                if (best == null || BeamBeats(direction, src, r, bestRect) || !BeamBeats(direction, src, bestRect, r) && Weighted(src, r) < Weighted(src, bestRect))
                 {
                     best = view;
-                    bestDistance = distance;
+                    bestRect = r;
                 }
             }
             return best;
+        }
+
+        // A view's edges turned so that the move goes right: left, top, right, bottom.
+        private static float[] Rect(View view, View.FocusDirection direction)
+        {
+            var p = view.ScreenPosition;
+            float l = p.X, t = p.Y, r = p.X + view.SizeWidth, b = p.Y + view.SizeHeight;
+            return direction switch
+            {
+                View.FocusDirection.Left => new[] { -r, t, -l, b },
+                View.FocusDirection.Up => new[] { -b, l, -t, r },
+                View.FocusDirection.Down => new[] { t, l, b, r },
+                _ => new[] { l, t, r, b },
+            };
+        }
+
+        private static bool InBeam(float[] src, float[] r) => r[3] >= src[1] && r[1] <= src[3];
+
+        private static bool BeamBeats(View.FocusDirection direction, float[] src, float[] r1, float[] r2)
+        {
+            if (InBeam(src, r2) || !InBeam(src, r1))
+                return false;
+            if (src[2] > r2[0] || direction == View.FocusDirection.Left || direction == View.FocusDirection.Right)
+                return true;
+            return Math.Max(0, r1[0] - src[2]) < Math.Max(1, r2[2] - src[2]);
+        }
+
+        private static float Weighted(float[] src, float[] r)
+        {
+            float major = Math.Max(0, r[0] - src[2]), minor = (src[1] + src[3] - r[1] - r[3]) / 2;
+            return 13 * major * major + minor * minor;
         }
 
         private static bool IsInside(View view, View container)
@@ -175,12 +200,6 @@ namespace Tizen.NUI
                 if (v == container)
                     return true;
             return false;
-        }
-
-        private static Vector2 Centre(View view)
-        {
-            var p = view.ScreenPosition;
-            return new Vector2(p.X + view.SizeWidth / 2, p.Y + view.SizeHeight / 2);
         }
 
         private static IEnumerable<View> All(IEnumerable<View> views)

@@ -263,6 +263,17 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void RightFromHomeFocusesTheNextLauncherTile()
+        {
+            using (var run = Start())
+            {
+                DumpUntil(run, d => d.Any(l => l.TrimStart().StartsWith("FluxHomeView 's/home'") && l.EndsWith(" focused")));
+                run.Send("key Right");
+                Assert.Single(Subtree(Dump(run), "ListH 'LauncherApps'"), l => l.TrimStart().StartsWith("ContentItemView 'ItemView0-0'") && l.EndsWith(" focused"));
+            }
+        }
+
+        [Fact]
         public void ReturnOnHomeHandsTheRunningScreenItsContentsBrowserRequest()
         {
             using (var run = Start())

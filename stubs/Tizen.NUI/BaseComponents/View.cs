@@ -199,7 +199,7 @@ namespace Tizen.NUI.BaseComponents
         public Position ParentOrigin { get; set; } = Tizen.NUI.ParentOrigin.TopLeft;
         public Position PivotPoint { get; set; } = Tizen.NUI.PivotPoint.Center;
         public Position AnchorPoint { get => PivotPoint; set => PivotPoint = value; }
-        public bool PositionUsesPivotPoint { get; set; } = true;
+        public bool PositionUsesPivotPoint { get; set; }
         public bool PositionUsesAnchorPoint { get => PositionUsesPivotPoint; set => PositionUsesPivotPoint = value; }
 
         /// <summary>The top-left corner on the window, from the parents' origins, pivots and positions.</summary>
