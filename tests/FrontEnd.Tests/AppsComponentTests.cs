@@ -127,7 +127,6 @@ namespace FrontEnd.Tests
         public static void Focus(ProgramRun run, string componentId)
         {
             run.Send("key XF86Back");
-            run.Send("pause");
             run.Send("appcontrol http://tizen.org/appcontrol/operation/default __COBA_REQUEST_FOCUS_ON__=" + componentId);
             run.Send("wait 3000");
         }
@@ -269,6 +268,8 @@ namespace FrontEnd.Tests
                     Menu(run, 0, false);
                     Assert.True(ComponentScreen.Logged(run, "ImplNUI.AddItem entity=d/webapp@" + apps[3] + " to parent=s/app.layer"));
                     Assert.True(ComponentScreen.Logged(run, "ImplNUI.RemoveItem ID=s/apps.layer.recent@" + apps[3]));
+                    // The added tile is left moving: Back ends the move.
+                    ComponentScreen.Keys(run, "XF86Back");
 
                     // Remove, confirmed: the app leaves the recent row.
                     Menu(run, 1, true);

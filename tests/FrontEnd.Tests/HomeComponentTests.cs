@@ -42,6 +42,8 @@ namespace FrontEnd.Tests
                 // The installed app is added to home (an app control with its store id): its tile has its title and icons.
                 run.Send("appcontrol http://tizen.org/appcontrol/operation/default appId=" + app);
                 FirstScreenTests.Dump(run);
+                // The added tile is left moving: Back ends the move.
+                ComponentScreen.Keys(run, "XF86Back");
 
                 // The viewer agrees to the terms: the sections of the home server replace the terms layer.
                 FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.DISCLAIMER_AGREE, "{\"tnc\":\"true\",\"pp\":\"true\"}");
