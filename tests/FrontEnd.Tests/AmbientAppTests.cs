@@ -128,6 +128,34 @@ namespace FrontEnd.Tests
                 new AppManager().Uninstall(new InstallControl(storeId), (id, type, progress, error, data) => { });
         }
 
+        /// <summary>
+        /// The faces in the store and installed, listed by the placement server at the setting that names it,
+        /// with the terms agreed: the body runs with the server's requests, then all is put back.
+        /// </summary>
+        private static void WithPlacedFaces(Action<System.Collections.Concurrent.ConcurrentQueue<string>> body, params string[] faces)
+        {
+            string[] packages = faces.Select(PutClockFaceInStore).ToArray();
+            var requested = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            using (var server = PlacementServer(requested, faces))
+            {
+                Vconf.SetString("rtc/db/comss/gpmurl/ciel", server.Root);
+                FSConfigAdapter.GetInstance().GetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, out int agreed);
+                FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, 1);
+                try
+                {
+                    foreach (string face in faces)
+                        InstallClockFace(face);
+                    body(requested);
+                }
+                finally
+                {
+                    FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, agreed);
+                    for (int i = 0; i < faces.Length; i++)
+                        RemoveClockFace(faces[i], packages[i]);
+                }
+            }
+        }
+
         /// <summary>Whether the settings cache (.AodSettingCache, kept in two files in turn) holds the text.</summary>
         private static bool SettingsCacheHolds(string text)
         {
@@ -408,33 +436,19 @@ namespace FrontEnd.Tests
         public void FullViewShowsTheVivClockAndTheClockRowTakesTheInstalledFacesOfThePlacementServer()
         {
             string storeId = "3201" + Guid.NewGuid().ToString("N").Substring(0, 9);
-            string package = PutClockFaceInStore(storeId);
-            var requested = new System.Collections.Concurrent.ConcurrentQueue<string>();
-            using (var server = PlacementServer(requested, storeId))
+            WithPlacedFaces(requested =>
             {
-                Vconf.SetString("rtc/db/comss/gpmurl/ciel", server.Root);
-                FSConfigAdapter.GetInstance().GetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, out int agreed);
-                FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, 1);
-                try
+                using (var run = StartFresh())
                 {
-                    InstallClockFace(storeId);
-                    using (var run = StartFresh())
-                    {
-                        // The focused preview's full view holds the VIV clock plug-in's view (its digit sections).
-                        Assert.Contains(DumpWhen(run, "SectionView"), line => line.Contains("/com.quavilor.tv.coba.clock/shared/res/Resource/clock_02/c2_"));
+                    // The focused preview's full view holds the VIV clock plug-in's view (its digit sections).
+                    Assert.Contains(DumpWhen(run, "SectionView"), line => line.Contains("/com.quavilor.tv.coba.clock/shared/res/Resource/clock_02/c2_"));
 
-                        // The placement server's faces that are installed make the clock row, whose preview takes the focus.
-                        ExpectStatus("lastPreviewFocus", "s/clock.layer.preview@" + storeId);
-                        Assert.Contains(requested, request => request.StartsWith("/ciel/ambient/v2/store/placement?") && request.Contains("mode=aod"));
-                        Assert.True(SpinWait.SpinUntil(() => requested.Contains("/preview/" + storeId + "_1080x1920.png"), 30000), "the preview image was not downloaded");
-                    }
+                    // The placement server's faces that are installed make the clock row, whose preview takes the focus.
+                    ExpectStatus("lastPreviewFocus", "s/clock.layer.preview@" + storeId);
+                    Assert.Contains(requested, request => request.StartsWith("/ciel/ambient/v2/store/placement?") && request.Contains("mode=aod"));
+                    Assert.True(SpinWait.SpinUntil(() => requested.Contains("/preview/" + storeId + "_1080x1920.png"), 30000), "the preview image was not downloaded");
                 }
-                finally
-                {
-                    FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, agreed);
-                    RemoveClockFace(storeId, package);
-                }
-            }
+            }, storeId);
         }
     
 
@@ -445,53 +459,37 @@ namespace FrontEnd.Tests
             int recorded = File.Exists(events) ? File.ReadAllLines(events).Length : 0;
             // Two faces in the clock row, from the placement server: the focus moves to the second.
             string first = "3201" + Guid.NewGuid().ToString("N").Substring(0, 9), second = "3201" + Guid.NewGuid().ToString("N").Substring(0, 9);
-            string firstPackage = PutClockFaceInStore(first), secondPackage = PutClockFaceInStore(second);
             string focused = "s/clock.layer.preview@" + second;
-            var requested = new System.Collections.Concurrent.ConcurrentQueue<string>();
-            using (var server = PlacementServer(requested, first, second))
+            WithPlacedFaces(_ =>
             {
-                Vconf.SetString("rtc/db/comss/gpmurl/ciel", server.Root);
-                FSConfigAdapter.GetInstance().GetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, out int agreed);
-                FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, 1);
-                try
+                using (var run = StartFresh(DisplayRotatorOrientation.Portrait))
                 {
-                    InstallClockFace(first);
-                    InstallClockFace(second);
-                    using (var run = StartFresh(DisplayRotatorOrientation.Portrait))
-                    {
-                        DumpWhen(run, Shown);
-                        // Once a face of the placement has the focus, the focus goes up to the first face and down to
-                        // the second (in portrait the row runs top to bottom); the focused face is kept.
-                        Assert.True(SpinWait.SpinUntil(() => new[] { first, second }.Any(face => Vconf.GetString("db/portland/status").Contains("@" + face)), 30000), "no face was focused");
-                        run.Send("key Up");
-                        run.Send("key Down");
-                        ExpectStatus("lastPreviewFocus", focused);
-                        run.Send("key XF86ChannelList");
-                        run.Expect("launch request: operation=http://tizen.org/appcontrol/operation/default app=org.tizen.alert-syspopup type=toast text=Not supported in this mode.");
-                    }
-                    // The ambient content's KPI records, through the logger (018).
-                    Assert.Contains(File.ReadAllLines(events).Skip(recorded), line => line.Contains("_portrait\tCONTENT_IN\t"));
-
-                    using (var run = new ProgramRun(AppId, Program))
-                    {
-                        // The next start puts the kept face first in the row, where the focus goes.
-                        DumpWhen(run, Shown);
-                        Assert.True(SpinWait.SpinUntil(() => run.Logged("SetInitiailFocusID :s/clock") && run.Logged(" preview: s/clock.layer.preview@"), 20000), "no face was focused");
-                        Assert.EndsWith(" preview: " + focused, run.Log.First(line => line.Contains(" preview: s/clock.layer.preview@")));
-
-                        // The privacy reset (its counter set to 0 by the settings) wipes the app's data.
-                        Vconf.SetInt("db/smarthub/reset/privacy_counter", 0);
-                        Assert.True(SpinWait.SpinUntil(() => Vconf.GetInt("db/smarthub/reset/privacy_counter", out int counter) == 0 && counter == 1, 20000), "no reset");
-                        Assert.Empty(Directory.GetFileSystemEntries(Data));
-                    }
+                    DumpWhen(run, Shown);
+                    // Once a face of the placement has the focus, the focus goes up to the first face and down to
+                    // the second (in portrait the row runs top to bottom); the focused face is kept.
+                    Assert.True(SpinWait.SpinUntil(() => new[] { first, second }.Any(face => Vconf.GetString("db/portland/status").Contains("@" + face)), 30000), "no face was focused");
+                    run.Send("key Up");
+                    run.Send("key Down");
+                    ExpectStatus("lastPreviewFocus", focused);
+                    run.Send("key XF86ChannelList");
+                    run.Expect("launch request: operation=http://tizen.org/appcontrol/operation/default app=org.tizen.alert-syspopup type=toast text=Not supported in this mode.");
                 }
-                finally
+                // The ambient content's KPI records, through the logger (018).
+                Assert.Contains(File.ReadAllLines(events).Skip(recorded), line => line.Contains("_portrait\tCONTENT_IN\t"));
+
+                using (var run = new ProgramRun(AppId, Program))
                 {
-                    FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, agreed);
-                    RemoveClockFace(first, firstPackage);
-                    RemoveClockFace(second, secondPackage);
+                    // The next start puts the kept face first in the row, where the focus goes.
+                    DumpWhen(run, Shown);
+                    Assert.True(SpinWait.SpinUntil(() => run.Logged("SetInitiailFocusID :s/clock") && run.Logged(" preview: s/clock.layer.preview@"), 20000), "no face was focused");
+                    Assert.EndsWith(" preview: " + focused, run.Log.First(line => line.Contains(" preview: s/clock.layer.preview@")));
+
+                    // The privacy reset (its counter set to 0 by the settings) wipes the app's data.
+                    Vconf.SetInt("db/smarthub/reset/privacy_counter", 0);
+                    Assert.True(SpinWait.SpinUntil(() => Vconf.GetInt("db/smarthub/reset/privacy_counter", out int counter) == 0 && counter == 1, 20000), "no reset");
+                    Assert.Empty(Directory.GetFileSystemEntries(Data));
                 }
-            }
+            }, first, second);
         }
     }
 }
