@@ -191,13 +191,15 @@ namespace Tizen.Applications
         public event EventHandler Resumed;
         public event EventHandler Paused;
 
-        private bool paused;
+        private bool paused, ended;
 
         /// <summary>The program's start is its launch: the app framework shows it full screen.</summary>
         public override void Run(string[] args)
         {
             AppControl.Shown(new AppControl { ApplicationId = ApplicationInfo.ApplicationId });
             base.Run(args);
+            // Ended: the window's later changes, and a pause still queued, are no longer this app's.
+            ended = true;
         }
 
         /// <summary>
@@ -210,7 +212,7 @@ namespace Tizen.Applications
             AppHost.WindowHidden += () => AppHost.Post(Pause);
             AppHost.WindowShown += () => AppHost.Post(() =>
             {
-                if (paused)
+                if (paused && !ended)
                 {
                     paused = false;
                     OnResume();
@@ -221,7 +223,7 @@ namespace Tizen.Applications
 
         private void Pause()
         {
-            if (paused)
+            if (paused || ended)
                 return;
             paused = true;
             OnPause();
