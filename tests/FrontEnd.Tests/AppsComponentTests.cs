@@ -154,9 +154,19 @@ namespace FrontEnd.Tests
                 .Where(l => l.Length - l.TrimStart().Length == depth && l.Contains("'ItemView" + group + "-")).Select(l => l.Split('\'')[1]).ToList();
         }
 
-        /// <summary>What the program keeps in its cache file (the framework writes it in two copies).</summary>
+        /// <summary>What the program keeps in its cache file (the framework writes it in two copies); a copy it is writing reads as empty.</summary>
         public static string Cached(string name) =>
-            string.Concat(new[] { ".1", ".2" }.Where(copy => File.Exists(Data + name + copy)).Select(copy => File.ReadAllText(Data + name + copy)));
+            string.Concat(new[] { ".1", ".2" }.Select(copy =>
+            {
+                try
+                {
+                    return File.ReadAllText(Data + name + copy);
+                }
+                catch (IOException)
+                {
+                    return "";
+                }
+            }));
 
         /// <summary>Whether the program logs the text within ten seconds.</summary>
         public static bool Logged(ProgramRun run, string text) => CoBAHost.WaitFor(() => run.Logged(text));
