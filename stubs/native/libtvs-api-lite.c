@@ -623,6 +623,35 @@ static void get_service_list(reader *args, msgbuf *out, int profile, int sub)
     free(s);
 }
 
+/* IServiceNavigation.GetLatestRFService and GetLatestTVPlusService2: 1 and the latest service of that
+   kind (TV Plus: type 9) received in the TV mode, or 0 when there is none. The daemon keeps no history
+   of its own: the latest is the current service, when it is of that kind. */
+static void get_latest(reader *args, msgbuf *out, int tvplus)
+{
+    tv_settings *s = malloc(sizeof *s);
+    reader mode;
+    int type;
+    if (!rd_node(args, &type, NULL, &mode) || type != LIST)
+        args->bad = 1;
+    int antenna = rd_int(&mode); /* the TV mode: its antenna, then its service mode */
+    const tv_service *v = !args->bad && tv_settings_load(s) == 0 ? tv_service_find(s, current_service(s)) : NULL;
+    int found = v && (v->type == 9) == tvplus && (antenna == 0 || v->antenna == 0 || v->antenna == antenna);
+    uint64_t id = found ? v->id : 0;
+    wr_int(out, 0, found);
+    wr_leaf(out, 0, &id, 8);
+    free(s);
+}
+
+static void get_latest_rf(reader *args, msgbuf *out, int profile, int sub)
+{
+    get_latest(args, out, 0);
+}
+
+static void get_latest_tvplus(reader *args, msgbuf *out, int profile, int sub)
+{
+    get_latest(args, out, 1);
+}
+
 /* ISourceControl.SetSource: makes an input the current source (0, or -1 when it is not connected). */
 static void set_source_only(reader *args, msgbuf *out, int profile, int sub)
 {
@@ -855,6 +884,8 @@ static const struct {
     { "com.quavilor.IServiceNavigation", 4, get_tv_mode },
     { "com.quavilor.IServiceNavigation", 31, get_service_list },
     { "com.quavilor.IServiceNavigation", 36, get_current_service },
+    { "com.quavilor.IServiceNavigation", 47, get_latest_tvplus },
+    { "com.quavilor.IServiceNavigation", 49, get_latest_rf },
     { "com.quavilor.ISourceControl", 0, set_source_only },
     { "com.quavilor.ISourceControl", 1, set_source_service },
     { "com.quavilor.ISourceControl", 4, get_current_source },

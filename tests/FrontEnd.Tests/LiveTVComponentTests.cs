@@ -23,6 +23,9 @@ namespace FrontEnd.Tests
         public const string Data = "/home/owner/apps_rw/" + AppId + "/data/";
         private readonly IDisposable data = FirstScreenTests.HoldData();
         private readonly Dictionary<FSConfigAdapter.StrKey, string> settings = new Dictionary<FSConfigAdapter.StrKey, string>();
+        // What the TV service keeps (the service tuned, which the TV viewer's launches change), put back at the end.
+        private static readonly string TVState = Path.Combine(AppHost.DeviceRoot, "tv", "state");
+        private readonly string tvState = File.Exists(TVState) ? File.ReadAllText(TVState) : null;
         public ProgramRun Run { get; private set; }
 
         public HomeScreen(params string[] appRow)
@@ -123,6 +126,10 @@ namespace FrontEnd.Tests
             Run?.Dispose();
             foreach (var setting in settings)
                 FSConfigAdapter.GetInstance().SetConfigStr(setting.Key, setting.Value);
+            if (tvState == null)
+                File.Delete(TVState);
+            else
+                File.WriteAllText(TVState, tvState);
             data.Dispose();
         }
     }
@@ -252,18 +259,25 @@ namespace FrontEnd.Tests
             }
         }
 
-        [Fact]
-        public void GuideLaunchesItsAppAfterTheSourceChange()
+        [Theory]
+        [InlineData("s/livetv@RF", "s/livetv.func.tv_app@RF.EPG", 5001UL)]
+        [InlineData("s/livetv@TVPLUS", "s/livetv.func.tv_app@TVPlus.EPG", 1001UL)]
+        public void GuideLaunchesItsAppAfterTheSourceChange(string tile, string guide, ulong watched)
         {
-            using (var home = new HomeScreen("s/livetv@TVPLUS"))
+            using (var home = new HomeScreen(tile))
             {
+                // The TV shows a channel of the other kind: TV Plus before the antenna's guide, the antenna before TV Plus's.
+                using (var control = Tizen.TV.Broadcast.TVService.TVServiceAPI.Instance().CreateSourceControl(Tizen.TV.Broadcast.TVService.Types.Profile.Main, 0))
+                    Assert.Equal(0, control.SetSource(Tizen.TV.Broadcast.TVService.Types.Source.TV, watched, "NoAppId"));
                 home.Start();
-                home.Focus("s/livetv.func.tv_app@TVPlus.EPG");
+                home.Focus(guide);
                 home.Select();
-                // The TV viewer is asked for the TV source (the tile's TV Plus); once the TV service
-                // reports it, with the viewer holding its picture, the guide's app is launched.
+                // The TV viewer is asked for the TV source and the tile's kind of channel; once the TV
+                // service reports it, with the viewer holding its picture, the guide's app is launched.
                 Assert.Contains("app=org.tizen.tv-viewer change_source=0", home.Run.Expect("launch request: "));
                 Assert.Contains("app=http://quavilor.com/tv/appcontrol/operation/epg", home.Run.Expect("launch request: "));
+                home.Dump();
+                Assert.Equal(2, home.Run.Seen.Count(l => l.Contains("launch request: ")));
             }
         }
 

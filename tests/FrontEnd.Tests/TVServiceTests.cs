@@ -50,8 +50,8 @@ namespace FrontEnd.Tests
                 criteria.OrderBy(CriteriaField.SvcPhysicalNumber);
                 var services = new List<ServiceData>();
                 Assert.Equal(0, navigation.GetServiceList(criteria, services));
-                Assert.Equal(new ulong[] { 1001, 1002, 1003 }, services.Select(s => s.GetServiceId()));
-                Assert.Equal(new[] { "7-1", "9-1", "11-2" }, services.Select(s => s.GetMajor() + "-" + s.GetMinor()));
+                Assert.Equal(new ulong[] { 1001, 1002, 1003, 2001 }, services.Select(s => s.GetServiceId()));
+                Assert.Equal(new[] { "7-1", "9-1", "11-2", "51-1" }, services.Select(s => s.GetMajor() + "-" + s.GetMinor()));
             }
         }
 
@@ -62,10 +62,10 @@ namespace FrontEnd.Tests
             {
                 // Cable services are not received in air mode; internet (TV Plus) services are in every mode.
                 var criteria = new CriteriaHelper();
-                criteria.WhereNot(1, (int)ChannelType.DvbAir);
+                criteria.WhereNot((int)CriteriaField.SvcSvcId, 1001);
                 var services = new List<ServiceData>();
                 Assert.Equal(0, navigation.GetServiceList(criteria, services, new TvMode(AntennaMode.Air, ServiceMode.DTV)));
-                Assert.Equal(new ulong[] { 5001, 5002 }, services.Select(s => s.GetServiceId()));
+                Assert.Equal(new ulong[] { 1002, 1003, 5001, 5002 }, services.Select(s => s.GetServiceId()));
             }
         }
 

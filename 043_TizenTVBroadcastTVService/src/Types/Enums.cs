@@ -146,8 +146,9 @@ namespace Tizen.TV.Broadcast.TVService.Types
     }
 
     /// <summary>
-    /// The type of a service. In a criteria the type is column 1: 1 and 2 are air, 3 and 4 cable, 7
-    /// satellite and 9 the internet (TV Plus) services.
+    /// The type of a service. In a criteria the type is column 1: 1 and 3 are analog air and cable, 2
+    /// the digital TV services of the tuner (air or cable, as their antenna says; the first screen counts
+    /// them as its RF source), 4 clear QAM cable, 7 satellite and 9 the internet (TV Plus) services.
     /// </summary>
     public enum ChannelType
     {
@@ -170,9 +171,9 @@ namespace Tizen.TV.Broadcast.TVService.Types
         TVPlus = IpChannel,
         CHANNEL_TYPE_TVPLUS = IpChannel,
         DvbT2Tv = IpChannel,
-        ManualTVPlus = 10,
+        ManualTVPlus = IpChannel,
         DvbTTv = 11,
-        Tuner = 12,
+        Tuner = DvbAir,
         Data = 13,
         NUM_OF_TYPES = 14,
     }

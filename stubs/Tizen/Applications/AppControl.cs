@@ -95,10 +95,10 @@ namespace Tizen.Applications
         };
 
         /// <summary>
-        /// What the launched app's hosts keep in vconf: the TV viewer the input of change_source, My Contents
-        /// the USB device of device_path (its unique key in the source service's USB list) as the current
-        /// source; the app framework the UI app (one that no installed manifest declares a service) shown
-        /// full screen.
+        /// What the launched app's hosts keep in vconf: the TV viewer the input of change_source (and it tunes
+        /// to change_source_with_svcid), My Contents the USB device of device_path (its unique key in the
+        /// source service's USB list) as the current source; the app framework the UI app (one that no
+        /// installed manifest declares a service) shown full screen.
         /// </summary>
         internal static void Shown(AppControl request)
         {
@@ -107,6 +107,8 @@ namespace Tizen.Applications
                 return;
             if (app == "org.tizen.tv-viewer" && request.ExtraData.TryGet("change_source", out string number) && SourceNames.TryGetValue(number, out string name))
                 vconf_set_str("memory/eden/source/current_source", global::System.Text.Json.JsonSerializer.Serialize(new { source_type = "tv-service", uuid = "SOURCE_TYPE_" + name }));
+            if (app == "org.tizen.tv-viewer" && request.ExtraData.TryGet("change_source_with_svcid", out string service))
+                Tune(service);
             if (app == "com.quavilor.tv.mycontents" && request.ExtraData.TryGet("device_path", out string path))
             {
                 var usb = global::System.IO.File.ReadLines(global::System.IO.Path.Combine(AppHost.DeviceRoot, "source", "usb")).Select(l => l.Split('\t'))
@@ -115,6 +117,18 @@ namespace Tizen.Applications
                     vconf_set_str("memory/eden/source/current_source", global::System.Text.Json.JsonSerializer.Serialize(new { source_type = "usb", uuid = usb[0] }));
             }
             vconf_set_str("memory/appfw/current_fullscreen_appid", app);
+        }
+
+        /// <summary>The TV viewer tunes the TV service to a service that it has: the daemon keeps it as
+        /// service=&lt;id&gt; in device/tv/state.</summary>
+        private static void Tune(string service)
+        {
+            string tv = global::System.IO.Path.Combine(AppHost.DeviceRoot, "tv"), state = global::System.IO.Path.Combine(tv, "state");
+            if (!global::System.IO.File.ReadLines(global::System.IO.Path.Combine(tv, "tvservice.conf")).Any(l => l.StartsWith("service " + service + " ")))
+                return;
+            var lines = global::System.IO.File.Exists(state) ? global::System.IO.File.ReadLines(state).Where(l => !l.StartsWith("service=")).ToList() : new List<string>();
+            global::System.IO.File.WriteAllLines(state + "." + Environment.ProcessId, lines.Append("service=" + service));
+            global::System.IO.File.Move(state + "." + Environment.ProcessId, state, true);
         }
 
         public class ExtraDataCollection : IEnumerable<KeyValuePair<string, object>>
