@@ -471,8 +471,13 @@ namespace FrontEnd.Tests
                     run.Send("key Up");
                     run.Send("key Down");
                     ExpectStatus("lastPreviewFocus", focused);
+                    ExpectAmbientState(1);
                     run.Send("key XF86ChannelList");
                     run.Expect("launch request: operation=http://tizen.org/appcontrol/operation/default app=org.tizen.alert-syspopup type=toast text=Not supported in this mode.");
+                    // The toast, a system popup, shows over the app, which stays the full-screen app.
+                    run.Send("wait 2000");
+                    Assert.Equal("Window shown", DumpWhen(run, "Window ")[0]);
+                    ExpectScreenManager("ambient_screen_state", 1, 1000);
                 }
                 // The ambient content's KPI records, through the logger (018).
                 Assert.Contains(File.ReadAllLines(events).Skip(recorded), line => line.Contains("_portrait\tCONTENT_IN\t"));

@@ -98,7 +98,7 @@ namespace Tizen.Applications
         /// What the launched app's hosts keep in vconf: the TV viewer the input of change_source (and it tunes
         /// to change_source_with_svcid), My Contents the USB device of device_path (its unique key in the
         /// source service's USB list) as the current source; the app framework the UI app (one that no
-        /// installed manifest declares a service) shown full screen.
+        /// installed manifest declares a service, nor a system popup) shown full screen.
         /// </summary>
         internal static void Shown(AppControl request)
         {
@@ -116,7 +116,9 @@ namespace Tizen.Applications
                 if (usb != null)
                     vconf_set_str("memory/eden/source/current_source", global::System.Text.Json.JsonSerializer.Serialize(new { source_type = "usb", uuid = usb[0] }));
             }
-            vconf_set_str("memory/appfw/current_fullscreen_appid", app);
+            // A system popup (<name>-syspopup) shows over the full-screen app and leaves it as it is.
+            if (!app.EndsWith("-syspopup"))
+                vconf_set_str("memory/appfw/current_fullscreen_appid", app);
         }
 
         /// <summary>The TV viewer tunes the TV service to a service that it has: the daemon keeps it as
