@@ -136,7 +136,8 @@ namespace Tizen.NUI
 
         /// <summary>
         /// The toolkit's search: among all the window's views or those under the root, the focusable, shown
-        /// view on the given side that is best by its edges: one in line with the view (its beam) first,
+        /// view on the given side (or over the view's edge on that side, within it: a header over a list's
+        /// top row) that is best by its edges: one in line with the view (its beam) first,
         /// then the least weighted distance (13 x the distance along the move squared, plus the centres'
         /// offset across it squared).
         /// </summary>
@@ -152,7 +153,7 @@ namespace Tizen.NUI
                 if (view == from || !view.Focusable || !IsShown(view) || IsInside(view, from))
                     continue;
                 var r = Rect(view, direction);
-                if (!(src[0] < r[0] || src[2] <= r[0]) || src[2] >= r[2])
+                if (!(src[0] < r[0] || src[2] <= r[0]) || src[2] > r[2])
                     continue;
                 if (best == null || BeamBeats(direction, src, r, bestRect) || !BeamBeats(direction, src, bestRect, r) && Weighted(src, r) < Weighted(src, bestRect))
                 {

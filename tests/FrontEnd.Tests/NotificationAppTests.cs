@@ -378,6 +378,28 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void UpFromTheTopNotificationReachesTheHeaderWhoseDeleteAllDeletesThemAll()
+        {
+            NotificationListenerManager.DeleteAll();
+            PostWithButton("older-" + Guid.NewGuid().ToString("N"), "Older", "org.example.first");
+            PostWithButton("newer-" + Guid.NewGuid().ToString("N"), "Newer", "org.example.second");
+            using (var run = StartApp())
+            {
+                run.Send(AppControlLine("view=center"));
+                run.Send("wait 1500");
+                run.Send("key Up");
+                run.Send("key Return");
+                run.Send("dump");
+                run.Expect("text=\"Do you want to delete all notifications?\"");
+                run.Send("key Return");
+                run.Expect("notifications deleted: all count=2");
+                run.Send("wait 800");
+                run.Send("dump");
+                run.Expect("text=\"Notification (0)\"");
+            }
+        }
+
+        [Fact]
         public void TestHooksPostTheirNotifications()
         {
             try
