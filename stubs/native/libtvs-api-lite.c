@@ -629,7 +629,7 @@ static void get_service_list(reader *args, msgbuf *out, int profile, int sub)
 static void get_latest(reader *args, msgbuf *out, int tvplus)
 {
     tv_settings *s = malloc(sizeof *s);
-    reader mode;
+    reader mode = { 0 };
     int type;
     if (!rd_node(args, &type, NULL, &mode) || type != LIST)
         args->bad = 1;
