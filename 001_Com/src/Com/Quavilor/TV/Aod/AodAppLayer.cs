@@ -88,6 +88,7 @@ namespace Com.Quavilor.TV.Aod
             // The virtual key device is static and is created lazily by BixbyLauncherOpen, so it
             // can still be null here.
             virtualInputDevice?.Dispose();
+            virtualInputDevice = null;
         }
 
         public void OnCompNotify(CompNotifyType notifyType, object obj)
