@@ -44,13 +44,16 @@ namespace Com.Quavilor.TV.Aod.Voice
                 }
                 catch (Exception e)
                 {
-                    // Only the launcher handler is re-registered here; a settings key that failed
-                    // stays as it was.
+                    // Every handler is re-registered here, including the settings keys.
                     FSLogger.Error("already added. " + e.Message);
                     // Clearing the key first lets the next assignment succeed instead of throwing
                     // again.
                     bixby.ActionExecutionRequestedEventHandler["tvLauncher.OpenSeroTVContents"] = null;
                     bixby.ActionExecutionRequestedEventHandler["tvLauncher.OpenSeroTVContents"] = this.ShowContents;
+                    bixby.ActionExecutionRequestedEventHandler["tvSettings.OpenSeroTVContents"] = null;
+                    bixby.ActionExecutionRequestedEventHandler["tvSettings.OpenSeroTVContents"] = this.SettingsOpenSeroTVContents;
+                    bixby.ActionExecutionRequestedEventHandler["tvSettings.CloseSeroTVContents"] = null;
+                    bixby.ActionExecutionRequestedEventHandler["tvSettings.CloseSeroTVContents"] = this.SettingsCloseSeroTVContents;
                 }
 
                 // Not reached when the outer try throws, so a later call will try registration
