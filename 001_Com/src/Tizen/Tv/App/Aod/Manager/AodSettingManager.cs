@@ -236,6 +236,11 @@ namespace Tizen.Tv.App.Aod.Manager
                     return;
                 }
 
+                if (currentSetting.Count != AodSettingList.SETTINGLIST_COUNT)
+                {
+                    InitializeCurrentSetting();
+                }
+
                 foreach (var value in values)
                 {
                     if (currentSetting.ContainsKey(value.Key))
@@ -455,6 +460,11 @@ namespace Tizen.Tv.App.Aod.Manager
             if (json == null)
             {
                 json = new JObject();
+            }
+
+            if (ServerSetting.supportCielAmbientConfig != ServerSetting.SERVER_SUPPORT.Invalid)
+            {
+                currentSetting[ServerSetting.AMBIENT_CONFIG] = (ServerSetting.supportCielAmbientConfig == ServerSetting.SERVER_SUPPORT.Support) ? "Y" : "N";
             }
 
             foreach (var setting in currentSetting)
