@@ -32,6 +32,7 @@ namespace Tizen.Tv.App.CoBA.Widget.Aod
         private Animation opacityExitBackground = null;
         private Animation opacityEnterContent = null;
         private Animation opacityExitContent = null;
+        private bool exitRequested = false;
 
         /// <summary>
         /// The cubic-bezier control points (0.33,0) and (0.5,1) are shared by all four fade
@@ -57,8 +58,14 @@ namespace Tizen.Tv.App.CoBA.Widget.Aod
 
             try
             {
-                // Replaying on an instance that is still fading out starts the enter fades, but
-                // the exit animation already playing can still finish and dispose the instance.
+                // Replaying on an instance that is still fading out stops the exit fades first, so
+                // the instance is kept.
+                if (instance != null)
+                {
+                    instance.exitRequested = false;
+                }
+                instance?.opacityExitContent?.Stop();
+                instance?.opacityExitBackground?.Stop();
                 instance?.opacityEnterBackground?.Play();
                 instance?.opacityEnterContent?.Play();
                 FSLogger.Debug("opacityEnter play");
@@ -75,6 +82,10 @@ namespace Tizen.Tv.App.CoBA.Widget.Aod
             // 1433 ms. Disposal happens in AnimFinExit once the background fade finishes.
             try
             {
+                if (instance != null)
+                {
+                    instance.exitRequested = true;
+                }
                 instance?.opacityExitContent?.Play();
                 instance?.opacityExitBackground?.Play();
                 FSLogger.Debug("opacityExit play");
@@ -393,6 +404,10 @@ namespace Tizen.Tv.App.CoBA.Widget.Aod
         private void AnimFinExit(object sender, EventArgs args)
         {
             FSLogger.Debug("AnimFinExit start");
+            if (!exitRequested)
+            {
+                return;
+            }
             if (instance != null)
             {
                 BPIFactory.GetInstance().UnregisterWidget(instance);
