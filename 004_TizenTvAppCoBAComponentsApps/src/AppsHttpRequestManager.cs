@@ -154,9 +154,8 @@ namespace Tizen.Tv.App.CoBA.Components.Apps
             FSLogger.Debug("");
             try
             {
-                // The fetched body is kept in jsonData and never cleared here, so after the first
-                // non-empty response every later call re-parses that same text instead of asking
-                // the server again.
+                // The previous body is dropped so that every call asks the server again.
+                jsonData = "";
                 if (string.IsNullOrEmpty(jsonData))
                 {
                     Common.HttpRequest.HttpRequest httpRequest = new Common.HttpRequest.HttpRequest();
@@ -280,13 +279,6 @@ namespace Tizen.Tv.App.CoBA.Components.Apps
                     FSLogger.Debug("The JSON is empty. return!");
                     return ret;
                 }
-                lock (this)
-                {
-                    // The list is emptied before the JSON is checked, so a malformed or unexpected
-                    // response leaves readers with an empty list until a later parse succeeds.
-                    this.appsAcceleratorList.Clear();
-                }
-
                 JObject jsonObj = JObject.Parse(json);
                 // Expects an object shaped like {"rsp":{"accelerator":[...]}}; any other shape
                 // returns false without touching the cache file.
@@ -297,6 +289,12 @@ namespace Tizen.Tv.App.CoBA.Components.Apps
                 }
 
                 JArray esArray = JArray.Parse(jsonObj["rsp"]["accelerator"].ToString());
+                lock (this)
+                {
+                    // The list is emptied only after the JSON has been checked, so a malformed or
+                    // unexpected response leaves the existing list in place.
+                    this.appsAcceleratorList.Clear();
+                }
                 // Three icons per entry, so 5 entries give 15.
                 recommend_max = esArray.Count * 3;	// HACK: icons are now 3
                 // Parsing and icon lookup run off the calling thread; the result is handed back
