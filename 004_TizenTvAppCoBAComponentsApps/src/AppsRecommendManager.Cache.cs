@@ -161,9 +161,12 @@ namespace Tizen.Tv.App.CoBA.Components.Apps
             {
                 if (init)
                 {
-                    // Replaces the field object that the surrounding lock was taken on, so later
-                    // callers lock the new list while this call still holds the old one.
-                    this.LoadCache(out recommendDataList);
+                    // Refills the shared list in place from the cache, so the object that the
+                    // surrounding lock was taken on stays the same for every caller.
+                    List<AppsData> cacheList;
+                    this.LoadCache(out cacheList);
+                    recommendDataList.Clear();
+                    recommendDataList.AddRange(cacheList);
 
                     List<AppsData> httpDataList = httpRequest.GetAppsAcceleratorList();
                     // With no server data yet, the loaded cache stays in place and init stays
