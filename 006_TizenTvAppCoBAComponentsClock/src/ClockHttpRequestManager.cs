@@ -77,7 +77,7 @@ namespace Tizen.Tv.App.CoBA.Components.Clock
 				}
 
 				// Substring needs at least 10 characters; a shorter reply throws here and is
-				// caught below, and then the listener is never notified.
+				// caught below, where the listener gets a completion event with no payload.
 				FSLogger.Info("GetPlacementSubitems jsonString.Substring(0,10): "+ jsonString.Substring(0, 10) + " ...");
 				// The data manager signals a 400 to 409 result by returning this status name as
 				// text instead of JSON.
@@ -89,8 +89,8 @@ namespace Tizen.Tv.App.CoBA.Components.Clock
 					return;
 				}
 
-				// A parse failure or a stat other than ok throws out of this method, so in that
-				// case the listener gets no completion event.
+				// A parse failure or a stat other than ok throws here and is caught below, where
+				// the listener gets a completion event with no payload.
 				Dictionary<string, string> ret = MakeSubitemsDicFromJson(jsonString);
 				// The dictionary is wrapped in an object array because
 				// NotifyCompleteSubitemJsonDic reads it back as element 0 of param.
@@ -100,6 +100,8 @@ namespace Tizen.Tv.App.CoBA.Components.Clock
 			catch (Exception e)
 			{
 				FSLogger.Debug("Exception occur: " + e);
+				FSEventManager.Object errorEventObj = new FSEventManager.Object(httplistener, null);
+				FSEventManager.Send<FSEventManager.Object>(NotifyCompleteSubitemJsonDic, errorEventObj, FSEventManager.Priority.NORMAL);
 			}
 		}
 
