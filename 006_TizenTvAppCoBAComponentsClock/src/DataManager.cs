@@ -43,8 +43,8 @@ namespace Tizen.Tv.App.CoBA.Components.Clock
 
             List<string> resList;
 
-            // A show list file that exists but cannot be parsed still returns true, leaving the
-            // queue empty instead of falling back to the default face.
+            // A show list file that exists but cannot be parsed returns false, so it falls back to
+            // the default face like a missing file.
             if (ReadFileShowList(out resList))
             {
                 foreach (string str in resList)
@@ -54,8 +54,8 @@ namespace Tizen.Tv.App.CoBA.Components.Clock
             }
             else
             {
-                // Only reached when the show list file is missing, so a first run writes a list
-                // holding just the default face.
+                // Reached when the show list file is missing or cannot be parsed, so a list
+                // holding just the default face is written.
                 CheckPreinstall();
             }
         }
@@ -377,6 +377,7 @@ namespace Tizen.Tv.App.CoBA.Components.Clock
             catch (Exception ex)
             {
                 FSLogger.Error(ex.Message);
+                return false;
             }
 
             FSLogger.Info(string.Format("ReadFileShowList item count: {0}", resList.Count));
@@ -407,7 +408,7 @@ namespace Tizen.Tv.App.CoBA.Components.Clock
         }
 
         /// <summary>
-        /// Same contract as ReadFileShowList: false only when the file is missing.
+        /// Returns false only when the file is missing.
         /// </summary>
         public bool ReadFileInstalledList(out List<string> resList)
         {
