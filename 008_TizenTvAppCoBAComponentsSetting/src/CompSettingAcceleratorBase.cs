@@ -77,9 +77,18 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 				return false;
 			}
 
-			// A null result means the JSON parsed to nothing usable; malformed JSON may still
-			// throw from here.
-			var data = JsonConvert.DeserializeObject<Dictionary<string, string>>(json);
+			// A null result means the JSON parsed to nothing usable; malformed JSON or a
+			// non-string value also gives false.
+			Dictionary<string, string> data;
+			try
+			{
+				data = JsonConvert.DeserializeObject<Dictionary<string, string>>(json);
+			}
+			catch (JsonException)
+			{
+				FSLogger.Info("DeserializeObject: failed " + json);
+				return false;
+			}
 			if (data == null)
 			{
 				FSLogger.Info("DeserializeObject: failed " + json);
