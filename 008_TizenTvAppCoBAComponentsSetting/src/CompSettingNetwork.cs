@@ -61,6 +61,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             FSLogger.Debug("CompSettingNetwork OnExit");
             base.OnExit();
             UnregisterUpdateHandler();
+            BPI.BPIFactory.GetInstance().UnregisterEvent(this);
             NetworkAPIs.IsOnlineAsyncStateEventArgs -= OnGetOnlineState;
         }
 
