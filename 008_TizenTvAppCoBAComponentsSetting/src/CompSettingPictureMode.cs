@@ -217,7 +217,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             FSConfigAdapter.GetInstance().UnregisterConfigIntChanged(FSConfigAdapter.IntKey.USAGE_PICTURE_MODE_ECO_SETTING, this);
             FSConfigAdapter.GetInstance().UnregisterConfigIntChanged(FSConfigAdapter.IntKey.USAGE_SCREEN_OFF, this);
             Singleton<TVSSignalSubscriber>.GetInstance().Unsubscribe(SignalType.USER_SETTING_CHANGED, this);
-            Singleton<CompSettingEnableChecker>.GetInstance().RegisterEnableChanged(CompSettingEnableChecker.PICTURE_MODE_MENU_ID, this);
+            Singleton<CompSettingEnableChecker>.GetInstance().UnregisterEnableChanged(CompSettingEnableChecker.PICTURE_MODE_MENU_ID, this);
         }
 
         private void OnVconfCallBack(IntPtr node, IntPtr userData)
