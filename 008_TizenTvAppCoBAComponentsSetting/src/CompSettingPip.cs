@@ -52,6 +52,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             base.OnExit();
 
             UnregisterUpdateHandler();
+            FSConfigAdapter.GetInstance().UnregisterConfigIntChanged(FSConfigAdapter.IntKey.PipMode, this);
         }
 
         /// <summary>
