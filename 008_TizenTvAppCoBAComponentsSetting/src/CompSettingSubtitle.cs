@@ -50,6 +50,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             base.OnExit();
             BPIFactory.GetInstance().UnregisterEvent(this);
             UnregisterUpdateHandler();
+            UnregisterUpdateHandler(true);
         }
 
         public new static Tizen.TV.Service.CoBA.Core.Component Alloc(Tizen.TV.Service.CoBA.Core.Component parent, string instanceId)
