@@ -85,9 +85,13 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                         continue;
                     }
 
-                    // A missing value counts as 0. A non-numeric value makes int.Parse throw.
-                    int utcFrom = int.Parse(chData.extension?.display_from ?? "0");
-                    int utcUntil = int.Parse(chData.extension?.display_until ?? "0");
+                    // A missing value counts as 0. A non-numeric value skips the entry.
+                    int utcFrom, utcUntil;
+                    if (!int.TryParse(chData.extension?.display_from ?? "0", out utcFrom)
+                        || !int.TryParse(chData.extension?.display_until ?? "0", out utcUntil))
+                    {
+                        continue;
+                    }
                     FSLogger.Debug(string.Format("    [utcFrom]    {0}", utcFrom));
                     FSLogger.Debug(string.Format("    [utcCurrent] {0}", currentTimestamp));
                     FSLogger.Debug(string.Format("    [utcUntil]   {0}", utcUntil));
