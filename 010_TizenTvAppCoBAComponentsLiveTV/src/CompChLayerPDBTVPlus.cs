@@ -162,7 +162,20 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
             // section is looked up again before the reload.
             if (id == previewPackageID)
             {
+                string oldSectionID = Param.SectionID;
                 SetRecommendedSectionID();
+                if (oldSectionID != Param.SectionID)
+                {
+                    PreviewManager pm = new PreviewManager();
+                    if (!string.IsNullOrEmpty(oldSectionID))
+                    {
+                        pm.UnregisterContentStatusListener(this, oldSectionID);
+                    }
+                    if (!string.IsNullOrEmpty(Param.SectionID))
+                    {
+                        pm.RegisterContentStatusListener(this, Param.SectionID);
+                    }
+                }
             }
 
             FSEventManager.Send(OnReloadLayers, new FSEventManager.Object(null), Priority.NORMAL);
