@@ -101,10 +101,9 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                     // false.
                     IsProgress = (PreviewChData.extension.is_progress == "1" ? true : false);
                     IsPlayable = (PreviewChData.extension.is_playable == "1" ? true : false);
-                    // A missing bound becomes 0, but a non-numeric string throws FormatException
-                    // out of SetID.
-                    DisplayFrom = int.Parse(PreviewChData.extension.display_from ?? "0");
-                    DisplayUntil = int.Parse(PreviewChData.extension.display_until ?? "0");
+                    // A missing, empty or non-numeric bound becomes 0.
+                    int.TryParse(PreviewChData.extension.display_from ?? "0", out DisplayFrom);
+                    int.TryParse(PreviewChData.extension.display_until ?? "0", out DisplayUntil);
                 }
 
                 FSLogger.Debug("[LiveTV] Preview Channel " + ID);
