@@ -18,6 +18,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
         private SourceType Source = SourceType.Undefined;
         private string CacheFileName = null;
         private object cacheLock = new object();
+        private static readonly object serviceLock = new object();
         private List<ContextAwareChannel> Cache = null;
         private OnContextAwareCacheUpdated updatedCallback = null;
 
@@ -202,8 +203,11 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
 
                 // The source and model are set on a shared service before reading its list, so the
                 // two calls form one step.
-                ContextAwareManager.SetSourceAndModel(srcType, modelType);
-                ContextAwareManager.GetChannelList(out jsonData, ref channelCount);
+                lock (serviceLock)
+                {
+                    ContextAwareManager.SetSourceAndModel(srcType, modelType);
+                    ContextAwareManager.GetChannelList(out jsonData, ref channelCount);
+                }
 
                 FSLogger.Info(jsonData);
                 FSLogger.Debug("- [Channel Count] : " + channelCount);
