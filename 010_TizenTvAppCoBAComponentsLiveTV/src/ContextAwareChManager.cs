@@ -168,9 +168,14 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                 {
                     List<SourceType> updatedCache = new List<SourceType>();
 
-                    // Iterates the dictionary without the lock, so a source added meanwhile can
-                    // break the loop.
-                    foreach (var cache in Caches)
+                    // Iterates a copy taken under the lock, so a source added meanwhile is
+                    // synced on the next event.
+                    List<KeyValuePair<SourceType, ContextAwareChCache>> snapshot;
+                    lock (AutoLock)
+                    {
+                        snapshot = new List<KeyValuePair<SourceType, ContextAwareChCache>>(Caches);
+                    }
+                    foreach (var cache in snapshot)
                     {
                         bool updated = cache.Value.Sync();
                         if (updated)
