@@ -81,7 +81,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                     case "s/livetv.default_ch":
                     case "s/livetv.preview_ch.livetv":
                         if ((param.Source == ParamSource.RF || param.Source == ParamSource.TVPlus) &&
-                            !(classID == "s/livetv.func.tv_app" && param.Function != ParamFunction.EPG && param.Function != ParamFunction.ChannelList))
+                            !(classID == "s/livetv.func.tv_app" && (param.Function == ParamFunction.EPG || param.Function == ParamFunction.ChannelList)))
                         {
                             FSLogger.Debug($"ClassID: {classID}, Source :{param.Source}, Function: {param.Function} => Show Toast (Not Available)");
                             ShowToastValsalinNotAvailable();
