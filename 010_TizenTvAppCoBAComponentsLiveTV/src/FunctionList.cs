@@ -63,10 +63,9 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
         {
             string tvPlusModel = null;
             FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.PROPERTY_TVPLUS_MODEL_STR, out tvPlusModel);
-            // Only the model value "TVOD" (any case) adds the card. The comparison calls a method
-            // on the string read from config, so it depends on that read returning a non-null
-            // value.
-            if (tvPlusModel.ToUpperInvariant() == "TVOD")
+            // Only the model value "TVOD" (any case) adds the card. A null value read from config
+            // adds no card.
+            if (tvPlusModel?.ToUpperInvariant() == "TVOD")
             {
                 AddFunction(LiveTVFunctions.ID_LIVETV_FUNC_TV_APP, string.Format("{0}.{1}", param.Source, ParamFunction.MyTVPlus), ref idList);
             }
