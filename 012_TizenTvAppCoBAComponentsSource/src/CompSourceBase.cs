@@ -696,7 +696,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                 }
                 
                 // A missing config string is treated as empty, which matches no source type and so
-                // leaves the tile visible.
+                // leaves visibility to the connection state.
                 if(changedValue == null)
                 {
                     changedValue = string.Empty;
@@ -706,7 +706,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                 bool prevVisible = false;
                 // The multi-view top-app list is matched by substring against the source type
                 // name, so this tile hides while its source type appears anywhere in that list and
-                // shows again otherwise.
+                // otherwise follows the connection state.
                 if (changedValue.Contains(SourceInfo.SourceType.ToString()))
                 {
                     // When hiding, the tile changed only if it was visible before, so the old
@@ -717,10 +717,10 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                 else
                 {
                     // Here prevVisible means the visibility is about to change, not the old value:
-                    // it is true only when the tile was hidden and now becomes visible, so
+                    // it is true only when the old value differs from the connection state, so
                     // UpdateItem below runs only on an actual change.
-                    prevVisible = Visible == false;
-                    Visible = true;
+                    prevVisible = Visible != SourceInfo.ConnectionState;
+                    Visible = SourceInfo.ConnectionState;
                 }
                 
                 FSLogger.Error(string.Format("[MVP] [{0}] Visible Changed({1}) -> {2}", InstanceID, prevVisible, Visible));
