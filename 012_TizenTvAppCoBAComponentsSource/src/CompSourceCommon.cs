@@ -767,9 +767,10 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                     dict.Add("LaunchVSID", focusedVSID);
                     Singleton<AppAllocator>.GetInstance().AllocRequest(multiviewAppId, focusedVSID);
                     // The focused VS id is expected to have the form "VS<number>", such as "VS2"
-                    // giving 2. Any other form, or a null id, throws here and the outer catch
-                    // abandons the launch, though AllocRequest above has already been made.
-                    var focusedVSNumber = Convert.ToInt32(focusedVSID.Replace("VS", ""));
+                    // giving 2. Any other form, or a null or empty id, is logged as 0 and the
+                    // launch goes on.
+                    int focusedVSNumber;
+                    int.TryParse(focusedVSID?.Replace("VS", ""), out focusedVSNumber);
                     FSLogger.Info(string.Format("[MVP] AllocRequest APPID : {0}, focusedVSID : {1}|{2}", multiviewAppId, focusedVSID, focusedVSNumber));
 
                     foreach (var data in dict)
