@@ -580,8 +580,8 @@ namespace Tizen.Tv.App.FirstScreen
                 blacklist.Add("com.quavilor.tv.coba.poster");
             }
 
-            // When the B2B feature is off, the hotel component is blocked and the hotel
-            // view-plugin group is added below. Both depend on this one flag.
+            // When the B2B feature is off, the hotel component is blocked; when it is on, the
+            // hotel view-plugin group is added below. Both depend on this one flag.
             bool EPSupport = system_info.GetCustomBoolean("com.quavilor/featureconf/ep.eden_for_b2btv.support");
             if(!EPSupport)
             {
@@ -645,7 +645,7 @@ namespace Tizen.Tv.App.FirstScreen
             Tizen.TV.Service.CoBA.BPI.BPIFactory.GetInstance().SetCheckShowStatusHandler(new CheckShowStatusHandler(CheckShowStatus));
             FSLogger.CheckTime(".4");
             List<string> viewPluginAppGroups = new List<string>();
-            if (EPSupport == false)
+            if (EPSupport == true)
             {
                 viewPluginAppGroups.Add("com.quavilor.ep.hotelfs");
             }
