@@ -9,7 +9,7 @@ namespace Tizen.Tv.App.FirstScreen.Common.Manager
     {
         /// <summary>
         /// Removes every unreferenced entry that no ICheckRemoveHandler vetoes, then deletes any
-        /// file in the image folder not used by a referenced entry.
+        /// file in the image folder not used by a referenced or vetoed entry.
         /// </summary>
         public void RemoveUnnecessaryImage()
         {
@@ -62,6 +62,17 @@ namespace Tizen.Tv.App.FirstScreen.Common.Manager
                         {
                             RemoveImage(remove);
                         }
+                        else
+                        {
+                            lock (tsLock)
+                            {
+                                ImageObject kept;
+                                if (hashs.TryGetValue(remove, out kept) && !usings.ContainsKey(kept.uri))
+                                {
+                                    usings.Add(kept.uri, "");
+                                }
+                            }
+                        }
                     }
                     foreach (ICheckRemoveHandler handler in listCheckRemove)
                     {
@@ -69,8 +80,8 @@ namespace Tizen.Tv.App.FirstScreen.Common.Manager
                     }
                 }
 
-                // Files belonging to vetoed entries are not in usings either, so they are deleted
-                // here while their entries remain.
+                // Files belonging to vetoed entries are in usings as well, so they are kept
+                // together with their entries.
                 string[] files = Directory.GetFiles(IMAGE_PATH, "*");
                 foreach (string file in files)
                 {
