@@ -301,9 +301,12 @@ namespace Tizen.Tv.App.FirstScreen.Common.Manager
         /// </summary>
         private int AllocIndex()
         {
-            index_index++;
-            SaveIndex();
-            return index_index;
+            lock (tsLock)
+            {
+                index_index++;
+                SaveIndex();
+                return index_index;
+            }
         }
 
         /// <summary>
@@ -545,6 +548,11 @@ namespace Tizen.Tv.App.FirstScreen.Common.Manager
 
                             foreach (string folder in listFolders)
                             {
+                                foreach (string topFile in Directory.GetFiles(folder, "*"))
+                                {
+                                    FileInfo topInfo = new FileInfo(topFile);
+                                    essentialFileSize += topInfo.Length;
+                                }
                                 string[] files = Directory.GetDirectories(folder);
                                 foreach (string file in files)
                                 {
@@ -629,9 +637,12 @@ namespace Tizen.Tv.App.FirstScreen.Common.Manager
                                     info.Delete();
                                 }
                                 Logger.Debug(string.Format(" Remove file:{0} {1} -> {2} {3}", value.uri, currentSize, currentSize - value.size, value.key));
-                                // This runs outside tsLock while other threads may be changing
+                                // This runs under tsLock since other threads may be changing
                                 // hashs.
-                                hashs.Remove(value.key);
+                                lock (tsLock)
+                                {
+                                    hashs.Remove(value.key);
+                                }
                                 currentSize -= value.size;
                                 if (currentSize < (MAX_SIZE - essentialFileSize))
                                     break;
