@@ -99,9 +99,9 @@ namespace Tizen.TV.Service.CoBA.Common
                 }
                 else
                 {
-                    // Without the file, tracing still runs, once per second.
+                    // Without the file, tracing stays off.
                     gap = 1000;
-                    startFlag = true;
+                    startFlag = false;
                 }
             }
             catch (Exception e)
