@@ -111,9 +111,9 @@ namespace Tizen.Tv.App.FirstScreen.Common.Util
                 {
                     using (reader = new BinaryReader(this.stream))
                     {
-                        // The version read here is written unchanged, not incremented, so both
-                        // copies then carry the same number and the reader picks ".2" on the tie.
-                        this.version = reader.ReadInt32();
+                        // The version read here is incremented, so the new copy carries the
+                        // higher number and the reader picks it.
+                        this.version = reader.ReadInt32() + 1;
                     }
                 }
                 catch (Exception ex)
@@ -251,8 +251,7 @@ namespace Tizen.Tv.App.FirstScreen.Common.Util
                 }
 
                 Logger.Debug(string.Format("Version {0} / {1}", version1, version2));
-                // On a tie, ".2" is read. This matches the writer's single-file path, which leaves
-                // both copies with equal versions.
+                // On a tie, ".2" is read.
                 if (version1 > version2)
                 {
                     this.stream = File.Open(filename + ".1", FileMode.Open);
@@ -491,6 +490,7 @@ namespace Tizen.Tv.App.FirstScreen.Common.Util
                 if (this.writer != null)
                 {
                     Logger.Debug(string.Format(". : {0}", this.writer.BaseStream));
+                    this.writer.Flush();
                     if (this.writer.BaseStream is FileStream)
                     {
                         Logger.Debug("Flush");
