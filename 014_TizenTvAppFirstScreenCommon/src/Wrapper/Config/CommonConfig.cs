@@ -560,11 +560,11 @@ namespace Tizen.Tv.App.FirstScreen.Common.Wrapper.Config
                 string changedKey = Marshal.PtrToStringAnsi(vconfData.keyname);
                 Logger.Debug("keyNode name: " + changedKey);
 
-                // The maps are checked in the order bool, int, string, and the first match wins.
-                // "memory/org.tizen.ug-mheg/running-valsalin-vod" is in both the bool and int maps,
-                // so its change is always handled as bool. "db/system/analog_country" is in both
-                // the int and string maps, so it is always handled as int.
-                if (commonBoolKey.ContainsValue(changedKey))
+                // The maps are checked in the order bool, int, string, and the first match whose
+                // key has listeners wins. "memory/org.tizen.ug-mheg/running-valsalin-vod" is in both
+                // the bool and int maps, and "db/system/analog_country" is in both the int and
+                // string maps.
+                if (commonBoolKey.ContainsValue(changedKey) && boolKeyNotifier[commonBoolKey.First(pair => pair.Value == changedKey).Key] != null)
                 {
                     Logger.Debug("commonBoolKey.ContainsValue");
                     // Searches the map's values in order. This costs linear time for each change.
@@ -574,7 +574,7 @@ namespace Tizen.Tv.App.FirstScreen.Common.Wrapper.Config
                     // The bool value is passed on as an int and converted in NotifyKeyChanged.
                     NotifyKeyChanged(controlKey, vconfData.boolValue);
                 }
-                else if (commonIntKey.ContainsValue(changedKey))
+                else if (commonIntKey.ContainsValue(changedKey) && intKeyNotifier[commonIntKey.First(pair => pair.Value == changedKey).Key] != null)
                 {
                     Logger.Debug("commonIntKey.ContainsValue");
                     ConfigAdapter.EIntKey controlKey = commonIntKey.First(pair => pair.Value == changedKey).Key;
