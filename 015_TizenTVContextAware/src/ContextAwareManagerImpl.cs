@@ -190,8 +190,8 @@ namespace Tizen.TV.ContextAware
 
         /// <summary>
         /// Returns false without contacting the native side when an identical request is already
-        /// pending. The entry is stored before the native call, so if that call returns false the
-        /// entry remains.
+        /// pending. The entry is stored before the native call and removed again if that call
+        /// returns false.
         /// </summary>
         internal bool Request(string subjectId, RequestCallbackObject objCallback, IntPtr pData)
         {
@@ -216,7 +216,12 @@ namespace Tizen.TV.ContextAware
             // This overload always sends this fixed input; use the other overload to pass custom
             // input.
             string inputJson = "{\"DataSize\" : 10}";
-            return Interop.BridgeAPI.CS_ContextAware_Request(subjectId, inputJson, pCallbackFunction, pData);
+            bool bRet = Interop.BridgeAPI.CS_ContextAware_Request(subjectId, inputJson, pCallbackFunction, pData);
+            if (!bRet)
+            {
+                m_RequestCallbackList.RemoveAll(obj => ReferenceEquals(obj.ServiceCallback, pCallbackFunction));
+            }
+            return bRet;
         }
 
         internal bool Request(string subjectId, string inputJson, RequestCallbackObject objCallback, IntPtr pData)
@@ -237,13 +242,17 @@ namespace Tizen.TV.ContextAware
             Log.Info(LOG_TAG, "Input JSON : " + inputJson);
             Log.Info(LOG_TAG, "Success to Request : " + subjectId);
 
-            return Interop.BridgeAPI.CS_ContextAware_Request(subjectId, inputJson, pCallbackFunction, pData);
+            bool bRet = Interop.BridgeAPI.CS_ContextAware_Request(subjectId, inputJson, pCallbackFunction, pData);
+            if (!bRet)
+            {
+                m_RequestCallbackList.RemoveAll(obj => ReferenceEquals(obj.ServiceCallback, pCallbackFunction));
+            }
+            return bRet;
         }
 
         /// <summary>
         /// Returns false if the same callback, subject and user data are already subscribed. The
-        /// entry is added before the native call, so a false result from native leaves it in the
-        /// list.
+        /// entry is added before the native call and removed again if native returns false.
         /// </summary>
         internal bool Subscribe(string subjectId, SubscribeCallbackObject objCallback, IntPtr pData)
         {
@@ -264,7 +273,12 @@ namespace Tizen.TV.ContextAware
             Interop.BridgeAPI.SubscribeCallback pCallbackFunction = new Interop.BridgeAPI.SubscribeCallback(OnSubscribeCallback);
             m_CallbackList.Add(new ContextAwareCallbackArgs(objCallback, pCallbackFunction, subjectId, pData));
             Log.Info(LOG_TAG, "Success to subscribe" + subjectId);
-            return Interop.BridgeAPI.CS_ContextAware_Subscribe(subjectId, pCallbackFunction, pData);
+            bool bRet = Interop.BridgeAPI.CS_ContextAware_Subscribe(subjectId, pCallbackFunction, pData);
+            if (!bRet)
+            {
+                m_CallbackList.RemoveAll(obj => ReferenceEquals(obj.ServiceCallback, pCallbackFunction));
+            }
+            return bRet;
         }
 
         /// <summary>
@@ -300,9 +314,9 @@ namespace Tizen.TV.ContextAware
         {
             for (int i = 0; i < m_CallbackList.Count; i++)
             {
-                // Delivery matches on subject only, so every subscriber to the subject gets each
-                // event, with the user data the native side passed back.
-                if (m_CallbackList[i].Subject == Subject)
+                // Delivery matches on subject and user data, so each native invocation reaches
+                // only the subscribers registered with the user data the native side passed back.
+                if (m_CallbackList[i].Subject == Subject && m_CallbackList[i].UserData == UserData)
                 {
                     m_CallbackList[i].APICallback(Subject, EventData, UserData);
                 }
@@ -313,18 +327,16 @@ namespace Tizen.TV.ContextAware
         {
             for (int i = 0; i < m_RequestCallbackList.Count; i++)
             {
-                // Matching is by subject only, so every pending caller for this subject receives
-                // this reply, and each is passed the user data that came with it rather than its
-                // own.
-                if (m_RequestCallbackList[i].Subject == Subject)
+                // Matching is by subject and user data, so only the pending callers that made
+                // this request receive this reply.
+                if (m_RequestCallbackList[i].Subject == Subject && m_RequestCallbackList[i].UserData == UserData)
                 {
                     m_RequestCallbackList[i].APICallback(Subject, EventData, UserData);
                 };
             };
-            // A result ends every pending request for its subject at once, so all callers waiting
-            // on the same subject are answered by one native reply and then dropped, whatever
-            // their user data.
-            m_RequestCallbackList.RemoveAll(obj => obj.Subject == Subject);
+            // A result ends only the pending requests with its subject and user data; requests
+            // with other user data stay pending.
+            m_RequestCallbackList.RemoveAll(obj => obj.Subject == Subject && obj.UserData == UserData);
             Log.Info(LOG_TAG, "Finish RequestCallback, Remain Request List Size : " + m_RequestCallbackList.Count.ToString());
         }
 
