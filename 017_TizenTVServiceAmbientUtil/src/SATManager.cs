@@ -41,12 +41,11 @@ namespace Tizen.TV.Service.Ambient.Util
             {
                 throw new NotLoggedInException();
             }
-            // Cancellation sets the event so the wait below ends at once; the check after the wait
-            // then throws.
-            ct.Register(() => {working.Set();}, false);
+            // Cancellation ends the wait below at once through the token's wait handle; the check
+            // after the wait then throws.
             Update(ct);
             // A cancelled token ends the wait early too, hence the cancellation check after it.
-            if(working.WaitOne(DEFINE.COMMON.TIMEOUT))
+            if(WaitHandle.WaitAny(new WaitHandle[] { working, ct.WaitHandle }, DEFINE.COMMON.TIMEOUT) != WaitHandle.WaitTimeout)
             {
                 ct.ThrowIfCancellationRequested();
                 var ret = Vconf.GetString(DEFINE.COMMON.VCONF_KEY_SAT);
