@@ -76,9 +76,8 @@ namespace Tizen.TV.Security.SecureIME
             }
 
             Log.Info("SIME", "pubKeyWithGE len = " + pubKeyWithGE.Length.ToString());
-            // This line indexes ge[0] through ge[2], so a ge shorter than three bytes throws
-            // IndexOutOfRangeException before the native create call.
-            Log.Info("SIME", "GE0" + ge[0].ToString() + "GE1" + ge[1].ToString() + "GE2" + ge[2].ToString());
+            // This line logs every byte of ge, whatever its length, before the native create call.
+            Log.Info("SIME", "GE = " + BitConverter.ToString(ge));
 
             isResult = CsapiSIMEcreate(iType, iMethod, uMinLen, uMaxLen, pubKeyWithGE, publicKey.Length, ge.Length, privateData, privateData.Length);
             return isResult;
