@@ -44,12 +44,12 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
             try
             {
                 JObject jObject = JObject.Parse(editSourceUserData);
-                // A missing key makes the indexer return null, and the ToString call then throws
-                // NullReferenceException. That exception is not caught by the JsonException
-                // handler.
-                editSourceUserDataS.editSourceInfo = JsonConvert.DeserializeObject<EditSourceInfo>(jObject["editSourceInfo"].ToString());
-                editSourceUserDataS.fixedInfo = JsonConvert.DeserializeObject<FixedInfo>(jObject["fixedInfo"].ToString());
-                editSourceUserDataS.deviceDataList = JsonConvert.DeserializeObject<List<DeviceData>>(jObject["deviceDataList"].ToString());
+                // A missing key makes the indexer return null, which leaves that section null and
+                // is reported by the check below. deviceDataList comes as JSON text in a string
+                // value, which ToString hands over unquoted.
+                editSourceUserDataS.editSourceInfo = JsonConvert.DeserializeObject<EditSourceInfo>(jObject["editSourceInfo"]?.ToString() ?? "null");
+                editSourceUserDataS.fixedInfo = JsonConvert.DeserializeObject<FixedInfo>(jObject["fixedInfo"]?.ToString() ?? "null");
+                editSourceUserDataS.deviceDataList = JsonConvert.DeserializeObject<List<DeviceData>>(jObject["deviceDataList"]?.ToString() ?? "null");
 
                 if (editSourceUserDataS.editSourceInfo == null || editSourceUserDataS.fixedInfo == null || editSourceUserDataS.deviceDataList == null)
                 {
