@@ -82,10 +82,11 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
 				using (new CheckTime("CT:Wait dbus_launch_user ready"))
 				{
 					// The bus must be up before a TtsClient is created; a result of 258 after the
-					// 10000 ms wait aborts Play with an exception.
+					// 10000 ms wait logs an error and ends Play.
 					if (Lwipc.WaitEvent("/tmp/dbus_launch_user", 10000) == 258)
 					{
-						throw new Exception("/tmp/dbus_launch_user is not ready");
+						FSLogger.Error("/tmp/dbus_launch_user is not ready");
+						return;
 					}
 				}
 
