@@ -73,11 +73,12 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
             {
                 
                 // Waits up to 10000 ms for the message bus. A return of 258 is treated as not
-                // ready and throws before any client exists, so the next call waits again.
+                // ready; it is logged and the call returns before any client exists, so the next call waits again.
                 using (new CheckTime("CT:Wait dbus_launch_user ready")) 
                 {
                     if (Tizen.TV.System.Framework.Lwipc.Lwipc.WaitEvent("/tmp/dbus_launch_user", 10000u) == 258) {
-                        throw new Exception("/tmp/dbus_launch_user is not ready");
+                        FSLogger.Error("/tmp/dbus_launch_user is not ready");
+                        return;
                     }
                 }
                 // If Prepare fails, the client stays assigned. Run prepares it again if it is
