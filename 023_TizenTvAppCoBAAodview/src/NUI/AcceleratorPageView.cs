@@ -349,7 +349,12 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
 
             IReadOnlyList<IReadOnlyList<TileViewModel>> dataList = vm.GetDataList();
             IReadOnlyList<TileViewModel> groupList = vm.GetGroupList();
-            bridge.Reset(dataList, groupList);
+            using (needDefaultFocus ? null : new FocusBlocker(FocusBlocker.BlockType.Accelerator))
+                bridge.Reset(dataList, groupList);
+
+            ListViewModel.Position defaultPosition = (needDefaultFocus && defaultFocus?.Tile != null) ? vm.GetPosition(defaultFocus.Tile) : null;
+            if (defaultPosition != null)
+                linearView.SetCurFocusIndex(defaultPosition.Group, defaultPosition.Item);
 
             FSLogger.Debug(tag + ".ResetViews done");
 
