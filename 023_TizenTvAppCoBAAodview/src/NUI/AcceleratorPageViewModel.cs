@@ -50,9 +50,12 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
         /// </summary>
         public bool AcceleratorShown()
         {
-            // Once maxItems is -1, the next call increments it to 0, which is below the cap. So a
-            // page that was fully loaded drops back to a limited load on its next show.
-            this.maxItems++;
+            // Once maxItems is -1, it is left as is, so a page that was fully loaded stays
+            // unlimited on later shows.
+            if (this.maxItems != -1)
+            {
+                this.maxItems++;
+            }
             if (this.maxItems >= PREPARING_MAX_ITEMS)
             {
                 this.maxItems = -1;
