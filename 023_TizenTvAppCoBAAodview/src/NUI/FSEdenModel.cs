@@ -241,6 +241,8 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
             {
                 foreach(Tile tile in skipAddItem)
                 {
+                    if (!tileEntityMap.ContainsKey(tile))
+                        continue;
                     FSLogger.Debug("Added ID : " + tile.ID);
                     FillTile(tile, tileEntityMap[tile]);
 
@@ -254,6 +256,7 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
                 {
                     updateTimer.Stop();
                     updateTimer.Dispose();
+                    updateTimer = null;
                 }
             }
 
@@ -439,6 +442,11 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
             {
                 // Moving between parents notifies both of them but does not call the Move
                 // callback. If previous is not found in the target, the tile goes first.
+                if (!childrenMap.ContainsKey(delegateParent))
+                {
+                    childrenMap[delegateParent] = new List<Tile>();
+                }
+
                 childrenMap[assumedParent].Remove(curr);
 
                 var to = (previous == null) ? 0 : childrenMap[delegateParent].IndexOf(previous) + 1;
