@@ -135,10 +135,11 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
                 using (new CheckTime("CT:Wait dbus_launch_user ready"))
                 {
                     var ret = Lwipc.WaitEvent("/tmp/dbus_launch_user", 10000);
-                    // A result of 258 is treated as the wait failing, and an exception is thrown.
+                    // A result of 258 is treated as the wait failing, and speech is skipped.
                     if (ret == 258)
                     {
-                        throw new Exception("/tmp/dbus_launch_user is not ready");
+                        FSLogger.Error("/tmp/dbus_launch_user is not ready");
+                        return;
                     }
                 }
 
