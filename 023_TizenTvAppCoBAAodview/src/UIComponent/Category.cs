@@ -22,8 +22,8 @@ namespace Tizen.Tv.App.CoBA.Aodview.UIComponent
         }
 
         /// <summary>
-        /// Disposes the views but keeps the list entries, so a later UpdateCategory would find
-        /// slots whose dot and text are already released.
+        /// Disposes the views and clears the list entries, so a later UpdateCategory recreates
+        /// every slot.
         /// </summary>
         public void Destroy()
         {
@@ -33,6 +33,7 @@ namespace Tizen.Tv.App.CoBA.Aodview.UIComponent
                 EraseUtil.DisposeAndErase<ImageView>(ref info.dot);
                 EraseUtil.DisposeAndErase(ref info.text);
             }
+            categoryInfoList.Clear();
         }
 
         internal void Update(View parentView, Tile currentTile, LinearView previewList, ViewController.FocusMoveDirection direction)
