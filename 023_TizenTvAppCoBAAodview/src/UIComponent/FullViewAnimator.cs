@@ -203,7 +203,7 @@ namespace Tizen.Tv.App.CoBA.Aodview.UIComponent
             previewContainer.RaiseToTop();
             previewContainer.Show();
 
-            previousFullViewContainer = new ImageView();
+            EraseUtil.DisposeAndErase<ImageView>(ref previousFullViewContainer);
             previousFullViewContainer = fullViewContainer;
             previousFullViewContainer.RaiseToTop();
             previousFullViewContainer.Show();
@@ -255,7 +255,7 @@ namespace Tizen.Tv.App.CoBA.Aodview.UIComponent
         {
             SetInitialFullContentState();
 
-            previousPreviewContainer = new View();
+            EraseUtil.DisposeAndErase<View>(ref previousPreviewContainer);
             previousPreviewContainer = previewContainer;
 
             previousPreviewContainer.RaiseToTop();
@@ -655,6 +655,12 @@ namespace Tizen.Tv.App.CoBA.Aodview.UIComponent
             previousPreviewContainer?.Hide();
             fabricCover?.Hide();
 
+            alphaAnimation.Finished -= OnAnimationFinishedByShow;
+            alphaAnimation.Stop();
+            alphaAnimation.Clear();
+            scaleAnimation.Stop();
+            scaleAnimation.Clear();
+
             previewContainer.Show();
             alphaAnimation.AnimationToExtension(previewContainer, "Opacity", 1.0f, 0, 1000, GUIDef.PORTLAND_BASIC);
             scaleAnimation.AnimationToExtension(previewContainer, "Scale", previewFocusScale, 0, 1000, GUIDef.PORTLAND_BASIC);
@@ -803,7 +809,7 @@ namespace Tizen.Tv.App.CoBA.Aodview.UIComponent
             lastUiExtension = focusedTile.CurrentElement.UiExtension.ToString();
 
             FSLogger.Debug($"UiExtension: {focusedTile.CurrentElement.UiExtension}");
-            JArray itemArray = JArray.Parse(focusedTile.CurrentElement.UiExtension["extensionList"]?.ToString());
+            JArray itemArray = focusedTile.CurrentElement.UiExtension["extensionList"] == null ? null : JArray.Parse(focusedTile.CurrentElement.UiExtension["extensionList"].ToString());
             Dictionary<string, string> createArray = new Dictionary<string, string>();
             if (focusedTile.CurrentElement.UiExtension["extensionCreateParam"] != null)
             {
