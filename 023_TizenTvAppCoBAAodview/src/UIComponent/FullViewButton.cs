@@ -28,6 +28,12 @@ namespace Tizen.Tv.App.CoBA.Aodview.UIComponent
 
             this.parentView = parentView;
 
+            if (scaleAnimation != null)
+            {
+                scaleAnimation.Finished -= OnScaleAnimationFinished;
+            }
+            showingTimer?.Stop();
+
             if (delayShowTimer == null)
             {
                 delayShowTimer = new Timer(DELAYSHOW_TIMEOUT);
@@ -76,7 +82,10 @@ namespace Tizen.Tv.App.CoBA.Aodview.UIComponent
 
             // Clearing drops any earlier scale target, so the grow-in never runs alongside a
             // leftover shrink.
+            scaleAnimation.Finished -= OnScaleAnimationFinished;
             scaleAnimation.Clear();
+            opacityAnimation?.Stop();
+            buttonIndicator.Opacity = 1.0f;
             buttonIndicator.RaiseToTop();
             buttonIndicator.Show();
             scaleAnimation.AnimationToExtension(buttonIndicator, "Scale", NUI.GUIDef.SCALE_100, 0, ANIMATION_TIME_SCALE,
