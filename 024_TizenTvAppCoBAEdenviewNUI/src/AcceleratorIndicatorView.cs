@@ -205,6 +205,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         {
             // Stops the focus animation and the timer first, so neither can fight with the click
             // animation over the same properties.
+            bool growInPending = (null != infoIconFlagTimer) && infoIconFlagTimer.IsRunning();
             indicatorOrInfoIconAnimation.Stop();
             if (null != infoIconFlagTimer)
             {
@@ -243,6 +244,13 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 // Consumed by this click; the icon will not bounce again until the next focus
                 // cycle sets the flag.
                 visibleInfoIcon = false;
+            }
+            else if (true == growInPending)
+            {
+                // The focus grow-in was stopped above, so the click animation grows the icon in.
+                clickedInfoIconAnimation.AnimationToExtension(
+                    infoIcon, "scale", ScaleRate_infoIcon_1,
+                    0, 333, GUIDef.ALPHAFUNCTION_BASIC);
             }
 
             // Set directly after the animations are queued, so that if focus is interrupted the
