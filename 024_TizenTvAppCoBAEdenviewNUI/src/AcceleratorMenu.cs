@@ -131,7 +131,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         {
             Log.Debug(GetType().Name + ".ShowMenu");
             // Must be set before PlayShowTts, which reads the title at this index. With an empty
-            // list this is -1, and the lookup there would throw if speech is on.
+            // list this is -1, and the title is then left out of the speech.
             focusIndex = buttonListOption.NumOfItem - 1;
             buttonListOption.Show();
             PlayShowTts();
@@ -242,7 +242,8 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             {
                 tts += ResourceTts.Text(ResourceTts.TextType.Item);
             }
-            tts += " " + dataList[focusIndex]?.Title;
+            if (focusIndex >= 0 && focusIndex < dataList.Count)
+                tts += " " + dataList[focusIndex]?.Title;
             TtsWrapper.GetInstance().Play(tts, TtsWrapper.ContentPosition.Total);
         }
     }
