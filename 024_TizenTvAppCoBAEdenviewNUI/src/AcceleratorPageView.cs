@@ -82,10 +82,11 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             InfoItemShowTimer.Tick += (source, args) =>
             {
                 TileViewModel tileViewModel = vm.GetTileViewModel(groupIndexForIconInfo, itemIndexForIconInfo);
-                List<MenuItemData> menuData = tileViewModel.CurrentElement?.MenuData;
-                // menuData[0] assumes the tile still has at least one menu item when the timer
-                // fires. ShowMenuOrClickedInfoIcon checked HasMenuItem before starting the timer.
-                menuData[0]?.Selected();
+                List<MenuItemData> menuData = tileViewModel?.CurrentElement?.MenuData;
+                // The tile may have changed since ShowMenuOrClickedInfoIcon checked HasMenuItem,
+                // so the first entry is selected only if one is still present.
+                if (menuData != null && menuData.Count > 0)
+                    menuData[0]?.Selected();
 
                 pagelist.PressFeedbackEnabled = true;
                 return false;
@@ -346,12 +347,11 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
                         FSLogger.Debug("AcceleratorView m_KeyEventHandler Press Left");
                         pagelist.GetFocusedItemIndex(out curGroupIndex, out curItemIndex);
-                        // When the focused tile cannot take focus, the index is read again until
-                        // the list reports the first item or a focusable tile. This loop itself
-                        // never moves focus.
+                        // When the focused tile cannot take focus and is not the first item, the
+                        // index is read once more. This check itself never moves focus.
                         if (CheckUnfocusable())
                         {
-                            while (!pagelist.IsFirst(curGroupIndex, curItemIndex))
+                            if (!pagelist.IsFirst(curGroupIndex, curItemIndex))
                             {
                                 pagelist.GetFocusedItemIndex(out curGroupIndex, out curItemIndex);
                                 if (CheckUnfocusable() == false)
@@ -372,7 +372,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                         pagelist.GetFocusedItemIndex(out curGroupIndex, out curItemIndex);
                         if (CheckUnfocusable())
                         {
-                            while (!pagelist.IsLast(curGroupIndex, curItemIndex))
+                            if (!pagelist.IsLast(curGroupIndex, curItemIndex))
                             {
                                 pagelist.GetFocusedItemIndex(out curGroupIndex, out curItemIndex);
                                 if (CheckUnfocusable() == false)
