@@ -222,7 +222,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             // The wall title is hidden only in wall mode without preview-only style. In wall mode
             // bgLayout itself stays shown.
             if (GUIDef.THE_WALL_FLAG && !GUIDef.STYLE_ONLY_PREVIEW) {
-                Singleton.Resolve<ViewController>().wallStateTitle.Hide();
+                Singleton.Resolve<ViewController>().wallStateTitle?.Hide();
             }
             if (!GUIDef.THE_WALL_FLAG) {
                 bgLayout.Hide();
@@ -593,6 +593,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             menu = new AcceleratorMenu (menuData, bgLayout);
             // Leaving the menu returns focus by popping the ViewController focus stack.
             menu.MenuReturned = () => Singleton.Resolve<ViewController>().PopFocus();
+            menuHideCallback = hideCallback;
             menu.Destroyed = MenuOnDestroyed;
             menu.SetPosition (position);
             menu.ShowMenu (isShowDimming);
