@@ -206,10 +206,10 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 return;
             }
 
-            // Unlike ShowMenu, this loop does not guard against null entries.
+            // Like ShowMenu, this loop skips null entries.
             foreach (MenuItemData data in dataList)
             {
-                data.Hide?.Invoke();
+                data?.Hide?.Invoke();
             }
 
             buttonListOption.Hide();
@@ -248,8 +248,8 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             switch (e.EventType)
             {
                 case ListBase.ListEventType.Focus:
-                    // The list is a single column of rows, yet the item index is read from the
-                    // column parameter.
+                    // A focus change passes (old group, old item, new group, new item), so the
+                    // fourth value, read here as the column, is the focused item's index.
                     focusIndex = layoutCol;
                     if (focusIndex >= 0 && dataList.Count > focusIndex)
                     {
