@@ -402,15 +402,14 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 subtitle2 = data.CurrentElement?.Subtitle2;
 
                 // Progress is shown only when the flag is exactly the string "1" and a current
-                // time is present. The from and until fields are not checked. If either is null or
-                // not a plain unsigned number, uint.Parse throws and the rest of the binding is
-                // skipped.
+                // time is present. If any of the three times is null or not a plain unsigned
+                // number, progress is turned off and the rest of the binding still runs.
                 isProgress = (uiext?.is_progress == "1" && uiext?.display_current != null);
                 if (isProgress)
                 {
-                    displayFrom = uint.Parse(uiext.display_from);
-                    displayCurrent = uint.Parse(uiext.display_current);
-                    displayUntil = uint.Parse(uiext.display_until);
+                    isProgress = uint.TryParse(uiext.display_from, out displayFrom)
+                        && uint.TryParse(uiext.display_current, out displayCurrent)
+                        && uint.TryParse(uiext.display_until, out displayUntil);
                 }
 
                 if (uiext?.is_lock == true)
