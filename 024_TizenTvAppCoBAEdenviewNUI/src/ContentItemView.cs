@@ -83,6 +83,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
       if (ce == null)
       {
         FSLogger.Exception(new Exception("tile element should not be null"));
+        return;
       }
 
       // The size is stored before the tile is built so the image tile and this view share the same
