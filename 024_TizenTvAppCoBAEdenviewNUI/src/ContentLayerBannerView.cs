@@ -459,7 +459,11 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
 		internal override Tile GetFocusedTile()
 		{
-			return vm.GetTileViewModel(lastFocusGroupIndex, lastFocusItemIndex)?.Tile;
+			if (lastFocusItemIndex < tileViewList.Count)
+			{
+				return vm.GetTileViewModel(tileViewList[lastFocusItemIndex].GroupIndex, tileViewList[lastFocusItemIndex].ItemIndex)?.Tile;
+			}
+			return null;
 		}
 
 		private void Tile_FocusLost(BannerTileViewData data)
