@@ -77,7 +77,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 		{
 			// The view model's saved position wins; without one the current fields are kept as
 			// they are.
-			ListViewModel.Position position = vm.LastPosition ?? new ListViewModel.Position(lastFocusItemIndex, lastFocusGroupIndex, lastFocusOffset);
+			ListViewModel.Position position = vm.LastPosition ?? new ListViewModel.Position(lastFocusGroupIndex, lastFocusItemIndex, lastFocusOffset);
 			lastFocusItemIndex = position.Item;
 			lastFocusGroupIndex = position.Group;
 			lastFocusOffset = position.Offset;
@@ -92,7 +92,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 		}
 
 		/// <summary>
-		/// Group is passed first here, while LoadPosition's fallback passes item first; any change
+		/// Group is passed first here, as in LoadPosition's fallback; any change
 		/// must keep the order the Position constructor expects.
 		/// </summary>
 		public virtual ListViewModel.Position GetListPosition()
