@@ -362,6 +362,8 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 // Stopping the timer cancels a hover that has not fired yet; a preview that has
                 // started is stopped as well.
                 playVideoTimer?.Stop();
+                paused = true;
+                playVideoCts?.Cancel();
                 if (videoView != null)
                 {
                     await videoView.Stop();
