@@ -213,6 +213,8 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             {
                 foreach (var tile in skipAddItem)
                 {
+                    if (!tileEntityMap.ContainsKey(tile))
+                        continue;
                     FSLogger.Debug("Added ID : " + tile.ID);
                     FillTile(tile, tileEntityMap[tile]);
                     var target = GetParent(tile);
@@ -223,6 +225,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 {
                     updateTimer.Stop();
                     updateTimer.Dispose();
+                    updateTimer = null;
                 }
             }
             return false;
@@ -381,6 +384,8 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             }
             else
             {
+                if (!childrenMap.ContainsKey(target))
+                    childrenMap[target] = new List<Tile>();
                 childrenMap[from].Remove(curr);
                 var toIndex = previous == null ? 0 : childrenMap[target].IndexOf(previous) + 1;
                 childrenMap[target].Insert(toIndex, curr);
