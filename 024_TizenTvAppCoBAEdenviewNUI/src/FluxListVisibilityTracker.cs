@@ -188,11 +188,15 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                         break;
                     }
                 }
-                // A newly appearing tile raises only ItemVisibilityChanged, even if it is entirely
-                // visible.
+                // A newly appearing tile raises ItemVisibilityChanged, then entirely-visible true
+                // if it is entirely visible.
                 if (!IsContinue)
                 {
                     ItemVisibilityChanged?.Invoke(vTiles.VisibleTiles, true);
+                    if (vTiles.IsEntirely)
+                    {
+                        ItemEntirelyVisibilityChanged?.Invoke(vTiles.Groupindex, vTiles.Itemindex, true);
+                    }
                 }
             }
             //find disappeared tile
