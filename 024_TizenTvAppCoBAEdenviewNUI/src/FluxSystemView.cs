@@ -41,12 +41,12 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             Add(bgPlate);
             bgPlate.Hide();
 
-            bgLayout = new TV.Component.Layout(TV.Component.LayoutTypes.Horizontal)
+            bgLayout = new TV.Component.Layout(TV.Component.LayoutTypes.Vertical)
             {
                 UnitSize = focusedSize
             };
             bgLayout.LayoutParam.Align = TV.Component.Aligns.CenterCenter;
-            // A gap of zero puts the 10-unit icon and the title next to each other inside the
+            // A gap of zero stacks the 10-unit icon directly above the title inside the
             // 19-unit layout.
             bgLayout.LayoutParam.ItemGap = 0;
 
@@ -167,14 +167,14 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         }
 
         /// <summary>
-        /// Children are disposed before their containers, and the base goes last. unfocusedIcon is
-        /// not released here.
+        /// Children are disposed before their containers, and the base goes last.
         /// </summary>
         public override void DisposeItem()
         {
             FSLogger.Debug(Name ?? "NULL");
             DisposeAndEraseComponent(ref systemText);
             DisposeAndEraseComponent(ref focusedIcon);
+            DisposeAndEraseComponent(ref unfocusedIcon);
 
             DisposeAndEraseLayout(ref bgLayout);
             DisposeAndEraseComponent(ref bgPlate);
