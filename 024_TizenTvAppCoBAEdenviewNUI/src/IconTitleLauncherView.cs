@@ -110,9 +110,8 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
             if (hasIcon)
             {
-                // An empty but non-null focused icon wins over the unfocused one here, because ??
-                // only skips null.
-                icon.SetImage(data.CurrentElement.FocusedIcon ?? data.CurrentElement.UnfocusedIcon, data.Tile, true);
+                // An empty or null focused icon falls back to the unfocused one.
+                icon.SetImage(string.IsNullOrEmpty(data.CurrentElement.FocusedIcon) ? data.CurrentElement.UnfocusedIcon : data.CurrentElement.FocusedIcon, data.Tile, true);
                 icon.Show();
             }
             else
