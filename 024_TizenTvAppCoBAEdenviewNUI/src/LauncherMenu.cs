@@ -102,7 +102,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         {
             Log.Debug(GetType().Name + ".ShowMenu");
             // PlayShowTts reads the title at this index, so the value must be in place before the
-            // call; an empty list would make that lookup throw while speech is on.
+            // call; with an empty list the title is left out of the speech.
             focusIndex = 0;
             buttonListOption.Show();
             PlayShowTts();
@@ -216,7 +216,10 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             {
                 tts += ResourceTts.Text(ResourceTts.TextType.Item);
             }
-            tts += " " + dataList[focusIndex]?.Title;
+            if (focusIndex >= 0 && focusIndex < dataList.Count)
+            {
+                tts += " " + dataList[focusIndex]?.Title;
+            }
             TtsWrapper.GetInstance().Play(tts, TtsWrapper.ContentPosition.Total);
         }
     }
