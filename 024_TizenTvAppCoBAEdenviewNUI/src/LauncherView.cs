@@ -480,7 +480,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                                 {
                                     fcView.PlayFocusMoveAnimation(true);
                                 }
-                                else
+                                else if (tileView != null)
                                 {
                                     tileView.PositionY = GUIDef.LAUNCHER_ITEM_Y_SELECTED;
                                 }
@@ -1066,7 +1066,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                     // saved sub-item index. That index must lie in [0, Tiles.Count). When it does
                     // not, null is returned.
                     var compositeTile = launcher.GetLoadedItemView(groupIndex, itemIndex) as FluxCompositeView;
-                    if (compositeTile != null)
+                    if (compositeTile != null && focusedSubItemIndex != -1)
                     {
                         compositeTile.FocusedSubItem = focusedSubItemIndex;
                     }
@@ -1301,7 +1301,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         private void ItemFocusInHandler(int groupIndex, int itemIndex, bool force=false)
         {
             var allVM = vm.GetDataList();
-            if (groupIndex >= allVM.Count || !(itemIndex < allVM[groupIndex].Count))
+            if (groupIndex < 0 || groupIndex >= allVM.Count || !(itemIndex < allVM[groupIndex].Count))
             {
                 FSLogger.Error("Ignore focus event, index outside of allowed bounds");
                 return;
@@ -2577,7 +2577,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
                 if (tooltip != null)
                 {
-                    bgLayout.Remove(tooltip);
+                    bgLauncher.Remove(tooltip);
                     tooltip.Dispose();
                     tooltip = null;
                 }
