@@ -50,7 +50,11 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             }
             else
             {
-                CurrentState.LongPressed = false;
+                if (CurrentState.LongPressed)
+                {
+                    CurrentState.LongPressed = false;
+                    SendLongPressEvent(LongPressEventType.LongPressEnd);
+                }
             }
         }
 
