@@ -629,11 +629,11 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             launcherBackground = null;
             if (GUIDef.THE_WALL_FLAG && !GUIDef.STYLE_ONLY_PREVIEW)
             {
-                wallGuideLineView.Dispose();
+                wallGuideLineView?.Dispose();
                 wallGuideLineView = null;
-                horizontalGuideLineMiddle.Dispose();
+                horizontalGuideLineMiddle?.Dispose();
                 horizontalGuideLineMiddle = null;
-                wallStateTitle.Dispose();
+                wallStateTitle?.Dispose();
                 wallStateTitle = null;
             }
 
@@ -842,7 +842,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
             if (GUIDef.THE_WALL_FLAG && !GUIDef.STYLE_ONLY_PREVIEW)
             {
-                wallStateTitle.Hide();
+                wallStateTitle?.Hide();
             }
         }
 
@@ -905,7 +905,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
             if (GUIDef.THE_WALL_FLAG && !GUIDef.STYLE_ONLY_PREVIEW)
             {
-                wallStateTitle.Show();
+                wallStateTitle?.Show();
             }
         }
 
