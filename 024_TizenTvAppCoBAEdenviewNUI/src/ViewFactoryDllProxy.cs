@@ -37,9 +37,9 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         public View CreateOrUpdateView(string json, View oldView)
         {
             var ret = Call("CreateOrUpdateView", json, oldView);
-            // ret is dereferenced before the cast, so a null return throws here; a non-View return
+            // A null return is logged and passed through as null; a non-View return
             // yields null.
-            FSLogger.Error($"Type of returned object is {ret.GetType().FullName}");
+            FSLogger.Error($"Type of returned object is {ret?.GetType().FullName}");
             return ret as View;
         }
 
