@@ -175,11 +175,22 @@ namespace Com.Quavilor.TV.NotificationApp
 
                     // The version is set and the migration runs inside one exclusive transaction,
                     // so other connections never see a half-migrated file. If Migration throws,
-                    // COMMIT is not reached.
+                    // the transaction is rolled back.
                     LockDB();
-                    SetUserVersion();
-                    Migration();
-                    UnLockDB();
+                    try
+                    {
+                        SetUserVersion();
+                        Migration();
+                        UnLockDB();
+                    }
+                    catch
+                    {
+                        using (var rollback = new SqliteCommand("ROLLBACK", DbConnection))
+                        {
+                            rollback.ExecuteNonQuery();
+                        }
+                        throw;
+                    }
                 }
             }
             catch (SqliteException e)
