@@ -213,14 +213,15 @@ namespace Com.Quavilor.TV.NotificationApp
 
             try
             {
-                // If the read fails, the state is set to Failed and then overwritten with Loaded
-                // below. The old (initially empty) list is kept and treated as loaded.
+                // If the read fails, the state is set to Failed and the load is attempted again
+                // on the next call. The old (initially empty) list is kept meanwhile.
                 notificationList = NotificationListenerManager.GetList();
             }
             catch (Exception)
             {
                 Tizen.InternalLog.Error("NOTIFICATION_UI_APP", "Failed to get notification list.");
                 ListState = NotificationListLoadState.Failed;
+                return;
             }
 
             CheckNotificationLimit(ref notificationList);
