@@ -239,6 +239,11 @@ namespace Com.Quavilor.TV.NotificationApp.UI
                 textLayout.UnparentAndDispose();
                 textLayout = null;
             }
+            if (ProgressSubText != null)
+            {
+                ProgressSubText.UnparentAndDispose();
+                ProgressSubText = null;
+            }
             if (progressLayout != null)
             {
                 progressLayout.UnparentAndDispose();
@@ -352,7 +357,13 @@ namespace Com.Quavilor.TV.NotificationApp.UI
                 }
             }
             else
+            {
                 Thumbnail.ResourceUrl = imagePath;
+                if (this.richLayout != null && !this.richLayout.Visibility)
+                {
+                    this.richLayout.Show();
+                }
+            }
         }
 
         /// <summary>
