@@ -230,14 +230,13 @@ namespace Com.Quavilor.TV.NotificationApp.UI
             notificationBannerGUI.content = null;
             notificationBannerGUI.Dispose();
 
-            // When a show timer still exists, only it is disposed; animations, the video timer and
-            // the base disposal are handled only in the else branch.
+            // A pending show timer is disposed first; animations, the video timer and the base
+            // disposal are then always handled.
             if (showTimer != null)
             {
                 showTimer.Dispose();
                 showTimer = null;
             }
-            else
             {
                 if (appearAni != null)
                 {
