@@ -459,7 +459,7 @@ namespace Com.Quavilor.TV.NotificationApp.UI
                 notiList?.UnparentAndDispose();
                 notiList = null;
             }
-            else
+            if (notiList == null)
             {
                 notiList = new ListV(POPUPLIST_THEME_ID)
                 {
