@@ -22,6 +22,7 @@ namespace Com.Quavilor.TV.NotificationApp.Video
 
         private IIoTPlayer ioTPlayer;
         private Models.NotificationInfo.Video videoInfo;
+        private readonly Models.NotificationInfo.Video initialVideoInfo;
 
         /// <summary>
         /// Holds the last state reported by the listener, and Stop picks its teardown steps from
@@ -54,6 +55,7 @@ namespace Com.Quavilor.TV.NotificationApp.Video
         public IoTVideoPlayer(Models.NotificationInfo.Video video)
         {
             videoInfo = video;
+            initialVideoInfo = video;
             CreatePlayer();
         }
 
@@ -66,6 +68,7 @@ namespace Com.Quavilor.TV.NotificationApp.Video
                 if (ioTPlayer == null)
                 {
                     NotiLogger.Error("player is null");
+                    videoInfo = initialVideoInfo;
                     CreatePlayer();
                 }
                 // Prepare runs on a worker task so the caller is not blocked; the state callbacks
