@@ -114,8 +114,10 @@ namespace Com.Quavilor.TV.NotificationApp.Video
                 ex = e;
                 msg = "Prepare Failed. ";
                 NotiLogger.Error(msg + ex?.ToString());
-                // Any prepare failure is turned into a cancellation, so Start logs it as canceled
-                // and ErrorOccured is not raised.
+                // Any prepare failure is reported through ErrorOccured and then turned into a
+                // cancellation, so Start stops without playing.
+                var reason = msg + ex.Message;
+                AppMain.UISynchronizationContext.Post((d) => { ErrorOccured?.Invoke(reason); }, null);
                 throw new OperationCanceledException(msg, ex);
             }
         }
