@@ -85,6 +85,11 @@ namespace Com.Quavilor.TV.NotificationApp.Views
             // swap it into info after the old view is disposed. This matters when a hide animation
             // is already running and the new banner is only created once it ends.
             newInfo = info;
+            if (bannerView == null)
+            {
+                this.info = info;
+                newInfo = null;
+            }
             // With no banner view, this creates the new banner at once. With a hide animation
             // running, it only records CreateNewBanner so the running hide finishes into a new
             // banner. Otherwise it requests a hide and the new banner follows in
