@@ -269,8 +269,26 @@ namespace Com.Quavilor.TV.NotificationServiceApp
                     // The new version is written inside the exclusive transaction, so UnLockDB
                     // commits it together with Migration's changes.
                     LockDB();
-                    SetUserVersion();
-                    Migration();
+                    try
+                    {
+                        SetUserVersion();
+                        Migration();
+                    }
+                    catch
+                    {
+                        try
+                        {
+                            using (SqliteCommand rollbackCmd = new SqliteCommand("ROLLBACK", DbConnection))
+                            {
+                                rollbackCmd.ExecuteNonQuery();
+                            }
+                        }
+                        catch (SqliteException re)
+                        {
+                            ComUtil.LOGE(re.Message);
+                        }
+                        throw;
+                    }
                     UnLockDB();
                 }
             }
