@@ -124,6 +124,15 @@ namespace Com.Quavilor.TV.NotificationServiceApp
                 catch (IOException e)
                 {
                     ComUtil.LOGE(e.Message);
+                    // A partly written file must not be kept as a cached resource.
+                    try
+                    {
+                        File.Delete(filePath);
+                    }
+                    catch (Exception deleteException)
+                    {
+                        ComUtil.LOGE(deleteException.Message);
+                    }
                     break;
                 }
                 catch (UnauthorizedAccessException e)
