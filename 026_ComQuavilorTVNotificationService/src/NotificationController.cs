@@ -355,6 +355,23 @@ namespace Com.Quavilor.TV.NotificationServiceApp
             return null;
         }
 
+        private static bool IsUnderSharedRes(string path)
+        {
+            try
+            {
+                string root = System.IO.Path.GetFullPath(Resource.Path.SharedRes);
+                if (!root.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
+                {
+                    root += System.IO.Path.DirectorySeparatorChar;
+                }
+                return System.IO.Path.GetFullPath(path).StartsWith(root, StringComparison.Ordinal);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
         /// <summary>
         /// Only paths under the shared resource directory are recorded, so only those files are
         /// later deleted by CheckExpiredResource; other paths are never touched.
@@ -364,13 +381,13 @@ namespace Com.Quavilor.TV.NotificationServiceApp
             string iconPath = null;
             string thumbnailPath = null;
             if (!string.IsNullOrEmpty(notiInfo.IconPath) &&
-                notiInfo.IconPath.Contains(Resource.Path.SharedRes))
+                IsUnderSharedRes(notiInfo.IconPath))
             {
                 ComUtil.LOGI("icon:" + notiInfo.IconPath);
                 iconPath = notiInfo.IconPath;
             }
             if (!string.IsNullOrEmpty(notiInfo.ThumbnailPath) &&
-                notiInfo.ThumbnailPath.Contains(Resource.Path.SharedRes))
+                IsUnderSharedRes(notiInfo.ThumbnailPath))
             {
                 ComUtil.LOGI("thumbnail:" + notiInfo.ThumbnailPath);
                 thumbnailPath = notiInfo.ThumbnailPath;
