@@ -5,7 +5,7 @@ using Tizen.Applications;
 namespace Com.Quavilor.TV.NotificationServiceApp
 {
     /// <summary>
-    /// Dispose only drops the button list; after it runs, ButtonCount throws until SetButtonInfo
+    /// Dispose only drops the button list; after it runs, ButtonCount returns zero until SetButtonInfo
     /// adds a button again.
     /// </summary>
     internal class NotificationInfo : IDisposable
@@ -46,14 +46,14 @@ namespace Com.Quavilor.TV.NotificationServiceApp
         public string NotiType { get; internal set; } = "user_requested";
 
         /// <summary>
-        /// Throws NullReferenceException when no button has been added, because btnList stays null
+        /// Returns zero when no button has been added, because btnList stays null
         /// until the first SetButtonInfo call.
         /// </summary>
         public int ButtonCount
         {
             get
             {
-                return btnList.Count;
+                return btnList?.Count ?? 0;
             }
         }
         public bool IsIoTThingsNotification
