@@ -215,8 +215,12 @@ namespace Com.Quavilor.TV.NotificationServiceApp
                 {
                     Alarm alarmRegistered = AlarmManager.CreateAlarm(delay, notification);
                     // WriteAlarmInfo replaces the previous history entry for this tag. The older
-                    // platform alarm is not cancelled here.
+                    // platform alarm is cancelled once the new one is recorded.
                     WriteAlarmInfo(alarmRegistered, notification);
+                    if (alarm != null)
+                    {
+                        AlarmManager.GetAllScheduledAlarms()?.Where(x => x.AlarmId == alarm.AlarmID)?.FirstOrDefault()?.Cancel();
+                    }
                 }
                 catch (System.InvalidOperationException e)
                 {
@@ -449,9 +453,9 @@ namespace Com.Quavilor.TV.NotificationServiceApp
             /// </summary>
             private static string CreateAlarmHistoryFilePath(string notificationTag)
             {
-                // The tag is inserted into the path as is, so the tag decides the file name under
-                // /tmp.
-                return TempDir + string.Format(AlarmHistoryFileNameFormat, notificationTag);
+                // Directory separators in the tag are replaced, so the file always stays directly
+                // under /tmp.
+                return TempDir + string.Format(AlarmHistoryFileNameFormat, notificationTag?.Replace('/', '_').Replace('\\', '_'));
             }
 
             /// <summary>
