@@ -54,6 +54,8 @@ namespace Com.Quavilor.TV.NotificationServiceApp
                 {
                     // Handlers are attached before connecting so that state changes raised by the
                     // connect call reach them.
+                    PushClient.StateChanged -= OnNotificationStateChanged;
+                    PushClient.NotificationReceived -= OnNotificationReceived;
                     PushClient.StateChanged += OnNotificationStateChanged;
                     PushClient.NotificationReceived += OnNotificationReceived;
                     PushClient.PushServiceConnect(pushAppId);
