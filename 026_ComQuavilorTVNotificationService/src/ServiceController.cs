@@ -201,7 +201,16 @@ namespace Com.Quavilor.TV.NotificationServiceApp
                 return null;
             }
 
-            JsonData jsonData = JsonMapper.ToObject(metadata);
+            JsonData jsonData;
+            try
+            {
+                jsonData = JsonMapper.ToObject(metadata);
+            }
+            catch (JsonException je)
+            {
+                ComUtil.LOGE(je.Message);
+                return null;
+            }
 
             ServiceInfo service = new ServiceInfo();
             JsonData value;
