@@ -144,7 +144,7 @@ namespace Com.Quavilor.TV.NotificationServiceApp
                 }
             }
 
-            return IoTWhiteList.Contains(code);
+            return IoTWhiteList != null && IoTWhiteList.Contains(code);
         }
 
         /// <summary>
