@@ -258,16 +258,20 @@ namespace com.quavilor.tv.safLaunchBridge
                 //点击 Cancel 键
                 LaunchBridgeLogger.Log(" ClickCancel");
                 hideView();
-                // Cancel and accept do not unregister handlers. They stay attached until the next
-                // Show, Destory, Back/Home or timeout.
-                eventCallbacks?.Invoke(false, lastKeyType);
+                // Cancel and accept detach handlers before invoking them, so none stay attached
+                // for the next Show.
+                UBPinPopupEx.UBPinpopupEventHdl cancelCallbacks = eventCallbacks;
+                unRegisterEventCB();
+                cancelCallbacks?.Invoke(false, lastKeyType);
             }
             else if ((SAFPinPopup.PinResultEventType)e.Parameter == SAFPinPopup.PinResultEventType.PasswordAccepted)
             {
                 // PIN编辑正确
                 LaunchBridgeLogger.Log("PasswordAccepted");
                 hideView();
-                eventCallbacks?.Invoke(true, lastKeyType);
+                UBPinPopupEx.UBPinpopupEventHdl acceptCallbacks = eventCallbacks;
+                unRegisterEventCB();
+                acceptCallbacks?.Invoke(true, lastKeyType);
 
             }
             else if ((SAFPinPopup.PinResultEventType)e.Parameter == SAFPinPopup.PinResultEventType.PasswordFailed)
