@@ -123,13 +123,13 @@ namespace com.quavilor.tv.safLaunchBridge
                         }
                         else
                         {
-                            // Here a cleared channel lock still gives true. Only a set channel
-                            // lock with a rating safe for the chosen age gives false.
+                            // Here a cleared channel lock gives false. A set channel lock with a
+                            // rating safe for the chosen age also gives false.
                             if (isLock == true && IsSafeToKidINDIA(content_rating, programLockDVB))
                             {
                                 isLock = false;
                             }
-                            else
+                            else if (isLock == true)
                             {
                                 isLock = true;
                             }
