@@ -53,13 +53,16 @@ namespace Quavilor.Tizen.SmartThings.Client
         {
             Log.Debug("SC_CSAPI", "AppLaunchCondition Destructor ");
 
-            // Runs on the finalizer thread, and an exception thrown here is not caught by any
-            // caller.
+            // Runs on the finalizer thread, where no caller can catch an exception, so a failure
+            // is only logged.
+            if (_handle == IntPtr.Zero)
+            {
+                return;
+            }
             int ret = Interop.SmartThingsClient.AppLaunchConditionDestroy(_handle);
             if (ret != (int)SmartThingsError.None)
             {
-                Log.Error("SC_CSAPI", "Failed to AppLaunchConditionCreate");
-                throw SmartThingsClientError.GetException(ret);
+                Log.Error("SC_CSAPI", "Failed to AppLaunchConditionDestroy");
             }
         }
         internal IntPtr Handle
