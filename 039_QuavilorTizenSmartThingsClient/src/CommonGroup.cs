@@ -41,23 +41,23 @@ namespace Quavilor.Tizen.SmartThings.Client
             }
         }
         /// <summary>
-        /// removeDevice reports only the last missing id when several are gone, and the missing ids
-        /// are never removed from _deviceList.
+        /// removeDevices reports every missing id; the missing ids are removed from _deviceList.
         /// </summary>
-        internal void AddUpdateDeviceList(string[] deviceList, int listCnt, out string removeDevice)
+        internal void AddUpdateDeviceList(string[] deviceList, int listCnt, out List<string> removeDevices)
         {
             /* delete */
-            removeDevice = string.Empty;
+            removeDevices = new List<string>();
             foreach (var dev in _deviceList)
             {
                 // Membership is checked against the whole array, not only the first listCnt
                 // entries.
                 if (!deviceList.Contains(dev))
                 {
-                    removeDevice = dev;
-                    Log.Debug("SC_CSAPI", "Remove Device ID : " + removeDevice);
+                    removeDevices.Add(dev);
+                    Log.Debug("SC_CSAPI", "Remove Device ID : " + dev);
                 }
             }
+            _deviceList.RemoveAll(dev => !deviceList.Contains(dev));
             /* add NEW id */
             for (var idx = 0; idx < listCnt; idx++)
             {
