@@ -182,9 +182,6 @@ namespace Quavilor.Tizen.SmartThings.Client
             _ObservableResourceUris.Clear();
             _Resources.Clear();
             _subscribedFlag.Clear();
-            _subscribeCallback = null;
-            _remoteRepresentationCallback = null;
-            _remoteAttributesCallback = null;
         }
 
         // CloudDeviceState is Set by Constructor
@@ -482,6 +479,7 @@ namespace Quavilor.Tizen.SmartThings.Client
             if (_ret != 0)
             {
                 Log.Error("SC_CSAPI", "Fail to Subscribe");
+                _subscribedFlag.Remove(uris);
                 throw SmartThingsClientError.GetException(_ret);
             }
         }
