@@ -899,14 +899,14 @@ namespace Quavilor.Tizen.SmartThings.Client
                                 {
                                     deviceUriArr[j] = Marshal.PtrToStringAnsi(deviceUriArrHandleArr[j]);
                                 }
-                                string removeDevice = String.Empty;
-                                // AddUpdateDeviceList may report one device id through
-                                // removeDevice, and that device is then dropped from the shared
-                                // device cache.
-                                detailGroupId.AddUpdateDeviceList(deviceUriArr, (int)deviceListSize, out removeDevice);
-                                if (!String.IsNullOrEmpty(removeDevice))
+                                List<string> removeDevices;
+                                // AddUpdateDeviceList reports every missing device id through
+                                // removeDevices, and those devices are then dropped from the
+                                // shared device cache.
+                                detailGroupId.AddUpdateDeviceList(deviceUriArr, (int)deviceListSize, out removeDevices);
+                                foreach (string removeDevice in removeDevices)
                                 {
-                                    Devices.RemoveAll(x => x.Id == removeDevice);
+                                    RemoveDevice(removeDevice);
                                 }
                             }
 
@@ -1034,11 +1034,11 @@ namespace Quavilor.Tizen.SmartThings.Client
                                 {
                                     deviceUriArr[j] = Marshal.PtrToStringAnsi(deviceUriArrHandleArr[j]);
                                 }
-                                string removeDevice = String.Empty;
-                                detailGroupId.AddUpdateDeviceList(deviceUriArr, (int)deviceListSize, out removeDevice);
-                                if (!String.IsNullOrEmpty(removeDevice))
+                                List<string> removeDevices;
+                                detailGroupId.AddUpdateDeviceList(deviceUriArr, (int)deviceListSize, out removeDevices);
+                                foreach (string removeDevice in removeDevices)
                                 {
-                                    Devices.RemoveAll(x => x.Id == removeDevice);
+                                    RemoveDevice(removeDevice);
                                 }
                             }
                             AddSubgroupList(detailGroupId, groupId);
@@ -1271,11 +1271,19 @@ namespace Quavilor.Tizen.SmartThings.Client
         private void _DeviceDetailUpdatedCallbackImpl(IntPtr deviceDetailHandle, int deviceDetailSize, IntPtr userData)
         {
             string deviceId = string.Empty;
-            lock (deviceLockObject)
+            try
             {
-                // The device lock is held only while the cache is merged. It is released before
-                // subscribers run, so handlers can call back into this class.
-                AddUpdateDeviceDetail(deviceDetailHandle, deviceDetailSize, out deviceId, userData);
+                lock (deviceLockObject)
+                {
+                    // The device lock is held only while the cache is merged. It is released before
+                    // subscribers run, so handlers can call back into this class.
+                    AddUpdateDeviceDetail(deviceDetailHandle, deviceDetailSize, out deviceId, userData);
+                }
+            }
+            catch (Exception e)
+            {
+                Log.Debug(SmartThingsClient.TAG, e.Message);
+                return;
             }
             DeviceInfoEventArgs temp = new DeviceInfoEventArgs()
             {
@@ -1309,8 +1317,10 @@ namespace Quavilor.Tizen.SmartThings.Client
             remove
             {
                 // The managed handler is removed first. The native callback is then unset and the
-                // delegate field cleared, even if other handlers are still attached.
+                // delegate field cleared once no other handlers are attached.
                 _DeviceDetailUpdated -= value;
+                if (_DeviceDetailUpdated != null)
+                    return;
                 _DeviceDetailUpdatedCallback = null;
                 int result = (int)SmartThingsClientError.None;
                 result = Interop.SmartThingsClient.UnsetDeviceDetailListUpdatedCB(_handle);
@@ -1344,7 +1354,15 @@ namespace Quavilor.Tizen.SmartThings.Client
                 case (int)NotificationType.Created:
                 case (int)NotificationType.Changed:
                 case (int)NotificationType.Requested:
-                    AddUpdateGroups(groupType, groupHandle, groupSize, userData);
+                    try
+                    {
+                        AddUpdateGroups(groupType, groupHandle, groupSize, userData);
+                    }
+                    catch (Exception e)
+                    {
+                        Log.Debug(SmartThingsClient.TAG, e.Message);
+                        return;
+                    }
                     break;
                 case (int)NotificationType.Deleted:
                     if (groupType == (int)GroupType.ParentGroup)
@@ -1356,11 +1374,11 @@ namespace Quavilor.Tizen.SmartThings.Client
                         RemoveSubgroup(groupId);
                     }
                     break;
-                // An unknown notification type throws before the event is raised, so subscribers
-                // never see it.
+                // An unknown notification type is dropped before the event is raised, so
+                // subscribers never see it.
                 default:
                     Log.Debug(SmartThingsClient.TAG, "Invalid Group noti type");
-                    throw SmartThingsClientError.GetException((int)SmartThingsClientError.InvalidParameter);
+                    return;
             }
 
             Log.Debug(SmartThingsClient.TAG, "Send Group Noti : " + temp.NotificationType);
@@ -1389,8 +1407,10 @@ namespace Quavilor.Tizen.SmartThings.Client
             }
             remove
             {
-                // The native callback is unset on every remove, whatever handlers remain.
+                // The native callback is unset once no handlers remain.
                 _GroupListUpdated -= value;
+                if (_GroupListUpdated != null)
+                    return;
                 _GroupListUpdatedCallback = null;
                 int result = (int)SmartThingsClientError.None;
                 result = Interop.SmartThingsClient.UnsetGroupListUpdatedCB(_handle);
@@ -1416,20 +1436,28 @@ namespace Quavilor.Tizen.SmartThings.Client
             Log.Debug(SmartThingsClient.TAG, "Received Scene Noti : " + notificationType);
 
             // Scene notifications follow the same rule as groups. Merge on Created, Changed or
-            // Requested, remove by id on Deleted, and throw on anything else.
+            // Requested, remove by id on Deleted, and drop anything else.
             switch (notificationType)
             {
                 case (int)NotificationType.Created:
                 case (int)NotificationType.Changed:
                 case (int)NotificationType.Requested:
-                    AddUpdateScenes(notificationType, sceneHandle, sceneSize, IntPtr.Zero);
+                    try
+                    {
+                        AddUpdateScenes(notificationType, sceneHandle, sceneSize, IntPtr.Zero);
+                    }
+                    catch (Exception e)
+                    {
+                        Log.Debug(SmartThingsClient.TAG, e.Message);
+                        return;
+                    }
                     break;
                 case (int)NotificationType.Deleted:
                     RemoveScene(sceneId);
                     break;
                 default:
                     Log.Debug(SmartThingsClient.TAG, "Invalid Scene noti type");
-                    throw SmartThingsClientError.GetException((int)SmartThingsClientError.InvalidParameter);
+                    return;
             }
             Log.Debug(SmartThingsClient.TAG, "Send Scene Noti : " + temp.NotificationType);
             _SceneListUpdated?.Invoke(null, temp);
@@ -1455,8 +1483,10 @@ namespace Quavilor.Tizen.SmartThings.Client
             }
             remove
             {
-                // The native callback is unset on every remove, whatever handlers remain.
+                // The native callback is unset once no handlers remain.
                 _SceneListUpdated -= value;
+                if (_SceneListUpdated != null)
+                    return;
                 _SceneListUpdatedCallback = null;
                 int result = (int)SmartThingsClientError.None;
                 result = Interop.SmartThingsClient.UnsetSceneListUpdatedCB(_handle);
