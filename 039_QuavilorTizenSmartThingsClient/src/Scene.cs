@@ -128,8 +128,8 @@ namespace Quavilor.Tizen.SmartThings.Client
         }
         /// <summary>
         /// The delegate is kept in a field so it stays reachable while native code may still call
-        /// it. Each new Scene replaces it.
+        /// it. Each Scene keeps its own.
         /// </summary>
-        static Interop.SmartThingsClient.SceneResultCallback _sceneResultCallback = null;
+        Interop.SmartThingsClient.SceneResultCallback _sceneResultCallback = null;
     }
 }
