@@ -37,15 +37,15 @@ namespace Quavilor.Tizen.SmartThings.Client
         /// reclaim them while native code still holds the function pointer. A collected delegate
         /// would crash on the next native callback.
         /// </summary>
-        private static Interop.SmartThingsClient.ConnectionStateCallBack _connectionStatusCallback = null;
-        private static Interop.SmartThingsClient.SignInStateChangedCallBack _signInStateChangedCallback =null;
-        private static  Interop.SmartThingsClient.UIMetadataUpdatedCallBack _uiMetadataUpdatedCallback = null;
-        private static Interop.SmartThingsClient.NotificationReceivedCallback _notificationReceivedCallback = null;
-        private static Interop.SmartThingsClient.ActivateSHPMigrationCallback _activateSHPMigrationCallback = null;
-        private static Interop.SmartThingsClient.SHPDevicePeerTokenCallback _shpDevicePeerTokenCallback = null;
-        private static Interop.SmartThingsClient.ThirdPartyNotificationCallback _thirdPartyNotificationCallback = null;
-        private static Interop.SmartThingsClient.FileCallback _receivedFileCallback = null;
-        private static Interop.SmartThingsClient.AccessoryListCallback _accessoryListCallback = null;
+        private Interop.SmartThingsClient.ConnectionStateCallBack _connectionStatusCallback = null;
+        private Interop.SmartThingsClient.SignInStateChangedCallBack _signInStateChangedCallback =null;
+        private Interop.SmartThingsClient.UIMetadataUpdatedCallBack _uiMetadataUpdatedCallback = null;
+        private Interop.SmartThingsClient.NotificationReceivedCallback _notificationReceivedCallback = null;
+        private Interop.SmartThingsClient.ActivateSHPMigrationCallback _activateSHPMigrationCallback = null;
+        private Interop.SmartThingsClient.SHPDevicePeerTokenCallback _shpDevicePeerTokenCallback = null;
+        private Interop.SmartThingsClient.ThirdPartyNotificationCallback _thirdPartyNotificationCallback = null;
+        private Interop.SmartThingsClient.FileCallback _receivedFileCallback = null;
+        private Interop.SmartThingsClient.AccessoryListCallback _accessoryListCallback = null;
         //SmartThingsClient Event handler list 
         private event EventHandler<SignInStatusEventArgs> _signInStatusChanged = null;
         private event EventHandler<UIMetadataEventArgs> _uiMetadataUpdated = null;
@@ -96,7 +96,7 @@ namespace Quavilor.Tizen.SmartThings.Client
 
                     // On sign-out, the devices, groups and scenes held by Instance are dropped.
                     // This stops queries from returning the previous account's data.
-                    if (!isSignedIn)
+                    if (!isSignedIn && Instance != null)
                     {
                         //Clear Instance Information
                         Instance.RemoveAllDevices();
@@ -123,6 +123,10 @@ namespace Quavilor.Tizen.SmartThings.Client
             remove
             {
                 _signInStatusChanged -= value;
+                if (_signInStatusChanged != null)
+                {
+                    return;
+                }
                 _signInStateChangedCallback = null;
 
                 int ret = Interop.SmartThingsClient.UnsetSignInStateChangeCB(_handle);
@@ -168,6 +172,10 @@ namespace Quavilor.Tizen.SmartThings.Client
             remove
             {
                 _uiMetadataUpdated -= value;
+                if (_uiMetadataUpdated != null)
+                {
+                    return;
+                }
                 _uiMetadataUpdatedCallback = null;
 
                 int ret = Interop.SmartThingsClient.UnsetUIMetadataUpdatedCB(_handle);
@@ -213,6 +221,10 @@ namespace Quavilor.Tizen.SmartThings.Client
             remove
             {
                 _notificationReceived -= value;
+                if (_notificationReceived != null)
+                {
+                    return;
+                }
                 _notificationReceivedCallback = null;
 
                 int ret = Interop.SmartThingsClient.UnsetNotificationCB(_handle);
@@ -256,7 +268,6 @@ namespace Quavilor.Tizen.SmartThings.Client
             remove
             {
                 _activateSHPMigration -= value;
-                _activateSHPMigrationCallback = null;
             }
         }
 
@@ -277,7 +288,6 @@ namespace Quavilor.Tizen.SmartThings.Client
             remove
             {
                 _shpDevicePeerToken -= value;
-                _shpDevicePeerTokenCallback = null;
             }
         }
 
@@ -298,7 +308,6 @@ namespace Quavilor.Tizen.SmartThings.Client
             remove
             {
                 _thirdPartyNotification -= value;
-                _thirdPartyNotificationCallback = null;
             }
         }
 
@@ -319,7 +328,6 @@ namespace Quavilor.Tizen.SmartThings.Client
             remove
             {
                 _receivedFile -= value;
-                _receivedFileCallback = null;
             }
         }
 
@@ -495,7 +503,7 @@ namespace Quavilor.Tizen.SmartThings.Client
                     }
                     else
                     {
-                        throw SmartThingsClientError.GetException(result);
+                        Tizen.Log.Error(SmartThingsClientLog.LOG_TAG, "Connection error after connect : " + result);
                     }
                 }
 
@@ -520,7 +528,7 @@ namespace Quavilor.Tizen.SmartThings.Client
                     // sets Instance to null. Only ConnectAsync creates a new InstanceManager, so
                     // device, group and scene queries need a fresh connect after this.
                     _handle = IntPtr.Zero;
-                    Instance.Clear();
+                    Instance?.Clear();
                     Instance = null;
                     if (_needTask)
                     {
@@ -560,7 +568,7 @@ namespace Quavilor.Tizen.SmartThings.Client
             catch (Exception e)
             {
                 Tizen.Log.Debug(SmartThingsClientLog.LOG_TAG, e.Message);
-                throw SmartThingsClientError.GetException((int)SmartThingsClientError.SmartThingsClientErrorCode.OutOfMemory);
+                throw;
             }
         }
 
@@ -578,7 +586,6 @@ namespace Quavilor.Tizen.SmartThings.Client
             // Disconnect uses the current handle, which is zero when no connection exists or after
             // the connection has dropped.
             Tizen.Log.Info(SmartThingsClientLog.LOG_TAG, "Disconnect called " );
-            _connectionStatusCallback = null;
 
             // Errors from native Disconnect are thrown. The handle and the cached data are reset
             // by the connection callback when it reports the new status, not here.
@@ -935,9 +942,15 @@ namespace Quavilor.Tizen.SmartThings.Client
             // TaskCompletionSource
             var tcs = new TaskCompletionSource<string>();
 
-            // The native callback completes the task with the accessory list JSON string.
+            // The native callback completes the task with the accessory list JSON string, or
+            // faults it when native code reports an error.
             _accessoryListCallback = (result, accessoryList, userData) =>
             {
+                if (result != (int)SmartThingsClientError.SmartThingsClientErrorCode.None)
+                {
+                    tcs?.SetException(SmartThingsClientError.GetException(result));
+                    return;
+                }
                 tcs?.SetResult(accessoryList);
             };
 
