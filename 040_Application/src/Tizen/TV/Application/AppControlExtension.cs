@@ -180,9 +180,10 @@ namespace Tizen.TV.Application
             {
                 VirtualGeometryRequestedEventArgs e = new VirtualGeometryRequestedEventArgs(
                   (VirtualGeometryRequestedCallbackType)callbackType, applicationId, x, y, w, h);
-                // The dictionary indexer throws KeyNotFoundException if no handler is registered
-                // for this type; the ?. only covers a null value.
-                virtualGeometryRequestedHandlers[(VirtualGeometryRequestedCallbackType)callbackType]?.Invoke(null, e);
+                // A type with no registered handler leaves the handler null, and the ?. then skips
+                // the call.
+                virtualGeometryRequestedHandlers.TryGetValue((VirtualGeometryRequestedCallbackType)callbackType, out EventHandler<VirtualGeometryRequestedEventArgs> handler);
+                handler?.Invoke(null, e);
             }
         }
 
