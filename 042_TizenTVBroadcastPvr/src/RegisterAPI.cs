@@ -116,6 +116,9 @@ namespace Tizen.TV.Broadcast.Pvr
                 try
                 {
                     //Thread safe
+                    PvrServiceSignalCb stored;
+                    if (mySignalCallback.TryGetValue(func, out stored))
+                        func = stored;
                     mySignalCallback.Remove(func);
                     Interop.Logger.Fatal("Csharpside UnregisterSignalCb");
                 }
@@ -131,6 +134,7 @@ namespace Tizen.TV.Broadcast.Pvr
                 // delegate at registration.
                 System.IntPtr tmpfunc = Marshal.GetFunctionPointerForDelegate<PvrServiceSignalCb>(func);
                 int ret = PvrServiceCTypeAPI.Internal.svc_pvr_unregister_signal_cb(tmpfunc);
+                GC.KeepAlive(func);
                 return ret;
             }
         }
@@ -188,6 +192,9 @@ namespace Tizen.TV.Broadcast.Pvr
                 try
                 {
                     //Thread safe
+                    PvrServiceResultCb stored;
+                    if (myResultCallback.TryGetValue(func, out stored))
+                        func = stored;
                     myResultCallback.Remove(func);
                     Interop.Logger.Fatal("Csharpside UnRegisterPvrResultCb");
                 }
@@ -198,6 +205,7 @@ namespace Tizen.TV.Broadcast.Pvr
                 }
                 System.IntPtr tmpfunc = Marshal.GetFunctionPointerForDelegate<PvrServiceResultCb>(func);
                 int ret = PvrServiceCTypeAPI.Internal.svc_pvr_unregister_result_pvr_cb(tmpfunc);
+                GC.KeepAlive(func);
                 return ret;
             }
         }
