@@ -207,6 +207,8 @@ namespace Tizen.TV.Broadcast.TVService.API.Bridges
         result = returnInt;
       }
 
+      helper.Destroy();
+
       return result;
     }
 
@@ -242,6 +244,7 @@ namespace Tizen.TV.Broadcast.TVService.API.Bridges
 
         result = returnInt;
       }
+      helper.Destroy();
       return result;
     }
 
@@ -316,11 +319,14 @@ namespace Tizen.TV.Broadcast.TVService.API.Bridges
       if( false == helper.Run( tvsConnection, interfaceName, "GetCurrentServiceInfo", (int)FunctionCode.GetCurrentServiceInfo2, false ) )
       {
         Logger.Error( string.Format( "Fail: Run() rtn={0}", returnInt ) );
-        // This path returns without calling Destroy on the helper, unlike the tvMode overload.
+        // The helper is released on this path before returning, as in the tvMode overload.
+        helper.Destroy();
         return -1;
       }
 
       Logger.Debug( string.Format( "Run() returned: rtn={0}", returnInt ) );
+
+      helper.Destroy();
 
       return returnInt;
     }
@@ -358,10 +364,13 @@ namespace Tizen.TV.Broadcast.TVService.API.Bridges
       if( false == helper.Run( tvsConnection, interfaceName, "GetServiceList", (int)FunctionCode.GetServiceList, false ) )
       {
         Logger.Error( string.Format( "Fail: Run(tvMode=({0},{1}), serviceListType={2}, includeDefaultCurrent={3}) rtn={4}", tvMode.antennaMode, tvMode.serviceMode, serviceListType, includeDefaultCurrent, returnInt ) );
+        helper.Destroy();
         return -1;
       }
 
       Logger.Debug( string.Format( "Run(tvMode=({0},{1}) serviceListType={2}, includeDefaultCurrent={3}) returned: rtn={4}", tvMode.antennaMode, tvMode.serviceMode, serviceListType, includeDefaultCurrent, returnInt ) );
+
+      helper.Destroy();
 
       return returnInt;
     }
@@ -408,12 +417,15 @@ namespace Tizen.TV.Broadcast.TVService.API.Bridges
       if( false == helper.Run( tvsConnection, interfaceName, "GetServiceCount", (int)FunctionCode.GetServiceCount, false ) )
       {
         Logger.Error( string.Format( "Fail: Run(tvMode=({0},{1})) rtn={2}", tvMode.antennaMode, tvMode.serviceMode, returnInt ) );
+        helper.Destroy();
         return -1;
       }
 
       // count is only updated when Run succeeds. On failure the caller keeps its previous value.
       count = tempCount;
       Logger.Debug( string.Format( "Run(tvMode=({0},{1}) returned: count={2}, rtn={3}", tvMode.antennaMode, tvMode.serviceMode, count, returnInt ) );
+
+      helper.Destroy();
 
       return returnInt;
     }
@@ -453,11 +465,14 @@ namespace Tizen.TV.Broadcast.TVService.API.Bridges
       if( false == helper.Run( tvsConnection, interfaceName, "GetLatestRFService", (int)FunctionCode.GetLatestRFService, false ) )
       {
         Logger.Error( string.Format( "Fail: Run(tvMode=({0},{1})) rtn={2}", tvMode.antennaMode, tvMode.serviceMode, returnInt ) );
+        helper.Destroy();
         return -1;
       }
 
       serviceId = tempServiceId;
       Logger.Debug( string.Format( "Run(tvMode=({0},{1})) returned: serviceId={2}, rtn={3}", tvMode.antennaMode, tvMode.serviceMode, serviceId, returnInt ) );
+
+      helper.Destroy();
 
       return returnInt;
     }
@@ -486,11 +501,14 @@ namespace Tizen.TV.Broadcast.TVService.API.Bridges
       if( false == helper.Run( tvsConnection, interfaceName, "GetLatestTvPlusService", (int)FunctionCode.GetLatestTVPlusService2, false ) )
       {
         Logger.Error( string.Format( "Fail: Run(tvMode=({0},{1})) rtn={2}", tvMode.antennaMode, tvMode.serviceMode, returnInt ) );
+        helper.Destroy();
         return -1;
       }
 
       serviceId = tempServiceId;
       Logger.Debug( string.Format( "Run(tvMode=({0},{1})) returned: serviceId={2}, rtn={3}", tvMode.antennaMode, tvMode.serviceMode, serviceId, returnInt ) );
+
+      helper.Destroy();
 
       return returnInt;
     }
