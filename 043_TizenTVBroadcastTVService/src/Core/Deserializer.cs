@@ -35,7 +35,7 @@ namespace Tizen.TV.Broadcast.TVService.Core
             if (disposing)
             {
             }
-            if (stream != null)
+            if (disposing && stream != null)
             {
                 Log.Logger.Info("stream", "Dispose");
                 stream.Dispose();
@@ -83,13 +83,30 @@ namespace Tizen.TV.Broadcast.TVService.Core
 
             int size = Marshal.SizeOf(type);
             byte[] buffer = new byte[size];
-            stream.Read(buffer, 0, size);
+            ReadFully(buffer, size);
 
             IntPtr ptr = Marshal.AllocHGlobal(size);
             Marshal.Copy(buffer, 0, ptr, size);
             object obj = Marshal.PtrToStructure(ptr, type);
             Marshal.FreeHGlobal(ptr);
             return obj;
+        }
+
+        private void ReadFully(byte[] buffer, int size)
+        {
+            int offset = 0;
+            while (offset < size)
+            {
+                int read = stream.Read(buffer, offset, size - offset);
+                if (read <= 0)
+                {
+                    // Past the end the rest reads as zeros, as a reply that ends after its result
+                    // does; the position still moves on, so the loops reach their end position.
+                    stream.Position += size - offset;
+                    break;
+                }
+                offset += read;
+            }
         }
 
         private unsafe void DeserializeValueWrapper(ValueWrapper value, int size)
@@ -311,6 +328,7 @@ namespace Tizen.TV.Broadcast.TVService.Core
                 else
                 {
                     FieldInfo[] fieldInfo = type.GetTypeInfo().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                    long endPos = stream.Position + len;
                     bool doDeserializeHeader = true;
                     short tempheader = 0, temptag = 0;
 
@@ -318,6 +336,10 @@ namespace Tizen.TV.Broadcast.TVService.Core
                     {
                         if (doDeserializeHeader)
                         {
+                            if (stream.Position >= endPos)
+                            {
+                                break;
+                            }
                             tempheader = DeserializeHeader();
                             temptag = GetTagFromHeader(tempheader);
                         }
@@ -363,6 +385,7 @@ namespace Tizen.TV.Broadcast.TVService.Core
                             DeserializeRunner(fieldValue);
                         }
                     }
+                    stream.Position = endPos;
                 }
             }
         }
