@@ -27,7 +27,7 @@ namespace Tizen.TV.Broadcast.TVService.Core
             if (disposing)
             {
             }
-            if (stream != null)
+            if (disposing && stream != null)
             {
                 Log.Logger.Info("stream", "Dispose");
                 stream.Dispose();
@@ -146,7 +146,7 @@ namespace Tizen.TV.Broadcast.TVService.Core
             }
             else
             {
-                temp[0] = (byte)(((int)nodeType & 0x3F) << 2 | (tagAttr.Tag & 0x300) >> 4);
+                temp[0] = (byte)(((int)nodeType & 0x3F) << 2 | (tagAttr.Tag & 0x300) >> 8);
                 temp[1] = (byte)tagAttr.Tag;
             }
 
@@ -307,7 +307,10 @@ namespace Tizen.TV.Broadcast.TVService.Core
                         {
                             TagAttribute tagAttr = field.GetCustomAttribute(typeof(TagAttribute), false) as TagAttribute;
                             object objTemp = field.GetValue(obj);
-                            SerializeRunner(tagAttr, objTemp);
+                            if (objTemp != null)
+                            {
+                                SerializeRunner(tagAttr, objTemp);
+                            }
                         }
 
                         Writelenth(position, (int)(stream.Length - position) - 4);
