@@ -65,10 +65,12 @@ namespace Tizen.TV.Broadcast.TVService
             if (handle == IntPtr.Zero)
                 return;
 
-            // The zero check before the lock is not repeated inside it, so two threads that both
-            // pass the check can both reach the native destroy.
+            // The zero check before the lock is repeated inside it, so only one thread that
+            // passes the check can reach the native destroy.
             lock(locker)
             {
+                if (handle == IntPtr.Zero)
+                    return;
                 TCIPCConnection_Destroy(handle);
                 handle = IntPtr.Zero;
             }
