@@ -132,9 +132,9 @@ namespace Tizen.TV.DownloadableApplications
             // DownLoadableAppException while AllowUse is false, so a privilege granted after
             // construction is not seen by this instance.
             AllowUse = PrivilegeUtil.IsAllowedStatic("http://developer.quavilor.com/privilege/was.platform");
-            // Each instance adds another handler to the static Bridge event and none is ever
-            // removed, so every launch status is forwarded once per AppLaunch constructed, and
-            // each instance stays reachable from Bridge.
+            // The static handler is removed before it is added, so the static Bridge event holds
+            // it once however many AppLaunch objects are constructed.
+            Bridge.LaunchStatusChanged -= new LaunchStatusChangedEventHandler(LaunchEventNotify);
             Bridge.LaunchStatusChanged += new LaunchStatusChangedEventHandler(LaunchEventNotify);
         }
 
