@@ -126,8 +126,8 @@ namespace Tizen.TV.FLUX.Component
         public static AnimationPlayer.States GetState(AnimatorTypes animatorTypes, Animation NUIAni, PhysicsAnimation PhysicsAni)
         {
             // When there is no animation, or the type is not recognized, the state reads as
-            // Paused, not Stopped.
-            AnimationPlayer.States value = AnimationPlayer.States.Paused;
+            // Stopped.
+            AnimationPlayer.States value = AnimationPlayer.States.Stopped;
 
             switch (animatorTypes)
             {
