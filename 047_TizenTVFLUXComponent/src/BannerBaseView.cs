@@ -103,7 +103,7 @@ namespace Tizen.TV.FLUX.Component
             {
                 ComponentBase ret = null;
 
-                if (FindChildByName(TOPITEM_NAME) != null && FindChildByName(TOPITEM_NAME) is Component)
+                if (FindChildByName(TOPITEM_NAME) != null && FindChildByName(TOPITEM_NAME) is ComponentBase)
                 {
                     ret = FindChildByName(TOPITEM_NAME) as ComponentBase;
                 }
