@@ -205,7 +205,7 @@ namespace Tizen.TV.FLUX.Component
 		{
 			// 최초 진입 및 변경이 필요할 경우 BannerViewitemList 를 구성합니다.
 			if (!(totalItemCount != 0 && totalItemCount == bannerViewbridge.GetItemCount()
-				&& totalItemCount == BannerViewitemList.Count) || ItemSizeChanged)
+				&& Math.Min(totalItemCount, MAX_ITEM_BUFFER) == BannerViewitemList.Count) || ItemSizeChanged)
 			{
 				// fill itemlist
 				InitializeItemPosition();
@@ -1037,6 +1037,7 @@ namespace Tizen.TV.FLUX.Component
 					if (item.UnitPosition.X + offset < UnitSizeWidth)
 					{
 						MoveAnimator.AnimateTo(item, "UnitPositionX", item.UnitPosition.X + offset, BANNER_MOVE_CURVE);
+						item.moveState = true;
 						animNextFlag = true;
 					}
 					else
