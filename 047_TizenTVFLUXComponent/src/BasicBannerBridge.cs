@@ -67,7 +67,6 @@ namespace Tizen.TV.FLUX.Component
         public void Clear()
         {
             itemList.Clear();
-            itemList = null;
         }
 
         public override void FocusGainedBannerItem(int index, BannerItem bannerItem)
