@@ -202,9 +202,9 @@ namespace Tizen.TV.FLUX.Component
         /// </summary>
         public void NotifyDataAdded(int groupIndex, int count = 1)
         {
-            // The insert index is the group's item count at call time. For example, a count of 4
-            // inserts at index 4.
-            NotifyDataInserted(groupIndex, GetItemCount(groupIndex), count);
+            // The insert index is the group's item count at call time minus the added count. For
+            // example, an item count of 4 after adding 1 inserts at index 3.
+            NotifyDataInserted(groupIndex, GetItemCount(groupIndex) - count, count);
         }
 
         /// <summary>
