@@ -190,6 +190,7 @@ namespace Tizen.TV.FLUX.Component
         {
             private Size2D itemSize = new Size2D(0, 0);
             private List<ComponentBase> itemList = new List<ComponentBase>();
+            private Dictionary<BannerItem, ComponentBase> boundItems = new Dictionary<BannerItem, ComponentBase>();
 
             public Size2D ItemSize
             {
@@ -211,6 +212,7 @@ namespace Tizen.TV.FLUX.Component
                 // so 1760 at a factor of 1.5 gives 2640.
                 BannerItem.Size2D = new Size2D((int) (itemSize.Width * DisplayMetrics.Instance.ScaleFactor), (int) (itemSize.Height * DisplayMetrics.Instance.ScaleFactor));
                 BannerItem.Add(itemList[index]);
+                boundItems[BannerItem] = itemList[index];
             }
 
             public override int GetItemCount()
@@ -220,9 +222,14 @@ namespace Tizen.TV.FLUX.Component
 
             public override void UnbindBannerItem(int index, BannerItem BannerItem)
             {
-                // The index must still be in range of itemList, so items should not be removed
-                // while their slot is bound.
-                BannerItem.Remove(itemList[index]);
+                // The component recorded at bind time is removed, so the slot is cleared correctly
+                // even if itemList has changed since.
+                ComponentBase boundItem;
+                if (boundItems.TryGetValue(BannerItem, out boundItem))
+                {
+                    BannerItem.Remove(boundItem);
+                    boundItems.Remove(BannerItem);
+                }
             }
 
             public void AddItem(ComponentBase item)
@@ -280,10 +287,18 @@ namespace Tizen.TV.FLUX.Component
 
         public override void UpdateLayout()
         {
-            // Slots are only built when none exist yet, so items added after the first layout do
-            // not create new slots.
-            if(totalItemCount == 0)
+            // Slots are rebuilt whenever the bridge count differs from the count they were built
+            // for, so items added or removed after the first layout are reflected.
+            if(totalItemCount != this.bannerViewbridge.GetItemCount())
             {
+                foreach (BannerItem item in this.bannerViewitemList)
+                {
+                    this.bannerViewbridge.UnbindBannerItem(item.ItemIndex, item);
+                    Utility.Dispose(this, item);
+                }
+                this.bannerViewitemList.Clear();
+                MoveAnimator?.Clear();
+                focusedIndex = 0;
                 InitializeItemPosition();
             }
             
@@ -358,6 +373,11 @@ namespace Tizen.TV.FLUX.Component
             if (UnFocusAnimator == null)
             {
                 return;
+            }
+
+            if (totalItemCount != this.bannerViewbridge.GetItemCount())
+            {
+                UpdateLayout();
             }
 
             int pastIndex = focusedIndex;
