@@ -69,7 +69,7 @@ namespace Tizen.TV.FLUX.Component
             ElementName["InputBox"] = "1-2-2-1";
             // The input box has to fill its padded parent, because the plate behind it sizes to
             // the frame and not to the text.
-            var inputBox = CreateInputBoxR(ElementName["InputBox"], true);
+            var inputBox = CreateInputBoxR(ElementName["InputBox"], false);
             inputBox.ThemeTextColorPreset = "CP_Info2100";
             inputBox.State.ChangeStatePropertyValue(StateUtility.Basic, "TextWeight", "QuavilorOneUI_400");
             inputBox.State.ChangeStatePropertyValue(StateUtility.Focused, "TextWeight", "QuavilorOneUI_600");
