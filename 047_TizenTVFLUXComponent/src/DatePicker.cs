@@ -115,11 +115,14 @@ namespace Tizen.TV.FLUX.Component
             set
             {
                 maxDate = value;
-                // Moving the bound clamps only dateTime. The year, month and day fields that
-                // CurrentDateTime uses stay unchanged.
-                if (maxDate < dateTime)
+                // Moving the bound clamps dateTime and the year, month and day fields that
+                // CurrentDateTime uses.
+                if (maxDate < CurrentDateTime())
                 {
                     dateTime = maxDate;
+                    year = maxDate.Year;
+                    month = maxDate.Month;
+                    day = maxDate.Day;
                     UpdateSpinControlsCurrentValue();
                 }
             }
@@ -138,9 +141,12 @@ namespace Tizen.TV.FLUX.Component
             set
             {
                 minDate = value;
-                if (minDate > dateTime)
+                if (minDate > CurrentDateTime())
                 {
                     dateTime = minDate;
+                    year = minDate.Year;
+                    month = minDate.Month;
+                    day = minDate.Day;
                     UpdateSpinControlsCurrentValue();
                 }
             }
