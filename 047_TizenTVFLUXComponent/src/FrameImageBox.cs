@@ -458,7 +458,7 @@ namespace Tizen.TV.FLUX.Component
                 }
                 else
                 {
-                    if (imageView != null)
+                    if (imageView != null && frameImageArry != null)
                     {
                         totalFrameCount = frameImageArry.Length;
                     }
@@ -485,7 +485,7 @@ namespace Tizen.TV.FLUX.Component
                 }
                 else
                 {
-                    if (imageView != null)
+                    if (imageView != null && frameImageArry != null)
                     {
                         lastFrameIndex = frameImageArry.Length - 1;
                     }
