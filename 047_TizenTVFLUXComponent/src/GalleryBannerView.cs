@@ -203,7 +203,7 @@ namespace Tizen.TV.FLUX.Component
 
             if(totalItemCount == 0 ||
                totalItemCount != bannerViewbridge.GetItemCount() ||
-               totalItemCount != bannerViewitemList.Count ||
+               Math.Min(totalItemCount, MAX_ITEM_BUFFER) != bannerViewitemList.Count ||
                NeedUpdate == true)
             {
                 if(IsReloadAnimationRequired)
