@@ -282,7 +282,7 @@ namespace Tizen.TV.FLUX.Component
             // mode it depends on that item's size, so different groups can get different counts.
             spanCount = GetSpanCount(anchorInfo.GroupIndex, anchorInfo.ItemIndex);
 
-            if (spanCount == INVIALID_SPAN_COUNT)
+            if (spanCount <= 0)
             {
                 return;
             }
@@ -1053,6 +1053,9 @@ namespace Tizen.TV.FLUX.Component
                     {
                         spanCount = (int)((SizeHeight + RowGap) / (itemSize.Height + RowGap));
                     }
+
+                    // An item larger than the view still gets a line of its own.
+                    spanCount = Math.Max(spanCount, 1);
                 }
             }
 
