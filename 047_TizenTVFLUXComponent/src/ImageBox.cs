@@ -778,6 +778,7 @@ namespace Tizen.TV.FLUX.Component
             ImageVisual image = new ImageVisual
             {
                 URL = resourceUrl,
+                AlphaMaskURL = alphaMaskUrl,
                 VisualFittingMode = VisualFittingModeType.FitKeepAspectRatio
             };
 
