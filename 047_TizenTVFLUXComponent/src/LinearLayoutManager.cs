@@ -379,6 +379,8 @@ namespace Tizen.TV.FLUX.Component
             int endItemIndex = endChild.ItemIndex;
             int endItemType = (int)endChild.ItemType;
 
+            if (toPos == -1)
+                toPos = toIndex > fromIndex ? childCount - 1 : 0;
             fromItem.OffsetPosition(toIndex - fromIndex, true);
             // Every view item between the target and the source moves one step back toward the
             // source's old slot. For example, moving 2 to 5 turns 3, 4 and 5 into 2, 3 and 4, and
@@ -386,7 +388,7 @@ namespace Tizen.TV.FLUX.Component
             for (int i = toPos; i != fromPos; i -= incr)
             {
                 ScrollableItem child = GetChildAt(i);
-                if (child == null || child.ItemType != ScrollableItem.Type.TYPE_ITEM_VIEW)
+                if (child == null || child.ItemType != ScrollableItem.Type.TYPE_ITEM_VIEW || child.LayoutGroupIndex != groupIndex)
                     continue;
                 child.OffsetPosition(-incr, true);
             }
@@ -803,7 +805,7 @@ namespace Tizen.TV.FLUX.Component
                 for (int i = deleteChildIndex + pendingDeleteItems.Count; i < childCount; i++)
                 {
                     ScrollableItem child = GetChildAt(i);
-                    orientationHelper.OffsetChildRect(child, -freeSpace);
+                    orientationHelper.OffsetChildRect(child, shouldReverseLayout ? freeSpace : -freeSpace);
                 }
             }
             deleteItemAni.Clear();
