@@ -94,7 +94,14 @@ namespace Tizen.TV.FLUX.Component
         /// </summary>
         private static void NUIAnalyzerCallback()
         {
-            AnalyzerSearchDump();
+            try
+            {
+                AnalyzerSearchDump();
+            }
+            catch (Exception exception)
+            {
+                Tizen.Log.Error("TV.FLUX.Component", "NUI Analyzer dump failed. " + exception.Message);
+            }
         }
 
         /// <summary>
