@@ -401,8 +401,7 @@ namespace Tizen.TV.FLUX.Component
         }
 
         /// <summary>
-        /// Requires both bars; ApplyCurrentColorChip reads bar properties without a null check, so
-        /// this path needs a ScrollBarPreset to have supplied them.
+        /// Applies the color chips to the bars; a bar that no ScrollBarPreset supplied is skipped.
         /// </summary>
         private void UpdateBarThemeColor()
         {
@@ -412,6 +411,11 @@ namespace Tizen.TV.FLUX.Component
 
         private void ApplyCurrentColorChip(Bar bar)
         {
+            if (bar == null)
+            {
+                return;
+            }
+
             // An explicit color chip wins; the preset's chip for the current state is only used
             // when no chip is set.
             string colorChip = bar.ThemeColorChip;
