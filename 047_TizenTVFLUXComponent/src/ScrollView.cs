@@ -343,6 +343,9 @@ namespace Tizen.TV.FLUX.Component
                             nextFocused = null;
                         }
 
+                        if (scrollAni != null && scrollAni.State == FluxAnimationPlayer.States.Playing)
+                            scrollAni.Stop(FluxAnimationPlayer.EndActions.StopFinal);
+
                         Vector2 scrollAmount = Vector2.Zero;
 
                         if (nextFocused != null)
@@ -704,10 +707,10 @@ namespace Tizen.TV.FLUX.Component
         private void OnUIDirectionChagned(object sender, DirectionChangedEventArgs e)
         {
             // Mirrors the constructor: the vertical bar sits on the left in right-to-left layouts.
-            // A horizontal bar is also moved to the centre-left or centre-right here.
+            // A horizontal bar keeps its bottom-centre position.
             if (e.ParentUIDirection == UIDirection.RightToLeft)
             {
-                if (scrollBar != null)
+                if (scrollBar != null && orientation != HORIZONTAL)
                 {
                     scrollBar.ParentOrigin = ParentOrigin.CenterLeft;
                     scrollBar.PivotPoint = PivotPoint.CenterLeft;
@@ -715,7 +718,7 @@ namespace Tizen.TV.FLUX.Component
             }
             else
             {
-                if (scrollBar != null)
+                if (scrollBar != null && orientation != HORIZONTAL)
                 {
                     scrollBar.ParentOrigin = ParentOrigin.CenterRight;
                     scrollBar.PivotPoint = PivotPoint.CenterRight;
