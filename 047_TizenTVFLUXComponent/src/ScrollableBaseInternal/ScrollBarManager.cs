@@ -107,10 +107,9 @@ namespace Tizen.TV.FLUX.Component.ScrollableBaseInternal
             }
             float pageSize = scrollBar.Direction == ScrollBar.DirectionType.Vertical ? scrollBar.SizeHeight : scrollBar.SizeWidth;
             float barSize = scrollBar.Direction == ScrollBar.DirectionType.Vertical ? scrollBar.SizeWidth : scrollBar.SizeHeight;
-            // Thumb length is pageSize / range rounded, but never less than twice the bar
-            // thickness. Example: pageSize 1080 and range 540 give 2, and a bar 8 thick raises it
-            // to 16.
-            float scroSize = (float)Math.Round(pageSize / range);
+            // Thumb length is pageSize / range rounded (range is the last step index), but never
+            // less than twice the bar thickness. A range of 0 gives the whole page.
+            float scroSize = range > 0 ? (float)Math.Round(pageSize / range) : pageSize;
             float minSize = barSize * 2;
             if(scroSize < minSize)
             {
