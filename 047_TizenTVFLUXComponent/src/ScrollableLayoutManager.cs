@@ -219,7 +219,7 @@ namespace Tizen.TV.FLUX.Component
             if (scrollableBase == null || scrollableBase.Preset == null || scrollableBase.GetBridge() == null)
                 return 0;
 
-            // Precedence: an int "UnitSizeHeight" from the bridge is returned as stored, without
+            // Precedence: an int "UnitSizeHeight" from the bridge is returned converted with
             // UnitToPixel. Next comes non-empty "Text" in the dictionary, then a non-empty title
             // from GetTitleText. Either of the last two gives the preset GroupTitleHeight in
             // pixels.
@@ -229,7 +229,7 @@ namespace Tizen.TV.FLUX.Component
             int height;
             if (typeDic.TryGetValue("UnitSizeHeight", out object value) && value is int)
             {
-                height = (int)value;
+                height = DisplayMetrics.Instance.UnitToPixel((int)value);
                 return height;
             }
 
@@ -600,6 +600,15 @@ namespace Tizen.TV.FLUX.Component
         {
             // Walks from startIndex toward endIndex, exclusive, in either direction. Items near
             // startIndex are kept as a cache.
+            // During a scroll every child is judged again, so marks left by the interrupted scroll
+            // are dropped first; a child that this scroll brings back must not be flushed.
+            if (IsScrolling())
+            {
+                foreach (ScrollableItem pending in pendingRecycleViews)
+                    pending.PendingRecycle = false;
+                pendingRecycleViews.Clear();
+            }
+
             if (startIndex == endIndex)
                 return;
 
@@ -635,8 +644,10 @@ namespace Tizen.TV.FLUX.Component
                     pendingRecycleViews.Add(child);
                 }
             }
-            // Marked items are flushed at once here, not at the end of the scroll animation.
-            RecycleChildrenInt(recycler);
+            // Marked items are flushed at once here unless a scroll animation is playing, in which
+            // case they are flushed when it finishes or is stopped.
+            if (!IsScrolling())
+                RecycleChildrenInt(recycler);
         }
 
         /// <summary>SizeWidth</summary>
