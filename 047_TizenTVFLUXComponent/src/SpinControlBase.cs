@@ -234,13 +234,11 @@ namespace Tizen.TV.FLUX.Component
 
             if (currentValue > maxValue)
             {
-                // Without looping, the value is clamped and the method returns, so the text is not
-                // rewritten and no event fires. With looping, a range of 0..9 and a value of 10
-                // wraps to 0.
+                // Without looping, the value is clamped. With looping, a range of 0..9 and a
+                // value of 10 wraps to 0.
                 if (!valueAutoLoop)
                 {
                     currentValue = maxValue;
-                    return;
                 }
                 else
                 {
@@ -248,14 +246,13 @@ namespace Tizen.TV.FLUX.Component
                 }
             }
 
-            // Below the minimum the same rule applies: clamp and stop, or wrap to the maximum
+            // Below the minimum the same rule applies: clamp, or wrap to the maximum
             // (0..9 and -1 gives 9).
             if (currentValue < minValue)
             {
                 if (!valueAutoLoop)
                 {
                     currentValue = minValue;
-                    return;
                 }
                 else
                 {
@@ -310,11 +307,10 @@ namespace Tizen.TV.FLUX.Component
             StopFrameAnimation();
 
             // Ready View
-            curIndex = 1;
-            // The three boxes return to fixed previous/current/next roles at every step, whatever
-            // rotation the last step left.
-            preIndex = 0;
-            nextIndex = 2;
+            // The box left visible by the last step stays current; its neighbours take the
+            // previous and next roles.
+            preIndex = (curIndex + 2) % 3;
+            nextIndex = (curIndex + 1) % 3;
 
             // Both neighbours start hidden, one offsetUnit to either side of the centre.
             textArray[preIndex].Opacity = 0.0f;
