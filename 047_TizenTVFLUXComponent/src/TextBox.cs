@@ -1462,6 +1462,7 @@ namespace Tizen.TV.FLUX.Component
 
             // set point size
             PointSize = userPointSize;
+            propertyDic.Remove(TextBoxConstants.POINTSIZE);
 
             // Add view size event
             SizeChanged += TextBoxSizeChanged;
@@ -1474,9 +1475,9 @@ namespace Tizen.TV.FLUX.Component
                 // make TextLabel by using propertyDic
                 foreach (var itemProperty in propertyDic)
                 {
-                    // The dictionary still holds the POINTSIZE entry written by the PointSize
-                    // setter above, and InitTextLabelProperty seeded the font family, alignment
-                    // and scroll defaults, so those defaults reach the new label here.
+                    // The POINTSIZE entry was removed above, since the PointSize setter already
+                    // applied it. InitTextLabelProperty seeded the font family, alignment and
+                    // scroll defaults, so those defaults reach the new label here.
                     textLabel.GetType().GetProperty(itemProperty.Key).SetValue(textLabel, itemProperty.Value);
                 }
             }
