@@ -159,7 +159,7 @@ namespace Tizen.TV.FLUX.Component
                 // The URL is stored even when no MainImage element exists, so the getter always
                 // returns the last value set.
                 mainImageResrouceURL = value;
-                imageBoxVisibility = true;
+                ImageBoxVisibility = true;
                 if (GetMainImageObject() != null)
                 {
                     GetMainImageObject().ResourceUrl = mainImageResrouceURL;
