@@ -130,6 +130,8 @@ namespace Tizen.TV.FLUX.Component
                 {
                     hour = 0;
                 }
+                // AM/PM is then aligned with the 0-23 hour, so a stale flag cannot shift it again.
+                aMPM = hour >= 12 ? "PM" : "AM";
                 type = value;
                 UpdateAMPMHourMinuteIndex();
                 UpdateSpinControls();
