@@ -655,9 +655,9 @@ namespace Tizen.TV.FLUX.Component
                 tempHeight = minTooltipHeight;
             }
 
-            // The arrow size is subtracted here for every arrow position, even side arrows that
-            // added no height above.
-            label.UnitSizeHeight = tempHeight - padding.Top - padding.Bottom - ArrowConstant.size;
+            // The arrow size is subtracted here only for top and bottom arrows, which added it
+            // to the height above.
+            label.UnitSizeHeight = tempHeight - padding.Top - padding.Bottom - (ArrowConstant.size - GetArrowSize());
 
             Tizen.Log.Debug("TV.FLUX.Component", "label Height : " + label.UnitSizeHeight + " this.UnitSize.Height : " + UnitSize.Height + "hlayout : " + hlayout.UnitSizeHeight);
 
