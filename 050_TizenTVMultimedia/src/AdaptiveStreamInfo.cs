@@ -57,9 +57,9 @@ namespace Tizen.TV.Multimedia
             player.ValidatePlayerState(PlayerState.Idle);
 
             Tizen.Log.Info(LogTag, "Sets native AdaptiveStreamingInfo");
-            // The IntPtr is built from a long. In a 32-bit process, a time above int.MaxValue
-            // (2147483647 us, about 35.8 minutes) makes the constructor throw OverflowException.
-            IntPtr value = new IntPtr(time);
+            // The IntPtr carries the bits of the uint time. In a 32-bit process it is built from
+            // an int with the same bit pattern, so no time value overflows the constructor.
+            IntPtr value = IntPtr.Size == 4 ? new IntPtr(unchecked((int)time)) : new IntPtr((long)time);
             // The value is passed by reference. PlayerAdaptiveInfo.ResumeTime tells the native
             // side how to read it.
             PlayerErrorCode ret = NativePlayer.SetAdaptiveStreamingInfo(
