@@ -42,8 +42,8 @@ namespace Tizen.TV.Multimedia
         private const string privilegeForPfm = "http://tizen.org/privilege/internal/default/platform";
         private int _isSeeking = 0;
         /// <summary>
-        /// Not assigned anywhere in this file; SetPlayPositionAsync passes a local function
-        /// instead.
+        /// Set by SetPlayPositionAsync so the seek callback stays reachable while native code
+        /// holds it.
         /// </summary>
         private Interop.NativePlayer.SeekCompletedCallback _setPlayPositionCallback = null;
 
@@ -206,9 +206,9 @@ namespace Tizen.TV.Multimedia
             }
             // If SetPlayPosition throws, the task faults at once and the callback is never
             // awaited.
-            SetPlayPosition(position, accurate, CallbackForSetPosition);
-            // The local function stays alive during the await because the async state machine
-            // holds it.
+            _setPlayPositionCallback = CallbackForSetPosition;
+            SetPlayPosition(position, accurate, _setPlayPositionCallback);
+            // The field keeps the callback delegate alive during the await.
             await taskCompletionSource.Task;
         }
 
