@@ -24,8 +24,10 @@ namespace Tizen.TV.Multimedia
             string lowerUri = uri.ToLower();
             if (lowerUri.StartsWith("http://") || lowerUri.StartsWith("https://"))
             {
-                int dotIndex = lowerUri.LastIndexOf('.');
-                string extension = dotIndex < 0 ? string.Empty : lowerUri.Substring(dotIndex).TrimEnd();
+                int queryIndex = lowerUri.IndexOf('?');
+                string path = queryIndex < 0 ? lowerUri : lowerUri.Substring(0, queryIndex);
+                int dotIndex = path.LastIndexOf('.');
+                string extension = dotIndex < 0 ? string.Empty : path.Substring(dotIndex).TrimEnd();
                 if (extension.Equals(".mpd") || extension.Equals(".xml"))
                 {
                     _type = DashStreaming;
