@@ -162,7 +162,7 @@ namespace Tizen.TV.Network.Bluetooth
         /// <since_tizen> 5.5 </since_tizen>
         internal void UnRegisterBtAvrcpRemoteFeaturesEvent()
         {
-            int ret = Interop.Bluetooth.BtAvrcpUnsetMuteStateChangedCallback();
+            int ret = Interop.Bluetooth.BtAvrcpUnsetRemoteFeaturesCallback();
             if (ret != (int)BluetoothError.None)
             {
                 Log.Error("BTCSAPI", "Failed to BtAvrcpUnsetRemoteFeaturesCallback callback, Error - " + (BluetoothError)ret);
