@@ -67,9 +67,12 @@ namespace Tizen.TV.Network.BluetoothDevice
             {
                 Log.Info(LogTag, "Unregister capi callback for bluetooth speaker info changed");
                 int ret = LibBluetootDevice.UnregisterBluetoothSpeakerInfoChangedCallBack();
-                // Cleared even when unregistering fails, so the next registration builds a new
+                // Cleared only when unregistering succeeds, so the next registration builds a new
                 // delegate.
-                blutoothSpeakerInfoChangedCallback = null;
+                if (ret == 0)
+                {
+                    blutoothSpeakerInfoChangedCallback = null;
+                }
                 if (ret != 0)
                 {
                     Log.Error(LogTag, "Fail to unregister bluetooth speaker info changed callback. ");
