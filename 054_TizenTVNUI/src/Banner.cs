@@ -1221,6 +1221,16 @@ namespace Tizen.TV.NUI
                 return;
             }
 
+            if (this.bridge != null)
+            {
+                this.bridge.DataChangeEvent -= OnDataChange;
+                foreach (LayoutItem li in layoutItemList)
+                {
+                    UnloadItem(li);
+                    UnloadBufferItem(li);
+                }
+                itemList.Clear();
+            }
             this.bridge = bridge;
 
             int groupCount = bridge.GetGroupCount();
@@ -1951,6 +1961,11 @@ namespace Tizen.TV.NUI
             }
 
             TNLog.I(string.Format("*Tap* {0} layoutItem.layoutIndex: {1}", item.Name, item.layoutIndex));
+
+            if (itemList.Count == 0)
+            {
+                return;
+            }
 
             int focusIndex = GetItemIndexInList(focusGroupIndex, focusItemIndex);
             // Moves from the focused list index by the slot's signed offset, always wrapping, even
