@@ -474,6 +474,15 @@ namespace Tizen.TV.NUI
             {
                 return;
             }
+            if (this.bridge != null)
+            {
+                this.bridge.DataChangeEvent -= OnDataChange;
+                foreach (BannerItem oldItem in itemList)
+                {
+                    UnloadItem(oldItem);
+                }
+                itemList.Clear();
+            }
             this.bridge = bridge;
             int count = (int)bridge.GetCount();
             BannerItem item = null;
