@@ -528,6 +528,10 @@ namespace Tizen.TV.NUI
                 UnloadItem(item);
             }
             itemList.RemoveRange(fromItemIndex, deleteItemNum);
+            for (int i = fromItemIndex; i < itemList.Count; i++)
+            {
+                itemList[i].index = i;
+            }
             // A focus after the range moves back by the deleted count. A focus inside the range
             // keeps its index, clamped to the last item, and becomes 0 when the list empties. For
             // example, 6 items with focus 4, deleting 1..2, leaves focus 2.
@@ -559,6 +563,10 @@ namespace Tizen.TV.NUI
             // List.Insert throws when index is outside 0..Count. Without attrs the item keeps a
             // zero size and gets no view.
             itemList.Insert(index, item);
+            for (int i = index + 1; i < itemList.Count; i++)
+            {
+                itemList[i].index = i;
+            }
             Attributes attrs = this.attrs as Attributes;
             if (attrs != null)
             {
