@@ -258,6 +258,11 @@ namespace Tizen.TV.NUI
 
             TNLog.Info("Update attributes");
 
+            if (attributes == null)
+            {
+                attributes = new Attributes();
+            }
+
             if (attrs.TextAttrs != null)
             {
                 if (attributes.TextAttrs == null)
