@@ -934,10 +934,10 @@ namespace Tizen.TV.NUI
                     //If listPosition is Up, down focus Key Action can trigger focus get out event, hide list
                     TNLog.D($"[{Name}] Focus move out, direction: {(Direction)e.param[0]}");
                     // param[0] carries a Direction as an int. The list closes only when focus
-                    // leaves in the direction that matches ListPosition. Leaving in any other
+                    // leaves in the direction opposite to ListPosition. Leaving in any other
                     // direction keeps it open.
-                    if ((dropdownAttrs.ListPosition == ListPosition.Up && e.param[0] == (int)(Direction.Up))
-                        || (dropdownAttrs.ListPosition == ListPosition.Down && e.param[0] == (int)(Direction.Down)))
+                    if ((dropdownAttrs.ListPosition == ListPosition.Up && e.param[0] == (int)(Direction.Down))
+                        || (dropdownAttrs.ListPosition == ListPosition.Down && e.param[0] == (int)(Direction.Up)))
                     {
                         FocusedControl = dropdownButton;
                         HideList();
