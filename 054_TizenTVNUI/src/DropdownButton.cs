@@ -250,6 +250,7 @@ namespace Tizen.TV.NUI
 
                 if (targetAttrs != null && currentAttrs != targetAttrs)
                 {
+                    this.attrs = attrs;
                     SetAttribute(targetAttrs);
                 }
             }
