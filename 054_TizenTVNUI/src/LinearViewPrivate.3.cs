@@ -195,7 +195,10 @@ namespace Tizen.TV.NUI
             // one is found or an edge stops the move.
             if (!itemBridge.IsItemEnabled(groupIndex, itemIndex))
             {
-                MoveFocus(keyName, groupIndex, itemIndex);
+                if (HasEnabledItem())
+                {
+                    MoveFocus(keyName, groupIndex, itemIndex);
+                }
                 return;
             }
 
@@ -218,6 +221,21 @@ namespace Tizen.TV.NUI
 
             SetFocus(temp1, temp2, groupIndex, itemIndex);
 
+        }
+
+        private bool HasEnabledItem()
+        {
+            foreach (var group in groupList)
+            {
+                foreach (var item in group.ItemList)
+                {
+                    if (itemBridge.IsItemEnabled(item.groupIndex, item.index))
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
         }
 
         private void SetFocus(int fromGroupIndex, int fromItemIndex, int toGroupIndex, int toItemIndex)
