@@ -586,7 +586,7 @@ namespace Tizen.TV.NUI
                 group.RemoveItem(item);
 
                 // The original position counts down once for each removed item at or before it.
-                if (groupIndex == originalGroupIndex && i <= originalItemIndex)
+                if (groupIndex == originalGroupIndex && deleteItemIndex <= originalItemIndex)
                 {
                     originalItemIndex--;
                 }
