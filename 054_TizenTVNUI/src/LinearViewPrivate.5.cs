@@ -422,7 +422,7 @@ namespace Tizen.TV.NUI
 
                                 scrollAni.Duration = scrollAniDuration;
                                 scrollAni.DefaultAnimationCurve = AnimationCurve.Basic;
-                                scrollAni.AnimateTo(itemGroup, "PositionX", GetViewPositionX(itemGroup, itemGroupPos.X));
+                                scrollAni.AnimateTo(itemGroup, "PositionX", GetViewPositionX(itemGroup, itemGroupRect.X));
                                 scrollAni.Play();
                             }
                             else
