@@ -757,7 +757,7 @@ namespace Tizen.TV.NUI
                     {
                         if(pinBgImageArray[index] != null)
                         {
-                            containerView.Remove(pinBgImageArray[index]);
+                            pinBgImageArray[index].Unparent();
                             pinBgImageArray[index].Dispose();
                             pinBgImageArray[index] = null;
                         }
@@ -782,14 +782,14 @@ namespace Tizen.TV.NUI
 
                 if (pin1LineLabel != null)
                 {
-                    containerView.Remove(pin1LineLabel);
+                    pin1LineLabel.Unparent();
                     pin1LineLabel.Dispose();
                     pin1LineLabel = null;
                 }
 
                 if (pin2LineLabel != null)
                 {
-                    containerView.Remove(pin2LineLabel);
+                    pin2LineLabel.Unparent();
                     pin2LineLabel.Dispose();
                     pin2LineLabel = null;
                 }
@@ -1716,7 +1716,7 @@ namespace Tizen.TV.NUI
                 {
                     int[] savedPins = GetSavedPins();
 
-                    if (IsSequenceEqual(inputtedPins, savedPins))
+                    if (savedPins.Length >= inputtedPins.Length && IsSequenceEqual(inputtedPins, savedPins))
                     {
                         pinInputCompletedEventArgs.AreInputtedPinsCorrect = true;
                     }
@@ -2071,7 +2071,7 @@ namespace Tizen.TV.NUI
         {
             string pins;
             SystemSettings.GetValueString(pinKey, out pins);
-            return pins;
+            return pins ?? string.Empty;
         }
 
         /// <summary>
