@@ -242,9 +242,8 @@ namespace Tizen.TV.NUI
             }
             else
             {
-                // When everything fits, every button uses the width at index 0, not the width for
-                // this count.
-                buttonSize = popupAttrs.ButtonWidth[0].Value;
+                // When everything fits, every button uses the width configured for this count.
+                buttonSize = popupAttrs.ButtonWidth[buttonCount - 1].Value;
             }
 
             //position to arrange buttons at the horizontal center
