@@ -134,8 +134,7 @@ namespace Tizen.TV.NUI
         /// <since_tizen> 4 </since_tizen>
         public uint MaxValue
         {
-            // Without a value set here or in the attributes, MaxValue.Value on the attributes
-            // throws InvalidOperationException rather than returning 0.
+            // Without a value set here or in the attributes, the result is 0.
             get
             {
                 if (maxValue.HasValue)
@@ -144,7 +143,7 @@ namespace Tizen.TV.NUI
                 }
                 else
                 {
-                    return progressCircleAttrs.MaxValue.Value;
+                    return progressCircleAttrs.MaxValue ?? 0;
                 }
             }
             set
@@ -172,8 +171,8 @@ namespace Tizen.TV.NUI
         /// <since_tizen> 4 </since_tizen>
         public uint CurrentValue
         {
-            // Like MaxValue, this throws InvalidOperationException when neither this property nor
-            // the attributes hold a value.
+            // Like MaxValue, this returns 0 when neither this property nor the attributes hold a
+            // value.
             get
             {
                 if (currentValue.HasValue)
@@ -182,7 +181,7 @@ namespace Tizen.TV.NUI
                 }
                 else
                 {
-                    return progressCircleAttrs.CurrentValue.Value;
+                    return progressCircleAttrs.CurrentValue ?? 0;
                 }
             }
             set
