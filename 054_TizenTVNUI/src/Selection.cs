@@ -849,6 +849,7 @@ namespace Tizen.TV.NUI
                 // attribute lookup to the Focused entry.
                 if(currentState == States.Focused
                     && this.selectionText.NaturalSize2D.Width > this.selectionText.Size2D.Width
+                    && textAttr[(int)currentState] != null
                     && textAttr[(int)currentState].EnableAutoScroll != null)
                 {
                     this.selectionText.EnableAutoScroll = (bool)(textAttr[(int)currentState].EnableAutoScroll);
