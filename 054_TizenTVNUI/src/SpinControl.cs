@@ -614,8 +614,13 @@ namespace Tizen.TV.NUI
             // failure the stored value is restored and the text redrawn.
             if (spinType == SpinTypes.Number)
             {
-                // Throws when TextValue is empty or not a number; callers must expect that.
-                int tmpCurrentValue = int.Parse(TextValue);
+                // Text that is empty or not a number restores the stored value.
+                int tmpCurrentValue;
+                if (!int.TryParse(TextValue, out tmpCurrentValue))
+                {
+                    CurrentValue = spinControlAttrs.CurrentValue;
+                    return false;
+                }
                 // A null MaxValue or MinValue makes the comparison false, so that side is not
                 // checked.
                 if(tmpCurrentValue > MaxValue){
