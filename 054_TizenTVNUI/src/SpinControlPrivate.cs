@@ -100,12 +100,15 @@ namespace Tizen.TV.NUI
                 return;
             }
             // The state index picks the matching entry of the five-slot style arrays.
-            Control.ApplyAttributes(textContent, spinControlAttrs.TextAttrs[(int)targetState]);
-            Control.ApplyAttributes(previousTextContent, spinControlAttrs.TextAttrs[(int)targetState]);
+            if (spinControlAttrs.TextAttrs != null)
+            {
+                Control.ApplyAttributes(textContent, spinControlAttrs.TextAttrs[(int)targetState]);
+                Control.ApplyAttributes(previousTextContent, spinControlAttrs.TextAttrs[(int)targetState]);
+            }
             // The previous label sits one text height above the current one, ready for the slide
             // animation; the height comes from the current state, which at this point is still the
             // old state.
-            if (spinControlAttrs.TextAttrs[(int)CurrentState]?.Size != null )
+            if (spinControlAttrs.TextAttrs?[(int)CurrentState]?.Size != null )
             {
                 previousTextContent.PositionY = -spinControlAttrs.TextAttrs[(int)CurrentState].Size.Height;
             }
@@ -431,8 +434,10 @@ namespace Tizen.TV.NUI
                             // against a 0..250 range is rejected and the old value redrawn; 125 is
                             // accepted.
                             if( TextValue.Length == MaxValue.ToString().Length ){
-                                int tmpCurrentValue = Int32.Parse(TextValue);
-                                if(tmpCurrentValue > MaxValue){
+                                int tmpCurrentValue;
+                                if(!Int32.TryParse(TextValue, out tmpCurrentValue)){
+                                    CurrentValue = CurrentValue;
+                                }else if(tmpCurrentValue > MaxValue){
                                     CurrentValue = CurrentValue;
                                 }else if(tmpCurrentValue < MinValue){
                                     CurrentValue = CurrentValue;
@@ -678,17 +683,18 @@ namespace Tizen.TV.NUI
                     // cuts the loop after one pass.
                     if (spinControlAttrs.CurrentValue == null)
                     {
+                        string tmpDefaultNumberValue = spinControlAttrs.DefaultNumberValue;
                         if (spinControlAttrs.MaxValue != null)
                         {
                             int tmpCurrOfMaxValue = spinControlAttrs.MaxValue.Value;
                             while (tmpCurrOfMaxValue / 10 > 0)
                             {
-                                spinControlAttrs.DefaultNumberValue += spinControlAttrs.DefaultNumberValue;
+                                tmpDefaultNumberValue += spinControlAttrs.DefaultNumberValue;
                                 tmpCurrOfMaxValue = tmpCurrOfMaxValue % 10;
                             }
                         }
-                        TNLog.D("DefaultNumberValue is " + spinControlAttrs.DefaultNumberValue);
-                        TextValue = spinControlAttrs.DefaultNumberValue;
+                        TNLog.D("DefaultNumberValue is " + tmpDefaultNumberValue);
+                        TextValue = tmpDefaultNumberValue;
                     }
                     else
                     {
