@@ -674,12 +674,11 @@ namespace Tizen.TV.NUI
 
                 if (attrs.ProgressBarAttrs != null)
                 {
+                    this.ProgressBarAttrs = attrs.ProgressBarAttrs.Clone() as ProgressBar.Attributes;
                     if (this.ProgressBarAttrs == null)
                     {
                         this.ProgressBarAttrs = new ProgressBar.Attributes();
                     }
-
-                    this.ProgressBarAttrs = attrs.ProgressBarAttrs;
                 }
             }
 
@@ -727,12 +726,11 @@ namespace Tizen.TV.NUI
 
                 if (attrs.SwitchAttrs != null)
                 {
+                    this.SwitchAttrs = attrs.SwitchAttrs.Clone() as Switch.Attributes;
                     if (this.SwitchAttrs == null)
                     {
                         this.SwitchAttrs = new Switch.Attributes();
                     }
-
-                    this.SwitchAttrs = attrs.SwitchAttrs;
                 }
             }
 
@@ -780,12 +778,11 @@ namespace Tizen.TV.NUI
 
                 if (attrs.SliderAttrs != null)
                 {
+                    this.SliderAttrs = attrs.SliderAttrs.Clone() as Slider.Attributes;
                     if (this.SliderAttrs == null)
                     {
                         this.SliderAttrs = new Slider.Attributes();
                     }
-
-                    this.SliderAttrs = attrs.SliderAttrs;
                 }
             }
 
