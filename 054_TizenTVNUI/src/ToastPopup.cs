@@ -177,7 +177,7 @@ namespace Tizen.TV.NUI
                 {
                     NaturalWidth();
                 }
-                else
+                else if (toastPopupAttrs?.Size != null)
                 {
                     UpdateTextAlignment();
                 }
