@@ -694,10 +694,10 @@ namespace Tizen.TV.NUI
             {
                 if (iconImage != null)
                 {
-                    // Start-aligned text is anchored to the right and End-aligned to the left
-                    // regardless of the new direction.
-                    textContent.ParentOrigin = ParentOrigin.CenterRight;
-                    textContent.PivotPoint = PivotPoint.CenterRight;
+                    // Start-aligned text is anchored to the start edge of the new direction, and
+                    // End-aligned text to the left regardless of the new direction.
+                    textContent.ParentOrigin = uiDirection == UIDirection.LTR ? ParentOrigin.CenterLeft : ParentOrigin.CenterRight;
+                    textContent.PivotPoint = uiDirection == UIDirection.LTR ? PivotPoint.CenterLeft : PivotPoint.CenterRight;
                     if (textContent.Position != null)
                     {
                         textContent.Position = new Position(-textContent.Position.X, textContent.Position.Y, 0);
