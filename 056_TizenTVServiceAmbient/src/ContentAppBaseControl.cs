@@ -274,11 +274,18 @@ namespace Tizen.TV.Service.Ambient
                     for (int t = 0; t < 15; ++t)
                     {
                         // This runs on a thread-pool thread, so Sleep does not block the UI.
-                        var brc = new ApplicationRunningContext(appId);
-                        if (brc.State.Equals(ApplicationRunningContext.AppState.Foreground))
+                        try
                         {
-                            SerialLogUtil.E(" app window show state ");
-                            break;
+                            var brc = new ApplicationRunningContext(appId);
+                            if (brc.State.Equals(ApplicationRunningContext.AppState.Foreground))
+                            {
+                                SerialLogUtil.E(" app window show state ");
+                                break;
+                            }
+                        }
+                        catch (Exception re)
+                        {
+                            SerialLogUtil.E(re.ToString());
                         }
 
                         global::System.Threading.Thread.Sleep(100);
