@@ -120,10 +120,9 @@ namespace Tizen.TV.Service.Ambient
         {
             SerialLog.E("NotiSettingModeFinished : " + isCompleted);
 
-            // isCompleted true sends the launching-timeout message and false sends
-            // setting-mode-finished, so the host reads a completed setting mode as a launch
-            // timeout; keep this mapping in step with the host app.
-            EMessageToAmbientApp msg = isCompleted ? EMessageToAmbientApp.E_MESSAGE_LAUNCHING_TIMEOUT : EMessageToAmbientApp.E_MESSAGE_SETTING_MODE_FINISHED;
+            // isCompleted true sends setting-mode-finished and false sends the launching-timeout
+            // message; keep this mapping in step with the host app.
+            EMessageToAmbientApp msg = isCompleted ? EMessageToAmbientApp.E_MESSAGE_SETTING_MODE_FINISHED : EMessageToAmbientApp.E_MESSAGE_LAUNCHING_TIMEOUT;
             baseControl.SendMessageToAmbientApp(msg);
         }
 
