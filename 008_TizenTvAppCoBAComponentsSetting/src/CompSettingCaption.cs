@@ -57,6 +57,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             // Unregisters the same listeners as Run so no callback reaches the tile after exit.
             BPIFactory.GetInstance().UnregisterEvent(this);
             UnregisterUpdateHandler();
+            FSConfigAdapter.GetInstance().UnregisterConfigIntChanged(FSConfigAdapter.IntKey.SETTING_CAPTION_ON_OFF, this);
         }
 
         public void OnBPIEvent(BPIEvent e)
