@@ -71,9 +71,9 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         {
             base.OnExit();
 
-            // Only the remain-time listener is removed here; the save-time listener follows focus
-            // instead.
+            // The remain-time listener and the save-time listener that unfocus added are removed.
             UnregisterUpdateHandler();
+            UnregisterUpdateHandler(true);
         }
 
         public static Component Alloc(Component parent, string instanceId)
