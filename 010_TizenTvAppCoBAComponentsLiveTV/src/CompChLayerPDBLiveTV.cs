@@ -186,7 +186,9 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
 
             if (id == previewPackageID)
             {
+                UnRegisterPreviewManagerEvent();
                 SetOnNowSectionID();
+                RegisterPreviewManagerEvent();
             }
 
             FSEventManager.Send<FSEventManager.Object>(OnReloadLayers, new FSEventManager.Object(null));
