@@ -23,8 +23,9 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                 if (comp.HasProgressBar())
                 {
                     // The current position is clamped to display_until, so after the end the bar
-                    // stays full. A null display_until throws here.
-                    this.PreviewChData.extension.display_current = Math.Min(LiveTVUtil.GetCurrentTimeStamp(), int.Parse(this.PreviewChData.extension.display_until)).ToString();
+                    // stays full. A missing or non-numeric display_until counts as 0.
+                    int.TryParse(this.PreviewChData.extension.display_until, out int displayUntil);
+                    this.PreviewChData.extension.display_current = Math.Min(LiveTVUtil.GetCurrentTimeStamp(), displayUntil).ToString();
                 }
             }
             this.UIJson = ResourcePreviewCh.GeneratePreviewCh(this.PreviewChData);
