@@ -359,6 +359,62 @@ namespace FrontEnd.Tests
     
 
         [Fact]
+        public void ASettingChangedAfterParentalControlIsTurnedOffIsKeptWithTheOthers()
+        {
+            // Parental control is on at the start; turned off while the app runs, it drops the settings in memory.
+            Vconf.GetInt("db/setappl/parental_control", out int parental);
+            Vconf.SetInt("db/setappl/parental_control", 1);
+            try
+            {
+                using (var run = StartFresh())
+                {
+                    DumpWhen(run, Shown);
+                    Assert.True(SpinWait.SpinUntil(() => SettingsCacheHolds("\"off_timer_time\":\"4\""), 30000), "the settings were not kept");
+                    Vconf.SetInt("db/setappl/parental_control", 0);
+                    run.Send("wait 2000");
+
+                    // The phone's change then is applied to the kept settings and saved, not an empty cache.
+                    Phone(run, "{\"request\":\"update_setting\",\"request_id\":\"11\",\"function\":\"off_timer\",\"value\":\"2\"}");
+                    Assert.True(SpinWait.SpinUntil(() => SettingsCacheHolds("\"off_timer_time\":\"2\""), 30000), "the change was not kept");
+                }
+            }
+            finally
+            {
+                Vconf.SetInt("db/setappl/parental_control", parental);
+            }
+        }
+    
+
+        [Fact]
+        public void AShowListThatCannotBeReadGivesTheDefaultFaceAgain()
+        {
+            string showList = Data + "/clock/json/seroclockshowlist.json";
+            using (var run = StartFresh())
+            {
+                DumpWhen(run, Shown);
+                Assert.True(SpinWait.SpinUntil(() => File.Exists(showList), 30000), "the show list was not written");
+            }
+
+            // The list was left empty (the TV went off while it was written): the next start writes the default face.
+            File.WriteAllText(showList, "");
+            using (var run = new ProgramRun(AppId, Program))
+            {
+                Assert.True(SpinWait.SpinUntil(() =>
+                {
+                    try
+                    {
+                        return File.ReadAllText(showList).Contains("3201904018125");
+                    }
+                    catch (IOException)
+                    {
+                        return false;
+                    }
+                }, 60000), "the default face was not put back");
+            }
+        }
+    
+
+        [Fact]
         public void WhenTheOffTimerEndsTheWelcomeModeIsLaunched()
         {
             using (var run = StartFresh(DisplayRotatorOrientation.Portrait))
