@@ -26,6 +26,7 @@ namespace Tizen.TV.NUI
                 var newStyle = attrs as Attributes;
                 if (newStyle!=null && oldStyle != newStyle)
                 {
+                    this.attrs = attrs;
                     SetAttributes(newStyle);
                 }
             }
