@@ -650,7 +650,7 @@ namespace Tizen.TV.NUI
                     {
                         if (pinBgImageArray[i] != null)
                         {
-                            containerView.Remove(pinBgImageArray[i]);
+                            pinBgImageArray[i].Unparent();
                             pinBgImageArray[i].Dispose();
                             pinBgImageArray[i] = null;
                         }
@@ -660,7 +660,7 @@ namespace Tizen.TV.NUI
 
                 if (pin1LineLabel != null)
                 {
-                    pin1LineView.Remove(pin1LineLabel);
+                    pin1LineLabel.Unparent();
                     pin1LineLabel.Dispose();
                     pin1LineLabel = null;
                 }
@@ -674,7 +674,7 @@ namespace Tizen.TV.NUI
 
                 if (pin2LineLabel != null)
                 {
-                    pin2LineView.Remove(pin2LineLabel);
+                    pin2LineLabel.Unparent();
                     pin2LineLabel.Dispose();
                     pin2LineLabel = null;
                 }
