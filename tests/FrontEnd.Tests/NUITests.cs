@@ -151,6 +151,29 @@ namespace FrontEnd.Tests
             Assert.Equal(new[] { false, true }, results);
         }
 
+        [Fact]
+        public void PinPopupTakesAFullEntryAsWrongWhileNoPinIsStored()
+        {
+            SystemSettings.GetValueString(SystemSettingsKey.PinForScreenMirroring, out string stored);
+            Assert.Equal(0, SystemSettings.SetValueString(SystemSettingsKey.PinForScreenMirroring, ""));
+            try
+            {
+                var pin = Show(new PinPopup("C_PIN1Line_White") { Size = new Size(968, 704) });
+                var results = new List<bool>();
+                pin.PinInputCompletedEvent += (s, e) => results.Add(e.AreInputtedPinsCorrect);
+
+                Assert.True(FocusManager.Instance.SetCurrentFocusView(pin));
+                // The fourth digit completes the entry: it is checked and found wrong, without an exception.
+                foreach (var digit in "1234")
+                    Press(digit.ToString());
+                Assert.Equal(new[] { false }, results);
+            }
+            finally
+            {
+                SystemSettings.SetValueString(SystemSettingsKey.PinForScreenMirroring, stored ?? "1234");
+            }
+        }
+
         /// <summary>A bridge of labelled items of one size (200x100; 240x120 focused).</summary>
         private class LabelBridge : LinearBridge
         {
