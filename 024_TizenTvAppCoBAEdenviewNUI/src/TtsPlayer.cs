@@ -328,8 +328,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 waitFrontContentTimer.Stop();
 
                 // The client is created lazily on the first spoken line. First this waits up to
-                // 10000 ms for the user bus event. A return of 258 throws, and the exception is
-                // not caught here.
+                // 10000 ms for the user bus event. A return of 258 is logged and ends this call.
                 if(client == null)
                 {
                     using(new CheckTime("CT:Wait dbus_launch_user ready"))
@@ -338,7 +337,8 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                         int _ret = Tizen.TV.System.Framework.Lwipc.Lwipc.WaitEvent("/tmp/dbus_launch_user", NOTIFY_TIMEOUT);
                         if (_ret == 258)
                         {
-                            throw new global::System.Exception("/tmp/dbus_launch_user is not ready");
+                            FSLogger.Error("/tmp/dbus_launch_user is not ready");
+                            return;
                         }
                     }
 
