@@ -133,11 +133,12 @@ namespace Tizen.TV.Service.VIV.Voice
             {
                 using (var ct = new CheckTime("CT:Wait dbus_launch_user ready"))
                 {
-                    // A result of 258 from the 10 second wait is treated as a timeout, and the
-                    // speech client is not created.
+                    // A result of 258 from the 10 second wait is treated as a timeout: it is
+                    // logged, and the speech client is not created.
                     if (System.Framework.Lwipc.Lwipc.WaitEvent("/tmp/dbus_launch_user", 10000) == 258)
                     {
-                        throw new Exception("/tmp/dbus_launch_user is not ready");
+                        FSLogger.Error("/tmp/dbus_launch_user is not ready");
+                        return;
                     }
                 }
 
