@@ -97,18 +97,14 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
                 }
             }
 
-            // Cancelling sets the event so this waiter wakes at once; the
+            // Cancelling ends this waiter's wait at once through the token's wait handle; the
             // ThrowIfCancellationRequested after the wait then reports the cancel.
-            ct.Register(() =>
-            {
-                working[clientID].Set();
-            });
 
             // Returns immediately; the refresh runs on a pool thread and sets the event when it
             // ends.
             Update(clientID, ct);
 
-            if (working[clientID].WaitOne(TIMEOUT))
+            if (WaitHandle.WaitAny(new WaitHandle[] { working[clientID], ct.WaitHandle }, TIMEOUT) != WaitHandle.WaitTimeout)
             {
                 ct.ThrowIfCancellationRequested();
 
