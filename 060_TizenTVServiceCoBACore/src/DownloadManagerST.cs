@@ -516,6 +516,10 @@ namespace Tizen.TV.Service.CoBA.Core
                         List<string> listTemp = new List<string>();
                         foreach (string folder in listFolders)
                         {
+                            foreach (string f in Directory.GetFiles(folder, "*"))
+                            {
+                                essentials += new FileInfo(f).Length;
+                            }
                             string[] strFolders = Directory.GetDirectories(folder);
 
                             foreach (string s in strFolders)
@@ -1433,9 +1437,9 @@ namespace Tizen.TV.Service.CoBA.Core
                         }
                         else
                         {
-                            // hashCmp collects the paths of images still referenced. Any file in
-                            // IMAGE_PATH not in this set is deleted below, including files of
-                            // cached entries that were kept because a handler objected.
+                            // hashCmp collects the paths of images still referenced, and below
+                            // those of entries kept because a handler objected. Any file in
+                            // IMAGE_PATH not in this set is deleted.
                             if (!hashCmp.ContainsKey(v.Value.uri))
                                 hashCmp.Add(v.Value.uri, "");
                         }
@@ -1461,6 +1465,15 @@ namespace Tizen.TV.Service.CoBA.Core
                         if (remove)
                         {
                             RemoveImage(str);
+                        }
+                        else
+                        {
+                            lock (tsLock)
+                            {
+                                ImageObject kept;
+                                if (hashImageObject.TryGetValue(str, out kept) && !hashCmp.ContainsKey(kept.uri))
+                                    hashCmp.Add(kept.uri, "");
+                            }
                         }
                     }
                     foreach (ICheckRemoveHandler handler in listCheckRemove)
