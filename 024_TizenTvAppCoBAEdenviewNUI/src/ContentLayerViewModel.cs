@@ -69,7 +69,9 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         public bool ContentShown()
         {
             //  prepare more items if this is called after some processing time
-            maxItems++;
+            // Once maxItems is -1 it is left as is, so a fully loaded layer stays unlimited.
+            if (maxItems != -1)
+                maxItems++;
             // Once the count reaches PREPARING_MAX_ITEMS, loading stops being gradual and returns
             // true.
             if (maxItems >= PREPARING_MAX_ITEMS)
