@@ -178,5 +178,39 @@ namespace FrontEnd.Tests
                 }
             }
         }
+
+        [Fact]
+        public void EachLaunchStatusArrivesOnceHoweverManyLaunchersWereMade()
+        {
+            Run(cb => manager.Install(new InstallControl(storeId), cb));
+            // The home screen makes a new AppLaunch for every launch.
+            new AppLaunch();
+            var launcher = new AppLaunch();
+            int showed = 0;
+            using (var shown = new ManualResetEventSlim())
+            {
+                AppLaunch.LaunchStatusChangedEventHandler onStatus = e =>
+                {
+                    if (e.StoreId == storeId && e.State == AppLaunch.LanchedState.Showed)
+                    {
+                        Interlocked.Increment(ref showed);
+                        shown.Set();
+                    }
+                };
+                AppLaunch.LaunchStatusChanged += onStatus;
+                try
+                {
+                    launcher.SendLaunchRequest(new AppControl { ApplicationId = storeId });
+                    Assert.True(shown.Wait(10000), "the launch did not finish");
+                    Thread.Sleep(500);
+                    Assert.Equal(1, showed);
+                    launcher.TerminateApp(storeId);
+                }
+                finally
+                {
+                    AppLaunch.LaunchStatusChanged -= onStatus;
+                }
+            }
+        }
     }
 }
