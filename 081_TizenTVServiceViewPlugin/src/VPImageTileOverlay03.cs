@@ -432,10 +432,10 @@ namespace Tizen.TV.Service.ViewPlugin
             uint progress = 0;
             if (isProgress)
             {
-                // uint.Parse throws on text that is not a number or is negative.
-                uint from = uint.Parse(extension.display_from);
-                uint current = uint.Parse(extension.display_current);
-                uint until = uint.Parse(extension.display_until);
+                // Text that is not a number or is negative counts as 0.
+                uint.TryParse(extension.display_from, out uint from);
+                uint.TryParse(extension.display_current, out uint current);
+                uint.TryParse(extension.display_until, out uint until);
 
                 // From의 시작 부분으로부터 현재 시간의 경과 백분율을 구합니다.
                 progress = (uint)(((current - from) * 1.0 / ((until - from)) * 100.0));
