@@ -376,14 +376,13 @@ namespace Tizen.TV.Service.ViewPlugin
                 subtitle = root["subtitle"]?.ToString();
                 subtitle2 = root["subtitle2"]?.ToString();
                 // Progress is read only when is_progress is the string "1" and display_current is
-                // present. display_from and display_until still go to uint.Parse, which throws on
-                // null or non-numeric text.
+                // present. A null or non-numeric display_from or display_until counts as 0.
                 isProgress = extension?.is_progress == "1" && extension.display_current != null;
                 if (isProgress)
                 {
-                    displayFrom = uint.Parse(extension.display_from);
-                    displayCurrent = uint.Parse(extension.display_current);
-                    displayUntil = uint.Parse(extension.display_until);
+                    uint.TryParse(extension.display_from, out displayFrom);
+                    uint.TryParse(extension.display_current, out displayCurrent);
+                    uint.TryParse(extension.display_until, out displayUntil);
                 }
 
                 if (extension?.is_lock ?? false)
