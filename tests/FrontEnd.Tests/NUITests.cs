@@ -135,11 +135,8 @@ namespace FrontEnd.Tests
         public void PinPopupChecksTheEnteredPinAgainstTheSystemSetting()
         {
             Assert.Equal(0, SystemSettings.SetValueString(SystemSettingsKey.PinForScreenMirroring, "1234"));
-            var pin = Show(new PinPopup("C_PIN1Line_White") { Size = new Size(968, 704) });
             var results = new List<bool>();
-            pin.PinInputCompletedEvent += (s, e) => results.Add(e.AreInputtedPinsCorrect);
-
-            Assert.True(FocusManager.Instance.SetCurrentFocusView(pin));
+            var pin = ShowPinPopup(results);
             foreach (var digit in "1235")
                 Press(digit.ToString());
             Assert.Equal(new[] { false }, results);
@@ -158,11 +155,8 @@ namespace FrontEnd.Tests
             Assert.Equal(0, SystemSettings.SetValueString(SystemSettingsKey.PinForScreenMirroring, ""));
             try
             {
-                var pin = Show(new PinPopup("C_PIN1Line_White") { Size = new Size(968, 704) });
                 var results = new List<bool>();
-                pin.PinInputCompletedEvent += (s, e) => results.Add(e.AreInputtedPinsCorrect);
-
-                Assert.True(FocusManager.Instance.SetCurrentFocusView(pin));
+                ShowPinPopup(results);
                 // The fourth digit completes the entry: it is checked and found wrong, without an exception.
                 foreach (var digit in "1234")
                     Press(digit.ToString());
@@ -172,6 +166,15 @@ namespace FrontEnd.Tests
             {
                 SystemSettings.SetValueString(SystemSettingsKey.PinForScreenMirroring, stored ?? "1234");
             }
+        }
+
+        /// <summary>The one-row PIN popup, shown and focused; each completed entry's result goes into results.</summary>
+        private PinPopup ShowPinPopup(List<bool> results)
+        {
+            var pin = Show(new PinPopup("C_PIN1Line_White") { Size = new Size(968, 704) });
+            pin.PinInputCompletedEvent += (s, e) => results.Add(e.AreInputtedPinsCorrect);
+            Assert.True(FocusManager.Instance.SetCurrentFocusView(pin));
+            return pin;
         }
 
         /// <summary>A bridge of labelled items of one size (200x100; 240x120 focused).</summary>
