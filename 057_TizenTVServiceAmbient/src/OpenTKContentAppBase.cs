@@ -313,6 +313,11 @@ namespace Tizen.TV.Service.Ambient
         {
             SerialLog.Info(" Message Get");
             HWLog.Info("[HW][TOMATO][ContentAppBase] OnMessage ");
+            if (e.Remote == null || e.Remote.AppId != AmbientAppId)
+            {
+                SerialLog.Info(" Message ignored");
+                return;
+            }
             foreach (string key in e.Message.Keys)
             {
                 SerialLog.Info(key + " : " + e.Message.GetItem(key));
@@ -495,8 +500,8 @@ namespace Tizen.TV.Service.Ambient
                     msgPort = null;
                 }
 
-                // The port is local, not trusted, so any app may send to it under the same name;
-                // only the "Event" key of a message is acted on.
+                // The port is local, not trusted; OnMessage acts only on messages sent by the host
+                // app, and only on their "Event" key.
                 msgPort = new MessagePort(portName, false);
                 msgPort.MessageReceived += OnMessage;
 
