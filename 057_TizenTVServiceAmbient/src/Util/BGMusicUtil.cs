@@ -41,8 +41,8 @@ namespace Tizen.TV.Service.Ambient.Util
         /// </summary>
         public event EventHandler<ContentAppEventArgs> utilEventHandler;
         /// <summary>
-        /// Static, so every BGMusicUtil instance shares one player; a new request overwrites the
-        /// reference without disposing the previous player.
+        /// Static, so every BGMusicUtil instance shares one player; a new request releases the
+        /// previous player before creating the next one.
         /// </summary>
         private static MediaUriSource uriSoruce;
         private static TV.Multimedia.Player player;
@@ -115,6 +115,7 @@ namespace Tizen.TV.Service.Ambient.Util
                     // file later.
                     audioPath = bgMusicPath;
                     this.isLooping = isLooping;
+                    ReleasePlayer();
                     uriSoruce = new MediaUriSource(bgMusicPath);
                     player = await CreatePreparedPlayerAsync(uriSoruce);
 
@@ -221,6 +222,7 @@ namespace Tizen.TV.Service.Ambient.Util
                 try
                 {
                     SerialLog.E(" Audio Path : " + this.audioPath);
+                    ReleasePlayer();
                     uriSoruce = new MediaUriSource(this.audioPath);
                     player = await CreatePreparedPlayerAsync(uriSoruce);
 
@@ -285,6 +287,18 @@ namespace Tizen.TV.Service.Ambient.Util
             {
                 CancelStartPlayTimer();
                 player.Volume = 1.0f;
+            }
+        }
+        private static void ReleasePlayer()
+        {
+            if (player != null)
+            {
+                if (player.State == PlayerState.Playing)
+                {
+                    player.Stop();
+                }
+                player.Dispose();
+                player = null;
             }
         }
         private void CancelStartPlayTimer()
