@@ -33,8 +33,19 @@ namespace Tizen.TV.Service.CoBA.BPI
             // before it reads the package, so the result is visible when it is needed.
             Task.Run(() =>
             {
-                package = PackageManager.GetPackage(PRESENTATION_PACKAGE_ID);
-                sem.Release();
+                try
+                {
+                    package = PackageManager.GetPackage(PRESENTATION_PACKAGE_ID);
+                }
+                catch (Exception e)
+                {
+                    FSLogger.Error("GetPackage failed : " + e.Message);
+                    package = null;
+                }
+                finally
+                {
+                    sem.Release();
+                }
             });
         }
 
