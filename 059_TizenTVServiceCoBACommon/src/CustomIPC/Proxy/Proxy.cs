@@ -18,6 +18,7 @@ namespace Tizen.TV.Service.CoBA.Common.CustomIPC.Proxy
         private string portName;
         private bool disposed = false;
         private Dictionary<string, CallbackBase> listenerList = new Dictionary<string, CallbackBase>();
+        private readonly object listenerLock = new object();
 
         public Proxy(string appId, string port)
         {
@@ -50,10 +51,13 @@ namespace Tizen.TV.Service.CoBA.Common.CustomIPC.Proxy
 
             if (disposing)
             {
-                if (listenerList != null)
+                lock (listenerLock)
                 {
-                    listenerList.Clear();
-                    listenerList = null;
+                    if (listenerList != null)
+                    {
+                        listenerList.Clear();
+                        listenerList = null;
+                    }
                 }
 
                 this.Connected = null;
@@ -90,9 +94,12 @@ namespace Tizen.TV.Service.CoBA.Common.CustomIPC.Proxy
 
         private void DisposeCallback(string id)
         {
-            if (listenerList != null && listenerList.ContainsKey(id))
+            lock (listenerLock)
             {
-                listenerList.Remove(id);
+                if (listenerList != null && listenerList.ContainsKey(id))
+                {
+                    listenerList.Remove(id);
+                }
             }
         }
 
@@ -112,15 +119,18 @@ namespace Tizen.TV.Service.CoBA.Common.CustomIPC.Proxy
             {
                 ParcelUtil.MakeParcel((int)MethodId.RegisterListener, sendPacket, listener);
                 FSLogger.Debug("id = " + listener.ListenerId);
-                if (listenerList != null)
+                lock (listenerLock)
                 {
-                    if (!listenerList.ContainsKey(listener.ListenerId))
+                    if (listenerList != null)
                     {
-                        listenerList.Add(listener.ListenerId, listener);
-                    }
-                    else
-                    {
-                        throw new ArgumentException("Same listener already exist");
+                        if (!listenerList.ContainsKey(listener.ListenerId))
+                        {
+                            listenerList.Add(listener.ListenerId, listener);
+                        }
+                        else
+                        {
+                            throw new ArgumentException("Same listener already exist");
+                        }
                     }
                 }
 
@@ -261,19 +271,28 @@ namespace Tizen.TV.Service.CoBA.Common.CustomIPC.Proxy
 
             String onetimerListenerId = null;
             FSLogger.Debug("ListenerId: " + listenerId);
-            foreach (var callbackPair in listenerList)
+            lock (listenerLock)
             {
-                if (callbackPair.Value.delegateId == delegateId && callbackPair.Value.ListenerId == listenerId)
+                // Dispose may have cleared the list after the check above.
+                if (listenerList == null)
                 {
-                    callbackPair.Value.OnReceivedEvent(receiveBundle);
-                    if(callbackPair.Value.once)
-                        onetimerListenerId = callbackPair.Key;
-                    break;
+                    return;
                 }
-            }
-            if (onetimerListenerId != null)
-            {
-                listenerList.Remove(onetimerListenerId);
+
+                foreach (var callbackPair in listenerList)
+                {
+                    if (callbackPair.Value.delegateId == delegateId && callbackPair.Value.ListenerId == listenerId)
+                    {
+                        callbackPair.Value.OnReceivedEvent(receiveBundle);
+                        if(callbackPair.Value.once)
+                            onetimerListenerId = callbackPair.Key;
+                        break;
+                    }
+                }
+                if (onetimerListenerId != null)
+                {
+                    listenerList.Remove(onetimerListenerId);
+                }
             }
         }
 
