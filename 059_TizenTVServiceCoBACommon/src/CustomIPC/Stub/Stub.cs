@@ -145,7 +145,7 @@ namespace Tizen.TV.Service.CoBA.Common.CustomIPC.Stub
                             service.GetFunction(functionID, out FunctionDelegate func);
                             FSLogger.Debug("functionID : " + functionID);
 
-                            var retBundle = func(receiveBundle);
+                            var retBundle = func != null ? func(receiveBundle) : new Bundle();
 
                             // The reply starts with MethodId.Result, which is the id the proxy's
                             // ConsumeCommand waits for. The function id is sent back with the
