@@ -1265,15 +1265,17 @@ namespace Tizen.TV.Service.CoBA.Common
                         {
                             p.parent.activityCount--;
 
-                            if (p.parent.listBuffer.Count > 0)
+                            while (p.parent.listBuffer.Count > 0 && p.parent.activityCount < MAX_DOWNLOADABLE)
                             {
                                 FSLogger.Debug(String.Format("COUNT:{0}", p.parent.listBuffer.Count));
                                 DownloadBuffer buffer = p.parent.listBuffer[0];
                                 p.parent.listBuffer.RemoveAt(0);
-                                // Each finished download frees one slot and starts the head of the
-                                // parked list under the same lock. Because activityCount has just
-                                // dropped, RequestDownloadImage sees room and does not park the
-                                // request again.
+                                // Each finished download frees one slot and starts parked requests
+                                // from the head under the same lock until one of them takes the
+                                // slot or none remain; a request merged into a download already
+                                // running takes no slot. Because activityCount is below the limit,
+                                // RequestDownloadImage sees room and does not park the request
+                                // again.
                                 p.parent.RequestDownloadImage(buffer.url, buffer.listener, buffer.autofilename);
                             }
                         }
