@@ -243,12 +243,15 @@ namespace Tizen.TV.Service.CoBA.Common
                     for (int i = 0; i < MAX_WAIT_TIME; i++)
                     {
                         var ret = false;
-                        // This loop reads progressList without taking its lock.
-                        foreach (var pair in progressList)
+                        // This loop reads progressList while holding its lock.
+                        lock (progressList)
                         {
-                            if (JToken.DeepEquals(pair, key))
+                            foreach (var pair in progressList)
                             {
-                                ret = true;
+                                if (JToken.DeepEquals(pair, key))
+                                {
+                                    ret = true;
+                                }
                             }
                         }
                         if (ret == false)
