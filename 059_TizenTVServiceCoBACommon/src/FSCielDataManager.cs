@@ -10,6 +10,7 @@ namespace Tizen.TV.Service.CoBA.Common
         /// </summary>
         private static FSCielDataManagerST st = null;
         private static int stCnt = 0;
+        private static readonly object stLock = new object();
 
         public interface ICielDataChangedListener
         {
@@ -23,8 +24,8 @@ namespace Tizen.TV.Service.CoBA.Common
 
         public FSCielDataManager()
         {
-            // The count is shared across instances, but lock(this) locks only this instance.
-            lock(this)
+            // The count is shared across instances, so a static lock guards it.
+            lock(stLock)
             {
                 if(stCnt == 0)
                 {
@@ -36,7 +37,7 @@ namespace Tizen.TV.Service.CoBA.Common
 
         ~FSCielDataManager()
         {
-            lock (this)
+            lock (stLock)
             {
                 stCnt--;
                 if(stCnt == 0)
