@@ -489,10 +489,14 @@ namespace Tizen.TV.Service.CoBA.Common
             lock (tsLock)
             {
                 // A previous entry for the same url is dropped so the new file, size and sequence
-                // replace it. totalSum is not reduced for the old entry here.
+                // replace it. totalSum is reduced by the old entry's recorded size.
                 if (hashImageObject.ContainsKey(url.srcUrl))
                 {
                     FSLogger.Debug("Remove url: " + url.srcUrl);
+                    if (hashImageObject[url.srcUrl] != null && hashImageObject[url.srcUrl].size > 0)
+                    {
+                        totalSum -= hashImageObject[url.srcUrl].size;
+                    }
                     hashImageObject.Remove(url.srcUrl);
                 }
 
