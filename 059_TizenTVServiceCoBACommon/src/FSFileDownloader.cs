@@ -106,8 +106,8 @@ namespace Tizen.TV.Service.CoBA.Common
 		}
 
 		/// <summary>
-		/// Sets useEnhance on the whole instance, so it also affects other downloads that are still
-		/// running.
+		/// Sets useEnhance on the whole instance. Each download attempt reads it once when it
+		/// starts, so it also applies to attempts of other downloads that start later.
 		/// </summary>
 		internal void DownloadInBackground(FSDownloadManager.FSUrl url, FSResult handler, bool useEnhance)
 		{
@@ -213,7 +213,8 @@ namespace Tizen.TV.Service.CoBA.Common
 		{
 			// Each attempt gets its own index, which tags its log lines.
 			int index = nIndex++;
-			FSLogger.Debug(string.Format("IDX[{0}] DownloadOnce: {1} / {2}", index, url.srcUrl, useEnhance));
+			bool enhance = useEnhance;
+			FSLogger.Debug(string.Format("IDX[{0}] DownloadOnce: {1} / {2}", index, url.srcUrl, enhance));
 
 			// A positive per-URL maxSize overrides the instance-wide MaxFileSize.
 			int maxFileSize = url.maxSize > 0 ? url.maxSize : MaxFileSize;
@@ -235,7 +236,7 @@ namespace Tizen.TV.Service.CoBA.Common
 
 			// 원본 이미지를 받겠다는 설정인 경우, 확장자(.origin)가 붙여서 이미지 파일로 저장해두고
 			// enhancement로 처리한 이미지를 fullfilename으로 저장한다.
-			if (useEnhance)
+			if (enhance)
 			{
 				// The raw download goes to a side file. The enhancer later writes its result to
 				// fullfilename.
@@ -385,7 +386,7 @@ namespace Tizen.TV.Service.CoBA.Common
 
 					FSLogger.Debug(string.Format("IDX[{0}] Download done:{1}", index, url.srcUrl));
 
-					if (useEnhance)
+					if (enhance)
 					{
 						// Enhancement runs inside the request's using blocks, so the response
 						// stays open until it finishes.
