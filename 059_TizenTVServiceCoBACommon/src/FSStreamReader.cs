@@ -16,7 +16,7 @@ namespace Tizen.TV.Service.CoBA.Common
 
         int version = 0;
 
-        string cache = "";
+        string cache = null;
 
         public FSStreamReader(string filename)
         {
@@ -182,9 +182,8 @@ namespace Tizen.TV.Service.CoBA.Common
             if (ret == true)
                 return true;
 
-            // An empty line is also treated as no cache, so an empty data line here does not
-            // trigger the throw and is lost.
-            if (!string.IsNullOrEmpty(cache))
+            // A null cache means no line is held; an empty data line is kept as a held line.
+            if (cache != null)
             {
                 throw new Exception("Please check whetner this function is called twice");
             }
@@ -200,10 +199,10 @@ namespace Tizen.TV.Service.CoBA.Common
         public string ReadLine()
         {
             string line = "";
-            if (!string.IsNullOrEmpty(cache))
+            if (cache != null)
             {
                 line = cache;
-                cache = "";
+                cache = null;
             }
             else
             {
