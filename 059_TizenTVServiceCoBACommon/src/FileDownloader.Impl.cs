@@ -144,7 +144,7 @@ public sealed class FileDownloader {
                 // bytes, so anything past that is detected below.
                 var buffer = new byte[bufferSize + NETWORK_READ_BUFFER_SIZE];
                 using (var contentStream = await response.Content.ReadAsStreamAsync() ) {
-                    using (FileStream fileStream = new FileStream(url.fullfilename, FileMode.Create) ) {
+                    {
                         int readLength = 0;
                         int pos = 0;
                         do {
@@ -169,17 +169,17 @@ public sealed class FileDownloader {
                             }
                         } while (readLength > 0);
                         FSLogger.Debug($"IDX[{index}] Download Size: {url.srcUrl} -> " + "pos:" + pos + " complete : " + readLength + "  filesize:" + url.filesize);
-                        // The file is written only after the full body is read, but it was already
-                        // created empty at open, so a read failure leaves a zero-length or stale
-                        // file behind.
-                        fileStream.Write(buffer, 0, pos);
-                        fileStream.Flush(true);
+                        // The file is opened and written only after the full body is read, so a
+                        // read failure leaves any previous copy untouched.
+                        using (FileStream fileStream = new FileStream(url.fullfilename, FileMode.Create) ) {
+                            fileStream.Write(buffer, 0, pos);
+                            fileStream.Flush(true);
+                        }
                     }
                 }
             }
             catch (TaskCanceledException) {
                 FSLogger.Error($"IDX[{index}] Timeout while reading from network");
-                File.Delete(url.fullfilename);
                 throw new TimeoutException($"IDX[{index}] ContentStream timeout: could not read in {REQUEST_TIMEOUT_MS} ms");
             } catch(Exception e) {
                 FSLogger.Error(e);
