@@ -116,7 +116,8 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
 
             lock (cacheLock)
             {
-                cacheList[cacheKey].useCount++;
+                if (cacheList.TryGetValue(cacheKey, out CacheInfo info))
+                    info.useCount++;
             }
             return true;
         }
