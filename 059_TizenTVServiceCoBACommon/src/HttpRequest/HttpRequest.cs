@@ -103,9 +103,12 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
                 singleton.CheckRequestStatus(requestDataPackage);
 
                 //Make uri with requestDataInput
-                if (singleton.MakeUri(requestDataPackage, out uri) && !string.IsNullOrEmpty(cacheKey))
+                if (singleton.MakeUri(requestDataPackage, out uri))
                 {
-                    Singleton<ETagManager>.GetInstance().GetResponseBody(cacheKey, out cache);
+                    if (!string.IsNullOrEmpty(cacheKey))
+                    {
+                        Singleton<ETagManager>.GetInstance().GetResponseBody(cacheKey, out cache);
+                    }
                 }
                 else
                 {
