@@ -80,7 +80,12 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
                             // released until the finally block. Result stays null when every try
                             // failed or returned nothing, so such waiters report Error with an
                             // empty response.
-                            if (requestList.ContainsKey(uri))
+                            bool hasEntry;
+                            lock (requestLock)
+                            {
+                                hasEntry = requestList.ContainsKey(uri);
+                            }
+                            if (hasEntry)
                             {
                                 RequestResultType resultType = RequestResultType.Error;
                                 lock (requestLock)
