@@ -145,11 +145,16 @@ namespace Tizen.TV.Service.CoBA.Common
                         {
                             FSLogger.Error(" T.V local Service Invoked");
                             connectedService = services;
-                            Connect();
-                            FSLogger.Error("T.V local Service Invoked DONE");
-                            // Set only after Connect, so AddListener keeps queueing events until
-                            // the delayed list has been attached.
-                            isInitialized = true;
+                            // Held across Connect and the flag so AddListener cannot queue an event
+                            // after the drain and before the flag is set.
+                            lock (dicRegisteredEvent)
+                            {
+                                Connect();
+                                FSLogger.Error("T.V local Service Invoked DONE");
+                                // Set only after Connect, so AddListener keeps queueing events until
+                                // the delayed list has been attached.
+                                isInitialized = true;
+                            }
                         }
                         else
                         {
@@ -359,7 +364,7 @@ namespace Tizen.TV.Service.CoBA.Common
                     if (false == msfChannel.IsConnected())
                     {
                         FSLogger.Error("Channel is not connected");
-                        Connect();
+                        msfChannel.Connect();
                     }
 
                     if (eventName == null)
