@@ -133,12 +133,12 @@ namespace Tizen.TV.Service.CoBA.Common
                     {
                         lock (dic)
                         {
-                            // A package not yet cached is added with its path; its privilege flag
-                            // keeps the default false.
+                            // A package not yet cached is added with its path and its privilege
+                            // flag.
                             if (!dic.ContainsKey(packageId))
                             {
                                 FSLogger.Debug(" Init " + packageId + " : " + package.RootPath);
-                                dic.Add(packageId, new Info(package.RootPath));
+                                dic.Add(packageId, new Info(package.RootPath) { privilege = package.Privileges.Contains(PLATFORM_PRIVILEGE_NAME) });
                                 m_Save();
                             }
                             else
@@ -269,7 +269,17 @@ namespace Tizen.TV.Service.CoBA.Common
             FSLogger.Debug("Check " + packageId);
             // Asks the package manager directly; the entry is queued for a background check and
             // save instead of written to the file here.
-            Package package = PackageManager.GetPackage(packageId);
+            Package package = null;
+            try
+            {
+                package = PackageManager.GetPackage(packageId);
+            }
+            catch (Exception e)
+            {
+                FSLogger.Error(e);
+            }
+            if (null == package)
+                return "";
             Info info = new Info("");
             info.path = package.RootPath;
             privilege = info.privilege = package.Privileges.Contains(PLATFORM_PRIVILEGE_NAME);
