@@ -15,7 +15,9 @@ namespace Tizen.TV.Service.CoBA.Common
         Stream stream2 = null;
         Stream stream = null;
         BinaryWriter writer = null;
-        int version = 0;
+        // A first copy gets version 1, so a slot left with the 0 placeholder never ties with a
+        // complete one.
+        int version = 1;
         string name = "";
 
         #region IDisposable Support
@@ -31,7 +33,7 @@ namespace Tizen.TV.Service.CoBA.Common
 
             // With both slots present, the one with the higher version is kept and the other is
             // overwritten with version + 1. Example: .1 holds 7 and .2 holds 5, so .2 is recreated
-            // with version 8.
+            // with version 8. The slot holds 0 until Dispose writes the version over it.
             if (info1.Exists && info2.Exists)
             {
                 int version1 = 0;
@@ -73,7 +75,7 @@ namespace Tizen.TV.Service.CoBA.Common
                 }
 
                 writer = new BinaryWriter(stream);
-                writer.Write(version);
+                writer.Write(0);
             }
             else
             {
@@ -97,14 +99,14 @@ namespace Tizen.TV.Service.CoBA.Common
                     newFile = filename + ".1";
                 }
 
-                // The version read here is written unchanged, not incremented. The new slot then
-                // ties with the old one, and readers pick .2 on a tie.
+                // The version read here is incremented for the new slot, so it wins over the old
+                // one once complete.
                 if (stream != null)
                 {
                     try
                     {
                         using (reader = new BinaryReader(stream))
-                            version = reader.ReadInt32();
+                            version = reader.ReadInt32() + 1;
                     }
                     catch (Exception e)
                     {
@@ -116,7 +118,7 @@ namespace Tizen.TV.Service.CoBA.Common
 
                 stream = File.Open(newFile, FileMode.Create);
                 writer = new BinaryWriter(stream);
-                writer.Write(version);
+                writer.Write(0);
             }
         }
 
@@ -161,6 +163,11 @@ namespace Tizen.TV.Service.CoBA.Common
                         FSLogger.Debug("Flush");
                         (writer.BaseStream as FileStream).Flush(true);
                     }
+                    writer.Seek(0, SeekOrigin.Begin);
+                    writer.Write(version);
+                    writer.Flush();
+                    if (writer.BaseStream is FileStream)
+                        (writer.BaseStream as FileStream).Flush(true);
                 }
 
                 stream?.Flush();
