@@ -66,6 +66,7 @@ namespace Tizen.TV.Service.CoBA.Core
                 List<string> copiedAppList = new List<string>(applist);
                 if (runTitles != null && runTitles.Count != 0)
                 {
+                    numOfCall++;
                     foreach (string itemid in copiedAppList)
                     {
                         FSLogger.Error("ITEM " + itemid);
@@ -73,12 +74,14 @@ namespace Tizen.TV.Service.CoBA.Core
                         {
                             // Counted before each request, so the last RestoreComponent call sees
                             // zero. With no network, GetStoreIdByRunTitle returns before sending
-                            // and the count never reaches zero.
+                            // and takes its count back down.
                             numOfCall++;
                             FSLogger.Debug($"numOfCall: {numOfCall}");
                             GetStoreIdByRunTitle(itemid);
                         }
                     }
+
+                    EndRestoreCall();
                 }
                 else
                 {
@@ -98,6 +101,7 @@ namespace Tizen.TV.Service.CoBA.Core
 
             if (Common.FSNetworkUtil.FlagNetworkConnected() == false)
             {
+                EndRestoreCall();
                 return;
             }
 
@@ -108,6 +112,18 @@ namespace Tizen.TV.Service.CoBA.Core
             // userData.
             IntPtr pt = global::System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(oldId);
             am.RequestStoreidByRuntitle(runTitles[oldId], "", cb, pt);
+        }
+
+        private void EndRestoreCall()
+        {
+            numOfCall--;
+            if (numOfCall == 0)
+            {
+                Singleton<OSUpgradeUtil>.GetInstance().FinishRestore();
+
+                DownloadRestoredIcon downloader = new DownloadRestoredIcon();
+                downloader.RequestDownloadRestoredIcon(applist);
+            }
         }
 
         private void RequestStoreIdNotify(string storeId, Tizen.TV.DownloadableApplications.AppManager.AppStatus appStatus, string eTag, IntPtr userData)
