@@ -367,7 +367,12 @@ namespace Tizen.TV.Service.CoBA.Core
                 return false;
             }
 
-            // Unlike the other steps, this one does not check whether the system layer is null.
+            // Like the other steps, this one checks whether the system layer is null.
+            if (componentSystemLayer == null)
+            {
+                FSLogger.Debug("SystemLayer is not created yet");
+                return false;
+            }
             Component settingLayer = componentSystemLayer.Child("s/setting");
             if (settingLayer == null)
             {
@@ -376,12 +381,12 @@ namespace Tizen.TV.Service.CoBA.Core
             }
 
             var list = settingLayer?.Child("s/setting.layer")?.ChildAll();
-            if (list == null)
+            if (list == null || list.Count == 0)
             {
                 return false;
             }
 
-            // An empty setting layer list makes this index throw.
+            // An empty setting layer list has returned above, so this index is in range.
             Component component = list[0];
             SetFocus(component);
 
@@ -409,6 +414,11 @@ namespace Tizen.TV.Service.CoBA.Core
                 return false;
             }
 
+            if (componentSystemLayer == null)
+            {
+                FSLogger.Debug("SystemLayer is not created yet");
+                return false;
+            }
             Component fbComponent = componentSystemLayer.Child(setFocusCompID);
             if (fbComponent == null)
             {
