@@ -59,8 +59,14 @@ namespace Tizen.TV.Service.CoBA.Core
 
                 // The queued value is dropped and MoveNavigation is always played, whatever
                 // pattern was queued.
-                if (listAudio.Count > 0) {
-                    listAudio.RemoveAt(0);
+                bool hasCue;
+                lock (listAudio) {
+                    hasCue = listAudio.Count > 0;
+                    if (hasCue) {
+                        listAudio.RemoveAt(0);
+                    }
+                }
+                if (hasCue) {
                     Play(Pattern.MoveNavigation);
                 }
             }
