@@ -44,18 +44,18 @@ namespace Tizen.TV.Service.CoBA.Core
                 FSLogger.Debug("==========> Other Setup");
                 this.launchType = Tizen.TV.Service.CoBA.Core.Util.Disclaimer.LaunchType.OtherSetup;
                 this.uiData = Singleton<WebAppSetup>.GetInstance().WebAppSetupPreviewData(this.InstanceID);
-                // The action data can leave actionType null, and the Equals calls below would then
-                // throw NullReferenceException.
+                // The action data can leave actionType null, so the checks below compare it with the
+                // static string.Equals.
                 Singleton<WebAppSetup>.GetInstance().WebAppSetupActionData(this.InstanceID, out this.actionType, out this.application, out this.payload);
             }
 
             // An app whose action type is "TV" or "SMARTHUB" is sent to the built-in TV or Smart
             // Hub setup rather than being launched as an app.
-            if (this.InstanceID.ToUpperInvariant().Equals("SETUPTV") || this.actionType.Equals("TV"))
+            if (this.InstanceID.ToUpperInvariant().Equals("SETUPTV") || string.Equals(this.actionType, "TV"))
             {
                 this.launchType = Tizen.TV.Service.CoBA.Core.Util.Disclaimer.LaunchType.TvSetup;
             }
-            else if (this.InstanceID.ToUpperInvariant().Equals("TNCAGREE") || this.actionType.Equals("SMARTHUB"))
+            else if (this.InstanceID.ToUpperInvariant().Equals("TNCAGREE") || string.Equals(this.actionType, "SMARTHUB"))
             {
                 this.launchType = Tizen.TV.Service.CoBA.Core.Util.Disclaimer.LaunchType.SmartHubSetup;
             }
@@ -160,9 +160,8 @@ namespace Tizen.TV.Service.CoBA.Core
                 this.uiData = Singleton<WebAppSetup>.GetInstance().WebAppSetupPreviewData(this.instanceId);
                 if (this.uiData != null)
                 {
-                    // This log line reads the "title" key directly, so UI data without that key
-                    // throws KeyNotFoundException here.
-                    FSLogger.Debug("uiData:" + this.uiData["title"]);
+                    // This log line reads the "title" key only when it is present.
+                    FSLogger.Debug("uiData:" + (this.uiData.ContainsKey("title") ? this.uiData["title"] : null));
 
                     // Preview UI data according to above Strings
                     this.UIJson = ResourceSetup.GenerateUIJsonPreview(this.SetupType, this.uiData);
