@@ -181,10 +181,11 @@ namespace Tizen.TV.Service.CoBA.Core
             // reset depend id.
             if (!string.IsNullOrEmpty(InstanceID) && InstanceID != instanceID)
             {
+                string oldInstanceID = InstanceID;
                 FSEventManager.Send<FSEventManager.Object>(o =>
                 {
-                    Singleton<WebAppCommon>.GetInstance().UnregisterListenerByStoreId(InstanceID, this);
-                    Singleton<AppSyncManager>.GetInstance().UnregisterAppSyncListener(InstanceID, this);
+                    Singleton<WebAppCommon>.GetInstance().UnregisterListenerByStoreId(oldInstanceID, this);
+                    Singleton<AppSyncManager>.GetInstance().UnregisterAppSyncListener(oldInstanceID, this);
                 });
             }
             base.SetID(instanceID);
