@@ -789,12 +789,11 @@ namespace Tizen.TV.Service.CoBA.Core
                 previewManager.Set(storeId, "fixed_position", "true", true);
 
                 bool exist = componentList != null ? componentList.Where(id => id.Contains(storeId)).FirstOrDefault() != null : false;
-                if (exist)
+                // The Contains test above is a substring match, so componentList can name the
+                // store ID while listComponent has no exact match. Such an app takes the insert path.
+                Component component = exist ? m_control.listComponent.Where(id => id.ID == componentId).FirstOrDefault() : null;
+                if (component != null)
                 {
-                    // First() throws when componentList names the store ID but listComponent has
-                    // no exact match. The Contains test above is a substring match, so the two
-                    // lists can disagree.
-                    Component component = m_control.listComponent.Where(id => id.ID == componentId).First();
                     // This is the tile's current position, and index is its target position in the
                     // order-sorted SS1 list, so the SS1 apps end up leading the row in ascending
                     // order.
