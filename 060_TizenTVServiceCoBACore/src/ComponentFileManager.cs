@@ -71,9 +71,9 @@ namespace Tizen.TV.Service.CoBA.Core
                     string[] tempList = Directory.GetFiles(path, "Comp*.dll");
                     foreach (string file in tempList)
                     {
-                        // Skips files ending in "ni.dll", for example "CompFoo.ni.dll", so only
+                        // Skips files ending in ".ni.dll", for example "CompFoo.ni.dll", so only
                         // the plain assembly of each component is listed.
-                        if (file.EndsWith("ni.dll")) continue;
+                        if (file.EndsWith(".ni.dll")) continue;
 
                         outlist.Add(file);
                     }
@@ -280,7 +280,7 @@ namespace Tizen.TV.Service.CoBA.Core
                         string[] tempList = Directory.GetFiles(newpath, "Comp*.dll");
                         foreach (string file in tempList)
                         {
-                            if (file.EndsWith("ni.dll")) continue;
+                            if (file.EndsWith(".ni.dll")) continue;
 
                             outlist.Add(file);
                         }
