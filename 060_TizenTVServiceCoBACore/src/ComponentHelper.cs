@@ -89,9 +89,12 @@ namespace Tizen.TV.Service.CoBA.Core
                 foreach (MethodInfo method in methodInfos)
                 {
                     FSLogger.Debug("NAME:" + method.Name);
-                    // Add throws on a second method with the same name, such as an overload. The
-                    // catch then discards the whole component and returns false.
-                    methods.Add(method.Name, method);
+                    // Only the first method with a given name is kept; later ones with the same
+                    // name, such as overloads, are skipped.
+                    if (!methods.ContainsKey(method.Name))
+                    {
+                        methods.Add(method.Name, method);
+                    }
                 }
                 return true;
             }
