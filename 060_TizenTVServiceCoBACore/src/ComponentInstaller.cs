@@ -5,17 +5,18 @@ using Tizen.Applications;
 namespace Tizen.TV.Service.CoBA.Core
 {
     /// <summary>
-    /// Holds one existence result for all package ids. It is not a cache per package.
+    /// Holds one existence result, for the package id that was last checked.
     /// </summary>
     internal class ComponentInstaller
     {
         /// <summary>
-        /// These flags are shared by every call. Once existsCache is set, later calls return
-        /// existsPackage without checking the given packageId. Install and uninstall reset
+        /// These flags are shared by every call. Once existsCache is set, later calls for the same
+        /// packageId return existsPackage. Install and uninstall reset
         /// existsCache only after they succeed.
         /// </summary>
         internal static bool existsCache  = false;
         internal static bool existsPackage  = false;
+        private static string existsPackageId = null;
 
         /// <summary>
         /// Determines whether the component exists or doesn't exist
@@ -29,7 +30,7 @@ namespace Tizen.TV.Service.CoBA.Core
             {
                 FSLogger.Debug(string.Format("existsCache:{0}", existsCache));
 
-                if (existsCache)
+                if (existsCache && existsPackageId == packageId)
                 {
                     return existsPackage;
                 }
@@ -46,6 +47,7 @@ namespace Tizen.TV.Service.CoBA.Core
             }
 
             existsCache = true;
+            existsPackageId = packageId;
 
             return existsPackage;
         }
