@@ -298,6 +298,9 @@ namespace Tizen.TV.Service.CoBA.Core
                         }
                         ct.Check();
                     }
+                    // Pool tasks may still be loading packages; the cache is set only after all have finished.
+                    while (Volatile.Read(ref compLoadingCount) > 0)
+                        Thread.Sleep(10);
                     UpdateCache();
                     FSLogger.Debug("------- END");
                 }
@@ -967,6 +970,10 @@ namespace Tizen.TV.Service.CoBA.Core
                         // stale data.
                         Singleton<ComponentFileManager>.GetInstance().Delete(e.PackageId);
                         PackageManagerAgent.GetInstance().Remove(e.PackageId);
+                        lock (loadPackageID)
+                        {
+                            loadPackageID.Remove(e.PackageId);
+                        }
                         LoadExtComponent(e.PackageId, true);
                         UpdateCache();
                     }
