@@ -62,8 +62,8 @@ namespace Tizen.TV.Service.CoBA.Core {
         }
 
         /// <summary>
-        /// This is static and is never cleared, so a store id seen in an earlier restore makes the
-        /// Add in DownloadIcon throw.
+        /// This is static and is never cleared, so a store id seen in an earlier restore has its
+        /// entry replaced in DownloadIcon.
         /// </summary>
         internal static Dictionary<string, FSWebApp.Icons> IconDic = new Dictionary<string, FSWebApp.Icons>();
         private Dictionary<string, bool> validIds = new Dictionary<string, bool>();
@@ -335,7 +335,7 @@ namespace Tizen.TV.Service.CoBA.Core {
                 FSWebApp.RequestIcon(iconInfo.Key, iconInfo.Value, ref icons);
                 // The icons object is stored after RequestIcon returns, and RestoreIconResult
                 // reads it back when the third download finishes.
-                IconDic.Add(iconInfo.Key, icons);
+                IconDic[iconInfo.Key] = icons;
             }
         }
 
