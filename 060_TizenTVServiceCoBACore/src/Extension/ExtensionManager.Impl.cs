@@ -206,8 +206,11 @@ namespace Tizen.TV.Service.CoBA.Core.Extension
                         // The agent forgets the package before it is loaded; a reload adds its
                         // extensions again, newer versions replacing older ones.
                         PackageManagerAgent.GetInstance().Remove(e.PackageId);
-                        // This runs without the manager lock, unlike the startup scan.
-                        LoadExtDllExtension(e.PackageId);
+                        // This runs under the manager lock, like the startup scan.
+                        lock (this)
+                        {
+                            LoadExtDllExtension(e.PackageId);
+                        }
                     }
                 }
             }
