@@ -322,7 +322,7 @@ namespace Tizen.TV.Service.CoBA.Core
                 StringBuilder keyForRequestHeader;
                 StringBuilder valueAtServiceCode;
                 CurlManager.GetSmartTVClient(out keyForRequestHeader, out valueAtServiceCode);
-                request.Headers[keyForRequestHeader.ToString()] = keyForRequestHeader.ToString();
+                request.Headers[keyForRequestHeader.ToString()] = valueAtServiceCode.ToString();
 
                 StringBuilder keyForDUIDSerialNum;
                 StringBuilder valueAtSerialNum;
