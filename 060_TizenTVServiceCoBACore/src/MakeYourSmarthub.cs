@@ -390,9 +390,9 @@ namespace Tizen.TV.Service.CoBA.Core
                             }
                         }
                     }
-                    catch (JsonSerializationException e)
+                    catch (JsonException e)
                     {
-                        FSLogger.Debug("JsonSerializationException: " + e);
+                        FSLogger.Debug("JsonException: " + e);
                     }
                 }
             }
