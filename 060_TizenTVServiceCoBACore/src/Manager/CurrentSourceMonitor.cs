@@ -407,6 +407,11 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
                         sourceType = (SourceType)Enum.Parse(typeof(SourceType), sourceString, true);
                         isCurrentSource = interestSource.Type == sourceType;
                         break;
+
+                    default:
+                        if (Enum.TryParse(sourceString, true, out sourceType))
+                            isCurrentSource = CheckCurrentSourceWithSourceType(sourceType);
+                        break;
                 }
             }
             catch (Exception ex)
