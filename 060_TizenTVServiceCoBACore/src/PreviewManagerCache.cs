@@ -335,6 +335,7 @@ namespace Tizen.TV.Service.CoBA.Core
                         FSLogger.Exception(e);
                         FSFile.Remove(DB.PATH_DATA + FILENAME);
                     }
+                    loaded.Set();
                 }
             }
 
@@ -364,6 +365,7 @@ namespace Tizen.TV.Service.CoBA.Core
         Thread saveTask = null;
         bool escape = false;
         Semaphore sem = null;
+        ManualResetEvent loaded = new ManualResetEvent(false);
 
         private CSTimer saveTimer = null;
         private SaveTimerHandler saveTimerHandler = null;
@@ -668,6 +670,7 @@ namespace Tizen.TV.Service.CoBA.Core
         {
             FSThread.SetName("PMSave");
 
+            loaded.WaitOne();
             while (!escape)
             {
                 // Each Release wakes one save; needToSave stays true from Save until the copy
@@ -945,7 +948,7 @@ namespace Tizen.TV.Service.CoBA.Core
                 if (listItem.ContainsKey(id))
                 {
                     FSLogger.Debug("This id already exist in listItem!!!");
-                    if (listItem[id].json.CompareTo(json) == 0)
+                    if (string.Compare(listItem[id].json, json) == 0)
                     {
                         FSLogger.Debug("CompareTo is zero");
                         return;
