@@ -698,8 +698,18 @@ namespace Tizen.TV.Service.CoBA.Core
                     return;
                 }
 
-                PreviewEntry entry = JsonConvert.DeserializeObject<PreviewEntry>(strPreviewData);
-                if (entry == null || entry.sections == null)
+                PreviewEntry entry = null;
+                try
+                {
+                    entry = JsonConvert.DeserializeObject<PreviewEntry>(strPreviewData);
+                }
+                catch (Exception ex)
+                {
+                    FSLogger.Error(ex);
+                    FSLogger.Error("DATA:" + strPreviewData);
+                    return;
+                }
+                if (entry == null)
                 {
                     FSLogger.Error("DeserializeObject or entry.section are NULL. packageName:" + (entry != null ? (entry.app_pkg_name != null ? entry.app_pkg_name : "null") : "(entry==null)"));
                     return;
