@@ -174,16 +174,14 @@ namespace Tizen.TV.Service.CoBA.Core
                                              ResourceHelper.Text("SID_UNKNOWN");
                             break;
                         case AppType.TvPlus:
-                            // The title is resolved first because it is formatted into the first
-                            // line here. The final String.Format then sees already-substituted
-                            // text.
+                            // The title is resolved first. It is substituted into the first
+                            // line by the final String.Format.
                             titleForFormat = title ??
                                              ResourceHelper.Text("SID_UNKNOWN");
                             contnetForFormat =
-                                String.Format(
-                                    ResourceHelper.Text(
-                                        "TV_SID_EDEN_MIX_SELECT_DISABLE_DELETE_ALL_CHANNELS"),
-                                    titleForFormat) + "\n" +
+                                ResourceHelper.Text(
+                                    "TV_SID_EDEN_MIX_SELECT_DISABLE_DELETE_ALL_CHANNELS")
+                                + "\n" +
                                 ResourceHelper.Text(
                                     "TV_SID_EDEN_ADD_IT_AGAIN_SOURCES_MENU");
                             break;
