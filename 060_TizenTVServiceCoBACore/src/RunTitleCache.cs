@@ -120,7 +120,7 @@ namespace Tizen.TV.Service.CoBA.Core
             string id = Component.ComponentID("d/webapp", storeId);
             lock (autolock)
             {
-                if (!applist.Contains(id))
+                if (applist == null || !applist.Contains(id))
                 {
                     return;
                 }
