@@ -210,9 +210,9 @@ namespace Tizen.TV.Service.CoBA.Core.Util
         {
             try
             {
-                // Rejected, permission-denied and not-found launches are only logged and return
-                // normally, so callers cannot tell them apart from success. Other exceptions reach
-                // the caller's catch.
+                // Rejected and permission-denied launches are only logged and return normally, so
+                // callers cannot tell them apart from success. Other exceptions, including
+                // not-found, reach the caller's catch.
                 AppControl.SendLaunchRequest(appControl, appControlReplyCallback);
             }
             catch (LaunchRejectedException ex)
@@ -226,6 +226,7 @@ namespace Tizen.TV.Service.CoBA.Core.Util
             catch (AppNotFoundException ex)
             {
                 FSLogger.Info("AppControl AppNotFoundException: " + ex.Message);
+                throw;
             }
         }
     }
