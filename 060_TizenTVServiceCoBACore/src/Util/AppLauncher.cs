@@ -264,9 +264,10 @@ namespace Tizen.TV.Service.CoBA.Core.Util
             string suffix = actionUrl;
 
             ApplicationInfo appInfo = ApplicationManager.GetInstalledApplication("9Ur5IzDKqV");
-            // constant is null when that app is not installed, and string concatenation then
-            // treats it as empty.
-            string constant = appInfo?.Metadata["http://quavilor.com/tv/metadata/launch_social_v.link"];
+            // constant is null when that app's metadata lacks the key, and string concatenation
+            // then treats it as empty.
+            string constant = null;
+            appInfo?.Metadata.TryGetValue("http://quavilor.com/tv/metadata/launch_social_v.link", out constant);
 
             string[] separator = new string[] { "v=" };
             string[] parts = suffix.Split(separator, StringSplitOptions.RemoveEmptyEntries);
@@ -317,7 +318,11 @@ namespace Tizen.TV.Service.CoBA.Core.Util
             FSLogger.Debug("storedId: " + storedId + " /appId: " + appId);
 
             ApplicationInfo appInfo = ApplicationManager.GetInstalledApplication(appId);
-            string compareStr = appInfo?.Metadata["http://quavilor.com/tv/metadata/launch_social_v.link"];
+            string compareStr = null;
+            if (appInfo != null)
+            {
+                appInfo.Metadata.TryGetValue("http://quavilor.com/tv/metadata/launch_social_v.link", out compareStr);
+            }
             FSLogger.Debug("medatData: " + compareStr);
             // Fills the placeholder in the app's metadata template. The result replaces the
             // default payload only if it then contains contentId, which means the placeholder was
