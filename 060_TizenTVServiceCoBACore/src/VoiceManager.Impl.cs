@@ -88,8 +88,13 @@ namespace Tizen.TV.Service.CoBA.Core
 
 					// 보이스 명령어 초기화를 호출하여 음성 초기화 준비
 					Uix.VoiceControl.VoiceControlClient.Initialize();
-					// Handlers are added again on each retry after a failure, so a later success
-					// can leave duplicate subscriptions.
+					// Handlers are removed before being added, so a retry after a failure
+					// leaves a single subscription each.
+					Uix.VoiceControl.VoiceControlClient.StateChanged -= new EventHandler<StateChangedEventArgs>(CbVCStateChanged);
+					Uix.VoiceControl.VoiceControlClient.ServiceStateChanged -= new EventHandler<ServiceStateChangedEventArgs>(CbVCServiceStateChanged);
+					Uix.VoiceControl.VoiceControlClient.RecognitionResult -= new EventHandler<RecognitionResultEventArgs>(CbVCRecognitionResult);
+					Uix.VoiceControl.VoiceControlClient.CurrentLanguageChanged -= new EventHandler<CurrentLanguageChangedEventArgs>(CbVCCurrentLanguageChanged);
+					Uix.VoiceControl.VoiceControlClient.ErrorOccured -= new EventHandler<ErrorOccuredEventArgs>(CbVCErrorOccured);
 					Uix.VoiceControl.VoiceControlClient.StateChanged += new EventHandler<StateChangedEventArgs>(CbVCStateChanged);
 					Uix.VoiceControl.VoiceControlClient.ServiceStateChanged += new EventHandler<ServiceStateChangedEventArgs>(CbVCServiceStateChanged);
 					Uix.VoiceControl.VoiceControlClient.RecognitionResult += new EventHandler<RecognitionResultEventArgs>(CbVCRecognitionResult);
