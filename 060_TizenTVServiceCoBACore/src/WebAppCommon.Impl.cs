@@ -456,7 +456,9 @@ namespace Tizen.TV.Service.CoBA.Core
                 // Only listeners registered for this store ID are told; an unknown ID is a no-op.
                 if (dic.ContainsKey(storeId))
                 {
-                    foreach (var listener in dic[storeId].listHandler)
+                    List<WeakReference<IChangedWebAppListener>> listeners;
+                    lock (autolock) { listeners = new List<WeakReference<IChangedWebAppListener>>(dic[storeId].listHandler); }
+                    foreach (var listener in listeners)
                     {
                         IChangedWebAppListener listenerGetted = null;
                         listener.TryGetTarget(out listenerGetted);
@@ -490,7 +492,9 @@ namespace Tizen.TV.Service.CoBA.Core
                     }
                     var isExist = FSWebApp.CheckExistApp(storeId);
                     FSLogger.Info(string.Format("{0}============> isExist:{1}", storeId, isExist));
-                    foreach (var listener in item.Value.listHandler)
+                    List<WeakReference<IChangedWebAppListener>> listeners;
+                    lock (autolock) { listeners = new List<WeakReference<IChangedWebAppListener>>(item.Value.listHandler); }
+                    foreach (var listener in listeners)
                     {
                         IChangedWebAppListener listenerGetted = null;
                         listener.TryGetTarget(out listenerGetted);
@@ -532,7 +536,9 @@ namespace Tizen.TV.Service.CoBA.Core
                             continue;
                         }
                         item.Value.islocked = flag;
-                        foreach (var listener in item.Value.listHandler)
+                        List<WeakReference<IChangedWebAppListener>> listeners;
+                        lock (autolock) { listeners = new List<WeakReference<IChangedWebAppListener>>(item.Value.listHandler); }
+                        foreach (var listener in listeners)
                         {
                             IChangedWebAppListener listenerGetted = null;
                             listener.TryGetTarget(out listenerGetted);
@@ -670,9 +676,9 @@ namespace Tizen.TV.Service.CoBA.Core
                                         {
                                             if (infoStore.ContainsKey(storeId))
                                             {
-                                                // The live list is taken, not a copy, so it is
+                                                // A copy of the list is taken, so it can be
                                                 // enumerated outside the lock.
-                                                listeners = infoStore[storeId].listHandler;
+                                                listeners = new List<WeakReference<IChangedWebAppListener>>(infoStore[storeId].listHandler);
                                             }
                                         }
                                         foreach (var listenderWeakRef in listeners)
