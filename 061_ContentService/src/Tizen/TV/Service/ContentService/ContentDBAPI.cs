@@ -99,6 +99,7 @@ namespace Tizen.TV.Service.ContentService
         //[Explicit MessagePort Send/Receive Start]
         private ContentDBMessagePort dbPort;
         //[Explicit MessagePort Send/Receive End]
+        private EventHandler<ContentDBEventArgs> addedCallback;
 
         /// <summary>
         /// Occurs when Mage body metadata is updated.
@@ -123,7 +124,14 @@ namespace Tizen.TV.Service.ContentService
         /// </summary>
         ~ContentDBEvent()
         {
-            Dispose();
+            try
+            {
+                Dispose();
+            }
+            catch (InvalidOperationException e)
+            {
+                Log.Error(ContentDBAPI.LOGTAG, "Exception was occurred at finalizer : " + e.Message);
+            }
         }
 
         /// <summary>
@@ -135,6 +143,9 @@ namespace Tizen.TV.Service.ContentService
             // Delegates are immutable, so this forwards only the handlers attached at this moment;
             // handlers added afterwards need another Listen. The target handler is static and
             // shared by every port instance. Listening starts even when no handler is attached.
+            if (addedCallback != null)
+                dbPort.RemoveCallback(addedCallback);
+            addedCallback = EventReceived;
             if (EventReceived != null)
                 //[Explicit MessagePort Send/Receive Start]
                 dbPort.AddCallback(EventReceived);
@@ -179,6 +190,7 @@ namespace Tizen.TV.Service.ContentService
                 //[Explicit MessagePort Send/Receive Start]
                 dbPort.RemoveCallback(EventReceived);
             //[Explicit MessagePort Send/Receive End]
+            addedCallback = null;
         }
 
         //[Explicit MessagePort Send/Receive Start]
