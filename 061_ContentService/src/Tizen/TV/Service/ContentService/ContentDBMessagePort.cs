@@ -197,8 +197,8 @@ namespace Tizen.TV.Service.ContentService
                     }
                     // OPERATION "MODIFY" maps to Modify whatever section_id holds. Otherwise an
                     // empty section_id gives InsertAll, "delete" gives DeleteAll with the ID
-                    // cleared, and any other value stays Undefined. InsertTile and InsertSection
-                    // are never produced here.
+                    // cleared, and any other value gives InsertSection. InsertTile is never
+                    // produced here.
                     if (operation == "MODIFY")
                     {
                         currentOperation = ContentDBOperationType.Modify;
@@ -213,6 +213,10 @@ namespace Tizen.TV.Service.ContentService
                         {
                             currentOperation = ContentDBOperationType.DeleteAll;
                             sectionID = String.Empty;
+                        }
+                        else
+                        {
+                            currentOperation = ContentDBOperationType.InsertSection;
                         }
                     }
                     Log.Info(ContentDBAPI.LOGTAG, "app_pkg_name : {" + packageName + "}");
