@@ -144,10 +144,15 @@ namespace Tizen.TV.Service.ContentSharing.Cache
                     if (replaceCache != null)
                     {
                         CacheList[key].Remove(replaceCache);
+                        if (replaceCache.LocalPath != nodeInfo.LocalPath)
+                        {
+                            SimpleFileIO.TryToDelete(replaceCache.LocalPath);
+                            SimpleFileIO.TryToDelete(MetadataFilename(replaceCache.LocalPath));
+                        }
                     }
 
                     // Update current cache size
-                    CurrentCacheSize[nodeInfo.NodeType] -= replaceCacheSize;
+                    CurrentCacheSize[replaceCache?.NodeType ?? nodeInfo.NodeType] -= replaceCacheSize;
                     // Example: replacing a 40-byte file with a 70-byte one nets +30 in this
                     // bucket.
                     CurrentCacheSize[nodeInfo.NodeType] += nodeInfo.Size;
@@ -336,6 +341,7 @@ namespace Tizen.TV.Service.ContentSharing.Cache
                         SimpleFileIO.TryToDelete(localPath);
                         SimpleFileIO.TryToDelete(localPathMeta);
                     }
+                    CacheList[lastKey].RemoveAll(node => node.NodeType == type);
                 }
                 catch (Exception e)
                 {
@@ -354,6 +360,10 @@ namespace Tizen.TV.Service.ContentSharing.Cache
                     else
                     {
                         ++index;
+                    }
+                    if (index >= LRUList.Count)
+                    {
+                        break;
                     }
                     lastKey = LRUList.ElementAt(index);
                 }
@@ -401,6 +411,11 @@ namespace Tizen.TV.Service.ContentSharing.Cache
                             try
                             {
                                 FileInfo fileInfo = new FileInfo(nodeInfo.LocalPath);
+                                if (CacheList.ContainsKey(nodeInfo.Key) &&
+                                    CacheList[nodeInfo.Key].Any(node => node.CacheType == nodeInfo.CacheType))
+                                {
+                                    continue;
+                                }
                                 if (fileInfo.Exists)
                                 {
                                     if (!CacheList.ContainsKey(nodeInfo.Key))
