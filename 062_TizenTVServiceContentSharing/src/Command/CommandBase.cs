@@ -140,7 +140,7 @@ namespace Tizen.TV.Service.ContentSharing.Command
                     // gives 7 (0b111).
                     subRequestBitmasking = (int)Math.Pow(2, e.TotalSubRequests) - 1; // 2**n - 1; e.g. 5-> 31 (0001 1111)
                 }
-                subRequestBitmasking = subRequestBitmasking ^ (1 << (e.TotalSubRequests - 1));
+                subRequestBitmasking = subRequestBitmasking >> 1;
                 Log.Info("[CoSS] Remains: " + Convert.ToString((int)subRequestBitmasking, 2));
             }
 
