@@ -30,7 +30,7 @@ namespace Tizen.TV.Service.ContentSharing.Common
 
                 FileInfo fileinfo = new FileInfo(filepath);
 
-                using (FileStream fs = fileinfo.Open(FileMode.Open))
+                using (FileStream fs = fileinfo.Open(FileMode.Open, FileAccess.Read, FileShare.Read))
                 using (StreamReader sr = new StreamReader(fs))
                 {
                     body = sr.ReadToEnd();
