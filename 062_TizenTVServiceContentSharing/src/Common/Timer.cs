@@ -17,6 +17,7 @@ namespace Tizen.TV.Service.ContentSharing.Common
         public Timer()
         {
             Thread thread = new Thread(o => m_Main());
+            thread.IsBackground = true;
             thread.Start();
         }
 
@@ -40,12 +41,12 @@ namespace Tizen.TV.Service.ContentSharing.Common
 
             public long End()
             {
-                return this.starttime + this.ms;
+                return this.starttime + this.ms * 1000;
             }
 
             public long RemainedTime()
             {
-                return this.starttime + this.ms - Timer.CurrentTime();
+                return this.starttime + this.ms * 1000 - Timer.CurrentTime();
             }
 
             /// <summary>
@@ -54,7 +55,7 @@ namespace Tizen.TV.Service.ContentSharing.Common
             /// </summary>
             public void SetNextTime()
             {
-                this.starttime += this.ms;
+                this.starttime += this.ms * 1000;
             }
         }
         private static long CurrentTime()
@@ -86,16 +87,18 @@ namespace Tizen.TV.Service.ContentSharing.Common
                 List<Item> invokefuncs = new List<Item>();
                 lock (autolock)
                 {
+                    // The wait is capped at one second, or at the shortest remaining time if
+                    // that is smaller. A timer that fires now counts with its next deadline.
+                    long resolution = 1000 * 1000;
                     foreach (KeyValuePair<string, Item> kv in dictionary)
                     {
-                        // The wait is capped at one second, or at the shortest remaining time if
-                        // that is smaller.
-                        long resolution = 1000 * 1000;
                         long remained_us = kv.Value.RemainedTime();
                         if (remained_us < 0)
                         {
                             invokefuncs.Add(kv.Value);
                             kv.Value.SetNextTime();
+                            resolution = global::System.Math.Min(resolution,
+                                global::System.Math.Max(0, kv.Value.RemainedTime()));
                         }
                         else
                         {
@@ -104,8 +107,8 @@ namespace Tizen.TV.Service.ContentSharing.Common
                                 resolution = remained_us;
                             }
                         }
-                        timeout_ms = (int)(resolution / 1000);
                     }
+                    timeout_ms = (int)(resolution / 1000);
                 }
 
                 // Handlers are called after the lock is released, so a handler may call AddTimer
