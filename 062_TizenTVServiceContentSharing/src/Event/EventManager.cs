@@ -86,9 +86,9 @@ namespace Tizen.TV.Service.ContentSharing.Event {
             List<IContentProvider> listenerList = new List<IContentProvider>();
             lock (listeners) {
                 if (listeners.ContainsKey(eventType)) {
-                    // This assigns the live list, not a copy, so a Register or Unregister during
-                    // delivery alters the list the worker is iterating.
-                    listenerList = listeners[eventType];
+                    // This takes a copy, so a Register or Unregister during delivery does not
+                    // alter the list the worker is iterating.
+                    listenerList = new List<IContentProvider>(listeners[eventType]);
                 }
             }
 
