@@ -1023,10 +1023,10 @@ namespace Tizen.TV.Service.IoT.Client
                     break;
                 // Float values are sent as double, the same as Double.
                 case PropertyType.Float:
-                    objectJson.Add("Value", double.Parse(value));
+                    objectJson.Add("Value", double.Parse(value, CultureInfo.InvariantCulture));
                     break;
                 case PropertyType.Double:
-                    objectJson.Add("Value", double.Parse(value));
+                    objectJson.Add("Value", double.Parse(value, CultureInfo.InvariantCulture));
                     break;
                 // Every object and array type is expected as JSON array text; a plain JSON object
                 // fails the cast in OpenBuildString.
