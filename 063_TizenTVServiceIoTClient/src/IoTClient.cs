@@ -405,7 +405,7 @@ namespace Tizen.TV.Service.IoT.Client
             try
             {
                 // A Type string that is not a ClientEventType name makes Enum.Parse throw
-                // ArgumentException, which is not caught here; type stays MaxEvent and no client
+                // ArgumentException, which is logged below; type stays MaxEvent and no client
                 // event is sent.
                 type = (ClientEventType)Enum.Parse(typeof(ClientEventType), eventDetails["Type"].ToString());
                 Log.Info(Constant.tag, "Event type : " + type);
@@ -433,6 +433,10 @@ namespace Tizen.TV.Service.IoT.Client
             catch (ClientException e)
             {
                 Log.Error(Constant.tag, e.StackTrace);
+            }
+            catch (ArgumentException e)
+            {
+                Log.Error(Constant.tag, e.Message);
             }
             finally
             {
@@ -474,6 +478,10 @@ namespace Tizen.TV.Service.IoT.Client
             catch (ClientException e)
             {
                 Log.Error(Constant.tag, e.StackTrace);
+            }
+            catch (ArgumentException e)
+            {
+                Log.Error(Constant.tag, e.Message);
             }
         }
 
@@ -661,6 +669,10 @@ namespace Tizen.TV.Service.IoT.Client
             catch (JsonException e)
             {
                 Log.Error(Constant.tag, e.StackTrace);
+            }
+            catch (ArgumentException e)
+            {
+                Log.Error(Constant.tag, e.Message);
             }
         }
 
