@@ -835,9 +835,15 @@ namespace Tizen.TV.Service.IoT.Client
                 {
                     Log.Error(Constant.tag, e.StackTrace);
                     Log.Error(Constant.tag, "*************** SmartThingsClient Connect FAILED!");
-                    // Disconnect is tried only when the state already became CONNECTED, which can
-                    // happen when ConnectionChanged ran before ConnectAsync failed.
-                    if (agentConnectType == ConnectionType.CONNECTED)
+                    // A state still CONNECTING goes back to DISCONNECT, so a later InitClient can
+                    // connect again. Disconnect is tried only when the state already became
+                    // CONNECTED, which can happen when ConnectionChanged ran before ConnectAsync
+                    // failed.
+                    if (agentConnectType == ConnectionType.CONNECTING)
+                    {
+                        agentConnectType = ConnectionType.DISCONNECT;
+                    }
+                    else if (agentConnectType == ConnectionType.CONNECTED)
                     {
                         try
                         {
@@ -1895,7 +1901,7 @@ namespace Tizen.TV.Service.IoT.Client
         /// <summary>
         /// The same condition is built for register, unregister and the registered check, so all
         /// three compare equal values: always the notification service app, property "value" of
-        /// type Boolean equal to "true", with a fixed bundle.
+        /// type Boolean equal to "true", with a bundle built from the type and device id.
         /// </summary>
         private static AppLaunchCondition buildCondition(string noti_param)
         {
@@ -1928,7 +1934,7 @@ namespace Tizen.TV.Service.IoT.Client
                 condition.PropertyName = "value";
                 condition.PropertyType = "Boolean";
                 condition.PropertyValue = "true";
-                condition.Bundle = "[{\"key\":\"key1\",\"data\": \"data1\"},{\"key\": \"key2\",\"data\": \"data2\"}]";
+                condition.Bundle = MakeBundle(type, deviceId).ToString();
                 return condition;
             }
             catch (Exception exc)
