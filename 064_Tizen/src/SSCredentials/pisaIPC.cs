@@ -73,6 +73,7 @@ namespace Tizen.TV.Service.Pisa.IPC
 			catch (ObjectDisposedException e)
 			{
 				InternalLog.Info("PISA_DOT_NET_IPC", "Failed to initialize Cynara API" + " : Failed to perform privilege check " + "(" + e.Message + ")");
+				throw;
 			}
 
 		}
