@@ -20,6 +20,7 @@ namespace Tizen.TV.Service.Pisa.IPC
         {
             public JObject Ret;
             public int StartTick;
+            public ManualResetEventSlim Responded = new ManualResetEventSlim(false);
         }
 
         private readonly object ThisLock;
@@ -27,6 +28,7 @@ namespace Tizen.TV.Service.Pisa.IPC
         private bool Connected;
         private bool StartLitening;
         private readonly SemaphoreSlim readLock = new SemaphoreSlim(1, 1);
+        private readonly SemaphoreSlim sendLock = new SemaphoreSlim(1, 1);
 
         const int ReceiveChunkSize = 1024;
 
@@ -228,7 +230,10 @@ namespace Tizen.TV.Service.Pisa.IPC
             {
                 //after send message, SetDisconnect is called 
                 //so, WaitItems should be clear and remove
-                WaitItems.Clear();
+                lock (WaitItems)
+                {
+                    WaitItems.Clear();
+                }
 
                 if (IsConnected())
                 {
@@ -300,7 +305,10 @@ namespace Tizen.TV.Service.Pisa.IPC
             item.Ret = new JObject();
             // Registered before sending so a fast reply arriving on the listen task can already
             // find its entry.
-            WaitItems[key] = item;
+            lock (WaitItems)
+            {
+                WaitItems[key] = item;
+            }
 
             JObject jsonRet = null;
             string failReason = "exception";
@@ -309,21 +317,18 @@ namespace Tizen.TV.Service.Pisa.IPC
 
             try
             {
-                // Reset before sending so a Set left over from an earlier reply does not release
-                // this wait at once.
+                // Reset before sending so a Set left over from an earlier reply is cleared.
                 AutoEvent.Reset();
                 // Blocks up to 10 s for the send itself, separate from the reply timeout below; a
                 // send failure surfaces as an AggregateException from Wait.
                 if (SendMessageAsyncInternal(request_str).Wait(10 * 1000))
                 {
-                    if (AutoEvent.WaitOne(timeout))
+                    if (item.Responded.Wait(timeout))
                     {
                         Info(LOG_TAG, $"response detected ({key}) key.");
                         Debug(LOG_TAG, "Success sending message : " + request_str);
-                        // Copies the reply set by OnMessage for this key. The event is shared by
-                        // all callers, so a reply to another pending request also wakes this wait,
-                        // and the copy may then still be the empty object set below.
-                        jsonRet = new JObject(WaitItems[key].Ret);
+                        // Copies the reply set by OnMessage for this key.
+                        jsonRet = new JObject(item.Ret);
                         ret = true;
                     }
                     else
@@ -387,7 +392,10 @@ namespace Tizen.TV.Service.Pisa.IPC
              Info(LOG_TAG, $"WaitItems remove ({key}) key.");
             // Removed on every path, success or failure, so a late reply for this key is then
             // passed on to the proxy as an unknown message.
-            WaitItems.Remove(key);
+            lock (WaitItems)
+            {
+                WaitItems.Remove(key);
+            }
 
             Debug(LOG_TAG, "response to client : " + jsonRet.ToString());
             output = jsonRet.ToString();
@@ -492,11 +500,19 @@ namespace Tizen.TV.Service.Pisa.IPC
                 throw new WebSocketException("Connection is not open.");
             }
 
-            await WebSocket.SendAsync(
-                new ArraySegment<byte>(Encoding.UTF8.GetBytes(message)),
-                WebSocketMessageType.Text,
-                true,
-                CancellationToken.None);
+            await sendLock.WaitAsync();
+            try
+            {
+                await WebSocket.SendAsync(
+                    new ArraySegment<byte>(Encoding.UTF8.GetBytes(message)),
+                    WebSocketMessageType.Text,
+                    true,
+                    CancellationToken.None);
+            }
+            finally
+            {
+                sendLock.Release();
+            }
         }
 
         /// <summary>
@@ -621,7 +637,12 @@ namespace Tizen.TV.Service.Pisa.IPC
 
                     // Only replies whose key is still waiting are consumed here; anything else
                     // falls through to the proxy's message callback.
-                    if (WaitItems.TryGetValue(key_num, out item))
+                    bool found;
+                    lock (WaitItems)
+                    {
+                        found = WaitItems.TryGetValue(key_num, out item);
+                    }
+                    if (found)
                     {
                         int now = GetTimeInMs();
                         var diff = now - item.StartTick;
@@ -629,7 +650,7 @@ namespace Tizen.TV.Service.Pisa.IPC
 
                         item.Ret = respond;
 
-                        AutoEvent.Set();
+                        item.Responded.Set();
 
                         return;
                     }
