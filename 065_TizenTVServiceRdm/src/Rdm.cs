@@ -254,7 +254,7 @@ namespace Tizen.TV.Service.Rdm
         private const string PrivilegePlatform = "http://tizen.org/privilege/internal/default/platform";
 
         /// <summary>
-        /// Both fields start as null, and neither register method assigns them.
+        /// Both fields start as null; each register method stores the delegate it hands to native code.
         /// </summary>
         private static RDMStatusCB rDMStatusCB_fn = null;
         private static RDMStatusCB rDMMirroringStatusCB_fn = null;
@@ -663,6 +663,7 @@ namespace Tizen.TV.Service.Rdm
             IntPtr handler;
             // The caller's delegate goes straight to native code. The handler is then narrowed to
             // int, and that same int is what CallBackDeregister expects later.
+            rDMStatusCB_fn = callBack;
             IntPtr retVal = Interop.RdmApi.rdm_callback_register2(callBack, userData, out handler);
             ErrorCode ret = (ErrorCode) retVal.ToInt32();
             // The handler is converted even on failure, so the result code should be checked
@@ -745,6 +746,7 @@ namespace Tizen.TV.Service.Rdm
             IntPtr handler;
             // The mirroring registration is kept apart from the device-status one; each returns
             // its own handler, to be given back to its matching deregister call.
+            rDMMirroringStatusCB_fn = callBack;
             IntPtr retVal = Interop.RdmApi.rdm_mirroringStatusChanged_callback_register2(callBack, userdata, out handler);
             // Here pHandler is assigned before the result code is converted, the reverse of the
             // order in CallBackRegister; either way it is set even when the call fails.
