@@ -104,8 +104,10 @@ namespace Tizen.TV.Service.SAF
             SAFLogger.Log("");
             if (ADList != null)
             {
-                // isContainVideo is never reset, so once a reply contained video, later replies
-                // without video still report true.
+                // Video state is reset for each reply, so only the current first ad decides it.
+                isContainVideo = false;
+                videoUrl = null;
+                videoImageUrl = null;
                 if (ADList[0].ContainsKey("videoinfo") == true)
                 {
                     if(ADList[0]["videoinfo"].ContainsKey("videourl") == true)
