@@ -77,9 +77,9 @@ namespace Tizen.TV.Service.SAF
                 foreach (JsonData obj in jData)
                 {
                     BannerModel item = new BannerModel();
-                    // LitJson's indexer throws for a key that is absent. Only imageurl is checked
-                    // with ContainsKey, so adid, cid and rotationInterval must be present, even if
-                    // their value is null.
+                    // LitJson's indexer throws for a key that is absent. Only imageurl and
+                    // rotationInterval are checked with ContainsKey, so adid and cid must be present,
+                    // even if their value is null.
                     if (obj["adid"] != null)
                     {
                         item.adid = obj["adid"].ToString();
@@ -96,7 +96,7 @@ namespace Tizen.TV.Service.SAF
                     {
                         item.imageurl = this.defaultImageUrl;
                     }
-                    if (obj["rotationInterval"] != null)
+                    if (obj.ContainsKey("rotationInterval") && obj["rotationInterval"] != null)
                     {
                         item.rotationInterval = obj["rotationInterval"].ToString();
                     }
