@@ -29,7 +29,7 @@ namespace Tizen.TV.Service.SAF
             cachePath = path;
             // A path is read from disk only on its first Init in the process. Later inits reuse
             // the cached dictionary.
-            if(fileMemCacheMap.ContainsKey(path))
+            if(path != null && fileMemCacheMap.ContainsKey(path))
             {
                 SAFLogger.Log(path + " has been inited, get the memorycache");
                 fileMemCacheMap.TryGetValue(path, out memoryCache);
