@@ -42,7 +42,15 @@ namespace Tizen.TV.Service.SAF
             string langFilePath = filePath + "/" + Lang + ".json";
             JsonData obj = null;
             SAFLogger.Log("MultiLang langFilePath = " + langFilePath);
-            int res = readFile(langFilePath, out obj);
+            int res;
+            try
+            {
+                res = readFile(langFilePath, out obj);
+            }
+            catch (IOException)
+            {
+                res = -1;
+            }
             if (res == 0 && obj != null)
             {
                 dict.Add(Lang, obj);
@@ -101,7 +109,15 @@ namespace Tizen.TV.Service.SAF
                 {
                     String langFile = filePath + "/" + lang + ".json";
                     JsonData obj = null;
-                    int ret = readFile(langFile, out obj);
+                    int ret;
+                    try
+                    {
+                        ret = readFile(langFile, out obj);
+                    }
+                    catch (IOException)
+                    {
+                        ret = -1;
+                    }
                     if (ret == 0)
                     {
                         dict.Add(lang, obj);
