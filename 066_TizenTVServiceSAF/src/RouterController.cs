@@ -279,7 +279,7 @@ namespace Tizen.TV.Service.SAF
                     if (curViewInstance == viewInstance)
                     {
                         string[] str = key.Split('_');
-                        viewName = str[1];
+                        viewName = str[0];
                         return viewName;
                     }
                 }
@@ -318,10 +318,10 @@ namespace Tizen.TV.Service.SAF
             else
             {
                 viewTmpStack.Clear();
-                if (clearCache && this.getRouterInsCache() != null)
+                if (clearCache && this.getRouterInsCache(header) != null)
                 {
-                    SAFLogger.Log("Clear all of dicViewIntanceCache.count = " + this.getRouterInsCache().Count);
-                    this.getRouterInsCache().Clear();
+                    SAFLogger.Log("Clear all of dicViewIntanceCache.count = " + this.getRouterInsCache(header).Count);
+                    this.getRouterInsCache(header).Clear();
                 }
             }
 
@@ -499,7 +499,7 @@ namespace Tizen.TV.Service.SAF
             // this key.
             if (!isCacheView)
             {
-                this.getRouterInsCache().Add(key, tgtViewInstance);
+                this.getRouterInsCache()[key] = tgtViewInstance;
             }
             return ret;
         }
