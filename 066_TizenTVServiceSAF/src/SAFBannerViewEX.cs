@@ -211,6 +211,7 @@ namespace Tizen.TV.Service.SAF
                     {
                         SAFLogger.Log("Left");
                         this.banner.MoveFocus(Tizen.TV.NUI.Direction.Left);
+                        return true;
                     }
                 }
                 else if (e.Key.KeyPressedName == "Right")
@@ -219,6 +220,7 @@ namespace Tizen.TV.Service.SAF
                     {
                         SAFLogger.Log("Right");
                         this.banner.MoveFocus(Tizen.TV.NUI.Direction.Right);
+                        return true;
                     }
                 }
                 else if (e.Key.KeyPressedName == "Return")
