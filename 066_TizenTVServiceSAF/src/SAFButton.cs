@@ -146,16 +146,16 @@ namespace Tizen.TV.Service.SAF
             }
             if (propertyType.Equals(BindPropertyType.TEXT))
             {
-                base.Text = propertyInfo.GetValue(_viewModel, null).ToString();
+                base.Text = propertyInfo.GetValue(_viewModel, null)?.ToString() ?? string.Empty;
             }
             else if (propertyType.Equals(BindPropertyType.ICON_URL))
             {
-                base.IconURL = propertyInfo.GetValue(_viewModel, null).ToString();
+                base.IconURL = propertyInfo.GetValue(_viewModel, null)?.ToString() ?? string.Empty;
             }
             else if (propertyType.Equals(BindPropertyType.TOOLTIPS_TEXT))
             {
                 // if string value is not empty. set to setTooltipsText
-                string tooltipText = propertyInfo.GetValue(_viewModel, null).ToString();
+                string tooltipText = propertyInfo.GetValue(_viewModel, null)?.ToString() ?? string.Empty;
                 if (string.Empty.Equals(tooltipText) == false)
                 {
                     base.TooltipsText = tooltipText;
