@@ -228,11 +228,13 @@ namespace Tizen.TV.Service.SAF
             if (_hasShowAll)
             {
                 SAFLogger.Log("Show Item count =" + _showItemCount);
-                // Only the single item at index _showItemCount is removed. This keeps the display
-                // list at its limit only when one item was added past it.
-                _selfBridge.Remove(_showItemCount, 0, false, true);
+                // When the display list is already a separate copy, only the single item at index
+                // _showItemCount is removed. This keeps the display list at its limit only when one
+                // item was added past it.
+                TrimDisplayList();
                 SAFLogger.Log("after remove, itemCount =" + _selfBridge.GetItemCount(0));
             }
+            _itemCount = _selfBridge.GetItemCount(0);
             // Item count and widths have changed, so the need for a scroll bar and its thumb width
             // are recomputed before the side buttons are rebuilt.
             CreateScrollBar();
@@ -278,9 +280,10 @@ namespace Tizen.TV.Service.SAF
             if (_hasShowAll)
             {
                 SAFLogger.Log("Show Item count =" + _showItemCount);
-                _selfBridge.Remove(_showItemCount, 0, false, true);
+                TrimDisplayList();
                 SAFLogger.Log("after remove, itemCount =" + _selfBridge.GetItemCount(0));
             }
+            _itemCount = _selfBridge.GetItemCount(0);
             CreateScrollBar();
             if (_leftButton != null)
             {
@@ -371,9 +374,26 @@ namespace Tizen.TV.Service.SAF
                     SAFLogger.Log("Append next item to current list end");
                 }
             }
+            _itemCount = _selfBridge.GetItemCount(0);
             SAFLogger.Log("RemoveItemData end.");
             // The method always returns null, including when an item was removed.
             return null;
+        }
+
+        private void TrimDisplayList()
+        {
+            if (bNewAllocate)
+            {
+                _selfBridge.Remove(_showItemCount, 0, false, true);
+                return;
+            }
+            bNewAllocate = true;
+            List<Object> list = new List<object>();
+            for (int i = 0; i < _showItemCount; ++i)
+            {
+                list.Add(_bridge.GetData(i, 0));
+            }
+            _selfBridge.Reset(list, true);
         }
 
         private int _itemCount = 0;
@@ -651,6 +671,10 @@ namespace Tizen.TV.Service.SAF
         {
             SAFLogger.Log("[SAFContentRow.cs] srcPropertyName = " + _propertyType + ",VM = " + viewModelBase + ", binding VMPropertyName = " + propertyName);
             bindData.AddBindData((int)_propertyType, propertyName);
+            if (viewModel != null)
+            {
+                viewModel.PropertyChanged -= onVMPropertyChanged;
+            }
             viewModel = viewModelBase;
             // The current value is pulled once right away, so the row reflects the view model
             // before any PropertyChanged event arrives.
@@ -764,10 +788,14 @@ namespace Tizen.TV.Service.SAF
                 {
                     displayDatas.Add(tempData[i]);
                 }
+                bNewAllocate = true;
                 _list.GetBridge()?.Reset(displayDatas, true);
             }
             else
+            {
+                bNewAllocate = false;
                 _list.GetBridge()?.Reset(tempData, true);
+            }
             // The title is attached only when the reset left items in the list, as in AttachTitle.
             if (_list.GetItemCount(0) > 0)
             {
@@ -2773,6 +2801,10 @@ namespace Tizen.TV.Service.SAF
             _scrollBarShowTimer?.Dispose();
             _scrollBarDelayShowTimer?.Stop();
             _scrollBarDelayShowTimer?.Dispose();
+            if (viewModel != null)
+            {
+                viewModel.PropertyChanged -= onVMPropertyChanged;
+            }
             _userColor?.Dispose();
             _highContrastOnColor?.Dispose();
             _highContrastOffColor?.Dispose();
