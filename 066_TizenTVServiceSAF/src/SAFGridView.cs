@@ -74,6 +74,7 @@ namespace Tizen.TV.Service.SAF
         public SAFGridView(Attributes attrs = null) : base(attrs)
         {
             KeyEvent += onKeyEvent;
+            FocusLost += onFocusLost;
             bindData = new BindData(UpdateProperty);
         }
 
@@ -85,6 +86,7 @@ namespace Tizen.TV.Service.SAF
         {
             KeyEvent += onKeyEvent;
             GridEvent += onGridEvent;
+            FocusLost += onFocusLost;
             bindData = new BindData(UpdateProperty);
         }
 
@@ -112,6 +114,7 @@ namespace Tizen.TV.Service.SAF
 
             //Remove callbacks which has been registered before
             KeyEvent -= onKeyEvent;
+            FocusLost -= onFocusLost;
             // You must call base.Dispose(type) just before exit.
             base.Dispose(type);
             SAFLogger.Log("SAFGridView dispose function out");
@@ -260,6 +263,16 @@ namespace Tizen.TV.Service.SAF
             }
         }
 
+        /// <summary>
+        /// The key-up of a press that moved focus away (a long-press command opening a popup) goes
+        /// to the new focus, so the press ends here and the next press starts afresh.
+        /// </summary>
+        private void onFocusLost(object sender, EventArgs e)
+        {
+            removeTimer();
+            bLongPressEvent = false;
+        }
+
         private void onGridEvent(object source, GridEventArgs e)
         {
             SAFLogger.Log("onGridEvent function in ");
@@ -301,12 +314,15 @@ namespace Tizen.TV.Service.SAF
                 if (e.Key.State == Key.StateType.Down)
                 {
                     bDownEventMathed = true;
-                    bLongPressEvent = false;
-                    // The press starts a one-second timer; if the key is still held when it ticks,
-                    // the long-click command runs instead of a click.
-                    timer = new Timer(1000);
-                    timer.Tick += TimerTick;
-                    timer.Start();
+                    if (timer == null && !bLongPressEvent)
+                    {
+                        bLongPressEvent = false;
+                        // The press starts a one-second timer; if the key is still held when it ticks,
+                        // the long-click command runs instead of a click.
+                        timer = new Timer(1000);
+                        timer.Tick += TimerTick;
+                        timer.Start();
+                    }
                 }
                 else if (e.Key.State == Key.StateType.Up)
                 {
@@ -335,7 +351,7 @@ namespace Tizen.TV.Service.SAF
                             view.GetFocusItemIndex(out focusGroupIndex, out focusItemIndex);
                             GridViewCmdArgs args = new GridViewCmdArgs(focusGroupIndex, focusItemIndex);
                             CommandEventArgs cmdArgs = new CommandEventArgs(e, args);
-                            itemClickCommand.Execute(source, cmdArgs);
+                            itemClickCommand?.Execute(source, cmdArgs);
                             bDownEventMathed = false;
                         }
                         SAFLogger.Log("view is null!!");
