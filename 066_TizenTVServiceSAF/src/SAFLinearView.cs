@@ -364,6 +364,18 @@ namespace Tizen.TV.Service.SAF
             }
         }
 
+        /// <summary>
+        /// The OK key-up of a press that moved focus away (a long-press command opening a popup)
+        /// goes to the new focus, so the press ends here and the next OK press starts afresh.
+        /// </summary>
+        protected override void OnFocusLost(object sourceObj, EventArgs args)
+        {
+            removeTimer();
+            bDownEventMathed = false;
+            bLongPressEvent = false;
+            base.OnFocusLost(sourceObj, args);
+        }
+
         private bool onKeyEvent(object source, KeyEventArgs e)
         {
             SAFLogger.Log("[SAFLinearView.cs@onLinearViewEventHandler] e.Key.State =[Down = 0,Up = 1, Last = 2] " + e.Key.State);
@@ -375,6 +387,11 @@ namespace Tizen.TV.Service.SAF
                 SAFLogger.Log("[SAFLinearView] NeedLongPress  IN");
                 if (e.Key.State == Key.StateType.Down)
                 {
+                    if (bDownEventMathed)
+                    {
+                        // Key repeat while the OK key is held; the running press is kept.
+                        return true;
+                    }
                     bDownEventMathed = true;
                     bLongPressEvent = false;
                     // Any timer left over from a previous press is removed before a new one
