@@ -132,12 +132,13 @@ namespace Tizen.TV.Service.SAF
             SAFLogger.E("ExeMsgBoxCmd clickedBtnIndex = " + e.Parameter);
             int btnIndex = (int)e.Parameter;
             // The box is removed before the handlers run, so a handler may open a new box through
-            // Show without it being torn down afterwards by hideView; handlers it adds are still
-            // cleared by the following unRegisterEventCB.
+            // Show without it being torn down afterwards by hideView; the current handlers are
+            // cleared before they run, so handlers it adds stay registered for the new box.
             hideView();
 
-            this.eventCallbacks?.Invoke(sender, btnIndex);
+            SAFMsgBoxEventHdl callbacks = this.eventCallbacks;
             unRegisterEventCB();
+            callbacks?.Invoke(sender, btnIndex);
         }
 
         private bool OnKeyPressed(object source, View.KeyEventArgs e)
@@ -151,8 +152,9 @@ namespace Tizen.TV.Service.SAF
                     // -1 is passed to handlers when no button was pressed; the timeout uses the
                     // same value, so handlers cannot tell back from timeout.
                     int clickedBtnIndex = -1;
-                    this.eventCallbacks?.Invoke(source, clickedBtnIndex);
+                    SAFMsgBoxEventHdl callbacks = this.eventCallbacks;
                     unRegisterEventCB();
+                    callbacks?.Invoke(source, clickedBtnIndex);
                     return true;
                 }
             }
@@ -235,8 +237,9 @@ namespace Tizen.TV.Service.SAF
             SAFLogger.Log("");
             hideView();
             int clickedBtnIndex = -1;
-            this.eventCallbacks?.Invoke(source, clickedBtnIndex);
+            SAFMsgBoxEventHdl callbacks = this.eventCallbacks;
             unRegisterEventCB();
+            callbacks?.Invoke(source, clickedBtnIndex);
             // Returning false stops the timer from firing again; hideView has already disposed it.
             return false;
         }
