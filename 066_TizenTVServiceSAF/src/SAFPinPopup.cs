@@ -230,7 +230,7 @@ namespace Tizen.TV.Service.SAF
             // The null-conditional does not help here: a null sender makes foreach throw.
             foreach (int pinNumber in pinPopup?.GetInputtedPins())
             {
-                SAFLogger.Log("[SAFPinPopup] pinNumber: " + pinNumber);
+                SAFLogger.Log("[SAFPinPopup] pinNumber: *");
 
             }
             // Any button press is reported as ClickCancel, whatever pins were entered.
