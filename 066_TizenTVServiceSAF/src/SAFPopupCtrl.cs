@@ -107,6 +107,7 @@ namespace Tizen.TV.Service.SAF
                     break;
                 case PopupType.PINPOPUP:
                     SAFLogger.Log("Show pinpopup");
+                    SAFPinPopupEx.Instance.SAFPinpopupEvent -= onPinPopupEvtCB;
                     SAFPinPopupEx.Instance.SAFPinpopupEvent += onPinPopupEvtCB;
                     try
                     {
@@ -224,9 +225,9 @@ namespace Tizen.TV.Service.SAF
             // triggering Hide(NEWPOPUP).
             curType = PopupType.NONE;
             
-            popupActionCallBack?.Invoke(this, actionResult);
             SAFDimView.Instance.HideDim();
             Window.Instance.Remove(popupLayer);
+            popupActionCallBack?.Invoke(this, actionResult);
         }
 
         /// <summary>
@@ -256,11 +257,11 @@ namespace Tizen.TV.Service.SAF
             SAFFocusMgr.GetInstance().SetFocus(lastFocusWdt);
 
             SAFLogger.Log("will invoke callback of messagebox");
-            popupActionCallBack?.Invoke(this, actionResult);
-            // Dim and layer are removed after the callback; if the callback showed a new pop-up,
-            // this removes its dim and layer.
+            // Dim and layer are removed before the callback, so a pop-up shown by the callback
+            // keeps its dim and layer.
             SAFDimView.Instance.HideDim();
             Window.Instance.Remove(popupLayer);
+            popupActionCallBack?.Invoke(this, actionResult);
         }
     }
 }
