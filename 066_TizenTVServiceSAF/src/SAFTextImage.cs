@@ -271,6 +271,13 @@ namespace Tizen.TV.Service.SAF
             subTitle.RemoveAt(index);
 
             levelCount--;
+
+            for (int i = index; i < levelCount; i++)
+            {
+                float left = (i == 0) ? title.PositionX + title.NaturalSize2D.Width : subTitle[i - 1].PositionX + subTitle[i - 1].NaturalSize2D.Width;
+                divideLine[i].PositionX = left + gap;
+                subTitle[i].PositionX = divideLine[i].PositionX + gap + divideLine[i].NaturalSize2D.Width;
+            }
         }
 
         private void RenderTitle(TextImageAttributes attributes)
