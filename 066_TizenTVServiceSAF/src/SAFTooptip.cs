@@ -94,9 +94,8 @@ namespace Tizen.TV.Service.SAF
             SAFLogger.Log("[SAFButton.cs] binding,propertyInfo.GetValue['" + _VM + "'] = " + propertyInfo.GetValue(_VM, null));
             if (_takeType.Equals(BindPropertyType.TEXT))
             {
-                // A null property value makes ToString throw, so a bound TEXT property must hold a
-                // non-null value.
-                Text = propertyInfo.GetValue(_VM, null).ToString();
+                // A null property value yields an empty string, which clears the tooltip text.
+                Text = Convert.ToString(propertyInfo.GetValue(_VM, null));
             }
             else
             {
