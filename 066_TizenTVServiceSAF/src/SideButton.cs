@@ -715,9 +715,33 @@ namespace Tizen.TV.Service.SAF
 
                     break;
                 case ButtonStyle.RightClearAll:
-                    // RightClearAll only records the focus here and runs no slide or fade, so its
-                    // parts stay where FocusIn left them.
+                    // RightClearAll slides its parts back by the same offset FocusIn applied and
+                    // fades them out.
                     _curFocus = "ClearAll";
+
+                    // position animation
+                    SAFContentRowUtil.RestartAnimation(_moreButtonPositionAni, _more, "PositionX",
+                        _more.PositionX + (moveTo + 75), 0, 667);
+                    // opacity animation
+                    SAFContentRowUtil.RestartAnimation(_moreButtonOpacityAni, _more, "Opacity",
+                        1, 0, 333);
+
+                    // position animation
+                    SAFContentRowUtil.RestartAnimation(_clearAllPositionAni, _clearAll, "PositionX",
+                        _clearAll.PositionX + (moveTo + 75), 0, 667);
+                    // opacity animation
+                    SAFContentRowUtil.RestartAnimation(_clearAllOpacityAni, _clearAll, "Opacity",
+                        0, 0, 667);
+
+                    // position animation
+                    SAFContentRowUtil.RestartAnimation(_sideCutOffPositionAni, _sideCutOff, "PositionX",
+                        _sideCutOff.PositionX + (moveTo + 75), 0, 667);
+                    // opacity animation
+                    SAFContentRowUtil.RestartAnimation(_sideCutOffOpacityAni, _sideCutOff, "Opacity",
+                        0, 0, 667);
+
+                    _clearAll.FocusOut();
+
                     break;
                 case ButtonStyle.LeftBoth:
                     moveTo = 259;
