@@ -173,12 +173,11 @@ namespace Tizen.TV.Service.Seal
     public class CommandObject2
     {
         /// <summary>
-        /// These fields are static, so every instance shares them, and constructing a new instance
-        /// resets the others.
+        /// These fields are per instance, so each instance builds its own command.
         /// </summary>
-        private static string Module;
-        private static string Func;
-        private static string Prm;
+        private string Module;
+        private string Func;
+        private string Prm;
 
         public CommandObject2()
         {
