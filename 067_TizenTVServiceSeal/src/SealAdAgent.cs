@@ -82,12 +82,20 @@ namespace Tizen.TV.Service.Seal
             }
             else
             {
-                // With the flag clear, the callback always gets ADAG_REQUEST_FAILED and null. The
+                // With the flag clear, the callback gets ADAG_REQUEST_FAILED when rsp is "error", and
+                // ADAG_REQUEST_SUCESS with rsp otherwise. The
                 // lookup has no ContainsKey check, so an unregistered req throws
                 // KeyNotFoundException.
                 SealLogger.D("sendFlag is false.");
                 sendFlag = false;
-                ADCBList[req].Invoke(ADAG_REQUEST_FAILED, null);
+                if (RetValue["rsp"].ToString() == "error")
+                {
+                    ADCBList[req].Invoke(ADAG_REQUEST_FAILED, null);
+                }
+                else
+                {
+                    ADCBList[req].Invoke(ADAG_REQUEST_SUCESS, RetValue["rsp"]);
+                }
             }
             return "";
         }
@@ -96,16 +104,14 @@ namespace Tizen.TV.Service.Seal
         {
             init();
             JsonData lADdata = JsonMapper.ToObject(strADData);
-            // Only a "0" exec type (AD_EXEC_REQUEST) changes the flag, and it toggles it. A second
-            // request sent before any reply clears the flag, so that reply is reported as a
-            // failure.
+            // Only a "0" exec type (AD_EXEC_REQUEST) changes the flag, and it sets it.
             if (lADdata != null && lADdata.ContainsKey("param_exec_type") == true && lADdata["param_exec_type"] != null && lADdata["param_exec_type"].ToString().Equals("0"))
             {
                 SealLogger.D("param_exec_type is 0");
                 if (sendFlag == true)
                 {
                     SealLogger.D("sendFlag is true !!!");
-                    sendFlag = false;
+                    sendFlag = true;
                 }
                 else
                 {
