@@ -118,9 +118,13 @@ namespace Tizen.TV.Service.Seal
                 }
                 else
                 {
-                    // Removing the last delegate leaves a null value under the key; PVRCallback
-                    // would then throw on GetInvocationList for that event.
+                    // Removing the last delegate drops the key, so PVRCallback never finds a null
+                    // value for that event.
                     PvrCBList[eventType] = (CallbackDelegate)Delegate.Remove(PvrCBList[eventType], CbFunc);
+                    if (PvrCBList[eventType] == null)
+                    {
+                        PvrCBList.Remove(eventType);
+                    }
                 }
             }
         }
