@@ -25,6 +25,11 @@ namespace Tizen.TV.Service.Seal
         static Dictionary<string, SealRest.CallbackDelegate> RestCBList = new Dictionary<string, CallbackDelegate>();
         static Dictionary<string, SealRest.CallbackDelegateString> RestStringCBList = new Dictionary<string, CallbackDelegateString>();
 
+        static SealRest()
+        {
+            initSendMsg();
+        }
+
         private static void initSendMsg()
         {
             JOSendMsg["module"] = "";
@@ -52,7 +57,6 @@ namespace Tizen.TV.Service.Seal
         {
             if (!bRegistered)
             {
-                initSendMsg();
                 SealLogger.D("SealRest - register callback!\n");
                 WebsocketConnection.SetCallback("RestResponse", RestCallback);
                 bRegistered = true;
@@ -215,8 +219,8 @@ namespace Tizen.TV.Service.Seal
 
         public static string Send(string reqURL, string method, CallbackDelegate CbFunc)
         {
-		    // Registers the response callback and builds the template on first use, so setters
-		    // called before the first Send or init write to an empty JsonData.
+		    // Registers the response callback on first use; the template is built once when the
+		    // class is first used, so setters called before the first Send or init are kept.
 		    init();
 		    if (RestCBList.ContainsKey(reqURL))
             {
