@@ -85,7 +85,7 @@ namespace Tizen.TV.Service.Seal
         /// </summary>
         private static bool bRegistered = false;
         /// <summary>
-        /// Once set, nothing shown clears it, so every later asynchronous search reply is dropped.
+        /// Once set, asynchronous search replies are dropped until the next Send clears it.
         /// </summary>
         private static bool bStopSearchAll = false;
 
@@ -139,8 +139,8 @@ namespace Tizen.TV.Service.Seal
             string reqUrl = "";
             
             SealLogger.D("[SealSearchHelper] bStopSearchAll = " + bStopSearchAll);
-            // Checked before any lookup, so a stopped search also drops replies for URLs
-            // registered later.
+            // Checked before any lookup, so a stopped search drops replies for every URL until
+            // the next Send.
             if (bStopSearchAll) {
                 SealLogger.D("[SealSearchHelper] searchall already stop!!!");
                 return "";
@@ -279,6 +279,7 @@ namespace Tizen.TV.Service.Seal
         {
             SealLogger.D("[searchHelper] - Send");
             Init();
+            bStopSearchAll = false;
             if (SearchHelperCBList.ContainsKey(strUrl))
             {
                 SearchHelperCBList.Remove(strUrl);
