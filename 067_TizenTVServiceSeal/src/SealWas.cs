@@ -318,6 +318,10 @@ namespace Tizen.TV.Service.Seal
                 else
                 {
                     WasCBList[eventType] -= CbFunc;
+                    if (WasCBList[eventType] == null)
+                    {
+                        WasCBList.Remove(eventType);
+                    }
                 }
             }
         }
