@@ -46,6 +46,7 @@ namespace Tizen.TV.Service.Seal
 		private static bool bSyncMode = false;
 		private static string SyncModeID = "";
 		private static readonly object SyncMutexA = new object();
+		private static readonly object SyncCallMutexA = new object();
 		private static bool bSyncModeA = false;
 		private static string SyncModeIDA = "";
 		private static bool bConnected = false;
@@ -158,12 +159,12 @@ namespace Tizen.TV.Service.Seal
 		public static void ConnectSealServer(object state)
 		{
 			SealLogger.E("ConnectSealServer - IN");
-			// This flag skips a tick while a previous RetryConnect still runs. Once RetryConnect
-			// returns false (already connected), every later tick is skipped.
+			// This flag skips a tick while a previous RetryConnect still runs.
 			if (bTimerCBResult)
 			{
 				bTimerCBResult = false;
-				bTimerCBResult = RetryConnect(state, null);
+				RetryConnect(state, null);
+				bTimerCBResult = true;
 			}
 			else
 				SealLogger.E("ConnectSealServer - bTimerCBResult == false");
@@ -411,12 +412,15 @@ namespace Tizen.TV.Service.Seal
 		public static String SendSync(String SendMessage)
 		{
 			string returnValue;
+			bool bCallLockTakenA = false;
 			try
 			{
 				returnValue = "";
 				SealLogger.E("WebsocketConnection - SendSync SendMessage = " + SendMessage);
 
 				int currentThreadId = Thread.CurrentThread.ManagedThreadId;
+				if (currentThreadId != WebsocketConnection.GuiThread.ManagedThreadId)
+					Monitor.Enter(SyncCallMutexA, ref bCallLockTakenA);
 				Task.Run(() =>
 				{
 					SealLogger.D("WebsocketConnection - SendSync Start");
@@ -465,8 +469,8 @@ namespace Tizen.TV.Service.Seal
 
 
 					// Only two sync slots exist: one for the GUI thread and one shared by all
-					// other threads. Two non-GUI callers at the same time share bSyncStartA,
-					// SyncModeIDA and JObjectSyncModeRspA.
+					// other threads. Non-GUI callers hold SyncCallMutexA for the whole call, so
+					// they use bSyncStartA, SyncModeIDA and JObjectSyncModeRspA one at a time.
 					if(currentThreadId == WebsocketConnection.GuiThread.ManagedThreadId)
 					{
 						SealLogger.E("WebsocketConnection - it's main thread sync call!");
@@ -507,6 +511,7 @@ namespace Tizen.TV.Service.Seal
 						{
 							// don't need to call dispatcher Invoke
 							Monitor.Wait(SyncMutex, 8000);
+							bSyncMode = false;
 							SealLogger.E("WebsocketConnection -  Main thread SendSync 333");
 						}
 						
@@ -626,6 +631,11 @@ namespace Tizen.TV.Service.Seal
 				// Any exception gives "error", not an empty string, so callers can tell a failure
 				// apart from a timeout or an empty reply.
 				returnValue = "error";
+			}
+			finally
+			{
+				if (bCallLockTakenA)
+					Monitor.Exit(SyncCallMutexA);
 			}
 
 			return returnValue;
