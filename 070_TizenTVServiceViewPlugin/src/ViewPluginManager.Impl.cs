@@ -212,7 +212,9 @@ namespace Tizen.TV.Service.ViewPlugin
                 FSLogger.Debug(e.PackageId + " installed");
 
                 // Check app path, only for external apps
-                ApplicationInfo appInfo = ApplicationManager.GetInstalledApplication(e.PackageId);
+                Package package = PackageManager.GetPackage(e.PackageId);
+                var apps = package?.GetApplications()?.ToList();
+                ApplicationInfo appInfo = apps?.FirstOrDefault(a => a.Metadata != null && a.Metadata.ContainsKey(EXTENSION_METADATA_KEY)) ?? apps?.FirstOrDefault();
                 if (appInfo == null)
                 {
                     FSLogger.Error("appInfo is null pkgID: [" + e.PackageId + "]");
