@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Tizen.NUI;
@@ -572,7 +573,7 @@ namespace Tizen.TV.Service.ViewPlugin
                 List<ViewPluginBase> removeList = new List<ViewPluginBase>();
                 // Starts as a copy of every child entry. Each entry that matches an existing child
                 // is removed, so what remains are entries to create.
-                JArray accepted = new JArray();
+                List<JObject> accepted = new List<JObject>();
 
                 if (arr != null)
                 {
@@ -616,7 +617,7 @@ namespace Tizen.TV.Service.ViewPlugin
                         Singleton<ViewPluginManager>.GetInstance().Destroy(c);
                     }
 
-                    AddChildren(plugin, accepted);
+                    AddChildren(plugin, new JArray(accepted));
                 }
                 else
                 {
@@ -863,10 +864,10 @@ namespace Tizen.TV.Service.ViewPlugin
                 // before the failure keep their values and the rest stay 0.
                 try
                 {
-                    x = float.Parse(posArr[0]);
-                    y = float.Parse(posArr[1]);
-                    w = float.Parse(posArr[2]);
-                    h = float.Parse(posArr[3]);
+                    x = float.Parse(posArr[0], CultureInfo.InvariantCulture);
+                    y = float.Parse(posArr[1], CultureInfo.InvariantCulture);
+                    w = float.Parse(posArr[2], CultureInfo.InvariantCulture);
+                    h = float.Parse(posArr[3], CultureInfo.InvariantCulture);
                 }
                 catch (Exception e)
                 {
