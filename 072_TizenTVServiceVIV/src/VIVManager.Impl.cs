@@ -171,12 +171,15 @@ namespace Tizen.TV.Service.VIV
                 // The argument array holds one registry, so GetVIV must take exactly one parameter
                 // of that type or Invoke throws.
                 method.Invoke(instance, new object[] { vvm }); //Call it 
-                foreach (KeyValuePair<string, VIVAgent> item in vvm.hashs)
+                lock (this)
                 {
-                    item.Value.packageId = packageId;
-                    // This merge is not done under lock(this); when called from the package event
-                    // it can run while Instance reads the registry.
-                    this.vvm.Add(item.Key, item.Value);
+                    foreach (KeyValuePair<string, VIVAgent> item in vvm.hashs)
+                    {
+                        item.Value.packageId = packageId;
+                        // This merge is done under lock(this), the same lock Instance holds while
+                        // it reads the registry.
+                        this.vvm.Add(item.Key, item.Value);
+                    }
                 }
             }
         }
