@@ -18,6 +18,7 @@ namespace Tizen.TV.Service.VoiceInteraction
         /// created only once, by whichever instance initializes first.
         /// </summary>
         private static MessagePort messagePort;
+        private static VoiceInteractionHandler portOwner;
         /// <summary>
         /// The application id is read when the field is initialized. It is used as the payload of
         /// register and unregister, so the service knows which app to route commands to.
@@ -98,7 +99,10 @@ namespace Tizen.TV.Service.VoiceInteraction
         {
             Log.Error(logTag, "[" + version + "]Finalized");
             StopListeningInitEvent();
-            ClearMessagePort();
+            if (ReferenceEquals(portOwner, this))
+            {
+                ClearMessagePort();
+            }
         }
 
         /// <summary>
@@ -134,6 +138,7 @@ namespace Tizen.TV.Service.VoiceInteraction
                 // The handler is attached before Listen so that no incoming message arrives
                 // without a receiver.
                 messagePort.MessageReceived += MessageReceivedCallback;
+                portOwner = this;
                 messagePort.Listen();
 
                 // The app registers as soon as the port is listening. Whichever instance creates
@@ -374,9 +379,9 @@ namespace Tizen.TV.Service.VoiceInteraction
             catch (System.Exception exception)
             {
                 result = false;
-                // The exception is passed on to the port's event dispatcher. The finally block
-                // still sends the "not_support" reply first.
-                throw exception;
+                // The exception is logged here and not passed on. The finally block sends the
+                // "not_support" reply.
+                Log.Error(logTag, "[" + version + "]" + exception.Message);
             }
             finally
             {
