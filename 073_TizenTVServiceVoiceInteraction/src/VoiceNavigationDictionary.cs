@@ -26,8 +26,8 @@ namespace Tizen.TV.Service.VoiceInteraction
         }
 
         /// <summary>
-        /// An unknown name is not an error here. TryGetValue leaves navigation at
-        /// default(VoiceNavigation), which is the enum member with value 0. Only a null name
+        /// An unknown name is not an error here. When TryGetValue finds no entry, navigation is
+        /// set to NAV_UNKNOWN. Only a null name
         /// throws, and that case is turned into NAV_UNKNOWN.
         /// </summary>
         public static VoiceNavigation GetVoiceNavigation(string vn)
@@ -35,7 +35,10 @@ namespace Tizen.TV.Service.VoiceInteraction
             VoiceNavigation navigation = 0;
             try
             {
-                instance.navigationDictionary.TryGetValue(vn, out navigation);
+                if (!instance.navigationDictionary.TryGetValue(vn, out navigation))
+                {
+                    navigation = VoiceNavigation.NAV_UNKNOWN;
+                }
             }
             catch (Exception)
             {
