@@ -19,10 +19,10 @@ namespace Tizen.TV.System.Mbr
         private const int KMapSetLen = 80;
 
         /// <summary>
-        /// Holds a reference to the delegate most recently passed to RegisterEventCallback. Native
+        /// Holds references to every delegate passed to RegisterEventCallback. Native
         /// code keeps only a function pointer, so without this field the garbage collector could
-        /// collect the delegate while native code may still call it. Registering again replaces the
-        /// reference.
+        /// collect the delegate while native code may still call it. Registering again adds the
+        /// new delegate to the held references.
         /// </summary>
         private static MBREventCallBack myCallback;
 
@@ -444,7 +444,7 @@ namespace Tizen.TV.System.Mbr
             // The delegate is stored before the native registration, so it stays reachable from
             // the moment native code can call it. It stays stored even when registration then
             // fails.
-            myCallback = callback;
+            myCallback += callback;
             // The same delegate instance must be passed to UnregisterEventCallback, together with
             // the same userData.
             bool retValue = Interop.Mbr.CS_mbr_register_event_callback(callback, userData, receiveType);
