@@ -55,7 +55,7 @@ namespace Tizen.TV.System.PAM
                 });
 
             // Keeps only the top-ranked video resource.
-            list.RemoveRange(1,list.Count-1);
+            if (list.Count > 1) list.RemoveRange(1,list.Count-1);
             list.Add(PAMResource.Graphics);
 
             foreach (PAMResource e in list) {
