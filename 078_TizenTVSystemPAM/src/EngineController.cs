@@ -257,6 +257,7 @@ namespace Tizen.TV.System.PAM
         public VideoClipEngine GetProperClipEngine()
         {
             //rule for clipping
+            if (customPolicy == null) customPolicy = new CustomPolicy();
             PAMResource goalResource = customPolicy.GetClipResource(ref priorityList);
 
             // The scaler already showing the picture counts as usable even though it is not free.
