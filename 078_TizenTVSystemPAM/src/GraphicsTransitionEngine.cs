@@ -33,8 +33,8 @@ namespace Tizen.TV.System.PAM
         public event EventHandler FadeInFinished;
         public event EventHandler FadeOutFinished;
         /// <summary>
-        /// Cancels a pending fade-out. Set through SetStopFlag and reset by whichever check
-        /// consumes it.
+        /// Cancels a pending fade-out. Set through SetStopFlag, FadeIn and Destroy, and reset by
+        /// whichever check consumes it.
         /// </summary>
         bool needStop=false;
 
@@ -112,6 +112,8 @@ namespace Tizen.TV.System.PAM
         public void FadeIn(int durationMillisec)
         {
             Log.Info(Define.LogTag, "fade-in start " + durationMillisec);
+            // A fade-out still waiting to start is cancelled, so it cannot undo this fade-in.
+            needStop = true;
 
             if (guiCtx != SynchronizationContext.Current) {
                 Log.Info(Define.LogTag, "current thread is not guiCtx");
@@ -124,6 +126,24 @@ namespace Tizen.TV.System.PAM
 
         public void FadeOut(int durationMillisec)
         {
+            // On the GUI thread the 500 ms wait runs on a pool thread, so GUI code can still set
+            // the stop flag; the fade-out is then posted back to the GUI context.
+            if (guiCtx != null && guiCtx == SynchronizationContext.Current) {
+                needStop = false;
+                ThreadPool.QueueUserWorkItem(_ =>
+                {
+                    Thread.Sleep(500);
+                    if (needStop)
+                    {
+                        Log.Info(Define.LogTag, "need to stop!");
+                        needStop = false;
+                        return;
+                    }
+                    Log.Info(Define.LogTag, "fade-out start " + durationMillisec);
+                    DoGUIAction(() => FadeAnimation(durationMillisec, 0));
+                });
+                return;
+            }
             Log.Info(Define.LogTag, "sleep here");
             // need to stop가 잘 안켜짐
             //solution1:sleep and check
@@ -204,6 +224,8 @@ namespace Tizen.TV.System.PAM
         public void Destroy()
         {
             Log.Info(Define.LogTag, "destroy transitionEngine");
+            // A fade-out still waiting to start must not touch the disposed view.
+            needStop = true;
             imageView?.Dispose();
             fadeAni?.Dispose();
         }
