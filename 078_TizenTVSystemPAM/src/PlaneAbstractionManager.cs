@@ -140,6 +140,7 @@ namespace Tizen.TV.System.PAM
             if (Cynara.CynaraCheck(smackLabel, clientSession, uid, privilege) != 2)
             {
                 Cynara.CynaraFinish();
+                cynaraInitialized = false;
                 throw new MethodAccessException(privilege);
             }
             Log.Info(Define.LogTag, "priv check done");
@@ -175,6 +176,7 @@ namespace Tizen.TV.System.PAM
             if (Cynara.CynaraCheck(smackLabel, clientSession, uid, privilege) != 2)
             {
                 Cynara.CynaraFinish();
+                cynaraInitialized = false;
                 throw new MethodAccessException(privilege);
             }
             Log.Info(Define.LogTag, "priv check done");
@@ -311,8 +313,8 @@ namespace Tizen.TV.System.PAM
             // Without a clip engine only the still image is shown.
             if(videoClipEngine is null)
             {
-                this.url = imageUrl;
                 Show(imageUrl);
+                this.url = imageUrl;
             }
             else
             {
@@ -436,6 +438,7 @@ namespace Tizen.TV.System.PAM
                 engine.Hide();
             }
             engineController.SetCurrentImageEngine(null);
+            if (transitionEngine != null) transitionEngine.FadeInFinished -= ClipPlay;
             videoClipEngine?.Stop();
             videoClipEngine = null;
             // Clearing the URL marks the hidden state. A later Show of the same URL is then not
