@@ -63,6 +63,9 @@ namespace Tizen.TV.System.PAM
             if (state == RmResourceState.Conflict)
             {
                 StateDic[resource] = false;
+
+                var conflictArgument = new ResourceEventArgs { PAMResource = resource };
+                OnConflict?.Invoke(this, conflictArgument);
             }
             // OnAvailable fires only on a change from conflict to available. A repeated Available
             // state raises nothing.
