@@ -138,7 +138,8 @@ namespace Tizen.TV.System.PAM
 
         public void Destroy()
         {
-            player?.Stop();
+            if (player != null && (player.State == PlayerState.Playing || player.State == PlayerState.Paused))
+                player.Stop();
             player?.Unprepare();
             player?.Dispose();
             player = null;
