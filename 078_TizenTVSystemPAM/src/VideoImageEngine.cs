@@ -264,7 +264,7 @@ namespace Tizen.TV.System.PAM
                     }
                 }
                 Destroy();
-                throw;
+                return;
             }
             finally
             {
@@ -275,11 +275,12 @@ namespace Tizen.TV.System.PAM
         }
 
         /// <summary>
-        /// The picture handle is released before the display, and the player is disposed after the
-        /// display is torn down.
+        /// Waits for the render thread to finish, unless called from it. The picture handle is
+        /// released before the display, and the player is disposed after the display is torn down.
         /// </summary>
         public void Hide()
         {
+            JoinWorker();
             if (isHandleAlive)
             {
                 try
@@ -307,6 +308,15 @@ namespace Tizen.TV.System.PAM
             picturePlayer = null;
         }
 
+        private void JoinWorker()
+        {
+            Thread worker = workerThread;
+            if (worker != null && worker != Thread.CurrentThread)
+            {
+                worker.Join();
+            }
+        }
+
         private void DoGUIAction(Action act)
         {
             guiCtx.Post(obj =>
@@ -316,14 +326,14 @@ namespace Tizen.TV.System.PAM
         }
 
         /// <summary>
-        /// Waits at most 1000 ms for the render thread, then releases the handle, the display and
-        /// the conflict wait event, whether or not the thread has finished.
+        /// Waits for the render thread to finish, unless called from it, then releases the handle,
+        /// the display and the conflict wait event.
         /// </summary>
         public void Destroy()
         {
             if (workerThread != null)
             {
-                workerThread.Join(1000);
+                JoinWorker();
                 workerThread = null;
             }
             if (isHandleAlive)
