@@ -25,7 +25,7 @@ namespace Tizen.Uix.Bixby
                     throw new NotSupportedException("Failed to initialize IPC Connection");
                 }
 
-                incommingCommandCallback = new Interop.Bixby.IncomingCommandCallback(this.OnReceiveCommand);
+                incommingCommandCallback = new Interop.Bixby.IncomingCommandCallback(OnReceiveCommand);
                 Interop.Bixby.BixbyIpcSetIncomingCommandCallback(this.incommingCommandCallback, IntPtr.Zero);
 
                 isDisposed = false;
