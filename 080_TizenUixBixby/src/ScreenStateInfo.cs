@@ -30,7 +30,7 @@ namespace Tizen.Uix.Bixby
         /// <summary>
         /// Whether Chatty Mode is supported. If not set, Bixby checks whether the Chatty Mode feature has been enabled when the feature is called.
         /// </summary>
-        [JsonProperty("isChattyModeSupported")]
+        [JsonProperty("isChattyModeSupported", DefaultValueHandling = DefaultValueHandling.Ignore)]
         internal bool IsChattyModeSupported { get; set; }
 
         /// <summary>
@@ -75,8 +75,9 @@ namespace Tizen.Uix.Bixby
         }
 
         /// <summary>
-        /// Newtonsoft calls this by naming convention, so "isChattyModeSupported" is written only
-        /// when true. Bixby then falls back to its own feature check.
+        /// Newtonsoft looks only for a public ShouldSerialize method, so it does not call this one.
+        /// DefaultValueHandling.Ignore on the property is what writes "isChattyModeSupported" only
+        /// when true; otherwise Bixby falls back to its own feature check.
         /// </summary>
         internal bool ShouldSerializeIsChattyModeSupported()
         {
