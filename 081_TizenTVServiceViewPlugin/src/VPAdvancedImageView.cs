@@ -106,8 +106,8 @@ namespace Tizen.TV.Service.ViewPlugin
             }
 
             // Brings the layer back in line with the current focus state, because an update can
-            // arrive while focused or unfocused.
-            if (Focused)
+            // arrive while focused or unfocused. An AlwaysOn label keeps it visible unfocused too.
+            if (Focused || (NeedDealWithTitle() && (TitleShowAttribute() == "AlwaysOn" || SubtitleShowAttribute() == "AlwaysOn")))
                 focusedLayer.Opacity = 1f;
             else
                 focusedLayer.Opacity = 0f;
@@ -302,7 +302,9 @@ namespace Tizen.TV.Service.ViewPlugin
             titleAni.Clear();
             subtitleAni.Clear();
 
-            focusedLayerAni.AnimateTo(focusedLayer, "Opacity", 0, null);
+            // The layer holds the labels, so it stays visible while any of them is AlwaysOn.
+            bool keepLayer = NeedDealWithTitle() && (TitleShowAttribute() == "AlwaysOn" || SubtitleShowAttribute() == "AlwaysOn");
+            focusedLayerAni.AnimateTo(focusedLayer, "Opacity", keepLayer ? 1 : 0, null);
             focusedLayerAni.Play();
 
             if (NeedDealWithTitle())
