@@ -225,7 +225,7 @@ namespace Tizen.TV.Service.ViewPlugin
         public void SetButton(bool focusable, VPDescriptionExtension extension)
         {
             Focusable = focusable;
-            // Button and subtitle take turns in the same horizontal row: showing the button hides
+            // Button and subtitle take turns in the same slot below the title: showing the button hides
             // the subtitle and adds a gap of 3 units.
             if(Focusable)
             {
@@ -273,7 +273,7 @@ namespace Tizen.TV.Service.ViewPlugin
             // Element keys describe the tree path: "1" is the root, "1-2" its second child, and
             // "1-2-3" the third child of that.
             ElementName["RootLayout"] = "1";
-            var rootLayout = new Layout(LayoutTypes.ORDER_LAYOUT_VERTICAL)
+            var rootLayout = new Layout(LayoutTypes.ORDER_LAYOUT_HORIZONTAL)
             {
                 UnitSize = new UnitSize(105, 28),
                 CellVerticalAlignment = VerticalAlignmentType.Top,
@@ -291,7 +291,7 @@ namespace Tizen.TV.Service.ViewPlugin
 
             // Set SubLayout
             ElementName["SubLayout"] = "1-2";
-            var subLayout = new Layout(LayoutTypes.ORDER_LAYOUT_HORIZONTAL)
+            var subLayout = new Layout(LayoutTypes.ORDER_LAYOUT_VERTICAL)
             {
                 UnitSize = new UnitSize(80,28),
                 CellVerticalAlignment = VerticalAlignmentType.Top,
