@@ -331,9 +331,9 @@ namespace Tizen.TV.Service.ViewPlugin
             int width, height;
             SizeManager.GetInstance().GetImageSize(unfocusedBgPath, out width, out height);
             // Keeps the aspect ratio at the fixed height, e.g. a 1920x1080 image with height 28
-            // gives width 1920*28/1080 = 49 (integer division). A height of 0 throws
-            // DivideByZeroException.
-            UnitSize newSize = new UnitSize((width * unfocusedSize.Height / height), unfocusedSize.Height);
+            // gives width 1920*28/1080 = 49 (integer division). A height of 0 keeps
+            // unfocusedSize as it is.
+            UnitSize newSize = height != 0 ? new UnitSize((width * unfocusedSize.Height / height), unfocusedSize.Height) : unfocusedSize;
             imageTile.UnitSize = newSize;
             MyFluxView.UnitSize = newSize;
 
@@ -438,11 +438,10 @@ namespace Tizen.TV.Service.ViewPlugin
                 uint.TryParse(extension.display_until, out uint until);
 
                 // From의 시작 부분으로부터 현재 시간의 경과 백분율을 구합니다.
-                progress = (uint)(((current - from) * 1.0 / ((until - from)) * 100.0));
+                progress = (until > from && current >= from && current <= until) ? (uint)(((current - from) * 1.0 / ((until - from)) * 100.0)) : uint.MaxValue;
 
-                // Always true for a uint, so out-of-window values have to show up some other way.
-                // A current before from wraps around to a huge number, and the cast of that double
-                // gives an unpredictable value.
+                // progress >= 0 is always true for a uint, so out-of-window values are marked
+                // with uint.MaxValue above and fail the upper bound.
                 if (progress >= 0 && progress <= 100)
                 {
                     showProgress = true;
