@@ -271,6 +271,8 @@ namespace Tizen.TV.Service.ViewPlugin
                 // Clearing pauseVideoCts here marks the resume window as over; a later cancel then
                 // has nothing to hit.
                 this.pauseVideoCts = null;
+                // A fresh start is begun by FSVideoView itself once buffering reaches 100; only a
+                // resume from pause has Play queued here.
                 if (this.videoView != null && paused)
                 {
                     // Play runs later on the event manager, so PausePlayer and videoView are read
@@ -295,7 +297,7 @@ namespace Tizen.TV.Service.ViewPlugin
                         }
                     }, null, FSEventManager.Priority.Normal);
                 }
-                else
+                else if (this.videoView == null)
                 {
                     FSLogger.Error($"[{this.label}] Video view is removed during current prepare!");
                 }
