@@ -165,8 +165,8 @@ namespace Tizen.TV.Service.ViewPlugin
                 out this.focusedIconPath,
                 out this.unfocusedIconPath);
 
-            // Width is the natural width of the unfocused image and is used only to size the
-            // title.
+            // Width is the natural width of the unfocused image. The title is sized from the
+            // tile width instead.
             SizeManager.GetInstance().GetImageSize(unfocusedIconPath, out var width, out var height);
 
             // Missing or unparsable parts fall back to 1, so a missing ratio gives a square. A 0
@@ -179,8 +179,8 @@ namespace Tizen.TV.Service.ViewPlugin
             this.image.SetImage(this.unfocusedIconPath);
             this.image.SizeWidth = imageWidth;
             this.title.Text = uiJson["title"]?.ToString() ?? string.Empty;
-            // Example: a 300 wide image leaves 230 for the title after the icon column.
-            this.title.SizeWidth = (width - 70);
+            // Example: a 300 wide tile leaves 230 for the title after the icon column.
+            this.title.SizeWidth = (imageWidth - 70);
             this.sourceIcon.SetImage(extension?.source_icon_url ?? string.Empty);
             // Must follow the imageWidth update, because UnfocusedSize reads it.
             base.MyView.Size2D = UnfocusedSize();
