@@ -612,6 +612,15 @@ namespace Tizen.TV.Service.VIV
                 sectionViews[Define.SECTION_LAST].CurrentNumber.PositionX = posHide;
                 sectionViews[Define.SECTION_LAST].NextNumber.PositionX = posHide;
             }
+
+            if (amView != null)
+            {
+                amView.PositionX = Define.MERIDIEM_HIDE_X;
+            }
+            if (pmView != null)
+            {
+                pmView.PositionX = Define.MERIDIEM_HIDE_X;
+            }
         }
         #endregion
     }
