@@ -74,7 +74,9 @@ namespace Tizen.TV.Service.VIV
         public void Dispose()
         {
             TimerDeinit(RetryTimer);
+            RetryTimer = null;
             TimerDeinit(ConnectionTimer);
+            ConnectionTimer = null;
         }
 
         /// <summary>
@@ -126,8 +128,8 @@ namespace Tizen.TV.Service.VIV
                 {
                     timer.Stop();
                     timer.Dispose();
-                    // Clears only the parameter; the caller's field still holds the disposed
-                    // timer, which ServerConnectionAsync later restarts.
+                    // Clears only the parameter; callers reset their own field so a new timer
+                    // is created when needed.
                     timer = null;
                 }
             }
@@ -152,7 +154,7 @@ namespace Tizen.TV.Service.VIV
         private bool HandleRetryTimer(object source, Timer.TickEventArgs e)
         {
             Update();
-            return true; // must return true to keep the timer running
+            return false; // one-shot; restarted by ServerConnectionAsync on the next failure
         }
 
         /// <summary>
@@ -402,6 +404,7 @@ namespace Tizen.TV.Service.VIV
             {
                 retry = RetryCount;
                 TimerDeinit(RetryTimer);
+                RetryTimer = null;
                 FSLogger.Info("ServerConnectionAsync finished and retry init");
             }
         }
@@ -425,7 +428,15 @@ namespace Tizen.TV.Service.VIV
                 return;
             }
             HttpWebResponse exceptionResponse = (HttpWebResponse)webException.Response;
-            string exceptionRawData = getRawData(exceptionResponse);
+            string exceptionRawData = string.Empty;
+            try
+            {
+                exceptionRawData = getRawData(exceptionResponse);
+            }
+            catch (Exception exc)
+            {
+                FSLogger.Debug("Exception raised in WebExceptionHandle:" + exc.Message);
+            }
             FSLogger.Info("exceptionResponse :" + exceptionRawData);
             // Any other failure body, or one that fails to parse, sets ConnectSupport back to
             // true.
@@ -568,8 +579,9 @@ namespace Tizen.TV.Service.VIV
                 {
                     FSLogger.Info($"Connection time over, Need reset timer");
                     // More than an hour since the last success: the old timer is stopped and
-                    // disposed, and ServerConnectionAsync restarts it.
+                    // disposed, and ServerConnectionAsync creates a new one.
                     TimerDeinit(ConnectionTimer);
+                    ConnectionTimer = null;
                 }
             }
 
