@@ -98,13 +98,13 @@ namespace Tizen.Tv.App.FirstScreen.Common.Manager
                     Logger.Debug("ResultCallback::CbResult : " + url.srcUrl + ", " + url.fullfilename + ", ret:" + ret);
                     try
                     {
-                        // The slot is freed and the buffer popped under tsLock.
-                        // RequestDownloadImage may re-queue the request if the slots are full
-                        // again.
+                        // The slot is freed and the buffer popped under tsLock. Queued requests
+                        // are started until one takes the slot or none remain; a request merged
+                        // into a download already running takes no slot.
                         lock (param.parent.tsLock)
                         {
                             param.parent.activityCount--;
-                            if (param.parent.listBuffer.Count > 0)
+                            while (param.parent.listBuffer.Count > 0 && param.parent.activityCount < MAX_DOWNLOADABLE)
                             {
                                 Logger.Debug("COUNT:" + param.parent.listBuffer.Count);
                                 // Index 0 is taken, and RequestDownloadImage inserts at index 0
