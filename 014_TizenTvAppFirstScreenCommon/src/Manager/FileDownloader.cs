@@ -81,8 +81,10 @@ namespace Tizen.Tv.App.FirstScreen.Common.Manager
                 try
                 {
                     byte[] buffer = new byte[NETWORK_READ_BUFFER_SIZE];
+                    // The body is gathered in memory and the file is written only after the
+                    // stream has ended, so an aborted read leaves any previous copy untouched.
                     using (var contentStream = await response.Content.ReadAsStreamAsync())
-                    using (var fileStream = new global::System.IO.FileStream(url.fullfilename, global::System.IO.FileMode.Create))
+                    using (var fileStream = new global::System.IO.MemoryStream())
                     {
                         int readLength = 0;
                         do
@@ -99,14 +101,12 @@ namespace Tizen.Tv.App.FirstScreen.Common.Manager
                                 await fileStream.WriteAsync(buffer, 0, readLength);
                             }
                         } while (readLength > 0);
+                        global::System.IO.File.WriteAllBytes(url.fullfilename, fileStream.ToArray());
                     }
                 }
                 catch (global::System.Threading.Tasks.TaskCanceledException)
                 {
                     Logger.Error("Timeout while reading from network");
-                    // The partial file is removed so a later size check cannot mistake it for a
-                    // complete copy.
-                    global::System.IO.File.Delete(url.fullfilename);
                     throw new TimeoutException($"ContentStream timeout: could not read in {REQUEST_TIMEOUT_MS} ms");
                 }
             }
