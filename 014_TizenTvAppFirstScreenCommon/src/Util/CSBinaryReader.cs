@@ -17,7 +17,9 @@ namespace Tizen.Tv.App.FirstScreen.Common.Util
 
         private BinaryWriter writer = null;
 
-        private int version = 0;
+        // A first copy gets version 1, so a slot left with the 0 placeholder never ties with a
+        // complete one.
+        private int version = 1;
 
         private string name = "";
 
@@ -81,13 +83,14 @@ namespace Tizen.Tv.App.FirstScreen.Common.Util
                 }
 
                 this.writer = new BinaryWriter(this.stream);
-                this.writer.Write(this.version);
+                // The version is written by Dispose once the data is complete.
+                this.writer.Write(0);
             }
             else
             {
                 // With at most one copy present, the other slot is written. When neither exists,
                 // this.stream stays null, the read below throws and is logged, and the version
-                // stays 0.
+                // stays 1.
                 string fileName = "";
 
                 BinaryReader reader = null;
@@ -126,7 +129,8 @@ namespace Tizen.Tv.App.FirstScreen.Common.Util
                 this.stream?.Dispose();
                 this.stream = File.Open(fileName, FileMode.Create);
                 this.writer = new BinaryWriter(this.stream);
-                this.writer.Write(this.version);
+                // The version is written by Dispose once the data is complete.
+                this.writer.Write(0);
             }
         }
 
@@ -177,6 +181,11 @@ namespace Tizen.Tv.App.FirstScreen.Common.Util
                         Logger.Debug("Flush");
                         (this.writer.BaseStream as FileStream).Flush(true);
                     }
+                    this.writer.Seek(0, SeekOrigin.Begin);
+                    this.writer.Write(this.version);
+                    this.writer.Flush();
+                    if (this.writer.BaseStream is FileStream)
+                        (this.writer.BaseStream as FileStream).Flush(true);
                 }
 
                 this.stream?.Flush();
