@@ -261,15 +261,11 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             {
                 uint progress = 0;
                 // Progress is the elapsed share of the airing window, scaled to 0..100. For
-                // example, from=1000, current=1300, until=2000 gives 300 / 1000 * 100 = 30. The
-                // subtractions are unsigned, so a current time before the start wraps to a huge
-                // value, and the cast then lands outside 0..100. That sends the bar to the hidden
-                // branch. A window where until equals from divides by zero in double arithmetic
-                // rather than throwing.
-                progress = (uint)((displayCurrent - displayFrom) * 1.0 / (displayUntil - displayFrom) * 100.0);
+                // example, from=1000, current=1300, until=2000 gives 300 / 1000 * 100 = 30. A
+                // current time outside the window, or a window where until is not after from, is
+                // marked with uint.MaxValue, which sends the bar to the hidden branch.
+                progress = (displayUntil > displayFrom && displayCurrent >= displayFrom && displayCurrent <= displayUntil) ? (uint)((displayCurrent - displayFrom) * 1.0 / (displayUntil - displayFrom) * 100.0) : uint.MaxValue;
                 // A uint is never below zero, so only the upper bound filters anything here.
-                // Values above 100 come from a finished window or from the unsigned wraparound
-                // above.
                 if (progress >= 0 && progress <= 100)
                 {
                     progressBar.MinValue = 0;
