@@ -170,13 +170,14 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
     internal static UnitSize GetUnfocusedSize(TileViewModel tile)
     {
       var original = TileView.FirstNonEmpty(tile.FocusedIconSize, tile.UnfocusedIconSize, tile.FocusedBgSize, tile.UnfocusedBgSize);
-      if (original != null)
+      if (original != null && original.Height != 0)
       {
         // Keeps the source aspect ratio at the fixed unfocused height, e.g. a 1920x1080 source
         // with height 9 gives width 1920*9/1080 = 16 in integer math.
         return new UnitSize(original.Width * unfocusedSize.Height / original.Height, unfocusedSize.Height);
       }
-      // When no size is known the tile collapses to zero rather than dividing by a missing height.
+      // When no size is known, or the height is 0, the tile collapses to zero rather than
+      // dividing by it.
       return new UnitSize(0, 0);
     }
 
