@@ -21,9 +21,11 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
             this.wrappedObject = wrappedObject;
             foreach(MethodInfo info in wrappedObject.GetType().GetMethods()) {
-                // Add throws on overloaded methods with the same name, so a wrapped type must not
-                // overload any public method, inherited ones included.
-                methods.Add(info.Name, info);
+                // Only the first method with a given name is kept; later ones with the same
+                // name, such as overloads, are skipped.
+                if(!methods.ContainsKey(info.Name)) {
+                    methods.Add(info.Name, info);
+                }
             }
         }
 
