@@ -287,7 +287,8 @@ namespace com.quavilor.tv.safLaunchBridge
         //按键回调函数
         private bool OnKeyPressed(object source, View.KeyEventArgs e)
         {
-            LaunchBridgeLogger.Log("e.KeypressedName = " + e.Key.KeyPressedName);
+            // The key name is not logged: the PIN popup's digit keys come here too.
+            LaunchBridgeLogger.Log("e.Key.State = " + e.Key.State);
             //OSP 返回键
             if ((e.Key.State == Key.StateType.Down && e.Key.KeyPressedName.Equals("XF86Back"))|| e.Key.KeyPressedName.Equals("XF86Home"))
             {
