@@ -230,7 +230,8 @@ namespace Tizen.TV.FLUX.Component
         {
             if (e.Key.State == Key.StateType.Down)
             {
-                Log.Info("TV.FLUX.Component", "---, on key event, e.Key.State = " + e.Key.State + ", e.Key.KeyPressedName = " + e.Key.KeyPressedName + ", e.Key.LogicalKey = " + e.Key.LogicalKey);
+                // The key names are not logged: the digit keys are the PIN being entered.
+                Log.Info("TV.FLUX.Component", "---, on key event, e.Key.State = " + e.Key.State);
                 if (e.Key.KeyPressedName == "BackSpace")
                 {
                     PressBackSpace(value: -1);
