@@ -78,7 +78,7 @@ namespace Tizen.TV.Network.TVConnection
             catch (ObjectDisposedException e)
             {
                 Log.Info("Tizen.TV.Network.TVConnection", " error case : " + e.ToString());
-
+                throw;
             }
 
         }
