@@ -1549,7 +1549,8 @@ namespace Tizen.TV.NUI
 
         private bool OnKeyEvent(object source, View.KeyEventArgs e)
         {
-            TNLog.I("---, on key event, e.Key.State = " + e.Key.State + ", e.Key.KeyPressedName = " + e.Key.KeyPressedName);
+            // The key name is not logged: the digit keys are the PIN being entered.
+            TNLog.I("---, on key event, e.Key.State = " + e.Key.State);
             switch (e.Key.State)
             {
                 case Key.StateType.Down:
