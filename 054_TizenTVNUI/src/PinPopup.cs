@@ -2172,7 +2172,8 @@ namespace Tizen.TV.NUI
         /// </summary>
         private bool OnKeyEvent(object source, KeyEventArgs e)
         {
-            TNLog.I("---, on key event, e.Key.State = " + e.Key.State + ", e.Key.KeyPressedName = " + e.Key.KeyPressedName, "OnKeyEvent");
+            // The key name is not logged: the digit keys are the PIN being entered.
+            TNLog.I("---, on key event, e.Key.State = " + e.Key.State, "OnKeyEvent");
             // Only key presses are handled. Key releases pass through unhandled.
             if (e.Key.State != Key.StateType.Down)
             {
