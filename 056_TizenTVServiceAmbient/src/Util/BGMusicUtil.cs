@@ -25,8 +25,8 @@ namespace Tizen.TV.Service.Ambient.Util
         private string audioPath = null;
         private bool isLooping = false;
         /// <summary>
-        /// Static, so every instance shares one source and one player; a second request replaces
-        /// the reference without disposing the earlier player.
+        /// Static, so every instance shares one source and one player; a new request releases the
+        /// earlier player before creating the next one.
         /// </summary>
         private static MediaUriSource uriSoruce;
         private static Tizen.TV.Multimedia.Player player;
@@ -72,6 +72,7 @@ namespace Tizen.TV.Service.Ambient.Util
                     // Looping is saved on the instance so PlayWithVolumeIncrease reuses the last
                     // requested value.
                     this.isLooping = isLooping;
+                    ReleasePlayer();
                     uriSoruce = new MediaUriSource(audioPath);
                     player = await CreatePreparedPlayerAsync(uriSoruce);
                     player.IsLooping = this.isLooping;
@@ -117,6 +118,7 @@ namespace Tizen.TV.Service.Ambient.Util
                     }
 
                     SerialLog.E(" Audio Path : " + audioPath);
+                    ReleasePlayer();
                     uriSoruce = new MediaUriSource(audioPath);
                     player = await CreatePreparedPlayerAsync(uriSoruce);
                     player.IsLooping = isLooping;
@@ -234,6 +236,19 @@ namespace Tizen.TV.Service.Ambient.Util
             ContentAppEventArgs e = new ContentAppEventArgs();
             e.eventType = EContentAppEvent.E_EVENT_BG_MUSIC_END;
             utilEventHandler?.Invoke(this, e);
+        }
+
+        private static void ReleasePlayer()
+        {
+            if (player != null)
+            {
+                if (player.State == PlayerState.Playing)
+                {
+                    player.Stop();
+                }
+                player.Dispose();
+                player = null;
+            }
         }
 
         private void OnPlayBgMusic(Object source, global::System.Timers.ElapsedEventArgs e)
