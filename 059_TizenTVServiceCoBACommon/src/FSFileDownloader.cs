@@ -313,7 +313,6 @@ namespace Tizen.TV.Service.CoBA.Common
 
 						using (Stream contentStream = await response.Content.ReadAsStreamAsync())
 						{
-							using (FileStream fileStream = new FileStream(path, FileMode.Create))
 							{
 								int readLength = 0;
 								int pos = 0;
@@ -352,19 +351,20 @@ namespace Tizen.TV.Service.CoBA.Common
 								else
 								{
 									FSLogger.Debug(string.Format("IDX[{0}] Download Size: {1} -> pos:{2} complete : {3}  filesize:{4}", index, url.srcUrl, pos, readLength, url.filesize));
-									// The whole body is buffered and written in one call only
-									// after the stream has ended, so an aborted read never leaves
-									// partial data in the file.
-									fileStream.Write(buffer, 0, (int)(url.filesize)); // workaround for some server
-									fileStream.Flush(true);
+									// The file is opened and written in one call only after the
+									// stream has ended, so an aborted read leaves any previous
+									// copy untouched.
+									using (FileStream fileStream = new FileStream(path, FileMode.Create))
+									{
+										fileStream.Write(buffer, 0, (int)(url.filesize)); // workaround for some server
+										fileStream.Flush(true);
+									}
 								}
 							}
 						}
 						if (tooLarge)
 						{
-							// The file was already created by FileMode.Create, so it is removed to
-							// leave no empty file behind.
-							File.Delete(path);
+							// Nothing was written, so any previous copy stays.
 							return FSDLResult.Fail;
 						}
 					}
@@ -373,7 +373,6 @@ namespace Tizen.TV.Service.CoBA.Common
 						// HttpClient may throw this exception per 300 seconds, which means that the connection is stuck.
 						// Prevent infinite retries in this case
 						FSLogger.Error(string.Format("IDX[{0}] Timeout while reading from network", index));
-						File.Delete(url.fullfilename);
 						throw new TimeoutException(string.Format("IDX[{0}] ContentStream timeout: could not read in {1} ms", index, REQUEST_TIMEOUT_MS));
 					}
 					catch (Exception e)
