@@ -109,16 +109,19 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
                 ct.ThrowIfCancellationRequested();
 
                 TokenInfo value;
-                if (tokenInfo != null &&
-                    tokenInfo.ContainsKey(clientID) &&
-                    tokenInfo.TryGetValue(clientID, out value))
+                lock (tokenInfo)
                 {
-                    FSLogger.Error("got sat");
-                    return value;
-                }
-                else
-                {
-                    throw new Exception("failed to get sat");
+                    if (tokenInfo != null &&
+                        tokenInfo.ContainsKey(clientID) &&
+                        tokenInfo.TryGetValue(clientID, out value))
+                    {
+                        FSLogger.Error("got sat");
+                        return value;
+                    }
+                    else
+                    {
+                        throw new Exception("failed to get sat");
+                    }
                 }
             }
             else
@@ -132,18 +135,21 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
             FSLogger.Info("Update");
             // Zero-timeout test: an unsignaled event means another caller's refresh is running, so
             // this caller only waits for it.
-            if (!working[clientID].WaitOne(0))
+            lock (working)
             {
-                FSLogger.Info("already working. skip");
-                return;
+                if (!working[clientID].WaitOne(0))
+                {
+                    FSLogger.Info("already working. skip");
+                    return;
+                }
+
+                ct.ThrowIfCancellationRequested();
+                FSLogger.Info("start update sat");
+
+                // Reset before the task starts so the waiter blocks until the finally block sets the
+                // event again.
+                working[clientID].Reset();
             }
-
-            ct.ThrowIfCancellationRequested();
-            FSLogger.Info("start update sat");
-
-            // Reset before the task starts so the waiter blocks until the finally block sets the
-            // event again.
-            working[clientID].Reset();
 
             Task.Run(async () =>
             {
@@ -168,6 +174,8 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
                         LoadSAccessToken();
                     }
 
+                    lock (tokenInfo)
+                    {
                     if (tokenInfo.ContainsKey(clientID))
                     {
                         long currentUTC = FSLogger.CurrentUTC();
@@ -194,6 +202,7 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
                             // waiters.
                             return;
                         }
+                    }
                     }
 
                     ct.ThrowIfCancellationRequested();
@@ -236,7 +245,7 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
 
                         lock (tokenInfo)
                         {
-                            tokenInfo.Add(clientID, token);
+                            tokenInfo[clientID] = token;
                         }
                         SaveSAccessToken();
                     }
@@ -304,8 +313,11 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
 
             try
             {
-                this.tokenInfo.Clear();
-                File.Delete(this.TokenPath);
+                lock (tokenInfo)
+                {
+                    this.tokenInfo.Clear();
+                    File.Delete(this.TokenPath);
+                }
             }
             catch (Exception e)
             {
@@ -329,7 +341,13 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
                     {
                         lock (tokenInfo)
                         {
-                            tokenInfo = tData;
+                            foreach (KeyValuePair<string, TokenInfo> entry in tData)
+                            {
+                                if (!tokenInfo.ContainsKey(entry.Key))
+                                {
+                                    tokenInfo[entry.Key] = entry.Value;
+                                }
+                            }
                         }
                     }
                 }
@@ -347,7 +365,10 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
             catch (Exception e)
             {
                 FSLogger.Error("failed to load token info : " + e.Message.ToString());
-                this.tokenInfo.Clear();
+                lock (tokenInfo)
+                {
+                    this.tokenInfo.Clear();
+                }
             }
         }
 
@@ -356,12 +377,15 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
             try
             {
                 FSLogger.Debug("SaveSAccessToken");
-                string json = JsonConvert.SerializeObject(this.tokenInfo);
-
-                // Writes the whole map as one JSON line keyed by client ID.
-                using (FSStreamWriter writer = new FSStreamWriter(this.TokenPath))
+                lock (tokenInfo)
                 {
-                    writer.WriteLine(json);
+                    string json = JsonConvert.SerializeObject(this.tokenInfo);
+
+                    // Writes the whole map as one JSON line keyed by client ID.
+                    using (FSStreamWriter writer = new FSStreamWriter(this.TokenPath))
+                    {
+                        writer.WriteLine(json);
+                    }
                 }
             }
             catch (Exception e)
