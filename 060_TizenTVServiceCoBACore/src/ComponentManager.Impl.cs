@@ -948,7 +948,10 @@ namespace Tizen.TV.Service.CoBA.Core
                 }
                 else if (e.State == PackageEventState.Completed)
                 {
-                    ApplicationInfo appInfo = ApplicationManager.GetInstalledApplication(e.PackageId);
+                    // The package's application with the component metadata is checked (else its
+                    // first one), so an application id other than the package id is found too.
+                    var apps = PackageManager.GetPackage(e.PackageId)?.GetApplications()?.ToList();
+                    ApplicationInfo appInfo = apps?.FirstOrDefault(a => a.Metadata != null && a.Metadata.ContainsKey(EXTERNAL_COMPONENT_METADATA_KEY)) ?? apps?.FirstOrDefault();
                     if(appInfo == null)
                     {
                         FSLogger.Error("appInfo is null pkgID: [" + e.PackageId + "]");
@@ -1004,7 +1007,8 @@ namespace Tizen.TV.Service.CoBA.Core
                 if (e.State == PackageEventState.Started)
                 {
                     FSLogger.Debug(e.PackageId + " uninstall started");
-                    ApplicationInfo appInfo = ApplicationManager.GetInstalledApplication(e.PackageId);
+                    var apps = PackageManager.GetPackage(e.PackageId)?.GetApplications()?.ToList();
+                    ApplicationInfo appInfo = apps?.FirstOrDefault(a => a.Metadata != null && a.Metadata.ContainsKey(EXTERNAL_COMPONENT_METADATA_KEY)) ?? apps?.FirstOrDefault();
 
                     if (appInfo == null)
                     {
