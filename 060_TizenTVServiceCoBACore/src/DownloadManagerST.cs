@@ -1157,14 +1157,15 @@ namespace Tizen.TV.Service.CoBA.Core
 
                             // listBuffer is filled at the front by Insert(0) and drained from the
                             // front here, so the request queued most recently is served first.
-                            if (parent.parent.listBuffer.Count > 0)
+                            // Requests are started until one takes the slot or none remain; a
+                            // request merged into a download already running takes no slot.
+                            while (parent.parent.listBuffer.Count > 0 && parent.parent.activityCount < MAX_DOWNLOADABLE)
                             {
                                 FSLogger.Debug(string.Format("COUNT:{0}", parent.parent.listBuffer.Count));
                                 DownloadBuffer dum = parent.parent.listBuffer[0];
                                 parent.parent.listBuffer.RemoveAt(0);
-                                // RequestDownloadImage is re-entered under tsLock. Because it
-                                // counts activity again, a request that finds the limit still
-                                // reached goes straight back into listBuffer.
+                                // RequestDownloadImage is re-entered under tsLock; activityCount
+                                // is below the limit, so it does not park the request again.
                                 parent.parent.RequestDownloadImage(dum.url, dum.listener, dum.autofilename);
                             }
                         }
@@ -1499,7 +1500,13 @@ namespace Tizen.TV.Service.CoBA.Core
                 // 저장된 Image 파일이 유효 한지 확인
                 foreach (string str in list)
                 {
-                    if (!File.Exists(str))
+                    string path = null;
+                    lock (tsLock)
+                    {
+                        if (hashImageObject.ContainsKey(str))
+                            path = hashImageObject[str].uri;
+                    }
+                    if (!string.IsNullOrEmpty(path) && !File.Exists(path))
                     {
                         FilesValidation = false;
                         break;
