@@ -125,9 +125,9 @@ namespace Tizen.TV.Service.CoBA.Core.Extension
             string[] files = Directory.GetFiles(path, "Extension*.dll");
             foreach (string oneFile in files)
             {
-                // Files ending in ni.dll are skipped so each extension is loaded from its plain
+                // Files ending in .ni.dll are skipped so each extension is loaded from its plain
                 // assembly only.
-                if (oneFile.EndsWith("ni.dll"))
+                if (oneFile.EndsWith(".ni.dll"))
                 {
                     continue;
                 }
@@ -184,7 +184,10 @@ namespace Tizen.TV.Service.CoBA.Core.Extension
                 if (e.State == PackageEventState.Completed)
                 {
                     FSLogger.Debug(e.PackageId + " installed");
-                    var appInfo = ApplicationManager.GetInstalledApplication(e.PackageId);
+                    // The package's application with the extension metadata is checked (else its
+                    // first one), so an application id other than the package id is found too.
+                    var apps = PackageManager.GetPackage(e.PackageId)?.GetApplications()?.ToList();
+                    var appInfo = apps?.FirstOrDefault(a => a.Metadata != null && a.Metadata.ContainsKey(EXTENSION_METADATA_KEY)) ?? apps?.FirstOrDefault();
                     if (appInfo == null)
                     {
                         FSLogger.Error("appInfo is null pkgID: [" + e.PackageId + "]");
