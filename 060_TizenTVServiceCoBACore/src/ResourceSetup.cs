@@ -170,11 +170,10 @@ namespace Tizen.TV.Service.CoBA.Core {
                     break;
                 case SetupType.OtherSetup:
                     if(uiData != null) {
-                        // The indexer throws KeyNotFoundException when "title" or "subtitle" is
-                        // missing, so both keys are required whenever uiData is given. The ?. only
+                        // A missing "title" or "subtitle" leaves that text null. The ?. only
                         // guards against null values.
-                        ui.title = uiData["title"]?.ToString();
-                        ui.subtitle = uiData["subtitle"]?.ToString();
+                        ui.title = uiData.ContainsKey("title") ? uiData["title"]?.ToString() : null;
+                        ui.subtitle = uiData.ContainsKey("subtitle") ? uiData["subtitle"]?.ToString() : null;
                         // btn_text and bg_icon are optional. When bg_icon is missing, the default
                         // background path set above is kept.
                         if(uiData.ContainsKey("btn_text")) {
