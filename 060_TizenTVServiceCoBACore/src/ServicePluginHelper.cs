@@ -142,9 +142,12 @@ namespace Tizen.TV.Service.CoBA.Core
                 
                 foreach (var method in realObject.GetType().GetMethods())
                 {
-                    // Overloaded public method names would make Add throw, and then the load fails
-                    // as a whole.
-                    methods.Add(method.Name, method);
+                    // Only the first method with a given name is kept; later ones with the same
+                    // name, such as overloads, are skipped.
+                    if (!methods.ContainsKey(method.Name))
+                    {
+                        methods.Add(method.Name, method);
+                    }
                 }
 
                 PluginFileTime = global::System.IO.File.GetCreationTime(dll_path);
