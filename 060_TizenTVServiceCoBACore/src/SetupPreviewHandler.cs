@@ -149,9 +149,12 @@ namespace Tizen.TV.Service.CoBA.Core
                 MethodInfo[] methodInfos = this.realObject.GetType().GetMethods();
                 foreach (MethodInfo methodInfo in methodInfos)
                 {
-                    // Add throws on a duplicate key, so a plugin type with overloaded public
-                    // methods fails the whole load and is treated as having no preview.
-                    this.methods.Add(methodInfo.Name, methodInfo);
+                    // Only the first method with a given name is kept; later ones with the same
+                    // name, such as overloads, are skipped.
+                    if (!this.methods.ContainsKey(methodInfo.Name))
+                    {
+                        this.methods.Add(methodInfo.Name, methodInfo);
+                    }
                 }
                 return true;
             }
