@@ -112,9 +112,9 @@ namespace Tizen.TV.Service.ContentSharing.Provider
             string[] Dlls = Directory.GetFiles(path, CONTENT_PROVIDER_PLUGIN_DLL);
             foreach (string file in Dlls)
             {
-                // Files ending in ni.dll are skipped so that only the plain assembly of each
+                // Files ending in .ni.dll are skipped so that only the plain assembly of each
                 // plugin is loaded.
-                if (file.EndsWith("ni.dll"))
+                if (file.EndsWith(".ni.dll"))
                 {
                     continue;
                 }
