@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -261,10 +262,10 @@ namespace Tizen.TV.Service.IoT.Client
                     objectJson.Add("Value", value);
                     break;
                 case PropertyType.Float:
-                    objectJson.Add("Value", double.Parse(value));
+                    objectJson.Add("Value", double.Parse(value, CultureInfo.InvariantCulture));
                     break;
                 case PropertyType.Double:
-                    objectJson.Add("Value", double.Parse(value));
+                    objectJson.Add("Value", double.Parse(value, CultureInfo.InvariantCulture));
                     break;
                 case PropertyType.Object:
                 case PropertyType.DoubleArray:
