@@ -143,6 +143,10 @@ namespace Tizen.TV.Service.SAF
         {
             SAFLogger.Log("[SAFLinearView.cs] srcPropertyName = " + _propertyType + ",VM = " + viewModelBase + ", binding VMPropertyName = " + _VMPropertyName);
             bindData.AddBindData((int)_propertyType, _VMPropertyName);
+            if (viewModel != null)
+            {
+                viewModel.PropertyChanged -= onVMPropertyChanged;
+            }
             viewModel = viewModelBase;
             // get current value of property, and set the data
             updateProperty(_VMPropertyName);
