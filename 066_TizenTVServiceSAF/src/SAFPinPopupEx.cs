@@ -191,10 +191,11 @@ namespace Tizen.TV.Service.SAF
         SAFLogger.Log("");
         this.hideView();
         SAFLogger.Log("");
-        // Back raises Return with the current key event, not the stored last key, and then drops
-        // every subscriber, so the caller must subscribe again before the next Show.
-        this.eventCallbacks?.Invoke(SAFPinPopup.PinResultEventType.Return, e);
+        // Back raises Return with the current key event, not the stored last key. Every subscriber
+        // is dropped before they run, so one added for a popup shown by a subscriber stays.
+        SAFPinpopupEventHdl callbacks = this.eventCallbacks;
         unRegisterEventCB();
+        callbacks?.Invoke(SAFPinPopup.PinResultEventType.Return, e);
         SAFLogger.Log("");
         return true;
       }
@@ -282,15 +283,16 @@ namespace Tizen.TV.Service.SAF
     }
 
     /// <summary>
-    /// On timeout the popup closes, subscribers get TimeOut with the last key-down seen (null if
-    /// none), and all subscribers are dropped.
+    /// On timeout the popup closes, all subscribers are dropped, and then they get TimeOut with the
+    /// last key-down seen (null if none).
     /// </summary>
     private bool TimerTick(object source, EventArgs e)
     {
       SAFLogger.Log("");
       this.hideView();
-      this.eventCallbacks?.Invoke(SAFPinPopup.PinResultEventType.TimeOut, this.lastKeyType);
+      SAFPinpopupEventHdl callbacks = this.eventCallbacks;
       unRegisterEventCB();
+      callbacks?.Invoke(SAFPinPopup.PinResultEventType.TimeOut, this.lastKeyType);
       SAFLogger.Log("");
       // Returning false stops the timer from ticking again.
       return false;
