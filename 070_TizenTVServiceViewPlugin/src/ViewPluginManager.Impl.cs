@@ -91,10 +91,14 @@ namespace Tizen.TV.Service.ViewPlugin
             using (new CheckTime("m_AllocInstance"))
             {
                 // Built-in plug-ins are registered with version 1 before any external library, so
-                // they are always present even if the scan fails.
-                vvm.Add(ViewPluginSimple.CLASS_ID, new ViewPluginAgent(ViewPluginSimple.Alloc, 1), ViewPluginSimple.DOXYGEN);
-                vvm.Add(ViewPluginImage.CLASS_ID, new ViewPluginAgent(ViewPluginImage.Alloc, 1), ViewPluginImage.DOXYGEN);
-                vvm.Add(ViewPluginLogicObject.CLASS_ID, new ViewPluginAgent(ViewPluginLogicObject.Alloc, 1), ViewPluginLogicObject.DOXYGEN);
+                // they are always present even if the scan fails. The table is filled under vpLock,
+                // the lock Instance and Verification read it under.
+                lock (vpLock)
+                {
+                    vvm.Add(ViewPluginSimple.CLASS_ID, new ViewPluginAgent(ViewPluginSimple.Alloc, 1), ViewPluginSimple.DOXYGEN);
+                    vvm.Add(ViewPluginImage.CLASS_ID, new ViewPluginAgent(ViewPluginImage.Alloc, 1), ViewPluginImage.DOXYGEN);
+                    vvm.Add(ViewPluginLogicObject.CLASS_ID, new ViewPluginAgent(ViewPluginLogicObject.Alloc, 1), ViewPluginLogicObject.DOXYGEN);
+                }
             }
 
             return true;
@@ -149,9 +153,9 @@ namespace Tizen.TV.Service.ViewPlugin
             var FilePath = Directory.GetFiles(path, "ViewPlugin*.dll");
             foreach (var ext in FilePath)
             {
-                // Files ending in "ni.dll" are skipped, so only the other ViewPlugin*.dll files
+                // Files ending in ".ni.dll" are skipped, so only the other ViewPlugin*.dll files
                 // are loaded.
-                if (ext.EndsWith("ni.dll"))
+                if (ext.EndsWith(".ni.dll"))
                 {
                     continue;
                 }
@@ -185,10 +189,14 @@ namespace Tizen.TV.Service.ViewPlugin
                 var vVM = new ViewPluginVersionManager();
 
                 methodInfo.Invoke(objecInstance, new object[] { vVM });
-                foreach (var vm in vVM.hashs)
+                // Merged under vpLock, the lock Instance and Verification read the table under.
+                lock (vpLock)
                 {
-                    vm.Value.packageId = packageId;
-                    vvm.Add(vm.Key, vm.Value, null);
+                    foreach (var vm in vVM.hashs)
+                    {
+                        vm.Value.packageId = packageId;
+                        vvm.Add(vm.Key, vm.Value, null);
+                    }
                 }
             }
         }
