@@ -137,8 +137,8 @@ namespace Tizen.TV.Service.VIV
             string[] paths = Directory.GetFiles(path, "VIV*.dll");
             foreach (string binDllPath in paths)
             {
-                // Files ending in "ni.dll" are skipped and never loaded.
-                if (binDllPath.EndsWith("ni.dll"))
+                // Files ending in ".ni.dll" are skipped and never loaded.
+                if (binDllPath.EndsWith(".ni.dll"))
                 {
                     continue;
                 }
@@ -203,9 +203,11 @@ namespace Tizen.TV.Service.VIV
                 {
                      FSLogger.Debug(e.PackageId + " installed");
 
-                    // The package ID is used as an application ID here, which works only when the
-                    // two are equal.
-                    ApplicationInfo appInfo = ApplicationManager.GetInstalledApplication(e.PackageId);
+                    // The package's application with the plug-in metadata is checked (else its
+                    // first one), so an application id other than the package id is found too.
+                    Package package = PackageManager.GetPackage(e.PackageId);
+                    var apps = package?.GetApplications()?.ToList();
+                    ApplicationInfo appInfo = apps?.FirstOrDefault(a => a.Metadata != null && a.Metadata.ContainsKey(EXTENSION_METADATA_KEY)) ?? apps?.FirstOrDefault();
                     if (appInfo == null)
                     {
                         FSLogger.Error("appInfo is null pkgID: [" + e.PackageId + "]");
