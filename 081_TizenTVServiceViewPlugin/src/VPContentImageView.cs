@@ -337,10 +337,9 @@ namespace Tizen.TV.Service.ViewPlugin
                     SizeManager.GetInstance().GetImageSize(url, out svgWidth, out svgHeight);
                 }
 
-                // A negative size from the extension defaults or from SizeManager falls back to a
-                // square 1x1 ratio. A zero height still passes this check and reaches the division
-                // below.
-                if (svgWidth < 0 || svgHeight < 0)
+                // A negative size from the extension defaults or from SizeManager, or a zero
+                // height, falls back to a square 1x1 ratio.
+                if (svgWidth < 0 || svgHeight <= 0)
                 {
                     svgWidth = 1;
                     svgHeight = 1;
@@ -556,11 +555,10 @@ namespace Tizen.TV.Service.ViewPlugin
             if (isProgress == true)
             {
                 uint progressValue = 0;
-                // The subtraction is done on uint, so a current value below from, or until below
-                // from, wraps to a large number. Because progressValue is a uint, the >= 0 test
-                // below always holds, and only the <= 100 test hides the bar. Example: from 0,
-                // current 30, until 120 gives 25%.
-                progressValue = (uint)((displayCurrent - displayFrom) * 1.0 / (displayUntil - displayFrom) * 100.0);
+                // Because progressValue is a uint, the >= 0 test below always holds, so a current
+                // value outside the window, or until not after from, is marked with uint.MaxValue
+                // and fails the <= 100 test. Example: from 0, current 30, until 120 gives 25%.
+                progressValue = (displayUntil > displayFrom && displayCurrent >= displayFrom && displayCurrent <= displayUntil) ? (uint)((displayCurrent - displayFrom) * 1.0 / (displayUntil - displayFrom) * 100.0) : uint.MaxValue;
                 if (progressValue >= 0 && progressValue <= 100)
                 {
                     textTile.ProgressBarVisibility = true;
