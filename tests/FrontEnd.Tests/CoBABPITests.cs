@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using Tizen.Applications;
 using Tizen.TV.Service.CoBA.BPI;
 using Xunit;
@@ -42,6 +43,20 @@ namespace FrontEnd.Tests
             BPIFactory.SetPackageName("org.tizen.frontend.tests.wrongpresentation");
             var wrong = Assert.Throws<Exception>(() => BPIFactory.AllocInstance("ImplAodNUI.dll"));
             Assert.Equal("Could not load type Tizen.TV.Service.CoBA.BPI.BPIBase from assembly ImplAodNUI.dll", wrong.Message);
+            Assert.Same(before, BPIFactory.GetInstance());
+        }
+
+        [Fact]
+        public void AllocInstanceFailsAtOnceWhenThePresentationPackageIsNotInstalled()
+        {
+            CoBAHost.Start();
+            BPIBase before = BPIFactory.GetInstance();
+
+            // No package by this id: its lookup fails, and AllocInstance fails too rather than wait for it.
+            BPIFactory.SetPackageName("org.tizen.frontend.tests.notinstalled");
+            Task<Exception> alloc = Task.Run(() => Record.Exception(() => BPIFactory.AllocInstance()));
+            Assert.True(alloc.Wait(10000), "AllocInstance still waits for the presentation package");
+            Assert.NotNull(alloc.Result);
             Assert.Same(before, BPIFactory.GetInstance());
         }
     }
