@@ -240,5 +240,21 @@ namespace FrontEnd.Tests
             }
             GC.KeepAlive(handler);
         }
+
+        [Fact]
+        public void TheComponentCacheOfTheFirstStartNamesTheComponentsOfEveryPackage()
+        {
+            // The first screen's start with no component cache: the component packages load on worker threads, and
+            // the cache is written once they all have, so the next start finds their components in it.
+            using (new ComponentScreen())
+            using (ComponentScreen.Start())
+            {
+                Assert.True(CoBAHost.WaitFor(() =>
+                {
+                    var ids = ComponentScreen.Cached("components.cache").Split('\n').Select(l => l.Trim()).ToList();
+                    return new[] { "s/apps", "s/home", "s/livetv" }.All(ids.Contains);
+                }, 60000), "the component cache lacks the components of the packages");
+            }
+        }
     }
 }
