@@ -147,6 +147,9 @@ namespace FrontEnd.Tests
                     foreach (char digit in "2468")
                         run.Send("key " + digit);
                     run.Expect("launch request: operation= app=com.quavilor.tv.ContentsBrowserDetail DeepLink_Type=detail CallerId=" + BridgeId + " PAYLOAD=movie-18");
+                    // No digit entered is written to the log by its key name (logged before the accepted PIN).
+                    WaitLogged(run, "PasswordAccepted");
+                    Assert.DoesNotContain(run.Log, line => "13572468".Any(digit => line.EndsWith("PressedName = " + digit, StringComparison.OrdinalIgnoreCase)));
                 }
             }
             finally
