@@ -295,6 +295,16 @@ namespace Tizen.TV.Service.CoBA.Common
             return info.path;
         }
 
+        /// <summary>
+        /// The application of the package that carries the metadata key, else its first one; null
+        /// when the package has none. A package's id need not be one of its application ids.
+        /// </summary>
+        public static ApplicationInfo Application(string packageId, string metadataKey)
+        {
+            var apps = PackageManager.GetPackage(packageId)?.GetApplications()?.ToList();
+            return apps?.FirstOrDefault(a => a.Metadata != null && a.Metadata.ContainsKey(metadataKey)) ?? apps?.FirstOrDefault();
+        }
+
         public string Path(string packageId)
         {
             bool privilege = false;

@@ -950,8 +950,7 @@ namespace Tizen.TV.Service.CoBA.Core
                 {
                     // The package's application with the component metadata is checked (else its
                     // first one), so an application id other than the package id is found too.
-                    var apps = PackageManager.GetPackage(e.PackageId)?.GetApplications()?.ToList();
-                    ApplicationInfo appInfo = apps?.FirstOrDefault(a => a.Metadata != null && a.Metadata.ContainsKey(EXTERNAL_COMPONENT_METADATA_KEY)) ?? apps?.FirstOrDefault();
+                    ApplicationInfo appInfo = PackageManagerAgent.Application(e.PackageId, EXTERNAL_COMPONENT_METADATA_KEY);
                     if(appInfo == null)
                     {
                         FSLogger.Error("appInfo is null pkgID: [" + e.PackageId + "]");
@@ -1007,8 +1006,7 @@ namespace Tizen.TV.Service.CoBA.Core
                 if (e.State == PackageEventState.Started)
                 {
                     FSLogger.Debug(e.PackageId + " uninstall started");
-                    var apps = PackageManager.GetPackage(e.PackageId)?.GetApplications()?.ToList();
-                    ApplicationInfo appInfo = apps?.FirstOrDefault(a => a.Metadata != null && a.Metadata.ContainsKey(EXTERNAL_COMPONENT_METADATA_KEY)) ?? apps?.FirstOrDefault();
+                    ApplicationInfo appInfo = PackageManagerAgent.Application(e.PackageId, EXTERNAL_COMPONENT_METADATA_KEY);
 
                     if (appInfo == null)
                     {

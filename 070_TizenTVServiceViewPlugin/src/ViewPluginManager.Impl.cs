@@ -220,9 +220,7 @@ namespace Tizen.TV.Service.ViewPlugin
                 FSLogger.Debug(e.PackageId + " installed");
 
                 // Check app path, only for external apps
-                Package package = PackageManager.GetPackage(e.PackageId);
-                var apps = package?.GetApplications()?.ToList();
-                ApplicationInfo appInfo = apps?.FirstOrDefault(a => a.Metadata != null && a.Metadata.ContainsKey(EXTENSION_METADATA_KEY)) ?? apps?.FirstOrDefault();
+                ApplicationInfo appInfo = PackageManagerAgent.Application(e.PackageId, EXTENSION_METADATA_KEY);
                 if (appInfo == null)
                 {
                     FSLogger.Error("appInfo is null pkgID: [" + e.PackageId + "]");

@@ -205,9 +205,7 @@ namespace Tizen.TV.Service.VIV
 
                     // The package's application with the plug-in metadata is checked (else its
                     // first one), so an application id other than the package id is found too.
-                    Package package = PackageManager.GetPackage(e.PackageId);
-                    var apps = package?.GetApplications()?.ToList();
-                    ApplicationInfo appInfo = apps?.FirstOrDefault(a => a.Metadata != null && a.Metadata.ContainsKey(EXTENSION_METADATA_KEY)) ?? apps?.FirstOrDefault();
+                    ApplicationInfo appInfo = PackageManagerAgent.Application(e.PackageId, EXTENSION_METADATA_KEY);
                     if (appInfo == null)
                     {
                         FSLogger.Error("appInfo is null pkgID: [" + e.PackageId + "]");

@@ -186,8 +186,7 @@ namespace Tizen.TV.Service.CoBA.Core.Extension
                     FSLogger.Debug(e.PackageId + " installed");
                     // The package's application with the extension metadata is checked (else its
                     // first one), so an application id other than the package id is found too.
-                    var apps = PackageManager.GetPackage(e.PackageId)?.GetApplications()?.ToList();
-                    var appInfo = apps?.FirstOrDefault(a => a.Metadata != null && a.Metadata.ContainsKey(EXTENSION_METADATA_KEY)) ?? apps?.FirstOrDefault();
+                    var appInfo = PackageManagerAgent.Application(e.PackageId, EXTENSION_METADATA_KEY);
                     if (appInfo == null)
                     {
                         FSLogger.Error("appInfo is null pkgID: [" + e.PackageId + "]");
