@@ -110,6 +110,12 @@ namespace Tizen.TV.Service.CoBA.Core
                 public bool isUSBApp = false;
                 public bool islocked = false;
                 public List<WeakReference<IChangedWebAppListener>> listHandler = new List<WeakReference<IChangedWebAppListener>>();
+
+                /// <summary>A copy of listHandler, taken under autolock so it can be walked outside it.</summary>
+                public List<WeakReference<IChangedWebAppListener>> CopyListeners()
+                {
+                    lock (autolock) { return new List<WeakReference<IChangedWebAppListener>>(listHandler); }
+                }
             }
 
             class AppObj
@@ -456,9 +462,7 @@ namespace Tizen.TV.Service.CoBA.Core
                 // Only listeners registered for this store ID are told; an unknown ID is a no-op.
                 if (dic.ContainsKey(storeId))
                 {
-                    List<WeakReference<IChangedWebAppListener>> listeners;
-                    lock (autolock) { listeners = new List<WeakReference<IChangedWebAppListener>>(dic[storeId].listHandler); }
-                    foreach (var listener in listeners)
+                    foreach (var listener in dic[storeId].CopyListeners())
                     {
                         IChangedWebAppListener listenerGetted = null;
                         listener.TryGetTarget(out listenerGetted);
@@ -492,9 +496,7 @@ namespace Tizen.TV.Service.CoBA.Core
                     }
                     var isExist = FSWebApp.CheckExistApp(storeId);
                     FSLogger.Info(string.Format("{0}============> isExist:{1}", storeId, isExist));
-                    List<WeakReference<IChangedWebAppListener>> listeners;
-                    lock (autolock) { listeners = new List<WeakReference<IChangedWebAppListener>>(item.Value.listHandler); }
-                    foreach (var listener in listeners)
+                    foreach (var listener in item.Value.CopyListeners())
                     {
                         IChangedWebAppListener listenerGetted = null;
                         listener.TryGetTarget(out listenerGetted);
@@ -536,9 +538,7 @@ namespace Tizen.TV.Service.CoBA.Core
                             continue;
                         }
                         item.Value.islocked = flag;
-                        List<WeakReference<IChangedWebAppListener>> listeners;
-                        lock (autolock) { listeners = new List<WeakReference<IChangedWebAppListener>>(item.Value.listHandler); }
-                        foreach (var listener in listeners)
+                        foreach (var listener in item.Value.CopyListeners())
                         {
                             IChangedWebAppListener listenerGetted = null;
                             listener.TryGetTarget(out listenerGetted);
@@ -678,7 +678,7 @@ namespace Tizen.TV.Service.CoBA.Core
                                             {
                                                 // A copy of the list is taken, so it can be
                                                 // enumerated outside the lock.
-                                                listeners = new List<WeakReference<IChangedWebAppListener>>(infoStore[storeId].listHandler);
+                                                listeners = infoStore[storeId].CopyListeners();
                                             }
                                         }
                                         foreach (var listenderWeakRef in listeners)
