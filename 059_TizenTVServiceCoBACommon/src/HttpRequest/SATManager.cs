@@ -111,9 +111,7 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
                 TokenInfo value;
                 lock (tokenInfo)
                 {
-                    if (tokenInfo != null &&
-                        tokenInfo.ContainsKey(clientID) &&
-                        tokenInfo.TryGetValue(clientID, out value))
+                    if (tokenInfo.TryGetValue(clientID, out value))
                     {
                         FSLogger.Error("got sat");
                         return value;
