@@ -42,15 +42,7 @@ namespace Tizen.TV.Service.SAF
             string langFilePath = filePath + "/" + Lang + ".json";
             JsonData obj = null;
             SAFLogger.Log("MultiLang langFilePath = " + langFilePath);
-            int res;
-            try
-            {
-                res = readFile(langFilePath, out obj);
-            }
-            catch (IOException)
-            {
-                res = -1;
-            }
+            int res = readFile(langFilePath, out obj);
             if (res == 0 && obj != null)
             {
                 dict.Add(Lang, obj);
@@ -109,15 +101,7 @@ namespace Tizen.TV.Service.SAF
                 {
                     String langFile = filePath + "/" + lang + ".json";
                     JsonData obj = null;
-                    int ret;
-                    try
-                    {
-                        ret = readFile(langFile, out obj);
-                    }
-                    catch (IOException)
-                    {
-                        ret = -1;
-                    }
+                    int ret = readFile(langFile, out obj);
                     if (ret == 0)
                     {
                         dict.Add(lang, obj);
@@ -193,13 +177,22 @@ namespace Tizen.TV.Service.SAF
         }
 
         /// <summary>
-        /// Returns 0 with the parsed table. If the file is missing, File.OpenText throws to the
-        /// caller.
+        /// Returns 0 with the parsed table, or -1 when the file cannot be opened (it is missing).
         /// </summary>
         private int readFile(String fileName, out JsonData jsonObject)
         {
             SAFLogger.Log("readFile IN");
-            StreamReader sr = File.OpenText(fileName);
+            StreamReader sr;
+            try
+            {
+                sr = File.OpenText(fileName);
+            }
+            catch (IOException)
+            {
+                SAFLogger.Log("open file failed,fileName:" + fileName);
+                jsonObject = null;
+                return -1;
+            }
             {
                 if (sr == null)
                 {
