@@ -33,7 +33,6 @@ namespace Tizen.TV.Service.Pisa.IPC
         const int ReceiveChunkSize = 1024;
 
         private ClientWebSocket WebSocket = null;
-        private AutoResetEvent AutoEvent = new AutoResetEvent(false);
         private string ClientAppId;
 
         private PisaIPCProxy Proxy;
@@ -317,8 +316,6 @@ namespace Tizen.TV.Service.Pisa.IPC
 
             try
             {
-                // Reset before sending so a Set left over from an earlier reply is cleared.
-                AutoEvent.Reset();
                 // Blocks up to 10 s for the send itself, separate from the reply timeout below; a
                 // send failure surfaces as an AggregateException from Wait.
                 if (SendMessageAsyncInternal(request_str).Wait(10 * 1000))
