@@ -9,7 +9,7 @@ namespace Quavilor.Tizen.SmartThings.Client
 
         internal SmartThingsClientHandle()
         {
-            global::Tizen.Log.Debug("SC_CSAPI", "GarvoTixClient Handle");
+            global::Tizen.Log.Debug("SC_CSAPI", "SmartThingsClient Handle");
         }
 
         ~SmartThingsClientHandle()
