@@ -1,5 +1,5 @@
 // Stand-in for the TV's app host: the launcher (package identity, security label, app folders) and the
-// main loop, with the commands read from standard input (see BUILD.md, "The app host").
+// main loop, with the commands read from standard input (see the README, "Programs").
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
