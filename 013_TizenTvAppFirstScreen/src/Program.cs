@@ -342,12 +342,12 @@ namespace Tizen.Tv.App.FirstScreen
                 currentSource = changedValue;
                 if (alm != null)
                 {
-                    int show2;
-                    FSConfigAdapter.GetInstance().GetConfigInt(FSConfigAdapter.IntKey.CONTAINER_SHOW, out show2);
+                    int containerShow;
+                    FSConfigAdapter.GetInstance().GetConfigInt(FSConfigAdapter.IntKey.CONTAINER_SHOW, out containerShow);
                     int extLaunched = Singleton<Vdb>.GetInstance().Data(Vdb.IntegerKey.FIRSTSCREEN_EXTLAUNCHED);
                     // Focus is moved only when the screen is not hidden and it was not launched
                     // from an external entry point.
-                    if(show2 != (int)DaldatraShowController.ShowStatus.Hide && extLaunched == (int)DaldatraShowController.ExtEntryState.ENTRYPOINT_NOT)
+                    if(containerShow != (int)DaldatraShowController.ShowStatus.Hide && extLaunched == (int)DaldatraShowController.ExtEntryState.ENTRYPOINT_NOT)
                     {
                         alm.SetFocusOnShow(); // Launcher 행사 시에만 대응해주면 됨 UI Data
                     }
@@ -598,13 +598,13 @@ namespace Tizen.Tv.App.FirstScreen
             // environment variables are set, so that components see them.
             CoBA.Initialize(initData, started);
             FSLogger.CheckTime(string.Format("7 {0}", FSLogger.CurrentTime()));
-            string str1;
-            string str2;
+            string manufacturer;
+            string modelCode;
             
-            FSConfigAdapter.GetInstance().GetConfigStr(StrKey.MANUFACTURER, out str1);
-            FSConfigAdapter.GetInstance().GetConfigStr(StrKey.MODEL_CODE, out str2);
+            FSConfigAdapter.GetInstance().GetConfigStr(StrKey.MANUFACTURER, out manufacturer);
+            FSConfigAdapter.GetInstance().GetConfigStr(StrKey.MODEL_CODE, out modelCode);
            
-            FSLogger.Error("CoBA.Initialize END : " + str1 + " / " + str2  );
+            FSLogger.Error("CoBA.Initialize END : " + manufacturer + " / " + modelCode  );
 
             FSLogger.CheckTime(".1");
             Tizen.Tv.App.FirstScreen.Common.Logger.SetLogTag(LOGTAG);

@@ -81,8 +81,7 @@ namespace Tizen.Tv.App.FirstScreen.Common
             // Converts ticks to microseconds. Example: at 10 MHz frequency, 1e9/1e7 = 100 ns per
             // tick, so 50,000 ticks give 5,000 µs. The integer division truncates when the
             // frequency does not divide 1e9.
-            Int64 currentTime = (Int64)(1000 * 1000 * 1000) / Stopwatch.Frequency * watch.ElapsedTicks / 1000;
-            return currentTime;
+            return (Int64)(1000 * 1000 * 1000) / Stopwatch.Frequency * watch.ElapsedTicks / 1000;
         }
 
         /// <summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace Tizen.Tv.App.FirstScreen.Common
 {
     /// <summary>
-    /// [CoBA] SEP 2016 CSFSWORLD-283
+    /// [CoBA] SEP 2016
     /// Add TV Plus Logo.
     /// </summary>
     public class StoreId
@@ -49,7 +49,6 @@ namespace Tizen.Tv.App.FirstScreen.Common
         public const string MY_CONTENTS_VIDEO_PLAYER = "org.tizen.mycontent-video-player-tv";
         /// <summary>
         /// 2018.03.02 netflix agreement wrong invoke,
-        /// JIRA DALDATRA-228
         /// </summary>
         public const string NETFLIX = "org.tizen.netflix-app";
         public const string NETWORK_SETTING = "org.tizen.NetworkSetting-Tizen";
@@ -59,7 +58,6 @@ namespace Tizen.Tv.App.FirstScreen.Common
         /// <summary>
         /// [RS3] Recording Play List
         /// It's different by Rs3.5
-        /// JIRA ISSUE JIRA DALDATRA-212
         /// </summary>
         public const string RECORDING_MANAGER = "org.tizen.schedule-manager";
         public const string RVU = "org.tizen.RVUCApp";
@@ -84,7 +82,6 @@ namespace Tizen.Tv.App.FirstScreen.Common
         public const string BIXBY = "com.quavilor.bixby-agent";
         /// <summary>
         /// SCENE-AutoRun Advertisement
-        /// JIRA ISSUE TIZENTV-30
         /// </summary>
         public const string HOME_SETTING = "org.tizen.homesetting";
         public const string HBBTV = "org.tizen.hbbtv";

@@ -38,8 +38,8 @@ namespace Tizen.Tv.App.FirstScreen.Common.Util
 
             if (OnTimer())
             {
-                global::System.Threading.Thread lang = new global::System.Threading.Thread(new global::System.Threading.ParameterizedThreadStart((unused) => { sm_Main(); }));
-                lang.Start();
+                global::System.Threading.Thread portThread = new global::System.Threading.Thread(new global::System.Threading.ParameterizedThreadStart((unused) => { sm_Main(); }));
+                portThread.Start();
             }
         }
 

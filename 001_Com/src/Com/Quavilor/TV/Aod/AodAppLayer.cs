@@ -226,17 +226,17 @@ namespace Com.Quavilor.TV.Aod
                         FSLogger.Debug($"{grand_child.CurrentElement.UIJson ?? ""}");
                         FSLogger.Debug("component [" + grand_child.ID + "] => Select");
 
-                        string t_str = "";
+                        string alias = "";
                         // A component whose ID contains "soundmirroring" can also be matched by
                         // the command "soundWall" or any substring of it.
                         if (grand_child.ID.Contains("soundmirroring"))
                         {
-                            t_str = "soundWall";
+                            alias = "soundWall";
                         }
 
                         // This is a substring match, so an empty command matches the first
                         // grandchild found.
-                        if (grand_child.ID.Contains(command) || t_str.Contains(command))
+                        if (grand_child.ID.Contains(command) || alias.Contains(command))
                         {
                             grand_child.SetFocus();
                             FSLogger.Error("send aod key");

@@ -130,14 +130,14 @@ namespace Com.Quavilor.TV.Aod
         /// Formats one key/value pair. For example ("br", "50") gives "br=50;", and ("br", null)
         /// gives "br= ;" with a space, so the key is always present.
         /// </summary>
-        private string Combine(string s1, string s2)
+        private string Combine(string key, string value)
         {
-            if (!string.IsNullOrEmpty(s2))
-                return s1 + "=" + s2 + ";";
+            if (!string.IsNullOrEmpty(value))
+                return key + "=" + value + ";";
             else
             {
-                FSLogger.Debug($"{s1} is null or empty");
-                return s1 + "= ;";
+                FSLogger.Debug($"{key} is null or empty");
+                return key + "= ;";
             }
         }
 

@@ -319,13 +319,13 @@ namespace Com.Quavilor.TV.Aod
             FSLogger.Debug("selectedId is null");
             try
             {
-                string tmp;
-                FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.AOD_CONTENT_LAST_PREVIEW_FOCUS, out tmp);
-                if (string.IsNullOrEmpty(tmp))
+                string aodStatus;
+                FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.AOD_CONTENT_LAST_PREVIEW_FOCUS, out aodStatus);
+                if (string.IsNullOrEmpty(aodStatus))
                 {
                     return;
                 }
-                var jsonParseObj = JObject.Parse(tmp);
+                var jsonParseObj = JObject.Parse(aodStatus);
                 if (jsonParseObj == null || jsonParseObj["lastPreviewFocus"] == null)
                 {
                     return;
@@ -436,7 +436,7 @@ namespace Com.Quavilor.TV.Aod
         {
             FSConfigAdapter.GetInstance().GetConfigInt(FSConfigAdapter.IntKey.AOD_ACCOUNT_LOGIN, out int res);
             // Any stored value other than 1, including a failed read left at 0, reports "n".
-            return Convert.ToChar(res == 1 ? 'y' : 'n').ToString();
+            return (res == 1 ? 'y' : 'n').ToString();
         }
         private void SetCurrentSource()
         {

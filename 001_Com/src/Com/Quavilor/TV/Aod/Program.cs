@@ -141,11 +141,9 @@ namespace Com.Quavilor.TV.Aod
 		{
             FSLogger.Info("OnCreate");
 
-#pragma warning disable CS0168 // The variable 'RManager' is declared but never used
             // Getting the instance is enough to create the rotate manager before the status
             // controller and listeners below depend on it.
-            RotateManager RManager = Singleton<RotateManager>.GetInstance();
-#pragma warning restore CS0168 // The variable 'RManager' is declared but never used
+            Singleton<RotateManager>.GetInstance();
 
             // Initialized before any vconf or focus callback is registered, since those callbacks
             // read firstBooting, focused and power state from it.
@@ -200,10 +198,8 @@ namespace Com.Quavilor.TV.Aod
             // register window's focus change event.
             Tizen.NUI.Window.Instance.FocusChanged += OnFocusChanged;
 
-#pragma warning disable CS0168 // The variable 'SSManager' is declared but never used
             // Created last, only for its construction side effects.
-            ScreenStatusManager SSManager = Singleton<ScreenStatusManager>.GetInstance();
-#pragma warning restore CS0168 // The variable 'SSManager' is declared but never used
+            Singleton<ScreenStatusManager>.GetInstance();
             FSLogger.Info("ScreenStatusManager done");
             FSLogger.Info("OnCreate done");
 		}
@@ -235,7 +231,7 @@ namespace Com.Quavilor.TV.Aod
                 if(Singleton<RotateManager>.GetInstance().GetRotationState() == RotateManager.State.Portrait)
                 {
                     FSLogger.Error("[SetAmbientMode] Current full screen app is not AOD, SetAmbientMode force off");
-                    // ARCUSREQ-24500, BIKESIXSF-24442(HOME error case) -> launch aod portrait view from using hosted Mode(Show) Command
+                    // HOME error case -> launch aod portrait view from using hosted Mode(Show) Command
                     Singleton<AmbientSettingManager>.GetInstance().SetAmbientMode(false, true);
                 }
 
@@ -445,7 +441,7 @@ namespace Com.Quavilor.TV.Aod
                         }
                      case VALUE_LOWER:
                         {
-                            //Exception case: BIKESIXSF-24108 press HML key -> portrait AoD launching -> TV power standby -> press HML key -> restart homeTV
+                            //Exception case: press HML key -> portrait AoD launching -> TV power standby -> press HML key -> restart homeTV
                             FSLogger.Error(VALUE_LOWER);
                             // Lowers only when the request says on_landscape and rotation has
                             // finished in landscape; otherwise the request has no effect.
@@ -642,7 +638,6 @@ namespace Com.Quavilor.TV.Aod
             //OOB
             blackList.Add("com.quavilor.tv.coba.edenview");
             blackList.Add("com.quavilor.ep.coba.hotel");
-            // ARCUSREQ-55960
             blackList.Add("com.quavilor.tv.coba.remoteworkspace");
             blackList.Add("com.quavilor.tv.coba.search");
             blackList.Add("com.quavilor.tv.coba.setting.aitech");
@@ -675,7 +670,6 @@ namespace Com.Quavilor.TV.Aod
             blackList.Add("com.quavilor.tv.coba.home-notification");
             blackList.Add("com.quavilor.tv.coba.mobilebff");
 
-            //BIKESIXSF-21122
             blackList.Add("com.quavilor.tv.coba.ambient");
 
             //Ambient
@@ -768,7 +762,6 @@ namespace Com.Quavilor.TV.Aod
                     }
 
                     /// OOB WorkStation Support
-                    /// BIKESIXSF-23690
                     if (FSSystemProperty.IsDevelopMode)
                     {
                         string message = o.userdata as string;
@@ -795,7 +788,7 @@ namespace Com.Quavilor.TV.Aod
         {
             switch (key)
             {
-                // File cache clear for test by BIKESIXSF-23587
+                // File cache clear for test
                 case FSConfigAdapter.IntKey.PRIVACY_RESET_COUNTER:
                     // A zero counter triggers a full data cache delete, then the counter is set to
                     // 1 so the delete runs once per reset.
@@ -852,7 +845,7 @@ namespace Com.Quavilor.TV.Aod
                     return;
                 }
 
-                /// ARCUSSF-33233 last widget is maintained in portrait emulator(forErrorWhileChangingLanscapePortraitLandscape() false case)
+                /// last widget is maintained in portrait emulator(forErrorWhileChangingLanscapePortraitLandscape() false case)
                 /// -> So that, landscape -> portrait forcedly AmbientSettingManager().SetAmbientMode(true, false);
                 FSLogger.Error("[SetAmbientMode] Portrait focused SetAmbientMode true");
                 Singleton<AmbientSettingManager>.GetInstance().SetAmbientMode(true, false);

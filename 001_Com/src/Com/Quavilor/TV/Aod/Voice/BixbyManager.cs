@@ -179,8 +179,7 @@ namespace Com.Quavilor.TV.Aod.Voice
         /// </summary>
         private void MakeResponse(Int32 handlerKey, string result)
         {
-            JObject obj = new JObject { { "result_code", result } };
-            var response = obj;
+            JObject response = new JObject { { "result_code", result } };
             FSLogger.Debug(string.Format("response: {0}, handlerKey: {1}", response, handlerKey));
             bixby.CompleteExecutionRequestHandler(handlerKey, response.ToString());
         }

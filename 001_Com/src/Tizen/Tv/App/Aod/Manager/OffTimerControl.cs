@@ -26,8 +26,7 @@ namespace Tizen.Tv.App.Aod.Manager
         {
             FSLogger.Info("CheckSettingOffTimer");
 
-            var serviceStarted = ambientOn;
-            if (serviceStarted)
+            if (ambientOn)
             {
                 var tempData = string.Empty;
                 FSConfigAdapter.GetInstance().GetConfigStr(FSConfigAdapter.StrKey.DICTIONARY, out tempData);
