@@ -362,9 +362,9 @@ namespace Tizen.Tv.App.CoBA.Components.Apps
 			FSConfigAdapter.GetInstance().GetConfigInt(FSConfigAdapter.IntKey.IS_COMMERCIAL_USEMODE, out useMode);
 			FSLogger.Debug(string.Format("useMode :{0}", useMode));
 
-			int NotSetupState;
-			FSConfigAdapter.GetInstance().GetConfigInt(FSConfigAdapter.IntKey.SETUP_STATE_DS, out NotSetupState);
-			FSLogger.Debug(string.Format("DefaultDisclaimerAgree:{0}", NotSetupState));
+			int setupState;
+			FSConfigAdapter.GetInstance().GetConfigInt(FSConfigAdapter.IntKey.SETUP_STATE_DS, out setupState);
+			FSLogger.Debug(string.Format("DefaultDisclaimerAgree:{0}", setupState));
 
 			try
 			{

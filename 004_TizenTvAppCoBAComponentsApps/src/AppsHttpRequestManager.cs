@@ -359,12 +359,12 @@ namespace Tizen.Tv.App.CoBA.Components.Apps
                 found = false;
                 lock (this)
                 {
-                    AppsData bundle = appsAcceleratorList.Find(x => x.storeId == storeId);
-                    if (bundle != null)
+                    AppsData appsData = appsAcceleratorList.Find(x => x.storeId == storeId);
+                    if (appsData != null)
                     {
-                        bundle.normalIcon = normal;
-                        bundle.focusedIcon = focused;
-                        bundle.acceleratorIcon = accelerator;
+                        appsData.normalIcon = normal;
+                        appsData.focusedIcon = focused;
+                        appsData.acceleratorIcon = accelerator;
                         found = true;
                     }
                 }

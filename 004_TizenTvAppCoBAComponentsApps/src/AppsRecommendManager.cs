@@ -161,7 +161,7 @@ namespace Tizen.Tv.App.CoBA.Components.Apps
 
             // Only apps with installedSourceType 3 join the list; GetAppsRecommendID applies the
             // same test in store mode.
-            if (data.installedSourceType == 3)
+            if (data.installedSourceType == (int)Tizen.TV.DownloadableApplications.InstalledSourceType.PreInstalled_Downloaded)
             {
                 FSLogger.Debug("Add to Recommend");
                 data.appsLayerType = AppsLayerType.Recommend;
@@ -284,7 +284,7 @@ namespace Tizen.Tv.App.CoBA.Components.Apps
 
                         if (isStoreMode)
                         {
-                            if (item.installedSourceType == 3)
+                            if (item.installedSourceType == (int)Tizen.TV.DownloadableApplications.InstalledSourceType.PreInstalled_Downloaded)
                             {
                                 FSLogger.Debug("add storeId :" + item.storeId);
                                 recommendIDList.Add(Component.ComponentID(CompAppsRecommend.CLASS_ID, item.storeId));

@@ -42,9 +42,9 @@ namespace Tizen.Tv.App.CoBA.Components.Clock
         public CompClock(Component parent, string instanceId) : base(parent, CLASS_ID, instanceId)
         {
             FSLogger.Debug("Constructor");
-            ClockUtil clockUtil2 = new ClockUtil();
-            clockUtil2.Init();
-            clockUtil2.CheckReset();
+            ClockUtil clockUtil = new ClockUtil();
+            clockUtil.Init();
+            clockUtil.CheckReset();
 
             this.Elements = new Element[]
             {

@@ -119,8 +119,8 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         {
             FSConfigAdapter.GetInstance().RegisterConfigIntChanged(FSConfigAdapter.IntKey.KEY_SIGNAL_INFO_INT, this);
             FSConfigAdapter.GetInstance().RegisterConfigIntChanged(FSConfigAdapter.IntKey.KEY_AUDIO_LANGUAGE_LIST_INT, this);
-            ((CompSettingEnableChecker)Singleton<CompSettingEnableChecker>.GetInstance()).RegisterEnableChanged(CompSettingEnableChecker.AUDIO_LANGUAGE_DVB_MENU_ID, this);
-            ((CompSettingEnableChecker)Singleton<CompSettingEnableChecker>.GetInstance()).RegisterEnableChanged(CompSettingEnableChecker.AUDIO_LANGUAGE_ISDB_MENU_ID, this);
+            Singleton<CompSettingEnableChecker>.GetInstance().RegisterEnableChanged(CompSettingEnableChecker.AUDIO_LANGUAGE_DVB_MENU_ID, this);
+            Singleton<CompSettingEnableChecker>.GetInstance().RegisterEnableChanged(CompSettingEnableChecker.AUDIO_LANGUAGE_ISDB_MENU_ID, this);
             RegisterAudioChanged();
             UpdateEnable();
         }
@@ -132,8 +132,8 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         {
             FSConfigAdapter.GetInstance().UnregisterConfigIntChanged(FSConfigAdapter.IntKey.KEY_SIGNAL_INFO_INT, this);
             FSConfigAdapter.GetInstance().UnregisterConfigIntChanged(FSConfigAdapter.IntKey.KEY_AUDIO_LANGUAGE_LIST_INT, this);
-            ((CompSettingEnableChecker)Singleton<CompSettingEnableChecker>.GetInstance()).UnregisterEnableChanged(CompSettingEnableChecker.AUDIO_LANGUAGE_DVB_MENU_ID, this);
-            ((CompSettingEnableChecker)Singleton<CompSettingEnableChecker>.GetInstance()).UnregisterEnableChanged(CompSettingEnableChecker.AUDIO_LANGUAGE_ISDB_MENU_ID, this);
+            Singleton<CompSettingEnableChecker>.GetInstance().UnregisterEnableChanged(CompSettingEnableChecker.AUDIO_LANGUAGE_DVB_MENU_ID, this);
+            Singleton<CompSettingEnableChecker>.GetInstance().UnregisterEnableChanged(CompSettingEnableChecker.AUDIO_LANGUAGE_ISDB_MENU_ID, this);
             UnRegisterAudioChanged();
         }
 
@@ -282,7 +282,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         {
             Profile profile = CompSettingCommon.CurrentSoundProfie();
             ulong serviceId = CompSettingCommon.CurrentServiceId(profile);
-            uint audioLanguageSize = (uint)0;
+            uint audioLanguageSize = 0;
 
             using (IServiceDataAux serviceAux = TVServiceAPI.Instance().CreateServiceDataAux(profile))
             {
@@ -540,8 +540,8 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         /// </summary>
         public override void UpdateEnable()
         {
-            ((CompSettingEnableChecker)Singleton<CompSettingEnableChecker>.GetInstance()).UpdateMenuEnable(CompSettingEnableChecker.AUDIO_LANGUAGE_DVB_MENU_ID);
-            ((CompSettingEnableChecker)Singleton<CompSettingEnableChecker>.GetInstance()).UpdateMenuEnable(CompSettingEnableChecker.AUDIO_LANGUAGE_ISDB_MENU_ID);
+            Singleton<CompSettingEnableChecker>.GetInstance().UpdateMenuEnable(CompSettingEnableChecker.AUDIO_LANGUAGE_DVB_MENU_ID);
+            Singleton<CompSettingEnableChecker>.GetInstance().UpdateMenuEnable(CompSettingEnableChecker.AUDIO_LANGUAGE_ISDB_MENU_ID);
             UpdateEnableStatus();
         }
 
@@ -558,10 +558,10 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         private void UpdateEnableStatus()
         {
             bool flagdvbMenuEnable;
-            ((CompSettingEnableChecker)Singleton<CompSettingEnableChecker>.GetInstance()).FlagMenuEnableCache(CompSettingEnableChecker.AUDIO_LANGUAGE_DVB_MENU_ID, out flagdvbMenuEnable);
+            Singleton<CompSettingEnableChecker>.GetInstance().FlagMenuEnableCache(CompSettingEnableChecker.AUDIO_LANGUAGE_DVB_MENU_ID, out flagdvbMenuEnable);
 
             bool flagisdbMenuEnable;
-            ((CompSettingEnableChecker)Singleton<CompSettingEnableChecker>.GetInstance()).FlagMenuEnableCache(CompSettingEnableChecker.AUDIO_LANGUAGE_ISDB_MENU_ID, out flagisdbMenuEnable);
+            Singleton<CompSettingEnableChecker>.GetInstance().FlagMenuEnableCache(CompSettingEnableChecker.AUDIO_LANGUAGE_ISDB_MENU_ID, out flagisdbMenuEnable);
 
             // The entry is enabled only when both the DVB and ISDB menu IDs report enabled in the
             // enable-checker cache.

@@ -508,11 +508,11 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         /// </summary>
         public static T Get<T>(this WeakReference<T> reference) where T : class
         {
-            T TValue;
-            TValue = null;
-            if (reference.TryGetTarget(out TValue))
+            T target;
+            target = null;
+            if (reference.TryGetTarget(out target))
             {
-                return TValue;
+                return target;
             }
             else
             {

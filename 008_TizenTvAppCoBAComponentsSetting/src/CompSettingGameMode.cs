@@ -73,10 +73,10 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 			if (e == BPIEvent.GUI_SHOW_FINISHED)
 			{
 				FSLogger.Debug("GUI ShowFinished", "OnBPIEvent", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.coba.setting-0.0.1/CompSetting/CompSetting/GameMode/CompSettingGameMode.cs", 58);
-				CompSettingGameMode.GameMode num = CurrentGameMode();
-				int num2 = Convert.ToInt32(num);
-				FSLogger.Debug(string.Format("index: {0}, currentIndex: {1}", num2, currentIndex), "OnBPIEvent", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.coba.setting-0.0.1/CompSetting/CompSetting/GameMode/CompSettingGameMode.cs", 61);
-				if (num2 != currentIndex)
+				CompSettingGameMode.GameMode gameMode = CurrentGameMode();
+				int index = Convert.ToInt32(gameMode);
+				FSLogger.Debug(string.Format("index: {0}, currentIndex: {1}", index, currentIndex), "OnBPIEvent", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.coba.setting-0.0.1/CompSetting/CompSetting/GameMode/CompSettingGameMode.cs", 61);
+				if (index != currentIndex)
 				{
 					GenerateElements();
 					SetCurrentElement();
@@ -352,11 +352,11 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 		private void UpdateEnableStatus()
 		{
 			Singleton<CompSettingEnableChecker>.GetInstance().FlagMenuEnableCache(CompSettingEnableChecker.GAME_MODE, out bool enable);
-			Singleton<CompSettingEnableChecker>.GetInstance().FlagMenuEnableCache(CompSettingEnableChecker.GAME_MODE_AUTO, out bool enable2);
-			Singleton<CompSettingEnableChecker>.GetInstance().FlagMenuEnableCache(CompSettingEnableChecker.GAME_MODE_SETTING, out bool enable3);
-			bool flag = enable || enable2 || enable3;
-			FSLogger.Debug(string.Format("flagEnable: {0}, gameEnable: {1}, gameAutoEnable: {2}, gameSettingEnable: {3}", flag, enable, enable2, enable3), "UpdateEnableStatus", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.coba.setting-0.0.1/CompSetting/CompSetting/GameMode/CompSettingGameMode.cs", 313);
-			SetEnableStatus(flag);
+			Singleton<CompSettingEnableChecker>.GetInstance().FlagMenuEnableCache(CompSettingEnableChecker.GAME_MODE_AUTO, out bool gameAutoEnable);
+			Singleton<CompSettingEnableChecker>.GetInstance().FlagMenuEnableCache(CompSettingEnableChecker.GAME_MODE_SETTING, out bool gameSettingEnable);
+			bool flagEnable = enable || gameAutoEnable || gameSettingEnable;
+			FSLogger.Debug(string.Format("flagEnable: {0}, gameEnable: {1}, gameAutoEnable: {2}, gameSettingEnable: {3}", flagEnable, enable, gameAutoEnable, gameSettingEnable), "UpdateEnableStatus", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.coba.setting-0.0.1/CompSetting/CompSetting/GameMode/CompSettingGameMode.cs", 313);
+			SetEnableStatus(flagEnable);
 		}
 
 		/// <summary>

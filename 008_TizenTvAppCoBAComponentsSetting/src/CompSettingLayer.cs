@@ -62,8 +62,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
         public static Component Alloc(Component parent, string instanceId)
         {
-            CompSettingLayer comp = new CompSettingLayer(parent, instanceId);
-            return comp;
+            return new CompSettingLayer(parent, instanceId);
         }
 
         /// <summary>

@@ -61,7 +61,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         private bool flagRegisterSoundModeChanged = false;
 
         private Dictionary<int, SoundModeData> soundModeData = new Dictionary<int, SoundModeData>();
-        // #ORTC_COMMENT :TP#540834# UI Sound Mode index changes after execute recall command, so copyModeData and currentIndex are added.
+        // UI Sound Mode index changes after execute recall command, so copyModeData and currentIndex are added.
         private Dictionary<int, SoundModeData> copySoundModeData = new Dictionary<int, SoundModeData>();
         private int currentIndex = 0;
         private Dictionary<SoundMode, SoundType> soundTypeData = new Dictionary<SoundMode, SoundType>();
@@ -490,7 +490,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                         // While Game is active the daemon check is skipped for Game, so the active
                         // mode stays in the list and can be shown as current even if the check
                         // would reject it.
-                        bool flagGameMode = ((curSoundMode == SoundMode.Game) && (soundMode == SoundMode.Game)); // #ORTC_COMMENT ::TP#620560
+                        bool flagGameMode = ((curSoundMode == SoundMode.Game) && (soundMode == SoundMode.Game));
                         if (flagGameMode)
                         {
                             FSLogger.Debug("curret sound mode is Gaem do not check AvocCheckSoundModeByMode");

@@ -236,7 +236,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                 FSLogger.Debug($"currentIndex: {currentIndex}");
                 // Exceptions are caught and logged, and false is returned. The caller ignores that
                 // result.
-                CurrentElement = (Element)Elements[currentIndex];
+                CurrentElement = Elements[currentIndex];
             }
             catch (Exception e)
             {
@@ -361,7 +361,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                     }
                 }
                 toSelectIndexByTimer = currentIndex;
-                CurrentElement = (Element)Elements[currentIndex];
+                CurrentElement = Elements[currentIndex];
 
                 FSLogger.Error($"previousIndex: {previousIndex}, toSelectIndexByTimer: {currentIndex}, Count: {soundOutputData.Count}");
                 // Restarting the timer makes the 1000 ms wait count from the latest press.
@@ -380,7 +380,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             lock (autoLock)
             {
                 toSelectIndexByTimer = currentIndex;
-                CurrentElement = (Element)Elements[currentIndex];
+                CurrentElement = Elements[currentIndex];
                 FSLogger.Error($"previousIndex: {previousIndex}, toSelectIndexByTimer: {currentIndex}, Count: {soundOutputData.Count}");
                 UpdateAll();
                 timer.Start();
@@ -406,7 +406,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                     currentIndex %= soundOutputData.Count;
                 }
                 toSelectIndexByTimer = currentIndex;
-                CurrentElement = (Element)Elements[currentIndex];
+                CurrentElement = Elements[currentIndex];
                 FSLogger.Error($"previousIndex: {previousIndex}, toSelectIndexByTimer: {currentIndex}, Count: {soundOutputData.Count}");
                 UpdateAll();
                 timer.Start();

@@ -50,8 +50,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                     FSLogger.Debug( "Wrong type !!! : " + type.ToString());
                     return "";
             }
-            string jsonString = JsonConvert.SerializeObject(data);
-            return jsonString;
+            return JsonConvert.SerializeObject(data);
         }
         ///@return JSON 타입의 문자열
         public static string Data(UIType type, InputData inputData, bool flagDim){
@@ -83,8 +82,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                 data.focused_icon = ResourceSettingHelper.GetResourcePath("Eden QuickSetting/48_caption_On.json");
                 data.unfocused_icon = ResourceSettingHelper.GetResourcePath("Eden QuickSetting/48_caption_On.json");
             }
-            string jsonString = JsonConvert.SerializeObject(data);
-            return jsonString;
+            return JsonConvert.SerializeObject(data);
         }
     }
 }

@@ -114,23 +114,23 @@ namespace Tizen.Tv.App.CoBA.Components.DHCategory
                     string time_until = previewData.extension?.display_until;
 
                     int displayFrom = 0;
-                    int displayUtil = 0;
+                    int displayUntil = 0;
                     // Both bounds must be present; with only one, both stay 0 and the tile is
                     // treated as untimed.
                     if (!string.IsNullOrEmpty(time_from) && !string.IsNullOrEmpty(time_until))
                     {
                         // A non-numeric bound throws, and the catch below skips only that tile.
                         displayFrom = int.Parse(time_from);
-                        displayUtil = int.Parse(time_until);
+                        displayUntil = int.Parse(time_until);
                     }
 
                     FSLogger.Debug($"[displayFrom] {displayFrom}");
                     FSLogger.Debug($"[utcCurrent] {utcCurrent}");
-                    FSLogger.Debug($"[displayUtil]   {displayUtil}");
+                    FSLogger.Debug($"[displayUntil]   {displayUntil}");
 
                     // Strict bounds: with from 100 and until 200, a tile shows for now 101 to 199
                     // but not at 100 or 200.
-                    if (displayFrom < utcCurrent && utcCurrent < displayUtil)
+                    if (displayFrom < utcCurrent && utcCurrent < displayUntil)
                     {
                         list.Add(Component.ComponentID(CompDHCategoryTile.CLASS_ID, previews[i]));
                         FSLogger.Debug("Add Item, CompDHCategoryTile ID: " + previews[i] + "," + previewData.title);
@@ -140,7 +140,7 @@ namespace Tizen.Tv.App.CoBA.Components.DHCategory
 
                     // Untimed tiles always show; timed ones outside their window are dropped
                     // without arming the timer.
-                    if (displayUtil == 0)
+                    if (displayUntil == 0)
                     {
                         list.Add(Component.ComponentID(CompDHCategoryTile.CLASS_ID, previews[i]));
                         FSLogger.Debug("Add Item, CompDHCategoryTile ID: " + previews[i] + "," + previewData.title);

@@ -87,8 +87,7 @@ namespace Tizen.Tv.App.CoBA.Components.DHCategory
 
             try
             {
-                var ld = Newtonsoft.Json.JsonConvert.DeserializeObject<DHCategoryTileLaunchData>(data);
-                return ld;
+                return Newtonsoft.Json.JsonConvert.DeserializeObject<DHCategoryTileLaunchData>(data);
             }
             catch (JsonException e)
             {
