@@ -259,13 +259,13 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                     {
                         // lazy update
                         FSLogger.Info($"lazy update");
-                        param[1] = (object)true;
+                        param[1] = true;
 
                         FSParallelThread.Task((o) => { GetSubtitle(param); return null; });
                     }
                     else
                     {
-                        param[1] = (object)false;
+                        param[1] = false;
                         // Once a value is cached it is recomputed synchronously, so a change is
                         // seen on this same update without another refresh.
                         GetSubtitle(param);

@@ -68,7 +68,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
             if (comp.isDigitalRFChannel == false
                 || rsc.ChMinor == 65535)
             {
-                rsc.ChMinor = 65534;
+                rsc.ChMinor = Property.ONE_PART_CHANNEL_MINOR;
             }
 
             rsc.ChLogoPath = comp.logoPath;

@@ -194,7 +194,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
 				// Check the current state about every second until Changing Source is completed.
 				while (true)
                 {
-                    long exe = FSLogger.CurrentTime();
+                    long checkStart = FSLogger.CurrentTime();
 
 					if (LiveTVUtil.IsCurrentSource(targetSource, hdmiPort, mbrIndex))
 					{
@@ -211,7 +211,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                         return false;
 					}
 
-                    long calculatingTime = now - exe;
+                    long calculatingTime = now - checkStart;
 					// Sleeps for what is left of a one second period after the source check. If
 					// the check took 300000 us, the wait is (1000000-300000)/1000 = 700 ms. A
 					// check of a full second or more still waits 50 ms so the loop never spins.
@@ -390,7 +390,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
             {
                 var httpClient = new HttpClient();
 				// Set the timeout to 10000 ms (10 seconds)
-                httpClient.Timeout = TimeSpan.FromMilliseconds(10000);
+                httpClient.Timeout = TimeSpan.FromMilliseconds(Property.HTTP_REQUEST_TIMEOUT_MS);
                 // Set the http request method to GET.
                 using (httpClient)
                 using (var request = new HttpRequestMessage(HttpMethod.Get, url))

@@ -516,8 +516,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
             {
                 try
                 {
-                    ClassType obj = JsonConvert.DeserializeObject<ClassType>(json);
-                    return obj;
+                    return JsonConvert.DeserializeObject<ClassType>(json);
                 }
                 catch (JsonException e)
                 {

@@ -101,7 +101,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
 
             // Without a detected name the resource table's display name is used; with one, the raw
             // SourceType string is shown instead.
-            var motherName = (SourceInfo.DetectedName == null) ? resourceinfo.Item1 : SourceInfo.SourceType.ToString();
+            var sourceName = (SourceInfo.DetectedName == null) ? resourceinfo.Item1 : SourceInfo.SourceType.ToString();
 
             // The element's icon path, filled in by UpdateIconPath, takes priority; the resource
             // table's icon is used only when the element or its path is null.
@@ -110,7 +110,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             {
                 srcIcon = resourceinfo.Item2;
             }
-            CompSourceCommon.ChangeSource(srcID, new Tuple<string, string>(motherName, srcIcon), IsSupportMSLayer);
+            CompSourceCommon.ChangeSource(srcID, new Tuple<string, string>(sourceName, srcIcon), IsSupportMSLayer);
         }
 
         public override bool IsEditable()

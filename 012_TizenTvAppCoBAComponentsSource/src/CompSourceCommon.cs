@@ -12,7 +12,6 @@ using Newtonsoft.Json.Linq;
 
 using Button = Tizen.TV.Service.CoBA.BPI.MessageBox.Button;
 using StrKey = Tizen.TV.Service.CoBA.Common.FSConfigAdapter.StrKey;
-using ResArtifactType = Tizen.Tv.App.CoBA.Components.Source.ResourceSource.ComponentType;
 
 namespace Tizen.Tv.App.CoBA.Components.Source
 {
@@ -39,7 +38,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             // sources, and HDMI on MBR-capable sets, use the plain SourceType name as the key.
             string mbrFlag = (sourceInfo.SourceType.ToString().StartsWith("HDMI") && SourceManager.GetInstance().IsMbrSupported() == false) ? ResourceSource.NON_MBR_FLAG : "";
             Tuple<string, string, string, string, string> altInfo;
-            ResourceSource.GetResourceInfoWithFullPath(ResArtifactType.SourcePreview, sourceInfo.SourceType.ToString() + mbrFlag, out altInfo);
+            ResourceSource.GetResourceInfoWithFullPath(ResourceSource.ComponentType.SourcePreview, sourceInfo.SourceType.ToString() + mbrFlag, out altInfo);
 
             SourceCategory sourceCategory = SourceManager.GetInstance().SourceCategory(sourceInfo);
             ResourceSource.EditMenuItem position = ConvertSourceDeviceTypeToMenuItem(sourceCategory.ToString());

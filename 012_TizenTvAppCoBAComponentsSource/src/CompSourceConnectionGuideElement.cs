@@ -20,7 +20,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             // Preview JSON must be loaded before the title is extracted from it.
             UIJson = ResourceSource.SourcePreviewWithoutExtension(CompSourceConnectionGuide.CONNECTION_GUIDE);
             FSLogger.Debug(UIJson);
-            title = CompSourceCommon.ExtractTitle(((Entity)parent).ID, UIJson, TITLE);
+            title = CompSourceCommon.ExtractTitle(parent.ID, UIJson, TITLE);
         }
     }
 }

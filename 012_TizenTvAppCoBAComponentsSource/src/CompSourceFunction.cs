@@ -161,8 +161,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
 
         public override string ContentType()
         {
-            string contentType = "source";
-            return contentType;
+            return "source";
         }
 
         public override string AcceleratorSectionInfo()
@@ -180,8 +179,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
 
         public override string AcceleratorType()
         {
-            string accType = "function";
-            return accType;
+            return "function";
         }
 
         public static Type FunctionType(string instanceID)

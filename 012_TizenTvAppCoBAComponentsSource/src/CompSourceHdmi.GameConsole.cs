@@ -3,6 +3,7 @@ using System.Linq;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
+using Tizen.TV.Service.CoBA.Core.Manager;
 
 namespace Tizen.Tv.App.CoBA.Components.Source
 {
@@ -47,9 +48,9 @@ namespace Tizen.Tv.App.CoBA.Components.Source
                     case Globals.SourceLocation.AppLayerForBD:
                     case Globals.SourceLocation.AppLayerForHTS:
                     case Globals.SourceLocation.AppLayerForSTB:
-                        // -2 marks an invalid MBR activity index. No function layer is added, and
+                        // An invalid MBR activity index adds no function layer, and
                         // GetItems returns false with an empty list.
-                        if ((int)hdmiComponent.SourceInfo.MbrActivityIndex == -2)
+                        if (hdmiComponent.SourceInfo.MbrActivityIndex == SourceMbrActivityIndex.Invalid)
                         {
                             FSLogger.Info("[" + hdmiComponent.ID + " has invalid mbrActivityIndex...");
                             break;

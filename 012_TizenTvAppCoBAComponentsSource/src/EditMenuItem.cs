@@ -52,8 +52,7 @@ namespace Tizen.Tv.App.CoBA.Components.Source
             // Keeps the payload in a field because OnOk needs the same dictionary when the popup
             // replies.
             Handler(out payload);
-            string info = ResourceSource.EditMenu(payload);
-            return info;
+            return ResourceSource.EditMenu(payload);
         }
 
         public void OnOk(object result)

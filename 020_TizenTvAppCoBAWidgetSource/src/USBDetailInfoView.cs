@@ -256,7 +256,7 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
         {
             if (text != null && text != string.Empty)
             {
-                SourceWidgetTextBox textBox = new SourceWidgetTextBox("C_TextBoxSingleLine_01", new UnitSize(42, 6), text);
+                SourceWidgetTextBox textBox = new SourceWidgetTextBox("C_TextBoxSingleLine_01", new UnitSize(42, LABEL_HEIGHT), text);
                 textBox.BindStyle("R_WHITETEXT_BODY1");
                 usbInfoLayout.Add(textBox);
                 return textBox;
@@ -267,7 +267,7 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
 
         SourceWidgetTextBox CreateColon()
         {
-            SourceWidgetTextBox colon = new SourceWidgetTextBox("C_TextBoxSingleLine_01", new UnitSize(1, 6), ":");
+            SourceWidgetTextBox colon = new SourceWidgetTextBox("C_TextBoxSingleLine_01", new UnitSize(1, LABEL_HEIGHT), ":");
             colon.BindStyle("R_WHITETEXT_BODY1");
             usbInfoLayout.Add(colon);
 
@@ -278,7 +278,7 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
         {
             if (text != null && text != string.Empty)
             {
-                SourceWidgetTextBox valueText = new SourceWidgetTextBox("C_TextBoxSingleLine_01", new UnitSize(42, 6), text);
+                SourceWidgetTextBox valueText = new SourceWidgetTextBox("C_TextBoxSingleLine_01", new UnitSize(42, LABEL_HEIGHT), text);
                 valueText.BindStyle("R_WHITETEXT_BODY1");
                 valueText.HorizontalAlign = HorizontalAlignment.End;
                 usbInfoLayout.Add(valueText);

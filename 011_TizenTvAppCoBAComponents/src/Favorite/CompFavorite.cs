@@ -143,7 +143,7 @@ namespace Tizen.Tv.App.CoBA.Components.Favorite
             m_control = new ComponentControl(this, cache);
             // Receives the "favorite" commands sent by the menu items. OnExit unregisters it, so
             // commands after exit no longer reach this layer.
-            favoriteCommand = Singleton<ServiceManager>.GetInstance().RegisterCommand("favorite", "", (IHandleService)this);
+            favoriteCommand = Singleton<ServiceManager>.GetInstance().RegisterCommand("favorite", "", this);
         } // CompFavoriteLayer(Component parent, string instanceId)
     
         /// <summary>
@@ -168,8 +168,7 @@ namespace Tizen.Tv.App.CoBA.Components.Favorite
         /// </summary>
         static public Component Alloc(Component parent, string instanceId)
         {
-            CompFavoriteLayer o = new CompFavoriteLayer(parent, instanceId);
-            return o;
+            return new CompFavoriteLayer(parent, instanceId);
         } // Alloc(Component parent, string instanceID)
 
         /// <summary>
@@ -333,8 +332,7 @@ private readonly uint mask = EventType.InsertItem | EventType.AddItem | EventTyp
         /// </summary>
         static public Component Alloc(Component parent, string instanceId)
         {
-            CompFavorite comp = new CompFavorite(parent, instanceId);
-            return comp;
+            return new CompFavorite(parent, instanceId);
         } // Alloc(Component parent, string instanceID)
 
         public override bool WantToFocus(ref int priority)

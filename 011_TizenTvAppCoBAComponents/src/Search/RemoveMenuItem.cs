@@ -68,8 +68,7 @@ namespace Tizen.Tv.App.CoBA.Components.Search
                 name = "";
             }
 
-            text = string.Format(text, name);
-            return text;
+            return string.Format(text, name);
         }
 
         private void OnConfirmButtonSelected()

@@ -63,8 +63,7 @@ namespace Tizen.Tv.App.CoBA.Components.Search
 
         public SearchData SearchDataById(string instanceId)
         {
-            var search = cacheInstance?.SearchDataById(instanceId);
-            return search;
+            return cacheInstance?.SearchDataById(instanceId);
         }
 
         public void RemoveAllSearchData()
