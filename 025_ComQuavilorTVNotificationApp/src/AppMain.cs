@@ -163,7 +163,7 @@ namespace Com.Quavilor.TV.NotificationApp
             // Only the first event is processed while initialUniqueNumber still holds its starting
             // value. After a success it holds the processed id, so every later private-id event is
             // ignored.
-            if (NotificationDataProvider.initialUniqueNumber != -99)
+            if (NotificationDataProvider.initialUniqueNumber != ComDef.UNDEFINED)
             {
                 NotiLogger.Error("ignored");
                 return;

@@ -26,7 +26,7 @@ namespace Com.Quavilor.TV.NotificationApp
             notificationList = new List<NotificationEventArgs>();
         }
 
-        public static int initialUniqueNumber = -99;
+        public static int initialUniqueNumber = ComDef.UNDEFINED;
         public static bool ManageNotificationCount = true;
 
         /// <summary>
@@ -239,7 +239,7 @@ namespace Com.Quavilor.TV.NotificationApp
             {
                 return;
             }
-            if (initialUniqueNumber == -99)
+            if (initialUniqueNumber == ComDef.UNDEFINED)
             {
                 initialUniqueNumber = e.UniqueNumber;
             }
@@ -299,12 +299,12 @@ namespace Com.Quavilor.TV.NotificationApp
             // Keeps at most 99 entries. Because the list is newest-first, index 99 is the oldest
             // surplus entry. Each one is deleted from the system as well as from the list. For
             // example, 101 entries causes two deletions.
-            while (notificationList.Count > 99)
+            while (notificationList.Count > ComDef.MAX_NOTIFICAITON_COUNT)
             {
-                var arg = notificationList[99];
+                var arg = notificationList[ComDef.MAX_NOTIFICAITON_COUNT];
                 NotiLogger.Info($"maximum count of notifications has been reached. deletes oldest noti. UniqueNumber({arg.UniqueNumber}) AppID({arg.AppID}) Message({arg.Content})");
                 NotificationListenerManager.Delete(arg.AppID, arg.UniqueNumber);
-                notificationList.RemoveAt(99);
+                notificationList.RemoveAt(ComDef.MAX_NOTIFICAITON_COUNT);
             }
         }
 

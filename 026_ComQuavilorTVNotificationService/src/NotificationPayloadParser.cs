@@ -232,8 +232,8 @@ namespace Com.Quavilor.TV.NotificationServiceApp
                 if (GetValueFromJsonData(jsArg, "key", out jdKey)
                     && GetValueFromJsonData(jsArg, "value", out jdValue))
                 {
-                    string key = (string)jdKey.ToString();
-                    string value = (string)jdValue.ToString();
+                    string key = jdKey.ToString();
+                    string value = jdValue.ToString();
                     appControl.ExtraData.Add(key, value);
                     ComUtil.LOGI("key:" + key + ", value:" + value);
                 }

@@ -277,15 +277,12 @@ namespace com.quavilor.tv.safLaunchBridge
 
         public static string Convert2Json(Object t)
         {
-            string result = string.Empty;
-            result = JsonMapper.ToJson(t);
-            return result;
+            return JsonMapper.ToJson(t);
         }
 
         public static JsonData ParseJson(string jsonStr)
         {
-            JsonData ret = JsonMapper.ToObject(jsonStr);
-            return ret;
+            return JsonMapper.ToObject(jsonStr);
         }
 
         public static string GetTCServiceId(string provider_id, string service_id)

@@ -162,8 +162,7 @@ namespace com.quavilor.tv.safLaunchBridge
                                 LaunchBridgeLogger.Log("strout : " + strout);
 
                                 JsonData jsonAll = JsonMapper.ToObject(strout);
-                                JsonData jdata = new JsonData();
-                                jdata = jsonAll.GetValue("values");
+                                JsonData jdata = jsonAll.GetValue("values");
                                 LaunchBridgeLogger.Log("jdata = " + jdata.ToString());
                                 string query2 = jdata.ToString();
                                 query2 = query2.Replace("\"", "\\\"");
@@ -172,18 +171,15 @@ namespace com.quavilor.tv.safLaunchBridge
                                 query2 = query2.Replace("\\\"}\\\"", "\\\"}\"");// 맨 뒤 서버에서 받은 값 그대로 넣기 위한 처리
                                 LaunchBridgeLogger.Log(query2);
 
-                                string strdec = @query2;
-
-                                JsonData jsonout = JsonMapper.ToObject(strdec);
-                                JsonData jdata2 = new JsonData();
-                                jdata2 = jsonout.GetValue("tvplus_deeplink_server_info");
+                                JsonData jsonout = JsonMapper.ToObject(query2);
+                                JsonData jdata2 = jsonout.GetValue("tvplus_deeplink_server_info");
                                 LaunchBridgeLogger.Log(jdata2.ToString());
                                 isTVPlusV2 = true;
                                 return jdata2.ToString();
                         }
-                        catch (Exception asd)
+                        catch (Exception ex)
                         {
-                                LaunchBridgeLogger.Log(asd.Message);
+                                LaunchBridgeLogger.Log(ex.Message);
                                 isTVPlusV2 = false;
                         }
 
@@ -202,8 +198,7 @@ namespace com.quavilor.tv.safLaunchBridge
                                 LaunchBridgeLogger.Log("strout : " + strout);
 
                                 JsonData jsonAll = JsonMapper.ToObject(strout);
-                                JsonData jdata = new JsonData();
-                                jdata= jsonAll.GetValue("values");
+                                JsonData jdata = jsonAll.GetValue("values");
                                 LaunchBridgeLogger.Log("jdata = " + jdata.ToString());
                                 string query2 = jdata.ToString();
                                 query2 = query2.Replace("\"", "\\\"");
@@ -212,11 +207,8 @@ namespace com.quavilor.tv.safLaunchBridge
                                 query2 = query2.Replace("\\\"}\\\"", "\\\"}\"");// 맨 뒤 서버에서 받은 값 그대로 넣기 위한 처리
                                 LaunchBridgeLogger.Log(query2);
                                 
-                                string strdec = @query2;
-
-                                JsonData jsonout = JsonMapper.ToObject(strdec);
-                                JsonData jdata2 = new JsonData();
-                                jdata2 = jsonout.GetValue("tvplus_deeplink_info");
+                                JsonData jsonout = JsonMapper.ToObject(query2);
+                                JsonData jdata2 = jsonout.GetValue("tvplus_deeplink_info");
                                 LaunchBridgeLogger.Log(jdata2.ToString());
                                 TVOD result = JsonConvert.DeserializeObject<TVOD>(jdata2.ToString());
 
@@ -236,9 +228,9 @@ namespace com.quavilor.tv.safLaunchBridge
 
                                 return model.ToJson();
                         }
-                        catch(Exception asd)
+                        catch(Exception ex)
                         {
-                                LaunchBridgeLogger.Log(asd.Message);
+                                LaunchBridgeLogger.Log(ex.Message);
                                 isTVPlus = false;
                         }
                         return string.Empty;
@@ -315,8 +307,7 @@ namespace com.quavilor.tv.safLaunchBridge
                                         else
                                         {
                                                 JsonData jsonAll = JsonMapper.ToObject(strPayload);
-                                                JsonData jData = new JsonData();
-                                                jData = jsonAll.GetValue("values");
+                                                JsonData jData = jsonAll.GetValue("values");
                                                 LaunchBridgeLogger.Log(
                                                         "jData === " + jData.ToString()); 
                                                 JsonData previewPayload = JsonMapper.ToObject(jData.ToString());

@@ -102,8 +102,7 @@ namespace Quavilor.Tizen.SmartThings.Client
                 {
                     // A copy is returned so that callers can enumerate it while notifications
                     // change the cache.
-                    List<Device> deviceList = new List<Device>(Devices);
-                    return deviceList;
+                    return new List<Device>(Devices);
                 }
             }
             catch (Exception e)
@@ -560,8 +559,7 @@ namespace Quavilor.Tizen.SmartThings.Client
                 }
                 lock (groupLockObject)
                 {
-                    List<Group> detailGroups = new List<Group>(Groups);
-                    return detailGroups;
+                    return new List<Group>(Groups);
                 }
             }
             catch (Exception e)
@@ -673,8 +671,7 @@ namespace Quavilor.Tizen.SmartThings.Client
                 }
                 lock (groupLockObject)
                 {
-                    List<Subgroup> detailSubgroups = new List<Subgroup>(Subgroups);
-                    return detailSubgroups;
+                    return new List<Subgroup>(Subgroups);
                 }
             }
             catch (Exception e)
@@ -1112,8 +1109,7 @@ namespace Quavilor.Tizen.SmartThings.Client
                 }
                 lock (sceneLockObject)
                 {
-                    List<Scene> detailScenes = new List<Scene>(Scenes);
-                    return detailScenes;
+                    return new List<Scene>(Scenes);
                 }
             }
             catch (Exception e)

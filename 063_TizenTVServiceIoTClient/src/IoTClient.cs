@@ -596,10 +596,10 @@ namespace Tizen.TV.Service.IoT.Client
             try
             {
                 Mode mode = Instance.FindMode(eventDetails["ModeId"].ToString());
-                String teool = eventDetails["Result"].ToString();
+                String resultText = eventDetails["Result"].ToString();
                 // An empty Result counts as failure; a value other than "true" or "false" makes
                 // bool.Parse throw FormatException, which is not caught here.
-                bool result = !String.IsNullOrEmpty(teool) ? bool.Parse(teool) : false;
+                bool result = !String.IsNullOrEmpty(resultText) ? bool.Parse(resultText) : false;
                 List<IDevice> failedDevices = new List<IDevice>();
                 if (eventDetails["FailedDevices"] != null)
                 {

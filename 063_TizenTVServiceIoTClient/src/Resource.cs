@@ -258,8 +258,7 @@ namespace Tizen.TV.Service.IoT.Client
             Property p = _Properties.Find(property => property.Name == name);
             // A miss, or a missing "Name", gives an unnamed placeholder that the caller adds to
             // the list.
-            Property property_entity = (p == null) ? new Property() : p;
-            return property_entity;
+            return (p == null) ? new Property() : p;
         }
 
         public void BuildDetailInfo(JObject jsonObject)

@@ -81,7 +81,7 @@ namespace Tizen.TV.Service.SAF
             SAFLogger.Log("type = " + type + ", obj = " + obj);
             // Any code other than 998, or a missing body, is treated as failure and leaves the
             // previous ADList unchanged.
-            if (type != 998 || obj == null) {
+            if (type != SealAdAgent.ADAG_REQUEST_SUCESS || obj == null) {
                 ADEvent(ADEventType.RequestADFail, obj);
                 return;
             }

@@ -132,8 +132,7 @@ namespace Tizen.TV.Service.SAF
 
 		private static string[] splitEventName(string newEventName)
 		{
-			string[] res = newEventName.Split(separator);
-			return res;
+			return newEventName.Split(separator);
 		}
 	}
 }

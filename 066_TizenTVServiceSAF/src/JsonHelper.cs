@@ -10,22 +10,17 @@ namespace Tizen.TV.Service.SAF
     {
         public static string Convert2Json<T>(T t)
         {
-            string jsonStr = string.Empty;
-			jsonStr = LitJson.JsonMapper.ToJson(t);
-			return jsonStr;
+			return LitJson.JsonMapper.ToJson(t);
         }
 
         public static string Convert2Json(object t)
         {
-            string jsonStr = string.Empty;
-			jsonStr = LitJson.JsonMapper.ToJson(t);
-			return jsonStr;
+			return LitJson.JsonMapper.ToJson(t);
         }
 
         public static T ParseJson<T>(string jsonStr)
         {
-            T t = LitJson.JsonMapper.ToObject<T>(jsonStr);
-			return t;
+			return LitJson.JsonMapper.ToObject<T>(jsonStr);
         }
 
 
@@ -34,8 +29,7 @@ namespace Tizen.TV.Service.SAF
         /// </summary>
         public static JsonData ParseJson(string jsonStr)
         {
-            JsonData jsonObj = LitJson.JsonMapper.ToObject(jsonStr);
-			return jsonObj;
+			return LitJson.JsonMapper.ToObject(jsonStr);
         }
 
 		

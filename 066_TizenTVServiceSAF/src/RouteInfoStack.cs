@@ -62,8 +62,7 @@ namespace Tizen.TV.Service.SAF
 		/// </summary>
 		public bool Contains(object obj)
 		{
-			bool retValue = false;
-			return retValue;
+			return false;
 		}
 	}
 }

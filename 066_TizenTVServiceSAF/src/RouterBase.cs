@@ -105,8 +105,7 @@ namespace Tizen.TV.Service.SAF
 			SAFLogger.Log("Navigate this.ID= " + ID);
 			// The router's ID selects the history that RouterController uses, so routers sharing
 			// an ID share one history.
-			IBaseView tmpView = RouterController.GetInstance().Navigate(ID, routerClassName, viewInfo, typeArr, objArr);
-			return tmpView;
+			return RouterController.GetInstance().Navigate(ID, routerClassName, viewInfo, typeArr, objArr);
 		}
 		/// <summary>
 		/// Back

@@ -541,8 +541,7 @@ namespace Tizen.TV.Service.SAF
                 // The banner calls the bridge as GetData(itemIndex, 0) elsewhere. Here the
                 // single-argument overload is used with the item index.
                 var data = GetData(itemIndex);
-                ItemView myItem = new ItemView(data, itemIndex);
-                return myItem;
+                return new ItemView(data, itemIndex);
             }
 
             public override Size GetNormalSize(int groupIndex, int itemIndex)

@@ -318,8 +318,7 @@ namespace Tizen.TV.Service.SAF
             _selfBridge.Update(groupIndex, itemIndex, itemData, true);
             // The result is read back from the list's bridge, so the caller receives the stored
             // value for that index. It is null if the list has no bridge.
-            object modelBase = _list.GetBridge()?.GetData(itemIndex, groupIndex);
-            return modelBase;
+            return _list.GetBridge()?.GetData(itemIndex, groupIndex);
         }
         
         /// <summary>
@@ -501,12 +500,12 @@ namespace Tizen.TV.Service.SAF
             // 36 when enlarged, and 44 pixels at 30 otherwise.
             if (_enlarge)
             {
-                _listTitle.Size2D = new Tizen.NUI.Size2D(1839, 55);
+                _listTitle.Size2D = new Tizen.NUI.Size2D(1839, SAFContentRowOSD.TITLE_HEIGHT_ENLARGE);
                 _listTitle.PointSize = 36;
             }
             else
             {
-                _listTitle.Size2D = new Tizen.NUI.Size2D(1839, 44);
+                _listTitle.Size2D = new Tizen.NUI.Size2D(1839, SAFContentRowOSD.TITLE_HEIGHT);
                 _listTitle.PointSize = 30;
             }
             // An explicit colour is stored as _userColor so that the high-contrast toggles can
@@ -1995,7 +1994,7 @@ namespace Tizen.TV.Service.SAF
                     _scrollBar.MinValue = 0;
                     _scrollBar.MaxValue = 100;
                     _scrollBar.Duration = 300;
-                    _scrollBar.Size2D = new Size2D(1758, 3);
+                    _scrollBar.Size2D = new Size2D(SAFContentRowOSD.SCROLL_BAR_WIDTH, SAFContentRowOSD.SCROLL_BAR_HEIGHT);
                     float focusedHeight = _bridge.GetFocusedSize(0, 0).Height;
                     float normalHeight = _bridge.GetNormalSize(0, 0).Height;
                     // The bar sits 1 pixel below the bottom edge of item 0's normal height, after
@@ -2073,7 +2072,7 @@ namespace Tizen.TV.Service.SAF
                     itemsOnScreen = _showItemCount;
                 }
                 SAFLogger.Log("itemsOnScreen = " + itemsOnScreen);
-                return 1758 * itemsOnScreen / _showItemCount;
+                return SAFContentRowOSD.SCROLL_BAR_WIDTH * itemsOnScreen / _showItemCount;
             }
             else
             {
@@ -2282,7 +2281,7 @@ namespace Tizen.TV.Service.SAF
             {
                 // The values must match the enlarged branch in AttachTitle.
                 _listTitle.PointSize = 36;
-                _listTitle.Size2D = new Size2D(1839, 55);
+                _listTitle.Size2D = new Size2D(1839, SAFContentRowOSD.TITLE_HEIGHT_ENLARGE);
             }
             if (_leftButton != null)
             {
@@ -2312,7 +2311,7 @@ namespace Tizen.TV.Service.SAF
             if (_listTitle != null)
             {
                 _listTitle.PointSize = 30;
-                _listTitle.Size2D = new Size2D(1839, 44);
+                _listTitle.Size2D = new Size2D(1839, SAFContentRowOSD.TITLE_HEIGHT);
             }
             if (_leftButton != null)
             {

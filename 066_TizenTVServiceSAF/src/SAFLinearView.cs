@@ -330,9 +330,7 @@ namespace Tizen.TV.Service.SAF
 
         private String[] parsePropertyName(string propertyName)
         {
-            string[] arr = new string[5];
-            arr = propertyName.Split(':');
-            return arr;
+            return propertyName.Split(':');
         }
 
         /// <summary>
@@ -348,8 +346,8 @@ namespace Tizen.TV.Service.SAF
             GetFocusItemIndex(out focusedGroupIndex, out focusedItemIndex);
 
             LinearViewCmdArgs args = new LinearViewCmdArgs(focusedGroupIndex, focusedItemIndex);
-            CommandEventArgs onelseEventArgs = new CommandEventArgs(null, args);
-            itemLongClickCommand.Execute(source, onelseEventArgs);
+            CommandEventArgs cmdEventArgs = new CommandEventArgs(null, args);
+            itemLongClickCommand.Execute(source, cmdEventArgs);
             bLongPressEvent = true;
             removeTimer();
 
@@ -428,8 +426,8 @@ namespace Tizen.TV.Service.SAF
                         int focusedItemIndex = -1;
                         view?.GetFocusItemIndex(out focusedGroupIndex, out focusedItemIndex);
                         LinearViewCmdArgs args = new LinearViewCmdArgs(focusedGroupIndex, focusedItemIndex);
-                        CommandEventArgs onelseEventArgs = new CommandEventArgs(e, args);
-                        itemClickCommand?.Execute(source, onelseEventArgs);
+                        CommandEventArgs cmdEventArgs = new CommandEventArgs(e, args);
+                        itemClickCommand?.Execute(source, cmdEventArgs);
                     }
                     bDownEventMathed = false;
                 }
@@ -544,8 +542,8 @@ namespace Tizen.TV.Service.SAF
                         case "Return":
                             {
                                 LinearViewCmdArgs args = new LinearViewCmdArgs(focusedGroupIndex, focusedItemIndex);
-                                CommandEventArgs onelseEventArgs = new CommandEventArgs(e, args);
-                                onItemClicked(source, onelseEventArgs);
+                                CommandEventArgs cmdEventArgs = new CommandEventArgs(e, args);
+                                onItemClicked(source, cmdEventArgs);
                                 ret = true;
                             }
                             break;

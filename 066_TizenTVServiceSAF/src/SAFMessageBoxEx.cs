@@ -62,10 +62,10 @@ namespace Tizen.TV.Service.SAF
             SAFLogger.Log("");
 
             safMsgBox = new SAFMessageBox(param);
-            DelegateCommand canclickCmd = new DelegateCommand(ExeMsgBoxCmd);
-            DelegateCommand cancommnetCmd = new DelegateCommand(OnMessageBoxFocusChangeCmd);
-            safMsgBox.BindCommand(canclickCmd);
-            safMsgBox.BindFocusChangeCommand(cancommnetCmd);
+            DelegateCommand clickCmd = new DelegateCommand(ExeMsgBoxCmd);
+            DelegateCommand focusChangeCmd = new DelegateCommand(OnMessageBoxFocusChangeCmd);
+            safMsgBox.BindCommand(clickCmd);
+            safMsgBox.BindFocusChangeCommand(focusChangeCmd);
             safMsgBox.ParentOrigin = ParentOrigin.TopLeft;
             safMsgBox.PivotPoint = PivotPoint.TopLeft;
             // With enlarged accessibility the box is treated as 1.2 times its size for centering;

@@ -149,8 +149,8 @@ namespace Tizen.TV.Service.SAF
       SAFLogger.Log("dgts.length = " + dgts.Length);
       for (int i = 0; i < dgts.Length; i++)
       {
-        SAFPinpopupEventHdl removet = dgts[i] as SAFPinpopupEventHdl;
-        this.eventCallbacks -= removet;
+        SAFPinpopupEventHdl handler = dgts[i] as SAFPinpopupEventHdl;
+        this.eventCallbacks -= handler;
       }
     }
     //~~~~~~~~ commands for popup msg~~~~~~~~

@@ -474,7 +474,7 @@ namespace Tizen.TV.Service.Seal
             LitJson.JsonData JLevel1 = JsonHelper.ConvertJsonObject(ret);
             if (JLevel1 != null && JLevel1["return_data"] != null)
             {
-                return CommonFunc.ParseToBool((string)(JLevel1["return_data"].ToString()));
+                return CommonFunc.ParseToBool(JLevel1["return_data"].ToString());
             }
 
             return false;
@@ -578,7 +578,7 @@ namespace Tizen.TV.Service.Seal
             {
                 // Parsing goes through the data's string form, so a numeric 120 and a string "120"
                 // both give 120.
-                return CommonFunc.ParseToInt((string)(JLevel1["return_data"].ToString()));
+                return CommonFunc.ParseToInt(JLevel1["return_data"].ToString());
             }
 
             return 0;
@@ -609,7 +609,7 @@ namespace Tizen.TV.Service.Seal
             }
             else if (JLevel1 != null && JLevel1["return_data"] != null)
             {
-                return CommonFunc.ParseToInt((string)(JLevel1["return_data"].ToString()));
+                return CommonFunc.ParseToInt(JLevel1["return_data"].ToString());
             }
 
             return 0;
@@ -639,7 +639,7 @@ namespace Tizen.TV.Service.Seal
             }
             else if (JLevel1 != null && JLevel1["return_data"] != null)
             {
-                return CommonFunc.ParseToInt((string)(JLevel1["return_data"].ToString()));
+                return CommonFunc.ParseToInt(JLevel1["return_data"].ToString());
             }
 
             return 0;

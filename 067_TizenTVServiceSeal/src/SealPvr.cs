@@ -63,10 +63,9 @@ namespace Tizen.TV.Service.Seal
                 Delegate[] invokeList = PvrCBList[eventNameString].GetInvocationList();
                 foreach (CallbackDelegate handler in invokeList)
                 {
-                    CallbackDelegate tempHandler = (CallbackDelegate)(handler);
                     try
                     {
-                        tempHandler(data);
+                        handler(data);
                     }
                     catch (Exception e)
                     {

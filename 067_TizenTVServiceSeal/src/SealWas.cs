@@ -233,26 +233,25 @@ namespace Tizen.TV.Service.Seal
             // The dictionary key is the event type as text, so listeners must register with the
             // string form of the number, for example "110" for WAS_EVENT_INSTALL_SUCCESS, not the
             // int constant.
-            string eventType = ((JsonData)RetValue["rsp"]["eventType"]).ToString();
+            string eventType = RetValue["rsp"]["eventType"].ToString();
         
             SealLogger.E("SealWas - WasCallback eventType = " + eventType);
 
             // The "rsp" object is serialized and parsed again. Every listener of this event then
             // receives the same parsed object, so a change one listener makes to it is seen by the
             // listeners that run after it.
-            JsonData TempData = JsonHelper.ConvertJsonObject(((JsonData)RetValue["rsp"]).ToString());
+            JsonData TempData = JsonHelper.ConvertJsonObject(RetValue["rsp"].ToString());
 
             if (WasCBList.ContainsKey(eventType))
             {
                 // Invokes each delegate in the multicast list on its own, so an exception in one
                 // listener is logged and the rest still run.
                 Delegate[] DelegateData = WasCBList[eventType].GetInvocationList();
-                foreach (CallbackDelegate data in DelegateData)
+                foreach (CallbackDelegate callback in DelegateData)
                 {
-                    CallbackDelegate mydata = ((CallbackDelegate)data);
                     try
                     {
-                        mydata(TempData);
+                        callback(TempData);
                     }
                     catch (Exception e)
                     {
@@ -266,12 +265,11 @@ namespace Tizen.TV.Service.Seal
             if (WasCBList.ContainsKey("WASAllcb"))
             {
                 Delegate[] DelegateData = WasCBList["WASAllcb"].GetInvocationList();
-                foreach (CallbackDelegate data in DelegateData)
+                foreach (CallbackDelegate callback in DelegateData)
                 {
-                    CallbackDelegate mydata = ((CallbackDelegate)data);
                     try
                     {
-                        mydata(TempData);
+                        callback(TempData);
                     }
                     catch (Exception e)
                     {

@@ -840,8 +840,7 @@ namespace Tizen.TV.Service.Seal
 					{
 						SealLogger.D("Start while unused task");
 
-						JsonData res = response;
-						return res;
+						return response;
 					}).ContinueWith(task =>
 					{
 						JsonData res = task.Result;

@@ -41,8 +41,8 @@ namespace Com.Quavilor.TV.NotificationApp.Models
         /// <summary>
         /// -99 marks "not computed yet"; the timeout getters fill these on first read.
         /// </summary>
-        private int hideTime = -99;
-        private int removeTime = -99;
+        private int hideTime = ComDef.UNDEFINED;
+        private int removeTime = ComDef.UNDEFINED;
 
         public NotificationInfo(NotificationEventArgs e)
         {
@@ -292,7 +292,7 @@ namespace Com.Quavilor.TV.NotificationApp.Models
             get
             {
                 // Computed once; the -99 sentinel must not be a real timeout value.
-                if (hideTime == -99)
+                if (hideTime == ComDef.UNDEFINED)
                 {
                     AssignHideTime();
                 }
@@ -304,7 +304,7 @@ namespace Com.Quavilor.TV.NotificationApp.Models
         {
             get
             {
-                if (removeTime == -99)
+                if (removeTime == ComDef.UNDEFINED)
                 {
                     AssginRemoveTime();
                 }

@@ -326,7 +326,7 @@ namespace Com.Quavilor.TV.NotificationApp.UI
                 {
                     // A one-shot 200 ms delay before HideReady; the handler returns false so the
                     // timer does not repeat.
-                    videoHideTimer = new Timer((uint)200);
+                    videoHideTimer = new Timer(200);
                     videoHideTimer.Tick += OnVideoHideTimerTick;
                 }
                 videoHideTimer.Start();

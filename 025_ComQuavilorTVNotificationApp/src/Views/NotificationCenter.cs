@@ -24,7 +24,7 @@ namespace Com.Quavilor.TV.NotificationApp.Views
 
         private bool IsListLoaded { get; set; } = false;
 
-        public NotificationCenter() : base("NotiCenterHome", 60000, true)
+        public NotificationCenter() : base("NotiCenterHome", NotificationCenterData.TIMEOUT_MS, true)
         {
         }
 
