@@ -61,9 +61,9 @@ namespace Tizen.TV.FLUX.Component
 		// move animation
 		private FluxAnimation MoveAnimator = new FluxAnimation(MOVE_DURATION_TIME);
 		// focus animation
-		private FluxAnimation FocusAnimator = new FluxAnimation(100);
+		private FluxAnimation FocusAnimator = new FluxAnimation(FOCUS_DURATION_TIME);
 		// focus lost animation
-		private FluxAnimation UnFocusAnimator = new FluxAnimation(100);
+		private FluxAnimation UnFocusAnimator = new FluxAnimation(UNFOCUS_DURATION_TIME);
 		#endregion
 		///<summary>
 		/// 기본 BannerView를 만들면서 BridgeClass Override를 통해 구현한 BannerViewBridge Class객체를 제공합니다.
@@ -347,7 +347,7 @@ namespace Tizen.TV.FLUX.Component
 			FocusAnimator.Finished += FocusAnimatorFinished;
 
 			// 기본 포커스 인 비율 초기화
-			focusedItemScaleFactor = new Vector3(defaultFocusInScaleFactor, defaultFocusInScaleFactor, (float)Constant.SCALE_ORIGINAL);
+			focusedItemScaleFactor = new Vector3(defaultFocusInScaleFactor, defaultFocusInScaleFactor, Constant.SCALE_ORIGINAL);
 		}
 
 		private void FocusAnimatorFinished(object sender, EventArgs e)

@@ -65,7 +65,7 @@ namespace Tizen.TV.FLUX.Component
 
         internal FrameImageBox CreateMovingArrowLeft()
         {
-            FrameImageBox marrow = new FrameImageBox()
+            FrameImageBox movingArrow = new FrameImageBox()
             {
                 Name = "MovingArrowLeft",
                 UnitSize = new UnitSize(6.0f, 6.0f),
@@ -73,14 +73,14 @@ namespace Tizen.TV.FLUX.Component
                 FolderPath = ResourceUtility.GetCommonResourcePath("i_icon_arrow_s"),
             };
             // The arrow shows the last frame of its image set.
-            marrow.CurrentFrameIndex = marrow.LastFrameIndex;
+            movingArrow.CurrentFrameIndex = movingArrow.LastFrameIndex;
 
-            return marrow;
+            return movingArrow;
         }
 
         internal FrameImageBox CreateMovingArrowRight()
         {
-            FrameImageBox marrow = new FrameImageBox()
+            FrameImageBox movingArrow = new FrameImageBox()
             {
                 Name = "MovingArrowRight",
                 UnitSize = new UnitSize(6.0f, 6.0f),
@@ -89,9 +89,9 @@ namespace Tizen.TV.FLUX.Component
             };
             // The right arrow uses the same images as the left arrow, rotated 180 degrees about
             // the Z axis, so one resource serves both directions.
-            marrow.CurrentFrameIndex = marrow.LastFrameIndex;
+            movingArrow.CurrentFrameIndex = movingArrow.LastFrameIndex;
 
-            return marrow;
+            return movingArrow;
 
         }
 

@@ -765,8 +765,7 @@ namespace Tizen.TV.FLUX.Component
         public View GetNextFocusableFluxView(View originView, Tizen.NUI.BaseComponents.View.FocusDirection direction)
         {
             // This reads Children[0], so it needs at least one child.
-            View tempFocusView = AutoFocusAlgorithm.Instance.FindFocusableSiblingsFluxView(Children[0], direction, originView);
-            return tempFocusView;
+            return AutoFocusAlgorithm.Instance.FindFocusableSiblingsFluxView(Children[0], direction, originView);
         }
         //for use in flux ListView class
         internal void SetLayoutManager(ScrollableLayoutManager layoutManager)

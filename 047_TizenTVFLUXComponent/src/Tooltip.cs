@@ -844,7 +844,7 @@ namespace Tizen.TV.FLUX.Component
                 ParentOrigin = Tizen.NUI.ParentOrigin.TopLeft,
                 PivotPoint = Tizen.NUI.PivotPoint.TopLeft,
                 PositionUsesPivotPoint = true,
-                Position2D = new Tizen.NUI.Position2D((int)xPos, (int)yPos),
+                Position2D = new Tizen.NUI.Position2D(xPos, yPos),
                 Size2D = new Tizen.NUI.Size2D(width, height)
             };
 

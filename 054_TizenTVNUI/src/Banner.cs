@@ -3357,7 +3357,7 @@ namespace Tizen.TV.NUI
                 {
                     // The interval is read only when the timer is created; later style changes do
                     // not reach it.
-                    remindTimer = new Timer((uint)attrs.RemindTimerInterval);
+                    remindTimer = new Timer(attrs.RemindTimerInterval);
                     remindTimer.Tick += OnReminderTimer;
                 }
                 remindTimer.Start();

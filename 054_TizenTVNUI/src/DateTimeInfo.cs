@@ -54,8 +54,7 @@ namespace Tizen.TV.NUI
         private static DateTimeInfo CreateInstance()
         {
             TNLog.Info("static CreateInstance");
-            DateTimeInfo views = new DateTimeInfo();
-            return views;
+            return new DateTimeInfo();
         }
 
         public enum FormatType

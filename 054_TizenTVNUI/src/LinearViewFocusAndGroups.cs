@@ -213,13 +213,13 @@ namespace Tizen.TV.NUI
             // The previous target, not the current focus, is passed as the origin. This keeps fast
             // repeated presses chained from the last requested item even if the earlier focus
             // change has not finished.
-            int temp1 = tagFocusGroupIndex;
-            int temp2 = tagFocusItemIndex;
+            int prevTagFocusGroupIndex = tagFocusGroupIndex;
+            int prevTagFocusItemIndex = tagFocusItemIndex;
 
             tagFocusGroupIndex = groupIndex;
             tagFocusItemIndex = itemIndex;
 
-            SetFocus(temp1, temp2, groupIndex, itemIndex);
+            SetFocus(prevTagFocusGroupIndex, prevTagFocusItemIndex, groupIndex, itemIndex);
 
         }
 
@@ -270,7 +270,7 @@ namespace Tizen.TV.NUI
                     }
                     else
                     {
-                        scrollAni.Duration = (int)scrollAniDuration;
+                        scrollAni.Duration = scrollAniDuration;
                         scrollAni.DefaultAnimationCurve = AnimationCurve.Basic;
                     }
                     scrollAni.AnimateTo(itemGroup, "PositionX", GetViewPositionX(itemGroup, destGroupPos.X));
@@ -730,14 +730,13 @@ namespace Tizen.TV.NUI
 
             float xpos = 0f; 
             
-            int tmpIndex = groupIndex;
             // Group 0 starts at the left padding. With a fixed area, group 1 starts at 0 or half a
             // group space instead of following group 0's end.
-            if (tmpIndex == 0)
+            if (groupIndex == 0)
             {
                 xpos = listLeftPadding;
             }
-            else if(hasFixArea && tmpIndex ==1)
+            else if(hasFixArea && groupIndex ==1)
             {
                 xpos = IsGroupDividerRight(0) ? (groupSpace / 2) : 0;
             }

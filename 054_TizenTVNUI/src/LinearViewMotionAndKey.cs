@@ -380,14 +380,12 @@ namespace Tizen.TV.NUI
                             if (item.rect.X + itemGroupRect.X < SizeWidth / 2.0f)
                             {
                                 item.itemView.PositionX += (IsRTL ? -appearOffset : appearOffset);
-                                float tmp = GetElementPositionX(item.itemView, item.rect.X);
-                                ambientAppearAnimation.AnimateTo(item.itemView, "PositionX", tmp);
+                                ambientAppearAnimation.AnimateTo(item.itemView, "PositionX", GetElementPositionX(item.itemView, item.rect.X));
                             }
                             else
                             {
                                 item.itemView.PositionX -= (IsRTL ? -appearOffset : appearOffset);
-                                float tmp = GetElementPositionX(item.itemView, item.rect.X);
-                                ambientAppearAnimation.AnimateTo(item.itemView, "PositionX", tmp);
+                                ambientAppearAnimation.AnimateTo(item.itemView, "PositionX", GetElementPositionX(item.itemView, item.rect.X));
                             }
 
                             ambientAppearAnimation.AnimateTo(item.itemView, "Opacity", 1.0f);
@@ -426,8 +424,7 @@ namespace Tizen.TV.NUI
                             if (curFocusGroupIndex != i || curFocusItemIndex != j)
                             {
                                 item.itemView.PositionX += (IsRTL ? -appearOffset : appearOffset);
-                                float tmp = GetElementPositionX(item.itemView, item.rect.X);
-                                appearAnimation.AnimateTo(item.itemView, "PositionX", tmp, APPEAR_LEAD + APPEAR_DELAY * indexKey, APPEAR_LEAD + APPEAR_DELAY * indexKey + APPEAR_POSITION_DURATION, AnimationCurve.AppearP);
+                                appearAnimation.AnimateTo(item.itemView, "PositionX", GetElementPositionX(item.itemView, item.rect.X), APPEAR_LEAD + APPEAR_DELAY * indexKey, APPEAR_LEAD + APPEAR_DELAY * indexKey + APPEAR_POSITION_DURATION, AnimationCurve.AppearP);
                                 appearAnimation.AnimateTo(item.itemView, "Opacity", 1.0f, APPEAR_LEAD + indexKey * APPEAR_DELAY, APPEAR_LEAD + indexKey * APPEAR_DELAY + APPEAR_OPACITY_DURATION, AnimationCurve.Basic);
                                 appearAnimation.AnimateTo(item.itemView, "Scale", new Vector3(1.0f, 1.0f, 1.0f), APPEAR_LEAD + indexKey * APPEAR_DELAY, APPEAR_LEAD + indexKey * APPEAR_DELAY + APPEAR_SCALE_DURATION, AnimationCurve.AppearS);
                                 ++indexKey;

@@ -828,11 +828,11 @@ namespace Tizen.TV.NUI
             {
                 // Disabled looks dim the label to 40% opacity. Every other state restores it
                 // fully.
-                textLabel.Opacity = 0.4f;
+                textLabel.Opacity = Constants.OPACITY_DIM;
             }
             else
             {
-                textLabel.Opacity = 1.0f;
+                textLabel.Opacity = Constants.OPACITY_ORIGINAL;
             }
 
             // Alignment is set after ApplyAttributes, so an attribute set cannot override it.

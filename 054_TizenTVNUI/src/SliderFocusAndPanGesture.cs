@@ -39,9 +39,7 @@ namespace Tizen.TV.NUI
         {
             // The cast picks the Attributes overload, because a bare null would be ambiguous with
             // the string constructor.
-            Slider src = new Slider((Attributes)null);
-
-            return src;
+            return new Slider((Attributes)null);
         }
 
         static Slider()

@@ -42,7 +42,7 @@ namespace Tizen.TV.NUI
                 thumbImage.PositionX = currentSlidedOffset + spaceBetweenTrackAndIndicator - thumbWidth;
                 slidedTrack.SizeWidth = (int)currentSlidedOffset;
                 float slidedTrackWidth = Size2D.Width - indicatorSize.Width * 2 - spaceBetweenTrackAndIndicator * 2;
-                curValue = (int)((((float)currentSlidedOffset / (float)slidedTrackWidth) * ((int)maxValue - (int)minValue)) + 0.5f + (int)minValue);
+                curValue = (int)(((currentSlidedOffset / slidedTrackWidth) * ((int)maxValue - (int)minValue)) + 0.5f + (int)minValue);
 
                 if (tooltip != null)
                 {
@@ -74,7 +74,7 @@ namespace Tizen.TV.NUI
                 currentSlidedOffset = slidedTrackHeight - pos.Y;
                 thumbImage.PositionY = -(currentSlidedOffset - thumbHeight + spaceBetweenTrackAndIndicator);
                 slidedTrack.SizeHeight = (int)currentSlidedOffset;
-                curValue = (int)((((float)currentSlidedOffset / (float)slidedTrackHeight) * ((int)maxValue - (int)minValue)) + 0.5f + (int)minValue);
+                curValue = (int)(((currentSlidedOffset / slidedTrackHeight) * ((int)maxValue - (int)minValue)) + 0.5f + (int)minValue);
 
                 if (tooltip != null)
                 {

@@ -303,7 +303,7 @@ namespace Tizen.TV.NUI
                     slidedTrack.SizeWidth = (int)currentSlidedOffset;
                     // This rounds to the nearest value. For example, with offset 350 and width 700
                     // on a 0 to 100 range: 0.5 * 100 + 0.5 = 50.5, which becomes 50.
-                    curValue = (int)((((float)currentSlidedOffset / (float)slidedTrackWidth) * ((int)maxValue - (int)minValue)) + 0.5f + (int)minValue);
+                    curValue = (int)(((currentSlidedOffset / slidedTrackWidth) * ((int)maxValue - (int)minValue)) + 0.5f + (int)minValue);
                 }
 
                 if (tooltip != null)
@@ -360,7 +360,7 @@ namespace Tizen.TV.NUI
                 {
                     thumbImage.PositionY = -(currentSlidedOffset - thumbHeight + spaceBetweenTrackAndIndicator);
                     slidedTrack.SizeHeight = (int)currentSlidedOffset;
-                    curValue = (int)((((float)currentSlidedOffset / (float)slidedTrackHeight) * ((int)maxValue - (int)minValue)) + 0.5f + (int)minValue);
+                    curValue = (int)(((currentSlidedOffset / slidedTrackHeight) * ((int)maxValue - (int)minValue)) + 0.5f + (int)minValue);
                 }
 
                 if (tooltip != null)

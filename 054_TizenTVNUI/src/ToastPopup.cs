@@ -108,10 +108,9 @@ namespace Tizen.TV.NUI
             get => base.Size2D;
             set
             {
-                Size2D tmpSize2D = value;
                 // The size is remembered with depth 0. It is applied to the view only when natural
                 // width is off and the size is non-zero, so 0 x 0 is recorded but never applied.
-                originalSize = new Size(tmpSize2D.Width, tmpSize2D.Height, 0f);
+                originalSize = new Size(value.Width, value.Height, 0f);
                 if (!isNaturalWidth && !originalSize.EqualTo(new Size(0, 0, 0)))
                     base.Size2D = value;
             }

@@ -119,7 +119,7 @@ namespace Tizen.TV.FLUX.Component.ScrollableBaseInternal
             // Pre-layout positions are shifted too, since no layout follows on this path.
             if (item == null)
             {
-                // To Fix #1188: [OH] Can not remove an animating item.
+                // Can not remove an animating item.
                 OffsetPositionForRemove(groupStart, itemStart, itemCount, true);
                 return false;
             }
