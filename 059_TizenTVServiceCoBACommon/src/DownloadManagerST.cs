@@ -246,7 +246,7 @@ namespace Tizen.TV.Service.CoBA.Common
         {
             // Tries the write up to 5 times, 10 ms apart. Only the final failure is logged as an
             // exception, and after that the write is abandoned.
-            for (int loof = 0; loof < 5; loof++)
+            for (int attempt = 0; attempt < 5; attempt++)
             {
                 try
                 {
@@ -258,7 +258,7 @@ namespace Tizen.TV.Service.CoBA.Common
                 }
                 catch (Exception e)
                 {
-                    if (loof == 4)
+                    if (attempt == 4)
                     {
                         FSLogger.Exception(e);
                     }
@@ -385,7 +385,7 @@ namespace Tizen.TV.Service.CoBA.Common
             FSLogger.Debug(String.Format("   index:{0} / {1}", index_index, index_timeindex));
             // Same 5-attempt retry as the list save. The three lines written must match the order
             // LoadIndex reads them in.
-            for (int loof = 0; loof < 5; loof++)
+            for (int attempt = 0; attempt < 5; attempt++)
             {
                 try
                 {
@@ -398,7 +398,7 @@ namespace Tizen.TV.Service.CoBA.Common
                 }
                 catch (Exception e)
                 {
-                    if (loof == 4)
+                    if (attempt == 4)
                     {
                         FSLogger.Exception(e);
                     }

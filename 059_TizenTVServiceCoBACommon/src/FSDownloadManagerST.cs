@@ -1009,9 +1009,7 @@ namespace Tizen.TV.Service.CoBA.Common
                 FSLogger.Debug("Cancel " + item.url.magicKey);
                 item.listener?.Invoke(FSDLResult.Cancel, item.url);
             }
-            bool ret = true;
-
-            return ret;
+            return true;
         }
 
         public string DebugInfo(ref StreamWriter writer)

@@ -309,7 +309,7 @@ namespace Tizen.TV.Service.CoBA.Common
 					{
 						// The extra 64 KB lets the loop read past maxFileSize and notice the
 						// overflow. For example, 368640 + 65536 = 434176 bytes.
-						byte[] buffer = new byte[bufferSize + 65536];
+						byte[] buffer = new byte[bufferSize + NETWORK_READ_BUFFER_SIZE];
 
 						using (Stream contentStream = await response.Content.ReadAsStreamAsync())
 						{

@@ -94,9 +94,9 @@ namespace Tizen.TV.Service.CoBA.Common
 
                         // A DriveInfo failure here (an unmounted path, for example) aborts the
                         // whole loop, and the drives after it are lost.
-                        DriveInfo d6 = new DriveInfo(usbData.devicePath);
-                        totalSize = d6.TotalSize;
-                        totalFreeSize = d6.TotalFreeSpace;
+                        DriveInfo drive = new DriveInfo(usbData.devicePath);
+                        totalSize = drive.TotalSize;
+                        totalFreeSize = drive.TotalFreeSpace;
 
                         USBs.Add(new USBInfo
                         {

@@ -367,33 +367,33 @@ namespace Tizen.TV.Service.CoBA.Core
 
                                 if (smarthubs != null)
                                 {
-                                    foreach (SmartHub smark in smarthubs)
+                                    foreach (SmartHub smartHub in smarthubs)
                                     {
                                         i++;
                                         FSLogger.Debug("----------------- " + i);
 
-                                        FSLogger.Debug("acceleratorIcon : " + smark.acceleratorIcon);
-                                        FSLogger.Debug("appId           : " + smark.appId);
-                                        FSLogger.Debug("appType         : " + smark.appType);
-                                        FSLogger.Debug("focusedIcon     : " + smark.focusedIcon);
-                                        FSLogger.Debug("icon_r          : " + smark.icon_r);
-                                        FSLogger.Debug("icon            : " + smark.icon);
-                                        FSLogger.Debug("launcherApp     : " + smark.launcherApp);
-                                        FSLogger.Debug("contentId       : " + smark.contentId);
-                                        FSLogger.Debug("normalIcon      : " + smark.normalIcon);
-                                        FSLogger.Debug("order           : " + smark.order);
-                                        FSLogger.Debug("title           : " + smark.title);
-                                        FSLogger.Debug("titleLang       : " + smark.titleLang);
-                                        FSLogger.Debug("url             : " + smark.url);
+                                        FSLogger.Debug("acceleratorIcon : " + smartHub.acceleratorIcon);
+                                        FSLogger.Debug("appId           : " + smartHub.appId);
+                                        FSLogger.Debug("appType         : " + smartHub.appType);
+                                        FSLogger.Debug("focusedIcon     : " + smartHub.focusedIcon);
+                                        FSLogger.Debug("icon_r          : " + smartHub.icon_r);
+                                        FSLogger.Debug("icon            : " + smartHub.icon);
+                                        FSLogger.Debug("launcherApp     : " + smartHub.launcherApp);
+                                        FSLogger.Debug("contentId       : " + smartHub.contentId);
+                                        FSLogger.Debug("normalIcon      : " + smartHub.normalIcon);
+                                        FSLogger.Debug("order           : " + smartHub.order);
+                                        FSLogger.Debug("title           : " + smartHub.title);
+                                        FSLogger.Debug("titleLang       : " + smartHub.titleLang);
+                                        FSLogger.Debug("url             : " + smartHub.url);
 
                                         // launcherApp or appId missing from the JSON throws here
                                         // and ends the whole loop through the catch below.
-                                        if (smark.launcherApp.Contains("false") || smark.appId.Contains("TV_PLUS"))
+                                        if (smartHub.launcherApp.Contains("false") || smartHub.appId.Contains("TV_PLUS"))
                                         {
                                             continue;
                                         }
 
-                                        string appkey = smark.appId;
+                                        string appkey = smartHub.appId;
                                         string item = appkey;
 
                                         if (appkey != "org.tizen.browser")
@@ -402,11 +402,11 @@ namespace Tizen.TV.Service.CoBA.Core
                                         }
                                         // "SS1" is treated as the same as "QUAVILOR_SERVICE1", so
                                         // both go to the front group.
-                                        if(smark.contentId == "SS1")
+                                        if(smartHub.contentId == "SS1")
                                         {
-                                           smark.contentId = "QUAVILOR_SERVICE1";
+                                           smartHub.contentId = "QUAVILOR_SERVICE1";
                                         }
-                                        if(smark.contentId == "QUAVILOR_SERVICE1")
+                                        if(smartHub.contentId == "QUAVILOR_SERVICE1")
                                         {
                                            // Duplicates are dropped within each group, keeping the
                                            // first position seen.
@@ -426,21 +426,21 @@ namespace Tizen.TV.Service.CoBA.Core
                                         // Local icon files are used only when both exist;
                                         // otherwise the icons are requested from the web-app
                                         // service.
-                                        if (File.Exists(smark.focusedIcon) && File.Exists(smark.normalIcon))
+                                        if (File.Exists(smartHub.focusedIcon) && File.Exists(smartHub.normalIcon))
                                         {
-                                            pm.Set(appkey, "focused_icon", smark.focusedIcon, false);
-                                            pm.Set(appkey, "unfocused_icon", smark.normalIcon, false);
+                                            pm.Set(appkey, "focused_icon", smartHub.focusedIcon, false);
+                                            pm.Set(appkey, "unfocused_icon", smartHub.normalIcon, false);
                                         }
                                         else
                                         {
                                             FSWebApp.Icons icons = new FSWebApp.Icons(new FSWebApp.Icons.Icon(), new FSWebApp.Icons.Icon(), new FSWebApp.Icons.Icon());
-                                            FSWebApp.RequestIcon(smark.appId, smark.icon, ref icons);
+                                            FSWebApp.RequestIcon(smartHub.appId, smartHub.icon, ref icons);
                                             pm.Set(appkey, "focused_icon", icons.focusedUrl, false);
                                             pm.Set(appkey, "unfocused_icon", icons.normalUrl, false);
                                         }
-                                        pm.Set(appkey, "title", smark.title, false);
-                                        pm.Set(appkey, "stored_id", smark.appId, false);
-                                        pm.Set(appkey, "contentId", smark.contentId, false);
+                                        pm.Set(appkey, "title", smartHub.title, false);
+                                        pm.Set(appkey, "stored_id", smartHub.appId, false);
+                                        pm.Set(appkey, "contentId", smartHub.contentId, false);
 
                                         // Temporary Type only WebApp
                                         pm.Set(appkey, "type", "WebAppLauncher", true);

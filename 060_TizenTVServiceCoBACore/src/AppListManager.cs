@@ -299,8 +299,7 @@ namespace Tizen.TV.Service.CoBA.Core
             }
 
             // This call does not lock st, unlike the other members.
-            Component ret = Singleton<ComponentManager>.GetInstance().Instance(id, parent);
-            return ret;
+            return Singleton<ComponentManager>.GetInstance().Instance(id, parent);
         }
 
         public void Finish()

@@ -527,8 +527,8 @@ namespace Tizen.TV.Service.CoBA.Core
             if (comp == null)
             {
                 FSLogger.Info("Create Dummy Component for " + id);
-                Component.SeperateComponentID(id, out string m_ns, out string m_lh);
-                comp = new CompDummy(m_component, m_ns, m_lh);
+                Component.SeperateComponentID(id, out string classId, out string instanceId);
+                comp = new CompDummy(m_component, classId, instanceId);
             }
             return comp;
         }

@@ -815,8 +815,7 @@ namespace Tizen.TV.Service.CoBA.Core
 
             }
 
-            Component c = fkInvoker.Invoke(parent, instanceId);
-            return c;
+            return fkInvoker.Invoke(parent, instanceId);
         }
 
         internal Component Instance(string id, Component parent = null)

@@ -738,7 +738,6 @@ namespace Tizen.TV.Service.CoBA.Core
         public bool RequestDownloadImage(DownloadManager.Url url, IDownloadManagerListener listener, string autofilename = null)
         {
             // 서비스 앱에서 다운로드 완료 후 바로 삭제되는 현상으로 인해 필요없는 이미지가 남게 되는 것을 방지하기 위해 필요없는 이미지를 캐싱 하지 않도록 변경합니다.
-            // JIRA TVCOBA-17145
             bool willRemove = false;
             FSLogger.Debug("   RequestDownloadImage " + url.srcUrl + " /" + url.magicKey);
             FSLogger.Debug("   RequestDownloadImage packageName: " + url.packageName);
@@ -1162,11 +1161,11 @@ namespace Tizen.TV.Service.CoBA.Core
                             while (parent.parent.listBuffer.Count > 0 && parent.parent.activityCount < MAX_DOWNLOADABLE)
                             {
                                 FSLogger.Debug(string.Format("COUNT:{0}", parent.parent.listBuffer.Count));
-                                DownloadBuffer dum = parent.parent.listBuffer[0];
+                                DownloadBuffer buffer = parent.parent.listBuffer[0];
                                 parent.parent.listBuffer.RemoveAt(0);
                                 // RequestDownloadImage is re-entered under tsLock; activityCount
                                 // is below the limit, so it does not park the request again.
-                                parent.parent.RequestDownloadImage(dum.url, dum.listener, dum.autofilename);
+                                parent.parent.RequestDownloadImage(buffer.url, buffer.listener, buffer.autofilename);
                             }
                         }
 
@@ -1364,8 +1363,8 @@ namespace Tizen.TV.Service.CoBA.Core
                                 string.Format(" Remained Cache Count:{0}, ev type:{1}", 
                                     listEvent.Count,
                                     evt.type));
-                            Event fmore = listEvent.Find(match => match.type == evt.type);
-                            if (fmore != null)
+                            Event same = listEvent.Find(match => match.type == evt.type);
+                            if (same != null)
                             {
                                 FSLogger.Debug(string.Format(" There is more {0}", evt.type));
                                 continue;
@@ -1378,7 +1377,7 @@ namespace Tizen.TV.Service.CoBA.Core
                         continue;
                     }
 
-                    Thread.Sleep((int)(200));
+                    Thread.Sleep(200);
 
                     switch (evt.type)
                     {

@@ -1338,12 +1338,12 @@ namespace Tizen.TV.Service.CoBA.Core
         {
             try
             {
-                string zoon = new string(' ', depth * 4);
+                string indent = new string(' ', depth * 4);
 
                 string data = cache.Data(id);
                 if (data == null)
                     return;
-                FSLogger.Debug("DB       " + zoon + " <" + index.ToString() + "> " + id + "   HASHCODE:" + data.GetHashCode().ToString());
+                FSLogger.Debug("DB       " + indent + " <" + index.ToString() + "> " + id + "   HASHCODE:" + data.GetHashCode().ToString());
 
                 List<string> child = cache.Childs(id);
                 if (child == null)

@@ -1094,8 +1094,7 @@ namespace Tizen.TV.Service.CoBA.Core
                     using (new CheckTime("GetAppList", "InstalledAppList"))
                     {
                         AppDB appDB = new AppDB();
-                        List<TV.DownloadableApplications.DownloadableApp> appList = appDB.GetAppList(TV.DownloadableApplications.APPFeature.ALL, TV.DownloadableApplications.APPViewMode.UPDATED);
-                        return appList;
+                        return appDB.GetAppList(TV.DownloadableApplications.APPFeature.ALL, TV.DownloadableApplications.APPViewMode.UPDATED);
                     }
                 }
                 catch (DownLoadableAppException e)

@@ -38,11 +38,11 @@ namespace Tizen.TV.Service.VIV
 
             // Missing "title" or "image" keys give null; a null image path fails the File.Exists
             // check below.
-            String t = (String)json["title"];
-            FSLogger.Debug("title: " + t);
+            String titleText = (String)json["title"];
+            FSLogger.Debug("title: " + titleText);
 
-            String i = (String)json["image"];
-            FSLogger.Debug("image: " + i);
+            String imagePath = (String)json["image"];
+            FSLogger.Debug("image: " + imagePath);
 
             MyView.BackgroundColor = Color.White;
 
@@ -54,17 +54,17 @@ namespace Tizen.TV.Service.VIV
             title.PointSize = 35.0f;
             title.HorizontalAlignment = HorizontalAlignment.Begin;
             title.VerticalAlignment = VerticalAlignment.Center;
-            title.Text = t;
+            title.Text = titleText;
             // The title is added before the image check, so on a missing image the title stays on
             // the view and the exception leaves the plugin half built.
             MyView.Add(title);
 
-            if (!File.Exists(i))
+            if (!File.Exists(imagePath))
             {
-                throw new Exception("image not found : " + i);
+                throw new Exception("image not found : " + imagePath);
             }
             
-            this.image = new ImageView(i);
+            this.image = new ImageView(imagePath);
             this.image.Size2D = new Size2D(200, 200);
             // Placed under the 60-pixel title at y 10, so the image starts at y 70.
             this.image.Position = new Position(10, 70, 0);

@@ -300,9 +300,7 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
            }
 
            HttpRequest httpRequest = new HttpRequest();  
-           string serverResponse = await httpRequest.RequestData(inputData, RequestMethodType.POST, null).ConfigureAwait(false);
-         
-            return serverResponse;
+           return await httpRequest.RequestData(inputData, RequestMethodType.POST, null).ConfigureAwait(false);
         }
 
         private void RemoveSAccessToken()

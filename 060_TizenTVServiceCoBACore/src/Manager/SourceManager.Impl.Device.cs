@@ -253,9 +253,7 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
 
         private bool _IsHdmiEdited( SourceType sourceType, List<SourceType> currentHdmiSourceTypeList )
         {
-            bool isEdited = false;
-
-            return isEdited;
+            return false;
         }
 
         private bool _GetEditState( SourceType sourceType, out string editState )
