@@ -31,18 +31,18 @@ namespace Tizen.TV.Service.Ambient.Util
                     // this header.
                     req.Headers["If-None-Match"] = etag;
                 }
-                using (var wrx = await req.GetResponseAsync().ConfigureAwait(false))
+                using (var response = await req.GetResponseAsync().ConfigureAwait(false))
                 {
-                    var headers = wrx.Headers;
+                    var headers = response.Headers;
                     foreach (string keys in headers.AllKeys)
                     {
                         Log.Info(DEFINE.COMMON.LOG_TAG, "rh : " + keys + " / " + headers[keys]);
                     }
 
-                    using (Stream x = wrx.GetResponseStream())
-                    using (StreamReader srx = new StreamReader(x))
+                    using (Stream responseStream = response.GetResponseStream())
+                    using (StreamReader reader = new StreamReader(responseStream))
                     {
-                        result = srx.ReadToEnd().ToString();
+                        result = reader.ReadToEnd();
                         // The body is cached only when the reply carries a tag; otherwise any
                         // older entry for the URL stays on disk.
                         var newEtag = headers["ETAG"];
@@ -64,13 +64,12 @@ namespace Tizen.TV.Service.Ambient.Util
                     // throws and deletes the entry if it no longer matches.
                     if(((HttpWebResponse)exc.Response).StatusCode == HttpStatusCode.NotModified)
                     {
-                        var cachedContent = ETagManager.Instance.LoadContent(req.RequestUri.ToString(), req.Headers["If-None-Match"].ToString());
-                        return cachedContent;
+                        return ETagManager.Instance.LoadContent(req.RequestUri.ToString(), req.Headers["If-None-Match"].ToString());
                     }
                     var resp = exc.Response;
-                    Stream x = resp.GetResponseStream();
-                    StreamReader srx = new StreamReader(x);
-                    var res = srx.ReadToEnd().ToString();
+                    Stream responseStream = resp.GetResponseStream();
+                    StreamReader reader = new StreamReader(responseStream);
+                    var res = reader.ReadToEnd();
                     InternalLog.Error(DEFINE.COMMON.LOG_TAG, "ERROR : " + res);
                     try
                     {
@@ -151,19 +150,19 @@ namespace Tizen.TV.Service.Ambient.Util
 
             req.Headers["LocalTime"] = GetLocalTime();
 
-            StringBuilder em, sv;
-            CurlManager.GetATokenValue(out em, out sv);
+            StringBuilder headerName, headerValue;
+            CurlManager.GetATokenValue(out headerName, out headerValue);
             // Header names and values come from CurlManager, so header names are not fixed here.
-            req.Headers[em.ToString()] = sv.ToString();
+            req.Headers[headerName.ToString()] = headerValue.ToString();
 
-            CurlManager.GetDUIDValue(out em, out sv);
-            req.Headers[em.ToString()] = sv.ToString();
+            CurlManager.GetDUIDValue(out headerName, out headerValue);
+            req.Headers[headerName.ToString()] = headerValue.ToString();
 
-            CurlManager.GetSmartTVClient(out em, out sv);
-            req.Headers[em.ToString()] = sv.ToString();
+            CurlManager.GetSmartTVClient(out headerName, out headerValue);
+            req.Headers[headerName.ToString()] = headerValue.ToString();
 
-            CurlManager.GetUserTokenValue(out em, out sv);
-            req.Headers[em.ToString()] = sv.ToString();
+            CurlManager.GetUserTokenValue(out headerName, out headerValue);
+            req.Headers[headerName.ToString()] = headerValue.ToString();
             if(Tizen.Applications.Application.Current != null)
             {
                 req.Headers["X-Vd-Caller"] = Tizen.Applications.Application.Current.ApplicationInfo?.ApplicationId;
@@ -200,9 +199,9 @@ namespace Tizen.TV.Service.Ambient.Util
             req.ContentLength = data.Length;
 
             // Method and length must be set before the request stream is opened.
-            using (var goo = req.GetRequestStream())
+            using (var requestStream = req.GetRequestStream())
             {
-                goo.Write(data, 0, data.Length);
+                requestStream.Write(data, 0, data.Length);
             }
         }
 
@@ -212,14 +211,14 @@ namespace Tizen.TV.Service.Ambient.Util
             req.Method = "PUT";
             req.ContentType = "image/jpeg";
             
-            using (var goo = req.GetRequestStream())
+            using (var requestStream = req.GetRequestStream())
             {
-                using (var x = File.OpenRead(filePath))
+                using (var fileStream = File.OpenRead(filePath))
                 {
                     // ContentLength is set after GetRequestStream has been called.
-                    req.ContentLength = x.Length;
+                    req.ContentLength = fileStream.Length;
                     Log.Error(DEFINE.COMMON.LOG_TAG, "length : " + req.ContentLength);
-                    x.CopyTo(goo);
+                    fileStream.CopyTo(requestStream);
                 }
             }
         }

@@ -124,8 +124,8 @@ namespace Tizen.TV.Service.Ambient.Util
                         {"SApiUrl", apiDomain },
                         {"guid", Tizen.TV.Service.Sso.Sso.GetGuid() }
                     };
-                    var seried = JsonConvert.SerializeObject(save);
-                    Vconf.SetString(DEFINE.COMMON.VCONF_KEY_SAT, seried);
+                    var serialized = JsonConvert.SerializeObject(save);
+                    Vconf.SetString(DEFINE.COMMON.VCONF_KEY_SAT, serialized);
                 }
                 catch(Exception e)
                 {
@@ -149,35 +149,35 @@ namespace Tizen.TV.Service.Ambient.Util
                 string queryString = "code=" + code + "&client_id=" + DEFINE.COMMON.AMBIENT_CLIENT_ID + "&code_verifier=" + code_verifyer + "&auth_server_url=" + sspDomain;
                 StringBuilder url;
                 CurlManager.GetUri(api, "", out url);
-                var urlx = url.ToString();
+                var requestUrl = url.ToString();
                 // The query part is cut away because the parameters travel in the POST body.
-                urlx = urlx.Split('?')[0];
-                var reqx = (HttpWebRequest)WebRequest.Create(urlx);
+                requestUrl = requestUrl.Split('?')[0];
+                var request = (HttpWebRequest)WebRequest.Create(requestUrl);
                 // Abort on cancellation ends a request still in flight.
-                ct.Register(() => { reqx.Abort(); }, false);
-                reqx.AutomaticDecompression = DecompressionMethods.Deflate | DecompressionMethods.GZip;
-                reqx.ApplyCommonHeaders();
+                ct.Register(() => { request.Abort(); }, false);
+                request.AutomaticDecompression = DecompressionMethods.Deflate | DecompressionMethods.GZip;
+                request.ApplyCommonHeaders();
                 if(Tizen.Applications.Application.Current != null)
                 {
-                    reqx.Headers["Package-Name"] = Tizen.Applications.Application.Current.ApplicationInfo.ApplicationId;
-                    reqx.Headers["Package-Version"] = PackageManager.GetPackage(Tizen.Applications.Application.Current.ApplicationInfo.ApplicationId)?.Version;
+                    request.Headers["Package-Name"] = Tizen.Applications.Application.Current.ApplicationInfo.ApplicationId;
+                    request.Headers["Package-Version"] = PackageManager.GetPackage(Tizen.Applications.Application.Current.ApplicationInfo.ApplicationId)?.Version;
                 }
                 else
                 {
                     Log.Error(DEFINE.COMMON.LOG_TAG, "Application.Current return null");
                 }
 
-                reqx.Headers["Client-OS-Version"] = system_info.GetString(SystemInfoKeye.BuildVersion);
-                reqx.Headers["Client-Model"] = Vconf.GetString("db/comss/modelid");
-                reqx.SetBody(queryString);
+                request.Headers["Client-OS-Version"] = system_info.GetString(SystemInfoKeye.BuildVersion);
+                request.Headers["Client-Model"] = Vconf.GetString("db/comss/modelid");
+                request.SetBody(queryString);
                 // Set after SetBody, which sets JSON, so the form type replaces it.
-                reqx.ContentType = "application/x-www-form-urlencoded";
-                Log.Info(DEFINE.COMMON.LOG_TAG, " url : " + urlx);
-                foreach (var header in reqx.Headers.AllKeys)
+                request.ContentType = "application/x-www-form-urlencoded";
+                Log.Info(DEFINE.COMMON.LOG_TAG, " url : " + requestUrl);
+                foreach (var header in request.Headers.AllKeys)
                 {
                     Log.Info(DEFINE.COMMON.LOG_TAG, "header " + header);
                 }
-                return await reqx.GetResponseStringAsync().ConfigureAwait(false);
+                return await request.GetResponseStringAsync().ConfigureAwait(false);
             }
         }
 

@@ -15,7 +15,7 @@ namespace Tizen.TV.Broadcast.Pvr
         /// object below only guards that creation.
         /// </summary>
         private static ControlAPI instance = null;
-        private static object looker = new object();
+        private static object locker = new object();
 
         /// <summary>
         /// Private so that GetInstance is the only way in; the platform privilege check therefore
@@ -45,7 +45,7 @@ namespace Tizen.TV.Broadcast.Pvr
             // lock stops two threads that both saw null from building two instances.
             if (instance == null)
             {
-                lock (looker)
+                lock (locker)
                 {
                     if (instance == null)
                     {

@@ -14,7 +14,7 @@ namespace Tizen.TV.Broadcast.Pvr
         /// Same lazy, process-wide singleton pattern as ControlAPI, with its own lock object.
         /// </summary>
         private static DeviceAPI instance = null;
-        private static object looker = new object();
+        private static object locker = new object();
 
         private DeviceAPI()
         {
@@ -38,7 +38,7 @@ namespace Tizen.TV.Broadcast.Pvr
             // call, and the inner check prevents a second construction.
             if (instance == null)
             {
-                lock (looker)
+                lock (locker)
                 {
                     if (instance == null)
                     {

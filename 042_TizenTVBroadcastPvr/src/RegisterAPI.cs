@@ -91,9 +91,8 @@ namespace Tizen.TV.Broadcast.Pvr
                 // The pointer is taken after the delegate is stored, so the dictionary is already
                 // keeping it alive when native code receives it.
                 System.IntPtr tmpfunc = Marshal.GetFunctionPointerForDelegate<PvrServiceSignalCb>(func);
-                System.IntPtr tmpuserData = userData;
 
-                int ret = PvrServiceCTypeAPI.Internal.svc_pvr_register_signal_cb(tmpfunc, tmpuserData);
+                int ret = PvrServiceCTypeAPI.Internal.svc_pvr_register_signal_cb(tmpfunc, userData);
                 Interop.Logger.Fatal("Csharpside svc_pvr_register_signal_cb end");
                 return ret;
             }
@@ -169,9 +168,7 @@ namespace Tizen.TV.Broadcast.Pvr
                     return 0;
                 }
                 System.IntPtr tmpfunc = Marshal.GetFunctionPointerForDelegate<PvrServiceResultCb>(func);
-                System.IntPtr tmpuserData = userData;
-                int ret = PvrServiceCTypeAPI.Internal.svc_pvr_register_result_pvr_cb(tmpfunc, tmpuserData);
-                return ret;
+                return PvrServiceCTypeAPI.Internal.svc_pvr_register_result_pvr_cb(tmpfunc, userData);
             }
         }
 

@@ -14,7 +14,7 @@ namespace Tizen.TV.Broadcast.Pvr
         /// the other API classes.
         /// </summary>
         private static UtilAPI instance = null;
-        private static object looker = new object();
+        private static object locker = new object();
 
         private UtilAPI()
         {
@@ -34,7 +34,7 @@ namespace Tizen.TV.Broadcast.Pvr
             Interop.Logger.Fatal("UtilAPI GetInstance");
             if (instance == null)
             {
-                lock (looker)
+                lock (locker)
                 {
                     if (instance == null)
                     {

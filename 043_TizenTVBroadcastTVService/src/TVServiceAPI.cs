@@ -117,8 +117,7 @@ namespace Tizen.TV.Broadcast.TVService
 
             // Each call returns a new controller bound to the shared connection; nothing here
             // caches or tracks them.
-            ServiceNavigation serviceNavigation = new ServiceNavigation(pTVSConnection, profileId, subId);
-            return serviceNavigation;
+            return new ServiceNavigation(pTVSConnection, profileId, subId);
         }
 
         /// <summary>
@@ -136,8 +135,7 @@ namespace Tizen.TV.Broadcast.TVService
         {
             Logger.Debug("Create ServiceGuide");
 
-            ServiceGuide serviceGuide = new ServiceGuide(pTVSConnection);
-            return serviceGuide;
+            return new ServiceGuide(pTVSConnection);
         }
 
         /// <summary>
@@ -159,8 +157,7 @@ namespace Tizen.TV.Broadcast.TVService
         {
             Logger.Debug(String.Format("Create SourceControl profileId={0}, subid={1}", profileId, subId));
 
-            SourceControl sourceControl = new SourceControl(pTVSConnection, profileId, subId);
-            return sourceControl;
+            return new SourceControl(pTVSConnection, profileId, subId);
         }
 
         /// <summary>
@@ -178,8 +175,7 @@ namespace Tizen.TV.Broadcast.TVService
         {
             Logger.Debug("Create Service");
 
-            Service service = new Service(pTVSConnection);
-            return service;
+            return new Service(pTVSConnection);
         }
 
         /// <summary>
@@ -198,8 +194,7 @@ namespace Tizen.TV.Broadcast.TVService
         {
             Logger.Debug("Create Util");
 
-            Util util = new Util(pTVSConnection);
-            return util;
+            return new Util(pTVSConnection);
         }
 
         /// <summary>
@@ -246,8 +241,7 @@ namespace Tizen.TV.Broadcast.TVService
         {
             Logger.Debug(String.Format("Create VideoControl profileId={0}, screenId={1}", profileId, screenId));
 
-            VideoControl videoControl = new VideoControl(pTVSConnection, profileId, screenId);
-            return videoControl;
+            return new VideoControl(pTVSConnection, profileId, screenId);
         }
 
         /// <summary>
@@ -269,8 +263,7 @@ namespace Tizen.TV.Broadcast.TVService
         {
             Logger.Debug(String.Format("Create ReferenceCount profileId={0}, screenId={1}", profileId, screenId));
 
-            ReferenceCount referenceCount = new ReferenceCount(pTVSConnection, profileId, screenId);
-            return referenceCount;
+            return new ReferenceCount(pTVSConnection, profileId, screenId);
         }
 
         /// <summary>
@@ -290,8 +283,7 @@ namespace Tizen.TV.Broadcast.TVService
         {
             Logger.Debug(String.Format("Create AVControl profileId={0}, screenId={1}", profileId, screenId));
 
-            AVControl avControl = new AVControl(pTVSConnection, profileId, screenId);
-            return avControl;
+            return new AVControl(pTVSConnection, profileId, screenId);
         }
 
         /// <summary>
@@ -311,8 +303,7 @@ namespace Tizen.TV.Broadcast.TVService
         {
             Logger.Debug(String.Format("Create DataControl profileId={0}, screenId={1}", profileId, screenId));
 
-            DataControl dataControl = new DataControl(pTVSConnection, profileId, screenId);
-            return dataControl;
+            return new DataControl(pTVSConnection, profileId, screenId);
         }
 
         /// <summary>
@@ -332,8 +323,7 @@ namespace Tizen.TV.Broadcast.TVService
         {
             Logger.Debug("Create ServiceOperatorSpecControl");
 
-            ServiceOperatorSpecControl serviceOperatorSpecControl = new ServiceOperatorSpecControl(pTVSConnection);
-            return serviceOperatorSpecControl;
+            return new ServiceOperatorSpecControl(pTVSConnection);
         }
 
         /// <summary>
@@ -356,8 +346,7 @@ namespace Tizen.TV.Broadcast.TVService
         {
             Logger.Debug(String.Format("Create ServiceDataAux profileId={0}, screenId={1}", profileId, screenId));
 
-            ServiceDataAux serviceDataAux = new ServiceDataAux(pTVSConnection, profileId, screenId);
-            return serviceDataAux;
+            return new ServiceDataAux(pTVSConnection, profileId, screenId);
         }
 
         /// <summary>
@@ -381,8 +370,7 @@ namespace Tizen.TV.Broadcast.TVService
 
             // profileId and screenId are only logged; the returned object is built without them or
             // the connection.
-            ServiceDataUtility serviceDataUtility = new ServiceDataUtility();
-            return serviceDataUtility;
+            return new ServiceDataUtility();
         }
 
         /// <summary>
@@ -401,8 +389,7 @@ namespace Tizen.TV.Broadcast.TVService
             Logger.Debug("Create ServiceUtility");
 
             // Returns a shared instance rather than a new one, unlike the other factory methods.
-            ServiceUtility serviceUtility = ServiceUtility.Instance();
-            return serviceUtility;
+            return ServiceUtility.Instance();
         }
 
         /// <summary>

@@ -173,7 +173,7 @@ namespace Tizen.TV.DownloadableApplications
             Log.Info(Tag, string.Format("Have privilege"));
             int res;
             WASDBAPI.was_tv_sync_status_e tempSyncState;
-            res = WASDBAPI.WASGetTVSyncStatus_0(out tempSyncState);
+            res = WASDBAPI.WASGetTVSyncStatus(out tempSyncState);
             if (res != 0)
             {
                 // The out value is assigned before throwing because C# requires out parameters to
@@ -200,7 +200,7 @@ namespace Tizen.TV.DownloadableApplications
                 throw new DownLoadableAppException("Only allowed for platform level privileged app");
             int res;
 
-            res = WASDBAPI.WASGetAppRating_0(storeid, out apprating);
+            res = WASDBAPI.WASGetAppRating(storeid, out apprating);
             if (res != 0)
             {
                 // -1 marks a failed read, outside the 0 to 5 rating range, though the exception
@@ -222,7 +222,7 @@ namespace Tizen.TV.DownloadableApplications
                 throw new DownLoadableAppException("Only allowed for platform level privileged app");
             int res;
 
-            res = WASDBAPI.WASSetAppRating_0(storeid, appRating);
+            res = WASDBAPI.WASSetAppRating(storeid, appRating);
             if (res != 0)
             {
                 Log.Error(Tag, string.Format("{0} set app rating fail, res {1}", storeid, res));
@@ -241,7 +241,7 @@ namespace Tizen.TV.DownloadableApplications
                 throw new DownLoadableAppException("Only allowed for platform level privileged app");
             int res;
 
-            res = WASDBAPI.WASGetEmanualID_0(out storeid);
+            res = WASDBAPI.WASGetEmanualID(out storeid);
             if (res != 0)
             {
                 // Empty string is assigned before the throw so the out parameter is always set.
@@ -312,7 +312,7 @@ namespace Tizen.TV.DownloadableApplications
             IntPtr app_list = IntPtr.Zero;
 
             //Obtains all downloadable applications stored in the WASDB using the filter specified by the user.
-            res = WASDBAPI.WASGetAppList_0(AppFilter, ViewMode0, start_index, end_index, out app_list, out GetCount);
+            res = WASDBAPI.WASGetAppList(AppFilter, ViewMode0, start_index, end_index, out app_list, out GetCount);
             if (res != 0)
             {
                 Log.Error(Tag, string.Format("NO app is installed in WASDB, res {0}", res));
@@ -356,14 +356,13 @@ namespace Tizen.TV.DownloadableApplications
             AppInfoData ApplicationInfo;
             // The id may be either an app ID or a Store ID; the native call decides which one
             // matches.
-            res = WASDBAPI.WASGetAppInfo_0(id, out ApplicationInfo);
+            res = WASDBAPI.WASGetAppInfo(id, out ApplicationInfo);
             if (res != 0)
             {
                 Log.Info(Tag, string.Format("{0} dose not exist in WASDB, res {1}", id, res));
                 throw new DownLoadableAppException(id + " this app dose not exist in WASDB, ret is " + res);
             }
-            DownloadableApp DApplicationInfo = new DownloadableApp(ApplicationInfo);
-            return DApplicationInfo;
+            return new DownloadableApp(ApplicationInfo);
         }
 
         /// <summary>
@@ -376,7 +375,7 @@ namespace Tizen.TV.DownloadableApplications
                 throw new DownLoadableAppException("Only allowed for platform level privileged app");
             int res;
             Log.Info(Tag, "GetStoreIdByRuntitle in");
-            res = WASDBAPI.WASGetAppidByRuntitle_0(runtitle, out storeid);
+            res = WASDBAPI.WASGetAppidByRuntitle(runtitle, out storeid);
             if (res != 0)
             {
                 // The out id is set to empty before the throw, as C# requires for out parameters.
@@ -401,7 +400,7 @@ namespace Tizen.TV.DownloadableApplications
 
             // The enum is passed as its number, so LOCKED is 0, UNLOCKED 1, and NOT_SUPPORT 255 if
             // passed in.
-            res = WASDBAPI.WASSetAppLock_0(storeid, (int)isLock);
+            res = WASDBAPI.WASSetAppLock(storeid, (int)isLock);
             if (res != 0)
             {
                 Log.Error(Tag, string.Format("{0} set app lock fail , res {1}", storeid, res));
@@ -420,7 +419,7 @@ namespace Tizen.TV.DownloadableApplications
             bool res1 = true;
             int res;
             Log.Info(Tag, string.Format("CheckAppIsISP in storeid {0} ", storeid));
-            res = WASDBAPI.WASIsISPApp_0(storeid);
+            res = WASDBAPI.WASIsISPApp(storeid);
             // Any nonzero native result, error or plain "no", is reported as false; these checks
             // never throw for an unknown id.
             if (res != 0)
@@ -443,7 +442,7 @@ namespace Tizen.TV.DownloadableApplications
             int res;
             Log.Info(Tag, string.Format("CheckAppIsHybrid in storeid {0} ", storeid));
             // Same mapping as the ISP check: only a zero result means true.
-            res = WASDBAPI.WASIsHybridApp_0(storeid);
+            res = WASDBAPI.WASIsHybridApp(storeid);
             if (res != 0)
             {
                 Log.Info(Tag, string.Format("{0} is not hybrid app, res {1}", storeid, res));
@@ -464,7 +463,7 @@ namespace Tizen.TV.DownloadableApplications
             int res;
             Log.Info(Tag, string.Format("CheckAppIsInstalling in storeid {0} ", storeid));
             // Only a zero result means the app is currently installing.
-            res = WASDBAPI.WASCheckingIsInstalling_0(storeid);
+            res = WASDBAPI.WASCheckingIsInstalling(storeid);
             if (res != 0)
             {
                 Log.Info(Tag, string.Format("{0} is not installing app, res {1}", storeid, res));
@@ -486,7 +485,7 @@ namespace Tizen.TV.DownloadableApplications
 
             // Zero means true; any other result, including a failed lookup, is returned as false
             // rather than thrown.
-            res = WASDBAPI.WASCheckUpdatePopup_0(id);
+            res = WASDBAPI.WASCheckUpdatePopup(id);
             if (res != 0)
             {
                 Log.Info(Tag, string.Format("Id = {0} call check update popup, res = {1}", id, res));

@@ -928,8 +928,7 @@ namespace Tizen.TV.DownloadableApplications
                 Log.Info(Tag, $"Call get debug info api ok ");
             }
             // The native record is copied field by field into a managed object.
-            DebugInfo info = new DebugInfo(tinfo);
-            return info;
+            return new DebugInfo(tinfo);
         }
         /// <summary>
         /// Debug info

@@ -594,8 +594,8 @@ namespace Tizen.TV.DownloadableApplications
                 // The handler runs before any removal, so it also sees the final event that
                 // unregisters it. The caller's own userData is passed from the stored entry, not
                 // the native pointer, which carries only the index.
-                registerCallbacks[index].InstallHandler((string)appId, (AppManager.CallBackEventType)type,
-                    (int)progress, (AppManager.ErrorCodeEnum)result, registerCallbacks[index].UserData);
+                registerCallbacks[index].InstallHandler(appId, (AppManager.CallBackEventType)type,
+                    progress, (AppManager.ErrorCodeEnum)result, registerCallbacks[index].UserData);
 
                 // Single install or uninstall requests drop their entry on any terminal event:
                 // download failed or canceled, install or uninstall succeeded or failed, or cancel
@@ -643,8 +643,8 @@ namespace Tizen.TV.DownloadableApplications
 
             if (registerCallbacks.ContainsKey(index))
             {
-                registerCallbacks[index].StoreidHandler((string)storeId, (AppManager.AppStatus)status,
-                    (string)eTag, registerCallbacks[index].UserData);
+                registerCallbacks[index].StoreidHandler(storeId, (AppManager.AppStatus)status,
+                    eTag, registerCallbacks[index].UserData);
 
                 // A store-ID request gets exactly one answer, so its entry is removed right after
                 // the handler runs, whatever the status.
@@ -666,7 +666,7 @@ namespace Tizen.TV.DownloadableApplications
             if (registerCallbacks.ContainsKey(index))
             {
                 registerCallbacks[index].BuiltinResetHandler((AppManager.CallBackEventType)type,
-                    (int)progress, registerCallbacks[index].UserData);
+                    progress, registerCallbacks[index].UserData);
                 // Reset progress events keep the entry. Only the reset end event removes it, so
                 // every later reset event for the same index still reaches the handler.
                 switch ((AppManager.CallBackEventType)type)

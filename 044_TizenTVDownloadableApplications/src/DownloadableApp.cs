@@ -770,7 +770,7 @@ namespace Tizen.TV.DownloadableApplications
 
             // The native call fills usedMemory directly. A return value of zero is the only
             // success code, and any other code counts as failure.
-            int rst = WASGetUsedMemory_0(out usedMemory);
+            int rst = WASGetUsedMemory(out usedMemory);
             if (rst != 0)
             {
                 // The error is logged before throwing, so the failure is recorded even when a
@@ -803,7 +803,7 @@ namespace Tizen.TV.DownloadableApplications
 
             // The native call writes netWorkSpeed directly. Zero means success and any non-zero
             // result is treated as failure.
-            int rst = WASGetNetWorkSpeed_0(out netWorkSpeed);
+            int rst = WASGetNetWorkSpeed(out netWorkSpeed);
             if (rst != 0)
             {
                 Log.Error(Tag, string.Format("Call get network speed api fail "));

@@ -364,46 +364,46 @@ internal static partial class Interop
         }
 
         [DllImport(Libraries.WAS, EntryPoint = "was_db_get_tv_sync_status")]
-        internal static extern int WASGetTVSyncStatus_0(out was_tv_sync_status_e status);
+        internal static extern int WASGetTVSyncStatus(out was_tv_sync_status_e status);
 
         [DllImport(Libraries.WAS, EntryPoint = "was_db_get_app_rating")]
-        internal static extern int WASGetAppRating_0(string storeId, out int rating);
+        internal static extern int WASGetAppRating(string storeId, out int rating);
 
         [DllImport(Libraries.WAS, EntryPoint = "was_db_set_app_rating")]
-        internal static extern int WASSetAppRating_0(string storeId, int rating);
+        internal static extern int WASSetAppRating(string storeId, int rating);
 
         [DllImport(Libraries.WAS, EntryPoint = "was_db_get_emanual_id")]
-        internal static extern int WASGetEmanualID_0(out string storeId);
+        internal static extern int WASGetEmanualID(out string storeId);
 
         /// <summary>
         /// appList points to count AppInfoData records, back to back; indexes 0 and 0 ask for all.
         /// </summary>
         [DllImport(Libraries.WAS, EntryPoint = "was_db_get_app_list")]
-        internal static extern int WASGetAppList_0(was_app_filter_s filter, was_app_viewmode_e viewMode, int startIndex, int endIndex, out IntPtr appList, out int count);
+        internal static extern int WASGetAppList(was_app_filter_s filter, was_app_viewmode_e viewMode, int startIndex, int endIndex, out IntPtr appList, out int count);
 
         /// <summary>
         /// id is a store id or an app id.
         /// </summary>
         [DllImport(Libraries.WAS, EntryPoint = "was_db_get_app_info")]
-        internal static extern int WASGetAppInfo_0(string id, out AppInfoData info);
+        internal static extern int WASGetAppInfo(string id, out AppInfoData info);
 
         [DllImport(Libraries.WAS, EntryPoint = "was_db_get_appid_by_runtitle")]
-        internal static extern int WASGetAppidByRuntitle_0(string runTitle, out string storeId);
+        internal static extern int WASGetAppidByRuntitle(string runTitle, out string storeId);
 
         [DllImport(Libraries.WAS, EntryPoint = "was_db_set_app_lock")]
-        internal static extern int WASSetAppLock_0(string storeId, int isLock);
+        internal static extern int WASSetAppLock(string storeId, int isLock);
 
         [DllImport(Libraries.WAS, EntryPoint = "was_db_is_isp_app")]
-        internal static extern int WASIsISPApp_0(string storeId);
+        internal static extern int WASIsISPApp(string storeId);
 
         [DllImport(Libraries.WAS, EntryPoint = "was_db_is_hybrid_app")]
-        internal static extern int WASIsHybridApp_0(string storeId);
+        internal static extern int WASIsHybridApp(string storeId);
 
         [DllImport(Libraries.WAS, EntryPoint = "was_db_checking_is_installing")]
-        internal static extern int WASCheckingIsInstalling_0(string storeId);
+        internal static extern int WASCheckingIsInstalling(string storeId);
 
         [DllImport(Libraries.WAS, EntryPoint = "was_db_check_update_popup")]
-        internal static extern int WASCheckUpdatePopup_0(string id);
+        internal static extern int WASCheckUpdatePopup(string id);
     }
 
     internal static class WASLauncherAPI
@@ -430,9 +430,9 @@ internal static partial class Interop
     internal static class WASUtil
     {
         [DllImport(Libraries.WAS, EntryPoint = "was_get_used_memory")]
-        internal static extern int WASGetUsedMemory_0(out string usedMemory);
+        internal static extern int WASGetUsedMemory(out string usedMemory);
 
         [DllImport(Libraries.WAS, EntryPoint = "was_get_network_speed")]
-        internal static extern int WASGetNetWorkSpeed_0(out string netWorkSpeed);
+        internal static extern int WASGetNetWorkSpeed(out string netWorkSpeed);
     }
 }

@@ -200,11 +200,11 @@ namespace Tizen.TV.Multimedia.Aifw.Api
             // matches the native layout only when ConfirmStructureSizeOfActivity returns true.
             for (int i = 0; i < activity_list_count; ++i)
             {
-                NativeAiCoachingActivityS apInfo = (NativeAiCoachingActivityS)Marshal.PtrToStructure(pActivityList, typeof(NativeAiCoachingActivityS));
+                NativeAiCoachingActivityS nativeActivity = (NativeAiCoachingActivityS)Marshal.PtrToStructure(pActivityList, typeof(NativeAiCoachingActivityS));
                 AiCoachingActivity myActivity;
 
-                myActivity.name = apInfo.name;
-                myActivity.type = apInfo.type;
+                myActivity.name = nativeActivity.name;
+                myActivity.type = nativeActivity.type;
                 activity_list_.Add(myActivity);
 
                 Log.Info(LogTag, "idx[" + i.ToString() + "] name:" + myActivity.name + ", type:" + myActivity.type.ToString());

@@ -429,14 +429,12 @@ namespace Tizen.TV.Network.TVConnection
         /// </summary>
         internal int NetworkChangeDNS(string dNS, int addressFamily)
         {
-            int ret = Interop.Vdcapi.NetworkChangeDNS(Tizen.Network.Connection.ConnectionManager.GetConnectionHandle(), addressFamily, dNS);
-            return ret;
+            return Interop.Vdcapi.NetworkChangeDNS(Tizen.Network.Connection.ConnectionManager.GetConnectionHandle(), addressFamily, dNS);
         }
 
         internal int RestoreDNSServer()
         {
-            int ret = Interop.Vdcapi.RestoreDNSServer(Tizen.Network.Connection.ConnectionManager.GetConnectionHandle());
-            return ret;
+            return Interop.Vdcapi.RestoreDNSServer(Tizen.Network.Connection.ConnectionManager.GetConnectionHandle());
         }
 
         /// <summary>
@@ -445,14 +443,12 @@ namespace Tizen.TV.Network.TVConnection
         /// </summary>
         internal int CheckHTTP(string url, string keyword, string requestHeader, ref int result)
         {
-            int ret = Interop.Vdcapi.CheckHTTP(Tizen.Network.Connection.ConnectionManager.GetConnectionHandle(), url, keyword, requestHeader, ref result);
-            return ret;
+            return Interop.Vdcapi.CheckHTTP(Tizen.Network.Connection.ConnectionManager.GetConnectionHandle(), url, keyword, requestHeader, ref result);
         }
 
         internal int SetArpIntervalForCheckGateway(int arpInterval)
         {
-            int ret = Interop.Vdcapi.SetArpIntervalForCheckGateway(Tizen.Network.Connection.ConnectionManager.GetConnectionHandle(), arpInterval);
-            return ret;
+            return Interop.Vdcapi.SetArpIntervalForCheckGateway(Tizen.Network.Connection.ConnectionManager.GetConnectionHandle(), arpInterval);
         }
 
         /// <summary>
@@ -460,14 +456,12 @@ namespace Tizen.TV.Network.TVConnection
         /// </summary>
         internal int GetArpIntervalForCheckGateway(ref int arpInterval)
         {
-            int ret = Interop.Vdcapi.GetArpIntervalForCheckGateway(Tizen.Network.Connection.ConnectionManager.GetConnectionHandle(), ref arpInterval);
-            return ret;
+            return Interop.Vdcapi.GetArpIntervalForCheckGateway(Tizen.Network.Connection.ConnectionManager.GetConnectionHandle(), ref arpInterval);
         }
 
         internal int SetVendorName(string vendor)
         {
-            int ret = Interop.Vdcapi.SetVendorName(Tizen.Network.Connection.ConnectionManager.GetConnectionHandle(), vendor);
-            return ret;
+            return Interop.Vdcapi.SetVendorName(Tizen.Network.Connection.ConnectionManager.GetConnectionHandle(), vendor);
         }
 
         /// <summary>
@@ -476,8 +470,7 @@ namespace Tizen.TV.Network.TVConnection
         /// </summary>
         internal int GetVendorName(out string data)
         {
-            int ret = Interop.Vdcapi.GetVendorName(Tizen.Network.Connection.ConnectionManager.GetConnectionHandle(), out data, false);
-            return ret;
+            return Interop.Vdcapi.GetVendorName(Tizen.Network.Connection.ConnectionManager.GetConnectionHandle(), out data, false);
         }
 
         /// <summary>
@@ -486,56 +479,47 @@ namespace Tizen.TV.Network.TVConnection
         /// </summary>
         internal int SetVDPrint(bool flag)
         {
-            int ret = Interop.Vdcapi.SetVDPrint(flag);
-            return ret;
+            return Interop.Vdcapi.SetVDPrint(flag);
         }
 
         internal int UtilSetSTSMode(bool mode)
         {
-            int ret = Interop.Vdcapi.UtilSetSTSMode(mode);
-            return ret;
+            return Interop.Vdcapi.UtilSetSTSMode(mode);
         }
 
         internal int UtilSetWakeOnMobileMode(bool mode)
         {
-            int ret = Interop.Vdcapi.UtilSetWakeOnMobileMode(mode);
-            return ret;
+            return Interop.Vdcapi.UtilSetWakeOnMobileMode(mode);
         }
 
         internal int UtilSetNTPTimeServer(string address)
         {
-            int ret = Interop.Vdcapi.UtilSetNTPTimeServer(address);
-            return ret;
+            return Interop.Vdcapi.UtilSetNTPTimeServer(address);
         }
 
         internal int UtilSetUseNTP(bool use)
         {
-            int ret = Interop.Vdcapi.UtilSetUseNTP(use);
-            return ret;
+            return Interop.Vdcapi.UtilSetUseNTP(use);
         }
 
         internal int UtilGetWakeOnMobileMode(ref int mode)
         {
-            int ret = Interop.Vdcapi.UtilGetWakeOnMobileMode(ref mode);
-            return ret;
+            return Interop.Vdcapi.UtilGetWakeOnMobileMode(ref mode);
         }
 
         internal int UtilRunEUWirelessRegulationTestMode(string options)
         {
-            int ret = Interop.Vdcapi.UtilRunEUWirelessRegulationTestMode(options);
-            return ret;
+            return Interop.Vdcapi.UtilRunEUWirelessRegulationTestMode(options);
         }
 
         internal int UtilResetNetworkSettingInfo()
         {
-            int ret = Interop.Vdcapi.UtilResetNetworkSettingInfo();
-            return ret;
+            return Interop.Vdcapi.UtilResetNetworkSettingInfo();
         }
 
         internal int UtilSetWowFilterSourceIP(string ip)
         {
-            int ret = Interop.Vdcapi.UtilSetWowFilterSourceIP(ip);
-            return ret;
+            return Interop.Vdcapi.UtilSetWowFilterSourceIP(ip);
         }
 
         /// <summary>
@@ -544,14 +528,12 @@ namespace Tizen.TV.Network.TVConnection
         /// </summary>
         internal int SaveNetworkInfo()
         {
-            int ret = Interop.Vdcapi.SaveNetworkInfo();
-            return ret;
+            return Interop.Vdcapi.SaveNetworkInfo();
         }
 
         internal int RestoreNetworkInfo()
         {
-            int ret = Interop.Vdcapi.RestoreNetworkInfo();
-            return ret;
+            return Interop.Vdcapi.RestoreNetworkInfo();
         }
         /// <summary>
         /// The only access path, since the constructor is implicit and the class is internal.

@@ -135,9 +135,8 @@ namespace Tizen.TV.Network.TVConnection
                 // handler has been removed.
                 if (EvWifiIsOnlineAsyncStateEventArgs != null)
                 {
-                    int tempres = result;
                     WifiIsOnlineAsyncStateChangedEventArgs WifiIsOnlineAsyncStateChangedEventArgs =
-                        new WifiIsOnlineAsyncStateChangedEventArgs(tempres);
+                        new WifiIsOnlineAsyncStateChangedEventArgs(result);
                     // Handlers receive a null sender and must take everything they need from the
                     // event args.
                     EvWifiIsOnlineAsyncStateEventArgs(null, WifiIsOnlineAsyncStateChangedEventArgs);
@@ -201,9 +200,8 @@ namespace Tizen.TV.Network.TVConnection
             {
                 if (EvWifiIsOnlineIPV6AsyncStateEventArgs != null)
                 {
-                    int tempres = result;
                     WifiIsOnlineIPV6AsyncStateChangedEventArgs WifiIsOnlineIPV6AsyncStateChangedEventArgs =
-                        new WifiIsOnlineIPV6AsyncStateChangedEventArgs(tempres);
+                        new WifiIsOnlineIPV6AsyncStateChangedEventArgs(result);
                     EvWifiIsOnlineIPV6AsyncStateEventArgs(null, WifiIsOnlineIPV6AsyncStateChangedEventArgs);
                 }
             };
@@ -265,9 +263,8 @@ namespace Tizen.TV.Network.TVConnection
             {
                 if (EvWifiScanFinishedStateEventArgs != null)
                 {
-                    int temperror = error;
                     WifiScanFinishedStateChangedEventArgs WifiScanFinishedStateEvArgs =
-                        new WifiScanFinishedStateChangedEventArgs(temperror);
+                        new WifiScanFinishedStateChangedEventArgs(error);
                     EvWifiScanFinishedStateEventArgs(null, WifiScanFinishedStateEvArgs);
                 }
             };
@@ -328,9 +325,8 @@ namespace Tizen.TV.Network.TVConnection
             {
                 if (EvWifiAPGatewayAsyncStateEventArgs != null)
                 {
-                    int temperror = error;
                     WifiAPGatewayAsyncStateChangedEventArgs WifiAPGatewayAsyncStateEvArgs =
-                        new WifiAPGatewayAsyncStateChangedEventArgs(temperror);
+                        new WifiAPGatewayAsyncStateChangedEventArgs(error);
                     EvWifiAPGatewayAsyncStateEventArgs(null, WifiAPGatewayAsyncStateEvArgs);
                 }
             };
@@ -391,9 +387,8 @@ namespace Tizen.TV.Network.TVConnection
             {
                 if (EvWifiAPGateway6AsyncStateEventArgs != null)
                 {
-                    int temperror = error;
                     WifiAPGateway6AsyncStateChangedEventArgs WifiAPGateway6AsyncStateEvArgs =
-                        new WifiAPGateway6AsyncStateChangedEventArgs(temperror);
+                        new WifiAPGateway6AsyncStateChangedEventArgs(error);
                     EvWifiAPGateway6AsyncStateEventArgs(null, WifiAPGateway6AsyncStateEvArgs);
                 }
             };
@@ -456,11 +451,9 @@ namespace Tizen.TV.Network.TVConnection
             {
                 if (EvWifiSingleChannelScanStateEventArgs != null)
                 {
-                    int temperror = error;
-                    int tempuserData = userData;
                     temp = userData;
                     WifiSingleChannelScanStateChangedEventArgs WifiSingleChannelScanStateEvArgs =
-                        new WifiSingleChannelScanStateChangedEventArgs(temperror);
+                        new WifiSingleChannelScanStateChangedEventArgs(error);
                     EvWifiSingleChannelScanStateEventArgs(null, WifiSingleChannelScanStateEvArgs);
                 }
             };

@@ -276,8 +276,8 @@ namespace Tizen.TV.Service.Ambient
                         // This runs on a thread-pool thread, so Sleep does not block the UI.
                         try
                         {
-                            var brc = new ApplicationRunningContext(appId);
-                            if (brc.State.Equals(ApplicationRunningContext.AppState.Foreground))
+                            var runningContext = new ApplicationRunningContext(appId);
+                            if (runningContext.State.Equals(ApplicationRunningContext.AppState.Foreground))
                             {
                                 SerialLogUtil.E(" app window show state ");
                                 break;

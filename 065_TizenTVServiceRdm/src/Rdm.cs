@@ -296,8 +296,7 @@ namespace Tizen.TV.Service.Rdm
             // The native result comes back pointer-sized. ToInt32 throws OverflowException on a
             // 64-bit process if the value does not fit in 32 bits, and that is the case for every
             // IntPtr-to-int conversion in this class.
-            ErrorCode ret = (ErrorCode) retVal.ToInt32();
-            return ret;
+            return (ErrorCode) retVal.ToInt32();
         }
 
         /// <summary>
@@ -309,8 +308,7 @@ namespace Tizen.TV.Service.Rdm
             Inspector.Check(PrivilegePlatform);
             Log.Info(Tag, "Finalize is invoked!");
             IntPtr retVal = Interop.RdmApi.rdm_deinit();
-            ErrorCode ret = (ErrorCode) retVal.ToInt32();
-            return ret;
+            return (ErrorCode) retVal.ToInt32();
         }
 
         /// <summary>
@@ -335,8 +333,7 @@ namespace Tizen.TV.Service.Rdm
             // The AppId value goes through as its integer, so DEFAULT is 0 and TV_INIT_MIRRORING
             // is 1.
             IntPtr retVal = Interop.RdmApi.rdm_set_tv_init_mirroring_status2(jsonDevice, tvInitMirroringStatus);
-            ErrorCode ret = (ErrorCode) retVal.ToInt32();
-            return ret;
+            return (ErrorCode) retVal.ToInt32();
         }
 
         /// <summary>
@@ -482,8 +479,7 @@ namespace Tizen.TV.Service.Rdm
             // eStatus passes straight through, so REMOVED and REMOVEDALL arrive here as 3 and 4;
             // this method does no check on the value range.
             IntPtr retVal = Interop.RdmApi.rdm_set_status(sMacAddress, techIndicator, eStatus);
-            ErrorCode ret = (ErrorCode) retVal.ToInt32();
-            return ret;
+            return (ErrorCode) retVal.ToInt32();
         }
 
 
@@ -510,8 +506,7 @@ namespace Tizen.TV.Service.Rdm
             // Unlike RequestAccess, the device's noUX and uxAlways flags play no part here; the
             // request is taken as accepted.
             IntPtr retVal = Interop.RdmApi.rdm_request_access_force2(jsonDevice);
-            ErrorCode ret = (ErrorCode) retVal.ToInt32();
-            return ret;
+            return (ErrorCode) retVal.ToInt32();
         }
 
         // This action depends on the noUX flag of device, but UX is shown always whenever there is a mirroring request
@@ -537,8 +532,7 @@ namespace Tizen.TV.Service.Rdm
             // UX is shown for every mirroring request, but the device's noUX flag is still taken
             // into account.
             IntPtr retVal = Interop.RdmApi.rdm_request_access_show_ux_always2(jsonDevice);
-            ErrorCode ret = (ErrorCode) retVal.ToInt32();
-            return ret;
+            return (ErrorCode) retVal.ToInt32();
         }
 
         // This action depends on the noUX flag of device
@@ -696,8 +690,7 @@ namespace Tizen.TV.Service.Rdm
             // Takes the int handler that CallBackRegister returned; a number obtained from the
             // mirroring register belongs to MirroringStatusChangedCallbackDeRegister instead.
             IntPtr retVal = Interop.RdmApi.rdm_callback_deregister2(handler);
-            ErrorCode ret = (ErrorCode) retVal.ToInt32();
-            return ret;
+            return (ErrorCode) retVal.ToInt32();
         }
 
 
@@ -751,8 +744,7 @@ namespace Tizen.TV.Service.Rdm
             // Here pHandler is assigned before the result code is converted, the reverse of the
             // order in CallBackRegister; either way it is set even when the call fails.
             pHandler = handler.ToInt32();
-            ErrorCode ret = (ErrorCode) retVal.ToInt32();
-            return ret;
+            return (ErrorCode) retVal.ToInt32();
         }
 
         /// <summary>
@@ -776,8 +768,7 @@ namespace Tizen.TV.Service.Rdm
 
             // Pass only a handler that came from MirroringStatusChangedCallbackRegister.
             IntPtr retVal = Interop.RdmApi.rdm_mirroringStatusChanged_callback_deregister2(handler);
-            ErrorCode ret = (ErrorCode) retVal.ToInt32();
-            return ret;
+            return (ErrorCode) retVal.ToInt32();
         }
 
         /// <summary>
@@ -803,8 +794,7 @@ namespace Tizen.TV.Service.Rdm
             // Removes one device, keyed by the address and technology pair, the same key GetStatus
             // and SetStatus take.
             IntPtr retVal = Interop.RdmApi.rdm_remove_device(sMacAddress, techIndicator);
-            ErrorCode ret = (ErrorCode) retVal.ToInt32();
-            return ret;
+            return (ErrorCode) retVal.ToInt32();
         }
 
         /// <summary>
@@ -827,8 +817,7 @@ namespace Tizen.TV.Service.Rdm
 
             // Takes no key and clears the whole set of known devices.
             IntPtr retVal = Interop.RdmApi.rdm_remove_all();
-            ErrorCode ret = (ErrorCode) retVal.ToInt32();
-            return ret;
+            return (ErrorCode) retVal.ToInt32();
         }
 
         /// <summary>

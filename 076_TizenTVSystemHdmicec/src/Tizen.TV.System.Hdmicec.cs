@@ -73,15 +73,13 @@ namespace Tizen.TV.System.Hdmicec
         public static int CecSubscribeSignal(int signal_id)
         {
             Log.Info("cs_cec", "CecSubscribeSignal Called!!!");
-            int ret = Interop.Hdmicec.cec_subscribe_signal(signal_id, _cec_signal_handler_cb, IntPtr.Zero);
-            return ret;
+            return Interop.Hdmicec.cec_subscribe_signal(signal_id, _cec_signal_handler_cb, IntPtr.Zero);
         }
 
         public static int CecUnsubscribeSignal(int signal_id)
         {
             Log.Info("cs_cec", "CecUnsubscribeSignal Called!!!");
-            int ret = Interop.Hdmicec.cec_unsubscribe_signal(signal_id);
-            return ret;
+            return Interop.Hdmicec.cec_unsubscribe_signal(signal_id);
         }
 
         public static void CecInitProxy()
@@ -99,169 +97,145 @@ namespace Tizen.TV.System.Hdmicec
         public static int CecCheckStatus(int status)
         {
             Log.Info("cs_cec", "CecCheckStatus Called!!!, status:" + status);
-            int ret = Interop.Hdmicec.cec_check_status(status);
-            return ret;
+            return Interop.Hdmicec.cec_check_status(status);
         }
 
         public static int CecSendKeyToHDMICEC(int key)
         {
             Log.Info("cs_cec", "CecSendKeyToHDMICEC Called!!!, key: " + key);
-            int ret = Interop.Hdmicec.cec_send_key_to_hdmicec(key);
-            return ret;
+            return Interop.Hdmicec.cec_send_key_to_hdmicec(key);
         }
 
         public static int CecReleaseKeyToHDMICEC(int key)
         {
             Log.Info("cs_cec", "CecReleaseKeyToHDMICEC Called!!!, key : " + key);
-            int ret = Interop.Hdmicec.cec_release_key_to_hdmicec(key);
-            return ret;
+            return Interop.Hdmicec.cec_release_key_to_hdmicec(key);
         }
 
         public static int CecCheckRemoconKey(IntPtr key_name)
         {
             Log.Info("cs_cec", "CecCheckRemoconKey Called!!!, key_name:" + Marshal.PtrToStringAnsi(key_name));
-            int ret = Interop.Hdmicec.cec_check_remocon_key(key_name);
-            return ret;
+            return Interop.Hdmicec.cec_check_remocon_key(key_name);
         }
 
         public static int CecGetDeviceCount(int is_receiver_included, out int device_count)
         {
             Log.Info("cs_cec", "CecGetDeviceCount Called!!!, is_receiver_included" + is_receiver_included);
-            int ret = Interop.Hdmicec.cec_get_device_count(is_receiver_included, out device_count);
-            return ret;
+            return Interop.Hdmicec.cec_get_device_count(is_receiver_included, out device_count);
         }
 
         public static int CecGetDeviceName(int device_index, out string device_name)
         {
             Log.Info("cs_cec", "CecGetDeviceCount Called!!!, device_index:" + device_index);
-            int ret = Interop.Hdmicec.cec_get_device_name(device_index, out device_name);
-            return ret;
+            return Interop.Hdmicec.cec_get_device_name(device_index, out device_name);
         }
 
         public static int CecGetDevicePortNum(int device_index, out int device_port_num)
         {
             Log.Info("cs_cec", "CecGetDevicePortNum Called!!!, device_index:" + device_index);
-            int ret = Interop.Hdmicec.cec_get_device_port_num(device_index, out device_port_num);
-            return ret;
+            return Interop.Hdmicec.cec_get_device_port_num(device_index, out device_port_num);
         }
 
         public static int CecGetActiveDeviceName(out string active_device_name)
         {
             Log.Info("cs_cec", "CecGetActiveDeviceName Called!!!");
-            int ret = Interop.Hdmicec.cec_get_active_device_name(out active_device_name);
-            return ret;
+            return Interop.Hdmicec.cec_get_active_device_name(out active_device_name);
         }
 
         public static int CecGetDeviceNameByLogicalAddress(int logical_address, out string device_name)
         {
             Log.Info("cs_cec", "CecGetDeviceNameByLogicalAddress Called!!!, logical_address:" + logical_address);
-            int ret = Interop.Hdmicec.cec_get_device_name_by_logical_address(logical_address, out device_name);
-            return ret;
+            return Interop.Hdmicec.cec_get_device_name_by_logical_address(logical_address, out device_name);
         }
 
         public static int CecGetDeviceType(int device_index, out string device_type)
         {
             Log.Info("cs_cec", "CecGetDeviceType Called!!!, device_index:" + device_index);
-            int ret = Interop.Hdmicec.cec_get_device_type(device_index, out device_type);
-            return ret;
+            return Interop.Hdmicec.cec_get_device_type(device_index, out device_type);
         }
 
         public static int CecIsTunerDevice()
         {
             Log.Info("cs_cec", "CecIsTunerDevice Called!!!");
-            int ret = Interop.Hdmicec.cec_is_tuner_device();
-            return ret;
+            return Interop.Hdmicec.cec_is_tuner_device();
         }
 
         public static int CecIsActiveSource(int device_index)
         {
             Log.Info("cs_cec", "CecIsActiveSource Called!!!");
-            int ret = Interop.Hdmicec.cec_is_active_source(device_index);
-            return ret;
+            return Interop.Hdmicec.cec_is_active_source(device_index);
         }
 
         public static int CecHasActiveSource()
         {
            Log.Info("cs_cec", "CecHasActiveSource Called!!!");
-           int ret = Interop.Hdmicec.cec_has_active_source();
-           return ret;
+           return Interop.Hdmicec.cec_has_active_source();
         }
 
         public static int CecSetActiveSource()
         {
             Log.Info("cs_cec", "CecSetActiveSource Called!!!");
-            int ret = Interop.Hdmicec.cec_set_active_source();
-            return ret;
+            return Interop.Hdmicec.cec_set_active_source();
         }
 
         public static int CecIsOnlyReceiverConnected(int hdmi_port)
         {
             Log.Info("cs_cec", "CecIsOnlyReceiverConnected Called!!!, hdmi_port:" + hdmi_port);
-            int ret = Interop.Hdmicec.cec_is_only_receiver_connected(hdmi_port);
-            return ret;
+            return Interop.Hdmicec.cec_is_only_receiver_connected(hdmi_port);
         }
 
         public static int CecIsReceiverAvailable()
         {
             Log.Info("cs_cec", "CecIsReceiverAvailable Called!!!");
-            int ret = Interop.Hdmicec.cec_is_receiver_available();
-            return ret;
+            return Interop.Hdmicec.cec_is_receiver_available();
         }
 
         public static int CecToggleReceiver()
         {
             Log.Info("cs_cec", "CecToggleReceiver Called!!!");
-            int ret = Interop.Hdmicec.cec_toggle_receiver();
-            return ret;
+            return Interop.Hdmicec.cec_toggle_receiver();
         }
 
         public static int CecSetReceiverOn()
         {
             Log.Info("cs_cec", "CecSetReceiverOn Called!!!");
-            int ret = Interop.Hdmicec.cec_set_receiver_on();
-            return ret;
+            return Interop.Hdmicec.cec_set_receiver_on();
         }
 
         public static int CecSetReceiverOff()
         {
             Log.Info("cs_cec", "CecSetReceiverOff Called!!!");
-            int ret = Interop.Hdmicec.cec_set_receiver_off();
-            return ret;
+            return Interop.Hdmicec.cec_set_receiver_off();
         }
 
         public static int CecStartDeviceSearching()
         {
             Log.Info("cs_cec", "CecStartDeviceSearching Called!!!");
-            int ret = Interop.Hdmicec.cec_start_device_searching();
-            return ret;
+            return Interop.Hdmicec.cec_start_device_searching();
         }
 
         public static int CecStopDeviceSearching()
         {
             Log.Info("cs_cec", "CecStopDeviceSearching Called!!!");
-            int ret = Interop.Hdmicec.cec_stop_device_searching();
-            return ret;
+            return Interop.Hdmicec.cec_stop_device_searching();
         }
 
         public static int CecIsVolumeControlEnable()
         {
             Log.Info("cs_cec", "CecIsVolumeControlEnable Called!!!");
-            int ret = Interop.Hdmicec.cec_is_volume_control_enable();
-            return ret;
+            return Interop.Hdmicec.cec_is_volume_control_enable();
         }
 
         public static int CecSendRoutingChange(int from_source, int to_source)
         {
             Log.Info("cs_cec", "CecSendRoutingChange Called!!!, from_source:" + from_source + " to_source:" + to_source);
-            int ret = Interop.Hdmicec.cec_send_routing_change(from_source, to_source);
-            return ret;
+            return Interop.Hdmicec.cec_send_routing_change(from_source, to_source);
         }
 
         public static int CecIsEnable()
         {
             Log.Info("cs_cec", "CecIsEnable Called!!!");
-            int ret = Interop.Hdmicec.cec_is_enable();
-            return ret;
+            return Interop.Hdmicec.cec_is_enable();
         }
 
         public static int CecSetEnable(int is_enable)
@@ -272,135 +246,116 @@ namespace Tizen.TV.System.Hdmicec
                 Log.Info("cs_cec", "wrong parameter!!! is_enable: " + is_enable);
                 throw new ArgumentException("Wrong parameter passed");
             }
-            int ret = Interop.Hdmicec.cec_set_enable(is_enable);
-            return ret;
+            return Interop.Hdmicec.cec_set_enable(is_enable);
         }
 
         public static int CecDetermine()
         {
             Log.Info("cs_cec", "CecDetermine Called!!!");
-            int ret = Interop.Hdmicec.cec_determine();
-            return ret;
+            return Interop.Hdmicec.cec_determine();
         }
 
         public static int CecGetReceiverPowerStatus()
         {
             Log.Info("cs_cec", "CecGetReceiverPowerStatus Called!!!");
-            int ret = Interop.Hdmicec.cec_get_receiver_power_status();
-            return ret;
+            return Interop.Hdmicec.cec_get_receiver_power_status();
         }
 
         public static int CecSetSoundMode(int mode)
         {
             Log.Info("cs_cec", "CecSetSoundMode Called!!!, mode:" + mode);
-            int ret = Interop.Hdmicec.cec_set_sound_mode(mode);
-            return ret;
+            return Interop.Hdmicec.cec_set_sound_mode(mode);
         }
 
         public static int CecIsReceiverSameVender()
         {
             Log.Info("cs_cec", "CecIsReceiverSameVender Called!!!");
-            int ret = Interop.Hdmicec.cec_is_receiver_same_vender();
-            return ret;
+            return Interop.Hdmicec.cec_is_receiver_same_vender();
         }
 
         public static int CecSetReceiverPowerOnoff(int onoff)
         {
             Log.Info("cs_cec", "CecSetReceiverPowerOnoff Called!!!, onoff:" + onoff);
-            int ret = Interop.Hdmicec.cec_set_receiver_power_onoff(onoff);
-            return ret;
+            return Interop.Hdmicec.cec_set_receiver_power_onoff(onoff);
         }
 
         public static int CecFactoryTestStart()
         {
             Log.Info("cs_cec", "CecFactoryTestStart Called!!!");
-            int ret = Interop.Hdmicec.cec_factory_test_start();
-            return ret;
+            return Interop.Hdmicec.cec_factory_test_start();
         }
 
         public static int CecHasTuner()
         {
             Log.Info("cs_cec", "CecHasTuner Called!!!");
-            int ret = Interop.Hdmicec.cec_has_tuner();
-            return ret;
+            return Interop.Hdmicec.cec_has_tuner();
 
         }
         
         public static int CecGetTunerDevicePort()
         {
             Log.Info("cs_cec", "CecGetTunerDevicePort Called!!!");
-            int ret = Interop.Hdmicec.cec_get_tuner_device_port();
-            return ret;
+            return Interop.Hdmicec.cec_get_tuner_device_port();
         }
 
         public static int CecSendReceiverOptionData(int param1, int param2, int param3, int param4, int param5, int size)
         {
             Log.Info("cs_cec", "CecSendReceiverOptionData Called!!!,  param1:" + param1 + " param2:" + param2 + " param3:" + param3 + " param4" + param4 + " param5" + param5 + " size:" + size);
-            int ret = Interop.Hdmicec.cec_send_receiver_option_data(param1, param2, param3, param4, param5, size);
-            return ret;
+            return Interop.Hdmicec.cec_send_receiver_option_data(param1, param2, param3, param4, param5, size);
         }
 
         public static int CecGetDeviceInfoByHDMIPort(int hdmi_port, out string device_name, out int logical_address, out int vendor_para)
         {
             Log.Info("cs_cec", "CecGetDeviceInfoByHDMIPort Called!!!, hdmi_port:" + hdmi_port);
-            int ret = Interop.Hdmicec.cec_get_device_info_by_hdmi_port(hdmi_port, out device_name, out logical_address, out vendor_para);
-            return ret;
+            return Interop.Hdmicec.cec_get_device_info_by_hdmi_port(hdmi_port, out device_name, out logical_address, out vendor_para);
         }
 
         public static int CecGiveOsdName()
         {
             Log.Info("cs_cec", "CecGiveOsdName Called!!!");
-            int ret = Interop.Hdmicec.cec_give_osd_name();
-            return ret;
+            return Interop.Hdmicec.cec_give_osd_name();
         }
 
         public static int CecGetDevicePowerStatusByHdmiPort(int hdmi_port)
         {
             Log.Info("cs_cec", "CecGetDevicePowerStatusByHdmiPort Called!!!, hdmi_port: " + hdmi_port);
-            int ret = Interop.Hdmicec.cec_get_device_power_status_by_hdmi_port(hdmi_port);
-            return ret;
+            return Interop.Hdmicec.cec_get_device_power_status_by_hdmi_port(hdmi_port);
         }
 
         public static int CecSetDeviceStreamPathByHdmiPort(int hdmi_port)
         {
             Log.Info("cs_cec", "CecSetDeviceStreamPathByHdmiPort Called!!!, hdmi_port:" + hdmi_port);
-            int ret = Interop.Hdmicec.cec_set_device_stream_path_by_hdmi_port(hdmi_port);
-            return ret;
+            return Interop.Hdmicec.cec_set_device_stream_path_by_hdmi_port(hdmi_port);
         }
 
         public static int CecGetReceiverInfoData(out string model_name, out string icon_path)
         {
             Log.Info("cs_cec", "CecGetReceiverInfoData Called!!!");
-            int ret = Interop.Hdmicec.cec_get_receiver_info_data(out model_name, out icon_path);
-            return ret;
+            return Interop.Hdmicec.cec_get_receiver_info_data(out model_name, out icon_path);
         }
 
         public static int CecSetReceiverOnInMultiView(string vsId)
         {
             Log.Info("cs_cec", "CecSetReceiverOnInMultiView Called!!!");
-            int ret = Interop.Hdmicec.cec_set_receiver_on_in_multi_view(vsId);
-            return ret;
+            return Interop.Hdmicec.cec_set_receiver_on_in_multi_view(vsId);
         }
         
         public static int CecSetReceiverOffInMultiView(string vsId)
         {
             Log.Info("cs_cec", "CecSetReceiverOffInMultiView Called!!!");
-            int ret = Interop.Hdmicec.cec_set_receiver_off_in_multi_view(vsId);
-            return ret;
+            return Interop.Hdmicec.cec_set_receiver_off_in_multi_view(vsId);
         }
 
         public static int CecCheckReceiverAvailabilityInMultiView()
         {
             Log.Info("cs_cec", "CecCheckReceiverAvailabilityInMultiView Called!!!");
-            int ret = -1;
-            return ret;
+            return -1;
         }
 
         public static int CecCheckReceiverAvailabilityInMultiView(string vsId)
         {
             Log.Info("cs_cec", "CecCheckReceiverAvailabilityInMultiView Called!!!");
-            int ret = Interop.Hdmicec.cec_check_receiver_availability_in_multiview(vsId);
-            return ret;
+            return Interop.Hdmicec.cec_check_receiver_availability_in_multiview(vsId);
         }
 
     }

@@ -83,11 +83,11 @@ namespace Tizen.TV.System.Mbr
             // using the ANSI encoding.
             string data = Marshal.PtrToStringAnsi(ret);
             // Malformed JSON makes Parse throw here, before the buffer is freed.
-            JObject jOb1 = JObject.Parse(data);
+            JObject jObject = JObject.Parse(data);
 
             // "Activity Number" must be present and numeric. A value of 0 gives an empty
             // ActivityInfo with activityNumber 0.
-            int num = (int)jOb1["Activity Number"];
+            int num = (int)jObject["Activity Number"];
             Log.Info(LogTag, "activityNum:: " + num);
             activityInfo.activityNumber = num;
 
@@ -225,32 +225,32 @@ namespace Tizen.TV.System.Mbr
             CheckPrivilege();
             Log.Info(LogTag, "JsonStringParse String Start");
             string data = Marshal.PtrToStringAnsi(ret);
-            JObject jOb1 = JObject.Parse(data);
+            JObject jObject = JObject.Parse(data);
 
             ActivityInfoUnit activityInfo = new ActivityInfoUnit();
             // Numeric fields are cast straight to the enums, so a number with no named member
             // still yields an enum value without an error. A missing or null numeric field makes
             // the cast throw.
-            activityInfo.activityIndex = (MbrActivityIndex)((int)jOb1["ActivityNum Index"][activityInfoIndex]["activityindex"]);
-            activityInfo.activityMode = (MbrActivityMode)((int)jOb1["ActivityNum Index"][activityInfoIndex]["ActivityMode"]);
-            activityInfo.videoSource = (int)jOb1["ActivityNum Index"][activityInfoIndex]["VideoSource"];
-            activityInfo.firstDeviceType = (MbrDeviceType)((int)jOb1["ActivityNum Index"][activityInfoIndex]["First Device Type"]);
-            activityInfo.secondDeviceType = (MbrDeviceType)((int)jOb1["ActivityNum Index"][activityInfoIndex]["Second Device Type"]);
-            activityInfo.firstMBRSettingMethod = (int)jOb1["ActivityNum Index"][activityInfoIndex]["First MBR Setting Method"];
-            activityInfo.secondMBRSettingMethod = (int)jOb1["ActivityNum Index"][activityInfoIndex]["Second MBR Setting Method"];
+            activityInfo.activityIndex = (MbrActivityIndex)((int)jObject["ActivityNum Index"][activityInfoIndex]["activityindex"]);
+            activityInfo.activityMode = (MbrActivityMode)((int)jObject["ActivityNum Index"][activityInfoIndex]["ActivityMode"]);
+            activityInfo.videoSource = (int)jObject["ActivityNum Index"][activityInfoIndex]["VideoSource"];
+            activityInfo.firstDeviceType = (MbrDeviceType)((int)jObject["ActivityNum Index"][activityInfoIndex]["First Device Type"]);
+            activityInfo.secondDeviceType = (MbrDeviceType)((int)jObject["ActivityNum Index"][activityInfoIndex]["Second Device Type"]);
+            activityInfo.firstMBRSettingMethod = (int)jObject["ActivityNum Index"][activityInfoIndex]["First MBR Setting Method"];
+            activityInfo.secondMBRSettingMethod = (int)jObject["ActivityNum Index"][activityInfoIndex]["Second MBR Setting Method"];
             // String fields that are missing or null become null here rather than throwing.
-            activityInfo.activityName = (string)jOb1["ActivityNum Index"][activityInfoIndex]["Activity Name"];
-            activityInfo.firstBrand = (string)jOb1["ActivityNum Index"][activityInfoIndex]["First Brand"];
-            activityInfo.secondBrand = (string)jOb1["ActivityNum Index"][activityInfoIndex]["Second Brand"];
-            activityInfo.codesetForFirst = (string)jOb1["ActivityNum Index"][activityInfoIndex]["Codeset For First"];
-            activityInfo.codesetForSecond = (string)jOb1["ActivityNum Index"][activityInfoIndex]["Codeset For Second"];
+            activityInfo.activityName = (string)jObject["ActivityNum Index"][activityInfoIndex]["Activity Name"];
+            activityInfo.firstBrand = (string)jObject["ActivityNum Index"][activityInfoIndex]["First Brand"];
+            activityInfo.secondBrand = (string)jObject["ActivityNum Index"][activityInfoIndex]["Second Brand"];
+            activityInfo.codesetForFirst = (string)jObject["ActivityNum Index"][activityInfoIndex]["Codeset For First"];
+            activityInfo.codesetForSecond = (string)jObject["ActivityNum Index"][activityInfoIndex]["Codeset For Second"];
 
             // Both key maps must hold at least KMapSetLen (80) entries. A shorter JSON array makes
             // the indexer throw. Extra entries are ignored.
             for (int i = 0; i < KMapSetLen; i++)
             {
-                activityInfo.supportedKeyMapForFirst[i] = (bool)jOb1["ActivityNum Index"][activityInfoIndex]["Supported Key Map For First Index"][i]["Supported Key Map For First"];
-                activityInfo.supportedKeyMapForSecond[i] = (bool)jOb1["ActivityNum Index"][activityInfoIndex]["Supported Key Map For Second Index"][i]["Supported Key Map For Second"];
+                activityInfo.supportedKeyMapForFirst[i] = (bool)jObject["ActivityNum Index"][activityInfoIndex]["Supported Key Map For First Index"][i]["Supported Key Map For First"];
+                activityInfo.supportedKeyMapForSecond[i] = (bool)jObject["ActivityNum Index"][activityInfoIndex]["Supported Key Map For Second Index"][i]["Supported Key Map For Second"];
             }
 
             activityInfoRet = activityInfo;
@@ -550,8 +550,8 @@ namespace Tizen.TV.System.Mbr
             }
             ActivityInfo activityInfo = new ActivityInfo();
             string data = Marshal.PtrToStringAnsi(ret);
-            JObject jOb1 = JObject.Parse(data);
-            int num = (int)jOb1["Activity Number"];
+            JObject jObject = JObject.Parse(data);
+            int num = (int)jObject["Activity Number"];
 
             Log.Info(LogTag, "activityNum:: " + num);
             activityInfo.activityNumber = num;

@@ -50,8 +50,8 @@ namespace Tizen.TV.System.PAM
 
             // Comparing B to A sorts by overlay in descending order.
             list.Sort((resourceA, resourceB)=>{
-                ResourceChecker.ResourceInfo buffB = ResourceChecker.GetResourceInfo(resourceB);
-                return buffB.overlay.CompareTo(ResourceChecker.GetResourceInfo(resourceA).overlay);
+                ResourceChecker.ResourceInfo infoB = ResourceChecker.GetResourceInfo(resourceB);
+                return infoB.overlay.CompareTo(ResourceChecker.GetResourceInfo(resourceA).overlay);
                 });
 
             // Keeps only the top-ranked video resource.

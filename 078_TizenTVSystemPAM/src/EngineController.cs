@@ -187,18 +187,18 @@ namespace Tizen.TV.System.PAM
         /// </summary>
         public void OnConflict(object sender, EventArgs e)
         {
-            ResourceEventArgs buff = e as ResourceEventArgs;
-            if (buff != null)
+            ResourceEventArgs resourceArgs = e as ResourceEventArgs;
+            if (resourceArgs != null)
             {
-                Log.Info(Define.LogTag, buff.PAMResource + " conflict!");
+                Log.Info(Define.LogTag, resourceArgs.PAMResource + " conflict!");
                 //이 이벤트를 보낸 리소스가 currentResource가 아니라면
                 // exception
-                if (currentResource != buff.PAMResource)
+                if (currentResource != resourceArgs.PAMResource)
                 {
-                    Log.Error(Define.LogTag, buff.PAMResource + " is not current resource");
+                    Log.Error(Define.LogTag, resourceArgs.PAMResource + " is not current resource");
                 }
 
-                int availableIndex = priorityList.IndexOf(buff.PAMResource);
+                int availableIndex = priorityList.IndexOf(resourceArgs.PAMResource);
 
                 for (int i = availableIndex + 1; i < priorityList.Count; i++)
                 {
@@ -223,13 +223,13 @@ namespace Tizen.TV.System.PAM
         /// </summary>
         void OnAvailable(object sender, EventArgs e)
         {
-            ResourceEventArgs buff = e as ResourceEventArgs;
-            if (buff != null)
+            ResourceEventArgs resourceArgs = e as ResourceEventArgs;
+            if (resourceArgs != null)
             {
-                if (priorityList.Contains(buff.PAMResource) && priorityList.IndexOf(buff.PAMResource) < priorityList.IndexOf(currentResource))
+                if (priorityList.Contains(resourceArgs.PAMResource) && priorityList.IndexOf(resourceArgs.PAMResource) < priorityList.IndexOf(currentResource))
                 {
-                    Log.Info(Define.LogTag, buff.PAMResource + " is available");
-                    properResource = buff.PAMResource;
+                    Log.Info(Define.LogTag, resourceArgs.PAMResource + " is available");
+                    properResource = resourceArgs.PAMResource;
                     OnStateChanged?.Invoke(sender, new EventArgs());
                 }
             }

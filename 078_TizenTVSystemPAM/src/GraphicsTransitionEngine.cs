@@ -53,26 +53,26 @@ namespace Tizen.TV.System.PAM
         /// </summary>
         private void FadeFinished(object sender, EventArgs e)
         {
-            Define.FrameId buff;
+            Define.FrameId frameId;
             float opacity=imageView.Opacity;
             Log.Info(Define.LogTag, "opacity = " + opacity);
             
             if (opacity == 1)
             {
-                buff = Define.FrameId.ShowFinished;
+                frameId = Define.FrameId.ShowFinished;
             }
             else if (opacity == 0)
             {
-                buff = Define.FrameId.HideFinished;
+                frameId = Define.FrameId.HideFinished;
             }
             else
             {
                 Log.Error(Define.LogTag, "Animation is not completed!");
-                buff = Define.FrameId.ShowFinished;
+                frameId = Define.FrameId.ShowFinished;
                 opacity = 1;
             }
             // Registered before opacity is set, so the event follows the presented frame.
-            window.AddFramePresentedCallback(presentedCb, (int)buff);
+            window.AddFramePresentedCallback(presentedCb, (int)frameId);
             imageView.Opacity = opacity;
         }
 

@@ -56,8 +56,7 @@ namespace Tizen.Uix.Bixby
         /// </summary>
         public static StateLogCommand EnterState(string stateId)
         {
-            var command = new StateLogCommand("state_enter", stateId);
-            return command;
+            return new StateLogCommand("state_enter", stateId);
         }
 
         /// <summary>
@@ -67,8 +66,7 @@ namespace Tizen.Uix.Bixby
         {
             // Multiple ids travel as one comma-joined string in the same field a single id uses,
             // e.g. ["a","b"] becomes "a,b". An empty list sends an empty string.
-            var command = new StateLogCommand("state_enter", string.Join(",", stateIds));
-            return command;
+            return new StateLogCommand("state_enter", string.Join(",", stateIds));
         }
 
         /// <summary>
@@ -76,8 +74,7 @@ namespace Tizen.Uix.Bixby
         /// </summary>
         public static StateLogCommand ExitState(string stateId)
         {
-            var command = new StateLogCommand("state_exit", stateId);
-            return command;
+            return new StateLogCommand("state_exit", stateId);
         }
 
         /// <summary>
@@ -86,8 +83,7 @@ namespace Tizen.Uix.Bixby
         public static StateLogCommand ExitStates(List<string> stateIds)
         {
             // Exit mirrors EnterStates, with ids comma-joined into one string.
-            var command = new StateLogCommand("state_exit", string.Join(",", stateIds));
-            return command;
+            return new StateLogCommand("state_exit", string.Join(",", stateIds));
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Tizen.TV.Broadcast.Hybridcast.Types
         /// </summary>
         internal static bool FromJson(JObject inJObject, out GenreAttribute out_genre)
         {
-            Logger.Debug((string)inJObject.ToString());
+            Logger.Debug(inJObject.ToString());
             out_genre = new GenreAttribute();
             try
             {

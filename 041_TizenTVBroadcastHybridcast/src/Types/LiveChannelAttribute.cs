@@ -61,7 +61,7 @@ namespace Tizen.TV.Broadcast.Hybridcast.Types
         internal static bool FromJson(JObject inJObject, out LiveChannelAttribute out_remote_channel)
         {
             // The whole received object is logged at debug level before it is parsed.
-            Logger.Debug((string)inJObject.ToString());
+            Logger.Debug(inJObject.ToString());
             out_remote_channel = new LiveChannelAttribute();
             try
             {

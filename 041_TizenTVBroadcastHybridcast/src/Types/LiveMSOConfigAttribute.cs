@@ -35,7 +35,7 @@ namespace Tizen.TV.Broadcast.Hybridcast.Types
 
         internal static bool FromJson(JObject in_json, out LiveMSOConfigAttribute out_config)
         {
-            Logger.Debug((string)in_json.ToString());
+            Logger.Debug(in_json.ToString());
             out_config = new LiveMSOConfigAttribute();
             try
             {

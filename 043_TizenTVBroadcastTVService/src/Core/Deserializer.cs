@@ -126,8 +126,7 @@ namespace Tizen.TV.Broadcast.TVService.Core
 
         internal short GetTagFromHeader(short header)
         {
-            short tag = (short)(header & 0x03FF);
-            return tag;
+            return (short)(header & 0x03FF);
         }
 
         internal short DeserializeHeader()

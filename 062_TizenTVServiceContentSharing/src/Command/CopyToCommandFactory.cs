@@ -50,8 +50,7 @@ namespace Tizen.TV.Service.ContentSharing.Command
                 }
                 else
                 {
-                    ICommand cmd = this.CreateCopyToCommand(info);
-                    return cmd;
+                    return this.CreateCopyToCommand(info);
                 }
             }
             else

@@ -60,8 +60,8 @@ namespace Tizen.TV.Service.ContentSharing.Common {
                             // If the assembly is not loaded, FirstOrDefault gives null and the
                             // resulting exception falls into the catch below.
                             var assembly = assemblies.Where(item => item.GetName().Name == "Tizen.TV.Service.CoSS").FirstOrDefault();
-                            var tzvc = FileVersionInfo.GetVersionInfo(assembly.Location);
-                            version = tzvc.ProductVersion ?? "";
+                            var versionInfo = FileVersionInfo.GetVersionInfo(assembly.Location);
+                            version = versionInfo.ProductVersion ?? "";
 
                             FSLogger.Error("[CoSS] CoSS Version: [" + version + "]");
                         }

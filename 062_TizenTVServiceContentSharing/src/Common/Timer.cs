@@ -62,8 +62,7 @@ namespace Tizen.TV.Service.ContentSharing.Common
         {
             // This converts stopwatch ticks to microseconds. For example, at Frequency 10,000,000
             // one tick is 100 ns, so 5,000 ticks give 500.
-            long usCurrent = 1_000_000_000 / System.Diagnostics.Stopwatch.Frequency * watch.ElapsedTicks / 1000;
-            return usCurrent;
+            return 1_000_000_000 / System.Diagnostics.Stopwatch.Frequency * watch.ElapsedTicks / 1000;
         }
         private void RecalculateTimer()
         {

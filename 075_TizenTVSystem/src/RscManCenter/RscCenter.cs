@@ -138,8 +138,7 @@ namespace Tizen.TV.System.RscManCenter
                 throw new MethodAccessException(PlatformPrivilege);
             }
 
-            int ret = Interop.RscCenter.rc_set_resource_policy(policy);
-            return ret;
+            return Interop.RscCenter.rc_set_resource_policy(policy);
         }
 
         /// <summary>
@@ -154,8 +153,7 @@ namespace Tizen.TV.System.RscManCenter
                 throw new MethodAccessException(PlatformPrivilege);
             }
 
-            int ret = Interop.RscCenter.rc_set_audio_focus(zone_id);
-            return ret;
+            return Interop.RscCenter.rc_set_audio_focus(zone_id);
         }
 
         public static int SetAudioFocus(RscZone zone)
@@ -166,8 +164,7 @@ namespace Tizen.TV.System.RscManCenter
             }
 
             // A null zone throws NullReferenceException after the privilege check has passed.
-            int ret = Interop.RscCenter.rc_set_audio_focus(zone.GetZoneId());
-            return ret;
+            return Interop.RscCenter.rc_set_audio_focus(zone.GetZoneId());
         }
 
         public static int GetAudioFocus(out int zone_id)
@@ -177,8 +174,7 @@ namespace Tizen.TV.System.RscManCenter
                 throw new MethodAccessException(PlatformPrivilege);
             }
 
-            int ret = Interop.RscCenter.rc_get_audio_focus(out zone_id);
-            return ret;
+            return Interop.RscCenter.rc_get_audio_focus(out zone_id);
         }
 
         public static unsafe List<RscZone> GetZoneList()
@@ -251,8 +247,7 @@ namespace Tizen.TV.System.RscManCenter
                 throw new MethodAccessException(PlatformPrivilege);
             }
 
-            int ret = Interop.RscCenter.rc_set_app_zone_info(app_id, zone_id);
-            return ret;
+            return Interop.RscCenter.rc_set_app_zone_info(app_id, zone_id);
         }
 
         public static int SetAppZoneInfo(string app_id, RscZone zone)
@@ -262,8 +257,7 @@ namespace Tizen.TV.System.RscManCenter
                 throw new MethodAccessException(PlatformPrivilege);
             }
 
-            int ret = Interop.RscCenter.rc_set_app_zone_info(app_id, zone.GetZoneId());
-            return ret;
+            return Interop.RscCenter.rc_set_app_zone_info(app_id, zone.GetZoneId());
         }
 
         public static int SetPreAssignedAppZoneInfo(string app_id, RscZone zone)
@@ -273,8 +267,7 @@ namespace Tizen.TV.System.RscManCenter
                 throw new MethodAccessException(PlatformPrivilege);
             }
 
-            int ret = Interop.RscCenter.rc_set_pre_assigned_app_zone_info(app_id, zone.GetZoneId());
-            return ret;
+            return Interop.RscCenter.rc_set_pre_assigned_app_zone_info(app_id, zone.GetZoneId());
         }
 
         public static int SwitchBestQualityZone(RscZone cur_zone, RscZone next_zone)
@@ -297,8 +290,7 @@ namespace Tizen.TV.System.RscManCenter
                 throw new MethodAccessException(PlatformPrivilege);
             }
 
-            int ret = Interop.RscCenter.rc_restore_best_quality_zone();
-            return ret;
+            return Interop.RscCenter.rc_restore_best_quality_zone();
         }
 
         public static event EventHandler<RscAudioFocusEventArgs> RscAudioFocusCb

@@ -27,7 +27,7 @@ namespace Tizen.TV.Broadcast.TVService.API.Bridges
             helper.Destroy();
 
             object userData;
-            lock (looker)
+            lock (locker)
             {
                 if (!UserDataMap.TryGetValue(new SignalKey(type, profile, screenId), out userData))
                 {

@@ -90,9 +90,9 @@ namespace Tizen.TV.Broadcast.TVService.API.Bridges
             }
         }
         //Use static object as a key
-        private static object looker = new object();
+        private static object locker = new object();
         /// <summary>
-        /// Holds one entry per (type, profile, screen). Entries are added under the looker lock,
+        /// Holds one entry per (type, profile, screen). Entries are added under the locker lock,
         /// and only after the service accepts the match rule.
         /// </summary>
         static SortedDictionary<SignalKey, object> UserDataMap = new SortedDictionary<SignalKey, object>();
@@ -167,7 +167,7 @@ namespace Tizen.TV.Broadcast.TVService.API.Bridges
         /// </summary>
         public int Subscribe(SignalType type, object pUserData, Profile profileid, UInt16 screenid)
         {
-            lock (looker)
+            lock (locker)
             {
                 object obj;
                 SignalKey key = new SignalKey(type, profileid, screenid);

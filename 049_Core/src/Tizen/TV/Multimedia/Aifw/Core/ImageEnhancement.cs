@@ -132,8 +132,7 @@ namespace Tizen.TV.Multimedia.Aifw.Core
 
             try
             {
-                RgbData output = new RgbData(Run_(input_buffer, buffersize, width, height, channel, scale_factor), 1);
-                return output;
+                return new RgbData(Run_(input_buffer, buffersize, width, height, channel, scale_factor), 1);
             }
             catch (InvalidOperationException ex)
             {

@@ -93,8 +93,7 @@ namespace Tizen.TV.Multimedia.Aifw.Core
         {
             try
             {
-                RgbData output = new RgbData(Run_(input_buffer, buffersize, width, height, channel), 1);
-                return output;
+                return new RgbData(Run_(input_buffer, buffersize, width, height, channel), 1);
             }
             catch (Exception ex)
             {
@@ -117,8 +116,7 @@ namespace Tizen.TV.Multimedia.Aifw.Core
             // Yield to make this method asynchronous.
             await Task.Yield();
 
-            RgbData output = await RunAsync_(input_buffer, buffersize, width, height, channel);
-            return output;
+            return await RunAsync_(input_buffer, buffersize, width, height, channel);
         }
 
 

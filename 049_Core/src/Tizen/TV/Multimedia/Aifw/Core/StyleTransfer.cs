@@ -128,8 +128,7 @@ namespace Tizen.TV.Multimedia.Aifw.Core
         {
             // Yields first, so the caller gets the task back before the native work starts.
             await Task.Yield();
-            RgbData output = await RunAsync_(input_buffer, buffersize, width, height, channel);
-            return output;
+            return await RunAsync_(input_buffer, buffersize, width, height, channel);
         }
 
         /// <summary>
@@ -140,8 +139,7 @@ namespace Tizen.TV.Multimedia.Aifw.Core
         {
             try
             {
-                var foutput = new RgbData(Run_(input_buffer, buffersize, width, height, channel), 1);
-                return foutput;
+                return new RgbData(Run_(input_buffer, buffersize, width, height, channel), 1);
             }
             catch (Exception ex)
             {

@@ -711,8 +711,7 @@ namespace Tizen.TV.Service.Pisa.IPC
             TimeSpan span = DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0);
             // Whole seconds since 1970 in UTC, rounded; an int holds this until early 2038, after
             // which Convert.ToInt32 throws OverflowException.
-            int timestamp = Convert.ToInt32(span.TotalSeconds);
-            return timestamp;
+            return Convert.ToInt32(span.TotalSeconds);
         }
 
         private static int GetTimeInMs()
