@@ -17,7 +17,6 @@ namespace Tizen.TV.NUI
         Rtl = RTL,
         LeftToRight = LTR,
         RightToLeft = RTL,
-        Grill = RTL,
     }
 
     /// <summary>

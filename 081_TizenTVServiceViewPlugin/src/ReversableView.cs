@@ -10,7 +10,7 @@ namespace Tizen.TV.Service.ViewPlugin
 {
     /// <summary>
     /// Wraps a view so that horizontal position, parent origin and pivot are mirrored when auto
-    /// reverse is on and the UI direction is Grill. Reading a property returns the stored mirrored
+    /// reverse is on and the UI direction is RTL. Reading a property returns the stored mirrored
     /// value.
     /// </summary>
     public class ReversableView<V> : IReversable where V : View
@@ -85,7 +85,7 @@ namespace Tizen.TV.Service.ViewPlugin
                 // twice, which returns the view to its unmirrored layout.
                 if (value != autoReverse)
                 {
-                    if (SystemProperty.Instance.UIDirection == UIDirection.Grill)
+                    if (SystemProperty.Instance.UIDirection == UIDirection.RTL)
                     {
                         // Example: ParentOrigin X 0.2 becomes 0.8 and PositionX 50 becomes -50, so
                         // the view keeps the same distance from the opposite edge.
@@ -104,7 +104,7 @@ namespace Tizen.TV.Service.ViewPlugin
         }
 
         /// <summary>
-        /// Converts a logical X offset into the value to store on the view; under Grill with auto
+        /// Converts a logical X offset into the value to store on the view; under RTL with auto
         /// reverse on, the sign is negated.
         /// </summary>
         public float GetPositionXWithDirection(float positionX)
@@ -114,7 +114,7 @@ namespace Tizen.TV.Service.ViewPlugin
                 FSLogger.Exception(new Exception("Param Value can not be empty!"));
             }
 
-            if (autoReverse && SystemProperty.Instance.UIDirection == UIDirection.Grill)
+            if (autoReverse && SystemProperty.Instance.UIDirection == UIDirection.RTL)
             {
                 return -positionX;
             }
@@ -164,7 +164,7 @@ namespace Tizen.TV.Service.ViewPlugin
                     FSLogger.Exception(new Exception("Param Value can not be empty!"));
                 }
 
-                if (autoReverse && SystemProperty.Instance.UIDirection == UIDirection.Grill)
+                if (autoReverse && SystemProperty.Instance.UIDirection == UIDirection.RTL)
                 {
                     Value.PositionX = -value;
                 }
@@ -193,7 +193,7 @@ namespace Tizen.TV.Service.ViewPlugin
                     FSLogger.Exception(new Exception("Param Value can not be empty!"));
                 }
 
-                if (autoReverse && SystemProperty.Instance.UIDirection == UIDirection.Grill)
+                if (autoReverse && SystemProperty.Instance.UIDirection == UIDirection.RTL)
                 {
                     Value.Position2D = new Position2D(-value.X, value.Y);
                 }
@@ -222,7 +222,7 @@ namespace Tizen.TV.Service.ViewPlugin
                     FSLogger.Exception(new Exception("Param Value can not be empty!"));
                 }
 
-                if (autoReverse && SystemProperty.Instance.UIDirection == UIDirection.Grill)
+                if (autoReverse && SystemProperty.Instance.UIDirection == UIDirection.RTL)
                 {
                     Value.Position = new Position(-value.X, value.Y, value.Z);
                 }
@@ -251,7 +251,7 @@ namespace Tizen.TV.Service.ViewPlugin
                     FSLogger.Exception(new Exception("Param Value can not be empty!"));
                 }
 
-                if (autoReverse && SystemProperty.Instance.UIDirection == UIDirection.Grill)
+                if (autoReverse && SystemProperty.Instance.UIDirection == UIDirection.RTL)
                 {
                     // Origins are normalized 0..1, so mirroring maps X to 1 - X, not -X.
                     Value.ParentOrigin = new Position(1 - value.X, value.Y, value.Z);
@@ -281,7 +281,7 @@ namespace Tizen.TV.Service.ViewPlugin
                     FSLogger.Exception(new Exception("Param Value can not be empty!"));
                 }
 
-                if (autoReverse && SystemProperty.Instance.UIDirection == UIDirection.Grill)
+                if (autoReverse && SystemProperty.Instance.UIDirection == UIDirection.RTL)
                 {
                     Value.PivotPoint = new Position(1 - value.X, value.Y, value.Z);
                 }
