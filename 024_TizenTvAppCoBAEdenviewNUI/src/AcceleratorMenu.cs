@@ -73,7 +73,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         void OnItemClickEvent(object sender, ListBase.ItemClickEventArgs e)
         {
             Log.Debug(string.Format("OnItemClickEvent Group = {0}, item = {1}", e.GroupIndex, e.ItemIndex));
-            dataList[(int)e.ItemIndex]?.Selected?.Invoke();
+            dataList[e.ItemIndex]?.Selected?.Invoke();
         }
 
         void OnListEvent(object sender, ListBase.ListEventArgs e)

@@ -300,10 +300,10 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                     // which leaves room for the button.
                     if (!string.IsNullOrEmpty(wrapperExtension?.btn_text))
                     {
-                        return new Size2D(694, 224);
+                        return new Size2D(694, UnfocusedHeight);
                     }
 
-                    return new Size2D(736, 224);
+                    return new Size2D(736, UnfocusedHeight);
                 }
                 case "SourcePreview":
                     return new Size2D(272, UnfocusedHeight);

@@ -410,7 +410,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
             // The search starts at the window width, so a tile is kept only when its center is
             // nearer than that.
-            int LeastFocusDiff = (int)GUIDef.WINDOW_WIDTH;
+            int LeastFocusDiff = GUIDef.WINDOW_WIDTH;
             for (int groupIndex = firstGroupIndex; groupIndex <= lastGroupIndex; groupIndex++)
             {
                 int firstVisibleItem = (groupIndex == firstGroupIndex) ? firstItemIndex : 0;

@@ -557,9 +557,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             }
             else
             {
-                Tile currentTile = tiles[count]?.Tile ?? null;
-
-                return currentTile;
+                return tiles[count]?.Tile ?? null;
             }
         }
 

@@ -47,7 +47,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         {
             this.label = label;
 
-            FSLogger.Debug($"[{(object)label}] create");
+            FSLogger.Debug($"[{label}] create");
             powerManager = new FSPowerManager();
             powerManager.SetListener(this);
 
@@ -65,23 +65,23 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             }
             catch (InvalidOperationException e)
             {
-                FSLogger.Error($"[{(object)label}] InvalidOperationException occured when invoking API, need check : {(object)e}");
+                FSLogger.Error($"[{label}] InvalidOperationException occured when invoking API, need check : {e}");
                 DestroyPlayer();
                 // A failed first init is retried once on a fresh player; a second failure
                 // propagates out of the constructor.
                 InitPlayer();
             }
 
-            FSLogger.Debug($"[{(object)label}] .");
+            FSLogger.Debug($"[{label}] .");
         }
 
         private void InitPlayer()
         {
-            FSLogger.Debug($"[{(object)label}] InitPlayer");
+            FSLogger.Debug($"[{label}] InitPlayer");
 
             if (player != null)
             {
-                FSLogger.Error($"[{(object)label}] player exist!");
+                FSLogger.Error($"[{label}] player exist!");
                 return;
             }
 
@@ -96,12 +96,12 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             player.PlaybackCompleted += PlayerOnPlaybackCompleted;
             player.PlaybackInterrupted += PlayerOnPlaybackInterrupted;
 
-            FSLogger.Debug($"[{(object)label}] .");
+            FSLogger.Debug($"[{label}] .");
         }
 
         private void DestroyPlayer()
         {
-            FSLogger.Debug($"[{(object)label}] DestroyPlayer");
+            FSLogger.Debug($"[{label}] DestroyPlayer");
             if (player != null)
             {
                 // The view releases the handle before the player is disposed so it never refers to
@@ -116,12 +116,12 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 player = null;
             }
 
-            FSLogger.Debug($"[{(object)label}] .");
+            FSLogger.Debug($"[{label}] .");
         }
 
         private void PlayerOnPlaybackInterrupted(object sender, PlaybackInterruptedEventArgs playbackInterruptedEventArgs)
         {
-            FSLogger.Error($"[{(object)label}] PlayerOnPlaybackInterrupted");
+            FSLogger.Error($"[{label}] PlayerOnPlaybackInterrupted");
         }
 
         private void CbPlaybackInterrupted(object o)
@@ -134,7 +134,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             }
             catch (InvalidOperationException e)
             {
-                FSLogger.Error($"[{(object)label}] InvalidOperationException occured when invoking API, need check : {(object)e}");
+                FSLogger.Error($"[{label}] InvalidOperationException occured when invoking API, need check : {e}");
                 DestroyPlayer();
                 InitPlayer();
             }
@@ -142,7 +142,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
         private void PlayerOnPlaybackCompleted(object o, EventArgs eventArgs)
         {
-            FSLogger.Debug($"[{(object)label}] PlayerOnPlaybackCompleted");
+            FSLogger.Debug($"[{label}] PlayerOnPlaybackCompleted");
             WritePlayPercent(true);
             // Progress is written at once on the player's callback; the public completion callback
             // is raised later through the event manager at high priority.
@@ -156,7 +156,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
         private void PlayerOnErrorOccurred(object o, PlayerErrorOccurredEventArgs playerErrorOccurredEventArgs)
         {
-            FSLogger.Error($"[{(object)label}] PlayerOnErrorOccurred");
+            FSLogger.Error($"[{label}] PlayerOnErrorOccurred");
             // The picture is hidden on error, while the player state is left to the next
             // GetPlayerState or Stop.
             videoView.Hide();
@@ -164,7 +164,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
         protected override async void Dispose(DisposeTypes type)
         {
-            FSLogger.Debug($"[{(object)label}] Dispose");
+            FSLogger.Debug($"[{label}] Dispose");
 
             // Stop runs first while the view and player still exist; Dispose is async void, so the
             // base dispose happens after that await, not before Dispose returns.
@@ -204,12 +204,12 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
             base.Dispose(type);
 
-            FSLogger.Debug($"[{(object)label}] .");
+            FSLogger.Debug($"[{label}] .");
         }
 
         internal void UpdateCanvasVisibility(bool isVisible)
         {
-            FSLogger.Debug($"[{(object)label}] Canvas visibility change : {(object)isVisible}, isPlaying : {(object)IsVideoPlaying()}");
+            FSLogger.Debug($"[{label}] Canvas visibility change : {isVisible}, isPlaying : {IsVideoPlaying()}");
 
             if (isVisible && IsVideoPlaying())
             {
@@ -223,13 +223,13 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
         public PlayerState GetPlayerState()
         {
-            FSLogger.Debug($"[{(object)label}] GetPlayerState");
+            FSLogger.Debug($"[{label}] GetPlayerState");
 
             try
             {
                 if (player == null)
                 {
-                    FSLogger.Error($"[{(object)label}] Player is null!");
+                    FSLogger.Error($"[{label}] Player is null!");
                     return PlayerState.Idle;
                 }
 
@@ -239,7 +239,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             }
             catch (InvalidOperationException e)
             {
-                FSLogger.Error($"[{(object)label}] Can't get player state from player: " + $"{e}");
+                FSLogger.Error($"[{label}] Can't get player state from player: " + $"{e}");
                 DestroyPlayer();
                 InitPlayer();
 
@@ -258,11 +258,11 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             // unprepares the player so the next Prepare loads it.
             if (this.videoUrl == videoUrl)
             {
-                FSLogger.Debug($"[{(object)label}] video url are same");
+                FSLogger.Debug($"[{label}] video url are same");
                 return;
             }
 
-            FSLogger.Debug($"[{(object)label}] FSVideoView.SetVideoUrl {(object)videoUrl}");
+            FSLogger.Debug($"[{label}] FSVideoView.SetVideoUrl {videoUrl}");
 
             this.videoUrl = videoUrl;
             await Stop();
@@ -270,11 +270,11 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
         public async Task Prepare(CancellationToken ct)
         {
-            FSLogger.Debug($"[{(object)label}] Try Preparing, state = {GetPlayerState()}");
+            FSLogger.Debug($"[{label}] Try Preparing, state = {GetPlayerState()}");
 
             if (string.IsNullOrWhiteSpace(videoUrl))
             {
-                FSLogger.Debug($"[{(object)label}] video url is null");
+                FSLogger.Debug($"[{label}] video url is null");
                 return;
             }
 
@@ -298,21 +298,21 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 }
             }
 
-            FSLogger.Debug($"[{(object)label}] .");
+            FSLogger.Debug($"[{label}] .");
         }
 
         public async Task<bool> Play(CancellationToken ct, uint notiInterval)
         {
-            FSLogger.Debug($"[{(object)label}] Play");
+            FSLogger.Debug($"[{label}] Play");
 
             await AwaitPrepareIfNeeded();
             ct.ThrowIfCancellationRequested();
 
             PlayerState playerState = GetPlayerState();
-            FSLogger.Debug($"[{(object)label}] playerState = " + $"{playerState.ToString()}");
+            FSLogger.Debug($"[{label}] playerState = " + $"{playerState.ToString()}");
             if (playerState == PlayerState.Ready || playerState == PlayerState.Paused)
             {
-                FSLogger.Debug($"[{(object)label}] Start");
+                FSLogger.Debug($"[{label}] Start");
 
                 player.Start();
 
@@ -344,26 +344,26 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
                 showVideoViewTimer.Start();
 
-                FSLogger.Debug($"[{(object)label}] Success");
+                FSLogger.Debug($"[{label}] Success");
                 return true;
             }
 
-            FSLogger.Debug($"[{(object)label}] Fail");
+            FSLogger.Debug($"[{label}] Fail");
             return false;
         }
 
 
         bool ShowVideoViewTimerTick(Object source, Timer.TickEventArgs e)
         {
-            FSLogger.Debug($"[{(object)label}] ShowVideoViewTimerTick");
+            FSLogger.Debug($"[{label}] ShowVideoViewTimerTick");
 
             if (GetPlayerState() == PlayerState.Playing)
             {
-                FSLogger.Debug($"[{(object)label}] VideoView.Show");
+                FSLogger.Debug($"[{label}] VideoView.Show");
                 videoView.Show();
             }
 
-            FSLogger.Debug($"[{(object)label}] .");
+            FSLogger.Debug($"[{label}] .");
 
             // Returning false makes this a one-shot tick; Play restarts the timer each time.
             return false;
@@ -371,11 +371,11 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
         bool NotiIntervalTimerTick(Object source, Timer.TickEventArgs e)
         {
-            FSLogger.Debug($"[{(object)label}] NotiIntervalTimerTick");
+            FSLogger.Debug($"[{label}] NotiIntervalTimerTick");
 
             if (GetPlayerState() == PlayerState.Playing)
             {
-                FSLogger.Debug($"[{(object)label}] WritePlayPercent");
+                FSLogger.Debug($"[{label}] WritePlayPercent");
                 WritePlayPercent();
                 // Returning true keeps the periodic write going only while playing; once playback
                 // stops the timer ends itself.
@@ -393,11 +393,11 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         /// </summary>
         public async Task Stop(CancellationToken? ct = null)
         {
-            FSLogger.Debug($"[{(object)label}] Stop");
+            FSLogger.Debug($"[{label}] Stop");
 
             if (videoView == null)
             {
-                FSLogger.Error($"[{(object)label}] Already videoView was disposed.");
+                FSLogger.Error($"[{label}] Already videoView was disposed.");
                 return;
             }
 
@@ -419,7 +419,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             PlayerState playerState = GetPlayerState();
             if (playerState == PlayerState.Playing || playerState == PlayerState.Paused)
             {
-                FSLogger.Debug($"[{(object)label}] Player WritePlayPercent");
+                FSLogger.Debug($"[{label}] Player WritePlayPercent");
                 WritePlayPercent();
             }
 
@@ -430,7 +430,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
             if (videoView == null)
             {
-                FSLogger.Error($"[{(object)label}] Already videoView was disposed.");
+                FSLogger.Error($"[{label}] Already videoView was disposed.");
                 return;
             }
 
@@ -438,7 +438,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             // was actually on screen; if it was already hidden, Stop carries on to stop and
             // unprepare the player even when cancellation was requested.
             bool isAcceleratorShown = videoView.Visibility;
-            FSLogger.Debug($"[{(object)label}] VideoView.Hide, before hide its visibility = {isAcceleratorShown}");
+            FSLogger.Debug($"[{label}] VideoView.Hide, before hide its visibility = {isAcceleratorShown}");
             videoView.Hide();
             if (isAcceleratorShown)
             {
@@ -448,7 +448,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             playerState = GetPlayerState();
             if (playerState == PlayerState.Playing || playerState == PlayerState.Paused)
             {
-                using (new CheckTime($"[{(object)label}] player.Stop"))
+                using (new CheckTime($"[{label}] player.Stop"))
                 {
                     player.Stop();
                 }
@@ -462,24 +462,24 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             // other states skip both calls.
             if (playerState == PlayerState.Ready)
             {
-                using (new CheckTime($"[{(object)label}] player.Unprepare"))
+                using (new CheckTime($"[{label}] player.Unprepare"))
                 {
                     player.Unprepare();
                 }
             }
 
-            FSLogger.Debug($"[{(object)label}] .");
+            FSLogger.Debug($"[{label}] .");
         }
 
         private void WritePlayPercent(bool isPlayCompleted = false)
         {
-            FSLogger.Debug($"[{(object)label}] WritePlayPercent");
+            FSLogger.Debug($"[{label}] WritePlayPercent");
 
             int percent = 0;
 
             if (isPlayCompleted)
             {
-                FSLogger.Debug($"[{(object)label}] Video play is completed, percent: 100");
+                FSLogger.Debug($"[{label}] Video play is completed, percent: 100");
                 percent = 100;
             }
             else
@@ -503,7 +503,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                     // not truncate to 0 before scaling.
                     percent = (int)((positionMs / totalDuration) * 100);
 
-                    FSLogger.Debug($"[{(object)label}] totalDuration: {(object)totalDuration}, duration: {(object)positionMs}, percent: {(object)percent}");
+                    FSLogger.Debug($"[{label}] totalDuration: {totalDuration}, duration: {positionMs}, percent: {percent}");
                     percent = (percent > 100 ? 100 : percent);
                 }
                 catch (Exception e)
@@ -519,12 +519,12 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 Singleton<Vdb>.GetInstance().Set(Vdb.IntegerKey.TUTORIAL_BAR, percent);
             }
 
-            FSLogger.Debug($"[{(object)label}] .");
+            FSLogger.Debug($"[{label}] .");
         }
 
         public async Task Pause(bool updateCanvans = true)
         {
-            FSLogger.Debug($"[{(object)label}] Pause");
+            FSLogger.Debug($"[{label}] Pause");
 
             if (showVideoViewTimer != null)
             {
@@ -543,7 +543,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
             if (GetPlayerState() == PlayerState.Playing)
             {
-                FSLogger.Debug($"[{(object)label}] Player.Pause");
+                FSLogger.Debug($"[{label}] Player.Pause");
                 if (updateCanvans)
                 {
                     // The picture is hidden before pausing so the paused frame is not left on
@@ -553,12 +553,12 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 player.Pause();
             }
 
-            FSLogger.Debug($"[{(object)label}] .");
+            FSLogger.Debug($"[{label}] .");
         }
 
         private async Task PreparePlayerImpl(string videoUrl, CancellationToken ct)
         {
-            FSLogger.Debug($"[{(object)label}] PreparePlayerImpl");
+            FSLogger.Debug($"[{label}] PreparePlayerImpl");
 
             try
             {
@@ -568,7 +568,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
                 MediaUriSource uri = new MediaUriSource(videoUrl);
 
-                FSLogger.Debug($"[{(object)label}] Player.SetSource({uri.Uri})");
+                FSLogger.Debug($"[{label}] Player.SetSource({uri.Uri})");
 
                 player.SetSource(uri);
                 // The handle is bound again after the source changes so the view keeps rendering
@@ -579,21 +579,21 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 // returns false.
                 player.BufferingTime = new PlayerBufferingTime(3000, 5000);
 
-                FSLogger.Debug($"[{(object)label}] Player.PrepareAsync");
+                FSLogger.Debug($"[{label}] Player.PrepareAsync");
                 await player.PrepareAsync();
             }
             catch (Exception e)
             {
-                FSLogger.Error($"[{(object)label}] Couldn't prepare player: {(object)e}");
+                FSLogger.Error($"[{label}] Couldn't prepare player: {e}");
             }
 
             ct.ThrowIfCancellationRequested();
-            FSLogger.Debug($"[{(object)label}] .");
+            FSLogger.Debug($"[{label}] .");
         }
 
         public async Task<bool> AwaitPrepareIfNeeded()
         {
-            FSLogger.Debug($"[{(object)label}] AwaitPrepareIfNeeded");
+            FSLogger.Debug($"[{label}] AwaitPrepareIfNeeded");
 
             if (prepareTask != null)
             {
@@ -603,7 +603,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 }
                 catch (OperationCanceledException)
                 {
-                    FSLogger.Error($"[{(object)label}] Prepare was cancelled");
+                    FSLogger.Error($"[{label}] Prepare was cancelled");
                     prepareTask = null;
                 }
                 // True means a prepare was pending and has now ended, whether it finished, failed
@@ -615,7 +615,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
         public async void OnPowerChange(FSPowerManager.State curState, FSPowerManager.State prevState)
         {
-            FSLogger.Debug($"[{(object)label}] OnPowerChange, curState={curState}");
+            FSLogger.Debug($"[{label}] OnPowerChange, curState={curState}");
 
             if (curState == FSPowerManager.State.SHUTDOWN)
             {

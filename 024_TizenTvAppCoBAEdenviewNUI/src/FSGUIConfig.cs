@@ -271,7 +271,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI {
         // LIVETV default Channel
         public static int LIVETV_DEFAULT_CH_WIDTH => 225;
         
-        //PRD-K1810310639-26212-P: : App에 진입 시에는 런처 포커스가 CONTINUE WATCHING 이고 안에 컨텐츠는 프리뷰로 재생
+        //App에 진입 시에는 런처 포커스가 CONTINUE WATCHING 이고 안에 컨텐츠는 프리뷰로 재생
         public static uint VIDEO_PLAY_PREPARE_TIME => 900;
         /// <summary>
         /// The setter also points the shared ResourceManager at the new root. Until it is set,
@@ -295,7 +295,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI {
             get { return RES_PREFIX + "Resource/images/"; }
         }
 
-        //PRD-K1810310642-29286-H: 24.01.02 : 전부 Sky Dark로 변경.
+        //24.01.02 : 전부 Sky Dark로 변경.
         public static string EDEN_LAUNCHER_BG
         {
             get

@@ -376,7 +376,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         /// </summary>
         internal void SetDimState(bool dim)
         {
-            float opacram = dim ? 0.4f : 1.0f;
+            float opacity = dim ? 0.4f : 1.0f;
 
             for (int j = 0; j < launcherBridge[LauncherView.Type.System].GetGroupCount(); j++)
             {
@@ -385,7 +385,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                     Component itemView = launcherList[LauncherView.Type.System].GetLoadedItemView(j, i);
                     if (itemView != null)
                     {
-                        itemView.Opacity = opacram;
+                        itemView.Opacity = opacity;
                     }
                 }
             }
@@ -397,7 +397,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                     Component itemView = launcherList[LauncherView.Type.Apps].GetLoadedItemView(k, m);
                     if (itemView != null)
                     {
-                        itemView.Opacity = opacram;
+                        itemView.Opacity = opacity;
                     }
                 }
             }

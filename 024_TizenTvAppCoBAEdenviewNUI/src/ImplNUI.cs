@@ -247,9 +247,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             CheckMainThread();
 
             FSLogger.Debug("ImplNUI.AddItem entity=" + entity?.ID + " to parent=" + ((parent as Tile)?.ID ?? "null"));
-            var tile = model.AddItem(parent as Tile, entity);
-
-            return tile;
+            return model.AddItem(parent as Tile, entity);
         }
 
         public object InsertItem(object parent, object previous, Entity entity)
@@ -257,9 +255,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             CheckMainThread();
 
             FSLogger.Debug("ImplNUI.InsertItem entity=" + entity?.ID + " to parent=" + ((parent as Tile)?.ID ?? "null"));
-            var tile = model.InsertItem(parent as Tile, previous as Tile, entity);
-
-            return tile;
+            return model.InsertItem(parent as Tile, previous as Tile, entity);
         }
 
         public bool UpdateItem(object curr, Entity entity)
@@ -267,9 +263,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             CheckMainThread();
 
             FSLogger.Debug("ImplNUI.UpdateItem curr=" + (curr as Tile)?.ID + " entity=" + entity?.ID);
-            var handled = model.UpdateItem(curr as Tile, entity);
-
-            return handled;
+            return model.UpdateItem(curr as Tile, entity);
         }
 
         public bool RemoveItem(object curr)
@@ -277,9 +271,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             CheckMainThread();
 
             FSLogger.Debug("ImplNUI.RemoveItem ID=" + (curr as Tile)?.ID);
-            var handled = model.RemoveItem(curr as Tile);
-
-            return handled;
+            return model.RemoveItem(curr as Tile);
         }
 
         public bool MoveItem(object parent, object previous, object curr)
@@ -287,9 +279,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             CheckMainThread();
 
             FSLogger.Debug("ImplNUI.MoveItem curr=" + (curr as Tile)?.ID);
-            var handled = model.MoveItem(parent as Tile, previous as Tile, curr as Tile);
-
-            return handled;
+            return model.MoveItem(parent as Tile, previous as Tile, curr as Tile);
         }
 
         public bool RequestMove(object obj, bool timeout = false)

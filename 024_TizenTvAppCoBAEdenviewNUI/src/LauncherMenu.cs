@@ -137,7 +137,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             Log.Debug(string.Format("OnItemClickEvent Group = {0}, item = {1}", e.GroupIndex, e.ItemIndex));
             // ItemIndex is assumed to lie within dataList, because the rows were built one per
             // entry in CreateButtons.
-            dataList[(int)e.ItemIndex]?.Selected?.Invoke();
+            dataList[e.ItemIndex]?.Selected?.Invoke();
         }
 
         void OnListEvent(object sender, ListBase.ListEventArgs e)

@@ -90,7 +90,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 // fresh TileViewModel.
                 TileViewModel movingTile = (movingTiles.Count > 1)
                     ? new MultiTileViewModel(movingTiles)
-                    : (TileViewModel)new TileViewModel(movingOrigin);
+                    : new TileViewModel(movingOrigin);
 
                 // Removal happens before insertion, so movedPosition indexes the list without the
                 // origin, which the clamp to Count - 1 already assumes.
@@ -205,8 +205,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             var parentTile = (refModel as FSEdenModel)?.GetParent(acceleratorTile);
             // The grandparent of the accelerator tile is looked up, not its direct parent.
             parentTile = parentTile != null ? (refModel as FSEdenModel)?.GetParent(parentTile) : null;
-            Position ret = parentTile != null ? GetPosition(parentTile) : null;
-            return ret;
+            return parentTile != null ? GetPosition(parentTile) : null;
         }
 
         internal override Position FindChildPosition(Tile tile)

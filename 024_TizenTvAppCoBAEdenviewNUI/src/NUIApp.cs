@@ -763,7 +763,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
 
             var ar = new AppControlEventArgs();
 
-            var extra = ((Applications.AppControl)e.ReceivedAppControl).ExtraData;
+            var extra = e.ReceivedAppControl.ExtraData;
             ar.control = new Dictionary<string, string>();
             foreach (var key in extra.GetKeys())
             {

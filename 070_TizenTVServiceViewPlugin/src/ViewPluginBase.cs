@@ -287,8 +287,7 @@ namespace Tizen.TV.Service.ViewPlugin
 
         public virtual UnitSize FluxUnfocusedSize()
         {
-            UnitSize unfocusedSize = new UnitSize(0, 0);
-            return unfocusedSize;
+            return new UnitSize(0, 0);
         }
 
         /// <summary>

@@ -86,8 +86,7 @@ namespace Tizen.TV.Service.ViewPlugin.Common
 
         private string GetErrorInfo()
         {
-            string errorInfo = "\t< "+string.Join(" >\n\t< ", dicEntity.Keys) + " >";
-            return errorInfo;
+            return "\t< "+string.Join(" >\n\t< ", dicEntity.Keys) + " >";
         }
     }
 }

@@ -119,7 +119,7 @@ namespace Tizen.TV.Service.ViewPlugin.Common
             return path;
         }
 
-        //image size related e.g. CSAPI-834
+        //image size related
         /// <summary>
         /// to handle issues caused by anim.GetCurrent<Size>("ImageSize"); in markup returning null
         /// </summary>

@@ -453,7 +453,7 @@ namespace Tizen.TV.Service.ViewPlugin
                 notiIntervalTimer = null;
             }
 
-            //Because of ACR-610394, need record percent when stop
+            //need record percent when stop
             PlayerState playerState = GetPlayerState();
             // The percentage is recorded before the player is stopped, because after Stop and
             // Unprepare the play position and duration are no longer read from the running stream.
@@ -574,7 +574,7 @@ namespace Tizen.TV.Service.ViewPlugin
                 notiIntervalTimer = null;
             }
 
-            //Because of ACR-610394, need record percent when pause
+            //need record percent when pause
             PlayerState playerState = GetPlayerState();
             // As in Stop, the percentage is read while the stream is still Playing or Paused,
             // before the player is paused.

@@ -7,7 +7,6 @@ using Tizen.NUI.Binding;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.ViewPlugin;
-using Container = Tizen.NUI.BaseComponents.View;
 using View = Tizen.NUI.BaseComponents.View;
 using HorizontalAlignment = Tizen.NUI.HorizontalAlignment;
 
@@ -138,7 +137,7 @@ namespace Tizen.TV.Service.ViewPlugin
                 WidthResizePolicy = ResizePolicyType.FillToParent,
                 HeightResizePolicy = ResizePolicyType.FillToParent
             };
-            ((Container)myView).Add(focusedLayer);
+            myView.Add(focusedLayer);
             // Starts hidden. OnFocused fades it in and UpdateView matches it to Focused.
             focusedLayer.Opacity = 0f;
 
@@ -147,7 +146,7 @@ namespace Tizen.TV.Service.ViewPlugin
             titleShadow.ParentOrigin = Position.ParentOriginBottomCenter;
             titleShadow.PivotPoint = Position.ParentOriginBottomCenter;
             titleShadow.PositionUsesPivotPoint = true;
-            ((Container)focusedLayer).Add(titleShadow);
+            focusedLayer.Add(titleShadow);
             // Shadow is added before the labels. RaiseToTop here only orders it among the children
             // already added, so the labels still draw above it.
             titleShadow.RaiseToTop();
@@ -162,11 +161,11 @@ namespace Tizen.TV.Service.ViewPlugin
             title.ParentOrigin = Position.ParentOriginTopCenter;
             title.PositionUsesPivotPoint = true;
             TextLabelExtension.BindStyle(title, "R_WHITETEXT_CALLOUT1", false);
-            title.PointSize = (float)VPGUIDef.FontSize(27);
+            title.PointSize = VPGUIDef.FontSize(27);
             title.AutoScrollStopMode = AutoScrollStopMode.Immediate;
             // Alignment depends on the laid-out width, so it is rechecked after every relayout.
             title.Relayout += OnTitleRelayout;
-            ((Container)focusedLayer).Add(title);
+            focusedLayer.Add(title);
 
             subtitle = new TextLabel();
             TextLabelExtension.BindStyle(subtitle, "R_WHITETEXT_CAPTION", false);
@@ -180,7 +179,7 @@ namespace Tizen.TV.Service.ViewPlugin
             subtitle.PositionY = subtitleY;
             subtitle.AutoScrollStopMode = AutoScrollStopMode.Immediate;
             subtitle.Relayout += OnTitleRelayout;
-            ((Container)focusedLayer).Add(subtitle);
+            focusedLayer.Add(subtitle);
 
             // The three animations are separate so that opacities can be cleared and restarted on
             // their own. StopFinal leaves each target at its end value when stopped.

@@ -6,7 +6,6 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.NUI;
 using Tizen.TV.Service.ViewPlugin.Common;
-using Container = Tizen.NUI.BaseComponents.View;
 
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
@@ -62,24 +61,24 @@ namespace Tizen.TV.Service.ViewPlugin
             // Starting size only. UpdateView replaces the width from the ratio, while the height
             // stays 190.
             image.Size2D = new Size2D(190, 190);
-            ((Container)myView).Add(image);
+            myView.Add(image);
 
             title = new TextLabel();
             title.Position = new Position(60f, 220f, 0f);
             title.FontFamily = "QuavilorOne 400";
             title.SizeWidth = 120f;
-            title.PointSize = (float)VPGUIDef.FontSize(26);
+            title.PointSize = VPGUIDef.FontSize(26);
             title.PivotPoint = Position.PivotPointCenterLeft;
             title.PositionUsesPivotPoint = true;
             title.AutoScrollStopMode = AutoScrollStopMode.Immediate;
-            ((Container)myView).Add(title);
+            myView.Add(title);
 
             sourceIcon = new EdenImageView();
             sourceIcon.Position = new Position(30f, 220f, 0f);
             sourceIcon.Size2D = new Size2D(38, 38);
             sourceIcon.PivotPoint = PivotPoint.Center;
             sourceIcon.PositionUsesPivotPoint = true;
-            ((Container)myView).Add(sourceIcon);
+            myView.Add(sourceIcon);
         }
 
         public override void Destroy()

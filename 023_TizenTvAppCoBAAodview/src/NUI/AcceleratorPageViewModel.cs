@@ -71,8 +71,7 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
 
         protected override (List<TileViewModel>, List<List<TileViewModel>>) GenerateGroupsAndItems()
         {
-            var result = base.GenerateGroupsAndItems();
-            return result;
+            return base.GenerateGroupsAndItems();
         }
 
         /// <summary>

@@ -275,24 +275,21 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
         {
             CheckMainThread();
             FSLogger.Debug($"ImplNUI.AddItem entity={entity?.ID} to parent={(parent as Tile)?.ID ?? "null"}");
-            var tile = model.AddItem(parent as Tile, entity);
-            return tile;
+            return model.AddItem(parent as Tile, entity);
         }
 
         public object InsertItem(object parent, object previous, Entity entity)
         {
             CheckMainThread();
             FSLogger.Debug($"ImplNUI.InsertItem entity={entity?.ID} to parent={(parent as Tile)?.ID ?? "null"}");
-            var tile = model.InsertItem(parent as Tile, previous as Tile, entity);
-            return tile;
+            return model.InsertItem(parent as Tile, previous as Tile, entity);
         }
 
         public bool UpdateItem(object curr, Entity entity)
         {
             CheckMainThread();
             FSLogger.Debug("ImplNUI.UpdateItem curr=" + (curr as Tile)?.ID + " entity=" + entity?.ID);
-            var ret = model.UpdateItem(curr as Tile, entity);
-            return ret;
+            return model.UpdateItem(curr as Tile, entity);
         }
 
 
@@ -300,8 +297,7 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
         {
             CheckMainThread();
             FSLogger.Debug("ImplNUI.RemoveItem ID=" + (curr as Tile)?.ID);
-            var ret = model.RemoveItem(curr as Tile);
-            return ret;
+            return model.RemoveItem(curr as Tile);
         }
 
         public bool MoveItem(object parent, object previous, object curr)

@@ -144,9 +144,7 @@ namespace Tizen.Tv.App.CoBA.Aodview.NUI
 			// if either step finds nothing.
 			parent = parent != null ? (refModel as FSEdenModel)?.GetParent(parent) : null;
 
-			Position parentPosition = parent != null ? GetPosition(parent) : null;
-
-			return parentPosition;
+			return parent != null ? GetPosition(parent) : null;
 		}
 
 		internal override Position FindChildPosition(Tile tile)

@@ -456,8 +456,7 @@ namespace Tizen.Tv.App.CoBA.Aodview.UIComponent
 
             // The measured wrapped height is returned so CreateSubtitle can push the subtitle down
             // when the title needs more than one line; 0 means no title was created.
-            int height = (int)titleLabel.GetHeightForWidth(titleLabel.SizeWidth);
-            return height;
+            return (int)titleLabel.GetHeightForWidth(titleLabel.SizeWidth);
         }
 
         private void CreatePreview(ref ImageView preview, Tile tile, ref View parentView, bool syncLoading)

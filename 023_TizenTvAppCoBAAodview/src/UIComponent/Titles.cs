@@ -98,8 +98,7 @@ namespace Tizen.Tv.App.CoBA.Aodview.UIComponent
             titleText.Show();
             // Measured at the fixed 468 px width, so a title that wraps returns the full
             // multi-line height; the subtitle is placed from it.
-            int titleHeight = (int)titleText.GetHeightForWidth(titleText.SizeWidth);
-            return titleHeight;
+            return (int)titleText.GetHeightForWidth(titleText.SizeWidth);
         }
 
         private void UpdateSubtitle(int titleHeight, View parentView, string subtitle)
