@@ -298,7 +298,6 @@ namespace Com.Quavilor.TV.NotificationApp
 
                     AppStatus.CurrentStatus = AppStatus.StatusValue.Background;
 
-                    // reference the D2B-3419
                     AppStatus.TryExitAfter(5);
                 }
             }

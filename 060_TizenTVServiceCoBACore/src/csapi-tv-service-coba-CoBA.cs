@@ -384,7 +384,7 @@ namespace Tizen.TV.Service.CoBA.Core
             // removed from the app list.
             KPIManager.SendDeleteLauncher(component);
 
-            // TIZENWTV-15332, report "removed_by_user"
+            // Report "removed_by_user"
             Dictionary<string, string> parameter = new Dictionary<string, string>();
             parameter.Add("ComponentID", component.ID);
             Singleton<ServiceManager>.GetInstance().InvokeService("removed_by_user", parameter);
