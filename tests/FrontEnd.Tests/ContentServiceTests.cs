@@ -1,6 +1,7 @@
 using System;
 using Tizen.Applications;
 using Tizen.TV.Service.ContentService;
+using Tizen.TV.Service.ContentService.Privileage;
 using Xunit;
 
 namespace FrontEnd.Tests
@@ -53,6 +54,15 @@ namespace FrontEnd.Tests
             string package = "org.tizen.preview" + Guid.NewGuid().ToString("N").Substring(0, 8);
             Assert.False(ContentDBAPI.SetPreviewMetadata("Continue watching", package));
             Assert.Equal("", ContentDBAPI.GetPreviewMetadata(package));
+        }
+
+        [Fact]
+        public void ThePrivilegeAskedForIsChecked()
+        {
+            // The test app declares the platform and launch privileges, not the display one.
+            var privileges = new PrivileageUtil();
+            privileges.PrivilegeChecker("http://tizen.org/privilege/appmanager.launch");
+            Assert.Throws<MethodAccessException>(() => privileges.PrivilegeChecker("http://tizen.org/privilege/display"));
         }
     }
 }

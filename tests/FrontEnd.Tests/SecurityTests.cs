@@ -16,7 +16,7 @@ namespace FrontEnd.Tests
         public void PrivilegeCheckAnswersFromThePackageManifest()
         {
             Assert.Equal(Cynara.CynaraResult.CynaraAllow, Check("http://developer.quavilor.com/privilege/logging"));
-            Assert.Equal(Cynara.CynaraResult.CynaraDeny, Check("http://tizen.org/privilege/appmanager.launch"));
+            Assert.Equal(Cynara.CynaraResult.CynaraDeny, Check("http://tizen.org/privilege/display"));
         }
 
         [Fact]

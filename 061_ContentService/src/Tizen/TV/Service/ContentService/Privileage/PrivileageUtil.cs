@@ -37,7 +37,7 @@ namespace Tizen.TV.Service.ContentService.Privileage
         {
             try
             {
-                if (Cynara.CynaraCheck(smackLabel, clientSession, uid, "http://tizen.org/privilege/internal/default/platform") == (int)(CynaraResultCode.Allow))
+                if (Cynara.CynaraCheck(smackLabel, clientSession, uid, privilege) == (int)(CynaraResultCode.Allow))
                 {
                     Log.Info(ContentDBAPI.LOGTAG, "CynaraCheck success");
                 }
