@@ -21,13 +21,18 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
         /// <summary>
         /// The emulator check comes first, so the emulator list is used whatever the region setting
-        /// says.
+        /// says; The Wall takes its own region's list.
         /// </summary>
         public LayerListCreator LayerListCreatorInstance()
         {
             if (FSSystemProperty.IsSdkEmulator)
             {
                 return new LayerListCreatorEmulator();
+            }
+
+            if (FSSystemProperty.IsTheWall)
+            {
+                return LayerListCreatorWallInstance();
             }
 
             return LayerListCreatorTvInstance();

@@ -214,6 +214,19 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void OnTheWallThePanelShowsTheWallsList()
+        {
+            SetModel("com.quavilor/featureconf/the_wall_support", "true");
+            using (var run = Start(3))
+            {
+                Focus(run, "s/setting");
+                // The Wall's list of the emerging regions: no AI or device manager tile, the store demo before More.
+                Assert.Equal(new[] { "picturemode", "soundmode", "soundoutput", "gamemode", "subtitle", "caption", "sleeptimer", "network", "storedemo", "more" },
+                    PanelComponents(run));
+            }
+        }
+
+        [Fact]
         public void PictureTilesCycleThroughAvocAndTheTvServiceWithTheEnergyConfirmation()
         {
             SetModel("com.quavilor/featureconf/setting.eu_energy_regulation", "true");
