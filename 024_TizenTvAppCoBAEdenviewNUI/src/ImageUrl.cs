@@ -7,14 +7,14 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
     public static class ImageUrl
     {
         /// <summary>
-        /// Returns the resolved path only when compare is on and it differs from oldurl. Otherwise
-        /// oldurl comes back.
+        /// Returns the resolved path when it differs from oldurl, or always when compare is off.
+        /// Otherwise oldurl comes back.
         /// </summary>
         internal static string GetImageLocalPath(string oldurl, string url, Tile tile, bool compare = true)
         {
             string result = null;
             string fixedUrl = FixUrl(url, tile);
-            if (compare && oldurl != fixedUrl)
+            if (!compare || oldurl != fixedUrl)
             {
                 result = fixedUrl;
                 FSLogger.Debug("set - " + result);

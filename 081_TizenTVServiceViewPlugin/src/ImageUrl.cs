@@ -12,14 +12,13 @@ namespace Tizen.TV.Service.ViewPlugin
     public static class ImageUrl
     {
         /// <summary>
-        /// Returns the normalized path when it differs from oldurl. With compare false, oldurl is
-        /// always returned unchanged, even if it differs.
+        /// Returns the normalized path when it differs from oldurl, or always when compare is off.
         /// </summary>
         internal static string GetImageLocalPath(string oldurl, string url, bool compare = true)
         {
             string newurl = null;
             string imgUrl = FixUrl(url);
-            if (compare && oldurl != imgUrl)
+            if (!compare || oldurl != imgUrl)
             {
                 newurl = imgUrl;
                 FSLogger.Debug($"set - {newurl}");
