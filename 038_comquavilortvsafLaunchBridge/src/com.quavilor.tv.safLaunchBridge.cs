@@ -364,7 +364,7 @@ namespace com.quavilor.tv.safLaunchBridge
                                                         RenderPinPopupView();
                                                         ShowAdultLockPinPopup();
                                                 }
-                                                if (eActionType == CommonDefines.ActionType.eActionTypeDetail && "true" == isLock)
+                                                else if (eActionType == CommonDefines.ActionType.eActionTypeDetail && "true" == isLock)
                                                 {
                                                         isPinPopup = true;
                                                         RenderPinPopupView();

@@ -159,6 +159,43 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void LockedTuneWaitsForThePinWhereTheAdultLockApplies()
+        {
+            // A Korean TV asks for the PIN before it tunes to a locked channel.
+            string model = Path.Combine(AppHost.DeviceRoot, "system-info", "model.conf");
+            string[] settings = File.ReadAllLines(model);
+            File.WriteAllLines(model, settings.Select(l => l.StartsWith("TV_COUNTRY=") ? "TV_COUNTRY=KOR" : l));
+            Assert.Equal(0, Vconf.SetString(PinKey, "2468"));
+            Tune(1001);
+            try
+            {
+                // The locked tune comes while the bridge is up and its Seal connection ready.
+                using (var run = StartBridge(PayLoad(("DeepLink_Type", "Detail"), ("PAYLOAD", "movie-44"))))
+                {
+                    run.Expect("launch request: operation= app=com.quavilor.tv.ContentsBrowserDetail");
+                    run.Send("appcontrol http://tizen.org/appcontrol/operation/default " + PayLoad(("DeepLink_Type", "Tune"), ("action", "tune"),
+                        ("actionType", "TUNER_REQUEST"), ("channelNum", "9-1"), ("programSourceId", "PS-9-1"), ("source", ""), ("isLock", "true")));
+                    run.Send("wait 1000");
+                    run.Send("dump");
+                    run.Expect("text=\"Enter your PIN.\"");
+                    Assert.Equal(1001UL, CurrentService());
+
+                    foreach (char digit in "2468")
+                        run.Send("key " + digit);
+                    run.Expect("launch request: operation= app=org.tizen.tv-viewer");
+                    Assert.True(run.WaitForExit(30000));
+                }
+                Assert.Equal(1002UL, CurrentService());
+            }
+            finally
+            {
+                File.WriteAllLines(model, settings);
+                Vconf.SetString(PinKey, "0000");
+                Tune(1001);
+            }
+        }
+
+        [Fact]
         public void PopupKeysShowTheMessagePopupAndItsButtonsAnswer()
         {
             using (var run = StartBridge("popup_detail=AUTHENTICATE", "title=Sign in", "desc=Enter the code on your phone.", "button1=Confirm", "button2=Cancel"))
