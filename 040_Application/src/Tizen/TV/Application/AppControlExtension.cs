@@ -187,15 +187,19 @@ namespace Tizen.TV.Application
             }
         }
 
+        /// <summary>
+        /// Held in a static field so the delegate passed to native code stays alive while it is
+        /// registered.
+        /// </summary>
+        private static readonly Interop.AppControlExtension.VirtualGeometryRequestedCallback virtualGeometryRequestedNativeCallback = VirtualGeometryRequested;
+
         private static void RegisterVirtualGeometryRequestedCallback(VirtualGeometryRequestedCallbackType callbackType)
         {
-            // A method group makes a new delegate on each call, and nothing keeps that delegate
-            // alive here.
-            Interop.AppControlExtension.RegisterVirtualGeometryRequestedCb((int)callbackType, VirtualGeometryRequested, IntPtr.Zero);
+            Interop.AppControlExtension.RegisterVirtualGeometryRequestedCb((int)callbackType, virtualGeometryRequestedNativeCallback, IntPtr.Zero);
         }
         private static void DeregisterVirtualGeometryRequestedCallback(VirtualGeometryRequestedCallbackType callbackType)
         {
-            Interop.AppControlExtension.DeregisterVirtualGeometryRequestedCb((int)callbackType, VirtualGeometryRequested);
+            Interop.AppControlExtension.DeregisterVirtualGeometryRequestedCb((int)callbackType, virtualGeometryRequestedNativeCallback);
         }
 
         private static void AddVirtualGeometryRequestedEventHandler(
