@@ -121,12 +121,10 @@ namespace Tizen.TV.DownloadableApplications.ComSS
         /// Gets target group tag all.
         /// </summary>
        /// <param name="targetGroupTagAll">target group tag all</param>
-        public void GetTargetGroupTagAll(string targetGroupTagAll)
+        public void GetTargetGroupTagAll(out string targetGroupTagAll)
         {
             Log.Info(Tag, "ComssGetTargetGroupTagAll in");
 
-            // The value is read into the parameter slot only, so it is logged here but not handed
-            // back to the caller.
             int res = Interop.COMSSAPI.ComssGetTargetGroupTagAll(out targetGroupTagAll);
             if(res == 0)
             {
