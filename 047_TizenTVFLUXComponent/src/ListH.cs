@@ -136,14 +136,14 @@ namespace Tizen.TV.FLUX.Component {
 
             if (motionType == "Appear_A")
             {
-                // The control is made fully visible again because a Disappear fade may have left
-                // it transparent. Any running fade is then stopped at its final state so it cannot
-                // fight this appear.
-                this.Opacity = 1.0f;
+                // Any running Disappear fade is stopped at its final state so it cannot fight this
+                // appear; the control is then made fully visible again, as the fade left it
+                // transparent.
                 if (disappearAni != null && disappearAni.State == FluxAnimationPlayer.States.Playing)
                 {
                     disappearAni.Stop(FluxAnimationPlayer.EndActions.StopFinal);
                 }
+                this.Opacity = 1.0f;
 
                 if (appearAni == null)
                 {

@@ -125,6 +125,15 @@ namespace FrontEnd.Tests
             Press("Return");
             Assert.Equal(new[] { (0, 1) }, clicked);
 
+            // A row that appears again while its fade-out still plays is shown.
+            var row = Show(new ListH() { UnitSize = new UnitSize(60, 20) });
+            row.SetBridge(new ItemBridge("One", "Two"));
+            row.UpdateLayout();
+            row.PlayMotion("Disappear");
+            row.PlayMotion("Appear_A");
+            RunLoop(100);
+            Assert.Equal(1.0f, row.Opacity);
+
             // A scroll view brings the focused child into its area; a pagination shows its step.
             var scroll = Show(new ScrollView("Vertical") { UnitSize = new UnitSize(40, 20) });
             var content = new Layout(LayoutTypes.FlexV) { UnitSize = new UnitSize(39, 60) };
