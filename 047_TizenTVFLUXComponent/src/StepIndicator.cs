@@ -190,17 +190,17 @@ namespace Tizen.TV.FLUX.Component
                 // Only key-down is handled, so holding a key steps once per repeated down event.
                 case Key.StateType.Down:
                     {
-                        // In left-to-right layouts Left advances and Right goes back;
-                        // right-to-left reverses both.
+                        // In left-to-right layouts Right advances and Left goes back, as the
+                        // arrows show; right-to-left reverses both.
                         if (e.Key.KeyPressedName == "Left")
                         {
                             if (FeatureManager.CurrentUIDirection == UIDirection.RTL)
                             {
-                                CurrentStep--;
+                                CurrentStep++;
                             }
                             else
                             {
-                                CurrentStep++;
+                                CurrentStep--;
                             }
 
                             // The key is consumed even when the step did not change at either end.
@@ -210,11 +210,11 @@ namespace Tizen.TV.FLUX.Component
                         {
                             if (FeatureManager.CurrentUIDirection == UIDirection.RTL)
                             {
-                                CurrentStep++;
+                                CurrentStep--;
                             }
                             else
                             {
-                                CurrentStep--;
+                                CurrentStep++;
                             }
 
                             return true;
