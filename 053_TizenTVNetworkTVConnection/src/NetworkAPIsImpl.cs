@@ -233,13 +233,12 @@ namespace Tizen.TV.Network.TVConnection
                     if (EvIsOnlineAsyncStateEventArgs == null)
                     {
                         Log.Error("Tizen.TV.Network.TVConnection", " Deregistering Callback ()");
+                        UnregisterIsOnlineAsyncStateChangedEventCb();
                     }
                     else
                     {
                         Log.Error("Tizen.TV.Network.TVConnection", "Multiple registrations happened ");
                     }
-
-                    UnregisterIsOnlineAsyncStateChangedEventCb();
                 }
             }
         }

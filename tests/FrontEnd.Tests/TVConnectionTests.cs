@@ -26,15 +26,22 @@ namespace FrontEnd.Tests
         {
             var results = new BlockingCollection<int>();
             EventHandler<IsOnlineAsyncStateChangedEventArgs> handler = (s, e) => results.Add(e.Result);
+            EventHandler<IsOnlineAsyncStateChangedEventArgs> other = (s, e) => { };
             SetOnline(true);
+            NetworkAPIs.IsOnlineAsyncStateEventArgs += other;
             NetworkAPIs.IsOnlineAsyncStateEventArgs += handler;
             try
             {
                 Assert.True(results.TryTake(out int online, 5000));
                 Assert.Equal(0, online);
+                // Another subscriber leaves; this one still hears the changes.
+                NetworkAPIs.IsOnlineAsyncStateEventArgs -= other;
                 SetOnline(false);
-                Assert.True(results.TryTake(out int offline, 5000));
-                Assert.NotEqual(0, offline);
+                // (each subscriber's registration may have reported the online state once more)
+                int offline;
+                do
+                    Assert.True(results.TryTake(out offline, 5000));
+                while (offline == 0);
             }
             finally
             {
