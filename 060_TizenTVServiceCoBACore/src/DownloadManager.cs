@@ -288,25 +288,28 @@ namespace Tizen.TV.Service.CoBA.Core
         /// </summary>
         internal static void Clear()
         {
-            // Clear is not guarded by singletonLock, so it can race with the constructor,
-            // finalizer and Initialize.
+            // Guarded by singletonLock, so it cannot interleave with the constructor, finalizer
+            // and Initialize.
             FSLogger.Debug("API Clear");
-            if (singleton != null)
+            lock (singletonLock)
             {
-                // The reference is dropped and a collection is forced before
-                // DownloadManagerST.Clear, so the old instance is unreachable from here while the
-                // shared state is wiped.
-                singleton = null;
-                System.GC.Collect();
-                DownloadManagerST.Clear();
-                // A fresh instance is created after the wipe so existing wrappers keep a usable
-                // backend; referenceCount is left as is, since the same wrappers still hold it.
-                singleton = new DownloadManagerST();
-            }
-            else
-            {
-                // With no live instance only the static state is cleared and singleton stays null.
-                DownloadManagerST.Clear();
+                if (singleton != null)
+                {
+                    // The reference is dropped and a collection is forced before
+                    // DownloadManagerST.Clear, so the old instance is unreachable from here while the
+                    // shared state is wiped.
+                    singleton = null;
+                    System.GC.Collect();
+                    DownloadManagerST.Clear();
+                    // A fresh instance is created after the wipe so existing wrappers keep a usable
+                    // backend; referenceCount is left as is, since the same wrappers still hold it.
+                    singleton = new DownloadManagerST();
+                }
+                else
+                {
+                    // With no live instance only the static state is cleared and singleton stays null.
+                    DownloadManagerST.Clear();
+                }
             }
         }
 
