@@ -228,7 +228,8 @@ namespace Tizen.TV.Service.CoBA.Core
             {
                FSLogger.Error(storeId + " plugin updated");
 
-               /* add updated service plugin */
+               /* add updated service plugin, which a blacklist entry would keep out */
+               Singleton<ServicePluginBlacklist>.GetInstance().RemoveBlacklist(storeId);
                AddServicePlugin(storeId);
 
                return true;
