@@ -9,6 +9,8 @@ using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Core.Manager;
+using Tizen.TV.Service.CoBA.Core.Util;
+using AvocPictureModee = Tizen.TV.System.Avoc.LibavocEnum.AvocPictureModee;
 using Tizen.TV.DownloadableApplications;
 using Tizen.TV.Service.ContentService;
 using Xunit;
@@ -254,6 +256,19 @@ namespace FrontEnd.Tests
                     var ids = ComponentScreen.Cached("components.cache").Split('\n').Select(l => l.Trim()).ToList();
                     return new[] { "s/apps", "s/home", "s/livetv" }.All(ids.Contains);
                 }, 60000), "the component cache lacks the components of the packages");
+            }
+        }
+
+        [Fact]
+        public void StoreMoviePictureModesAreNamedMovie()
+        {
+            Assert.True(Picture.GetPictureMode(AvocPictureModee.MODE_PICTURE_MOVIE, out string movie));
+            Assert.True(Picture.GetPictureMode(AvocPictureModee.MODE_PICTURE_GAME, out string game));
+            Assert.NotEqual(game, movie);
+            foreach (var mode in new[] { AvocPictureModee.MODE_PICTURE_STORE_MOVIE, AvocPictureModee.MODE_PICTURE_STORE_SDRCINEMA })
+            {
+                Assert.True(Picture.GetPictureMode(mode, out string text));
+                Assert.Equal(movie, text);
             }
         }
     }

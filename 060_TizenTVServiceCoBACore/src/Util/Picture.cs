@@ -106,15 +106,13 @@ namespace Tizen.TV.Service.CoBA.Core.Util
                 // Movie
                 case LibavocEnum.AvocPictureModee.MODE_PICTURE_MOVIE:
                 case LibavocEnum.AvocPictureModee.MODE_PICTURE_HDRMOVIE:
+                case LibavocEnum.AvocPictureModee.MODE_PICTURE_STORE_MOVIE:
+                case LibavocEnum.AvocPictureModee.MODE_PICTURE_STORE_SDRCINEMA:
                     pictureModeText = ResourceCommon.Text(ResourceCommon.TextType.Movie);
                     return true;
                 // Game
                 case LibavocEnum.AvocPictureModee.MODE_PICTURE_GAME:
                 case LibavocEnum.AvocPictureModee.MODE_PICTURE_HDRGAME:
-                // These two store modes are grouped under Game here, not under Movie; moving them
-                // changes what the user sees.
-                case LibavocEnum.AvocPictureModee.MODE_PICTURE_STORE_MOVIE:
-                case LibavocEnum.AvocPictureModee.MODE_PICTURE_STORE_SDRCINEMA:
                 case LibavocEnum.AvocPictureModee.MODE_PICTURE_GAMEVRR:
                 case LibavocEnum.AvocPictureModee.MODE_PICTURE_GAMEALLM:
                     pictureModeText = ResourceCommon.Text(ResourceCommon.TextType.Game);
