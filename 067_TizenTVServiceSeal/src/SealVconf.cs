@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Tizen.TV.Service.Seal;
 using Tizen.TV.Service;
 using Tizen;
@@ -202,10 +203,9 @@ namespace Tizen.TV.Service.Seal
         }
 
         /// <summary>
-        /// Returns bool and parses the reply as a bool, so the stored double value itself is never
-        /// returned.
+        /// A reply that is no number gives 0.
         /// </summary>
-        public static bool GetVconfDouble(string key)
+        public static double GetVconfDouble(string key)
         {
             init();
             SealLogger.D("SealVconf - GetVconfDouble\n");
@@ -215,8 +215,8 @@ namespace Tizen.TV.Service.Seal
             command.AddParameters("key", key);
             string result = WebsocketConnection.SendSync(command.GetCommand());
 
-            bool comVal = CommonFunc.ParseToBool(result);
-            SealLogger.D("SealVconf - GetVconfBool rsp : " + comVal);
+            double.TryParse(result, NumberStyles.Float, CultureInfo.InvariantCulture, out double comVal);
+            SealLogger.D("SealVconf - GetVconfDouble rsp : " + comVal);
             return comVal;
         }
 
