@@ -845,7 +845,7 @@ internal static class Interop
         /// info comes back as a native pointer, whose contents and release belong to the caller.
         /// </summary>
         [DllImport(Libraries.RuntimeInfo, CallingConvention = CallingConvention.Cdecl)]
-        internal static extern int runtime_info_get_process_memory_info(out int pid, int size, out IntPtr info);
+        internal static extern int runtime_info_get_process_memory_info(int[] pid, int size, out IntPtr info);
 
         /// <summary>
         /// usage must point to caller-allocated memory of the native usage struct size.
@@ -854,7 +854,7 @@ internal static class Interop
         internal static extern int runtime_info_get_cpu_usage(IntPtr usage);
 
         [DllImport(Libraries.RuntimeInfo, CallingConvention = CallingConvention.Cdecl)]
-        internal static extern int runtime_info_get_process_cpu_usage(out int pid, int size, out IntPtr usage);
+        internal static extern int runtime_info_get_process_cpu_usage(int[] pid, int size, out IntPtr usage);
 
         [DllImport(Libraries.RuntimeInfo, CallingConvention = CallingConvention.Cdecl)]
         internal static extern int runtime_info_get_processor_count(out int num_core);
