@@ -17,6 +17,7 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
 
         private string previewPackageID = null;
         private bool IsContentStatusRegistered = false;
+        private string registeredSectionID = null;
         private UpdateTimer tileUpdateTimer = null;
 
         private static readonly uint TIMER_DELAY = 500;
@@ -42,8 +43,6 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                 manager.RemoveEssentialList(previewPackageID);
             }
             
-            // Unregistering uses the current Param.SectionID, so it must run while that value
-            // still matches the one used at registration.
             UnRegisterPreviewManagerEvent();
 
             tileUpdateTimer?.Destroy();
@@ -205,20 +204,21 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
                 PreviewManager manager = new PreviewManager();
                 manager.RegisterContentStatusListener(this, Param.SectionID);
 
+                registeredSectionID = Param.SectionID;
                 IsContentStatusRegistered = true;
             }
         }
 
         private void UnRegisterPreviewManagerEvent()
         {
-            // The same conditions as registration must hold, so a Source or SectionID that changed
-            // after registering leaves the listener registered.
+            // The listener is taken off the section it was registered for, even if SectionID has
+            // changed since.
             if (IsContentStatusRegistered == true && 
                 (Param.Source == ParamSource.RF || Param.Source == ParamSource.HDMI) && 
-                !string.IsNullOrEmpty(Param.SectionID))
+                !string.IsNullOrEmpty(registeredSectionID))
             {
                 PreviewManager manager = new PreviewManager();
-                manager.UnregisterContentStatusListener(this, Param.SectionID);
+                manager.UnregisterContentStatusListener(this, registeredSectionID);
 
                 IsContentStatusRegistered = false;
             }
