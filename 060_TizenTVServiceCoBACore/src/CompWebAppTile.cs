@@ -288,6 +288,16 @@ namespace Tizen.TV.Service.CoBA.Core
 
         #region OVERRIDE_METHODS
         /// <summary>
+        /// A tile that leaves its layer stops its display-end timer, which would reload the layer.
+        /// </summary>
+        public override void OnExit()
+        {
+            base.OnExit();
+            timerTimeout?.Destroy();
+            timerTimeout = null;
+        }
+
+        /// <summary>
         /// This function occurs when selected during adding component.
         /// </summary>
         /// <param name="element">The component element.</param>
@@ -548,6 +558,12 @@ namespace Tizen.TV.Service.CoBA.Core
 
             ~Timeout()
             {
+            }
+
+            public void Destroy()
+            {
+                updateTimer?.Stop(true);
+                updateTimer = null;
             }
 
             public bool OnTimer()
