@@ -211,13 +211,13 @@ namespace Tizen.TV.Service.Ambient.Util
             req.Method = "PUT";
             req.ContentType = "image/jpeg";
             
-            using (var requestStream = req.GetRequestStream())
+            using (var fileStream = File.OpenRead(filePath))
             {
-                using (var fileStream = File.OpenRead(filePath))
+                // Method and length must be set before the request stream is opened.
+                req.ContentLength = fileStream.Length;
+                Log.Error(DEFINE.COMMON.LOG_TAG, "length : " + req.ContentLength);
+                using (var requestStream = req.GetRequestStream())
                 {
-                    // ContentLength is set after GetRequestStream has been called.
-                    req.ContentLength = fileStream.Length;
-                    Log.Error(DEFINE.COMMON.LOG_TAG, "length : " + req.ContentLength);
                     fileStream.CopyTo(requestStream);
                 }
             }
