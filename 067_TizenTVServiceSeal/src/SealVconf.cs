@@ -263,10 +263,7 @@ namespace Tizen.TV.Service.Seal
             SealLogger.D("SealVconf - SetVconfBool end");
         }
 
-        /// <summary>
-        /// The value parameter is a bool and is sent as is to "vconf_set_dbl".
-        /// </summary>
-        public static void SetVconfDouble(string key, bool value)
+        public static void SetVconfDouble(string key, double value)
         {
             init();
             SealLogger.D("SealVconf - SetVconfDouble\n");
@@ -274,9 +271,9 @@ namespace Tizen.TV.Service.Seal
             command.SetModule("Vconf");
             command.SetFunction("vconf_set_dbl");
             command.AddParameters("key", key);
-            command.AddParameters("value", value);
+            command.AddParameters("value", value.ToString(CultureInfo.InvariantCulture));
             WebsocketConnection.SendSync(command.GetCommand());
-            SealLogger.D("SealVconf - SetVconfBool end");
+            SealLogger.D("SealVconf - SetVconfDouble end");
         }
     }
 
