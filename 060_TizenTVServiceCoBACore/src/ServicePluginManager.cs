@@ -179,15 +179,8 @@ namespace Tizen.TV.Service.CoBA.Core
                      var storeId = appInfo.StoreId; /* to give up ownership of C# object */
                      FSLogger.Debug("Store ID of " + e.PackageId + " is " + appInfo.StoreId);
 
-                     /* check whether plugin is updated */
-                     if (LoadUpdatedServicePlugin(storeId))
-                     {
-                        /* remove Service Plugin from Blacklist */
-                        if (Singleton<ServicePluginBlacklist>.GetInstance().InBlacklist(storeId))
-                        {
-                           Singleton<ServicePluginBlacklist>.GetInstance().RemoveBlacklist(storeId);
-                        }
-                     }
+                     /* check whether plugin is updated; an updated one leaves the Blacklist */
+                     LoadUpdatedServicePlugin(storeId);
                   }
 
                   return null;
@@ -207,14 +200,11 @@ namespace Tizen.TV.Service.CoBA.Core
          List<string> blackList = Singleton<ServicePluginBlacklist>.GetInstance().BlackList();
          foreach (string storeId in blackList)
          {
-            if (LoadUpdatedServicePlugin(storeId))
-            {
-               Singleton<ServicePluginBlacklist>.GetInstance().RemoveBlacklist(storeId);
-            }
+            LoadUpdatedServicePlugin(storeId);
          }
       }
 
-      private bool LoadUpdatedServicePlugin(string storeId)
+      private void LoadUpdatedServicePlugin(string storeId)
       {
          FSLogger.Error(storeId ?? "");
 
@@ -231,12 +221,8 @@ namespace Tizen.TV.Service.CoBA.Core
                /* add updated service plugin, which a blacklist entry would keep out */
                Singleton<ServicePluginBlacklist>.GetInstance().RemoveBlacklist(storeId);
                AddServicePlugin(storeId);
-
-               return true;
             }
          }
-
-         return false;
       }
 
       private void UpdateServicePlugins()
