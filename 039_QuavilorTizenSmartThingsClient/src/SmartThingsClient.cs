@@ -515,6 +515,12 @@ namespace Quavilor.Tizen.SmartThings.Client
                 // and completes the pending task with a result.
                 if (connectionStatus == (int)ConnectionStatus.Connected)
                 {
+                    // Connected can come while the native Connect call is still running, before
+                    // ConnectAsync has created the Instance; it is created here then.
+                    if (Instance == null && _needTask)
+                    {
+                        Instance = new InstanceManager(_handle);
+                    }
                     RegisterEvent();
                     if (_needTask)
                     {
@@ -554,8 +560,12 @@ namespace Quavilor.Tizen.SmartThings.Client
                 }
 
                 // The InstanceManager is bound to the handle that the native Connect has just
-                // written into _handle, so it has to be created after that call returns.
-                Instance = new InstanceManager(_handle);
+                // written into _handle, so it has to be created after that call returns, unless
+                // the connection callback has already reported Connected and created it.
+                if (_needTask)
+                {
+                    Instance = new InstanceManager(_handle);
+                }
 
                 // ConfigureAwait(false) lets the continuation run on whatever thread completes the
                 // task. This does not require the caller's synchronization context.
