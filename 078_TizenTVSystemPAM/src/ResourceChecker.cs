@@ -37,6 +37,10 @@ namespace Tizen.TV.System.PAM
         /// native code still holds it.
         /// </summary>
         private readonly RscManager.StateChangeCb stateChangeCB;
+        /// <summary>
+        /// The categories stateChangeCB is subscribed to, unsubscribed again on Dispose.
+        /// </summary>
+        private readonly HashSet<RmRscCategory> subscribedCategories = new();
 
         public event EventHandler OnConflict;
         public event EventHandler OnAvailable;
@@ -176,6 +180,7 @@ namespace Tizen.TV.System.PAM
             RscManager.SubscribeResourceStateChange(category,
                                                                     stateChangeCB,
                                                                     IntPtr.Zero);
+            subscribedCategories.Add(category);
             Log.Info(Define.LogTag, "register cb " + category);
 
             RscManager.GetResourceState(resource, out state);
@@ -214,6 +219,10 @@ namespace Tizen.TV.System.PAM
             {
                 if (disposing)
                 {
+                    foreach (RmRscCategory category in subscribedCategories)
+                    {
+                        RscManager.UnsubscribeResourceStateChange(category, stateChangeCB);
+                    }
                     StateDic.Clear();
                     StateDic = null;
                 }
