@@ -440,44 +440,50 @@ namespace Tizen.TV.FLUX.Component
                 }
             }
 
-            // Moving forward, the step left behind shows its selection animation instead of its
+            // Moving forward, each step left behind shows its selection animation instead of its
             // text.
             if (previousStep < CurrentStep)
             {
-                if (CheckValid(previousStep))
+                for (int step = previousStep; step < CurrentStep; step++)
                 {
-                    int previous_id = previousStep + 1;
-                    elements["TextBox" + previous_id.ToString()]?.Hide();
-
-                    var frame = elements["SelectImage" + previous_id.ToString()] as FrameImageBox;
-                    if (frame != null)
+                    if (CheckValid(step))
                     {
-                        frame.Show();
-                        frame.Play();
+                        int previous_id = step + 1;
+                        elements["TextBox" + previous_id.ToString()]?.Hide();
+
+                        var frame = elements["SelectImage" + previous_id.ToString()] as FrameImageBox;
+                        if (frame != null)
+                        {
+                            frame.Show();
+                            frame.Play();
+                        }
                     }
                 }
             }
             else
             {
-                // Moving back, the step left behind stops its animation on the final frame, hides
+                // Moving back, each step left behind stops its animation on the final frame, hides
                 // it and shows its text in normal style.
-                if (CheckValid(previousStep))
+                for (int step = previousStep; step > CurrentStep; step--)
                 {
-                    int previous_id = previousStep + 1;
-                    var frame = elements["SelectImage" + previous_id.ToString()] as FrameImageBox;
-                    if (frame != null)
+                    if (CheckValid(step))
                     {
-                        frame.Stop(FrameImageBox.EndActions.StopFinal);
-                        frame.Hide();
-                    }
+                        int previous_id = step + 1;
+                        var frame = elements["SelectImage" + previous_id.ToString()] as FrameImageBox;
+                        if (frame != null)
+                        {
+                            frame.Stop(FrameImageBox.EndActions.StopFinal);
+                            frame.Hide();
+                        }
 
-                    var text = elements["TextBox" + previous_id.ToString()] as TextBox;
-                    if (text != null)
-                    {
-                        text.Show();
-                        text.TextWeight = componentAreaPreset.NormalStepTextWeight;
-                        text.PointSize = componentAreaPreset.NormalStepTextPointSize;
-                        text.ThemeTextColorChip = componentAreaPreset.NormalStepTextColorTheme;
+                        var text = elements["TextBox" + previous_id.ToString()] as TextBox;
+                        if (text != null)
+                        {
+                            text.Show();
+                            text.TextWeight = componentAreaPreset.NormalStepTextWeight;
+                            text.PointSize = componentAreaPreset.NormalStepTextPointSize;
+                            text.ThemeTextColorChip = componentAreaPreset.NormalStepTextColorTheme;
+                        }
                     }
                 }
             }
