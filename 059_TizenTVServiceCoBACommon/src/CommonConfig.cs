@@ -468,9 +468,10 @@ namespace Tizen.TV.Service.CoBA.Common
                 VconfKeyNode keyNode = Marshal.PtrToStructure<VconfKeyNode>(node);
                 string changedKey = Marshal.PtrToStringAnsi(keyNode.keyname);
                 FSLogger.Debug("keyNode name: " + changedKey);
-                // The maps are checked in the order bool, int, string. A store key that appears in
-                // more than one map, such as db/system/analog_country in the int and string maps,
-                // is handled by the first map that contains it.
+                // Every map that holds the store key is updated: the VOD running key is in the bool
+                // and int maps, which read the same value field, and db/system/analog_country in the
+                // int and string maps, of which the store's own type, a string or not, picks one.
+                bool isStr = commonStrKey.ContainsValue(changedKey) && (!commonIntKey.ContainsValue(changedKey) || Vconf.GetString(changedKey) != null);
                 if (commonBoolKey.ContainsValue(changedKey))
                 {
                     FSLogger.Debug("commonBoolKey.ContainsValue");
@@ -482,7 +483,7 @@ namespace Tizen.TV.Service.CoBA.Common
                     UpdateBoolCache(matchKey, keyNode.boolValue != 0);
                     NotifyKeyChanged(matchKey, keyNode.boolValue);
                 }
-                else if (commonIntKey.ContainsValue(changedKey))
+                if (commonIntKey.ContainsValue(changedKey) && !isStr)
                 {
                     FSLogger.Debug("commonIntKey.ContainsValue");
                     FSConfigAdapter.IntKey matchKey = commonIntKey.First(pair => pair.Value == changedKey).Key;
@@ -490,7 +491,7 @@ namespace Tizen.TV.Service.CoBA.Common
                     UpdateIntCache(matchKey, keyNode.intValue);
                     NotifyKeyChanged(matchKey, keyNode.intValue);
                 }
-                else if (commonStrKey.ContainsValue(changedKey))
+                if (isStr)
                 {
                     FSLogger.Debug("commonStrKey.ContainsValue");
                     FSConfigAdapter.StrKey matchKey = commonStrKey.First(pair => pair.Value == changedKey).Key;

@@ -199,6 +199,41 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void AStoreKeyOfTwoMapsIsFollowedInBoth()
+        {
+            CoBAHost.Start();
+            var config = FSConfigAdapter.GetInstance();
+            string vod = "memory/org.tizen.ug-mheg/running-valsalin-vod", country = "db/system/analog_country";
+            try
+            {
+                // The VOD running key is in the bool and the int maps: its int cache follows a change.
+                Assert.Equal(0, Vconf.SetInt(vod, 0));
+                Assert.True(config.GetConfigInt(FSConfigAdapter.IntKey.ValsalinVodRunning, out int running));
+                Assert.Equal(0, Vconf.SetInt(vod, 1));
+                Assert.True(config.GetConfigInt(FSConfigAdapter.IntKey.ValsalinVodRunning, out running));
+                Assert.Equal(1, running);
+
+                // The analog country is in the int and the string maps: a string reaches the string cache and listeners.
+                Assert.Equal(0, Vconf.SetString(country, "DE"));
+                Assert.True(config.GetConfigStr(FSConfigAdapter.StrKey.AnalogCountry, out string read));
+                var listener = new StrListener();
+                Assert.True(config.RegisterConfigStrChanged(FSConfigAdapter.StrKey.AnalogCountry, listener));
+                Assert.Equal(0, Vconf.SetString(country, "FR"));
+                Assert.True(listener.Changes.TryTake(out var change, 10000));
+                Assert.Equal((FSConfigAdapter.StrKey.AnalogCountry, "FR"), (change.key, change.value));
+                Assert.True(config.GetConfigStr(FSConfigAdapter.StrKey.AnalogCountry, out read));
+                Assert.Equal("FR", read);
+                config.UnregisterConfigStrChanged(FSConfigAdapter.StrKey.AnalogCountry, listener);
+            }
+            finally
+            {
+                // Neither key is set on this TV.
+                foreach (string path in new[] { vod, country }.Select(key => Path.Combine(AppHost.DeviceRoot, "vconf", key)).Where(File.Exists))
+                    File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void EventsRunOnTheMainLoopByPriority()
         {
             CoBAHost.Start();
