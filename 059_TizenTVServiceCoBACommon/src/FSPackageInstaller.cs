@@ -71,13 +71,19 @@ namespace Tizen.TV.Service.CoBA.Common
             public void AddListener(IListener listener)
             {
                 FSLogger.Debug("AddListener");
-                listListener.Add(listener);
+                lock (listListener)
+                {
+                    listListener.Add(listener);
+                }
             }
 
             public void RemoveListener(IListener listener)
             {
                 FSLogger.Debug("RemoveListener");
-                listListener.Remove(listener);
+                lock (listListener)
+                {
+                    listListener.Remove(listener);
+                }
             }
 
             public bool IsInstalled(string storeId)
@@ -160,9 +166,14 @@ namespace Tizen.TV.Service.CoBA.Common
                         return;
                 }
 
-                // The list is iterated without a lock, so listeners should not be added or removed
-                // from another thread during a callback.
-                foreach (IListener listener in listListener)
+                // The listeners are called from a copy of the list, so one may be added or removed,
+                // on another thread or in its own callback, while an install is reported.
+                IListener[] listeners;
+                lock (listListener)
+                {
+                    listeners = listListener.ToArray();
+                }
+                foreach (IListener listener in listeners)
                 {
                     FSLogger.Error("listener:BEGIN:" + listener.GetType().Name);
                     listener.OnInstallEvent(eventType, progress, storeId);

@@ -233,6 +233,51 @@ namespace FrontEnd.Tests
             }
         }
 
+        private class InstallListener : FSPackageInstaller.IListener
+        {
+            private readonly Action<FSPackageInstaller.EventType, string> onEvent;
+            public InstallListener(Action<FSPackageInstaller.EventType, string> onEvent) => this.onEvent = onEvent;
+            public void OnInstallEvent(FSPackageInstaller.EventType e, int progress, string storeId) => onEvent(e, storeId);
+        }
+
+        [Fact]
+        public void AnInstallListenerAddedWhileAnInstallIsReportedLeavesItsReportsWhole()
+        {
+            CoBAHost.Start();
+            // An app the store does not hold: its install starts, then fails.
+            string storeId = "3201" + Guid.NewGuid().ToString("N").Substring(0, 9);
+            var installer = new FSPackageInstaller();
+            var events = new BlockingCollection<FSPackageInstaller.EventType>();
+            var reporting = new ManualResetEventSlim();
+            var added = new ManualResetEventSlim();
+            var first = new InstallListener((e, id) =>
+            {
+                if (id != storeId)
+                    return;
+                reporting.Set();
+                added.Wait(10000);
+                events.Add(e);
+            });
+            var second = new InstallListener((e, id) => { });
+            installer.AddListener(first);
+            try
+            {
+                installer.Install(storeId);
+                // The web app service reports on its own thread; another listener is added meanwhile.
+                Assert.True(reporting.Wait(10000));
+                installer.AddListener(second);
+                added.Set();
+                Assert.True(events.TryTake(out var start, 10000));
+                Assert.True(events.TryTake(out var end, 10000));
+                Assert.Equal((FSPackageInstaller.EventType.Downloading, FSPackageInstaller.EventType.Failed), (start, end));
+            }
+            finally
+            {
+                installer.RemoveListener(first);
+                installer.RemoveListener(second);
+            }
+        }
+
         [Fact]
         public void EventsRunOnTheMainLoopByPriority()
         {
