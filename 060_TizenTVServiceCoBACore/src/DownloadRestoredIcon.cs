@@ -30,10 +30,11 @@ namespace Tizen.TV.Service.CoBA.Core {
     class DownloadRestoredIcon : IUpdateIcon {
         /// <summary>
         /// Counts download callbacks for one store id and passes the icon paths to the updater when
-        /// the count reaches three.
+        /// the count reaches three and every download succeeded.
         /// </summary>
         private class RestoreIconResult : FSFileDownloader.FSResult {
             private int flag = 0;
+            private bool failed = false;
             private string storeId = "";
             private IUpdateIcon updater = null;
             public RestoreIconResult(string storeId, IUpdateIcon updater) {
@@ -43,11 +44,13 @@ namespace Tizen.TV.Service.CoBA.Core {
 
             public override void OnFSResult(FSDLResult result, FSDownloadManager.FSUrl url) {
                 flag++;
+                if (result != FSDLResult.Success && result != FSDLResult.Equal) {
+                    failed = true;
+                }
                 FSLogger.Debug(string.Format("OnFSResult {0}, {1}, {2}, {3}", url.srcUrl, url.fullfilename, result, flag));
                 // Three icon downloads share this one result object, so the tile is updated only
-                // once the third callback arrives. Failed downloads count too, since the result is
-                // not checked.
-                if (flag == 3) {
+                // once the third callback arrives, and only when none of the three failed.
+                if (flag == 3 && !failed) {
                     // IconDic is filled only after RequestIcon returns, so this lookup relies on
                     // the callbacks arriving later; if they arrive sooner, the key is missing and
                     // this throws.

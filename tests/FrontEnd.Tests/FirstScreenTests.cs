@@ -453,6 +453,55 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void AfterAnUpgradeOnlyTheTilesWhoseRestoredIconsAreDownloadedTakeThem()
+        {
+            // The TV was upgraded: once the viewer agrees to the terms, the screen asks the store for
+            // its web apps' icons. The first app's icons download; the second's are not on the server.
+            const string agreed = "db/homedatacontrol/disclaimer_agreed", store = "rtc/db/comss/gpmurl/store";
+            string storeUrl = Tizen.TV.System.Vconf.GetString(store);
+            Tizen.TV.System.Vconf.GetInt(agreed, out int agreedBefore);
+            FSConfigAdapter.GetInstance().GetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, out int defaultAgree);
+            using var server = new LocalServer(context =>
+            {
+                string root = context.Request.Url.GetLeftPart(UriPartial.Authority);
+                byte[] body = context.Request.Url.AbsolutePath == "/store/firstscreen/v1/restore"
+                    ? System.Text.Encoding.UTF8.GetBytes("{\"rsp\":{\"apps\":[{\"appId\":\"" + storeIds[0] + "\",\"icon\":\"" + root + "/icon/{w}.png\"}," +
+                        "{\"appId\":\"" + storeIds[1] + "\",\"icon\":\"" + root + "/missing/{w}.png\"}]}}")
+                    : context.Request.Url.AbsolutePath.StartsWith("/icon/") ? new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' } : null;
+                if (body == null)
+                    context.Response.StatusCode = 404;
+                else
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+            });
+            File.WriteAllText(Data + ".osuflagfile", "");
+            Tizen.TV.System.Vconf.SetInt(agreed, 0);
+            Tizen.TV.System.Vconf.SetString(store, server.Root);
+            FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, 1);
+            try
+            {
+                using (var run = Start())
+                {
+                    run.Send("wait 4000");
+                    Dump(run);
+                    Tizen.TV.System.Vconf.SetInt(agreed, 1);
+                    WaitLogged(run, "Update d/webapp@" + storeIds[0], 30000);
+                    WaitFor(() => run.Log.Any(l => l.Contains("OnFSResult " + server.Root + "/missing/") && l.EndsWith(", 3")), 30000);
+                    run.Send("wait 1000");
+                    Dump(run);
+                    Assert.False(run.Logged("Update d/webapp@" + storeIds[1]));
+                }
+            }
+            finally
+            {
+                File.Delete(Data + ".osuflagfile");
+                File.Delete(Data + ".retryFlagfile");
+                Tizen.TV.System.Vconf.SetInt(agreed, agreedBefore);
+                Tizen.TV.System.Vconf.SetString(store, storeUrl ?? "");
+                FSConfigAdapter.GetInstance().SetConfigInt(FSConfigAdapter.IntKey.DefaultDisclaimerAgree, defaultAgree);
+            }
+        }
+
+        [Fact]
         public void VoiceClosesAndOpensTheScreen()
         {
             using (var run = Start())
