@@ -268,6 +268,12 @@ namespace Tizen.TV.Service.CoBA.Core
                   return;
                }
 
+               /* Add Service Plugin to Blacklist for a given time in Emergency Mode */
+               if (emergencyMode)
+               {
+                  Singleton<ServicePluginBlacklist>.GetInstance().AddBlacklist(storeId, plugin.PluginFileTime.ToFileTime());
+               }
+
                // The lock keeps the ContainsKey/Load/Add sequence atomic, because the init thread,
                // config callbacks and package tasks can all add plugins. A plugin already in the
                // dictionary is never reloaded.
@@ -284,13 +290,12 @@ namespace Tizen.TV.Service.CoBA.Core
                   }
                }
 
-               /* Add Service Plugin to Blacklist for a given time in Emergency Mode */
                if (emergencyMode)
                {
-                  Singleton<ServicePluginBlacklist>.GetInstance().AddBlacklist(storeId, plugin.PluginFileTime.ToFileTime());
-                  // In emergency mode each plugin stays blacklisted while it runs alone for the
-                  // full check period (180 s), so if it crashes the service, the next start skips
-                  // it. The removal runs only if the service survives that wait.
+                  // In emergency mode each plugin is blacklisted before it loads and stays so while
+                  // it runs alone for the full check period (180 s), so if its loading or running
+                  // crashes the service, the next start skips it. The removal runs only if the
+                  // service survives that wait.
                   Thread.Sleep((int)TIMER_SERVICE_LOAD_CHECK);
                   Singleton<ServicePluginBlacklist>.GetInstance().RemoveBlacklist(storeId);
                }
