@@ -805,8 +805,7 @@ namespace Tizen.TV.Service.CoBA.Core
                         FSLogger.Debug("PackageName:" + app?.PackageId);
 
                         // A package with no store ID reaches UpdateCache with null, which logs and
-                        // skips caching, yet the method still returns true with storedId set to
-                        // null.
+                        // skips caching, and the method returns false.
                         UpdateCache(packageName, storedId);
                     }
                     catch (DownLoadableAppException e)
@@ -820,7 +819,7 @@ namespace Tizen.TV.Service.CoBA.Core
                         return false;
                     }
                 }
-                return true;
+                return !string.IsNullOrEmpty(storedId);
             }
 
             public bool GetPackageName(string storedId, ref string packageName)
