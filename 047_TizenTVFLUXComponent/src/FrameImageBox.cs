@@ -734,12 +734,14 @@ namespace Tizen.TV.FLUX.Component
             {
                 if (isVector == true)
                 {
-                    // State is read live from the vector view. In frame mode the last stored value
-                    // is returned, and Stopped is the default.
+                    // State is read live from the vector view, or from the frame animation in
+                    // frame mode. Without either, the last stored value is returned, and Stopped
+                    // is the default.
                     animationStates = (AnimationStates)this.vectorAnimationView?.AnimationState;
                 }
-                else
+                else if (this.frameAnimation != null)
                 {
+                    animationStates = (AnimationStates)this.frameAnimation.State;
                 }
 
                 return animationStates;

@@ -107,6 +107,17 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void FrameImageBoxOfImagesReportsItsAnimationState()
+        {
+            string image = ResourceUtility.GetCommonResourcePath("i_icon_arrow_s/0.png");
+            var frames = Show(new FrameImageBox() { ImageArray = new[] { image, image } });
+            frames.Play();
+            Assert.Equal(FrameImageBox.AnimationStates.Playing, frames.AnimationState);
+            frames.Pause();
+            Assert.Equal(FrameImageBox.AnimationStates.Paused, frames.AnimationState);
+        }
+
+        [Fact]
         public void ListBindsItsBridgesItemsMovesFocusWithKeysAndReportsTheClickedItem()
         {
             var list = Show(new ListV() { UnitSize = new UnitSize(60, 60) });
