@@ -58,6 +58,10 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             // This snapshot is compared with isAds at tick time to correct groupCount.
             bool preIsAds = isAds;
             bool existTitle = false;
+            // Where the count text and the title go into tts when the timer fires; the rest of tts is
+            // free text and is never used as a format.
+            int followAt = 0;
+            int titleAt = 0;
 
             // ID is cleared first, so it never keeps the previous tile's value during a call.
             ID = "";
@@ -76,7 +80,8 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 }
 
                 if(mode != Mode.SetupPreview) {
-                    tts += ResourceTts.Text(ResourceTts.TextType.FollowContent) + " ";
+                    followAt = tts.Length;
+                    tts += " ";
                     useGroupCount = true;
                 }
             }
@@ -90,16 +95,15 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                     tts += " " + string.Format(ResourceTts.Text(ResourceTts.TextType.Program), (contentExt.displayText));
                 else if(!string.IsNullOrEmpty(Title))
                     tts += " " + string.Format(ResourceTts.Text(ResourceTts.TextType.Program), Title);
-                // The program line already contains the title, so no {0} placeholder is used in
-                // this branch.
+                // The program line already contains the title, so no title is added in this
+                // branch.
                 existTitle = false;
             }
             else {
                 if(!string.IsNullOrEmpty(Title)) {
-                    // The placeholder is filled in only when the timer fires, so the title used is
-                    // whatever Title holds then. With a group count, {0} is the count and {1} the
-                    // title.
-                    tts += (useGroupCount ? " {1}" : " {0}");
+                    // The title is put in only when the timer fires, so the title used is whatever
+                    // Title holds then.
+                    titleAt = tts.Length;
                     existTitle = true;
                 }
             }
@@ -194,12 +198,11 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                             groupCount--;
                     }
                     if(existTitle && !string.IsNullOrEmpty(Title))
-                        tts = string.Format(tts, groupCount.ToString(), Title);
-                    else
-                        tts = string.Format(tts, groupCount.ToString());
+                        tts = tts.Insert(titleAt, " " + Title);
+                    tts = tts.Insert(followAt, string.Format(ResourceTts.Text(ResourceTts.TextType.FollowContent) ?? "", groupCount.ToString()));
                 }
                 else if(existTitle && !string.IsNullOrEmpty(Title)) {
-                    tts = string.Format(tts, Title);
+                    tts = tts.Insert(titleAt, " " + Title);
                 }
 
                 // Title is cleared after use, so the next tick cannot reuse it.
