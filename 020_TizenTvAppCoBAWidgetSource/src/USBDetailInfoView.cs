@@ -126,17 +126,17 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
             if (!TtsWrapper.GetInstance().FlagEnable())
                 return;
 
-            // Every nested Info and Space object is dereferenced here, so a JSON without
-            // device_type, name, picture_mode or space throws before anything is spoken. The
-            // button text is read back from the popup, so CreateButton must run before this.
+            // The optional name and picture_mode may be absent and then add nothing; a JSON
+            // without device_type or space throws before anything is spoken. The button text is
+            // read back from the popup, so CreateButton must run before this.
             string plainText =
                 usbDetailInfo.title + " " +
                 usbDetailInfo.device_type.label + " " +
                 usbDetailInfo.device_type.value + " " +
-                usbDetailInfo.name.label + " " +
-                usbDetailInfo.name.value + " " +
-                usbDetailInfo.picture_mode.label + " " +
-                usbDetailInfo.picture_mode.value + " " +
+                usbDetailInfo.name?.label + " " +
+                usbDetailInfo.name?.value + " " +
+                usbDetailInfo.picture_mode?.label + " " +
+                usbDetailInfo.picture_mode?.value + " " +
                 usbDetailInfo.space.label + " " +
                 usbDetailInfo.space.used_size + " " +
                 usbDetailInfo.space.total_size + " " +
@@ -238,12 +238,12 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
             deviceTypeLabel = CreateLabel(usbDetailInfo.device_type.label);
             deviceTypeColon = CreateColon();
             deviceTypeValue = CreateValue(usbDetailInfo.device_type.value);
-            deviceNameLabel = CreateLabel(usbDetailInfo.name.label);
+            deviceNameLabel = CreateLabel(usbDetailInfo.name?.label);
             deviceNameColon = CreateColon();
-            deviceNameValue = CreateValue(usbDetailInfo.name.value);
-            pictureModeLabel = CreateLabel(usbDetailInfo.picture_mode.label);
+            deviceNameValue = CreateValue(usbDetailInfo.name?.value);
+            pictureModeLabel = CreateLabel(usbDetailInfo.picture_mode?.label);
             pictureModeColon = CreateColon();
-            pictureModeValue = CreateValue(usbDetailInfo.picture_mode.value);
+            pictureModeValue = CreateValue(usbDetailInfo.picture_mode?.value);
             spaceLabel = CreateLabel(usbDetailInfo.space.label);
             spaceColon = CreateColon();
         }

@@ -31,8 +31,8 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
     }
 
     /// <summary>
-    /// PlayTts and CreateContents read name and picture_mode without null checks, so a payload
-    /// without them fails even though they are marked optional.
+    /// PlayTts and CreateContents read the optional name and picture_mode through null checks, so a
+    /// payload without them leaves their labels and values out.
     /// </summary>
     class USBDetailInfo
     {

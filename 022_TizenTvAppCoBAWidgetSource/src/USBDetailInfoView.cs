@@ -103,8 +103,8 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
 
             string speakText = usbDetailInfo.title + " "
                     + usbDetailInfo.device_type.label + " " + usbDetailInfo.device_type.value + " "
-                    + usbDetailInfo.name.label + " " + usbDetailInfo.name.value + " "
-                    + usbDetailInfo.picture_mode.label + " " + usbDetailInfo.picture_mode.value + " "
+                    + usbDetailInfo.name?.label + " " + usbDetailInfo.name?.value + " "
+                    + usbDetailInfo.picture_mode?.label + " " + usbDetailInfo.picture_mode?.value + " "
                     + usbDetailInfo.space.label + " " + usbDetailInfo.space.used_size + " " + usbDetailInfo.space.total_size + " "
                     + usbDetailInfoPopup.GetButtonText(0) + " button";
 
@@ -224,8 +224,8 @@ namespace Tizen.Tv.App.CoBA.Widget.Source
         private void CreateContents()
         {
             deviceTypeView = CreateLabelValueView(usbDetailInfo.device_type.label, usbDetailInfo.device_type.value, 0, false);
-            nameView = CreateLabelValueView(usbDetailInfo.name.label, usbDetailInfo.name.value, LabelHeight, false);
-            pictureModeView = CreateLabelValueView(usbDetailInfo.picture_mode.label, usbDetailInfo.picture_mode.value, LabelHeight*2, false);
+            nameView = CreateLabelValueView(usbDetailInfo.name?.label, usbDetailInfo.name?.value, LabelHeight, false);
+            pictureModeView = CreateLabelValueView(usbDetailInfo.picture_mode?.label, usbDetailInfo.picture_mode?.value, LabelHeight*2, false);
             // Rows are stacked every LabelHeight units: 0, 6, 12, 18. The space row shows its text
             // through the progress bar instead of a value.
             spaceView = CreateLabelValueView(usbDetailInfo.space.label, string.Empty, LabelHeight*3, false);
