@@ -1042,10 +1042,10 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             else
             {
                 linearViewAnimation.AnimationToExtension(pagelist, "Opacity", 1f,
-                    400, 1500,
+                    400, 1000,
                     new AlphaFunction(new Vector2(0.37f, 0.1f), new Vector2(0.2f, 1f)));
                 linearViewAnimation.AnimationToExtension(pagelist, "PositionX",
-                    0f, 400, 1500);
+                    0f, 400, 1000);
                 linearViewAnimation.Play();
             }
 
