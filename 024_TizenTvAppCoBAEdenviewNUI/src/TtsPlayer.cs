@@ -76,7 +76,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             if(mode == Mode.FirstPlay || mode == Mode.PlayIndex || mode == Mode.SetupPreview || mode == Mode.PlayIndexWithContentInfo) {
                 if(groupTile != null) {
                     if(!string.IsNullOrWhiteSpace(groupTile?.CurrentElement?.Title))
-                        tts = groupTile?.CurrentElement?.Title + " ";
+                        tts += groupTile?.CurrentElement?.Title + " ";
                 }
 
                 if(mode != Mode.SetupPreview) {
