@@ -486,6 +486,7 @@ namespace com.quavilor.tv.safLaunchBridge
                         {
                                 //error: Invalid Service Id!!. Failed to TVPlus Tune
                                 LaunchBridgeLogger.Log("Invalid Service Id!!. Failed to TVPlus Tune." );
+                                return;
                         }
                         JsonData svcidParam = new JsonData();
                         svcidParam["svcid"] = json["TCServiceId"].ToString();

@@ -129,6 +129,21 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void TVPlusPayloadOfAChannelTheTVLacksTunesNothingAndEnds()
+        {
+            string deeplink = Path.Combine(AppHost.DeviceRoot, "seal", "deeplink");
+            File.Delete(deeplink);
+            string info = "{\"tvplus_deeplink_server_info\":\"{\"provider_id\":\"QV-TVPLUS\",\"service_id\":\"TVP-9999\",\"program_id\":\"prog-9\",\"link_type\":\"detail\",\"title\":\"Encore\"}\"}";
+            using (var run = StartBridge("PayLoad={\"values\":\"" + info.Replace("\"", "\\\"") + "\"}"))
+            {
+                Assert.True(run.WaitForExit(30000));
+                Assert.True(run.Logged("ExitProgram"));
+                Assert.DoesNotContain(run.Seen, line => line.Contains("app=org.tizen.tv-viewer"));
+            }
+            Assert.False(File.Exists(deeplink));
+        }
+
+        [Fact]
         public void LockedPayloadLaunchesOnlyAfterTheRightPin()
         {
             Assert.Equal(0, Vconf.SetString(PinKey, "2468"));
