@@ -20,8 +20,8 @@ namespace Tizen.TV.Service.SAF
         private int levelCount = 0;
 
         /// <summary>
-        /// The main title is created here from the attributes' text and style. Levels are added
-        /// later through AddLevelTitle.
+        /// The main title is created here from the attributes' text and style, empty without
+        /// attributes. Levels are added later through AddLevelTitle.
         /// </summary>
         public SAFTextImage(DivideLineType Type = DivideLineType.IMAGE_ARROW, int Gap = 0, TextImageAttributes attributes = null)
         {
@@ -282,8 +282,8 @@ namespace Tizen.TV.Service.SAF
 
         private void RenderTitle(TextImageAttributes attributes)
         {
-            title = new SAFTextLabel(attributes.TextStyle);
-            title.Text = attributes.Text;
+            title = (attributes == null) ? new SAFTextLabel() : new SAFTextLabel(attributes.TextStyle);
+            title.Text = (attributes == null) ? "" : attributes.Text;
             title.ParentOrigin = ParentOrigin.TopLeft;
             // All later x positions are chained from the title at the origin.
             title.Position2D = new Position2D(0, 0);
