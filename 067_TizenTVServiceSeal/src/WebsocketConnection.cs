@@ -572,9 +572,10 @@ namespace Tizen.TV.Service.Seal
 							SealLogger.E("WebsocketConnection -  Other thread SendSync already get response,just return!!");
 						else
 						{
-							// Unlike the GUI path, this wait has no timeout. If no reply with the
-							// matching id arrives, the calling thread blocks for good.
-							Monitor.Wait(SyncMutexA);
+							// As on the GUI path, a reply that never comes (a dropped connection)
+							// ends the wait after 8 s with an empty result.
+							Monitor.Wait(SyncMutexA, 8000);
+							bSyncModeA = false;
 							SealLogger.E("WebsocketConnection - Other thread SendSync 333");
 
 						}
