@@ -1,5 +1,7 @@
 using LitJson;
 using System;
+using System.Text.Encodings.Web;
+using System.Text.Json;
 
 namespace Tizen.TV.Service.Seal
 {
@@ -167,8 +169,8 @@ namespace Tizen.TV.Service.Seal
         }
     }
     /// <summary>
-    /// Builds JSON by plain string concatenation with no escaping, so quotes or backslashes in
-    /// values corrupt the output.
+    /// Builds JSON by plain string concatenation; string parameter values are escaped, the names
+    /// are written as given.
     /// </summary>
     public class CommandObject2
     {
@@ -199,7 +201,7 @@ namespace Tizen.TV.Service.Seal
         public void AddParameters(string InKey, string InValue)
         {
             if (Prm.Length != 0) Prm += ",";
-            Prm += "\"" + InKey + "\":\"" + InValue + "\"";
+            Prm += "\"" + InKey + "\":\"" + JsonEncodedText.Encode(InValue ?? "", JavaScriptEncoder.UnsafeRelaxedJsonEscaping) + "\"";
         }
 
         public void AddParameters(string InKey, bool InValue)
