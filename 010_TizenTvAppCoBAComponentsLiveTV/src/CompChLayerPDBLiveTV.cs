@@ -35,11 +35,12 @@ namespace Tizen.Tv.App.CoBA.Components.LiveTV
         {
             base.OnExit();
 
-            // The essential list is only set for multiview requests, so it is only removed on exit
-            // in that case.
+            // The package listener and the essential list are only set for multiview requests, so
+            // they are only removed on exit in that case.
             if (!string.IsNullOrEmpty(previewPackageID) && Param.GetExtraActionType() == ActionType.MultiviewRequest)
             {
                 PreviewManager manager = new PreviewManager();
+                manager.UnregisterContentStatusListener(this, previewPackageID);
                 manager.RemoveEssentialList(previewPackageID);
             }
             
