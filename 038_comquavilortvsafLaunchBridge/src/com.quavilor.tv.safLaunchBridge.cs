@@ -1181,6 +1181,7 @@ namespace com.quavilor.tv.safLaunchBridge
                                         {
                                                 ExitProgram();
                                         }
+                                        return false;
                                 }
                         }
                         ButtonAddTts();

@@ -229,6 +229,31 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void NothingIsSpokenOnceThePopupsButtonAnswered()
+        {
+            // The voice guide is on: the popup and its focused button are spoken while it shows.
+            const string tts = "db/setting/accessibility/tts";
+            Vconf.GetBool(tts, out bool ttsOn);
+            Vconf.SetBool(tts, true);
+            try
+            {
+                using (var run = StartBridge("popup_detail=AUTHENTICATE", "title=Sign in", "desc=Enter the code on your phone.", "button1=Confirm", "button2=Cancel"))
+                {
+                    WaitLogged(run, "tts: Sign in");
+                    run.Send("key Right");
+                    run.Send("key Return");
+                    run.Expect("popup answer: popup=AUTHENTICATE button=2");
+                    Assert.True(run.Quit(30000));
+                    Assert.Single(run.Log, line => line == "tts: Cancel");
+                }
+            }
+            finally
+            {
+                Vconf.SetBool(tts, ttsOn);
+            }
+        }
+
+        [Fact]
         public void BridgeExitsOnItsOwnTimerAfterTheLaunch()
         {
             using (var run = StartBridge(PayLoad(("DeepLink_Type", "Deeplink"), ("content_id", "ep-8"), ("app_id", TestHost.PackageId))))
