@@ -106,7 +106,9 @@ namespace FrontEnd.Tests
         [Fact]
         public void SyncInstallsTheAppsOfTheAccount()
         {
-            string syncList = Path.Combine(Was, "sync.list");
+            string syncList = Path.Combine(Was, "sync.list"), syncStatus = Path.Combine(Was, "sync_status");
+            // The TV's apps were not in sync before: that state comes back after the test.
+            string statusBefore = File.Exists(syncStatus) ? File.ReadAllText(syncStatus) : null;
             File.WriteAllText(syncList, storeId + "\n");
             var results = new List<SyncResultEventArgs>();
             List<MgrAppInfo> toInstall = null;
@@ -139,6 +141,10 @@ namespace FrontEnd.Tests
             Assert.Contains(results, e => e.Result == SyncResult.SyncInstallSuccess && e.StoreId == storeId);
             Assert.Equal(SyncResult.SyncSuccess, results.Last().Result);
             new AppDB().GetDBSyncStatus(out WASDBSyncState state);
+            if (statusBefore == null)
+                File.Delete(syncStatus);
+            else
+                File.WriteAllText(syncStatus, statusBefore);
             Assert.Equal(WASDBSyncState.WAS_TV_SYNC_DONE, state);
             Assert.Equal(package, new AppDB().GetAppId(storeId));
         }
