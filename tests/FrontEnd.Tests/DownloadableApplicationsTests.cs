@@ -112,6 +112,7 @@ namespace FrontEnd.Tests
             File.WriteAllText(syncList, storeId + "\n");
             var results = new List<SyncResultEventArgs>();
             List<MgrAppInfo> toInstall = null;
+            WASDBSyncState state;
             using (var done = new ManualResetEventSlim())
             {
                 SyncListEventHandler onList = (s, e) => toInstall = e.AppsList;
@@ -128,23 +129,23 @@ namespace FrontEnd.Tests
                 {
                     manager.AppSync(IntPtr.Zero);
                     Assert.True(done.Wait(10000), "the sync did not finish");
+                    new AppDB().GetDBSyncStatus(out state);
                 }
                 finally
                 {
                     manager.SyncListNotify -= onList;
                     manager.SyncResultNotify -= onResult;
                     File.Delete(syncList);
+                    if (statusBefore == null)
+                        File.Delete(syncStatus);
+                    else
+                        File.WriteAllText(syncStatus, statusBefore);
                 }
             }
 
             Assert.Equal(new[] { storeId }, toInstall.Select(a => a.StoreId));
             Assert.Contains(results, e => e.Result == SyncResult.SyncInstallSuccess && e.StoreId == storeId);
             Assert.Equal(SyncResult.SyncSuccess, results.Last().Result);
-            new AppDB().GetDBSyncStatus(out WASDBSyncState state);
-            if (statusBefore == null)
-                File.Delete(syncStatus);
-            else
-                File.WriteAllText(syncStatus, statusBefore);
             Assert.Equal(WASDBSyncState.WAS_TV_SYNC_DONE, state);
             Assert.Equal(package, new AppDB().GetAppId(storeId));
         }
