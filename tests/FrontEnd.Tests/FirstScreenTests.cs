@@ -232,11 +232,12 @@ namespace FrontEnd.Tests
         }
 
         /// <summary>Waits until the program has logged the text.</summary>
-        private static void WaitLogged(ProgramRun run, string text, int timeoutMs = 15000)
+        internal static void WaitLogged(ProgramRun run, string text, int timeoutMs = 15000)
         {
             for (int i = 0; i < timeoutMs / 100 && !run.Logged(text); i++)
                 Thread.Sleep(100);
-            Assert.True(run.Logged(text), "not logged: " + text);
+            Assert.True(run.Logged(text), "not logged: " + text + "; last log lines:\n" +
+                string.Join("\n", run.Log.Skip(Math.Max(0, run.Log.Count - 20))));
         }
 
         internal static string Focused(List<string> dump) => dump.Single(l => l.EndsWith(" focused")).Trim().Split('\'')[1];

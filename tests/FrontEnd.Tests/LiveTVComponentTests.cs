@@ -53,11 +53,7 @@ namespace FrontEnd.Tests
             Run.Send("wait 8000");
             // The launcher's system row is laid out once the components have loaded, which a slow
             // machine's first start may take longer than the wait to do.
-            for (int i = 0; i < 600 && !Run.Logged(" to parent=s/system.layer"); i++)
-                System.Threading.Thread.Sleep(100);
-            if (!Run.Logged(" to parent=s/system.layer"))
-                throw new Xunit.Sdk.XunitException("the launcher's system row was never laid out; last log lines:\n" +
-                    string.Join("\n", Run.Log.Skip(Math.Max(0, Run.Log.Count - 20))));
+            FirstScreenTests.WaitLogged(Run, " to parent=s/system.layer", 60000);
             return Run;
         }
 
