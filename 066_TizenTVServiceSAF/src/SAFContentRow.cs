@@ -2787,6 +2787,8 @@ namespace Tizen.TV.Service.SAF
         public void Dispose()
         {
             SAFLogger.Log("Dispose");
+            Vconf.IgnoreKeyChanged(VConfHighContrast, HighContrastChangeCB);
+            Vconf.IgnoreKeyChanged(VConfEnlarge, EnlargeChangeCB);
             SAFContentRowUtil.DisposeAndEraseAni(ref _bounceAni);
             SAFContentRowUtil.DisposeAndEraseAni(ref _listMoveAni);
             SAFContentRowUtil.DisposeAndEraseAni(ref _titlePositionYAni);
