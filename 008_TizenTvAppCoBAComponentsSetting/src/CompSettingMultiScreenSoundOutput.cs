@@ -95,7 +95,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             FSLogger.Debug("CompSettingMultiScreenSoundOutput OnSelected");
             base.OnSelected(element);
 
-            SoundTvOutputRoute soundOutputType = data.soundOutputData.soundOutputType;
+            SoundTvOutputRoute soundOutputType = (SoundTvOutputRoute)data.soundOutputData.soundOutputType;
             // Multiroom Link needs its own path because it may ask the user first or start network
             // speakers instead of routing through the sound manager.
             if (soundOutputType == SoundTvOutputRoute.MultiroomLink)
